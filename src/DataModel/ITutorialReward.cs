@@ -1,0 +1,10 @@
+using Sisters;
+
+namespace DataModel{
+	public interface ITutorialReward
+	{
+		string SpriteName {get;}
+		int Num {get;}
+		bool IsHero {get;}
+	}
+}

@@ -1,0 +1,12 @@
+namespace DataModel.TroopsClasses
+{
+	public enum DeckNameStatus
+	{
+		/// <summary>
+		/// The result of validating a deck name.
+		/// </summary>
+		Available,
+		Empty,
+		TooLong
+	}
+}

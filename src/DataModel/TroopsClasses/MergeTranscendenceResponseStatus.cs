@@ -1,0 +1,10 @@
+namespace DataModel.TroopsClasses
+{
+	public enum MergeTranscendenceResponseStatus
+	{
+		/// <summary>
+		/// OK is the only defined value.
+		/// </summary>
+		OK = 0,
+	}
+}

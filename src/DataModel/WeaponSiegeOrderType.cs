@@ -1,0 +1,11 @@
+namespace DataModel
+{
+	public enum WeaponSiegeOrderType
+	{
+		/// <summary>
+		/// The order used with WeaponSiegeSortType.
+		/// </summary>
+		SortAsc = 0,
+		SortDesc = 1,
+	}
+}

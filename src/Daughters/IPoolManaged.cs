@@ -1,0 +1,18 @@
+using UnityEngine;
+using UniRx;
+
+namespace Daughters
+{
+	/// <summary>
+	/// Pooled objects are identified by the Guid inherited from IUniqueID.
+	/// </summary>
+	public interface IPoolManaged
+		: IUniqueID
+	{
+		GameObject GameObject { get; }
+
+		void OnSpawn();
+
+		void OnUnspawn();
+	}
+}

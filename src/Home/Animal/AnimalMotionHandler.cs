@@ -1,0 +1,14 @@
+using UnityEngine;
+using Daughters;
+using DataModel;
+using DataModel.Animal;
+using Utage;
+
+namespace Home.Animal {
+    public class AnimalMotionHandler : MonoBehaviour {
+        #region モーションイベント
+        // destroyイベントが発生するようにしておく
+        public void OnDestroyFromMotionEvent() { }
+        #endregion モーションイベント
+    }
+}

@@ -1,0 +1,61 @@
+using UnityEngine;
+using System.Collections;
+using Home.DeliveryNPCDefine;
+using DataModel;
+using Daughters;
+
+namespace Home
+{
+	public class SoldierObject : MoveObject
+	{
+		private int typeId = 0;
+		private bool bHorse = false;
+		private SoldierCtrl ctrl;
+
+		public int TypeId {
+			get { return typeId; }
+			set { typeId = value; }
+		}
+		public bool Horse {
+			get { return bHorse; }
+			set { bHorse = value; }
+		}
+		public SoldierCtrl Ctrl {
+			get { return ctrl; }
+			set { ctrl = value; }
+		}
+
+		/// <summary>
+		/// Builds the figure hidden, waits one frame, then adds animation and control before
+		/// showing it and handing it to the callback.
+		/// </summary>
+		public static IEnumerator Create(int typeId, System.Action<SoldierObject> callback, string assetBundleName = null)
+		{
+			WaitForEndOfFrame weof = new WaitForEndOfFrame();
+			GameObject gameObject = new GameObject("Soldier");
+			if (string.IsNullOrEmpty(assetBundleName)) assetBundleName = Model.Instance.D.DeckService.GetSoldierGraphicMaster(typeId).Graphic;
+			Sisters.BattleSoldierGraphicMaster soldierGraphicM = Model.Instance.D.DeckService.GetSoldierGraphicMaster(typeId);
+			IMotionData motionEventData = Model.Instance.D.MotionEventService.GetSoldierMotionEventData(soldierGraphicM.battle_soldier_m_id);
+			string animCtrlName = soldierGraphicM.Graphic;
+			UnitMaterialManager.CreateResult createResult = MaterialManager.CreateUnitModel(assetBundleName, Model.Instance.D.DeckService.GetSoldierGraphicMaster(typeId).SoldierTexture, Model.Instance.D.DeckService.GetSoldierGraphicMaster(typeId).HorseModelType, Model.Instance.D.DeckService.GetSoldierGraphicMaster(typeId).HorseTextureType, gameObject, UnitMaterialManager.ColorType.Blue, 2.4f);
+			SoldierObject obj = gameObject.AddComponent<SoldierObject>();
+			obj.ModelObject = gameObject;
+			obj.BodyObject = createResult.Unit;
+			obj.SetParent(gameObject, null);
+			obj.TypeId = typeId;
+			obj.Horse = createResult.Horse != null;
+			// Horse renderers are added so that visibility changes cover the mount too.
+			if (obj.Horse) obj.AddRenderer(createResult.Horse.GetComponentsInChildren<Renderer>());
+
+			// Stays hidden until the animator and controller exist, so no half-set-up model is
+			// drawn.
+			obj.SetVisible(false);
+			yield return weof;
+			obj.InitAnimation("Motions/Motions_Mechanim/AnimatorControllers/" + animCtrlName + "-controller", createResult.Unit, motionEventData);
+			obj.Ctrl = gameObject.AddComponent<SoldierCtrl>();
+			Utility.SetLayerRecursively(gameObject, LayerConst.Character);
+			obj.SetVisible(true);
+			callback(obj);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Jackpot.Messaging
+{
+	/// <summary>
+	/// Called when the connection is lost.
+	/// </summary>
+	public delegate void DisconnectedDelegate();
+}

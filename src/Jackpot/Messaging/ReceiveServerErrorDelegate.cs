@@ -1,0 +1,7 @@
+namespace Jackpot.Messaging
+{
+	/// <summary>
+	/// Called with an error pushed by the server.
+	/// </summary>
+	public delegate void ReceiveServerErrorDelegate(MessagingError error);
+}

@@ -1,0 +1,7 @@
+namespace Jackpot.Messaging
+{
+	/// <summary>
+	/// Called with the talk that was sent.
+	/// </summary>
+	public delegate void TalkFinishedDelegate(Talk talk);
+}

@@ -1,0 +1,7 @@
+namespace Jackpot.Social.GameService
+{
+	/// <summary>
+	/// Called when authentication fails.
+	/// </summary>
+	public delegate void FailureAuthenticationDelegate(GameServiceError error);
+}

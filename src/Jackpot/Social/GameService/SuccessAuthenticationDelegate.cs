@@ -1,0 +1,7 @@
+namespace Jackpot.Social.GameService
+{
+	/// <summary>
+	/// Called when authentication succeeds.
+	/// </summary>
+	public delegate void SuccessAuthenticationDelegate();
+}

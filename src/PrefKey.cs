@@ -1,0 +1,43 @@
+/// <summary>
+/// 端末に保存する設定値のキー
+/// </summary>
+public enum PrefKey
+{
+	/// <summary>
+	/// NONE is 0, the default value; the other members name values saved on the device.
+	/// </summary>
+	NONE = 0,
+	COMMON_KEY = 1,
+	TOKEN = 2,
+	AUTH_COUNT = 3,
+	PERSON_ID = 4,
+	UUID = 5,
+	MASTER_VERSION = 6,
+	INTERIOR_COMMAND_LAST_ID = 7,
+	INTERIOR_COMMAND_QUEUE = 8,
+	PREDM_LANGUAGE = 9,
+	PREDM_CIVILIZATION = 10,
+	PREDM_NAME = 11,
+	TUTORIAL_PROGRESS = 12,
+	SOUND_VOICE = 13,
+	SOUND_BGM = 14,
+	SOUND_SE = 15,
+	PUSH_AGREEMENT = 16,
+	CITY_GROWTH = 17,
+	PRODUCE = 18,
+	NOTICE_ID_LIST = 19,
+	GRAPHICS_FIRST_DIALOG = 20,
+	GRAPHICS_QUALITY_MODE = 21,
+	GAME_CENTER_ID = 22,
+	GOOGLE_PLAY_ID = 23,
+	GOOGLE_PLAY_PASSCODE = 24,
+	PLAY_CIVILIZATIOM_LEVELUP = 25,
+	/// <summary>
+	/// Four flags split by battle mode, plus one for the result dialog.
+	/// </summary>
+	RESOURCE_NOT_CONSUME_EVENT_TUTORIAL_ALL = 26,
+	RESOURCE_NOT_CONSUME_EVENT_TUTORIAL_CAMPAIGN = 27,
+	RESOURCE_NOT_CONSUME_EVENT_TUTORIAL_ASYNC = 28,
+	RESOURCE_NOT_CONSUME_EVENT_TUTORIAL_SYNC = 29,
+	RESOURCE_NOT_CONSUME_EVENT_RESULT_DIALOG = 30,
+}
