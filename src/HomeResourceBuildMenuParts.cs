@@ -41,7 +41,7 @@ public class HomeResourceBuildMenuParts : HomeBuildMenuPartsBase
     {
         // Speed-up applies to construction while under construction and otherwise to levelling up.
         var tmp = TargetObject.BuildData.Status == BuildingStatus.UNDER_CONSTRUCTION ?
-            ShortenType.Building : ShortenType.LevelUp;
+            ShortenType.Building : ShortenType.RasingLevel;
         ExecShorten(tmp);
     }
 

@@ -31,7 +31,7 @@ public class NGUIToolsAOE
     /// </summary>
     public class AnchorSetting
     {
-        public AnchorSetting(Transform target, AnchorSlot anchorSlot, AnchorValue anchorValue, int value)
+        public AnchorSetting(Transform target, AnchorSlot anchorSlot, AnchorValue anchorValue, int value = 0)
         {
             m_transform = target;
             m_anchorSlot = anchorSlot;

@@ -17,7 +17,7 @@ public class ScreenClickPanel : UISceneNode
 	private UIPanel panel;
 
 	[SerializeField]
-	private UIButtonMIRONIA panelButton;
+	private UIButtonAOE panelButton;
 
 	private UIButtonEvent buttonEvent;
 	private bool init;
@@ -171,7 +171,7 @@ public class ScreenClickPanel : UISceneNode
 	{
 		// Anchors are set before the collider is sized, because the size is read from the panel
 		// afterwards.
-		NGUIToolsMIRONIA.SetUnifiedAnchorsToZero(panel, transform.root);
+		NGUIToolsAOE.SetUnifiedAnchorsToZero(panel, transform.root);
 
 		// Needs a BoxCollider on this object.
 		var screenCollider = collider as BoxCollider;

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker for UI objects that use the extension methods in UIScalingSupport.
+/// </summary>
+public interface IUIScalingSupport
+{
+}
