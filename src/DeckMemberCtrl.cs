@@ -283,7 +283,7 @@ public class DeckMemberCtrl : MonoBehaviour
         }
 
         // status
-        if (hero.BonusParameter1 != BonusParameterType.none)
+        if (hero.BonusParameter1 != HeroBonusParameterType.none)
         {
             this.goBonus1.SetActive(true);
             this.bonus1Sprite.spriteName = hero.BonusParameter1.ToSpriteIconName();
@@ -296,7 +296,7 @@ public class DeckMemberCtrl : MonoBehaviour
             this.goBonus1.SetActive(false);
         }
 
-        if (hero.BonusParameter2 != BonusParameterType.none)
+        if (hero.BonusParameter2 != HeroBonusParameterType.none)
         {
             this.goBonus2.SetActive(true);
             this.bonus2Sprite.spriteName = hero.BonusParameter2.ToSpriteIconName();
@@ -308,7 +308,7 @@ public class DeckMemberCtrl : MonoBehaviour
             this.goBonus2.SetActive(false);
         }
 
-        if (hero.BonusParameter3 != BonusParameterType.none)
+        if (hero.BonusParameter3 != HeroBonusParameterType.none)
         {
             this.goBonus3.SetActive(true);
             this.bonus3Sprite.spriteName = hero.BonusParameter3.ToSpriteIconName();

@@ -364,11 +364,11 @@ public class HeroEnchantViewCtrl : UISceneNode
     public void GoEnchantClick()
     {
         List<int> selectedItemIdList = GetCostItemMIDList();
-        MergeValidation.Cost costCheck = Model.Instance.D.DeckService.ValidateMergeEnchantCost(HeroModel, selectedItemIdList);
+        DataModel.MergeValidation.Cost costCheck = Model.Instance.D.DeckService.ValidateMergeEnchantCost(HeroModel, selectedItemIdList);
 
         // Any one of the four shortage flags is enough to route the player to buying resources
         // instead of confirming.
-        if ((costCheck & (MergeValidation.Cost.ShortOfFood | MergeValidation.Cost.ShortOfWood | MergeValidation.Cost.ShortOfStone | MergeValidation.Cost.ShortOfGold)) != 0)
+        if ((costCheck & (DataModel.MergeValidation.Cost.ShortOfFood | DataModel.MergeValidation.Cost.ShortOfWood | DataModel.MergeValidation.Cost.ShortOfStone | DataModel.MergeValidation.Cost.ShortOfGold)) != 0)
         {
             Util.OpenSimpleBuyingResourceDialog(Util.ResourceBuyingMode.EnchantHero, resourceSetCost, () =>
             {

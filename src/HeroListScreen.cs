@@ -1121,7 +1121,7 @@ public class HeroListScreen : UISceneNode, IGuideObjectiveNode
             boostTargetIconGrid.repositionNow = true;
 
 
-            if (hero.BonusParameter1 != EnumBonusParameter.no_status)
+            if (hero.BonusParameter1 != HeroBonusParameterType.none)
             {
                 goBonus1.SetActive(true);
                 bonus1Sprite.spriteName = hero.BonusParameter1.ToSpriteIconName();
@@ -1134,7 +1134,7 @@ public class HeroListScreen : UISceneNode, IGuideObjectiveNode
             {
                 goBonus1.SetActive(false);
             }
-            if (hero.BonusParameter2 != EnumBonusParameter.no_status)
+            if (hero.BonusParameter2 != HeroBonusParameterType.none)
             {
                 goBonus2.SetActive(true);
 
@@ -1148,7 +1148,7 @@ public class HeroListScreen : UISceneNode, IGuideObjectiveNode
                 goBonus2.SetActive(false);
             }
 
-            if (hero.BonusParameter3 != EnumBonusParameter.no_status)
+            if (hero.BonusParameter3 != HeroBonusParameterType.none)
             {
                 goBonus3.SetActive(true);
 

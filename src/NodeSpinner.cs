@@ -160,15 +160,15 @@ public class NodeSpinner : UISceneNode
                 string spriteName;
                 if (mode == ModeEnum.Alliance)
                 {
-                    spriteName = DMUtility.CostTypeToSprite(ShopCostType.alliance_point);
+                    spriteName = DMUtility.CostTypeToSprite(Sisters.ShopCostType.alliance_point);
                 }
                 else if (mode == ModeEnum.Social)
                 {
-                    spriteName = DMUtility.CostTypeToSprite(ShopCostType.social_point);
+                    spriteName = DMUtility.CostTypeToSprite(Sisters.ShopCostType.social_point);
                 }
                 else
                 {
-                    spriteName = DMUtility.CostTypeToSprite(ShopCostType.money);
+                    spriteName = DMUtility.CostTypeToSprite(Sisters.ShopCostType.money);
                 }
                 foreach (var icon in iconSprites)
     			{

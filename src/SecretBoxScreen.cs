@@ -485,7 +485,7 @@ public class SecretBoxScreen : UISceneNode {
 
 	private void SetupBonusParam(GameObject boostArea, UISprite iconSprite, UILabel nameLabel, 
 		UILabelAOE valueLabel, HeroBonusParameterType type, double? value) {
-		if (type == HeroBonusParameterType.None) {
+		if (type == HeroBonusParameterType.none) {
 			boostArea.SetActive(false);
 			return;
 		}

@@ -330,7 +330,7 @@ public class TechnologyTreeCtrl : MonoBehaviour
     {
         DataModel.ITechnologyGridTile tileInfo = this.tileInfo.GetTile(x, y);
         // Tiles with no mesh get no GameObject.
-        if (tileInfo.Mesh == TechnologyTileMeshType.None)
+        if (tileInfo.Mesh == Sisters.TechnologyTileMesh.EMPTY)
         {
             return null;
         }
@@ -414,7 +414,7 @@ public class TechnologyTreeCtrl : MonoBehaviour
             for (int i = 0; i < tileInfo.Height; i++)
             {
                 DataModel.ITechnologyGridTile tile = this.tileInfo.GetTile(j, i);
-                if (tile.Mesh == TechnologyTileMeshType.None || tile.Technology == null || techList.Contains(tile.Technology.Age))
+                if (tile.Mesh == Sisters.TechnologyTileMesh.EMPTY || tile.Technology == null || techList.Contains(tile.Technology.Age))
                 {
                     continue;
                 }
