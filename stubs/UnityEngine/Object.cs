@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+#pragma warning disable SYSLIB0050 // IsSerializable / IsNotSerialized tell what the engine would serialize
 
 namespace UnityEngine
 {
@@ -477,7 +478,7 @@ namespace UnityEngine
 
 		internal static bool Serialized(FieldInfo f)
 		{
-			if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
+			if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
 			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
 			return SerializableType(f.FieldType);
 		}
@@ -488,7 +489,7 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsGenericType) return false;
-			return t.Assembly == typeof(Object).Assembly || (t.Attributes & TypeAttributes.Serializable) != 0;
+			return t.Assembly == typeof(Object).Assembly || t.IsSerializable;
 		}
 
 		static object Remap(object v, Dictionary<Object, Object> map, int depth, bool deep)
@@ -512,7 +513,7 @@ namespace UnityEngine
 			}
 			if (!deep && t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(Dictionary<,>) || t.GetGenericTypeDefinition() == typeof(HashSet<>)))
 				return Activator.CreateInstance(t, v);
-			if (!deep || t.IsValueType || (t.Attributes & TypeAttributes.Serializable) == 0 || typeof(Delegate).IsAssignableFrom(t)) return v;
+			if (!deep || t.IsValueType || !t.IsSerializable || typeof(Delegate).IsAssignableFrom(t)) return v;
 			// A serializable class is copied by value; its other fields keep their initial values.
 			object copy;
 			try { copy = Activator.CreateInstance(t, true); }
