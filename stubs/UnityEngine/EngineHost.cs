@@ -64,6 +64,7 @@ namespace UnityEngine
 			PlayerPrefs.Drop();
 			Resources.Drop();
 			QuitRequested = false;
+			SetScreenSize(1280, 720);
 		}
 	}
 }

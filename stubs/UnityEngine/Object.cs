@@ -156,7 +156,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			foreach (Component c in Engine.ComponentsInChildren(this, type, includeInactive)) return c;
-			return m_placeholder && (includeInactive || activeInHierarchy) ? Engine.AddPlaceholderComponent(this, type) : null;
+			return m_placeholder && (includeInactive || m_activeSelf) ? Engine.AddPlaceholderComponent(this, type) : null;
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.ComponentsInChildren(this, typeof(T), includeInactive).Cast<T>().ToArray(); }
@@ -470,7 +470,7 @@ namespace UnityEngine
 				bool engine = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (engine) f.SetValue(dst, Remap(f.GetValue(src), map, 0, false));
+					if (engine) { if (!f.IsNotSerialized) f.SetValue(dst, Remap(f.GetValue(src), map, 0, false)); }
 					else if (Serialized(f)) f.SetValue(dst, Remap(f.GetValue(src), map, 0, true));
 				}
 			}

@@ -75,7 +75,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		internal Material[] m_shared = new Material[0];
-		bool m_instanced;
+		[NonSerialized] bool m_instanced;
 		public bool enabled = true, receiveShadows = true, castShadows = true;
 		public int sortingOrder, sortingLayerID, lightmapIndex = -1;
 		public string sortingLayerName = "Default";
