@@ -6,7 +6,8 @@ namespace Jackpot
 {
 	/// <summary>
 	/// Runs actions queued from any thread on the main thread, in the Update of one object that is
-	/// kept across scene loads. Initialize must be called on the main thread.
+	/// kept across scene loads, and counts the scheduled jobs. Initialize must be called on the
+	/// main thread.
 	/// </summary>
 	public class MainThreadDispatcher : MonoBehaviour
 	{
@@ -32,6 +33,7 @@ namespace Jackpot
 
 		private void Update()
 		{
+			SchedulerJob.UpdateAll();
 			// Actions queued by an action run in the same frame.
 			while (true) {
 				Action action;
