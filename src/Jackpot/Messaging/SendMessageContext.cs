@@ -9,7 +9,7 @@ namespace Jackpot.Messaging
 	/// One request to the messaging server, built by the static methods and sent by Execute. Its
 	/// callback, or the failure callback with the error, is called from the main thread's Update.
 	/// </summary>
-	public class SendMessageContext
+	public class SendMessageContext : Context
 	{
 		private readonly SendMessageFailedDelegate onFailed;
 		private Func<ChatConnection, Action> request;
@@ -107,7 +107,7 @@ namespace Jackpot.Messaging
 			return context;
 		}
 
-		public void Execute()
+		public override void Execute()
 		{
 			MessagingService.Instance.Send(this);
 		}
