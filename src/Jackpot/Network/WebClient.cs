@@ -59,9 +59,7 @@ namespace Jackpot.Network
 				}
 			} catch (Exception e) {
 				Error = e;
-				if (Response == null) {
-					Response = new HTTPResponse(0, null, null, e.Message);
-				}
+				Response = new HTTPResponse(0, null, null, e.Message);
 			}
 			completed = true;
 			MainThreadDispatcher.Post(() => request.OnFinished(this));
