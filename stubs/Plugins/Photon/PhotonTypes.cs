@@ -1,0 +1,172 @@
+// Stand-in for Photon Unity Networking (PUN classic): the room, player, lobby and message types
+// and the callback interface, written from the calls in src/. Rooms live in this process.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ExitGames.Client.Photon;
+using UnityEngine;
+
+public enum PhotonTargets { All, Others, MasterClient }
+
+// Why a connection dropped; the in-process room never drops, so none is ever raised.
+public enum DisconnectCause { }
+
+public enum PeerState
+{
+	PeerCreated, ConnectingToNameServer, Authenticating, ConnectingToMasterserver, ConnectedToMaster,
+	JoinedLobby, ConnectingToGameserver, Joining, Joined, Leaving, Disconnected
+}
+
+[AttributeUsage(AttributeTargets.Method)]
+public class PunRPC : Attribute
+{
+}
+
+public class TypedLobby
+{
+	public static readonly TypedLobby Default = new TypedLobby();
+	public string Name;
+	public LobbyType Type;
+
+	public TypedLobby() { Name = string.Empty; }
+
+	public TypedLobby(string name, LobbyType type) { Name = name; Type = type; }
+}
+
+public class RoomOptions
+{
+	public bool isVisible = true;
+	public bool isOpen = true;
+	public byte maxPlayers;
+	public Hashtable customRoomProperties;
+	public string[] customRoomPropertiesForLobby;
+}
+
+public class Room
+{
+	public string name { get; private set; }
+	public bool visible { get; set; }
+	public bool open { get; set; }
+	public int maxPlayers { get; set; }
+	public Hashtable customProperties { get; private set; }
+	internal readonly TypedLobby lobby;
+	internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
+	internal PhotonPlayer master;
+	internal int lastActorNumber;
+
+	internal Room(string name, RoomOptions options, TypedLobby lobby)
+	{
+		this.name = name;
+		this.lobby = lobby ?? TypedLobby.Default;
+		options = options ?? new RoomOptions();
+		visible = options.isVisible;
+		open = options.isOpen;
+		maxPlayers = options.maxPlayers;
+		customProperties = new Hashtable();
+		if (options.customRoomProperties != null) PhotonNetwork.merge(customProperties, options.customRoomProperties);
+	}
+
+	public int playerCount { get { return players.Count; } }
+
+	public void SetCustomProperties(Hashtable propertiesToSet)
+	{
+		PhotonNetwork.merge(customProperties, propertiesToSet);
+		PhotonNetwork.enqueue("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
+	}
+}
+
+public class PhotonPlayer
+{
+	public int ID { get; internal set; }
+	public string name { get; set; }
+	public readonly bool isLocal;
+	public Hashtable customProperties { get; private set; }
+
+	internal PhotonPlayer(bool isLocal)
+	{
+		this.isLocal = isLocal;
+		ID = -1;
+		name = string.Empty;
+		customProperties = new Hashtable();
+	}
+
+	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
+
+	public override string ToString() { return "#" + ID + " '" + name + "'"; }
+}
+
+public struct PhotonMessageInfo
+{
+	public readonly PhotonPlayer sender;
+	public readonly double timestamp;
+	public readonly PhotonView photonView;
+
+	public PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view)
+	{
+		this.sender = sender;
+		this.timestamp = timestamp;
+		photonView = view;
+	}
+}
+
+// The values that OnPhotonSerializeView writes in order and reads back in the same order.
+public class PhotonStream
+{
+	readonly List<object> data = new List<object>();
+	int readIndex;
+
+	public PhotonStream(bool write) { isWriting = write; }
+
+	public bool isWriting { get; private set; }
+	public bool isReading { get { return !isWriting; } }
+
+	public void SendNext(object obj) { if (isWriting) data.Add(obj); }
+
+	public object ReceiveNext() { return readIndex < data.Count ? data[readIndex++] : null; }
+}
+
+public class ServerSettings
+{
+	public string AppID = string.Empty;
+}
+
+public class NetworkingPeer
+{
+	internal readonly Dictionary<int, PhotonView> photonViews = new Dictionary<int, PhotonView>();
+
+	public void RegisterPhotonView(PhotonView view)
+	{
+		if (view != null && view.viewID > 0) photonViews[view.viewID] = view;
+	}
+}
+
+public interface IPunCallbacks
+{
+	void OnConnectedToPhoton();
+	void OnLeftRoom();
+	void OnMasterClientSwitched(PhotonPlayer newMasterClient);
+	void OnPhotonCreateRoomFailed(object[] codeAndMsg);
+	void OnPhotonJoinRoomFailed(object[] codeAndMsg);
+	void OnCreatedRoom();
+	void OnJoinedLobby();
+	void OnLeftLobby();
+	void OnFailedToConnectToPhoton(DisconnectCause cause);
+	void OnConnectionFail(DisconnectCause cause);
+	void OnDisconnectedFromPhoton();
+	void OnPhotonInstantiate(PhotonMessageInfo info);
+	void OnReceivedRoomListUpdate();
+	void OnJoinedRoom();
+	void OnPhotonPlayerConnected(PhotonPlayer newPlayer);
+	void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer);
+	void OnPhotonRandomJoinFailed(object[] codeAndMsg);
+	void OnConnectedToMaster();
+	void OnPhotonMaxCccuReached();
+	void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged);
+	void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps);
+	void OnUpdatedFriendList();
+	void OnCustomAuthenticationFailed(string debugMessage);
+	void OnCustomAuthenticationResponse(Dictionary<string, object> data);
+	void OnWebRpcResponse(OperationResponse response);
+	void OnOwnershipRequest(object[] viewAndPlayer);
+	void OnLobbyStatisticsUpdate();
+}
