@@ -68,9 +68,14 @@ public abstract class AbstractGoTween
 		if (state == GoTweenState.Destroyed) return;
 		delayElapsed = skipDelay ? delay : 0f;
 		if (parent == null) Go.addTween(this);
-		state = GoTweenState.Running;
+		// A finished tween turns Running again in seek, which begins it anew.
+		if (state != GoTweenState.Complete) state = GoTweenState.Running;
 		if (delayElapsed >= delay) seek(time);
-		else { totalElapsedTime = time; lastTime = -1f; }
+		else {
+			if (state == GoTweenState.Complete) { state = GoTweenState.Running; didBegin = false; }
+			totalElapsedTime = time;
+			lastTime = -1f;
+		}
 	}
 
 	// Advances a top-level tween by one frame; true once it is complete or destroyed.
@@ -107,14 +112,21 @@ public abstract class AbstractGoTween
 	internal void seek(float time)
 	{
 		init();
+		float total = totalDuration;
+		// Going back into a finished tween (a loop of its chain or flow) begins it again.
+		if (state == GoTweenState.Complete && time < total) {
+			state = GoTweenState.Running;
+			didBegin = false;
+		}
 		if (!didBegin) {
 			didBegin = true;
 			if (onBeginHandler != null) onBeginHandler(this);
 		}
-		float total = totalDuration;
 		bool done = time >= total;
 		if (done) time = total;
 		int iteration = done ? iterations - 1 : (duration > 0f ? (int)(time / duration) : 0);
+		// Passing into a later iteration first finishes the one that was running.
+		if (lastIteration >= 0 && iteration > lastIteration) apply(loopType == GoLoopType.PingPong && (lastIteration & 1) == 1 ? 0f : duration, false);
 		if (!done && iteration != lastIteration && onIterationStartHandler != null) onIterationStartHandler(this);
 		lastIteration = iteration;
 		completedIterations = done ? iterations : iteration;

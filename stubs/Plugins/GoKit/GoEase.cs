@@ -1,5 +1,5 @@
 // Stand-in for the GoKit tween library: GoEaseType and the ease functions (t, from, change,
-// duration), GoTweenUtils, GoEaseQuadratic and the Transform extensions (scaleTo, localPositionTo,
+// duration), GoTweenUtils, GoEaseQuadratic/Cubic/Exponential and the Transform extensions (scaleTo, localPositionTo,
 // shake), written from the calls in src/.
 using System;
 using UnityEngine;
@@ -16,6 +16,16 @@ public enum GoShakeType { Position }
 public static class GoEaseQuadratic
 {
 	public static float EaseOut(float t, float b, float c, float d) { t /= d; return -c * t * (t - 2f) + b; }
+}
+
+public static class GoEaseCubic
+{
+	public static float EaseOut(float t, float b, float c, float d) { t = t / d - 1f; return c * (t * t * t + 1f) + b; }
+}
+
+public static class GoEaseExponential
+{
+	public static float EaseIn(float t, float b, float c, float d) { return t <= 0f ? b : c * (float)Math.Pow(2, 10 * (t / d - 1f)) + b; }
 }
 
 public static class GoTweenUtils
@@ -37,11 +47,11 @@ public static class GoTweenUtils
 		switch (easeType) {
 		case GoEaseType.QuadIn: return (t, b, c, d) => { t /= d; return c * t * t + b; };
 		case GoEaseType.QuadOut: return GoEaseQuadratic.EaseOut;
-		case GoEaseType.CubicOut: return (t, b, c, d) => { t = t / d - 1f; return c * (t * t * t + 1f) + b; };
+		case GoEaseType.CubicOut: return GoEaseCubic.EaseOut;
 		case GoEaseType.CubicInOut: return (t, b, c, d) => { t /= d / 2f; if (t < 1f) return c / 2f * t * t * t + b; t -= 2f; return c / 2f * (t * t * t + 2f) + b; };
 		case GoEaseType.QuartOut: return (t, b, c, d) => { t = t / d - 1f; return -c * (t * t * t * t - 1f) + b; };
 		case GoEaseType.QuintOut: return (t, b, c, d) => { t = t / d - 1f; return c * (t * t * t * t * t + 1f) + b; };
-		case GoEaseType.ExpoIn: return (t, b, c, d) => t <= 0f ? b : c * (float)Math.Pow(2, 10 * (t / d - 1f)) + b;
+		case GoEaseType.ExpoIn: return GoEaseExponential.EaseIn;
 		case GoEaseType.ExpoOut: return (t, b, c, d) => t >= d ? b + c : c * (1f - (float)Math.Pow(2, -10 * t / d)) + b;
 		case GoEaseType.CircIn: return (t, b, c, d) => { t /= d; return -c * ((float)Math.Sqrt(Math.Max(0f, 1f - t * t)) - 1f) + b; };
 		case GoEaseType.CircOut: return (t, b, c, d) => { t = t / d - 1f; return c * (float)Math.Sqrt(Math.Max(0f, 1f - t * t)) + b; };
