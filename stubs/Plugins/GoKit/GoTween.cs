@@ -113,19 +113,23 @@ internal class GoTweenProperty
 
 	bool bindMember(Binding binding, object owner)
 	{
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
-		var type = owner.GetType();
-		var property = type.GetProperty(name, flags);
-		if (property != null && property.CanRead && property.CanWrite) {
-			binding.get = () => property.GetValue(owner, null);
-			binding.set = v => property.SetValue(owner, convert(v, property.PropertyType), null);
-			return true;
+		// The most derived declaration wins, so a member hidden with 'new' is no ambiguity.
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		for (var type = owner.GetType(); type != null; type = type.BaseType) {
+			var property = type.GetProperty(name, flags);
+			if (property != null && property.CanRead && property.CanWrite) {
+				binding.get = () => property.GetValue(owner, null);
+				binding.set = v => property.SetValue(owner, convert(v, property.PropertyType), null);
+				return true;
+			}
+			var field = type.GetField(name, flags);
+			if (field != null) {
+				binding.get = () => field.GetValue(owner);
+				binding.set = v => field.SetValue(owner, convert(v, field.FieldType));
+				return true;
+			}
 		}
-		var field = type.GetField(name, flags);
-		if (field == null) return false;
-		binding.get = () => field.GetValue(owner);
-		binding.set = v => field.SetValue(owner, convert(v, field.FieldType));
-		return true;
+		return false;
 	}
 
 	static object convert(object value, Type type)
