@@ -196,11 +196,11 @@ namespace Pathfinding
 		void Apply(Path p);
 	}
 
-	// Where a path's first and last points go: onto the node centres, or the requested points
-	// moved onto the first and last node's cells.
+	// Where a path's first and last points go: onto the node centres, the requested points
+	// themselves, or the requested points moved onto the first and last node's cells.
 	public class StartEndModifier : IPathModifier
 	{
-		public enum Exactness { SnapToNode, ClosestOnNode }
+		public enum Exactness { SnapToNode, Original, ClosestOnNode }
 
 		public Exactness exactStartPoint = Exactness.ClosestOnNode;
 		public Exactness exactEndPoint = Exactness.ClosestOnNode;
@@ -211,10 +211,13 @@ namespace Pathfinding
 		public void Apply(Path p)
 		{
 			if (p.vectorPath.Count == 0 || p.path.Count == 0) return;
+			if (p.vectorPath.Count == 1) p.vectorPath.Add(p.vectorPath[0]);
 			var first = p.path[0];
 			var last = p.path[p.path.Count - 1];
-			if (exactStartPoint == Exactness.ClosestOnNode) p.vectorPath[0] = first.graph.clampToCell(first, p.startPoint);
-			if (exactEndPoint == Exactness.ClosestOnNode) p.vectorPath[p.vectorPath.Count - 1] = last.graph.clampToCell(last, p.endPoint);
+			if (exactStartPoint == Exactness.Original) p.vectorPath[0] = p.startPoint;
+			else if (exactStartPoint == Exactness.ClosestOnNode) p.vectorPath[0] = first.graph.clampToCell(first, p.startPoint);
+			if (exactEndPoint == Exactness.Original) p.vectorPath[p.vectorPath.Count - 1] = p.endPoint;
+			else if (exactEndPoint == Exactness.ClosestOnNode) p.vectorPath[p.vectorPath.Count - 1] = last.graph.clampToCell(last, p.endPoint);
 		}
 	}
 
