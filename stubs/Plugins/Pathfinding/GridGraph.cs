@@ -219,16 +219,19 @@ namespace Pathfinding
 			for (int r = 0; r <= rings; r++) {
 				if (best != null && (r - 1) * nodeSize > Math.Sqrt(bestSqr)) break;
 				if (constraint != null && constraint.constrainDistance && (r - 1) * nodeSize > maxDistance) break;
-				for (int z = home.gz - r; z <= home.gz + r; z++)
-					for (int x = home.gx - r; x <= home.gx + r; x++) {
-						if (Math.Abs(x - home.gx) != r && Math.Abs(z - home.gz) != r) continue;
-						var node = nodeAt(x, z);
-						if (node == null || (constraint != null && !constraint.Suitable(node))) continue;
-						var d = clampToCell(node, position) - position;
-						float sqr = d.x * d.x + d.z * d.z;
-						if (constraint != null && constraint.constrainDistance && sqr > maxDistance * maxDistance) continue;
-						if (sqr < bestSqr) { bestSqr = sqr; best = node; }
-					}
+				int cells = r == 0 ? 1 : 8 * r;
+				for (int i = 0; i < cells; i++) {
+					// Walks the ring of cells at distance r around home.
+					int side = r == 0 ? 0 : i / (2 * r), step = r == 0 ? 0 : i % (2 * r);
+					int x = side == 0 ? -r + step : side == 1 ? r : side == 2 ? r - step : -r;
+					int z = side == 0 ? -r : side == 1 ? -r + step : side == 2 ? r : r - step;
+					var node = nodeAt(home.gx + x, home.gz + z);
+					if (node == null || (constraint != null && !constraint.Suitable(node))) continue;
+					var d = clampToCell(node, position) - position;
+					float sqr = d.x * d.x + d.z * d.z;
+					if (constraint != null && constraint.constrainDistance && sqr > maxDistance * maxDistance) continue;
+					if (sqr < bestSqr) { bestSqr = sqr; best = node; }
+				}
 			}
 			if (best != null) {
 				info.node = best;
