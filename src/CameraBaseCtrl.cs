@@ -8,7 +8,7 @@ using UnityEngine;
 /// shows twice as much, so MinScale is the closest view. The camera sits under the UI root,
 /// where orthographic size 1 shows the root's full height, so its orthographic size is scale.
 /// </summary>
-public abstract class CameraBaseCtrl : MonoBehaviour
+public class CameraBaseCtrl : MonoBehaviour
 {
 	/// <summary>
 	/// Length of an animated Move in seconds.
@@ -51,14 +51,17 @@ public abstract class CameraBaseCtrl : MonoBehaviour
 	/// </summary>
 	protected float rootScale = 1f;
 
-	public abstract float MaxScale { get; }
-	public abstract float MinScale { get; }
-	public abstract float CameraPosZ { get; }
+	/// <summary>
+	/// Zoom range; the base allows none, the boards set their own.
+	/// </summary>
+	public virtual float MaxScale { get { return 1f; } }
+	public virtual float MinScale { get { return 1f; } }
+	public virtual float CameraPosZ { get { return 0f; } }
 
 	/// <summary>
 	/// Seconds that the glide started by MoveInertia takes to come to rest.
 	/// </summary>
-	public abstract float InertiaAnimDuration { get; }
+	public virtual float InertiaAnimDuration { get { return 1f; } }
 
 	public float scale { get; private set; }
 	public Vector3 position { get; private set; }

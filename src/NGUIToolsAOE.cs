@@ -5,7 +5,7 @@ using System;
 /// <summary>
 /// Static helpers over NGUI widgets, panels and anchors; the class holds no state.
 /// </summary>
-public class NGUIToolsAOE
+public static class NGUIToolsAOE
 {
     public enum AnchorSlot
     {
@@ -57,7 +57,7 @@ public class NGUIToolsAOE
     /// alone. Otherwise every widget below shifts. A null object does nothing, and a negative
     /// adjustment lowers depths.
     /// </summary>
-    public static void AdjustDepth(GameObject go, int adjustment)
+    public static void AdjustDepth(this GameObject go, int adjustment)
     {
         if (go != null)
         {
@@ -89,7 +89,7 @@ public class NGUIToolsAOE
     /// </summary>
     /// <param name="target">Object to get depth from</param>
     /// <returns>Depth of objects widget or panel, otherwise returns 0</returns>
-    public static int GetDepth(GameObject target)
+    public static int GetDepth(this GameObject target)
     {
         // A widget wins over a panel when both sit on the same object. Widget and panel depths are
         // compared separately by NGUI, so a returned 0 cannot tell "no component" apart from a
@@ -281,7 +281,7 @@ public class NGUIToolsAOE
     /// <summary>
     /// Removes anchors from target if added.
     /// </summary>
-    public static void RemoveAnchor(UIRect target)
+    public static void RemoveAnchor(this UIRect target)
     {
         // Clearing only the targets keeps the relative and absolute values, so later setting a
         // target again brings back the old offsets.
@@ -296,7 +296,7 @@ public class NGUIToolsAOE
     /// </summary>
     /// <param name="target">Target UI panel to anchor</param>
     /// <param name="settings">Settings for anchoring</param>
-    public static void SetAnchors(UIRect target, List<AnchorSetting> settings)
+    public static void SetAnchors(this UIRect target, List<AnchorSetting> settings)
     {
         // At most one setting per edge is meant. A duplicate slot within four items is not
         // rejected: the later one overwrites the earlier.
@@ -419,7 +419,7 @@ public class NGUIToolsAOE
     /// </summary>
     /// <param name="target">Target to modify</param>
     /// <param name="parent">Parent object to use zero points from</param>
-    public static void SetUnifiedAnchorsToZero(UIRect target, Transform parent)
+    public static void SetUnifiedAnchorsToZero(this UIRect target, Transform parent)
     {
         SetUnifiedAnchors(target, parent, 0, 0, 0, 0);
     }
@@ -443,7 +443,7 @@ public class NGUIToolsAOE
     /// <param name="target">Widget to modify</param>
     /// <param name="targetObj">GameObject to get anchors values from</param>
     /// <param name="offset">YOffset for widget from the game object (downwards if negative)</param>
-    public static void SetWidgetAnchorsToGameObject(UIWidget target, GameObject targetObj, int offset, bool half = false)
+    public static void SetWidgetAnchorsToGameObject(UIWidget target, GameObject targetObj, int offset = 0, bool half = false)
     {
         Camera cam = NGUITools.FindCameraForLayer(targetObj.layer);
         if (cam != null)
@@ -514,7 +514,7 @@ public class NGUIToolsAOE
     /// <param name="target">Widget to modify</param>
     /// <param name="targetObj">GameObject to get anchors values from</param>
     /// <param name="offset">YOffset for widget from the game object (downwards if negative)</param>
-    public static void SetWidgetAnchorsToGameObjectNotRenderer(UIWidget target, GameObject targetObj, int offset)
+    public static void SetWidgetAnchorsToGameObjectNotRenderer(UIWidget target, GameObject targetObj, int offset = 0)
     {
         // Like the renderer version, but the bottom edge sits at offset from the object's centre
         // with no allowance for its size. No camera is needed.
@@ -586,7 +586,7 @@ public class NGUIToolsAOE
     /// <summary>
     /// Simple calculation casted to a method just for self documenting code.
     /// </summary>
-    public static int CalculateNextDepth(GameObject go)
+    public static int CalculateNextDepth(this GameObject go)
     {
         // Takes the highest of NGUI's next depth and every widget and panel depth under go, then
         // adds one. Inactive children are skipped, so their depths are not counted.
