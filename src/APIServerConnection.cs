@@ -201,6 +201,11 @@ public class APIServerConnection : IAPIServerConnection
 		get { return (int)Platform.Google; }
 	}
 
+	/// <summary>
+	/// Platform codes sent to the server, numbered as Sisters.PlatformType.
+	/// </summary>
+	public enum Platform { InvalidPlatform = 0, Apple = 1, Google = 2, DMM1Chome = 3 }
+
 	public enum PlatformServiceErrorCode
 	{
 		BillingNotSupportedErrorCode = 20001,
