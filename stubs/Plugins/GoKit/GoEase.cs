@@ -1,6 +1,6 @@
 // Stand-in for the GoKit tween library: GoEaseType and the ease functions (t, from, change,
-// duration), GoTweenUtils, GoEaseQuadratic/Cubic/Exponential and the Transform extensions (scaleTo, localPositionTo,
-// shake), written from the calls in src/.
+// duration), GoTweenUtils, GoEaseQuadratic/Cubic/Exponential and the Transform extensions
+// (scaleTo, localPositionTo, shake), written from the calls in src/.
 using System;
 using UnityEngine;
 
