@@ -7,10 +7,9 @@ using System.Text;
 using UnityEngine;
 using Jackpot;
 using DataModelImplements;
-using DataModel = Jackpot.DataModel;
 using DataModelRemote;
-using DeviceInfo = DataModelInstances.DeviceInfo;
 using System.Security.Cryptography;
+using Sisters;
 
 public class APIServerConnection : IAPIServerConnection
 {
@@ -669,14 +668,14 @@ public class APIServerConnection : IAPIServerConnection
 	{
 		DeviceInfo.Instance.Token = string.Empty;
 		DeviceInfo.Instance.PersonId = 0;
-		DataModelInstances.DeviceInfo.Uuid.Clear();
+		DeviceInfo.Uuid.Clear();
 
 		// The server returns the common key XORed with this mask. Only the RSA-encrypted mask is
 		// sent, so only this client can recover the key.
 		byte[] mask = GenerateMask();
 		var payload = new Dictionary<string, string>{
 			{ "mask", RsaEncrypt(mask, APIConfig.rsaPublicKey) },
-			{ "uuid", DataModelInstances.DeviceInfo.Uuid.Generate() },
+			{ "uuid", DeviceInfo.Uuid.Generate() },
 			{ "name", request.Name },
 			{ "main_civilization_id", request.CivId.ToString() },
 			{ "locale_identifer", DeviceConfig.LocaleIdentifier },
@@ -698,7 +697,7 @@ public class APIServerConnection : IAPIServerConnection
 			DeviceInfo.Instance.CommonKey = Encoding.UTF8.GetString(Unmask ((string)data ["common_key"], mask));
 
 			// The new UUID is saved only after success. A failed create leaves it unsaved.
-			DataModelInstances.DeviceInfo.Uuid.Save();
+			DeviceInfo.Uuid.Save();
 			onAccountCreateResponse.Invoke(data);
 
 		}, errorCallback, true, false, false, 0, 10f);
@@ -744,7 +743,7 @@ public class APIServerConnection : IAPIServerConnection
 		byte[] mask = GenerateMask();
 		Call("account/transfer", new Dictionary<string, string>{
 			{ "mask", RsaEncrypt(mask, APIConfig.rsaPublicKey) },
-			{ "uuid", DataModelInstances.DeviceInfo.Uuid.Generate() },
+			{ "uuid", DeviceInfo.Uuid.Generate() },
 			{ "service_type", ((int)dataLink.service_type).ToString() },
 			{ "service_id", dataLink.service_id},
 			{ "passcode", dataLink.passcode },
@@ -755,7 +754,7 @@ public class APIServerConnection : IAPIServerConnection
 			DeviceInfo.Instance.PersonId = personId;
 			DeviceInfo.Instance.CommonKey = Encoding.UTF8.GetString(Unmask ((string)data ["common_key"], mask));
 
-			DataModelInstances.DeviceInfo.Uuid.Save ();
+			DeviceInfo.Uuid.Save ();
 			onDeviceLinkResponse.Invoke(data);
 
 		}, errorCallback, true, false, false, 3, 10f);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AllianceMaster = Sisters.AllianceMaster;
 using DataModel;
 
 /// <summary>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Daughters;
 using Sisters;
 using DataModel;
-using Default;
 
 /**
  * [Sisters07-07719] 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ccc.Http;
 using System;
 using DataModel;
 

@@ -1,6 +1,4 @@
-using Photon;
 using UnityEngine;
-using Ccc.Http;
 using System;
 using DataModel;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sisters;
-using ResistanceDataStore;
 
 public class ArenaRankingCell : RankingCellBase
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Sisters;
-using ResistanceDataStore;
 
 public class ArenaRankingList : RankingListBase
 {

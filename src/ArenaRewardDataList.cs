@@ -1,4 +1,3 @@
-using SnK.Arena;
 using System;
 using System.Collections.Generic;
 using DataModel;

@@ -1,9 +1,7 @@
 using UnityEngine;
-using Model = DataModel.DataModelUtility;
 using DataModel;
 using System.Collections.Generic;
 
-using Sisters = Dortario.Hime.Constants;
 
 /// <summary>
 /// Detail item for a battle building. When the previous level is given, each stat is coloured by

@@ -1,4 +1,4 @@
-using Battle.Hero;
+using static Battle.Hero;
 using UnityEngine;
 
 /// <summary>

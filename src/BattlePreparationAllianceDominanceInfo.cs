@@ -1,6 +1,5 @@
 using Sisters;
 using UnityEngine;
-using Common.Visitor;
 
 /// <summary>
 /// Alliance and player header for one side of battle preparation.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Daughters;
+using Sisters;
 
 /// <summary>
 /// Info panel showing either opponent/player profile, campaign lead hero or alliance dominance

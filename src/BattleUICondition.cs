@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Daughters;
 using Battle;
-using Battle.BattleSound;
 using BattleModel;
 using Sisters;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Battle.UI;
-using BattleModel.Interface;
 using BattleModel;
 
 /// <summary>

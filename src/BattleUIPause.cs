@@ -2,11 +2,9 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DataMapping;
 using BattleModel;
 using Common;
 
-using Common.PartialClass;
 
 /// <summary>
 /// Pause dialog for every battle mode. It fades in on Setup and fades out on a tap, resume or

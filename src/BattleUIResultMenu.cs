@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using DMUtility = DataModel.DMUtility;
 using Daughters;
-using Model = DataModel.Model;
 
 /// <summary>
 /// Result menu shown after a battle, anchored to the bottom of the UI root. Only one instance is

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Model = DataModel.Model;
 using IMyItem = DataModel.IMyItem;
 using IBoosteItemCategory = DataModel.IBattleBoostItemCategory;
 using CategoryEnum = Daughters.CategoryEnum;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Data;
-using Mono.Data.Sqlite;
 using Sisters;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Model = DataModel.DataModelUtility;
 using DataModel;
 
 /// <summary>
@@ -41,7 +40,7 @@ public class ChargeSoldierDialog : UISceneNode {
     #region CreateScreen
     public override string Name { get { return "ChangeSoldierDialog"; } }
 
-    public override DataModel.UISceneAttributes Attributes { get { return DataModel.UISceneAttributes.StrongDialog; } }
+    public override UISceneAttributes Attributes { get { return UISceneAttributes.StrongDialog; } }
 
     /// <summary>
     /// Finishes once every queued load has reported back; the unit bundle adds one pending load

@@ -2,7 +2,6 @@ using System;
 using Daughters;
 using DataModel;
 using DataModelImplements;
-using Profile;
 using UnityEngine;
 
 public class ChatCell : JITContentCell

@@ -2,7 +2,6 @@ using DataModel;
 using Chat;
 using DataModelImplements;
 using Daughters;
-using COMMON.Constant;
 using Sisters;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Model = DataModel.DataModelUtility;
 using DataModel;
 
 /// <summary>
@@ -26,7 +25,7 @@ public class CivilizationChangeDialog : UISceneNode {
     #region CreateScreen
     public override string Name { get { return "CivilizationChangeDialog"; } }
 
-    public override DataModel.UISceneAttributes Attributes { get { return DataModel.UISceneAttributes.StrongDialog; } }
+    public override UISceneAttributes Attributes { get { return UISceneAttributes.StrongDialog; } }
 
     #endregion
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Mono.Data.Sqlite;
 using Sisters;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using TransformExt = LE.ExtensionMethod.TransformExt;
 
 /// <summary>
 /// Gives one interface over whichever of UIGrid, UITable or UISmartGrid the target carries.

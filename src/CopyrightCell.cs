@@ -1,5 +1,4 @@
 using UnityEngine;
-using Help;
 using Daughters;
 
 public class CopyrightCell : MonoBehaviour

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Daughters;
-using Global;
 using Home;
 
 public class CopyrightScreen : UISceneNode

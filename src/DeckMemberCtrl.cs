@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Sisters;
 using Daughters;
 using DataModel;
-using SharedUI;
 
 
 

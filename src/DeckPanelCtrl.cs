@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SharedUI;
 
 // デッキ1個分
 public class DeckPanelCtrl : MonoBehaviour

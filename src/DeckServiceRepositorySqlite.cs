@@ -1,5 +1,4 @@
 using System.Linq;
-using SQLite;
 using DataStorage;
 using Sisters;
 

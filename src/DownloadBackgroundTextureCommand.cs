@@ -1,7 +1,5 @@
-using CommonDialog;
 using Daughters;
 using DataModel;
-using Modules.Units;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,11 +1,8 @@
 using UnityEngine;
 using Chat;
-using TemplateData;
 using Sisters;
 using Daughters;
 using DataModel;
-using Darkness;
-using Global;
 
 public class FriendBattleConfirmDialog : UISceneNode
 {

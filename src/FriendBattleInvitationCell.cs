@@ -1,4 +1,3 @@
-using COMMON.Constant;
 using Chat;
 using DataModelImplements;
 using Sisters;

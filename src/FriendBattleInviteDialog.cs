@@ -3,8 +3,6 @@ using Battle;
 using Daughters;
 using DataModel;
 using Sisters;
-using TemplateData;
-using Global;
 using Home;
 
 /// <summary>

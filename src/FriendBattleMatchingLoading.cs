@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DataModel;
-using Global;
 using Daughters;
 using Home;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using DataModel;
 using Sisters;
 using Daughters;
-using Global;
 using Home;
 
 public class HelpDetailScreen : UISceneNode

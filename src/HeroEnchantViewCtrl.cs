@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Sisters;
 using Home;
-using Network;
 using Daughters;
 using DataModel;
 using DataModel.TroopsClasses;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Model = DataModel.DataModelUtility;
 using DataModel;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 using Sisters;
 using DataModel.BuildingClasses;
 using Home;
-using Home.Camera.CameraControlModes;
 using DataModel;
 
 /// <summary>

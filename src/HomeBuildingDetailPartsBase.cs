@@ -13,7 +13,6 @@ using UnityEngine;
 
 using Daughters;
 
-using AOE.Flow;
 
 public class HomeBuildingDetailPartsBase : DetailDialogItem
 {

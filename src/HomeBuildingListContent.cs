@@ -5,10 +5,7 @@ using Daughters;
 using Sisters;
 using Home;
 using DataModel;
-using DataModel.CityClasses;
 using DataModel.BuildingClasses;
-using MasterTable;
-using MasterTable.MasterData;
 
 /// <summary>
 /// Shows the buildings the player can build, filtered by category, and handles building, the detail

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Holoville.HOTween;
 using Daughters;
 
 /// <summary>

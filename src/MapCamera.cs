@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using AoE.Utils.NGUIAnimation;
 
 ////////////////////////////////////////////////
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 using Daughters;
 using DataModel;
-using BehaviourState;
 using ResourceType = DataModel.ResourceType;
 
 /// <summary>

@@ -5,9 +5,7 @@ using System.Linq;
 using Sisters;
 using DataModel;
 using DataStorageImplements;
-using Studio;
 using EpPartyTrack;
-using Caltevia;
 using System.Collections.Generic;
 using System.IO;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 
 using Sisters;
-using Studio;
 
 using UnityEngine;
 

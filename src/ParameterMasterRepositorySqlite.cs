@@ -1,4 +1,3 @@
-using SQLite;
 using DataStorage;
 using Sisters;
 using System;

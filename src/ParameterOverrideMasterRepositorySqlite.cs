@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Sisters;
 using DataStorage;
-using SQLite;
 
 /// <summary>
 /// Holds every override row in memory and picks the one active at a given time for a key.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Sisters;
 using System.Collections.Generic;
-using ResistanceDataStore;
 
 public class PersonDominanceRankingCell : RankingCellBase
 {

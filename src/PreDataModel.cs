@@ -3,9 +3,6 @@ using Sisters;
 using System;
 using System.Collections.Generic;
 using DataStorage;
-using DataModel.DM;
-using Caltevia;
-using Studio.Scene.Debug;
 
 /// <summary>
 /// Pre data model.

@@ -1,6 +1,5 @@
 using Sisters;
 
-using ResistanceDataStore;
 
 /// <summary>
 /// Common row model: who, award type, rank, point and offset, set once by a constructor.

@@ -1,9 +1,7 @@
 using UnityEngine;
-using MaterialUI;
 using System;
 using Chat;
 using Sisters;
-using Quest;
 
 public class ResourcePurchaseDialog : UISceneNode
 {

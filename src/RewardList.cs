@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Rewards;
 
 /// <summary>
 /// Reward screen with two tabs, unclaimed and claim history; loads one page of up to PageSize

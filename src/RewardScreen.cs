@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using DataModel;
-using Protocol;
 
 /// <summary>
 /// Screen with up to three tabs that hosts one RewardListBase chosen by type.

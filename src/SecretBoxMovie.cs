@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Daughters;
-using Protocol;
 using Sisters;
-using Tama;
 
 /// <summary>
 /// Plays the summon animation for a gained hero, sets its sounds by rarity, and handles tap to skip

@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DataModel;
-using Prime31;
-using Prime31.ZestKit;
 using Sisters;
 using UnityEngine;
-using UnityUtil;
 
 public class SecretBoxScreen : UISceneNode {
 	[SerializeField] private GameObject ctrlArea;

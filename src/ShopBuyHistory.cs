@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DataModel;
-using DataModel.Daughters;
 
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Model = DataModel.Model;
-using IPartyService = DataModel.IPartyService;
 using CategoryEnum = Daughters.CategoryEnum;
 
 public class SingleSelectedColumn : MultipleSelectedColumn

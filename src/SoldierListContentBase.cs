@@ -162,9 +162,9 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
     /// changes to PersonData are not picked up here. The cell order must follow the case numbers in
     /// GetSortType.
     /// </summary>
-    public static readonly SortCommonLogic.MultipleSelectedColumn[] SortColumnSetting = new SortCommonLogic.MultipleSelectedColumn[]
+    public static readonly MultipleSelectedColumn[] SortColumnSetting = new MultipleSelectedColumn[]
     {
-        new SortCommonLogic.SortColumn(
+        new SortColumn(
             "SORT_TITLE_SOLDIER_STATUS",
             new List<SortDialog.SortCellParam>()
             {
@@ -183,7 +183,7 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
             }, true, Model.Instance.D.PersonData.SoldierListSortIndex,
             (SortDialog.SortOrder)Model.Instance.D.PersonData.SoldierListSortOrder),
 
-        new SortCommonLogic.SingleSelectedColumn(
+        new SingleSelectedColumn(
             "SEARCH_TITLE_SOLDIER_CATEGORY",
             new List<SortDialog.SortCellParam>()
             {
@@ -196,7 +196,7 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
             }, true, Model.Instance.D.PersonData.SoldierListFilteringCategoryIndex)
     };
 
-    public override SortCommonLogic.MultipleSelectedColumn[] CreateSortDialogContents()
+    public override MultipleSelectedColumn[] CreateSortDialogContents()
     {
         return SortColumnSetting;
     }
@@ -322,7 +322,7 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
     // ソートの指定からソート条件を作成する
     private SortDialog.SortCellParam[] GetCells(int sortIndex, int sortOrder, int soldierFilterIndex)
     {
-        SortCommonLogic.MultipleSelectedColumn[] columns = CreateSortDialogContents();
+        MultipleSelectedColumn[] columns = CreateSortDialogContents();
 
         // The saved indexes are used directly as list positions, so they must stay inside the
         // column lengths.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using CategoryEnum = Daughters.CategoryEnum;
-using ModuleColor  = Sisters.ModuleColor;
 
 public class SortColumn : SingleSelectedColumn 
 {

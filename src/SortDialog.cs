@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Sisters.DataManager;
 
 /// <summary>
 /// ソート、絞り込み、並び替え共通ソートダイアログ<br /><br />

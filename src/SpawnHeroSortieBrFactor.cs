@@ -1,4 +1,3 @@
-using SRPG;
 using UnityEngine;
 
 using DataModel;

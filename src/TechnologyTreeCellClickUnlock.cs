@@ -1,8 +1,5 @@
 using System;
 using DataModel;
-using EffectTable;
-using GameMain;
-using Sisters.Technology.Effect;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Sisters;
-using Sisters.DictionaryUtil;
 using DataModel;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sisters;
-using Sisters.Technology;
 using System.Collections;
 using System.Collections.Generic;
 using DataModel;

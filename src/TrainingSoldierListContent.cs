@@ -33,17 +33,17 @@ public class TrainingSoldierListContent : SoldierListContentBase
     /// A static cache shared by all instances. The saved sort index and order are read only the
     /// first time it is built.
     /// </summary>
-    private static SortCommonLogic.MultipleSelectedColumn[] sortSetting;
+    private static MultipleSelectedColumn[] sortSetting;
 
     private DataModel.IProduceSoldierBuilding proBuilding;
 
-    public override SortCommonLogic.MultipleSelectedColumn[] CreateSortDialogContents()
+    public override MultipleSelectedColumn[] CreateSortDialogContents()
     {
         if (sortSetting == null)
         {
-            sortSetting = new SortCommonLogic.MultipleSelectedColumn[]
+            sortSetting = new MultipleSelectedColumn[]
             {
-                new SortCommonLogic.SortColumn(
+                new SortColumn(
                     "SORT_TITLE_SOLDIER_STATUS",
                     new List<SortDialog.SortCellParam>()
                     {
@@ -278,7 +278,7 @@ public class TrainingSoldierListContent : SoldierListContentBase
     // ソートの指定からソート条件を作成する
     private SortDialog.SortCellParam[] GetCells(int sortIndex, int sortOrder)
     {
-        SortCommonLogic.MultipleSelectedColumn[] columns = CreateSortDialogContents();
+        MultipleSelectedColumn[] columns = CreateSortDialogContents();
 
         SortDialog.SortCellParam param0 = columns[0].Conditions[sortIndex];
         SortDialog.SortOrder order = (SortDialog.SortOrder)sortOrder;

@@ -1,4 +1,4 @@
-using Battle.Hero;
+using static Battle.Hero;
 
 /// <summary>
 /// Highlights the hero ring menu button for the given AI mode, and presses it once the player taps.

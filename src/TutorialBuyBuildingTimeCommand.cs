@@ -1,4 +1,3 @@
-using SocialPoint.Utils;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using SocialPoint.Utils;
 using UnityEngine;
 
 public sealed class TutorialGoDeckCommand : AbstractTutorialCommand

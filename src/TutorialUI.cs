@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Common.View;
 using Daughters;
 using DataModel;
-using DataModel.Util;
 using Sisters;
 using UnityEngine;
 

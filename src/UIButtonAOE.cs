@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataModel.Sound;
 
 /// <summary>
 /// Wraps a UIButtonEvent; the required components make sure Init can always find the event and the

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Battle.SyncBattle;
 using Home;
-using Sisters.DataManager;
 
 /// <summary>
 /// Common dialog

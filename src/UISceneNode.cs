@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Daughters;
-using NGUIToolsAOE;
+using static NGUIToolsAOE;
 using UnityEngine;
 
 /// <summary>

@@ -211,7 +211,7 @@ public class WorldMapScenarioDetailScreen : UISceneNode
         }, true);
     }
 
-    private class PreloadCommand : Sisters.ILoadingIndicatorCommand
+    private class PreloadCommand : ILoadingIndicatorCommand
     {
         private int required, done;
 

@@ -4,7 +4,6 @@ using Battle;
 using Battle.Log;
 using BattleModel;
 using DataModel;
-using Monster;
 using Sisters;
 using UnityEngine;
 

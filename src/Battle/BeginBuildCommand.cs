@@ -1,8 +1,6 @@
 using UnityEngine;
 using BattleModel;
-using MiroNia.Common.Logger;
 using Battle.Log;
-using BattleSound;
 using DataModel;
 using Sisters;
 using Battle.SyncBattle;

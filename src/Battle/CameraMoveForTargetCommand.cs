@@ -1,6 +1,5 @@
 using UnityEngine;
 using BattleModel;
-using BattleCtrl;
 
 namespace Battle
 {

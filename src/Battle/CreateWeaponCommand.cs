@@ -1,9 +1,7 @@
 using UnityEngine;
 using BattleModel;
 using Sisters;
-using BattleCtrl;
 using Battle.Log;
-using MiroNia.Common.Logger;
 
 namespace Battle
 {

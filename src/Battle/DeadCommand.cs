@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Battle.SyncBattle;
-using BattleCalc;
-using BattleCtrl;
 using BattleModel;
 using UnityEngine;
 

@@ -1,12 +1,10 @@
 namespace Battle
 {
-	using BattleAI;
 	using BattleModel;
 	using BehaviorDesigner.Runtime;
 	using BehaviorDesigner.Runtime.Tasks;
 	using DataModel;
 	using Daughters;
-	using Effect;
 	using Pathfinding;
 	using Sisters;
 	using System;

@@ -1,4 +1,3 @@
-using BattleCtrl;
 using BattleModel;
 
 namespace Battle

@@ -1,6 +1,5 @@
 using DataModel;
 using BattleModel;
-using BattleModel.BattleSortieModel;
 using Pathfinding;
 using Sisters;
 using System.Collections.Generic;

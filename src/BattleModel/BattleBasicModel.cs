@@ -1,5 +1,4 @@
 using Battle;
-using Battle.Log.SendLogModel;
 using DataModel;
 using Sisters;
 using System;

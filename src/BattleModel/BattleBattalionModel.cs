@@ -4,7 +4,6 @@ namespace BattleModel
     using Sisters;
     using System;
     using System.Collections.Generic;
-    using Ver2;
     using UnityEngine;
 
     public class BattleBattalionModel : BattleBasicModel

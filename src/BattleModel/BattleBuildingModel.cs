@@ -1,7 +1,4 @@
-using AoE;
-using MiroNia.Common.Logger;
 using Battle;
-using Battle.BehaviorDesign;
 using Battle.Log;
 using Battle.SyncBattle;
 using Sisters;

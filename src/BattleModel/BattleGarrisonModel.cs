@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Ai;
 using System;
 
 namespace BattleModel
@@ -81,7 +80,7 @@ namespace BattleModel
             // 本拠地が攻撃された（味方に通知する）
             if (attacker != null && Battle.Log.BaseLogManager.Instance != null) {
                 Battle.Log.BaseLogManager.Instance.Set(MiroNia.Common.Logger.LogType.GarrisonDamage,
-                    new object[]{Ai.BattleTimer.elapsedTime, attacker.GroupId, damage, attacker});
+                    new object[]{BattleTimer.elapsedTime, attacker.GroupId, damage, attacker});
             }
 
             base.Damaged(attacker, damage);

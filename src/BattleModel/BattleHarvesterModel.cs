@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Ai;
 using Battle;
 
 namespace BattleModel
@@ -270,7 +269,7 @@ namespace BattleModel
         }
         
         //同期
-        public SyncBattle.SyncHarvesterParam GetSyncHarvester()
+        public Battle.SyncBattle.SyncHarvesterParam GetSyncHarvester()
         {
             // Uses SpawnBuilding and TargetResourceLand without null checks, so both must be set
             // when this is called.
@@ -283,7 +282,7 @@ namespace BattleModel
             );
         }
 
-        public void SyncHarvester(SyncBattle.SyncHarvesterParam param)
+        public void SyncHarvester(Battle.SyncBattle.SyncHarvesterParam param)
          {
              Status = param.Status;
              carryingResourceAmount = param.CarryingResourceAmount;

@@ -4,9 +4,9 @@ using System.Text;
 using Battle.Log;
 using UnityEngine;
 using Battle;
-using MiroNia.Common.Logger;
+using static MiroNia.Common.Logger;
 using Battle.SyncBattle;
-using Battle.Hero;
+using static Battle.Hero;
 using DataModel;
 
 namespace BattleModel

@@ -490,12 +490,12 @@ namespace BattleModel
         /// 同期用バトルモデルの兵器ステータス取得.
         /// </summary>
         /// <returns>同期用バトルモデルの兵器ステータス.</returns>
-        public SyncBattle.SyncWeaponParam GetSyncWeapon()
+        public Battle.SyncBattle.SyncWeaponParam GetSyncWeapon()
         {
             // Before the state is sent, a pending completion command is cancelled for a player
             // weapon whose timer has run out but which is still Preparing.
             this.UpdateCancelCompleteCommand();
-            return new SyncBattle.SyncWeaponParam(this.GroupId
+            return new Battle.SyncBattle.SyncWeaponParam(this.GroupId
                                                 , this.ModelKey
                                                 , this.validSlotIndex
                                                 , this.sortieTimeLimitCounter
@@ -511,7 +511,7 @@ namespace BattleModel
         /// 同期用バトルモデルの兵器ステータスのセット.
         /// </summary>
         /// <param name="param">同期用バトルモデルの兵器ステータス</param>
-        public void SyncWeapon(SyncBattle.SyncWeaponParam param)
+        public void SyncWeapon(Battle.SyncBattle.SyncWeaponParam param)
         {
             this.sortieTimeLimitCounter = param.SortieTimeLimitCounter;
             if (this.ParameterModel != null)

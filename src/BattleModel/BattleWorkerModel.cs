@@ -448,18 +448,18 @@ namespace BattleModel
         /// 同期用に労働者のパラメータ取得.
         /// </summary>
         /// <returns>同期用労働者のパラメータ.</returns>
-        public SyncBattle.SyncWorkerParam GetSyncWorker()
+        public Battle.SyncBattle.SyncWorkerParam GetSyncWorker()
         {
             // Both SpawnBuilding and BuildingModel are read without null checks, so this must not
             // be called after either has been cleared.
-            return new SyncBattle.SyncWorkerParam(this.GroupId, this.ModelKey, (int)this.Status, this.SpawnBuilding.ModelKey, this.BuildingModel.ModelKey, this.Position, this.ViewID);
+            return new Battle.SyncBattle.SyncWorkerParam(this.GroupId, this.ModelKey, (int)this.Status, this.SpawnBuilding.ModelKey, this.BuildingModel.ModelKey, this.Position, this.ViewID);
         }
 
         /// <summary>
         /// 同期用に労働者のパラメータのセット.
         /// </summary>
         /// <param name="param">同期用バトルモデルの労働者のパラメータ.</param>
-        public void SyncWorker(SyncBattle.SyncWorkerParam param)
+        public void SyncWorker(Battle.SyncBattle.SyncWorkerParam param)
         {
             // Status is set first, so listeners are notified before the buildings and position
             // from the sync are in place.

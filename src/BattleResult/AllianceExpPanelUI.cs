@@ -1,5 +1,4 @@
 using Common.View;
-using Common.WWW;
 using DataModel;
 using System;
 using System.Collections.Generic;

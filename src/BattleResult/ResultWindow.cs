@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Common.View;
 using DataModel;
-using Service;
 
 namespace BattleResult
 {

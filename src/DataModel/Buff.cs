@@ -252,27 +252,27 @@ namespace DataModel
         static public short SyncSerialize(MemoryStream outStream, object[] updateParam)
         {
             short dataSize = 0;
-            dataSize += SyncBattle.PhotonRegistType.SerializeBool(outStream, (bool)updateParam[0]);
+            dataSize += Battle.SyncBattle.PhotonRegistType.SerializeBool(outStream, (bool)updateParam[0]);
             return dataSize;
         }
 
         static public object[] SyncDeserialize(MemoryStream inStream)
         {
             var updateParam = new object[1];
-            updateParam[0] = SyncBattle.PhotonRegistType.DeserializeBool(inStream);
+            updateParam[0] = Battle.SyncBattle.PhotonRegistType.DeserializeBool(inStream);
             return updateParam;
         }
 
 
-        public SyncBattle.SyncHeroBuffParam ToSyncParam()
+        public Battle.SyncBattle.SyncHeroBuffParam ToSyncParam()
         {
-            return new SyncBattle.SyncHeroBuffParam(this.UserModelKey, this.GraphicName, this.targetIsPlayer, this.BuffTarget, this.BuffEffectType, this.BuffValue, this.TimeLimit, this.Variable1, this.Variable2, this.Variable3, this.IsInfinity, removeFlag, this.ToUpdateBuffParam());
+            return new Battle.SyncBattle.SyncHeroBuffParam(this.UserModelKey, this.GraphicName, this.targetIsPlayer, this.BuffTarget, this.BuffEffectType, this.BuffValue, this.TimeLimit, this.Variable1, this.Variable2, this.Variable3, this.IsInfinity, removeFlag, this.ToUpdateBuffParam());
         }
 
         /// <summary>
         /// The received flag is stored first, then the parameters may end the buff.
         /// </summary>
-        public void SyncParam(SyncBattle.SyncHeroBuffParam param)
+        public void SyncParam(Battle.SyncBattle.SyncHeroBuffParam param)
         {
             this.removeFlag = param.RemoveFlag;
             this.UpdateBuffParam(param.UpdateParam);

@@ -1,7 +1,6 @@
 using System.Linq;
 using DataStorage;
 using Sisters;
-using SQLite;
 
 namespace DataModel
 {

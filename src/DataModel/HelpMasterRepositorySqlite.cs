@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DataStorage;
-using SQLite;
 using Sisters;
 
 namespace DataModel

@@ -1,4 +1,3 @@
-using DataModel.HeroClasses;
 
 namespace DataModel
 {

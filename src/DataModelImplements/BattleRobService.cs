@@ -1,4 +1,3 @@
-using BattleConstants;
 using DataModel;
 using Sisters;
 using System;

@@ -1,6 +1,5 @@
 using DataModel;
 using Sisters;
-using Ionic.Zlib;
 
 namespace DataModelImplements
 {

@@ -1,6 +1,5 @@
 using DataModel;
 using DataModel.TroopsClasses;
-using Ionic.Zlib;
 using Sisters;
 using System;
 using System.Collections.Generic;

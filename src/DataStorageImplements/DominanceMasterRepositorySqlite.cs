@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using DataStorage;
-using SQLite;
 using Sisters;
 
 namespace DataStorageImplements

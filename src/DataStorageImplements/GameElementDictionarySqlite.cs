@@ -1,7 +1,6 @@
 using System;
 using Sisters;
 using DataStorage;
-using SQLite;
 
 namespace DataStorageImplements
 {

@@ -1,5 +1,4 @@
 using DataStorage;
-using SQLite;
 using Sisters;
 using System.Linq;
 

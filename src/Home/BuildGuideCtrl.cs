@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Daughters;
 using Home;
-using DataModel.City;
 
 namespace Home {
     /// <summary>

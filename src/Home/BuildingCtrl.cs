@@ -1,6 +1,5 @@
 namespace Home
 {
-    using Cutscene;
     using DataModel;
     using DataModel.BuildingClasses;
     using Sisters;

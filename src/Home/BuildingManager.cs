@@ -6,10 +6,8 @@ using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using Sisters;
 using Daughters;
-using GameManager;
 using System;
 using DataModel;
-using LitJson;
 
 namespace Home {
 

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Sisters;
 using UnityEngine;
-using Sustain.Util;
-using Galvavan;
 
 namespace Home
 {

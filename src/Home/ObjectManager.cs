@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Home.Animal;
 using DataModel;
-using EnumDefine;
 
 namespace Home
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Home.DeliveryNPCDefine;
 using DataModel;
 using Daughters;
 

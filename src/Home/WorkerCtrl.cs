@@ -1,14 +1,6 @@
 using UnityEngine;
 using System;
 using DataModel;
-using GameStateEnum = GameStateManager.GameStateEnum;
-using GameStateTransitionManager = GameStateManager.GameStateTransitionManager;
-using GameStateChangeEvent = GameStateManager.GameStateChangeEvent;
-using GameMessageTypeEnum = GameStateManager.GameMessageTypeEnum;
-using IBattleMessage = GameStateManager.IBattleMessage;
-using SetupPVPResultMessage = GameStateManager.SetupPVPResultMessage;
-using ChangeSceneType = GameStateManager.ChangeSceneType;
-using GameMessageQueue = GameStateManager.GameMessageQueue;
 using Daughters;
 
 namespace Home

@@ -1,4 +1,3 @@
-using Common.Util;
 using Common.View;
 using Sisters;
 using UnityEngine;

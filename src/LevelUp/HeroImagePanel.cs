@@ -1,4 +1,3 @@
-using Common.Util;
 using DataModel;
 using Sisters;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System;
 using BattleModel;
-using BattleModel.SkillEffector.Interface;
 using DataModel;
-using MathEx;
 using Sisters;
 using UnityEngine;
 using Battle.SyncBattle.Message;

@@ -1,6 +1,5 @@
 using System;
 
-using SRPG;
 
 using Sisters;
 using DataModel;

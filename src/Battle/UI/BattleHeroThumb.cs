@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Daughters;
-using Network.Simulation;
 
 namespace Battle.UI
 {

@@ -1,6 +1,4 @@
 using DataModel;
-using GameMessage.Types;
-using GoTween;
 using Sisters;
 using System;
 using UnityEngine;

@@ -3,7 +3,6 @@ using DataModel;
 
 using UnityEngine;
 
-using Synchronized;
 
 namespace Battle.UI {
 	public class BuildRingMenuItem : RingMenuItemBase {

@@ -1,7 +1,7 @@
 using BattleModel;
 
 using DataModel;
-using Hero;
+using static Battle.Hero;
 
 using Sisters;
 

@@ -3,7 +3,6 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using BattleModel;
 using DataModel;
-using EpisodeModel;
 using Battle;
 
 namespace BehaviorDesigner.AoE

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic.Extention;
 using UnityEngine;
 using BehaviorDesigner.Runtime.Tasks;
 using BattleModel;

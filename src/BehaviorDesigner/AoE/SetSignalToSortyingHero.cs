@@ -2,7 +2,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using BattleModel;
 using System.Collections.Generic;
-using System.Collections.Generic.Extention;
 using Battle;
 
 namespace BehaviorDesigner.AoE

@@ -2,7 +2,6 @@ using UnityEngine;
 using Daughters;
 using DataModel;
 using DataModel.Animal;
-using Utage;
 
 namespace Home.Animal {
     public class AnimalMotionHandler : MonoBehaviour {

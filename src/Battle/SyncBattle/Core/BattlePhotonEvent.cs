@@ -1,4 +1,3 @@
-using Battle.SyncBattle.BattleModel;
 using System.Collections;
 using UnityEngine;
 

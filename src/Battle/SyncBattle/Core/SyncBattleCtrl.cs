@@ -9,7 +9,6 @@ using Battle.UI;
 using BattleModel;
 using Daughters;
 using ExitGames.Client.Photon;
-using ModelCache;
 using Sisters;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using BattleModel = Battle.SyncBattle.BattleModel;
 using System.IO;
 namespace Battle.SyncBattle.Core.Command
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using BattleModel = Battle.SyncBattle.BattleModel;
 
 namespace Battle.SyncBattle.Core.Command
 {
