@@ -1,4 +1,5 @@
 using UnityEngine;
+using DataModel;
 using Daughters;
 
 /// <summary>
