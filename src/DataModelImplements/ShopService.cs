@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Sisters;
 using DataModel;
 using DataModelRemote;
+using ShopClasses = DataModel.ShopClasses;
 
 namespace DataModelImplements
 {
