@@ -8,6 +8,7 @@ using DataModel.MergeValidation;
 using DataModelImplements;
 
 using Sisters;
+using MergeEnchantResponse = DataModel.TroopsClasses.MergeEnchantResponse;
 
 namespace DataModel
 {

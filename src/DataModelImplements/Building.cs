@@ -4,6 +4,7 @@ using DataModel;
 using DataModel.BuildingClasses;
 using Sisters;
 using ResourceType = DataModel.ResourceType;
+using ResourceSet = DataModel.ResourceSet;
 
 // 建物構築系メソッドの分類は以下の通り(基本的に計算と要求のみを行い、ローカルでのデータ反映は行わない)
 // 1) 計算関数

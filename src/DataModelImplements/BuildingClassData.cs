@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using DataModel;
 using Sisters;
+using ResourceSet = DataModel.ResourceSet;
+using ResourceType = Sisters.ResourceType;
 
 namespace DataModelImplements
 {

@@ -5,6 +5,7 @@ using DataModel;
 using MiniJSON;
 using Sisters;
 using System.Text.RegularExpressions;
+using ResourceSet = DataModel.ResourceSet;
 
 namespace DataModelImplements
 {

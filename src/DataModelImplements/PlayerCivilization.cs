@@ -4,6 +4,7 @@ using System.Linq;
 using DataModel;
 using UnityEngine;
 using Sisters;
+using ResourceSet = DataModel.ResourceSet;
 
 namespace DataModelImplements
 {

@@ -5,6 +5,7 @@ using DataModel;
 using DataModelRemote;
 using Sisters;
 using SecretBoxType = Sisters.SecretBoxType;
+using ResourceSet = DataModel.ResourceSet;
 
 namespace DataModelImplements
 {

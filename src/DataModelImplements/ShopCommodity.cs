@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Sisters;
 using DataModel;
+using ResourceSet = DataModel.ResourceSet;
 
 namespace DataModelImplements
 {

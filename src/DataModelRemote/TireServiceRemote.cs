@@ -1,6 +1,8 @@
 using System;
 using Sisters;
 using DataModel;
+using HonorRanksResponse = Sisters.HonorRanksResponse;
+using HonorMyRanksResponse = Sisters.HonorMyRanksResponse;
 
 namespace DataModelRemote
 {

@@ -4,6 +4,8 @@ using DataModelRemote;
 using Sisters;
 using System.Collections.Generic;
 using DataModel;
+using HonorRanksResponse = Sisters.HonorRanksResponse;
+using HonorMyRanksResponse = Sisters.HonorMyRanksResponse;
 
 namespace DataModelRemoteImplements
 {

@@ -55,7 +55,7 @@ namespace Battle.SyncBattle
         /// <summary>
         /// 特定時間に呼び出されるActionの保持用
         /// </summary>
-        private Queue<Tuple<double, Action>> syncTimeActions;
+        private Queue<Daughters.Tuple<double, Action>> syncTimeActions;
 
         /// <summary>
         /// デルタタイムの保持用
@@ -212,10 +212,10 @@ namespace Battle.SyncBattle
 
             if (this.syncTimeActions == null)
             {
-                this.syncTimeActions = new Queue<Tuple<double, Action>>();
+                this.syncTimeActions = new Queue<Daughters.Tuple<double, Action>>();
             }
 
-            this.syncTimeActions.Enqueue(new Tuple<double, Action>(settingTime, action));
+            this.syncTimeActions.Enqueue(new Daughters.Tuple<double, Action>(settingTime, action));
         }
 
         /// <summary>
