@@ -1,4 +1,5 @@
 using System;
+using DataModelImplements;
 using Sisters;
 
 namespace DataModel
