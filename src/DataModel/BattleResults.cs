@@ -154,27 +154,27 @@ namespace DataModel
             // バトルタイプを保持しておく.
             if (BattleCondition.IsCampaign)
             {
-                this.BattleType = global::BattleType.Campaign;
+                this.BattleType = BattleType.campaign;
                 this.EventParameter = 0; // キャンペーンの場合は、イベントの設定なし(ブーストする条件がないため).
             }
             else if (BattleCondition.IsRob)
             {
-                this.BattleType = global::BattleType.Rob;
+                this.BattleType = BattleType.rob;
                 this.EventParameter = DataModelImplements.G.playerService.TierResourcesBonus;
             }
             else if (BattleCondition.IsRevenge)
             {
-                this.BattleType = global::BattleType.Revenge;
+                this.BattleType = BattleType.revenge;
                 this.EventParameter = DataModelImplements.G.playerService.TierResourcesBonus;
             }
             else if (BattleCondition.IsChronicle)
             {
-                this.BattleType = global::BattleType.Chronicle;
+                this.BattleType = BattleType.chronicle;
                 this.EventParameter = 0;    //!< キャンペーンの場合は、イベントの設定なし(ブーストする条件がないため).
             }
             else if (BattleCondition.IsDominance)
             {
-                this.BattleType = global::BattleType.Dominance;
+                this.BattleType = BattleType.dominance;
                 this.EventParameter = DataModelImplements.G.playerService.TierResourcesBonus;
 
                 // dominanceResults must not be null on this path, since it is read without a
@@ -185,7 +185,7 @@ namespace DataModel
             }
             else if (BattleCondition.IsSync)
             {
-                this.BattleType = global::BattleType.SyncArena;
+                this.BattleType = BattleType.sync_arena;
                 this.EventParameter = 0;
 
                 // 同期バトルのリザルトを作成.
@@ -193,7 +193,7 @@ namespace DataModel
             }
             else   //!< それ以外は非同期.
             {
-                this.BattleType = global::BattleType.Async;
+                this.BattleType = BattleType.@async;
 
                 // Every battle type not matched above lands here, so asyncResults must be set for
                 // them.
@@ -333,19 +333,19 @@ namespace DataModel
         // 非同期バトル.
         public bool IsAsyncBattle
         {
-            get { return this.BattleType == BattleType.Async; }
+            get { return this.BattleType == BattleType.@async; }
         }
 
         // 同期バトル(アリーナ).
         public bool IsSyncArena
         {
-            get { return this.BattleType == BattleType.SyncArena; }
+            get { return this.BattleType == BattleType.sync_arena; }
         }
 
         // 同期バトル(フレンド対戦).
         public bool IsSyncFriend
         {
-            get { return this.BattleType == BattleType.SyncFriend; }
+            get { return this.BattleType == BattleType.sync_friend; }
         }
 
         // 同期バトル.
@@ -357,31 +357,31 @@ namespace DataModel
         // 盗賊戦.
         public bool IsBattleRob
         {
-            get { return this.BattleType == BattleType.Rob; }
+            get { return this.BattleType == BattleType.rob; }
         }
 
         // キャンペーン戦.
         public bool IsCampaignBattle
         {
-            get { return this.BattleType == BattleType.Campaign; }
+            get { return this.BattleType == BattleType.campaign; }
         }
 
         // 復讐戦.
         public bool IsRevengeBattle
         {
-            get { return this.BattleType == BattleType.Revenge; }
+            get { return this.BattleType == BattleType.revenge; }
         }
 
         // 年代記.
         public bool IsChronicle
         {
-            get { return this.BattleType == BattleType.Chronicle; }
+            get { return this.BattleType == BattleType.chronicle; }
         }
 
         // 制圧戦.
         public bool IsDominance
         {
-            get { return this.BattleType == BattleType.Dominance; }
+            get { return this.BattleType == BattleType.dominance; }
         }
         
         // 同盟の制圧戦か.

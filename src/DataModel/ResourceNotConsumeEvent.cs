@@ -80,17 +80,17 @@ namespace DataModel
 		{
 			switch (battleType)
 			{
-			case BattleType.Campaign:
+			case BattleType.campaign:
 				return 
 					(EventType == ResourceNotConsumeEventType.Campaign ||
 					EventType == ResourceNotConsumeEventType.All);
-			case BattleType.Async:
-			case BattleType.Rob:
-			case BattleType.Revenge:
+			case BattleType.@async:
+			case BattleType.rob:
+			case BattleType.revenge:
 				return 
 					(EventType == ResourceNotConsumeEventType.Async ||
 					EventType == ResourceNotConsumeEventType.All);
-			case BattleType.SyncArena:
+			case BattleType.sync_arena:
 				return 
 					(EventType == ResourceNotConsumeEventType.Sync ||
 					EventType == ResourceNotConsumeEventType.All);

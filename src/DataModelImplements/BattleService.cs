@@ -1604,11 +1604,11 @@ namespace DataModelImplements
         public bool IsResourceNotConsumeEventBattleType(BattleType battleType)
         {
             // Battle types not listed here never get the resource-free event.
-            return battleType == BattleType.Campaign ||
-                battleType == BattleType.Async ||
-                battleType == BattleType.Revenge ||
-                battleType == BattleType.Rob ||
-                battleType == BattleType.SyncArena;
+            return battleType == BattleType.campaign ||
+                battleType == BattleType.@async ||
+                battleType == BattleType.revenge ||
+                battleType == BattleType.rob ||
+                battleType == BattleType.sync_arena;
         }
 
         /// <summary>
