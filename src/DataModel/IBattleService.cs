@@ -251,7 +251,7 @@ namespace DataModel
     /// <param name="sortIndex">.0:デフォルト  .1:物理攻撃力  .2:魔法攻撃力  .3:物理防御力  .4:魔法防御力</param>
     /// <param name="sortOrder">昇順 or 降順</param>
     /// <returns>sortIndexとsortOrderでソートされた攻城ユニット兵舎・兵士生産所一覧</returns>
-    IList<BattleBuildingDeployable> GetSortedAvailableBattleBuildings(IList<int> techs, int civId, int age, BattleBuildingSortType sortIndex = BattleBuildingSortType.Default, BattleBuildingOrderType sortOrder = BattleBuildingOrderType.Asc);
+    IList<BattleBuildingDeployable> GetSortedAvailableBattleBuildings(IList<int> techs, int civId, int age, BattleBuildingSortType sortIndex = BattleBuildingSortType.Sort, BattleBuildingOrderType sortOrder = BattleBuildingOrderType.SortAsc);
 
     /// <summary>
     /// 表示用に並び替えられた兵士一覧を取得
@@ -259,7 +259,7 @@ namespace DataModel
     /// <param name="sortIndex">.0:デフォルト  .1:破壊力  .2:装甲  .3:築城  .4:索敵  .5:移動力</param>
     /// <param name="sortOrder">昇順 or 降順</param>
     /// <returns>sortIndexとsortOrderでソートされた攻城兵士一覧</returns>
-    IList<WeaponSiegeDeployable> GetSortedAvailableWeaponSieges(IList<int> techs, int civId, int age, WeaponSiegeSortType sortIndex = WeaponSiegeSortType.Default, WeaponSiegeOrderType sortOrder = WeaponSiegeOrderType.Asc);
+    IList<WeaponSiegeDeployable> GetSortedAvailableWeaponSieges(IList<int> techs, int civId, int age, WeaponSiegeSortType sortIndex = WeaponSiegeSortType.Sort, WeaponSiegeOrderType sortOrder = WeaponSiegeOrderType.SortAsc);
 
     /// <summary>
     /// チュートリアルを読んだか

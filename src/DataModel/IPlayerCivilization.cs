@@ -15,7 +15,7 @@ namespace DataModel
         /// <summary>
         /// プレイヤーの所有文明一覧
         /// </summary>
-        IList<ICivilization> GetPlayerCivilizationList(CivilizationSortType t = CivilizationSortType.CivilizationId);
+        IList<ICivilization> GetPlayerCivilizationList(CivilizationSortType t = CivilizationSortType.SORT_BY_ID);
 
         /// <summary>
         /// 進化出来る最大の進化段階(新規なら10)

@@ -94,7 +94,7 @@ namespace DataModelImplements
             // true.
             return this.GetActiveSecretBoxes().Any(delegate(ISecretBox secretBox)
             {
-                if (secretBox.PayType != SecretBoxPayType.Ticket && secretBox.PayType != SecretBoxPayType.VirtualMoney)
+                if (secretBox.PayType != SecretBoxPayType.Ticket && secretBox.PayType != SecretBoxPayType.Gem)
                 {
                     return false;
                 }

@@ -254,7 +254,7 @@ namespace DataModelImplements
         {
             get
             {
-                return IsLimitedSale || IsDiscountSale || IsNewcomer || master.shop_type == ShopType.sale;
+                return IsLimitedSale || IsDiscountSale || IsNewcomer || master.shop_type == Sisters.ShopType.sale;
             }
         }
 
@@ -440,7 +440,7 @@ namespace DataModelImplements
                     return Math.Max((int)(discount.end - G.Clock.Now), 0);
                 }
 
-                if (master.shop_type == ShopType.sale)
+                if (master.shop_type == Sisters.ShopType.sale)
                 {
                     return Math.Max((int)(ReleaseEnd - G.Clock.Now), 0);
                 }
@@ -468,7 +468,7 @@ namespace DataModelImplements
 
         public bool IsAlreadyExchangedEmblem { // すでに交換済みのエンブレムであるか
             get {
-                if (master.shop_type != ShopType.point) {
+                if (master.shop_type != Sisters.ShopType.point) {
                     return false;
                 }
                 // Reads MyAlliance without a null check, unlike HasAmount.
