@@ -519,7 +519,7 @@ namespace DataModel
 			var arenaBattle = G.arenaBattleService;
 			// Any arena battle type other than NORMAL uses the class-change BGM. A normal arena
 			// battle keeps the current events.
-			if (arenaBattle != null && arenaBattle.ArenaInfo.ArenaBattleType != ArenaBattleType.NORMAL)
+			if (arenaBattle != null && arenaBattle.ArenaInfo.ArenaBattleType != ArenaBattleType.normal)
 			{
 				BattleBgmStartEvent = ArenaClassChangeBattleBgmStartEvent;
 				BattleBgmStopEvent = ArenaClassChangeBattleBgmStopEvent;

@@ -119,7 +119,7 @@ namespace DataModelImplements
 
 		public IArenaPersonInfo ArenaInfo { get { return arenaInfo; } }
 		
-		public void InitArenaInfo(ArenaInfo arenaInfo)
+		public void InitArenaInfo(Sisters.ArenaInfo arenaInfo)
 		{
 			if(arenaInfo == null)
 			{

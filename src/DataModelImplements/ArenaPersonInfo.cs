@@ -16,7 +16,7 @@ namespace DataModelImplements
 		/// The summary falls back to beginner with zero points, so the getters never see a null
 		/// summary; without a term, every class-master value reads 0 or empty.
 		/// </summary>
-		public ArenaPersonInfo(ArenaInfo info)
+		public ArenaPersonInfo(Sisters.ArenaInfo info)
 		{
 			arenaTerm = info.arena_term;
 			arenaSummary = info.arena_summary;

@@ -355,7 +355,7 @@ namespace DataModelImplements
         IEnumerable<BuildingTechnologyMaster> researchLevleMasters = G.buildingMRepos.GetSortedBuildingTechnologyMasterList(BuildingClassID);
         foreach (BuildingTechnologyMaster master in researchLevleMasters)
         {
-          Technology technology = G.technologyTree.GetTechnology(master.technology_m_id);
+          ITechnology technology = G.technologyTree.GetTechnology(master.technology_m_id);
           if (!technology.IsUnlocked)
             return lv;
           lv = master.building_level_limit;

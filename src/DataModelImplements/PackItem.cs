@@ -6,6 +6,17 @@ namespace DataModelImplements
 {
 internal class PackItem : IPackItem
 {
+    /// <summary>
+    /// One entry of a shop pack; an entry without an element id (a plain resource) is named by its
+    /// category.
+    /// </summary>
+    public PackItem(ShopPackSetMaster master)
+    {
+        CategoryId = master.game_element_type;
+        CommodityId = master.element_m_id;
+        CommodityName = master.element_m_id.HasValue ? G.gameElementDictionary.GetName(master.game_element_type, master.element_m_id.Value) : G.gameElementDictionary.GetName(master.game_element_type);
+        CommodityAmount = master.amount;
+    }
 
     public GameElementType CategoryId { get; private set; }
 
@@ -23,7 +34,7 @@ internal class PackItem : IPackItem
     public int HasAmount {
         get {
             if (CategoryId == GameElementType.item) {
-                ItemInventory item = G.itemService.GetItemById(CommodityId.Value);
+                IMyItem item = G.itemService.GetItemById(CommodityId.Value);
                 return item.Amount;
             } else if (CategoryId == GameElementType.food) {
                 return G.city.Resource.Food;

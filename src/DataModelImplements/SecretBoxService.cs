@@ -6,6 +6,7 @@ using DataModelRemote;
 using Sisters;
 using SecretBoxType = Sisters.SecretBoxType;
 using ResourceSet = DataModel.ResourceSet;
+using TroopsClasses = DataModel.TroopsClasses;
 
 namespace DataModelImplements
 {
