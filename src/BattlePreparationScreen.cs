@@ -9,6 +9,7 @@ using Battle.SyncBattle;
 using Battle.SyncBattle.Message;
 using BattleResult;
 using Sisters;
+using ResourceSet = DataModel.ResourceSet;
 
 /// <summary>
 /// Pre-battle screen shared by every battle type. Each static Show entry point first runs a preload

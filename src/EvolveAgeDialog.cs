@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DataModel;
 using Sisters;
 using UnityEngine;
+using ResourceSet = DataModel.ResourceSet;
 
 /// <summary>
 /// Confirmation dialog for advancing the player's civilization one age, listing the next age's

@@ -7,6 +7,8 @@ using Home;
 using Daughters;
 using DataModel;
 using DataModel.TroopsClasses;
+using ResourceSet = DataModel.ResourceSet;
+using MergeEnchantResponse = DataModel.TroopsClasses.MergeEnchantResponse;
 
 public class HeroEnchantViewCtrl : UISceneNode
 {

@@ -3,6 +3,8 @@ using Home;
 using DataModel;
 using DataModel.BuildingClasses;
 using Sisters;
+using ResourceSet = DataModel.ResourceSet;
+using ResourceType = DataModel.ResourceType;
 
 public class HomeExpandBuildMenuParts : HomeBuildMenuPartsBase
 {

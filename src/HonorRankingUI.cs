@@ -4,6 +4,9 @@ using System.Collections.Generic;
 using DataModel;
 using Sisters;
 using Daughters;
+using HonorRank = DataModel.HonorRank;
+using HonorRanksResponse = DataModel.HonorRanksResponse;
+using HonorMyRanksResponse = DataModel.HonorMyRanksResponse;
 
 /// <summary>
 /// 名声ランキング画面.

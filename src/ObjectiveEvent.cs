@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DataModel;
 using DataModelImplements;
+using PersonObjective = DataModelImplements.PersonObjective;
 
 public class ObjectiveEvent : CityEvent
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using DataModel;
 using DataModelImplements;
 using Sisters;
+using ResourceSet = DataModel.ResourceSet;
 
 /// <summary>
 /// Pre civilization data.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using DataModel;
 using Sisters;
 using UnityEngine;
+using SecretBoxType = DataModel.SecretBoxType;
 
 public class SecretBoxScreen : UISceneNode {
 	[SerializeField] private GameObject ctrlArea;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using Sisters;
 using DataModel;
+using ResourceSet = DataModel.ResourceSet;
 
 /// <summary>
 ///     通貨タイプなど指定されたアイテムを軽量に購入するためのダイアログを表示する機能を提供する

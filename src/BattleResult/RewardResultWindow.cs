@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DataModel;
 using Sisters;
 using UnityEngine;
+using ResourceSet = DataModel.ResourceSet;
 
 namespace BattleResult
 {

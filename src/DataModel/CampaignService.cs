@@ -49,7 +49,7 @@ namespace DataModelImplements
 
 		public IList<CampaignStatus> CampaignStatus { get; set; }
 
-        public IList<WorldMapRival> WorldMapRivals { get; set; }
+        public IList<Sisters.WorldMapRival> WorldMapRivals { get; set; }
 
         public IList<PersonWorldMapTreasure> PersonWorldMapTreasures { get; set; }
 
@@ -59,7 +59,7 @@ namespace DataModelImplements
 
         public int FinalCampaingScenarioId { get; set; }
 
-        public void SelfRefresh (IList<CampaignStatus> campaignStatus, IList<WorldMapRival> worldMapRivals, IList<PersonWorldMapTreasure> personWorldMapTreasures)
+        public void SelfRefresh (IList<CampaignStatus> campaignStatus, IList<Sisters.WorldMapRival> worldMapRivals, IList<PersonWorldMapTreasure> personWorldMapTreasures)
         {
 			// The difficulty map is rebuilt from scratch on every refresh. Add throws if the
 			// status list holds the same campaign_scenario_id twice.

@@ -51,12 +51,12 @@ namespace DataModel
                     {
                         // A title reward has no pack or sort id, so both are 0 and the amount is
                         // 1.
-                        rewards.Add(new ObjectiveRewardPack(0, 0, GameElementType.person_title, (long)Objective.title_id, 1));
+                        rewards.Add(new ObjectiveRewardPack(0, 0, GameElementType.person_title, (int)Objective.title_id, 1));
                     }
 
                     if (objM.reward_pack_id != null)
                     {
-                        IList<ObjectiveRewardPackMaster> objM_Rewards = G.objectiveMRepos.GetObjectiveRewardPackMaster((long)objM.reward_pack_id);
+                        IList<ObjectiveRewardPackMaster> objM_Rewards = G.objectiveMRepos.GetObjectiveRewardPackMaster((int)objM.reward_pack_id);
 
                         foreach (ObjectiveRewardPackMaster obj in objM_Rewards)
                         {
@@ -64,7 +64,7 @@ namespace DataModel
                                 obj.reward_pack_id,
                                 obj.sort_id,
                                 obj.game_element_type,
-                                (long)obj.element_m_id,
+                                (int)obj.element_m_id,
                                 obj.amount));
                         }
                     }

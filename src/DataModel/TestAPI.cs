@@ -14,7 +14,7 @@ public static class TestAPI
   [System.Diagnostics.Conditional("DEBUG")]
   static public void Call(String name, Dictionary<String,String> payload, System.Action<Dictionary<string,object>> callback, Dictionary<Sisters.ErrorCode, Action> errorCallback = null)
   {
-    G.CallAPI("/test/" + name, payload, callback, errorCallback, false, false, debugApi: true);
+    G.CallAPI("/test/" + name, payload, callback, errorCallback, false, false);
   }
 
   [System.Diagnostics.Conditional("DEBUG")]

@@ -658,13 +658,13 @@ namespace DataModelImplements
                                 name: master.name,
                                 level: master.level,
                                 title_m_id: master.title_m_id,
-                                main_civilization_m_id: master.civilization_m_id,
-                                civilization_age: master.civilization_age,
-                                civilization_level: master.civilization_level,
-                                last_logged_in: 0,
+                                main_civilization_id: master.civilization_m_id,
+                                main_age: master.civilization_age,
+                                main_civilization_level: master.civilization_level,
+                                last_login_at: 0,
                                 sns_type: SnsType.no_sns,
                                 icon_hero_m_id: master.icon_hero_m_id,
-                                matching_tier_counter: 0,
+                                honor_points: 0,
                                 tier_class_m_id: master.tier_class_m_id);
 
             // サーバで作成している値を再現した値。未実装箇所には暫定値
@@ -673,7 +673,7 @@ namespace DataModelImplements
                                 heroes: null,
                                 decks: null,
                                 technologies: null,
-                                personResources: new Sisters.ResourceSet(0, 0, 0, 0),
+                                async_resource_reward: new Sisters.ResourceSet(0, 0, 0, 0),
                                 alliance: null
                                 ));
 
@@ -702,11 +702,11 @@ namespace DataModelImplements
                 // サーバで作成している値を再現した値。未実装箇所には暫定値
                 var hero = new PersonHero(
                     id: Int32.MaxValue,
-                    character_class: 0,
-                    power_type: 0,
+                    exp: 0,
+                    level_cap_up_count: 0,
                     level: deckPack.hero_level,
                     hero_m_id: deckPack.hero_m_id,
-                    experience: 0);
+                    created_at: 0);
 
                 // 導出するのにlatecomer_ratioが欲しいのでHeroにcivをセットしてから
                 var h = new Hero(hero, master.civilization_m_id, master.civilization_age);

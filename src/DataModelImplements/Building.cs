@@ -651,7 +651,7 @@ namespace DataModelImplements
 
 			// 収穫可能な資材がない時は収穫できない
 			ResourceType type = this.BuildingMaster.StorageType;
-			if (type == ResourceType.NULL) return HarvestStatus.IMPOSSIBLE;
+			if (type == ResourceType.NONE) return HarvestStatus.IMPOSSIBLE;
 			int now = G.city.Resource.GetComponentValue(type);
 			int max = G.city.Capacity.GetComponentValue(type);
 			if (now >= max) return HarvestStatus.STORAGE_FULL;
@@ -895,7 +895,7 @@ namespace DataModelImplements
 
 				case BuildingCategory.pool_resource://Storehouse
 					foreach (ResourceType resourceType in allResource) {
-						if (resourceType == ResourceType.NULL) continue;
+						if (resourceType == ResourceType.NONE) continue;
 
 						int now = G.city.Resource.GetComponentValue(resourceType);
 						int max = G.city.Capacity.GetComponentValue(resourceType);
@@ -919,7 +919,7 @@ namespace DataModelImplements
 				case BuildingCategory.produce_resource_stone:
 				case BuildingCategory.produce_resource_gold:
 					foreach (ResourceType resourceType in allResource) {
-						if (resourceType == ResourceType.NULL) continue;
+						if (resourceType == ResourceType.NONE) continue;
 
 						int storage = this.Storage;
 						int max = G.city.Capacity.GetComponentValue(resourceType);
@@ -1092,7 +1092,7 @@ namespace DataModelImplements
 			// Stays empty for buildings that produce no resource. The harvested amount is sent
 			// with the level-up command so the server can match it.
 			ResourceSet resources = new ResourceSet();
-			if (this.BuildingMaster.StorageType != ResourceType.NULL) {
+			if (this.BuildingMaster.StorageType != ResourceType.NONE) {
 				ResultHarvest result = this.HarvestInternal();
 				resources = new ResourceSet(result.Type, result.Value);
 			}

@@ -17,7 +17,7 @@ namespace DataModelImplements
 		public CampaignCategory(
 			WorldMapCampaignCategoryMaster campaignCategoryMaster,
 			Dictionary<int, CampaignDifficulty> campaignDifficulty,
-			IList<WorldMapRival> worldMapRivals,
+			IList<Sisters.WorldMapRival> worldMapRivals,
 			IList<PersonWorldMapTreasure> personWorldMapTreasures,
 			int finalCampaingScenarioId)
 		{
@@ -186,7 +186,7 @@ namespace DataModelImplements
 						isScenarioBlinking, 
 						finalCampaingScenarioId,
 						null);
-					campaignScenarios.Add(BlinkingCampaignScenario);
+					campaignScenarios.Add((CampaignScenario)BlinkingCampaignScenario);
 				}
 				else
 				{

@@ -410,7 +410,7 @@ namespace DataModelImplements
 					    campaignReward.ElementType == GameElementType.stone ||
 					    campaignReward.ElementType == GameElementType.gold))
 					{
-						var amount = (int)Math.Ceiling(campaignReward.Amount * rate.ToRate());
+						var amount = (int)Math.Ceiling(campaignReward.Amount * Permillion.ToRate(rate));
 						CampaignRewardMaster penaltyCampaignReward = new CampaignRewardMaster (
 							                                             campaignReward.id,
 							                                             campaignReward.campaign_scenario_id,

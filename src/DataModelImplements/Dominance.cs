@@ -261,7 +261,7 @@ namespace DataModelImplements
 			get
 			{
 				// Any type other than alliance, including pvp, uses the pvp help category.
-				var help_type = IsAllianceDominance ? DirectHelpType.alliance_dominance : DirectHelpType.pvp_dominance;
+				var help_type = IsAllianceDominance ? DirectHelpType.alliance_dominance : DirectHelpType.dominance;
 				return G.helpService.GetSmallCategoyByHelpType(help_type);
 			}
 		}

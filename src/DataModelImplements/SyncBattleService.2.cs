@@ -505,7 +505,7 @@ namespace DataModelImplements
                 // rivalHero is dereferenced on the next line without a check, so a deck detail
                 // whose hero is missing from rival_heroes throws.
                 var rivalHero = response.rival_heroes.heroes.FirstOrDefault(t => t.hero_m_id == detail.hero_id);
-                var defaultPersonHero = new PersonHero((long)rivalHero.hero_m_id, 0, 0, rivalHero.level, rivalHero.hero_m_id);
+                var defaultPersonHero = new PersonHero((long)rivalHero.hero_m_id, 0, 0, rivalHero.level, rivalHero.hero_m_id, 0);
                 // A constructor result is never null, so this branch never runs.
                 if (defaultPersonHero == null)
                 {

@@ -61,9 +61,9 @@ namespace DataModelRemoteImplements
 		{
 			var param = new Dictionary<string, string>();
 			param.Add("sns_type", ((Int32)snsType).ToString());
-			// Choosing SnsType.None sends only the type, without id or token; any other type sends
+			// Choosing SnsType.no_sns sends only the type, without id or token; any other type sends
 			// both even if they are null.
-			if( snsType != SnsType.None )
+			if( snsType != SnsType.no_sns )
 			{
 				param.Add("sns_id", snsID);
 				param.Add("sns_token", snsToken);

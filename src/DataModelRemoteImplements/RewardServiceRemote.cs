@@ -60,7 +60,7 @@ namespace DataModelRemoteImplements
 					(Dictionary<string, object> data) => {
 						callback (new Sisters.RewardRetrieveResponse (data));
 					}, null, false, false, true);
-			}, wait_saving : false);
+			});
 		}
 
 	}

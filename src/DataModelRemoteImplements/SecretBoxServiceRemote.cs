@@ -31,7 +31,7 @@ namespace DataModelRemoteImplements
 					(Dictionary<string, object> data) => {
 						callback (new Sisters.SecretBoxUseResponse (data));
 					}, errorCallback, false, false, true);
-			}, wait_saving : false);
+			});
 		}
 	}
 }

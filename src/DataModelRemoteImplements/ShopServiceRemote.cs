@@ -29,7 +29,7 @@ namespace DataModelRemoteImplements
 					(Dictionary<string, object> data) => {
 						callback (new Sisters.ShopBuyResponse (data));
 					}, errorCallback, false, false, true);
-			}, wait_saving : false);
+			});
 		}
 
 		public void GetLogs (Action<Sisters.ShopLogsResponse> callback)
@@ -78,7 +78,7 @@ namespace DataModelRemoteImplements
 				(Dictionary<string, object> data) => {
 					callback (new Sisters.ShopDirectBuyResponse (data));
 				}, errorCallback, false, false, true);
-			}, wait_saving : false);
+			});
 		}
 	}
 }

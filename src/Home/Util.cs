@@ -4,6 +4,8 @@ using System.Collections;
 using UnityEngine;
 using DataModel;
 using Sisters;
+using ResourceSet = DataModel.ResourceSet;
+using ResourceType = DataModel.ResourceType;
 
 namespace Home
 {
