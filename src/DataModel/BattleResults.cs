@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sisters;
+using BattleFinishType = BattleModel.BattleFinishType;
 
 namespace DataModel
 {

@@ -1,5 +1,6 @@
 using DataModel.TroopsClasses;
 using Sisters;
+using BattleFinishType = BattleModel.BattleFinishType;
 
 
 

@@ -2,15 +2,15 @@ using DataModel;
 
 namespace DataModelImplements
 {
-    /// <summary>
-    /// One inquiry destination; InquiryService fills it in when building it.
-    /// </summary>
-    public class Inquiry : IInquiry
-    {
-        public string TitleKey { get; set; }
+	/// <summary>
+	/// One inquiry destination as InquiryService builds it.
+	/// </summary>
+	public class Inquiry : IInquiry
+	{
+		public string TitleKey { get; set; }
 
-        public string MailAddressKey { get; set; }
+		public string MailAddressKey { get; set; }
 
-        public InquiryType Type { get; set; }
-    }
+		public InquiryType Type { get; set; }
+	}
 }

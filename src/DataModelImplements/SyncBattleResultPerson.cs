@@ -1,6 +1,7 @@
 using System.Linq;
 using DataModel;
 using Sisters;
+using BattleFinishType = BattleModel.BattleFinishType;
 
 namespace DataModelImplements
 {

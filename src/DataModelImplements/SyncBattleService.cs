@@ -1,6 +1,7 @@
 using System;
 using Sisters;
 using DataModel;
+using BattleFinishType = BattleModel.BattleFinishType;
 
 namespace DataModelImplements
 {
