@@ -56,7 +56,7 @@ namespace DataModel
 
                     if (objM.reward_pack_id != null)
                     {
-                        IList<ObjectiveRewardPackMaster> objM_Rewards = G.objectiveMRepos.GetObjectiveRewardPackMaster((int)objM.reward_pack_id);
+                        IEnumerable<ObjectiveRewardPackMaster> objM_Rewards = G.objectiveMRepos.GetObjectiveRewardPackMaster((int)objM.reward_pack_id);
 
                         foreach (ObjectiveRewardPackMaster obj in objM_Rewards)
                         {
