@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using DMUtility = DataModel.DMUtility;
 using Daughters;
-using Model = DataModel.Model;
 
 /// <summary>
 /// Result menu shown after a battle, anchored to the bottom of the UI root. Only one instance is

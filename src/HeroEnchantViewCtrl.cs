@@ -4,10 +4,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Sisters;
 using Home;
-using Network;
 using Daughters;
 using DataModel;
 using DataModel.TroopsClasses;
+using ResourceSet = DataModel.ResourceSet;
+using MergeEnchantResponse = DataModel.TroopsClasses.MergeEnchantResponse;
 
 public class HeroEnchantViewCtrl : UISceneNode
 {
