@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DataModel;
-using Mem;
 
 namespace Sisters
 {

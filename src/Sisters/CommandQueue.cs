@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Sisters;
-using Sisters.SeasideCommunication;
 
 namespace Sisters
 {

@@ -2,7 +2,6 @@ namespace Sisters {
 	using System;
 	using System.Collections.Generic;
 	using System.Runtime.CompilerServices;
-	using Ionic.Zlib;
 
 	using UnityEngine;
 
