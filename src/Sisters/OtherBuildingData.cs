@@ -142,7 +142,7 @@ namespace Sisters
 		/// </summary>
 		private BuildingMaster BuildingMaster
 		{
-			get { return Sisters.DataModelImplements.G.buildingMRepos.GetBuildingClassMaster(this.BuildingClassId); }
+			get { return DataModelImplements.G.buildingMRepos.GetBuildingClassMaster(this.BuildingClassId); }
 		}
 		/// <summary>
 		/// Keyed by both master ID and current level, so the descriptions change when level
@@ -150,7 +150,7 @@ namespace Sisters
 		/// </summary>
 		private BuildingLevelMaster CurrentLevelMaster
 		{
-			get { return Sisters.DataModelImplements.G.buildingMRepos.GetBuildingLevelMaster(BuildingClassId, this.Level); }
+			get { return DataModelImplements.G.buildingMRepos.GetBuildingLevelMaster(BuildingClassId, this.Level); }
 		}
 
 		public BuildingCategory BuildingCategory { get { return this.BuildingMaster.building_category; } }

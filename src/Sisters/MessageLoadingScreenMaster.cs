@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+namespace Sisters
+{
+	public class MessageLoadingScreenMaster
+	{
+		private const string SELECT_STMT = "SELECT graphic, dic_key FROM message_loading_screen_m";
+
+		public readonly string graphic;
+		public readonly string dic_key;
+
+		public MessageLoadingScreenMaster(string graphic, string dic_key)
+		{
+			this.graphic = graphic;
+			this.dic_key = dic_key;
+		}
+
+		public static IEnumerable<MessageLoadingScreenMaster> LoadAll(SqliteConnection conn, string whereClause = "")
+		{
+			string query = whereClause != string.Empty ? SELECT_STMT + " WHERE " + whereClause : SELECT_STMT;
+			using(SqliteReader reader = conn.ExecuteQuery(query)) {
+				while(reader.Read()) {
+					yield return new MessageLoadingScreenMaster(
+						reader.GetString(0),
+						reader.GetString(1));
+				}
+			}
+		}
+
+		public override string ToString()
+		{
+			return "MessageLoadingScreenMaster(graphic=" + graphic + ", dic_key=" + dic_key + ")";
+		}
+
+		public string DicKey { get { return Localizer.Translate(dic_key); } }
+	}
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+
+namespace Sisters
+{
+	public class TechnologyBattleSoldierStrengthenMaster
+	{
+		private const string SELECT_STMT = "SELECT technology_m_id, soldier_category, ability_type, effect_value, effect_value_type FROM technology_battle_soldier_strengthen_m";
+
+		public readonly int technology_m_id;
+		public readonly SoldierCategory soldier_category;
+		public readonly SoldierAbilityType ability_type;
+		public readonly int effect_value;
+		public readonly EffectValueType effect_value_type;
+
+		public TechnologyBattleSoldierStrengthenMaster(int technology_m_id, SoldierCategory soldier_category, SoldierAbilityType ability_type, int effect_value, EffectValueType effect_value_type)
+		{
+			this.technology_m_id = technology_m_id;
+			this.soldier_category = soldier_category;
+			this.ability_type = ability_type;
+			this.effect_value = effect_value;
+			this.effect_value_type = effect_value_type;
+		}
+
+		public static IEnumerable<TechnologyBattleSoldierStrengthenMaster> LoadAll(SqliteConnection conn, string whereClause = "")
+		{
+			string query = whereClause != string.Empty ? SELECT_STMT + " WHERE " + whereClause : SELECT_STMT;
+			using(SqliteReader reader = conn.ExecuteQuery(query)) {
+				while(reader.Read()) {
+					yield return new TechnologyBattleSoldierStrengthenMaster(
+						reader.GetInt32(0),
+						(SoldierCategory)reader.GetInt32(1),
+						(SoldierAbilityType)reader.GetInt32(2),
+						reader.GetInt32(3),
+						(EffectValueType)reader.GetInt32(4));
+				}
+			}
+		}
+
+		public override string ToString()
+		{
+			return "TechnologyBattleSoldierStrengthenMaster(technology_m_id=" + technology_m_id + ", soldier_category=" + soldier_category + ", ability_type=" + ability_type + ", effect_value=" + effect_value + ", effect_value_type=" + effect_value_type + ")";
+		}
+
+		public bool IsRateValue { get { return effect_value_type == EffectValueType.rate; } }
+		public int EffectValue { get { return effect_value; } }
+	}
+}
