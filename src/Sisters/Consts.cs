@@ -222,11 +222,27 @@ namespace Sisters
 namespace Sisters
 {
 	/// <summary>
+	/// The group of a BattleObjectType (see BattleObjectTypeExtention.GetGroupType); building is the
+	/// name the battle calculator gives the battle_building group.
+	/// </summary>
+	public enum BattleObjectGroupType
+	{
+		soldier = 1,
+		weapon,
+		battle_building,
+		building = battle_building
+	}
+}
+
+namespace Sisters
+{
+	/// <summary>
 	/// Soldiers are below 1000, buildings are 1010 to 1050 in steps of 10, and weapons are 2010 and
 	/// up.
 	/// </summary>
 	public enum BattleObjectType
 	{
+		undefined = 0,
 		militia = 10,
 		spear_man = 20,
 		scout = 30,
@@ -861,6 +877,16 @@ namespace Sisters
 		battle_hero_ability_up,
 		battle_weapon_ability_up,
 		battle_building_ability_up
+	}
+}
+
+namespace Sisters
+{
+	/// <summary>
+	/// Why an item could not be used (IUseItemResult.FailedReason); the code names no value yet.
+	/// </summary>
+	public enum ItemUseFailedReason
+	{
 	}
 }
 
