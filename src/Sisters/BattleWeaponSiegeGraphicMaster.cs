@@ -4,17 +4,19 @@ namespace Sisters
 {
 	public class BattleWeaponSiegeGraphicMaster
 	{
-		private const string SELECT_STMT = "SELECT battle_weapon_siege_m_id, civilization_m_id, graphic FROM battle_weapon_siege_graphic_m";
+		private const string SELECT_STMT = "SELECT battle_weapon_siege_m_id, civilization_m_id, graphic, graphic_2d FROM battle_weapon_siege_graphic_m";
 
 		public readonly int battle_weapon_siege_m_id;
 		public readonly int civilization_m_id;
 		public readonly string graphic;
+		public readonly string graphic_2d;
 
-		public BattleWeaponSiegeGraphicMaster(int battle_weapon_siege_m_id, int civilization_m_id, string graphic)
+		public BattleWeaponSiegeGraphicMaster(int battle_weapon_siege_m_id, int civilization_m_id, string graphic, string graphic_2d)
 		{
 			this.battle_weapon_siege_m_id = battle_weapon_siege_m_id;
 			this.civilization_m_id = civilization_m_id;
 			this.graphic = graphic;
+			this.graphic_2d = graphic_2d;
 		}
 
 		public static IEnumerable<BattleWeaponSiegeGraphicMaster> LoadAll(SqliteConnection conn, string whereClause = "")
@@ -25,14 +27,17 @@ namespace Sisters
 					yield return new BattleWeaponSiegeGraphicMaster(
 						reader.GetInt32(0),
 						reader.GetInt32(1),
-						reader.GetString(2));
+						reader.GetString(2),
+						reader.GetString(3));
 				}
 			}
 		}
 
 		public override string ToString()
 		{
-			return "BattleWeaponSiegeGraphicMaster(battle_weapon_siege_m_id=" + battle_weapon_siege_m_id + ", civilization_m_id=" + civilization_m_id + ", graphic=" + graphic + ")";
+			return "BattleWeaponSiegeGraphicMaster(battle_weapon_siege_m_id=" + battle_weapon_siege_m_id + ", civilization_m_id=" + civilization_m_id + ", graphic=" + graphic + ", graphic_2d=" + graphic_2d + ")";
 		}
+
+		public string Graphic2D { get { return graphic_2d; } }
 	}
 }

@@ -80,6 +80,7 @@ namespace Sisters
 			return "BattleWeaponSiegeMaster(battle_weapon_siege_m_id=" + battle_weapon_siege_m_id + ", weapon_siege_type=" + weapon_siege_type + ", weapon_siege_category=" + weapon_siege_category + ", weapon_siege_group=" + weapon_siege_group + ", level=" + level + ", technology_m_id=" + technology_m_id + ", name=" + name + ", sort=" + sort + ", cost=" + cost + ", hp=" + hp + ", attack_power=" + attack_power + ", defense_power=" + defense_power + ", range_defense_power=" + range_defense_power + ", attack_speed=" + attack_speed + ", max_attack_range=" + max_attack_range + ", move_speed=" + move_speed + ", period_produce_sec=" + period_produce_sec + ")";
 		}
 
+		public string Name { get { return Localizer.Translate(name); } }
 		public List<WeaponSiegeGroup> WeaponSiegeGroupList { get { return new List<WeaponSiegeGroup> { WeaponSiegeGroup.all, weapon_siege_group }; } }
 	}
 }
