@@ -4,7 +4,7 @@ namespace Sisters
 {
 	public class BattleSoldierMaster
 	{
-		private const string SELECT_STMT = "SELECT id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec FROM battle_soldier_m";
+		private const string SELECT_STMT = "SELECT id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag FROM battle_soldier_m";
 
 		public readonly int id;
 		public readonly SoldierType soldier_type;
@@ -22,8 +22,9 @@ namespace Sisters
 		public readonly int max_attack_range;
 		public readonly int move_speed;
 		public readonly int period_produce_sec;
+		public readonly bool range_attack_flag;
 
-		public BattleSoldierMaster(int id, SoldierType soldier_type, string name, string description, string short_description, int required_technology_m_id, int base_battle_power, int cost, int hp, int attack_power, int defense_power, int range_defense_power, int attack_speed, int max_attack_range, int move_speed, int period_produce_sec)
+		public BattleSoldierMaster(int id, SoldierType soldier_type, string name, string description, string short_description, int required_technology_m_id, int base_battle_power, int cost, int hp, int attack_power, int defense_power, int range_defense_power, int attack_speed, int max_attack_range, int move_speed, int period_produce_sec, bool range_attack_flag)
 		{
 			this.id = id;
 			this.soldier_type = soldier_type;
@@ -41,6 +42,7 @@ namespace Sisters
 			this.max_attack_range = max_attack_range;
 			this.move_speed = move_speed;
 			this.period_produce_sec = period_produce_sec;
+			this.range_attack_flag = range_attack_flag;
 		}
 
 		public static IEnumerable<BattleSoldierMaster> LoadAll(SqliteConnection conn, string whereClause = "")
@@ -64,14 +66,15 @@ namespace Sisters
 						reader.GetInt32(12),
 						reader.GetInt32(13),
 						reader.GetInt32(14),
-						reader.GetInt32(15));
+						reader.GetInt32(15),
+						reader.GetBoolean(16));
 				}
 			}
 		}
 
 		public override string ToString()
 		{
-			return "BattleSoldierMaster(id=" + id + ", soldier_type=" + soldier_type + ", name=" + name + ", description=" + description + ", short_description=" + short_description + ", required_technology_m_id=" + required_technology_m_id + ", base_battle_power=" + base_battle_power + ", cost=" + cost + ", hp=" + hp + ", attack_power=" + attack_power + ", defense_power=" + defense_power + ", range_defense_power=" + range_defense_power + ", attack_speed=" + attack_speed + ", max_attack_range=" + max_attack_range + ", move_speed=" + move_speed + ", period_produce_sec=" + period_produce_sec + ")";
+			return "BattleSoldierMaster(id=" + id + ", soldier_type=" + soldier_type + ", name=" + name + ", description=" + description + ", short_description=" + short_description + ", required_technology_m_id=" + required_technology_m_id + ", base_battle_power=" + base_battle_power + ", cost=" + cost + ", hp=" + hp + ", attack_power=" + attack_power + ", defense_power=" + defense_power + ", range_defense_power=" + range_defense_power + ", attack_speed=" + attack_speed + ", max_attack_range=" + max_attack_range + ", move_speed=" + move_speed + ", period_produce_sec=" + period_produce_sec + ", range_attack_flag=" + range_attack_flag + ")";
 		}
 
 		public string Name { get { return Localizer.Translate(name); } }

@@ -46,5 +46,7 @@ namespace Sisters
 		{
 			return "TutorialSequenceMaster(tutorial_id=" + tutorial_id + ", sequence_no=" + sequence_no + ", message=" + message + ", message_position=" + message_position + ", command=" + command + ", target_value=" + target_value + ", waiting_time=" + waiting_time + ")";
 		}
+
+		public string Message { get { return Localizer.Translate(message); } }
 	}
 }
