@@ -141,7 +141,7 @@ public class ApiEndPoint {
                 case Server.SandBox:
                     return fqdn + "/static/sandbox/";
                 default:
-                    return "http://localhost:5000/";
+                    return "http://127.0.0.1:5000/";
             }
         }
     }
@@ -181,7 +181,7 @@ public class ApiEndPoint {
             case Server.SandBox:
                 return fqdn + "/sandbox/";
             default:
-                return "localhost:5000/";
+                return "127.0.0.1:5000/";
         }
     }
 
@@ -236,7 +236,7 @@ public class ApiEndPoint {
                     }
                 }
             default:
-                return "localhost";
+                return "127.0.0.1";
         }
     }
 }
