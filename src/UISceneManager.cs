@@ -629,7 +629,7 @@ public class UISceneManager
     }
 
 
-    public void RemoveScreen(bool sceneChange) {
+    public void RemoveScreen(bool sceneChange = false) {
         if (current == root) {
             throw new UnityException("there is nothing to remove :)");
         }

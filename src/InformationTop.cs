@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using Daughters;
+using Sisters;
+using UnityEngine;
+
+/// <summary>
+/// The notices screen: news (the login news), notices from the management and notices of the
+/// alliance, one tab each; a cell opens its detail and is marked read.
+/// </summary>
+public class InformationTop : UISceneNode
+{
+	[SerializeField] private UIJITContent jitContent;
+	[SerializeField] private GameObject emptyNotice;
+
+	private InformationTab.Type tab = InformationTab.Type.News;
+
+	public override string Name { get { return "INFO_TITLE"; } }
+
+	public override UISceneAttributes Attributes
+	{
+		get { return UISceneAttributes.ButtonClose | UISceneAttributes.ResourcesUI | UISceneAttributes.WeakHeader | UISceneAttributes.WeakFrame; }
+	}
+
+	/// <summary>
+	/// Shows the tab, fetching the notices from the server first when none are held.
+	/// </summary>
+	public void Init(InformationTab.Type type)
+	{
+		tab = type;
+		var service = Model.Instance.D.NewsService;
+		if (service.InformationData == null)
+		{
+			service.FetchInformations(Refresh);
+		}
+		else
+		{
+			Refresh();
+		}
+	}
+
+	/// <summary>
+	/// Opens on the news tab with the detail of one news item over it.
+	/// </summary>
+	public void InitWithNews(SpecialNews news)
+	{
+		Init(InformationTab.Type.News);
+		ShowDetail(news);
+	}
+
+	/// <summary>
+	/// Drops the held notices, so the next Init fetches them again.
+	/// </summary>
+	public void ClearLocalInformationCache()
+	{
+		Model.Instance.D.NewsService.ClearInformationDataCache();
+	}
+
+	private void Refresh()
+	{
+		var data = Model.Instance.D.NewsService.InformationData;
+		jitContent.Empty();
+		int count;
+		if (tab == InformationTab.Type.News)
+		{
+			var news = data != null ? data.NewsInfo : new List<SpecialNews>();
+			jitContent.proto = new NewsListProtocol(news, jitContent.gameObject, ShowDetail);
+			count = news.Count;
+		}
+		else
+		{
+			var list = data == null ? new List<Information>() : (tab == InformationTab.Type.Management ? data.ManagementInfo : data.AllianceInfo) ?? new List<Information>();
+			jitContent.proto = new InformationListProtocol(list, jitContent.gameObject, tab, ShowDetail);
+			count = list.Count;
+		}
+		emptyNotice.SetActive(count == 0);
+		jitContent.Populate(0, 0, 0);
+	}
+
+	private void ShowDetail(Information info)
+	{
+		var category = tab == InformationTab.Type.Alliance ? InformationCategory.alliance : InformationCategory.operation_news;
+		Model.Instance.D.NewsService.MarkInformationRead(category, info.id);
+		UISceneManager.Instance.AddScreen("Prefabs/Information/InformationDetail", new TransitionFade(), CategoryEnum.Information,
+			go => go.GetComponent<InformationDetail>().Setup(info));
+	}
+
+	private void ShowDetail(SpecialNews news)
+	{
+		UISceneManager.Instance.AddScreen("Prefabs/Information/InformationDetail", new TransitionFade(), CategoryEnum.Information,
+			go => go.GetComponent<InformationDetail>().Setup(news, null));
+	}
+
+	private void OnDisable()
+	{
+		if (jitContent != null) { jitContent.Empty(); }
+	}
+
+	private class InformationListProtocol : JITContentProtocol
+	{
+		private readonly List<Information> list;
+		private readonly GameObject listRoot;
+		private readonly InformationTab.Type tab;
+		private readonly System.Action<Information> onClicked;
+
+		public InformationListProtocol(List<Information> list, GameObject listRoot, InformationTab.Type tab, System.Action<Information> onClicked)
+		{
+			this.list = list;
+			this.listRoot = listRoot;
+			this.tab = tab;
+			this.onClicked = onClicked;
+		}
+
+		public override int Len { get { return list.Count; } }
+
+		public override UIWidget CellAt(int index)
+		{
+			if (index < 0 || index >= list.Count) { return null; }
+			GameObject go = ResourceManager.Spawn("Prefabs/Information/InformationCell", listRoot.transform, CategoryEnum.Information);
+			var cell = go.GetComponent<InformationCell>();
+			cell.Setup(list[index], tab);
+			cell.OnCellClicked = onClicked;
+			return go.GetComponent<UIWidget>();
+		}
+
+		public override void Retire(UIWidget cell)
+		{
+			ResourceManager.Unspawn(cell.gameObject);
+		}
+	}
+}
