@@ -1,5 +1,5 @@
 // Stand-in for the NGUI toolkit: input and controls (UICamera, UIEventListener, UIWidgetContainer,
-// UIButtonColor, UIButton, UIToggle, UIProgressBar, UISlider, UIScrollBar, UIInput, UIPopupList,
+// UIButton, UIToggle, UIProgressBar, UISlider, UIInput, UIPopupList,
 // UIDragScrollView). Events travel as in NGUI: UICamera sends OnPress/OnClick/OnDrag/... to the
 // touched GameObject through the engine's SendMessage, and the controls raise their
 // EventDelegate lists. UICamera.Click/Drag/Type let a host act as a touch or a keyboard.
@@ -16,19 +16,13 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 lastPos;
 		public Vector2 delta;
 		public Vector2 totalDelta;
-		public Camera pressedCam;
 		public GameObject last;
 		public GameObject current;
 		public GameObject pressed;
 		public GameObject dragged;
-		public float pressTime;
-		public float clickTime;
 		public ClickNotification clickNotification = ClickNotification.Always;
-		public bool touchBegan = true;
-		public bool pressStarted;
 		public bool dragStarted;
 	}
 
@@ -43,7 +37,6 @@ public class UICamera : MonoBehaviour
 	public static int currentTouchID = -100;
 	public static MouseOrTouch currentTouch;
 	public static GameObject hoveredObject;
-	public static bool inputHasFocus;
 
 	/// <summary>Width of a drag, in screen pixels, under which a release still counts as a click.</summary>
 	public float touchClickThreshold = 40f;
@@ -92,7 +85,7 @@ public class UICamera : MonoBehaviour
 		currentCamera = current != null ? current.cachedCamera : Camera.main;
 		lastTouchPosition = pos;
 		if (go != null) lastWorldPosition = go.transform.position;
-		currentTouch = new MouseOrTouch { pos = pos, lastPos = pos, current = go, last = go, pressed = go, pressedCam = currentCamera, pressTime = RealTime.time, pressStarted = true };
+		currentTouch = new MouseOrTouch { pos = pos, current = go, last = go, pressed = go };
 		++mTouches;
 		Notify(go, "OnPress", true);
 		if (currentTouch != null && go != null && mSelected != go) selectedObject = go;
@@ -109,10 +102,7 @@ public class UICamera : MonoBehaviour
 		}
 		Notify(go, "OnPress", false);
 		if (click && t.clickNotification != ClickNotification.None && t.current == go)
-		{
-			t.clickTime = RealTime.time;
 			Notify(go, "OnClick", null);
-		}
 		mTouches = Mathf.Max(0, mTouches - 1);
 		currentTouch = null;
 		currentTouchID = -100;
@@ -138,7 +128,6 @@ public class UICamera : MonoBehaviour
 		for (int i = 0; i < steps && currentTouch == t; ++i)
 		{
 			Vector2 d = delta / steps;
-			t.lastPos = t.pos;
 			t.pos += d;
 			t.delta = d;
 			t.totalDelta += d;
@@ -197,67 +186,15 @@ public class UIEventListener : MonoBehaviour
 /// <summary>Marks the scripts that hold widgets (buttons, toggles, bars).</summary>
 public class UIWidgetContainer : MonoBehaviour { }
 
-/// <summary>Tints a target widget by the button's state.</summary>
-public class UIButtonColor : UIWidgetContainer
-{
-	public enum State { Normal, Hover, Pressed, Disabled }
-
-	public GameObject tweenTarget;
-	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
-	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
-	public Color disabledColor = Color.grey;
-	public float duration = 0.2f;
-
-	[System.NonSerialized] protected State mState = State.Normal;
-	[System.NonSerialized] protected Color mDefaultColor;
-	[System.NonSerialized] protected bool mInitDone;
-	[System.NonSerialized] protected UIWidget mWidget;
-
-	public State state { get { return mState; } set { SetState(value, false); } }
-
-	public Color defaultColor { get { if (!mInitDone) OnInit(); return mDefaultColor; } set { if (!mInitDone) OnInit(); mDefaultColor = value; } }
-
-	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
-
-	protected virtual void OnInit()
-	{
-		mInitDone = true;
-		if (tweenTarget == null) tweenTarget = gameObject;
-		mWidget = tweenTarget.GetComponent<UIWidget>();
-		if (mWidget != null) mDefaultColor = mWidget.color;
-	}
-
-	public virtual void SetState(State state, bool instant)
-	{
-		if (!mInitDone) OnInit();
-		if (mState == state) return;
-		mState = state;
-		Color c = state == State.Hover ? hover : state == State.Pressed ? pressed : state == State.Disabled ? disabledColor : mDefaultColor;
-		if (mWidget == null) return;
-		if (instant || duration <= 0f) mWidget.color = c;
-		else TweenColor.Begin(tweenTarget, duration, c);
-	}
-
-	protected virtual void OnPress(bool isPressed)
-	{
-		if (!isEnabled) return;
-		SetState(isPressed ? State.Pressed : State.Normal, false);
-	}
-
-	protected virtual void OnEnable() { if (!mInitDone) OnInit(); SetState(isEnabled ? State.Normal : State.Disabled, true); }
-}
-
 /// <summary>A clickable button: OnClick runs its onClick list while it is enabled.</summary>
-public class UIButton : UIButtonColor
+public class UIButton : UIWidgetContainer
 {
 	public static UIButton current;
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	public string normalSprite;
-	public string disabledSprite;
 
 	/// <summary>A button is enabled while the script is and its collider (if any) is.</summary>
-	public override bool isEnabled
+	public bool isEnabled
 	{
 		get
 		{
@@ -270,9 +207,6 @@ public class UIButton : UIButtonColor
 			Collider col = GetComponent<Collider>();
 			if (col != null) col.enabled = value;
 			else enabled = value;
-			SetState(value ? State.Normal : State.Disabled, false);
-			UISprite sp = GetComponent<UISprite>();
-			if (sp != null && !string.IsNullOrEmpty(value ? normalSprite : disabledSprite)) sp.spriteName = value ? normalSprite : disabledSprite;
 		}
 	}
 
@@ -297,7 +231,6 @@ public class UIToggle : UIWidgetContainer
 	public UIWidget activeSprite;
 	public bool startsActive;
 	public bool instantTween;
-	public bool optionCanBeNone;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public Validate validator;
 
@@ -310,18 +243,11 @@ public class UIToggle : UIWidgetContainer
 		set
 		{
 			if (!mStarted) startsActive = value;
-			else if (group == 0 || value || optionCanBeNone || !mStarted) Set(value);
+			else if (group == 0 || value) Set(value);
 		}
 	}
 
 	public bool isColliderEnabled { get { Collider c = GetComponent<Collider>(); return c != null && c.enabled; } }
-
-	public static UIToggle GetActiveToggle(int group)
-	{
-		foreach (UIToggle t in list)
-			if (t != null && t.group == group && t.mIsActive) return t;
-		return null;
-	}
 
 	/// <summary>Sets the state, switches the rest of the group off and runs onChange.</summary>
 	public void Set(bool state)
@@ -380,7 +306,6 @@ public class UIProgressBar : UIWidgetContainer
 
 	public OnDragFinished onDragFinished;
 	public Transform thumb;
-	public int numberOfSteps;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] protected UIWidget mBG;
@@ -398,14 +323,12 @@ public class UIProgressBar : UIWidgetContainer
 
 	public float value
 	{
-		get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
+		get { return mValue; }
 		set
 		{
 			float val = Mathf.Clamp01(value);
 			if (mValue == val) return;
-			float before = this.value;
 			mValue = val;
-			if (before == this.value) return;
 			ForceUpdate();
 			if (current == null && NGUITools.GetActive(this) && EventDelegate.IsValid(onChange))
 			{
@@ -476,31 +399,9 @@ public class UISlider : UIProgressBar
 	void OnPress(bool pressed) { if (!pressed && onDragFinished != null) onDragFinished(); }
 }
 
-/// <summary>A scroll bar: the foreground covers barSize of the bar at value.</summary>
-public class UIScrollBar : UISlider
-{
-	[SerializeField] protected float mSize = 1f;
-
-	public float barSize
-	{
-		get { return mSize; }
-		set { float v = Mathf.Clamp01(value); if (mSize != v) { mSize = v; ForceUpdate(); } }
-	}
-
-	public override void ForceUpdate()
-	{
-		if (mFG == null) { base.ForceUpdate(); return; }
-		float v = value;
-		float start = (1f - mSize) * (isInverted ? 1f - v : v);
-		mFG.drawRegion = isHorizontal ? new Vector4(start, 0f, start + mSize, 1f) : new Vector4(0f, start, 1f, start + mSize);
-	}
-}
-
 /// <summary>A text field: it keeps its value, validates typed characters and raises onChange and onSubmit.</summary>
 public class UIInput : MonoBehaviour
 {
-	public enum InputType { Standard, AutoCorrect, Password }
-	public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 	public enum Validation { None, Integer, Float, Alphanumeric, Username, Name, Filename }
 
 	public delegate char OnValidate(string text, int charIndex, char addedChar);
@@ -508,14 +409,10 @@ public class UIInput : MonoBehaviour
 	public static UIInput current;
 
 	public UILabel label;
-	public InputType inputType = InputType.Standard;
-	public KeyboardType keyboardType = KeyboardType.Default;
 	public Validation validation = Validation.None;
 	public int characterLimit;
-	public string savedAs;
 	public Color activeTextColor = Color.white;
 	public Color caretColor = new Color(1f, 1f, 1f, 0.8f);
-	public Color selectionColor = new Color(1f, 223f / 255f, 141f / 255f, 0.5f);
 	public OnValidate onValidate;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -544,7 +441,6 @@ public class UIInput : MonoBehaviour
 			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
 			if (mValue == value) return;
 			mValue = value;
-			if (!string.IsNullOrEmpty(savedAs)) PlayerPrefs.SetString(savedAs, mValue);
 			UpdateLabel();
 			ExecuteOnChange();
 		}
@@ -568,7 +464,6 @@ public class UIInput : MonoBehaviour
 			mDefaultText = label.text;
 			mDefaultColor = label.color;
 		}
-		if (mValue == null && !string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) mValue = PlayerPrefs.GetString(savedAs);
 	}
 
 	protected void ExecuteOnChange()
@@ -593,7 +488,7 @@ public class UIInput : MonoBehaviour
 		}
 		else
 		{
-			label.text = inputType == InputType.Password ? new string('*', v.Length) : v;
+			label.text = v;
 			label.color = selected ? activeTextColor : mDefaultColor;
 		}
 	}
@@ -644,8 +539,6 @@ public class UIInput : MonoBehaviour
 		try { EventDelegate.Execute(onSubmit); }
 		finally { current = null; }
 	}
-
-	public void RemoveFocus() { isSelected = false; }
 
 	protected virtual void OnSelect(bool isSelected)
 	{

@@ -280,8 +280,6 @@ namespace AnimationOrTween
 {
 	public enum Trigger { OnClick, OnHover, OnPress, OnHoverTrue, OnHoverFalse, OnPressTrue, OnPressFalse, OnActivate, OnActivateTrue, OnActivateFalse, OnDoubleClick, OnSelect, OnSelectTrue, OnSelectFalse, None }
 	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
-	public enum EnableCondition { DoNothing, EnableThenPlay, IgnoreDisabledState }
-	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
 }
 
 /// <summary>Draw-call settings kept by panels and widgets; nothing is drawn.</summary>
@@ -317,13 +315,6 @@ public class UISpriteData
 	public bool hasBorder { get { return (borderLeft | borderRight | borderTop | borderBottom) != 0; } }
 	public bool hasPadding { get { return (paddingLeft | paddingRight | paddingTop | paddingBottom) != 0; } }
 
-	public void SetRect(int x, int y, int width, int height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-	public void CopyFrom(UISpriteData sd)
-	{
-		name = sd.name; x = sd.x; y = sd.y; width = sd.width; height = sd.height;
-		borderLeft = sd.borderLeft; borderRight = sd.borderRight; borderTop = sd.borderTop; borderBottom = sd.borderBottom;
-		paddingLeft = sd.paddingLeft; paddingRight = sd.paddingRight; paddingTop = sd.paddingTop; paddingBottom = sd.paddingBottom;
-	}
 }
 
 /// <summary>
@@ -379,18 +370,6 @@ public class UIAtlas : MonoBehaviour
 		return sd;
 	}
 
-	public BetterList<string> GetListOfSprites()
-	{
-		BetterList<string> l = new BetterList<string>();
-		foreach (UISpriteData s in spriteList) l.Add(s.name);
-		return l;
-	}
-
-	public void MarkAsChanged()
-	{
-		foreach (UISprite s in NGUITools.FindActive<UISprite>())
-			if (s.atlas == this) { s.atlas = null; s.atlas = this; }
-	}
 }
 
 /// <summary>Placeholder bitmap font: a size and the atlas its glyphs would come from.</summary>
@@ -403,14 +382,12 @@ public class UIFont : MonoBehaviour
 
 	public UIAtlas atlas { get { return mReplacement != null ? mReplacement.atlas : mAtlas; } set { if (mReplacement != null) mReplacement.atlas = value; else mAtlas = value; } }
 	public Material material { get { return mReplacement != null ? mReplacement.material : (mAtlas != null ? mAtlas.spriteMaterial : mMat); } set { if (mReplacement != null) mReplacement.material = value; else mMat = value; } }
-	public int defaultSize { get { return mReplacement != null ? mReplacement.defaultSize : mDynamicFontSize; } set { if (mReplacement != null) mReplacement.defaultSize = value; else mDynamicFontSize = value; } }
 	public UIFont replacement { get { return mReplacement; } set { mReplacement = value == this ? null : value; } }
 }
 
 /// <summary>Text settings shared by labels.</summary>
 public static class NGUIText
 {
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
 	public enum SymbolStyle { None, Normal, Colored }
 
 	/// <summary>The text without [RRGGBB], [-], [b] ... markup.</summary>
@@ -457,8 +434,6 @@ public static class NGUITools
 		if (go == null) return;
 		go.SetActive(state);
 	}
-
-	public static void SetActiveSelf(GameObject go, bool state) { if (go != null && go.activeSelf != state) go.SetActive(state); }
 
 	public static void SetActiveChildren(GameObject go, bool state)
 	{
@@ -511,31 +486,12 @@ public static class NGUITools
 		return widget;
 	}
 
-	public static T AddMissingComponent<T>(this GameObject go) where T : Component
-	{
-		T comp = go.GetComponent<T>();
-		return comp != null ? comp : go.AddComponent<T>();
-	}
-
 	public static void Destroy(Object obj)
 	{
 		if (obj == null) return;
 		GameObject go = obj as GameObject;
 		if (go != null) go.transform.parent = null;
 		Object.Destroy(obj);
-	}
-
-	public static void DestroyImmediate(Object obj) { if (obj != null) Object.DestroyImmediate(obj); }
-
-	/// <summary>Destroys every child of t.</summary>
-	public static void DestroyChildren(this Transform t)
-	{
-		while (t.childCount > 0)
-		{
-			Transform c = t.GetChild(0);
-			c.parent = null;
-			Object.Destroy(c.gameObject);
-		}
 	}
 
 	public static T FindInParents<T>(GameObject go) where T : Component { return go == null ? null : FindInParents<T>(go.transform); }
@@ -557,8 +513,6 @@ public static class NGUITools
 		while (t.parent != null) t = t.parent;
 		return t.gameObject;
 	}
-
-	public static T[] FindActive<T>() where T : Component { return Object.FindObjectsOfType<T>(); }
 
 	public static Camera FindCameraForLayer(int layer)
 	{
@@ -599,49 +553,6 @@ public static class NGUITools
 		foreach (UIRect r in go.GetComponentsInChildren<UIRect>()) r.ParentHasChanged();
 	}
 
-	public static void BringForward(GameObject go)
-	{
-		int val = AdjustDepth(go, 1000);
-		if (val == 2) NormalizeWidgetDepths();
-	}
-
-	public static void NormalizeWidgetDepths()
-	{
-		UIWidget[] list = FindActive<UIWidget>();
-		Array.Sort(list, (a, b) => a.depth.CompareTo(b.depth));
-		for (int i = 0; i < list.Length; ++i) list[i].depth = i;
-	}
-
-	public static void UpdateWidgetCollider(GameObject go)
-	{
-		BoxCollider box = go.GetComponent<BoxCollider>();
-		UIWidget w = go.GetComponent<UIWidget>();
-		if (box == null || w == null) return;
-		Vector3[] c = w.localCorners;
-		box.center = Vector3.Lerp(c[0], c[2], 0.5f);
-		box.size = new Vector3(c[2].x - c[0].x, c[2].y - c[0].y, box.size.z);
-	}
-
-	public static Vector3[] GetSides(this Camera cam) { return GetSides(cam, Mathf.Lerp(cam.nearClipPlane, cam.farClipPlane, 0.5f), null); }
-
-	public static Vector3[] GetSides(this Camera cam, float depth, Transform relativeTo)
-	{
-		Vector3[] s = new Vector3[4];
-		float x0 = -1f, x1 = 1f, y0 = -1f, y1 = 1f;
-		if (cam.orthographic)
-		{
-			float os = cam.orthographicSize;
-			float aspect = Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
-			x0 = -os * aspect; x1 = os * aspect; y0 = -os; y1 = os;
-		}
-		Transform t = cam.transform;
-		s[0] = t.TransformPoint(new Vector3(x0, 0f, depth));
-		s[1] = t.TransformPoint(new Vector3(0f, y1, depth));
-		s[2] = t.TransformPoint(new Vector3(x1, 0f, depth));
-		s[3] = t.TransformPoint(new Vector3(0f, y0, depth));
-		if (relativeTo != null) for (int i = 0; i < 4; ++i) s[i] = relativeTo.InverseTransformPoint(s[i]);
-		return s;
-	}
 }
 
 /// <summary>Maths used by the widgets: pivots, bounds, springs and texture coordinates.</summary>
@@ -657,13 +568,6 @@ public static class NGUIMath
 		return v;
 	}
 
-	public static UIWidget.Pivot GetPivot(Vector2 offset)
-	{
-		int x = offset.x < 1f / 3f ? 0 : (offset.x > 2f / 3f ? 2 : 1);
-		int y = offset.y < 1f / 3f ? 2 : (offset.y > 2f / 3f ? 0 : 1);
-		return (UIWidget.Pivot)(y * 3 + x);
-	}
-
 	/// <summary>Pixel rect (y measured from the top) to 0..1 texture coordinates.</summary>
 	public static Rect ConvertToTexCoords(Rect rect, int width, int height)
 	{
@@ -674,26 +578,6 @@ public static class NGUIMath
 			final.xMax = rect.xMax / width;
 			final.yMin = 1f - rect.yMax / height;
 			final.yMax = 1f - rect.yMin / height;
-		}
-		return final;
-	}
-
-	public static Rect ConvertToPixels(Rect rect, int width, int height, bool round)
-	{
-		Rect final = rect;
-		if (round)
-		{
-			final.xMin = Mathf.RoundToInt(rect.xMin * width);
-			final.xMax = Mathf.RoundToInt(rect.xMax * width);
-			final.yMin = Mathf.RoundToInt((1f - rect.yMax) * height);
-			final.yMax = Mathf.RoundToInt((1f - rect.yMin) * height);
-		}
-		else
-		{
-			final.xMin = rect.xMin * width;
-			final.xMax = rect.xMax * width;
-			final.yMin = (1f - rect.yMax) * height;
-			final.yMax = (1f - rect.yMin) * height;
 		}
 		return final;
 	}
@@ -753,26 +637,6 @@ public static class NGUIMath
 		return 0f;
 	}
 
-	/// <summary>Bounds of the widgets under trans in world space.</summary>
-	public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
-	{
-		if (trans == null) return new Bounds(Vector3.zero, Vector3.zero);
-		UIWidget[] widgets = trans.GetComponentsInChildren<UIWidget>();
-		if (widgets.Length == 0) return new Bounds(trans.position, Vector3.zero);
-		bool any = false;
-		Bounds b = new Bounds();
-		foreach (UIWidget w in widgets)
-		{
-			if (!w.enabled) continue;
-			foreach (Vector3 c in w.worldCorners)
-			{
-				if (!any) { b = new Bounds(c, Vector3.zero); any = true; }
-				else b.Encapsulate(c);
-			}
-		}
-		return any ? b : new Bounds(trans.position, Vector3.zero);
-	}
-
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans) { return CalculateRelativeWidgetBounds(trans, trans, false, true); }
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans, bool considerInactive) { return CalculateRelativeWidgetBounds(trans, trans, considerInactive, true); }
 	public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content) { return CalculateRelativeWidgetBounds(relativeTo, content, false, true); }
@@ -812,22 +676,4 @@ public static class NGUIMath
 		for (int i = 0; i < t.childCount; ++i) Collect(t.GetChild(i), toLocal, considerInactive, true, ref any, ref vMin, ref vMax);
 	}
 
-	/// <summary>Local offset that places a widget of the given size at the pivot.</summary>
-	public static Vector3 GetPivotOffsetPosition(UIWidget.Pivot pivot, float width, float height)
-	{
-		Vector2 po = GetPivotOffset(pivot);
-		return new Vector3(-po.x * width, -po.y * height, 0f);
-	}
-
-	public static int ColorToInt(Color c)
-	{
-		int retVal = 0;
-		retVal |= Mathf.RoundToInt(c.r * 255f) << 24;
-		retVal |= Mathf.RoundToInt(c.g * 255f) << 16;
-		retVal |= Mathf.RoundToInt(c.b * 255f) << 8;
-		retVal |= Mathf.RoundToInt(c.a * 255f);
-		return retVal;
-	}
-
-	public static float Wrap01(float val) { return val - Mathf.FloorToInt(val); }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI toolkit: layout and scrolling (UIGrid, UITable, UIScrollView, SpringPanel,
-// SpringPosition, UICenterOnChild). Grids and tables place their children on the engine's
+// UICenterOnChild). Grids and tables place their children on the engine's
 // transforms; scroll views move their content and panel clip offset.
 using System;
 using System.Collections.Generic;
@@ -19,9 +19,7 @@ public class UIGrid : UIWidgetContainer
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool animateSmoothly;
 	public bool hideInactive = true;
-	public bool keepWithinPanel;
 	public OnReposition onReposition;
 	public Comparison<Transform> onCustomSort;
 
@@ -58,7 +56,6 @@ public class UIGrid : UIWidgetContainer
 		mReposition = false;
 		mInitDone = true;
 		ResetPosition(GetChildList());
-		if (keepWithinPanel) ConstrainWithinPanel();
 		if (onReposition != null) onReposition();
 	}
 
@@ -93,26 +90,7 @@ public class UIGrid : UIWidgetContainer
 			for (int i = 0; i < targets.Length; ++i) { targets[i].x -= fx; targets[i].y -= fy; }
 		}
 
-		for (int i = 0; i < list.Count; ++i)
-		{
-			if (animateSmoothly && Application.isPlaying && Vector3.SqrMagnitude(list[i].localPosition - targets[i]) >= 0.0001f)
-			{
-				SpringPosition sp = SpringPosition.Begin(list[i].gameObject, targets[i], 15f);
-				sp.updateScrollView = true;
-				sp.ignoreTimeScale = true;
-			}
-			else list[i].localPosition = targets[i];
-		}
-	}
-
-	/// <summary>Keeps the placed children inside the panel (through the scroll view when there is one).</summary>
-	public void ConstrainWithinPanel()
-	{
-		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
-		if (panel == null) return;
-		UIScrollView sv = panel.GetComponent<UIScrollView>();
-		if (sv != null) sv.UpdatePosition();
-		else panel.ConstrainTargetToBounds(transform, true);
+		for (int i = 0; i < list.Count; ++i) list[i].localPosition = targets[i];
 	}
 
 	protected virtual void Start()
@@ -138,9 +116,7 @@ public class UITable : UIWidgetContainer
 	public Direction direction = Direction.Down;
 	public Sorting sorting = Sorting.None;
 	public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
-	public UIWidget.Pivot cellAlignment = UIWidget.Pivot.TopLeft;
 	public bool hideInactive = true;
-	public bool keepWithinPanel;
 	public Vector2 padding = Vector2.zero;
 	public OnReposition onReposition;
 	public Comparison<Transform> onCustomSort;
@@ -172,11 +148,6 @@ public class UITable : UIWidgetContainer
 		mReposition = false;
 		mInitDone = true;
 		RepositionVariableSize(GetChildList());
-		if (keepWithinPanel)
-		{
-			UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
-			if (panel != null) panel.ConstrainTargetToBounds(transform, true);
-		}
 		if (onReposition != null) onReposition();
 	}
 
@@ -200,7 +171,6 @@ public class UITable : UIWidgetContainer
 			rowHeight[r] = Mathf.Max(rowHeight[r], b.size.y);
 		}
 
-		Vector2 ca = NGUIMath.GetPivotOffset(cellAlignment);
 		float x = 0f, y = 0f, totalW = 0f, totalH = 0f;
 		for (int i = 0; i < children.Count; ++i)
 		{
@@ -209,8 +179,8 @@ public class UITable : UIWidgetContainer
 			Bounds b = bounds[i];
 			Transform t = children[i];
 			Vector3 pos = t.localPosition;
-			pos.x = x + padding.x - b.min.x + (colWidth[c] - b.size.x) * ca.x;
-			float top = y + padding.y + (rowHeight[r] - b.size.y) * (1f - ca.y);
+			pos.x = x + padding.x - b.min.x;
+			float top = y + padding.y;
 			pos.y = direction == Direction.Down ? -top - b.max.y : top - b.min.y;
 			t.localPosition = pos;
 			x += colWidth[c] + padding.x * 2f;
@@ -453,36 +423,18 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One bar: contentMin/contentMax are how far the content sticks out before and after the view.
-	/// A scroll bar's size is the visible share; the value is the share scrolled past.
+	/// One bar: contentMin/contentMax are how far the content sticks out before and after the
+	/// view; the value is the share scrolled past, 0 at the start (left, or top when inverted).
 	/// </summary>
 	protected virtual void UpdateScrollbars(UIProgressBar slider, float contentMin, float contentMax, float contentSize, float viewSize, bool inverted)
 	{
 		if (slider == null) return;
 		mIgnoreCallbacks = true;
-		float contentPadding;
-		if (viewSize < contentSize)
-		{
-			contentMin = Mathf.Clamp01(contentMin / contentSize);
-			contentMax = Mathf.Clamp01(contentMax / contentSize);
-			contentPadding = contentMin + contentMax;
-			slider.value = inverted ? (contentPadding > 0.001f ? 1f - contentMin / contentPadding : 0f) : (contentPadding > 0.001f ? contentMin / contentPadding : 1f);
-		}
-		else
-		{
-			contentMin = Mathf.Clamp01(-contentMin / contentSize);
-			contentMax = Mathf.Clamp01(-contentMax / contentSize);
-			contentPadding = contentMin + contentMax;
-			slider.value = inverted ? (contentPadding > 0.001f ? 1f - contentMin / contentPadding : 0f) : (contentPadding > 0.001f ? contentMin / contentPadding : 1f);
-			if (contentSize > 0f)
-			{
-				contentMin = Mathf.Clamp01(contentMin / contentSize);
-				contentMax = Mathf.Clamp01(contentMax / contentSize);
-				contentPadding = contentMin + contentMax;
-			}
-		}
-		UIScrollBar sb = slider as UIScrollBar;
-		if (sb != null) sb.barSize = 1f - contentPadding;
+		contentMin = Mathf.Max(0f, contentMin);
+		contentMax = Mathf.Max(0f, contentMax);
+		float total = contentMin + contentMax;
+		float v = total > 0.001f ? contentMin / total : (inverted ? 1f : 0f);
+		slider.value = inverted ? 1f - v : v;
 		mIgnoreCallbacks = false;
 	}
 
@@ -770,56 +722,12 @@ public class SpringPanel : MonoBehaviour
 	}
 }
 
-/// <summary>Springs a transform to a target position.</summary>
-public class SpringPosition : MonoBehaviour
-{
-	public delegate void OnFinished();
-
-	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
-	public bool worldSpace;
-	public bool ignoreTimeScale;
-	public bool updateScrollView;
-	public OnFinished onFinished;
-
-	UIScrollView mSv;
-
-	void Start() { if (updateScrollView) mSv = NGUITools.FindInParents<UIScrollView>(gameObject); }
-
-	void Update()
-	{
-		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
-		Transform t = transform;
-		Vector3 before = worldSpace ? t.position : t.localPosition;
-		Vector3 after = NGUIMath.SpringLerp(before, target, strength, delta);
-		bool done = (after - target).sqrMagnitude < 0.01f;
-		if (done) { after = target; enabled = false; }
-		if (worldSpace) t.position = after; else t.localPosition = after;
-		if (mSv != null) mSv.UpdateScrollbars(true);
-		if (done && onFinished != null) onFinished();
-	}
-
-	public static SpringPosition Begin(GameObject go, Vector3 pos, float strength)
-	{
-		SpringPosition sp = go.GetComponent<SpringPosition>();
-		if (sp == null) sp = go.AddComponent<SpringPosition>();
-		sp.target = pos;
-		sp.strength = strength;
-		sp.onFinished = null;
-		sp.enabled = true;
-		return sp;
-	}
-}
-
 /// <summary>Centres the scroll view on the child nearest to the middle of its panel.</summary>
 public class UICenterOnChild : MonoBehaviour
 {
-	public delegate void OnCenterCallback(GameObject centeredObject);
-
 	public float springStrength = 8f;
 	public float nextPageThreshold;
 	public SpringPanel.OnFinished onFinished;
-	public OnCenterCallback onCenter;
 
 	UIScrollView mScrollView;
 	GameObject mCenteredObject;
@@ -873,7 +781,6 @@ public class UICenterOnChild : MonoBehaviour
 		if (!mScrollView.canMoveVertically) localOffset.y = 0f;
 		localOffset.z = 0f;
 		SpringPanel.Begin(mScrollView.panel.cachedGameObject, panelTrans.localPosition - localOffset, springStrength).onFinished = onFinished;
-		if (onCenter != null) onCenter(mCenteredObject);
 	}
 
 	/// <summary>Springs the scroll view so that target sits in the middle of the panel.</summary>

@@ -19,11 +19,7 @@ public abstract class UITweener : MonoBehaviour
 	public bool ignoreTimeScale = true;
 	public float delay;
 	public float duration = 1f;
-	public bool steeperCurves;
-	public int tweenGroup;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 
 	bool mStarted;
 	float mStartTime;
@@ -85,7 +81,6 @@ public abstract class UITweener : MonoBehaviour
 				UITweener before = current;
 				current = this;
 				EventDelegate.Execute(onFinished);
-				if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished)) eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
 				current = before;
 			}
 		}
@@ -96,7 +91,6 @@ public abstract class UITweener : MonoBehaviour
 	public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
-	public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
 
 	void OnDisable() { mStarted = false; }
 
@@ -108,15 +102,12 @@ public abstract class UITweener : MonoBehaviour
 		{
 			case Method.EaseIn:
 				val = 1f - Mathf.Cos(val * Mathf.PI * 0.5f);
-				if (steeperCurves) val *= val;
 				break;
 			case Method.EaseOut:
 				val = Mathf.Sin(val * Mathf.PI * 0.5f);
-				if (steeperCurves) { val = 1f - val; val = 1f - val * val; }
 				break;
 			case Method.EaseInOut:
 				val = val * val * (3f - 2f * val);
-				if (steeperCurves) val = val * val * (3f - 2f * val);
 				break;
 			case Method.BounceIn: val = 1f - Bounce(1f - val); break;
 			case Method.BounceOut: val = Bounce(val); break;
@@ -169,12 +160,6 @@ public abstract class UITweener : MonoBehaviour
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T comp = go.GetComponent<T>();
-		if (comp != null && comp.tweenGroup != 0)
-		{
-			comp = null;
-			foreach (T c in go.GetComponents<T>())
-				if (c != null && c.tweenGroup == 0) { comp = c; break; }
-		}
 		if (comp == null) comp = go.AddComponent<T>();
 		comp.mStarted = false;
 		comp.duration = duration;
@@ -256,18 +241,13 @@ public class TweenColor : UITweener
 	public override void SetEndToCurrentValue() { to = value; }
 }
 
-/// <summary>Tweens the local (or world) position.</summary>
+/// <summary>Tweens the local position.</summary>
 public class TweenPosition : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
-	public bool worldSpace;
 
-	public Vector3 value
-	{
-		get { return worldSpace ? transform.position : transform.localPosition; }
-		set { if (worldSpace) transform.position = value; else transform.localPosition = value; }
-	}
+	public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
 
@@ -289,13 +269,12 @@ public class TweenRotation : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
-	public bool quaternionLerp;
 
 	public Quaternion value { get { return transform.localRotation; } set { transform.localRotation = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = quaternionLerp ? Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), factor) : Quaternion.Euler(Vector3.Lerp(from, to, factor));
+		value = Quaternion.Euler(Vector3.Lerp(from, to, factor));
 	}
 
 	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
@@ -311,26 +290,15 @@ public class TweenRotation : UITweener
 	public override void SetEndToCurrentValue() { to = value.eulerAngles; }
 }
 
-/// <summary>Tweens the local scale; updateTable asks the table above to place its children again.</summary>
+/// <summary>Tweens the local scale.</summary>
 public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
-	public bool updateTable;
-
-	UITable mTable;
 
 	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		value = from * (1f - factor) + to * factor;
-		if (updateTable)
-		{
-			if (mTable == null) { mTable = NGUITools.FindInParents<UITable>(gameObject); if (mTable == null) { updateTable = false; return; } }
-			mTable.repositionNow = true;
-		}
-	}
+	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
 
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
@@ -388,78 +356,25 @@ public class TweenHeight : UITweener
 }
 
 /// <summary>
-/// Plays the tweens of a target (of tweenGroup, with its children when includeChildren) on a
-/// trigger message or on Play, and runs onFinished when they are all done.
+/// Plays the tweens of a target (its own object by default) on Play or on the trigger message:
+/// forward, reversed or toggled by playDirection.
 /// </summary>
 public class UIPlayTween : MonoBehaviour
 {
-	public static UIPlayTween current;
-
 	public GameObject tweenTarget;
-	public int tweenGroup;
 	public Trigger trigger = Trigger.OnClick;
 	public Direction playDirection = Direction.Forward;
-	public bool resetOnPlay;
-	public bool resetIfDisabled;
-	public EnableCondition ifDisabledOnPlay = EnableCondition.DoNothing;
-	public DisableCondition disableWhenFinished = DisableCondition.DoNotDisable;
-	public bool includeChildren;
-	public List<EventDelegate> onFinished = new List<EventDelegate>();
-
-	UITweener[] mTweens;
-	int mActive;
 
 	void OnClick() { if (enabled && trigger == Trigger.OnClick) Play(true); }
-	void OnPress(bool isPressed) { if (enabled && (trigger == Trigger.OnPress || (trigger == Trigger.OnPressTrue && isPressed) || (trigger == Trigger.OnPressFalse && !isPressed))) Play(isPressed); }
-	void OnSelect(bool isSelected) { if (enabled && (trigger == Trigger.OnSelect || (trigger == Trigger.OnSelectTrue && isSelected) || (trigger == Trigger.OnSelectFalse && !isSelected))) Play(isSelected); }
 
-	/// <summary>Plays forward (or by playDirection: reversed, or toggled) every matching tween of the target.</summary>
 	public void Play(bool forward)
 	{
-		mActive = 0;
 		GameObject go = tweenTarget == null ? gameObject : tweenTarget;
-		if (!NGUITools.GetActive(go))
-		{
-			if (ifDisabledOnPlay != EnableCondition.EnableThenPlay) return;
-			NGUITools.SetActive(go, true);
-		}
-		mTweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
-		if (mTweens.Length == 0)
-		{
-			if (disableWhenFinished != DisableCondition.DoNotDisable) NGUITools.SetActive(go, false);
-			return;
-		}
 		if (playDirection == Direction.Reverse) forward = !forward;
-		foreach (UITweener tw in mTweens)
+		foreach (UITweener tw in go.GetComponents<UITweener>())
 		{
-			if (tw.tweenGroup != tweenGroup) continue;
-			if (!NGUITools.GetActive(tw.gameObject))
-			{
-				if (ifDisabledOnPlay != EnableCondition.EnableThenPlay) continue;
-				NGUITools.SetActive(tw.gameObject, true);
-			}
-			++mActive;
-			if (playDirection == Direction.Toggle)
-			{
-				EventDelegate.Add(tw.onFinished, OnFinished, true);
-				tw.Toggle();
-			}
-			else
-			{
-				if (resetOnPlay || (resetIfDisabled && !tw.enabled)) { tw.Play(forward); tw.ResetToBeginning(); }
-				EventDelegate.Add(tw.onFinished, OnFinished, true);
-				tw.Play(forward);
-			}
+			if (playDirection == Direction.Toggle) tw.Toggle();
+			else tw.Play(forward);
 		}
-	}
-
-	void OnFinished()
-	{
-		if (--mActive != 0 || current != null) return;
-		current = this;
-		EventDelegate.Execute(onFinished);
-		if (disableWhenFinished != DisableCondition.DoNotDisable && UITweener.current != null && (int)UITweener.current.direction == (int)disableWhenFinished)
-			NGUITools.SetActive(UITweener.current.gameObject, false);
-		current = null;
 	}
 }

@@ -63,10 +63,7 @@ public abstract class UIRect : MonoBehaviour
 
 	public UIRoot root { get { return NGUITools.FindInParents<UIRoot>(cachedTransform); } }
 
-	public Camera anchorCamera { get { return NGUITools.FindCameraForLayer(cachedGameObject.layer); } }
-
 	public virtual void ParentHasChanged() { }
-	public virtual void Invalidate(bool includeChildren) { }
 
 	public abstract void SetRect(float x, float y, float width, float height);
 
@@ -164,7 +161,6 @@ public class UIWidget : UIRect
 	public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
 
 	public delegate void OnDimensionsChanged();
-	public delegate bool HitCheck(Vector3 worldPos);
 
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
@@ -173,9 +169,6 @@ public class UIWidget : UIRect
 	[SerializeField] protected int mDepth;
 
 	public OnDimensionsChanged onChange;
-	public HitCheck hitCheck;
-	public bool autoResizeBoxCollider;
-	public bool hideIfOffScreen;
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 	public float aspectRatio = 1f;
 
@@ -229,8 +222,6 @@ public class UIWidget : UIRect
 		set { if (mColor.a != value) { mColor.a = value; mChanged = true; } }
 	}
 
-	public bool isVisible { get { return enabled && cachedGameObject.activeInHierarchy && finalAlpha > 0.001f; } }
-
 	public Pivot pivot
 	{
 		get { return mPivot; }
@@ -256,8 +247,6 @@ public class UIWidget : UIRect
 		set { if (mDepth != value) { mDepth = value; mChanged = true; } }
 	}
 
-	public int raycastDepth { get { UIPanel p = panel; return p != null ? mDepth + p.depth * 1000 : mDepth; } }
-
 	public virtual int minWidth { get { return 2; } }
 	public virtual int minHeight { get { return 2; } }
 
@@ -275,15 +264,6 @@ public class UIWidget : UIRect
 
 	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
-	public Vector3 localCenter
-	{
-		get
-		{
-			Vector3[] c = localCorners;
-			return Vector3.Lerp(c[0], c[2], 0.5f);
-		}
-	}
-
 	public void SetDimensions(int w, int h) { SetDimensionsInternal(w, h); }
 
 	void SetDimensionsInternal(int w, int h)
@@ -295,7 +275,6 @@ public class UIWidget : UIRect
 		mHeight = h;
 		if (keepAspectRatio == AspectRatioSource.Free && h > 0) aspectRatio = (float)w / h;
 		MarkAsChanged();
-		if (autoResizeBoxCollider) NGUITools.UpdateWidgetCollider(cachedGameObject);
 		if (onChange != null) onChange();
 	}
 
@@ -641,14 +620,11 @@ public class UILabel : UIWidget
 	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
 	[SerializeField] Effect mEffectStyle = Effect.None;
 	[SerializeField] Color mEffectColor = Color.black;
-	[SerializeField] Vector2 mEffectDistance = Vector2.one;
 	[SerializeField] bool mEncoding = true;
 	[SerializeField] int mMaxLineCount;
 	[SerializeField] int mSpacingY;
 	[SerializeField] NGUIText.SymbolStyle mSymbols = NGUIText.SymbolStyle.Normal;
-	[SerializeField] NGUIText.Alignment mAlignment = NGUIText.Alignment.Automatic;
 
-	public bool applyGradient;
 	public Color gradientTop = Color.white;
 	public Color gradientBottom = new Color(0.7f, 0.7f, 0.7f);
 
@@ -675,12 +651,8 @@ public class UILabel : UIWidget
 	public Overflow overflowMethod { get { return mOverflow; } set { if (mOverflow != value) { mOverflow = value; Reprocess(); } } }
 	public Effect effectStyle { get { return mEffectStyle; } set { if (mEffectStyle != value) { mEffectStyle = value; mChanged = true; } } }
 	public Color effectColor { get { return mEffectColor; } set { if (mEffectColor != value) { mEffectColor = value; mChanged = true; } } }
-	public Vector2 effectDistance { get { return mEffectDistance; } set { if (mEffectDistance != value) { mEffectDistance = value; mChanged = true; } } }
 	public bool supportEncoding { get { return mEncoding; } set { if (mEncoding != value) { mEncoding = value; Reprocess(); } } }
 	public NGUIText.SymbolStyle symbolStyle { get { return mSymbols; } set { if (mSymbols != value) { mSymbols = value; Reprocess(); } } }
-	public NGUIText.Alignment alignment { get { return mAlignment; } set { if (mAlignment != value) { mAlignment = value; mChanged = true; } } }
-	public int maxLineCount { get { return mMaxLineCount; } set { if (mMaxLineCount != value) { mMaxLineCount = Mathf.Max(value, 0); Reprocess(); } } }
-	public int spacingY { get { return mSpacingY; } set { if (mSpacingY != value) { mSpacingY = value; Reprocess(); } } }
 
 	public override Material material { get { return mFont != null ? mFont.material : base.material; } set { base.material = value; } }
 
@@ -765,13 +737,10 @@ public class UIPanel : UIRect
 	[SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
 	[SerializeField] Vector2 mClipSoftness = new Vector2(4f, 4f);
 	[SerializeField] Vector2 mClipOffset = Vector2.zero;
-	[SerializeField] int mSortingOrder;
 
 	public OnClippingMoved onClipMove;
 	public RenderQueue renderQueue = RenderQueue.Automatic;
 	public int startingRenderQueue = 3000;
-	public bool widgetsAreStatic;
-	public bool cullWhileDragging = true;
 
 	public override float alpha
 	{
@@ -784,8 +753,6 @@ public class UIPanel : UIRect
 		get { return mDepth; }
 		set { if (mDepth != value) { mDepth = value; list.Sort((a, b) => a.mDepth.CompareTo(b.mDepth)); } }
 	}
-
-	public int sortingOrder { get { return mSortingOrder; } set { mSortingOrder = value; } }
 
 	public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
 
@@ -813,8 +780,6 @@ public class UIPanel : UIRect
 
 	public float width { get { return GetViewSize().x; } }
 	public float height { get { return GetViewSize().y; } }
-
-	public bool hasClipping { get { return mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.TextureMask; } }
 
 	/// <summary>The size of the screen in virtual pixels of the root.</summary>
 	public Vector2 GetWindowSize()
@@ -866,49 +831,8 @@ public class UIPanel : UIRect
 		return NGUIMath.ConstrainRect(min, max, minArea, maxArea);
 	}
 
-	/// <summary>Moves target so that its bounds (in panel space) sit inside the clip area.</summary>
-	public bool ConstrainTargetToBounds(Transform target, ref Bounds targetBounds, bool immediate)
-	{
-		Vector3 offset = CalculateConstrainOffset(targetBounds.min, targetBounds.max);
-		if (offset.sqrMagnitude <= 0f) return false;
-		if (immediate)
-		{
-			target.localPosition += offset;
-			targetBounds.center += offset;
-		}
-		else SpringPosition.Begin(target.gameObject, target.localPosition + offset, 13f).ignoreTimeScale = true;
-		return true;
-	}
-
-	public bool ConstrainTargetToBounds(Transform target, bool immediate)
-	{
-		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(cachedTransform, target);
-		return ConstrainTargetToBounds(target, ref b, immediate);
-	}
-
-	/// <summary>Whether a world point lies inside the clip area.</summary>
-	public bool IsVisible(Vector3 worldPos)
-	{
-		if (mAlpha < 0.001f) return false;
-		if (mClipping == UIDrawCall.Clipping.None || mClipping == UIDrawCall.Clipping.ConstrainButDontClip) return true;
-		Vector3[] c = worldCorners;
-		Vector3 p = cachedTransform.InverseTransformPoint(worldPos);
-		Vector3 a = cachedTransform.InverseTransformPoint(c[0]), b = cachedTransform.InverseTransformPoint(c[2]);
-		return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y;
-	}
-
-	public bool IsVisible(UIWidget w)
-	{
-		if (!w.enabled || !w.gameObject.activeInHierarchy || w.alpha < 0.001f) return false;
-		if (mClipping == UIDrawCall.Clipping.None || mClipping == UIDrawCall.Clipping.ConstrainButDontClip) return true;
-		foreach (Vector3 c in w.worldCorners) if (IsVisible(c)) return true;
-		return false;
-	}
-
 	/// <summary>Marks the panel's widgets as changed (what a redraw would pick up).</summary>
 	public void Refresh() { foreach (UIWidget w in GetComponentsInChildren<UIWidget>()) if (w.panel == this) w.MarkAsChanged(); }
-	public void SetDirty() { Refresh(); }
-	public void RebuildAllDrawCalls() { Refresh(); }
 
 	public override void SetRect(float x, float y, float width, float height)
 	{
@@ -958,8 +882,6 @@ public class UIRoot : MonoBehaviour
 	public int maximumHeight = 1536;
 	public bool fitWidth;
 	public bool fitHeight = true;
-	public bool adjustByDPI;
-	public bool shrinkPortraitUI;
 
 	static float ScreenAspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
 
@@ -1024,8 +946,6 @@ public class UISpriteAnimation : MonoBehaviour
 	protected List<string> mSpriteNames = new List<string>();
 
 	public int frames { get { return mSpriteNames.Count; } }
-	public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
-	public string namePrefix { get { return mPrefix; } set { if (mPrefix != value) { mPrefix = value; RebuildSpriteList(); } } }
 	public bool loop { get { return mLoop; } set { mLoop = value; } }
 	public bool isPlaying { get { return mActive; } }
 
