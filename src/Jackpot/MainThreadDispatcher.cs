@@ -33,7 +33,6 @@ namespace Jackpot
 
 		private void Update()
 		{
-			SchedulerJob.UpdateAll();
 			// Actions queued by an action run in the same frame.
 			while (true) {
 				Action action;
