@@ -8,9 +8,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public struct AnimatorStateInfo
 	{
@@ -18,27 +15,19 @@ namespace UnityEngine
 		internal float m_normalized, m_length, m_speed;
 		internal bool m_loop;
 		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_fullPath || h == m_short; }
-		public bool IsTag(string tag) { return false; }
-		public int fullPathHash { get { return m_fullPath; } }
 		public int nameHash { get { return m_fullPath; } }
-		public int shortNameHash { get { return m_short; } }
 		public float normalizedTime { get { return m_normalized; } }
 		public float length { get { return m_length; } }
 		public float speed { get { return m_speed; } }
 		public bool loop { get { return m_loop; } }
-		public int tagHash { get { return 0; } }
 	}
 
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<int, object> m_params = new Dictionary<int, object>();
-		readonly Dictionary<int, float> m_layerWeights = new Dictionary<int, float>();
 		int m_state, m_statePath;
 		float m_normalized, m_last = -1f, m_speed = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public bool applyRootMotion, logWarnings = true, fireEvents = true;
-		public AnimatorCullingMode cullingMode;
-		public AnimatorUpdateMode updateMode;
 		public Avatar avatar;
 
 		public static int StringToHash(string name)
@@ -55,18 +44,13 @@ namespace UnityEngine
 
 		void Advance()
 		{
-			float now = updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time;
+			float now = Time.time;
 			if (m_last >= 0f && enabled && gameObject.activeInHierarchy) m_normalized += (now - m_last) * m_speed;
 			m_last = now;
 		}
 		public float speed { get { return m_speed; } set { Advance(); m_speed = value; } }
-		public bool isInitialized { get { return (object)runtimeAnimatorController != null; } }
-		public bool hasBoundPlayables { get { return isInitialized; } }
-		public int layerCount { get { return 1; } }
-		public float playbackTime { get; set; }
 		public void Update(float deltaTime) { Advance(); m_normalized += deltaTime * m_speed; }
 		public void Rebind() { m_params.Clear(); m_state = m_statePath = 0; m_normalized = 0f; m_last = -1f; }
-		public void StartPlayback() { }
 		public void StopPlayback() { }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
@@ -83,10 +67,6 @@ namespace UnityEngine
 			m_state = m_statePath = stateNameHash;
 			m_normalized = float.IsInfinity(normalizedTime) ? 0f : normalizedTime;
 		}
-		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
-		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
-		public bool HasState(int layerIndex, int stateID) { return true; }
 		public bool IsInTransition(int layerIndex) { return false; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
@@ -94,18 +74,8 @@ namespace UnityEngine
 			return new AnimatorStateInfo { m_fullPath = m_statePath, m_short = m_state, m_normalized = m_normalized, m_length = 1f, m_speed = m_speed, m_loop = false };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public float GetLayerWeight(int layer) { float w; return m_layerWeights.TryGetValue(layer, out w) ? w : (layer == 0 ? 1f : 0f); }
-		public void SetLayerWeight(int layer, float weight) { m_layerWeights[layer] = weight; }
 
 		T Get<T>(int id) { object v; return m_params.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
-		public void SetBool(string name, bool value) { m_params[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { m_params[id] = value; }
-		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-		public bool GetBool(int id) { return Get<bool>(id); }
-		public void SetInteger(string name, int value) { m_params[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { m_params[id] = value; }
-		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
-		public int GetInteger(int id) { return Get<int>(id); }
 		public void SetFloat(string name, float value) { m_params[StringToHash(name)] = value; }
 		public void SetFloat(int id, float value) { m_params[id] = value; }
 		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
@@ -168,22 +138,16 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		List<AnimationEvent> m_events = new List<AnimationEvent>();
-		public float length = 1f, frameRate = 30f;
-		public WrapMode wrapMode;
-		public bool legacy;
+		public float length = 1f;
 		public AnimationEvent[] events { get { return m_events.ToArray(); } set { m_events = new List<AnimationEvent>(value); } }
 		public void AddEvent(AnimationEvent evt) { m_events.Add(evt); m_events.Sort((a, b) => a.time.CompareTo(b.time)); }
-		public void SampleAnimation(GameObject go, float time) { }
 	}
 
 	public sealed class AnimationEvent
 	{
-		public float time, floatParameter;
+		public float time;
 		public int intParameter;
 		public string functionName = "", stringParameter = "";
 		public Object objectReferenceParameter;
-		public SendMessageOptions messageOptions;
-		public AnimatorStateInfo animatorStateInfo;
-		public bool isFiredByAnimator { get { return true; } }
 	}
 }

@@ -23,11 +23,9 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_awoken, m_running, m_started, m_startQueued;
-		public bool useGUILayout { get; set; }
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
@@ -44,8 +42,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Engine.s_invokes.RemoveAll(i => i.mb == this); }
 		public void CancelInvoke(string methodName) { Engine.s_invokes.RemoveAll(i => i.mb == this && i.name == methodName); }
-		public bool IsInvoking() { return Engine.s_invokes.Any(i => i.mb == this); }
-		public bool IsInvoking(string methodName) { return Engine.s_invokes.Any(i => i.mb == this && i.name == methodName); }
 	}
 
 	public class YieldInstruction { }
@@ -56,38 +52,10 @@ namespace UnityEngine
 		internal readonly float m_seconds;
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_until;
-		public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_p;
-		public WaitUntil(Func<bool> predicate) { m_p = predicate; }
-		public override bool keepWaiting { get { return !m_p(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_p;
-		public WaitWhile(Func<bool> predicate) { m_p = predicate; }
-		public override bool keepWaiting { get { return m_p(); } }
-	}
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_done = true;
 		public bool isDone { get { return m_done; } }
-		public float progress { get { return m_done ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -104,32 +72,29 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		internal static float s_delta, s_unscaledDelta, s_time, s_unscaledTime, s_real, s_levelStart;
+		internal static float s_delta, s_unscaledDelta, s_time, s_real;
 		internal static int s_frame;
 		static float s_scale = 1f;
 		public static float deltaTime { get { return s_delta; } }
-		public static float smoothDeltaTime { get { return s_delta; } }
 		public static float unscaledDeltaTime { get { return s_unscaledDelta; } }
 		public static float time { get { return s_time; } }
-		public static float unscaledTime { get { return s_unscaledTime; } }
 		public static float realtimeSinceStartup { get { return s_real; } }
-		public static float timeSinceLevelLoad { get { return s_time - s_levelStart; } }
 		public static int frameCount { get { return s_frame; } }
 		public static float timeScale { get { return s_scale; } set { s_scale = Mathf.Max(0f, value); } }
 		public static float fixedDeltaTime { get; set; }
-		public static float maximumDeltaTime { get; set; }
+		internal const float MaximumDeltaTime = 0.3333333f;
 		static Time() { Reset(); }
 		internal static void Reset()
 		{
-			s_delta = s_unscaledDelta = s_time = s_unscaledTime = s_real = s_levelStart = 0f;
-			s_frame = 0; s_scale = 1f; fixedDeltaTime = 0.02f; maximumDeltaTime = 0.3333333f;
+			s_delta = s_unscaledDelta = s_time = s_real = 0f;
+			s_frame = 0; s_scale = 1f; fixedDeltaTime = 0.02f;
 		}
 		internal static void Advance(float dt)
 		{
 			s_frame++;
 			s_unscaledDelta = dt;
-			s_delta = Mathf.Min(dt, maximumDeltaTime) * s_scale;
-			s_time += s_delta; s_unscaledTime += dt; s_real += dt;
+			s_delta = Mathf.Min(dt, MaximumDeltaTime) * s_scale;
+			s_time += s_delta; s_real += dt;
 		}
 	}
 

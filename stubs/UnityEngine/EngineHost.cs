@@ -46,7 +46,6 @@ namespace UnityEngine
 				Engine.DestroyNow(root);
 			Application.s_level = name;
 			Application.s_levelIndex = s_indices[name];
-			Time.s_levelStart = Time.time;
 			build();
 		}
 

@@ -12,37 +12,25 @@ namespace UnityEngine
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 	public enum LightShadows { None, Hard, Soft }
-	public enum LightType { Spot, Directional, Point, Area }
-	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
 
 	public class Camera : Behaviour
 	{
-		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
+		public static Camera main { get { return allCameras.FirstOrDefault(c => c.tag == "MainCamera"); } }
 		public static Camera current { get { return main; } }
 		public static Camera[] allCameras { get { return Engine.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray(); } }
 		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		float m_aspect = -1f;
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
-		public bool orthographic, useOcclusionCulling = true, allowHDR;
-		public int cullingMask = -1, eventMask = -1;
+		public bool orthographic;
+		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public RenderTexture targetTexture;
+				public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
 		public float aspect { get { return m_aspect > 0f ? m_aspect : (pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f); } set { m_aspect = value; } }
-		public void ResetAspect() { m_aspect = -1f; }
-		public Matrix4x4 projectionMatrix
-		{
-			get { float h = orthographicSize, w = h * aspect; return orthographic ? Matrix4x4.Ortho(-w, w, -h, h, nearClipPlane, farClipPlane) : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); }
-		}
-		// Camera space looks down -Z, as the engine's view matrix does.
-		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; } }
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 		public void Render() { }
 
 		float TanHalf { get { return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
@@ -77,12 +65,9 @@ namespace UnityEngine
 		internal Material[] m_shared = new Material[0];
 		[NonSerialized] bool m_instanced;
 		public bool enabled = true, receiveShadows = true, castShadows = true;
-		public int sortingOrder, sortingLayerID, lightmapIndex = -1;
-		public string sortingLayerName = "Default";
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+						public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 		public Material sharedMaterial { get { return m_shared.Length > 0 ? m_shared[0] : null; } set { if (m_shared.Length == 0) m_shared = new Material[1]; m_shared[0] = value; m_instanced = false; } }
-		public Material[] sharedMaterials { get { return (Material[])m_shared.Clone(); } set { m_shared = (Material[])value.Clone(); m_instanced = false; } }
 		// The first read of material/materials gives this renderer its own copies, as the engine does.
 		public Material[] materials
 		{
@@ -97,50 +82,28 @@ namespace UnityEngine
 		public Material material { get { return materials[0]; } set { if (m_shared.Length == 0) m_shared = new Material[1]; m_shared[0] = value; m_instanced = true; } }
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
 
 	public class MeshFilter : Component
 	{
 		Mesh m_mesh;
-		public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
 		public Mesh mesh { get { if (!m_mesh) m_mesh = new Mesh(); return m_mesh; } set { m_mesh = value; } }
 	}
 
 	public sealed class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
-		public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
-		public Color[] colors = new Color[0];
-		public Color32[] colors32 = new Color32[0];
-		public int[] triangles = new int[0];
-		public Bounds bounds;
-		public int vertexCount { get { return vertices.Length; } }
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Bounds b = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-		public void RecalculateNormals() { normals = vertices.Select(v => Vector3.back).ToArray(); }
-		public void MarkDynamic() { }
+		public Vector2[] uv = new Vector2[0];
 	}
 
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
-		static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
 		public static Shader Find(string name)
 		{
 			Shader s;
 			if (!s_shaders.TryGetValue(name, out s)) s_shaders[name] = s = new Shader { name = name };
 			return s;
 		}
-		public static int PropertyToID(string name) { int id; if (!s_ids.TryGetValue(name, out id)) s_ids[name] = id = s_ids.Count + 1; return id; }
-		internal static string IdName(int id) { return s_ids.FirstOrDefault(p => p.Value == id).Key ?? id.ToString(); }
 		public static void WarmupAllShaders() { }
-		public bool isSupported { get { return true; } }
 		public int renderQueue { get; set; }
 	}
 
@@ -164,36 +127,21 @@ namespace UnityEngine
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public string[] shaderKeywords { get { return m_keywords.ToArray(); } set { m_keywords.Clear(); foreach (string k in value) m_keywords.Add(k); } }
-		public void EnableKeyword(string k) { m_keywords.Add(k); }
-		public void DisableKeyword(string k) { m_keywords.Remove(k); }
-		public bool IsKeywordEnabled(string k) { return m_keywords.Contains(k); }
-		public bool HasProperty(string name) { return true; }
-		public bool HasProperty(int id) { return true; }
 
 		T Get<T>(string name, T def) { object v; return m_props.TryGetValue(name, out v) && v is T ? (T)v : def; }
 		public void SetColor(string name, Color v) { m_props[name] = v; }
-		public void SetColor(int id, Color v) { SetColor(Shader.IdName(id), v); }
 		public Color GetColor(string name) { return Get(name, Color.white); }
-		public Color GetColor(int id) { return GetColor(Shader.IdName(id)); }
 		public void SetFloat(string name, float v) { m_props[name] = v; }
-		public void SetFloat(int id, float v) { SetFloat(Shader.IdName(id), v); }
 		public float GetFloat(string name) { return Get(name, 0f); }
-		public float GetFloat(int id) { return GetFloat(Shader.IdName(id)); }
 		public void SetInt(string name, int v) { SetFloat(name, v); }
 		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetVector(string name, Vector4 v) { m_props[name] = v; }
-		public void SetVector(int id, Vector4 v) { SetVector(Shader.IdName(id), v); }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetTexture(string name, Texture v) { m_props[name] = v; }
-		public void SetTexture(int id, Texture v) { SetTexture(Shader.IdName(id), v); }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public Texture GetTexture(int id) { return GetTexture(Shader.IdName(id)); }
 		public void SetTextureOffset(string name, Vector2 v) { m_props[name + "_ST.offset"] = v; }
 		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
 		public void SetTextureScale(string name, Vector2 v) { m_props[name + "_ST.scale"] = v; }
 		public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
-		public void SetMatrix(string name, Matrix4x4 v) { m_props[name] = v; }
 	}
 
 	public class Texture : Object
@@ -203,8 +151,6 @@ namespace UnityEngine
 		public virtual int height { get { return m_height; } set { m_height = value; } }
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode;
-		public int anisoLevel = 1;
-		public float mipMapBias;
 	}
 
 	public class Texture2D : Texture
@@ -218,15 +164,9 @@ namespace UnityEngine
 			m_width = width; m_height = height; this.format = format;
 			m_pixels = new Color32[width * height];
 		}
-		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
-		public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
 		public Color GetPixel(int x, int y) { return m_pixels[Mathf.Clamp(y, 0, m_height - 1) * m_width + Mathf.Clamp(x, 0, m_width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_width && y < m_height) m_pixels[y * m_width + x] = c; }
-		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * m_width), (int)(v * m_height)); }
-		public Color[] GetPixels() { return m_pixels.Select(p => (Color)p).ToArray(); }
-		public Color32[] GetPixels32() { return (Color32[])m_pixels.Clone(); }
 		public void SetPixels(Color[] colors) { for (int i = 0; i < colors.Length && i < m_pixels.Length; i++) m_pixels[i] = colors[i]; }
-		public void SetPixels32(Color32[] colors) { for (int i = 0; i < colors.Length && i < m_pixels.Length; i++) m_pixels[i] = colors[i]; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -239,17 +179,11 @@ namespace UnityEngine
 			return true;
 		}
 	}
-	public class RenderTexture : Texture
-	{
-		RenderTexture() { }
-		public RenderTexture(int width, int height, int depth) { m_width = width; m_height = height; }
-	}
 
 	public sealed class Light : Behaviour
 	{
-		public LightType type = LightType.Directional;
 		public Color color = Color.white;
-		public float intensity = 1f, range = 10f, spotAngle = 30f, shadowStrength = 1f, shadowBias = 0.05f, shadowSoftness = 4f, shadowSoftnessFade = 1f;
+		public float intensity = 1f, range = 10f, shadowStrength = 1f, shadowBias = 0.05f, shadowSoftness = 4f, shadowSoftnessFade = 1f;
 		public LightShadows shadows;
 		public int cullingMask = -1;
 	}
@@ -259,16 +193,10 @@ namespace UnityEngine
 		public static Color ambientLight { get; set; }
 		public static bool fog { get; set; }
 		public static Color fogColor { get; set; }
-		public static FogMode fogMode { get; set; }
-		public static float fogDensity { get; set; }
-		public static float fogStartDistance { get; set; }
-		public static float fogEndDistance { get; set; }
 	}
 	public static class QualitySettings
 	{
 		public static float shadowDistance { get; set; }
-		public static int vSyncCount { get; set; }
-		public static int antiAliasing { get; set; }
 	}
 
 	public sealed class LODGroup : Component
@@ -280,9 +208,8 @@ namespace UnityEngine
 	public sealed class Projector : Behaviour
 	{
 		public Material material;
-		public float nearClipPlane = 0.1f, farClipPlane = 100f, fieldOfView = 60f, aspectRatio = 1f, orthographicSize = 10f;
+		public float nearClipPlane = 0.1f, farClipPlane = 100f, fieldOfView = 60f, orthographicSize = 10f;
 		public bool orthographic;
-		public int ignoreLayers;
 	}
 	public sealed class GUILayer : Behaviour { }
 	public sealed class GUITexture : Behaviour
@@ -306,13 +233,12 @@ namespace UnityEngine
 			public Vector3 position, velocity, rotation3D, angularVelocity3D;
 			public float lifetime, startLifetime, size, rotation, angularVelocity;
 			public Color32 color;
-			public uint randomSeed;
 		}
 		bool m_playing, m_paused;
 		float m_start, m_pauseAt;
 		int m_emitted;
 		public bool loop = true, playOnAwake = true, enableEmission = true;
-		public float duration = 5f, startDelay, startLifetime = 5f, startSpeed = 5f, startSize = 1f, startRotation, playbackSpeed = 1f, emissionRate = 10f, gravityModifier;
+		public float duration = 5f, startDelay, startLifetime = 5f, startSpeed = 5f, startSize = 1f, gravityModifier, playbackSpeed = 1f, emissionRate = 10f;
 		public Color startColor = Color.white;
 		public int maxParticles = 1000;
 		ParticleSystem() { if (playOnAwake) Play(false); }
@@ -321,8 +247,6 @@ namespace UnityEngine
 		// A one-shot system stops by itself once its last particle would have died.
 		public bool isPlaying { get { return m_playing && !m_paused && (loop || Elapsed < startDelay + duration + startLifetime); } }
 		public bool isPaused { get { return m_paused; } }
-		public bool isStopped { get { return !isPlaying && !m_paused; } }
-		public bool isEmitting { get { return isPlaying && enableEmission; } }
 		public int particleCount { get { return isPlaying && enableEmission ? Mathf.Min(maxParticles, Mathf.CeilToInt(emissionRate * Mathf.Min(Elapsed, startLifetime))) + m_emitted : m_emitted; } }
 		IEnumerable<ParticleSystem> Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
 		public void Play() { Play(true); }
@@ -333,8 +257,6 @@ namespace UnityEngine
 		public void Pause(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) if (p.m_playing && !p.m_paused) { p.m_paused = true; p.m_pauseAt = Time.time; } }
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.m_emitted = 0; }
-		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Simulate(float t, bool withChildren, bool restart) { foreach (ParticleSystem p in Systems(withChildren)) { p.m_playing = true; p.m_paused = true; p.m_pauseAt = Time.time; p.m_start = Time.time - t; } }
 		public void Emit(int count) { m_emitted += count; }
 		public int GetParticles(Particle[] particles) { int n = Mathf.Min(particles.Length, particleCount); return n; }
 		public void SetParticles(Particle[] particles, int size) { m_emitted = size; }
@@ -345,7 +267,6 @@ namespace UnityEngine
 		public bool enabled = true, isTrigger;
 		public Material sharedMaterial;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		internal virtual bool Intersect(Ray ray, out float distance) { return bounds.IntersectRay(ray, out distance); }
 		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
 		{
@@ -354,7 +275,6 @@ namespace UnityEngine
 			hit = ok ? new RaycastHit { point = ray.GetPoint(d), distance = d, normal = (ray.GetPoint(d) - bounds.center).normalized, collider = this } : new RaycastHit();
 			return ok;
 		}
-		public Vector3 ClosestPointOnBounds(Vector3 p) { return bounds.ClosestPoint(p); }
 	}
 	public class BoxCollider : Collider
 	{
@@ -396,22 +316,11 @@ namespace UnityEngine
 		public int direction = 1;
 		public override Bounds bounds { get { Vector3 s = Vector3.one * radius * 2f; s[direction] = Mathf.Max(height, radius * 2f); return new Bounds(transform.TransformPoint(center), Vector3.Scale(s, transform.lossyScale)); } }
 	}
-	public class Collider2D : Behaviour
-	{
-		public bool isTrigger;
-		public Vector2 offset;
-	}
+	public class Collider2D : Behaviour { }
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
-		public float mass = 1f, drag, angularDrag = 0.05f;
-		public bool useGravity = true, isKinematic, detectCollisions = true;
+						public bool useGravity = true, isKinematic;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		public void AddForce(Vector3 force) { if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime; }
-		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 	}
 }

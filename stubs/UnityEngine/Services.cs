@@ -46,8 +46,6 @@ namespace UnityEngine
 		public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
 		public static void LogException(Exception exception) { Logging.Write(LogType.Exception, exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void Assert(bool condition) { if (!condition) Logging.Write(LogType.Assert, "Assertion failed"); }
-		public static void Assert(bool condition, object message) { if (!condition) Logging.Write(LogType.Assert, message); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
@@ -103,18 +101,13 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
-		public static string version { get { return "1.0.0"; } }
-		public static string unityVersion { get { return "5.6.0f1"; } }
 
 		public static string loadedLevelName { get { return s_level; } }
 		public static int loadedLevel { get { return s_levelIndex; } }
-		public static bool isLoadingLevel { get { return s_pendingLevel != null; } }
 		// The level is built at the start of the next frame, as the engine does.
 		public static void LoadLevel(string name) { s_pendingLevel = name; }
 		public static void LoadLevel(int index) { s_pendingLevel = EngineHost.SceneName(index); }
@@ -210,23 +203,22 @@ namespace UnityEngine
 			string key = type.FullName + ":" + path;
 			Object o;
 			if (s_cache.TryGetValue(key, out o) && o) return o;
+			return s_cache[key] = Placeholder(path, type);
+		}
+		internal static Object Placeholder(string path, Type type)
+		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(Object)) type = typeof(GameObject);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = new GameObject(name, true) { m_placeholder = true };
-				o = type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
+				return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
 			}
-			else
-			{
-				o = (Object)Activator.CreateInstance(type == typeof(Object) ? typeof(GameObject) : type, true);
-				o.name = name;
-			}
-			s_cache[key] = o;
+			Object o = (Object)Activator.CreateInstance(type, true);
+			o.name = name;
 			return o;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		// An untyped load is read from its folder name: materials and animator controllers, else a prefab.
 		static Type GuessType(string path)
@@ -239,29 +231,45 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Resolution { public int width, height, refreshRate; }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+
+	// A bundle file that exists opens; what is loaded from it is a blank placeholder, as from Resources.
+	public sealed class AssetBundle : Object
+	{
+		readonly Dictionary<string, Object> m_loaded = new Dictionary<string, Object>();
+		AssetBundle() { }
+		public static AssetBundle CreateFromFile(string path)
+		{
+			if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
+			return new AssetBundle { name = Path.GetFileName(path) };
+		}
+		public Object Load(string name, Type type)
+		{
+			if (m_destroyed) return null;
+			Object o;
+			string key = type.FullName + ":" + name;
+			if (!m_loaded.TryGetValue(key, out o) || !o) m_loaded[key] = o = Resources.Placeholder(name, type);
+			return o;
+		}
+		public Object[] LoadAll() { return m_loaded.Values.Where(o => o).ToArray(); }
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects) foreach (Object o in m_loaded.Values) Object.DestroyImmediate(o);
+			m_loaded.Clear();
+			m_destroyed = true;
+		}
+	}
 
 	public static class Screen
 	{
 		internal static int s_width = 1280, s_height = 720;
 		public static int width { get { return s_width; } }
 		public static int height { get { return s_height; } }
-		public static float dpi { get { return 326f; } }
 		public static int sleepTimeout { get; set; }
-		public static bool fullScreen { get; set; }
-		public static ScreenOrientation orientation { get; set; }
-		public static Resolution currentResolution { get { return new Resolution { width = s_width, height = s_height, refreshRate = 60 }; } }
-		public static void SetResolution(int width, int height, bool fullscreen) { s_width = width; s_height = height; fullScreen = fullscreen; }
 	}
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -270,29 +278,17 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static bool multiTouchEnabled { get; set; }
-		public static bool anyKey { get { return false; } }
-		public static bool anyKeyDown { get { return false; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
 	}
 
 	public static class Gizmos
 	{
 		public static Color color { get; set; }
-		public static Matrix4x4 matrix { get; set; }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
 	}
 
 	public struct RaycastHit
@@ -309,8 +305,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-		public static Vector3 gravity { get; set; }
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
@@ -357,9 +351,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public readonly string componentMenu; public readonly int componentOrder;
-		public AddComponentMenu(string menuName) { componentMenu = menuName; }
-		public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
+		public AddComponentMenu(string menuName) { }
+		public AddComponentMenu(string menuName, int order) { }
 	}
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute { public readonly string menuItem; public ContextMenu(string itemName) { menuItem = itemName; } }
