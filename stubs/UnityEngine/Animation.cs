@@ -64,7 +64,8 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
 		{
 			Advance();
-			m_state = m_statePath = stateNameHash;
+			// Replaying the current state by either of its hashes keeps both names.
+			if (stateNameHash != m_state && stateNameHash != m_statePath) m_state = m_statePath = stateNameHash;
 			m_normalized = float.IsInfinity(normalizedTime) ? 0f : normalizedTime;
 		}
 		public bool IsInTransition(int layerIndex) { return false; }
