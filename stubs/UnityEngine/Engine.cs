@@ -154,10 +154,19 @@ namespace UnityEngine
 			Component c = CreateComponent(go, type);
 			go.m_components.Add(c);
 			Track(c);
-			if (depth > 0) FillPlaceholders(c, depth);
-			if (c is MonoBehaviour) Refresh((MonoBehaviour)c);
+			// Components added while this one is filled or wakes get fewer levels, so that mutual
+			// references (A holds a B whose Awake adds an A) end.
+			int nest = s_nest, levels = Math.Min(depth, PlaceholderDepth - nest);
+			s_nest = PlaceholderDepth - levels + 1;
+			try
+			{
+				if (levels > 0) FillPlaceholders(c, levels);
+				if (c is MonoBehaviour) Refresh((MonoBehaviour)c);
+			}
+			finally { s_nest = nest; }
 			return c;
 		}
+		[ThreadStatic] static int s_nest;
 
 		// What a missing prefab would have held: a fresh component of the asked type.
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)
