@@ -2,11 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DataModel;
-using Prime31;
-using Prime31.ZestKit;
 using Sisters;
 using UnityEngine;
-using UnityUtil;
+using SecretBoxType = DataModel.SecretBoxType;
 
 public class SecretBoxScreen : UISceneNode {
 	[SerializeField] private GameObject ctrlArea;
@@ -485,7 +483,7 @@ public class SecretBoxScreen : UISceneNode {
 
 	private void SetupBonusParam(GameObject boostArea, UISprite iconSprite, UILabel nameLabel, 
 		UILabelAOE valueLabel, HeroBonusParameterType type, double? value) {
-		if (type == HeroBonusParameterType.None) {
+		if (type == HeroBonusParameterType.none) {
 			boostArea.SetActive(false);
 			return;
 		}
