@@ -149,7 +149,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>Types text into the selected input field; a new line submits it.</summary>
 	public static void Type(string text)
 	{
-		UIInput input = mSelected != null ? mSelected.GetComponent<UIInput>() : null;
+		UIInput input = mSelected != null ? NGUITools.Existing<UIInput>(mSelected) : null;
 		if (input != null) input.Insert(text);
 	}
 
@@ -199,12 +199,12 @@ public class UIButton : UIWidgetContainer
 		get
 		{
 			if (!enabled) return false;
-			Collider col = GetComponent<Collider>();
+			Collider col = NGUITools.Existing<Collider>(gameObject);
 			return col == null || col.enabled;
 		}
 		set
 		{
-			Collider col = GetComponent<Collider>();
+			Collider col = NGUITools.Existing<Collider>(gameObject);
 			if (col != null) col.enabled = value;
 			else enabled = value;
 		}
@@ -247,7 +247,7 @@ public class UIToggle : UIWidgetContainer
 		}
 	}
 
-	public bool isColliderEnabled { get { Collider c = GetComponent<Collider>(); return c != null && c.enabled; } }
+	public bool isColliderEnabled { get { Collider c = NGUITools.Existing<Collider>(gameObject); return c != null && c.enabled; } }
 
 	/// <summary>Sets the state, switches the rest of the group off and runs onChange.</summary>
 	public void Set(bool state)
@@ -281,15 +281,13 @@ public class UIToggle : UIWidgetContainer
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
+	/// <summary>Takes the starting state without raising onChange.</summary>
 	void Start()
 	{
 		if (mStarted) return;
-		mIsActive = !startsActive;
 		mStarted = true;
-		bool instant = instantTween;
-		instantTween = true;
-		Set(startsActive);
-		instantTween = instant;
+		mIsActive = startsActive;
+		if (activeSprite != null) activeSprite.alpha = mIsActive ? 1f : 0f;
 	}
 
 	void OnClick() { if (enabled && isColliderEnabled && UICamera.currentTouch != null) value = !value; }
@@ -354,7 +352,7 @@ public class UIProgressBar : UIWidgetContainer
 			if (mBG != null) mBG.alpha = value;
 			if (thumb != null)
 			{
-				UIWidget w = thumb.GetComponent<UIWidget>();
+				UIWidget w = NGUITools.Existing<UIWidget>(thumb.gameObject);
 				if (w != null) w.alpha = value;
 			}
 		}
@@ -507,7 +505,7 @@ public class UIInput : MonoBehaviour
 				return;
 			}
 			if (c0 == '\b') { if (sb.Length > 0) sb.Length -= 1; continue; }
-			if (characterLimit > 0 && sb.Length >= characterLimit) break;
+			if (characterLimit > 0 && sb.Length >= characterLimit) continue;
 			char c = c0;
 			if (onValidate != null) c = onValidate(sb.ToString(), sb.Length, c);
 			else if (validation != Validation.None) c = Validate(sb.ToString(), sb.Length, c);
@@ -575,20 +573,18 @@ public class UIPopupList : UIWidgetContainer
 /// <summary>Passes presses and drags on an item to the scroll view it belongs to.</summary>
 public class UIDragScrollView : MonoBehaviour
 {
-	public UIScrollView scrollView;
+	/// <summary>Found in the parents when not set.</summary>
+	[System.NonSerialized] public UIScrollView scrollView;
 
-	void Start()
-	{
-		if (scrollView == null) scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
-	}
+	UIScrollView Target { get { if (scrollView == null) scrollView = NGUITools.FindInParents<UIScrollView>(gameObject); return scrollView; } }
 
 	void OnPress(bool pressed)
 	{
-		if (scrollView != null && enabled && NGUITools.GetActive(gameObject)) scrollView.Press(pressed);
+		if (Target != null && enabled && NGUITools.GetActive(gameObject)) scrollView.Press(pressed);
 	}
 
 	void OnDrag(Vector2 delta)
 	{
-		if (scrollView != null && NGUITools.GetActive(this)) scrollView.Drag();
+		if (Target != null && NGUITools.GetActive(this)) scrollView.Drag();
 	}
 }

@@ -288,16 +288,13 @@ public class UIDrawCall : MonoBehaviour
 	public enum Clipping { None = 0, TextureMask = 1, SoftClip = 3, ConstrainButDontClip = 4 }
 
 	Material mDynamicMaterial;
-	public Material baseMaterial;
-	public int renderQueue;
-	public UIPanel manager;
 
-	/// <summary>The draw call's own copy of its base material.</summary>
+	/// <summary>The draw call's own material, which widgets may set shader values on.</summary>
 	public Material dynamicMaterial
 	{
 		get
 		{
-			if (mDynamicMaterial == null) mDynamicMaterial = baseMaterial != null ? new Material(baseMaterial) : new Material(Shader.Find("Unlit/Transparent Colored"));
+			if (mDynamicMaterial == null) mDynamicMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
 			return mDynamicMaterial;
 		}
 	}
@@ -326,7 +323,6 @@ public class UIAtlas : MonoBehaviour
 	[SerializeField] Material material;
 	[SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
 	[SerializeField] float mPixelSize = 1f;
-	[SerializeField] UIAtlas mReplacement;
 
 	public const int DefaultSpriteSize = 64;
 
@@ -334,34 +330,26 @@ public class UIAtlas : MonoBehaviour
 	{
 		get
 		{
-			if (mReplacement != null) return mReplacement.spriteMaterial;
 			if (material == null) material = new Material(Shader.Find("Unlit/Transparent Colored"));
 			if (material.mainTexture == null) material.mainTexture = new Texture2D(1024, 1024);
 			return material;
 		}
-		set { if (mReplacement != null) mReplacement.spriteMaterial = value; else material = value; }
+		set { material = value; }
 	}
 
-	public Texture texture { get { return mReplacement != null ? mReplacement.texture : spriteMaterial.mainTexture; } }
+	public Texture texture { get { return spriteMaterial.mainTexture; } }
 
 	public float pixelSize
 	{
-		get { return mReplacement != null ? mReplacement.pixelSize : mPixelSize; }
-		set { if (mReplacement != null) mReplacement.pixelSize = value; else mPixelSize = Mathf.Clamp(value, 0.25f, 4f); }
+		get { return mPixelSize; }
+		set { mPixelSize = Mathf.Clamp(value, 0.25f, 4f); }
 	}
 
-	public UIAtlas replacement { get { return mReplacement; } set { mReplacement = value == this ? null : value; } }
-
-	public List<UISpriteData> spriteList
-	{
-		get { return mReplacement != null ? mReplacement.spriteList : mSprites; }
-		set { if (mReplacement != null) mReplacement.spriteList = value; else mSprites = value; }
-	}
+	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
 
 	/// <summary>The sprite of this name; an unknown name gets a fresh default-size entry.</summary>
 	public UISpriteData GetSprite(string name)
 	{
-		if (mReplacement != null) return mReplacement.GetSprite(name);
 		if (string.IsNullOrEmpty(name)) return null;
 		foreach (UISpriteData s in mSprites)
 			if (s != null && s.name == name) return s;
@@ -378,11 +366,9 @@ public class UIFont : MonoBehaviour
 	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] Material mMat;
 	[SerializeField] int mDynamicFontSize = 16;
-	[SerializeField] UIFont mReplacement;
 
-	public UIAtlas atlas { get { return mReplacement != null ? mReplacement.atlas : mAtlas; } set { if (mReplacement != null) mReplacement.atlas = value; else mAtlas = value; } }
-	public Material material { get { return mReplacement != null ? mReplacement.material : (mAtlas != null ? mAtlas.spriteMaterial : mMat); } set { if (mReplacement != null) mReplacement.material = value; else mMat = value; } }
-	public UIFont replacement { get { return mReplacement; } set { mReplacement = value == this ? null : value; } }
+	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
+	public Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : mMat; } set { mMat = value; } }
 }
 
 /// <summary>Text settings shared by labels.</summary>
@@ -425,6 +411,16 @@ public static class NGUIText
 /// <summary>Hierarchy helpers over the engine's GameObject/Transform tree.</summary>
 public static class NGUITools
 {
+	/// <summary>
+	/// The component of type T that go already has, or null. Searches use this rather than
+	/// GetComponent, which on an engine placeholder object would add a fresh one.
+	/// </summary>
+	internal static T Existing<T>(GameObject go) where T : Component
+	{
+		T[] all = go.GetComponents<T>();
+		return all.Length > 0 ? all[0] : null;
+	}
+
 	public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
 	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
@@ -500,7 +496,7 @@ public static class NGUITools
 	{
 		for (Transform t = trans; t != null; t = t.parent)
 		{
-			T comp = t.GetComponent<T>();
+			T comp = Existing<T>(t.gameObject);
 			if (comp != null) return comp;
 		}
 		return null;
@@ -662,7 +658,7 @@ public static class NGUIMath
 	static void Collect(Transform t, Matrix4x4 toLocal, bool considerInactive, bool considerChildren, ref bool any, ref Vector3 vMin, ref Vector3 vMax)
 	{
 		if (!considerInactive && !t.gameObject.activeSelf) return;
-		UIWidget w = t.GetComponent<UIWidget>();
+		UIWidget w = NGUITools.Existing<UIWidget>(t.gameObject);
 		if (w != null && (w.enabled || considerInactive))
 		{
 			foreach (Vector3 c in w.worldCorners)

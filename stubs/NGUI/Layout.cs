@@ -236,8 +236,9 @@ public class UIScrollView : MonoBehaviour
 	public bool smoothDragStart = true;
 	public float scrollWheelFactor = 0.25f;
 	public float momentumAmount = 35f;
-	public UIProgressBar horizontalScrollBar;
-	public UIProgressBar verticalScrollBar;
+	// Scroll bars are only those the code sets.
+	[NonSerialized] public UIProgressBar horizontalScrollBar;
+	[NonSerialized] public UIProgressBar verticalScrollBar;
 	public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
@@ -376,7 +377,7 @@ public class UIScrollView : MonoBehaviour
 	/// <summary>Stops a running SpringPanel.</summary>
 	public void DisableSpring()
 	{
-		SpringPanel sp = GetComponent<SpringPanel>();
+		SpringPanel sp = NGUITools.Existing<SpringPanel>(gameObject);
 		if (sp != null) sp.enabled = false;
 	}
 
@@ -642,7 +643,7 @@ public class UIScrollView : MonoBehaviour
 			{
 				mScroll = 0f;
 				mMomentum = Vector3.zero;
-				SpringPanel sp = GetComponent<SpringPanel>();
+				SpringPanel sp = NGUITools.Existing<SpringPanel>(gameObject);
 				if (sp != null && sp.enabled) return;
 				mShouldMove = false;
 				if (onStoppedMoving != null) onStoppedMoving();

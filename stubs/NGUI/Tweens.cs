@@ -361,7 +361,8 @@ public class TweenHeight : UITweener
 /// </summary>
 public class UIPlayTween : MonoBehaviour
 {
-	public GameObject tweenTarget;
+	/// <summary>The object whose tweens play; its own object when not set.</summary>
+	[System.NonSerialized] public GameObject tweenTarget;
 	public Trigger trigger = Trigger.OnClick;
 	public Direction playDirection = Direction.Forward;
 

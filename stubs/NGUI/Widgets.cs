@@ -120,7 +120,7 @@ public abstract class UIRect : MonoBehaviour
 		if (r != null) c = r.worldCorners;
 		else
 		{
-			UIRoot root = t.GetComponent<UIRoot>();
+			UIRoot root = NGUITools.Existing<UIRoot>(t.gameObject);
 			if (root != null)
 			{
 				float hw = root.activeWidth * 0.5f, hh = root.activeHeight * 0.5f;
@@ -395,7 +395,8 @@ public class UIWidget : UIRect
 		mChanged = true;
 	}
 
-	protected override void OnUpdate() { mChanged = false; }
+	/// <summary>The end of the frame stands for the redraw that takes the changes in.</summary>
+	void LateUpdate() { mChanged = false; }
 }
 
 /// <summary>Sprite-like widget: type, flip and fill.</summary>
