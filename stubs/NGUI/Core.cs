@@ -431,12 +431,6 @@ public static class NGUITools
 		go.SetActive(state);
 	}
 
-	public static void SetActiveChildren(GameObject go, bool state)
-	{
-		Transform t = go.transform;
-		for (int i = 0, imax = t.childCount; i < imax; ++i) SetActive(t.GetChild(i).gameObject, state);
-	}
-
 	public static GameObject AddChild(GameObject parent) { return AddChild(parent, true); }
 
 	public static GameObject AddChild(GameObject parent, bool undo)
@@ -542,11 +536,6 @@ public static class NGUITools
 		UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>(true);
 		foreach (UIWidget w in widgets) w.depth = w.depth + adjustment;
 		return widgets.Length > 0 ? 2 : 0;
-	}
-
-	public static void MarkParentAsChanged(GameObject go)
-	{
-		foreach (UIRect r in go.GetComponentsInChildren<UIRect>()) r.ParentHasChanged();
 	}
 
 }

@@ -1,7 +1,8 @@
 // Stand-in for the NGUI toolkit: tweens (UITweener, TweenAlpha, TweenColor, TweenPosition,
 // TweenRotation, TweenScale, TweenWidth, TweenHeight) and UIPlayTween. A tween moves its value
 // from "from" to "to" over duration seconds of the engine's Time in Update (after delay), by its
-// style, and runs onFinished when a one-way play ends.
+// style, and runs onFinished when a one-way play ends. A tween added by code starts with from and
+// to at its object's current value.
 using System.Collections.Generic;
 using UnityEngine;
 using AnimationOrTween;
@@ -87,8 +88,6 @@ public abstract class UITweener : MonoBehaviour
 		else Sample(mFactor, false);
 	}
 
-	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
@@ -169,9 +168,6 @@ public abstract class UITweener : MonoBehaviour
 		comp.enabled = true;
 		return comp;
 	}
-
-	public virtual void SetStartToCurrentValue() { }
-	public virtual void SetEndToCurrentValue() { }
 }
 
 /// <summary>Tweens the alpha of the UIRect on the object (or the first one below it).</summary>
@@ -180,21 +176,25 @@ public class TweenAlpha : UITweener
 	public float from = 1f;
 	public float to = 1f;
 
-	bool mCached;
 	UIRect mRect;
 
-	void Cache()
+	UIRect Target
 	{
-		mCached = true;
-		mRect = GetComponent<UIRect>();
-		if (mRect == null) mRect = GetComponentInChildren<UIRect>();
+		get
+		{
+			if (mRect == null) mRect = NGUITools.Existing<UIRect>(gameObject);
+			if (mRect == null) mRect = GetComponentInChildren<UIRect>();
+			return mRect;
+		}
 	}
 
 	public float value
 	{
-		get { if (!mCached) Cache(); return mRect != null ? mRect.alpha : 1f; }
-		set { if (!mCached) Cache(); if (mRect != null) mRect.alpha = value; }
+		get { return Target != null ? mRect.alpha : 1f; }
+		set { if (Target != null) mRect.alpha = value; }
 	}
+
+	void Awake() { from = to = value; }
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
 
@@ -206,9 +206,6 @@ public class TweenAlpha : UITweener
 		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
 		return comp;
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 /// <summary>Tweens the colour of the widget on the object.</summary>
@@ -217,28 +214,19 @@ public class TweenColor : UITweener
 	public Color from = Color.white;
 	public Color to = Color.white;
 
-	bool mCached;
 	UIWidget mWidget;
+
+	UIWidget Target { get { if (mWidget == null) mWidget = NGUITools.Existing<UIWidget>(gameObject); return mWidget; } }
 
 	public Color value
 	{
-		get { if (!mCached) { mCached = true; mWidget = GetComponent<UIWidget>(); } return mWidget != null ? mWidget.color : Color.white; }
-		set { if (!mCached) { mCached = true; mWidget = GetComponent<UIWidget>(); } if (mWidget != null) mWidget.color = value; }
+		get { return Target != null ? mWidget.color : Color.white; }
+		set { if (Target != null) mWidget.color = value; }
 	}
+
+	void Awake() { from = to = value; }
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
-
-	public static TweenColor Begin(GameObject go, float duration, Color color)
-	{
-		TweenColor comp = Begin<TweenColor>(go, duration);
-		comp.from = comp.value;
-		comp.to = color;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 /// <summary>Tweens the local position.</summary>
@@ -249,19 +237,9 @@ public class TweenPosition : UITweener
 
 	public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
 
+	void Awake() { from = to = value; }
+
 	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		TweenPosition comp = Begin<TweenPosition>(go, duration);
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 /// <summary>Tweens the local rotation between two sets of Euler angles.</summary>
@@ -272,22 +250,12 @@ public class TweenRotation : UITweener
 
 	public Quaternion value { get { return transform.localRotation; } set { transform.localRotation = value; } }
 
+	void Awake() { from = to = value.eulerAngles; }
+
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
 		value = Quaternion.Euler(Vector3.Lerp(from, to, factor));
 	}
-
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-	{
-		TweenRotation comp = Begin<TweenRotation>(go, duration);
-		comp.from = comp.value.eulerAngles;
-		comp.to = rot.eulerAngles;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue() { from = value.eulerAngles; }
-	public override void SetEndToCurrentValue() { to = value.eulerAngles; }
 }
 
 /// <summary>Tweens the local scale.</summary>
@@ -298,19 +266,9 @@ public class TweenScale : UITweener
 
 	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
+	void Awake() { from = to = value; }
+
 	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
-		comp.from = comp.value;
-		comp.to = scale;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 /// <summary>Tweens the width of the widget on the object.</summary>
@@ -328,10 +286,9 @@ public class TweenWidth : UITweener
 		set { if (mWidget == null) mWidget = GetComponent<UIWidget>(); mWidget.width = value; }
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
+	void Awake() { from = to = value; }
 
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
+	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
 }
 
 /// <summary>Tweens the height of the widget on the object.</summary>
@@ -349,10 +306,9 @@ public class TweenHeight : UITweener
 		set { if (mWidget == null) mWidget = GetComponent<UIWidget>(); mWidget.height = value; }
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
+	void Awake() { from = to = value; }
 
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
+	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
 }
 
 /// <summary>

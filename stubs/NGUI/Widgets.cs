@@ -63,7 +63,6 @@ public abstract class UIRect : MonoBehaviour
 
 	public UIRoot root { get { return NGUITools.FindInParents<UIRoot>(cachedTransform); } }
 
-	public virtual void ParentHasChanged() { }
 
 	public abstract void SetRect(float x, float y, float width, float height);
 
@@ -333,8 +332,6 @@ public class UIWidget : UIRect
 		drawCall = null;
 		mChanged = true;
 	}
-
-	public override void ParentHasChanged() { mPanel = null; mChanged = true; }
 
 	public virtual void MakePixelPerfect()
 	{
