@@ -64,6 +64,9 @@ public abstract class UIRect : MonoBehaviour
 	public UIRoot root { get { return NGUITools.FindInParents<UIRoot>(cachedTransform); } }
 
 
+	/// <summary>Called after the rectangle was moved to another parent: cached parents are looked up again.</summary>
+	public virtual void ParentHasChanged() { }
+
 	public abstract void SetRect(float x, float y, float width, float height);
 
 	/// <summary>Anchors all four edges to the target's edges with no offset.</summary>
@@ -299,7 +302,7 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public virtual Vector4 border { get { return Vector4.zero; } set { } }
+	public virtual Vector4 border { get { return Vector4.zero; } }
 
 	[SerializeField] Material mMat;
 	[SerializeField] Texture mTex;
@@ -345,6 +348,8 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>Places the rectangle (centre x, y in parent space) and sizes it.</summary>
+	public override void ParentHasChanged() { mPanel = null; mChanged = true; }
+
 	public override void SetRect(float x, float y, float width, float height)
 	{
 		Vector2 po = pivotOffset;
@@ -483,9 +488,9 @@ public class UISprite : UIBasicSprite
 
 	public bool isValid { get { return GetAtlasSprite() != null; } }
 
-	public override Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : null; } set { } }
+	public override Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : null; } }
 
-	public override Texture mainTexture { get { Material m = material; return m != null ? m.mainTexture : null; } set { } }
+	public override Texture mainTexture { get { Material m = material; return m != null ? m.mainTexture : null; } }
 
 	public override float pixelSize { get { return mAtlas != null ? mAtlas.pixelSize : 1f; } }
 
