@@ -159,15 +159,15 @@ public static class DMUtility
 	#region numbers
 
 	/// <summary>
-	/// Formats a number for a label. isRate shows a ratio as percent (0.125 is 12.5), decimals
-	/// fixes the digits after the point, useSeparator groups thousands, sign picks the sign style
-	/// and withPercent appends "%".
+	/// Formats a number for a label, thousands grouped. isRate shows a ratio as percent (0.125 is
+	/// 12.5), decimalPoint fixes the digits after the point, isZeroStop drops the zeros that end
+	/// them (1.50 shows 1.5, 2.00 shows 2), sign picks the sign style and withPercent appends "%".
 	/// </summary>
-	public static string UINumberFormatter(double value, bool isRate = false, uint decimals = 0, bool useSeparator = true, UINFSignPlusMinus sign = UINFSignPlusMinus.normal, bool withPercent = false)
+	public static string UINumberFormatter(double value, bool isRate = false, uint decimalPoint = 0, bool isZeroStop = false, UINFSignPlusMinus sign = UINFSignPlusMinus.normal, bool withPercent = false)
 	{
 		if (isRate) { value *= 100d; }
-		double rounded = Math.Round(value, (int)decimals, MidpointRounding.AwayFromZero);
-		string format = (useSeparator ? "#,0" : "0") + (decimals > 0 ? "." + new string('0', (int)decimals) : string.Empty);
+		double rounded = Math.Round(value, (int)decimalPoint, MidpointRounding.AwayFromZero);
+		string format = "#,0" + (decimalPoint > 0 ? "." + new string(isZeroStop ? '#' : '0', (int)decimalPoint) : string.Empty);
 		string text = Math.Abs(rounded).ToString(format, CultureInfo.InvariantCulture);
 		switch (sign)
 		{

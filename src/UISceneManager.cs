@@ -395,7 +395,7 @@ public class UISceneManager
     // DaughtersManager.SpawnメソッドのCategoryのデフォルトはスコープ外にしている。
     public bool AddAnimation(String prefabPath, Transition transition, Action<GameObject> setup=null) {
 
-        GameObject obj = Utility.Instantiate (prefabPath);
+        GameObject obj = Utility.Instantiate (prefabPath, null);
         obj.SetActive (true);
         return Add (obj, transition, setup, CategoryEnum.Default);
     }

@@ -310,9 +310,17 @@ namespace Daughters
 			Entry entry = Find(key);
 			if (entry == null)
 			{
-				if (!File.Exists(LocalPath(bundleName))) { Debug.LogWarning("[ResourceManager] bundle not in the cache: " + bundleName); }
 				entry = new Entry { Path = key, Type = typeof(AssetBundle), LifeTime = LifeTimeEnum.OnLevelChange, Category = CategoryEnum.Invalid, Loaded = true };
-				entry.Asset = AssetBundle.CreateFromFile(LocalPath(bundleName));
+				if (File.Exists(LocalPath(bundleName)))
+				{
+					entry.Asset = AssetBundle.CreateFromFile(LocalPath(bundleName));
+				}
+				else
+				{
+					// Held without a bundle, so waiting requests finish; its assets then come from
+					// Resources (LoadNow).
+					Debug.LogWarning("[ResourceManager] bundle not in the cache: " + bundleName);
+				}
 				entry.TickStart = Time.realtimeSinceStartup;
 				entries[key] = entry;
 			}
