@@ -92,14 +92,21 @@ public static class ResourceManager
 		return Impl.Get<T>(path, category);
 	}
 
+	/// <summary>
+	/// Holds whole bundle files for a category; onCompleted gets each name as given.
+	/// </summary>
 	public static void CacheAssetBundle(IEnumerable<string> bundleNames, CategoryEnum category, Action<Type, string> onCompleted)
 	{
-		Impl.CacheAssetBundle(bundleNames, category, LifeTimeEnum.OnLevelChange, onCompleted);
+		Impl.CacheAssetBundle(bundleNames, category, LifeTimeEnum.OnLevelChange, false, onCompleted);
 	}
 
+	/// <summary>
+	/// Holds whole bundle files for a lifetime; onCompleted gets each by its cache key,
+	/// Daughters.Constants.prefixAssetBundle and the name.
+	/// </summary>
 	public static void CacheAssetBundle(IEnumerable<string> bundleNames, LifeTimeEnum lifeTime, Action<Type, string> onCompleted)
 	{
-		Impl.CacheAssetBundle(bundleNames, null, lifeTime, onCompleted);
+		Impl.CacheAssetBundle(bundleNames, null, lifeTime, true, onCompleted);
 	}
 
 	/// <summary>

@@ -260,19 +260,20 @@ namespace Daughters
 		}
 
 		/// <summary>
-		/// Holds whole bundles under prefixAssetBundle + name and reports each with that key.
+		/// Holds whole bundles under prefixAssetBundle + bundle file. Each is reported with the name
+		/// as given; by its cache key (with the prefix) when reportKey is set.
 		/// </summary>
-		public void CacheAssetBundle(IEnumerable<string> bundleNames, CategoryEnum? category, LifeTimeEnum lifeTime, Action<Type, string> onCompleted)
+		public void CacheAssetBundle(IEnumerable<string> bundleNames, CategoryEnum? category, LifeTimeEnum lifeTime, bool reportKey, Action<Type, string> onCompleted)
 		{
 			foreach (string name in bundleNames.ToList())
 			{
-				string bundleName = BundleOf(name) ?? name;
-				StartCoroutine(CacheBundle(bundleName, category, lifeTime, onCompleted));
+				StartCoroutine(CacheBundle(name, category, lifeTime, reportKey, onCompleted));
 			}
 		}
 
-		private IEnumerator CacheBundle(string bundleName, CategoryEnum? category, LifeTimeEnum lifeTime, Action<Type, string> onCompleted)
+		private IEnumerator CacheBundle(string name, CategoryEnum? category, LifeTimeEnum lifeTime, bool reportKey, Action<Type, string> onCompleted)
 		{
+			string bundleName = BundleOf(name) ?? name;
 			yield return StartCoroutine(EnsureBundle(bundleName));
 			Entry entry;
 			if (entries.TryGetValue(Constants.prefixAssetBundle + bundleName, out entry))
@@ -281,7 +282,7 @@ namespace Daughters
 				if (lifeTime > entry.LifeTime) { entry.LifeTime = lifeTime; }
 				entry.TickStart = Time.realtimeSinceStartup;
 			}
-			if (onCompleted != null) { onCompleted(typeof(AssetBundle), Constants.prefixAssetBundle + bundleName); }
+			if (onCompleted != null) { onCompleted(typeof(AssetBundle), reportKey ? Constants.prefixAssetBundle + name : name); }
 		}
 
 		/// <summary>
