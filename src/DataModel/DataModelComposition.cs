@@ -29,6 +29,8 @@ namespace DataModel
 			G.heroTrimmingService = new HeroTrimmingService();
 			G.friendBattleService = new FriendBattleService();
 			G.arenaBattleService = new ArenaBattleService();
+			// The battle service reads the campaign state when it is made.
+			G.campaignService = new CampaignService();
 			G.battleSrvc = new BattleService();
 			G.reviewRequest = new ReviewRequest();
 		}
@@ -54,6 +56,10 @@ namespace DataModel
 			G.objectiveService = new ObjectiveService(response.achieved_objectives, response.objective_statistic, response.achieved_limited_objectives, response.limited_objective_statistic);
 			G.loginBonusService = new LoginBonusService(response.login_bonus_info);
 			G.newsService = new NewsService(response.special_news);
+			// The world map response replaces the campaign and chronicle services with its own
+			// state; the battle service reads the campaign state when it is made.
+			G.campaignService = new CampaignService();
+			G.chronicleService = new ChronicleService();
 			G.battleSrvc = new BattleService(response.async_offensive_battle_count, response.incomplete_battle_type, response.incomplete_battle_id);
 			G.battleRobService = new BattleRobService(response.rob_req);
 			G.dataLinkService = new DataLinkService(response.data_link);
@@ -67,9 +73,6 @@ namespace DataModel
 			G.secretBoxService = new SecretBoxService();
 			G.notificationService = new NotificationService();
 			G.navigationService = new NavigationService();
-			// The world map response replaces these two with its own state.
-			G.campaignService = new CampaignService();
-			G.chronicleService = new ChronicleService();
 			G.dominanceService = new DominanceService();
 			G.syncBattleService = new SyncBattleService();
 		}

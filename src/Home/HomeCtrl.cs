@@ -120,7 +120,8 @@ namespace Home
 			while (!ObjManager.IsInitComp) { yield return null; }
 
 			loader.HideLoadingScreen();
-			ResourceManager.Spawn("Prefabs/SceneHome/UI/UIHomeScene", NGUIToolsAOE.GetUIRoot().transform, CategoryEnum.Home);
+			// The home screen makes itself the root of the UI stack when it wakes.
+			ResourceManager.Spawn("Prefabs/SceneHome/UI/UIHomeScene", NGUIToolsAOE.GetUIRoot().transform, CategoryEnum.Home).GetComponent<UIHomeScene>();
 			CurrentStatus = Status.StartHomeEvent;
 			ObjManager.StartUp();
 			if (IsMyHome)
