@@ -153,8 +153,22 @@ public class UICamera : MonoBehaviour
 		if (input != null) input.Insert(text);
 	}
 
-	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
-	void OnDisable() { list.Remove(this); }
+	/// <summary>The first enabled UI camera is the current one until an event names another.</summary>
+	void OnEnable()
+	{
+		if (!list.Contains(this)) list.Add(this);
+		if (currentCamera == null) { current = this; currentCamera = cachedCamera; }
+	}
+
+	void OnDisable()
+	{
+		list.Remove(this);
+		if (current == this)
+		{
+			current = list.Count > 0 ? list[0] : null;
+			currentCamera = current != null ? current.cachedCamera : null;
+		}
+	}
 }
 
 /// <summary>Turns the messages a GameObject receives into delegates.</summary>
