@@ -347,9 +347,9 @@ public class UIWidget : UIRect
 		t.localScale = new Vector3(Mathf.Sign(ls.x), Mathf.Sign(ls.y), 1f);
 	}
 
-	/// <summary>Places the rectangle (centre x, y in parent space) and sizes it.</summary>
 	public override void ParentHasChanged() { mPanel = null; mChanged = true; }
 
+	/// <summary>Places the rectangle with its left-bottom corner at (x, y) in parent space and sizes it.</summary>
 	public override void SetRect(float x, float y, float width, float height)
 	{
 		Vector2 po = pivotOffset;
