@@ -171,8 +171,21 @@ namespace UnityEngine
 		// What a missing prefab would have held: a fresh component of the asked type.
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)
 		{
-			type = Concrete(type);
+			type = Concrete(type) ?? PrefabComponent(go.name, type);
 			return (object)type == null ? null : AddComponent(go, type, PlaceholderDepth);
+		}
+
+		// A blank prefab asked for an abstract component (a screen's base class) holds the concrete
+		// class named after the prefab ("CommonDialog" -> UICommonDialog), as the prefab would have.
+		static Type PrefabComponent(string name, Type type)
+		{
+			if (!type.IsAbstract || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
+			if (name.EndsWith("(Clone)")) name = name.Substring(0, name.Length - 7);
+			Type best = null;
+			foreach (Type t in type.Assembly.GetTypes())
+				if (!t.IsAbstract && type.IsAssignableFrom(t) && t.Name.EndsWith(name) && ((object)best == null || t.Name.Length < best.Name.Length))
+					best = t;
+			return best;
 		}
 
 		static Type Concrete(Type type)
