@@ -135,9 +135,14 @@ namespace DataModelImplements
         {
             WithRequestIds(true, new List<int> { friend_id }, ids =>
             {
+                // Without a request from the person there is no one to accept.
                 if (ids.Count > 0)
                 {
                     AcceptFriendRequest(ids[0], callback);
+                }
+                else
+                {
+                    callback(null);
                 }
             });
         }
@@ -171,6 +176,11 @@ namespace DataModelImplements
 
         public void RejectFriendRequest(IList<long> friend_request_ids, Action callback)
         {
+            if (friend_request_ids.Count == 0)
+            {
+                callback();
+                return;
+            }
             G.friendServiceRemote.RejectFriendRequest(friend_request_ids, () =>
             {
                 if (requestsToMe != null)
@@ -188,6 +198,11 @@ namespace DataModelImplements
 
         public void WithdrawFriendRequest(IList<long> friend_request_ids, Action callback)
         {
+            if (friend_request_ids.Count == 0)
+            {
+                callback();
+                return;
+            }
             G.friendServiceRemote.WithdrawFriendRequest(friend_request_ids, () =>
             {
                 if (requestsFromMe != null)
