@@ -49,7 +49,7 @@ namespace DataModel
 			G.playerCivilization = new PlayerCivilization(interior.civilization);
 			G.technologyTree = new TechnologyTree(interior.unlocked_technologies);
 			G.city = new City(interior, response.one_x_one_expand_object_destroyed_count, response.two_x_two_expand_object_destroyed_count, response.four_x_four_expand_object_destroyed_count);
-			G.deckService = new DeckService(response.decks, response.heroes);
+			G.deckService = new DeckService(response.decks, response.heroes, response.person.deck_enable_page, interior.possession.merge_success_bonus);
 			G.itemService = new ItemService(response.items, interior.building_items);
 			G.shopService = new ShopService(response.limited_commodity_counter, response.alliance_limited_commodity_counter, response.limited_virtual_money_counter);
 			G.allianceService = new AllianceService(response.alliance, response.alliance_member_list, response.my_join_application);

@@ -610,8 +610,10 @@ namespace DataModelImplements
 
 		public void GetLatestRewardAndInformationCount(Action<int, int, OperationMaintenanceNews, long> callback)
 		{
-			G.interiorServiceRemote.GetLatestRewardAndInformationCount(res =>
-				callback(res.unopened_reward_count, res.unread_information_count, res.maintenance_news, G.Clock.Now));
+			G.interiorServiceRemote.GetLatestRewardAndInformationCount(res => {
+				G.allianceService.SetNewPostCounts(res.alliance_bbs_count, res.alliance_activity_count);
+				callback(res.unopened_reward_count, res.unread_information_count, res.maintenance_news, G.Clock.Now);
+			});
 		}
 		#endregion
 

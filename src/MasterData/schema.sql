@@ -62,11 +62,11 @@ CREATE TABLE campaign_lose_condition_pack_m (lose_condition_pack_id INTEGER, con
 CREATE TABLE campaign_reinforcement_m (id INTEGER, reinforcement_deck_id INTEGER, reinforcement_point_id INTEGER, hero_m_id INTEGER, hero_level INTEGER, soldier_id INTEGER, soldier_quantity INTEGER, reinforcement_type INTEGER, reinforcement_time INTEGER, reinforcement_ai INTEGER, special_effect INTEGER);
 CREATE TABLE campaign_reward_m (id INTEGER, campaign_scenario_id INTEGER, difficulty INTEGER, is_first INTEGER, game_element_type INTEGER, element_m_id INTEGER, amount INTEGER, rate INTEGER);
 CREATE TABLE campaign_win_condition_pack_m (win_condition_pack_id INTEGER, condition_master_id INTEGER, order_id INTEGER);
-CREATE TABLE chronicle_m (chronicle_id INTEGER, term_display_start INTEGER, term_display_end INTEGER);
-CREATE TABLE chronicle_reward_m (id INTEGER, chronicle_id INTEGER, chronicle_scenario_id INTEGER, is_first INTEGER);
-CREATE TABLE chronicle_scenario_m (chronicle_id INTEGER, chronicle_scenario_id INTEGER, time_limit_sec INTEGER);
+CREATE TABLE chronicle_m (chronicle_id INTEGER, term_display_start INTEGER, term_display_end INTEGER, title TEXT, button_graphic TEXT, background_graphic TEXT, term_start INTEGER, term_end INTEGER);
+CREATE TABLE chronicle_reward_m (id INTEGER, chronicle_id INTEGER, chronicle_scenario_id INTEGER, is_first INTEGER, game_element_type INTEGER, element_m_id INTEGER, amount INTEGER, rate INTEGER);
+CREATE TABLE chronicle_scenario_m (chronicle_id INTEGER, chronicle_scenario_id INTEGER, time_limit_sec INTEGER, subject TEXT, description TEXT, background_graphic TEXT, difficulty INTEGER, map_id INTEGER, win_condition_pack_id INTEGER, lose_condition_pack_id INTEGER, enemy_civ INTEGER, enemy_age INTEGER, enemy_technology_pack_id INTEGER, enemy_deck_id INTEGER, reinforcement_deck_id INTEGER, fog_enable INTEGER, enemy_ai INTEGER, enemy_ai_setting INTEGER, battle_resource_get_base INTEGER, battle_resource_add_interval INTEGER, battle_resource_start_value INTEGER);
 CREATE TABLE city_expand_object_cost_m (destroyed_count INTEGER, size_x INTEGER, size_y INTEGER, cost_gold INTEGER, cost_money INTEGER);
-CREATE TABLE civilization_age_m (civilization_m_id INTEGER, age INTEGER, increase_age_period INTEGER, increase_age_food INTEGER, increase_age_wood INTEGER, increase_age_stone INTEGER, increase_age_gold INTEGER);
+CREATE TABLE civilization_age_m (civilization_m_id INTEGER, age INTEGER, increase_age_period INTEGER, increase_age_food INTEGER, increase_age_wood INTEGER, increase_age_stone INTEGER, increase_age_gold INTEGER, increase_age_level INTEGER);
 CREATE TABLE civilization_battle_building_strengthen_m (effect_id INTEGER, battle_building_type INTEGER, ability_type INTEGER);
 CREATE TABLE civilization_battle_soldier_strengthen_m (effect_id INTEGER, soldier_category INTEGER, ability_type INTEGER);
 CREATE TABLE civilization_battle_weapon_strengthen_m (effect_id INTEGER, weapon_siege_group INTEGER, ability_type INTEGER);

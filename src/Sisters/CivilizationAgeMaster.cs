@@ -4,7 +4,7 @@ namespace Sisters
 {
 	public class CivilizationAgeMaster
 	{
-		private const string SELECT_STMT = "SELECT civilization_m_id, age, increase_age_period, increase_age_food, increase_age_wood, increase_age_stone, increase_age_gold FROM civilization_age_m";
+		private const string SELECT_STMT = "SELECT civilization_m_id, age, increase_age_period, increase_age_food, increase_age_wood, increase_age_stone, increase_age_gold, increase_age_level FROM civilization_age_m";
 
 		public readonly int civilization_m_id;
 		public readonly int age;
@@ -13,8 +13,9 @@ namespace Sisters
 		public readonly int increase_age_wood;
 		public readonly int increase_age_stone;
 		public readonly int increase_age_gold;
+		public readonly int increase_age_level;
 
-		public CivilizationAgeMaster(int civilization_m_id, int age, int increase_age_period, int increase_age_food, int increase_age_wood, int increase_age_stone, int increase_age_gold)
+		public CivilizationAgeMaster(int civilization_m_id, int age, int increase_age_period, int increase_age_food, int increase_age_wood, int increase_age_stone, int increase_age_gold, int increase_age_level)
 		{
 			this.civilization_m_id = civilization_m_id;
 			this.age = age;
@@ -23,6 +24,7 @@ namespace Sisters
 			this.increase_age_wood = increase_age_wood;
 			this.increase_age_stone = increase_age_stone;
 			this.increase_age_gold = increase_age_gold;
+			this.increase_age_level = increase_age_level;
 		}
 
 		public static IEnumerable<CivilizationAgeMaster> LoadAll(SqliteConnection conn, string whereClause = "")
@@ -37,14 +39,15 @@ namespace Sisters
 						reader.GetInt32(3),
 						reader.GetInt32(4),
 						reader.GetInt32(5),
-						reader.GetInt32(6));
+						reader.GetInt32(6),
+						reader.GetInt32(7));
 				}
 			}
 		}
 
 		public override string ToString()
 		{
-			return "CivilizationAgeMaster(civilization_m_id=" + civilization_m_id + ", age=" + age + ", increase_age_period=" + increase_age_period + ", increase_age_food=" + increase_age_food + ", increase_age_wood=" + increase_age_wood + ", increase_age_stone=" + increase_age_stone + ", increase_age_gold=" + increase_age_gold + ")";
+			return "CivilizationAgeMaster(civilization_m_id=" + civilization_m_id + ", age=" + age + ", increase_age_period=" + increase_age_period + ", increase_age_food=" + increase_age_food + ", increase_age_wood=" + increase_age_wood + ", increase_age_stone=" + increase_age_stone + ", increase_age_gold=" + increase_age_gold + ", increase_age_level=" + increase_age_level + ")";
 		}
 
 		public int IncreaseAgePeriod { get { return increase_age_period; } }
