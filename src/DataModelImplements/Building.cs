@@ -221,7 +221,7 @@ namespace DataModelImplements
 		{
 			get
 			{
-				return !(this.Status == BuildingStatus.UNCONSTRUCTED
+				return !(this.Status == BuildingStatus.UNDER_CONSTRUCTION
 					|| this.Status == BuildingStatus.REMOVING
 					|| this.Status == BuildingStatus.REMOVED
 					);
@@ -873,7 +873,7 @@ namespace DataModelImplements
 		// 建物削除可否の確認および設定
 		public RemoveStatus GetStatusRemove()
 		{
-			if (this.Status == BuildingStatus.UNCONSTRUCTED || this.Status == BuildingStatus.REMOVING || this.Status == BuildingStatus.REMOVED) return RemoveStatus.NOT_AVAILABLE;	// 他の事柄が発生している
+			if (this.Status == BuildingStatus.UNDER_CONSTRUCTION || this.Status == BuildingStatus.REMOVING || this.Status == BuildingStatus.REMOVED) return RemoveStatus.NOT_AVAILABLE;	// 他の事柄が発生している
 			if (!this.BuildingMaster.destroy_enabled) return RemoveStatus.IMPOSSIBLE;
 			// Decorations and expand objects may be removed down to zero; other categories must
 			// keep at least one.
@@ -1290,7 +1290,7 @@ namespace DataModelImplements
 		// 建物構築キャンセルを行う
 		public void CancelBuild()
 		{
-			if (this.Status != BuildingStatus.UNCONSTRUCTED) throw new Exception(this.Status.ToString());
+			if (this.Status != BuildingStatus.UNDER_CONSTRUCTION) throw new Exception(this.Status.ToString());
 
 			// This estimates the build start time from the finish time for the refund cost lookup.
 			long restTime = this.BuildTime - G.buildingMRepos.GetBuildingLevelMaster(this.BuildingClassId, 1).PeriodBuild;
@@ -1354,7 +1354,7 @@ namespace DataModelImplements
 			// This runs after the switch, so Status already reflects the shortened times. The
 			// tutorial flags make the forced status in Status stop applying.
 			if (!G.playerService.IsTutorialClear) {
-				if (this.Status == BuildingStatus.UNCONSTRUCTED) {
+				if (this.Status == BuildingStatus.UNDER_CONSTRUCTION) {
 					this.isShortTimeBuildDuringTutorial = true;
 				}
 				else if (this.Status == BuildingStatus.RAISING_LEVEL) {

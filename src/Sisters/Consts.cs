@@ -300,7 +300,8 @@ namespace Sisters
 	/// </summary>
 	public enum BuildingCategory
 	{
-		town_center,
+		NULL = -1,
+		town_center = 0,
 		pool_soldier,
 		pool_resource,
 		embassy,

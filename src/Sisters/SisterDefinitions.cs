@@ -817,7 +817,8 @@ public enum TechnologyTileMeshCategory{
 	Fortification = 3,
 	Siege = 4,
 	Research = 5,
-	Empire = 6
+	Empire = 6,
+	magic = 7
 }
 
 public enum TierRivalType{
