@@ -65,7 +65,7 @@ public class AgeEvolveEvent : CityEvent
                 G.playerCivilization.Save(this);
                 callback();
             });
-        }, isNecessaryConfirm: false);
+        }, false);
     }
     
     public override bool Equals(CityEvent cityEvent)

@@ -76,7 +76,7 @@ public class AllSoldierListContent : SoldierListContentBase
 		// Toggles between basic and battle stats and updates every live item so the visible cells
 		// switch at once.
 		var next = this.ShowType == SoldierShowType.BasicInfo
-			? SoldierShowType.BattleInfo : SoldierShowType.BasicInfo;
+			? SoldierShowType.StatueInfo : SoldierShowType.BasicInfo;
 		this.ShowType = next;
 		foreach (var item in Lists.Values)
 		{

@@ -206,12 +206,12 @@ public class AllianceBbsCellCtrl : MonoBehaviour {
 		}
 
 		UICommonDialog.Show(
-			message: message,
-			buttomStyle: UICommonDialog.ButtonStyle.Negative,
-			button1Text: buttom1Text,
-			buttomStyle2: UICommonDialog.ButtonStyle.Positive,
-			button2Text: buttom2Text,
-			complete: (int type) => {
+			mainText: message,
+			style0: UICommonDialog.ButtonStyle.Negative,
+			text0: buttom1Text,
+			style1: UICommonDialog.ButtonStyle.Positive,
+			text1: buttom2Text,
+			callback: (int type) => {
 				// Button index 1 is the second, positive button.
 				if (type == 1)
 				{
@@ -236,8 +236,7 @@ public class AllianceBbsCellCtrl : MonoBehaviour {
 						OnNotInAlliance
 					);
 				}
-			},
-			preventClosing: true
+			}
 		);
 	}
 
@@ -258,12 +257,12 @@ public class AllianceBbsCellCtrl : MonoBehaviour {
 		}
 
 		UICommonDialog.Show(
-			message: string.Format(DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_DES"), resourceActivityNameLabel.text ),
-			buttomStyle: UICommonDialog.ButtonStyle.Negative,
-			button1Text: DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_NO"),
-			buttomStyle2: UICommonDialog.ButtonStyle.Positive,
-			button2Text: DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_OK"),
-			complete: (int type) => {
+			mainText: string.Format(DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_DES"), resourceActivityNameLabel.text ),
+			style0: UICommonDialog.ButtonStyle.Negative,
+			text0: DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_NO"),
+			style1: UICommonDialog.ButtonStyle.Positive,
+			text1: DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_OK"),
+			callback: (int type) => {
 				if (type == 1)
 				{
 					// Both already-assisted outcomes share one handler, and each failure shows its
@@ -279,8 +278,7 @@ public class AllianceBbsCellCtrl : MonoBehaviour {
 						OnNotEnoughResource
 					);
 				}
-			},
-			preventClosing: true
+			}
 		);
 	}
 
@@ -301,10 +299,10 @@ public class AllianceBbsCellCtrl : MonoBehaviour {
 	void OnNotInAlliance()
 	{
 		UICommonDialog.Show(
-			message: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_DES"),
-			buttomStyle: UICommonDialog.ButtonStyle.Positive,
-			button1Text: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_OK"),
-			complete: (int type) => {
+			mainText: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_DES"),
+			style0: UICommonDialog.ButtonStyle.Positive,
+			text0: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_OK"),
+			callback: (int type) => {
 				// The cached alliance is cleared before returning to the root, so no screen reuses
 				// data of an alliance the player has left.
 				Model.Instance.D.AllianceService.ClearAllianceCache();
@@ -316,10 +314,10 @@ public class AllianceBbsCellCtrl : MonoBehaviour {
 	void OnAllianceBbsNotFound()
 	{
 		UICommonDialog.Show(
-			message: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_LEADER_DELETE_DES"),
-			buttomStyle: UICommonDialog.ButtonStyle.Positive,
-			button1Text: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_DELETE_OK"),
-			complete: (int type) => {
+			mainText: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_LEADER_DELETE_DES"),
+			style0: UICommonDialog.ButtonStyle.Positive,
+			text0: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_DELETE_OK"),
+			callback: (int type) => {
 				if (ReloadBbsList != null)
 				{
 					// After a missing or expired entry the list is reloaded with null, which leads
@@ -333,37 +331,37 @@ public class AllianceBbsCellCtrl : MonoBehaviour {
 	void OnNotAllianceMember()
 	{
 		UICommonDialog.Show(
-			message: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_NOT_FOUND_RESOURCE_REQUEST_MEMBER_DES"),
-			buttomStyle: UICommonDialog.ButtonStyle.Positive,
-			button1Text: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_NOT_FOUND_RESOURCE_REQUEST_MEMBER_OK")
+			mainText: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_NOT_FOUND_RESOURCE_REQUEST_MEMBER_DES"),
+			style0: UICommonDialog.ButtonStyle.Positive,
+			text0: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_NOT_FOUND_RESOURCE_REQUEST_MEMBER_OK")
 		);
 	}
 
 	void OnNotEnoughResource()
 	{
 		UICommonDialog.Show(
-			message: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_DES"),
-			buttomStyle: UICommonDialog.ButtonStyle.Positive,
-			button1Text: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_OK")
+			mainText: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_DES"),
+			style0: UICommonDialog.ButtonStyle.Positive,
+			text0: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_OK")
 		);
 	}
 
 	void OnAlreadyAssisted()
 	{
 		UICommonDialog.Show(
-			message: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_DES"),
-			buttomStyle: UICommonDialog.ButtonStyle.Positive,
-			button1Text: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_OK")
+			mainText: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_DES"),
+			style0: UICommonDialog.ButtonStyle.Positive,
+			text0: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_OK")
 		);
 	}
 
 	void OnAssistRequestTimeout()
 	{
 		UICommonDialog.Show(
-			message: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_TIMEOUT_DES"),
-			buttomStyle: UICommonDialog.ButtonStyle.Positive,
-			button1Text: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_TIMEOUT_OK"),
-			complete: (int type) => {
+			mainText: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_TIMEOUT_DES"),
+			style0: UICommonDialog.ButtonStyle.Positive,
+			text0: DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_TIMEOUT_OK"),
+			callback: (int type) => {
 				if (ReloadBbsList != null)
 				{
 					ReloadBbsList.Invoke(null);

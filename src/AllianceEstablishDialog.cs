@@ -179,13 +179,13 @@ public class AllianceEstablishDialog : BasicAllianceWidget
 
   public void OnPosiClick()
   {
-    if (!this.CheckFunction(new System.Func<bool>(this.CanEstablish)))
+    if (!this.CheckFunction(this.CanEstablish))
       return;
     // CanEstablish is checked again after the confirm dialog, because state may change while it is
     // open; button 1 is confirm.
     UICommonDialog.Show(DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_DES"), UICommonDialog.ButtonStyle.Negative, DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_NO"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_OK"), (System.Action<int>) (clicked =>
     {
-      if (clicked != 1 || !this.CheckFunction(new System.Func<bool>(this.CanEstablish)))
+      if (clicked != 1 || !this.CheckFunction(this.CanEstablish))
         return;
       this.Establish();
     }), true, (System.Action) null, (System.Action) null, false);
@@ -203,7 +203,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
     {
       Model.Instance.D.AllianceService.ClearAllianceCache();
       UISceneManager.Instance.RemoveUntilRoot(true, false);
-    }), true, (System.Action) null)), (System.Action) (() => this.CheckFunction(new System.Func<bool>(this.CanEstablish))));
+    }), true, (System.Action) null)), (System.Action) (() => this.CheckFunction(this.CanEstablish)));
   }
 
   /// <summary>

@@ -130,7 +130,7 @@ public class AllianceListContent : AllianceContentProvide
 					SortDialog.CreateParam("SORT_ALLIANCE_MEMBER_LIST_JOIN_DESCENDING_ORDER", SortDialog.IconType.Participate, false),
 					SortDialog.CreateParam("SORT_ALLIANCE_MEMBER_LIST_LAST ACCESS DATE_ASCENDING_ORDER", SortDialog.IconType.LatestLoginTime, false),
 					SortDialog.CreateParam("SORT_ALLIANCE_MEMBER_LIST_LAST ACCESS DATE_DESCENDING_ORDER", SortDialog.IconType.LatestLoginTime, false),
-				}, true, defaultColumn:0),
+				}, true, startSelectIndex:0),
 			};
 		}
 		return allianceSortSetting;
@@ -240,13 +240,13 @@ public class AllianceListContent : AllianceContentProvide
 			++required;
 			// Counted before the call so a synchronous callback cannot make done equal required
 			// too early.
-			LoadThumbnailHelper.Load(() => { ++done; }, immediateLoad:false);
+			LoadThumbnailHelper.Load(() => { ++done; });
 			++required;
 			if(otherAllianceInfo == null)
 			{
 				//自分の盟の場合のリクエスト
 				Model.Instance.D.AllianceService.GetAllianceMemberList(
-					onSuccess: (memberList) => 
+					callback: (memberList) => 
 					{
 						this.myAlliance = Model.Instance.D.AllianceService.MyAlliance;
 						this.memberList = memberList;
@@ -257,13 +257,13 @@ public class AllianceListContent : AllianceContentProvide
 			{
 				//他の盟の場合のリクエスト
 				Model.Instance.D.AllianceService.GetOtherAllianceMemberInfo(
-					allianceId: otherAllianceInfo.ID,
-					onSuccess: (memberList) => 
+					id: otherAllianceInfo.ID,
+					callback: (memberList) => 
 					{
 						this.memberList = memberList;
 						LoadComplete(null, null);
 					},
-					onNotFound: () => 
+					onAllianceNotFound: () => 
 					{
 						UICommonDialog.Show(
 							Model.Instance.D.UIDicMapping.Get("ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_DES"),

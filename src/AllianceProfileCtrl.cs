@@ -589,7 +589,7 @@ public class AllianceProfileCtrl : BasicAllianceWidget
                 () =>
                 {
                     UICommonDialog.Show(Model.Instance.D.UIDicMapping.Get("INPUT_DIALOG_NGWORD_DES"), UICommonDialog.ButtonType.Positive);
-                }
+                }, true
             );
         }
         else

@@ -31,7 +31,7 @@ public class AlphaSynchronize : MonoBehaviour
     private float? overrideMaxAlpha;
 
     /// <summary>セットアップ</summary>
-    public void Setup(UIAnimationUtil.AlphaBlink alphaBlink, Material aMat)
+    public void Setup(UIAnimationUtil.AlphaBlink alphaBlink, Material aMat = null)
     {
         this.AlphaBlink = alphaBlink;
         this.mat = aMat;

@@ -114,7 +114,7 @@ public class ApplicantsContent : AllianceContentProvide
 			++required;
 			// The thumbnail load counts toward required and increments done itself when it
 			// finishes.
-			LoadThumbnailHelper.Load(() => { ++done; }, immediateLoad:false);
+			LoadThumbnailHelper.Load(() => { ++done; });
 
 			++required;
 			// Only success completes the preload; on either failure isDone stays false and control

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Daughters;
 using System;
 using DataModel;
 

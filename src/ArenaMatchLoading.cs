@@ -1,4 +1,5 @@
 using UnityEngine;
+using Daughters;
 using System;
 using DataModel;
 
@@ -150,7 +151,7 @@ public class ArenaMatchLoading : UISceneNode
 		// Passing true looks for an event whose battle already started, so one that ended
 		// mid-session can still be reported.
 		ResourceNotConsumeEvent resourceNotConsumeEvent = Model.Instance.D.BattleService.GetResourceNotConsumeEvent(true);
-		if (resourceNotConsumeEvent != null && resourceNotConsumeEvent.MatchesBattleType(BattleType.SyncArena) && resourceNotConsumeEvent.IsEnd && (state & CheckMatchingState.NotConsumeEventEnd) == 0)
+		if (resourceNotConsumeEvent != null && resourceNotConsumeEvent.MatchesBattleType(Sisters.BattleType.sync_arena) && resourceNotConsumeEvent.IsEnd && (state & CheckMatchingState.NotConsumeEventEnd) == 0)
 		{
 			state |= CheckMatchingState.NotConsumeEventEnd;
 			UICommonDialog.Show(
@@ -170,7 +171,7 @@ public class ArenaMatchLoading : UISceneNode
 		}
 
 		//イベント勝利なし
-		if (resourceNotConsumeEvent != null && resourceNotConsumeEvent.MatchesBattleType(BattleType.SyncArena) && resourceNotConsumeEvent.IsNearTheEnd && (state & CheckMatchingState.NearNotConsumeEventEnd) == 0)
+		if (resourceNotConsumeEvent != null && resourceNotConsumeEvent.MatchesBattleType(Sisters.BattleType.sync_arena) && resourceNotConsumeEvent.IsNearTheEnd && (state & CheckMatchingState.NearNotConsumeEventEnd) == 0)
 		{
 			state |= CheckMatchingState.NearNotConsumeEventEnd;
 			UICommonDialog.Show(

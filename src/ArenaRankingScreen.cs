@@ -79,7 +79,7 @@ public class ArenaRankingScreen : UISceneNode {
 
 	// create list header button
 	public RankingListBase Setup() {
-		listCtrl = new ArenaRankingList(this.transform);
+		listCtrl = new ArenaRankingList();
 		
 		// This check can never trigger, since it directly follows a constructor call.
 		if(listCtrl == null) {
@@ -94,7 +94,7 @@ public class ArenaRankingScreen : UISceneNode {
 
 		background.mainTexture = ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-arena", Daughters.CategoryEnum.PreBattle);
 		
-		listCtrl.Setup(jitContent);
+		listCtrl.Setup(jitContent, this.transform);
 		titleName = listCtrl.Name;
 		// The top button is shown only when a key exists and the list has entries.
 		if (!string.IsNullOrEmpty(listCtrl.TopButtonKey) && listCtrl.Len > 0) {

@@ -111,7 +111,7 @@ public class ArenaRewardCell : MonoBehaviour
 
 
         // 自分のランク帯であるかどうか
-        ArenaClassType myType = Model.Instance.D.SyncBattleService.SyncInfo.ArenaClassType;
+        ArenaClassType myType = Model.Instance.D.ArenaBattleService.ArenaInfo.ArenaClassType;
         this.SetupMyArenaClassCell((arenaClass.ClassType == myType));
     }
 

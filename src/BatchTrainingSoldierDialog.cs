@@ -284,7 +284,7 @@ public class BatchTrainingSoldierDialog : UISceneNode
             click =>
             {
                 // Yes:生産する/No:生産中止
-                if (click == (int)UICommonDialog.Button.Right)
+                if (click == 1)
                 {
                     var budget = result.Budgets[selectedSetNumber];
 
@@ -560,7 +560,7 @@ public class BatchTrainingSoldierDialog : UISceneNode
         maxTrainNumber.text = string.Format("/ {0}", result.Budgets.Count);
 
         // 生産時間
-        this.trainingTimeLabel.text = DataModel.TimeFormat.BuildingTime(budget.TimeCost);
+        this.trainingTimeLabel.text = TimeFormat.BuildingTime(budget.TimeCost);
 
         SetupSpinnerButtonStatus();
     }

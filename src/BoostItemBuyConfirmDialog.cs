@@ -182,7 +182,7 @@ public class BoostItemBuyConfirmDialog : UISceneNode
         var current = Model.Instance.D.PlayerService.VirtualMoney;
         lCurrent.Label.text = current.ToString();
         // Red only when the cost exceeds the balance; an exact balance shows green.
-        lCurrent.FontColor = allCost > current ? UILabelAOE.FontColorType.RedDeep : UILabelAOE.FontColorType.Green;
+        lCurrent.FontColor = allCost > current ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.Green;
     }
 
     private void BackFromGemShop()

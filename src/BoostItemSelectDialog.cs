@@ -98,12 +98,12 @@ public class BoostItemSelectDialog : UISceneNode
         var itemToBuy = GetItemsToBuy();
         if (itemToBuy.Count > 0)
         {
-            var confirmItems = new List<BoostItemBuyConfirmDialog.BoostSelectedItem>();
+            var confirmItems = new List<DataModel.IMyItem>();
             int itemCount = itemToBuy.Count;
             for (var i = 0; i < itemCount; i++)
             {
                 var param = itemToBuy[i];
-                confirmItems.Add(new BoostItemBuyConfirmDialog.BoostSelectedItem(param.ItemId, param.Price, param.Atlas, param.SpriteName));
+                confirmItems.Add(Model.Instance.D.ItemService.GetItemById(param.ItemId));
             }
 
             // Cancelling the purchase closes this whole dialog. On success the resource labels
@@ -117,7 +117,7 @@ public class BoostItemSelectDialog : UISceneNode
                     ApplyBoostItems();
                     NotificationBanner.Show("BOOST_ITEM_BUY_COMPLETED_DIALOG");
                 },
-                onBackFromGemShop
+                onBackFromGemShop, null, null
             );
         }
         else

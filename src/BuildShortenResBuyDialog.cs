@@ -179,11 +179,11 @@ public class BuildShortenResBuyDialog : UISceneNode
 		{
 			if (shortenBuildingStatus == Sisters.BuildingStatus.RAISING_LEVEL)
 			{
-				UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_LEVEL_UP_FINISHED_DES"), DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_LEVEL_UP_FINISHED_OK"));
+				UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_LEVEL_UP_FINISHED_DES"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_LEVEL_UP_FINISHED_OK"));
 			}
 			else
 			{
-				UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_FINISHED_DES"), DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_FINISHED_OK"));
+				UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_FINISHED_DES"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_FINISHED_OK"));
 			}
 		}
 		else if (costGem > currentGem)

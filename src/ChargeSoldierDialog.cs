@@ -215,7 +215,7 @@ public class ChargeSoldierDialog : UISceneNode {
         // Training may have finished while the dialog was open; with nothing left to shorten, the
         // player gets a notice and nothing is spent.
         if(isShortenTimeOnly && IBattleService.CalcShortenTimeOnlyCost <= 0) {
-            UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_SOLDIER_TRAINING_FINISHED_DES"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_SOLDIER_TRAINING_FINISHED_OK"), null, hideParent: true);
+            UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_SOLDIER_TRAINING_FINISHED_DES"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_SOLDIER_TRAINING_FINISHED_OK"), null);
             return;
         }
 

@@ -99,7 +99,7 @@ public class ChatCell : JITContentCell
                     int id = 0;
                     // An id that does not parse opens the profile with id 0.
                     int.TryParse(message.UserId, out id);
-					Profile.Profile.Show(id);
+					Profile.Show(id, false);
                 }
             });
     }

@@ -147,7 +147,7 @@ public class BuildingListCell : JITContentCell
 		
 		var status = city.GetStatusBuild(param.BuildingClassID);
 		bool isBuiltMax = status == DataModel.BuildingClasses.BuildStatus.MAX_NUMBER_BUILT;
-		buildNumLabelAOE.FontColor = isBuiltMax ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.DarkBrown1;
+		buildNumLabelAOE.FontColor = isBuiltMax ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.DarkBrown;
 		buildNumLimit.SetActive(isBuiltMax);
 		
 		var buildingSize = Model.Instance.D.City.GetBuildingSize(param.BuildingClassID);
@@ -309,7 +309,7 @@ public class BuildingListCell : JITContentCell
 		}
 		else
 		{
-			label.FontColor = param.IsDiscounted ? UILabelAOE.FontColorType.GreenOnWhite : UILabelAOE.FontColorType.DarkBrown;
+			label.FontColor = param.IsDiscounted ? UILabelAOE.FontColorType.Green : UILabelAOE.FontColorType.DarkBrown;
 		}
 	}
 	
@@ -422,7 +422,7 @@ public class ExteriorChangeListCell : MonoBehaviour
 			                    DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_CHANGE_BUILDING_NOT_SELECT_OK"),
 			                    null, true);
 		}
-		else if(confirmState == DataModel.ExteriorChangeStatus.AVAILABLE)
+		else if(confirmState == DataModel.ExteriorChangeStatus.Available)
 		{
 			UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_DES"),
 			                    UICommonDialog.ButtonStyle.Negative,
@@ -722,7 +722,7 @@ public class SoldierListItem : JITContentCell
 				// Outside the collection view, a unique unit from another civilization replaces
 				// the short description with a warning. This overrides the text and colour set in
 				// Setup, so it must run after them.
-				if(Model.Instance.D.City.PlayerCivilization.CurrentCivilization.CivilizationID != civID[0] &&  viewType != SoldierListContentBase.SoldierListInfoType.COLLECTION)
+				if(Model.Instance.D.City.PlayerCivilization.CurrentCivilization.CivilizationID != civID[0] &&  viewType != SoldierListContentBase.SoldierListInfoType.ALL)
 				{
 					description.text = DMUtility.GetDicMappedString("CITY_LIST_SOLDIER_PRODUCE_UNIQUE_SOLDIER");
 					description.GetComponent<UILabelAOE>().FontColor = UILabelAOE.FontColorType.Warning;

@@ -110,10 +110,10 @@ public class DominanceInformationScreen : UISceneNode {
 			new PreloadCommand(dominance.IsAllianceDominance),
 			() => {
 				UISceneManager.Instance.AddScreen(
-					prefabName          : prefabName,
+					prefabPath          : prefabName,
 					transition          : new TransitionBottom(),
 					category            : Daughters.CategoryEnum.PreBattle,
-					callback            : (go) =>
+					setup               : (go) =>
 						go.GetComponent<DominanceInformationScreen>().Setup(dominance, dominanceData)
 				);
 		}, true);
@@ -129,9 +129,9 @@ public class DominanceInformationScreen : UISceneNode {
 	public void OnClickMemberInfoButton() {
 		if(!this.enableDisplayMemberInfo) {
 			UICommonDialog.Show(
-				title            : DMUtility.GetDicMappedString("ALLIANCE_DOMINANCE_RESULT_TERM_ALERT_DES"),
-				buttonStyle      : UICommonDialog.ButtonStyle.Positive,
-				positiveLabel    : DMUtility.GetDicMappedString("ALLIANCE_DOMINANCE_RESULT_TERM_ALERT_DES_OK"),
+				mainText         : DMUtility.GetDicMappedString("ALLIANCE_DOMINANCE_RESULT_TERM_ALERT_DES"),
+				style0           : UICommonDialog.ButtonStyle.Positive,
+				text0            : DMUtility.GetDicMappedString("ALLIANCE_DOMINANCE_RESULT_TERM_ALERT_DES_OK"),
 				callback         : null
 			);
 

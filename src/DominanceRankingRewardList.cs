@@ -91,13 +91,13 @@ public class DominanceRankingRewardList : RewardListBase {
 	public override void OnClickSubButton() {
 		var header = UISceneManager.Instance.Current.GetComponentInChildren<HeaderUITitleCtrl>();
 		UICommonDialog.Show(
-			title                 : DMUtility.GetDicMappedString("DOMINANCE_RANK_BOARD_CLASS_CHANGE_DIALOG_DES"),
-			neutralButtonStyle    : UICommonDialog.ButtonStyle.Neutral,
-			neutralLabel          : DMUtility.GetDicMappedString("DOMINANCE_RANK_BOARD_CLASS_CHANGE_A"),
-			neutral2ButtonStyle   : UICommonDialog.ButtonStyle.Neutral,
-			neutral2Label         : DMUtility.GetDicMappedString("DOMINANCE_RANK_BOARD_CLASS_CHANGE_B"),
-			neutral3ButtonStyle   : UICommonDialog.ButtonStyle.Neutral,
-			neutral3Label         : DMUtility.GetDicMappedString("DOMINANCE_RANK_BOARD_CLASS_CHANGE_C"),
+			mainText              : DMUtility.GetDicMappedString("DOMINANCE_RANK_BOARD_CLASS_CHANGE_DIALOG_DES"),
+			style0                : UICommonDialog.ButtonStyle.Neutral,
+			text0                 : DMUtility.GetDicMappedString("DOMINANCE_RANK_BOARD_CLASS_CHANGE_A"),
+			style1                : UICommonDialog.ButtonStyle.Neutral,
+			text1                 : DMUtility.GetDicMappedString("DOMINANCE_RANK_BOARD_CLASS_CHANGE_B"),
+			style2                : UICommonDialog.ButtonStyle.Neutral,
+			text2                 : DMUtility.GetDicMappedString("DOMINANCE_RANK_BOARD_CLASS_CHANGE_C"),
 			callback              : (int clicked) => {
 				// clicked indexes TierDivisions directly, so the dialog's three buttons assume at
 				// least three divisions in that order. Picking the current division does nothing.

@@ -253,7 +253,7 @@ public class EvolveAgeDialog : UISceneNode
 	{
 		// The button stays bright for a resource shortage because pressing it opens the buying
 		// dialog.
-		evolveButton.bright = increaseStatus == IncreaseAgeStatus.OK || increaseStatus == IncreaseAgeStatus.RESOURCE_SHORTAGE;
+		evolveButton.bright = increaseStatus == IncreaseAgeStatus.AVAILABLE || increaseStatus == IncreaseAgeStatus.RESOURCE_SHORTAGE;
 	}
 
 	/// <summary>

@@ -33,7 +33,7 @@ public class ExpEventBannerCtrl : MonoBehaviour
     {
         if (currentEvent == null) return;
 
-        eventRemainTimeLabel.text = Sisters.TimeFormat.RemainTime(currentEvent.RemainingTime);
+        eventRemainTimeLabel.text = TimeFormat.RemainTime(currentEvent.RemainingTime);
     }
 
     /// <summary>

@@ -43,8 +43,6 @@ public class FacebookFriendCell : MonoBehaviour {
   public void OnClickPanel() {
     OtherPerson person = null;
     person = this.friend.Profile;
-    Profile.Show(person.ID, sendFriendResuest : false, mode : Profile.Mode.NORMAL,
-      onClickAttack : null, onClickHelp : null, onIdNotFound : null,
-      viewHelperIndex : -1, onClickView : null);
+    Profile.Show(person.ID, false, Profile.Mode.NORMAL);
   }
 }

@@ -68,8 +68,8 @@ public class FriendBattleInviteDialog : UISceneNode
 			UICommonDialog.Show(
 				texts.A,
 				UICommonDialog.ButtonStyle.Positive,
-				buttonText: texts.B,
-				onSelect: null
+				text0: texts.B,
+				callback: null
 			);
 		}
 		else if (service.IsNearMaintenance)
@@ -78,8 +78,8 @@ public class FriendBattleInviteDialog : UISceneNode
 			UICommonDialog.Show(
 				texts.A,
 				UICommonDialog.ButtonStyle.Positive,
-				buttonText: texts.B,
-				onSelect: null
+				text0: texts.B,
+				callback: null
 			);
 		}
 		else
@@ -236,8 +236,8 @@ public class FriendBattleInviteDialog : UISceneNode
 			UICommonDialog.Show(
 				texts.A,
 				UICommonDialog.ButtonStyle.Positive,
-				buttonText: texts.B,
-				onSelect: (index) =>
+				text0: texts.B,
+				callback: (index) =>
 				{
 					CheckStartInvite(this.input.value);
 				}

@@ -827,7 +827,7 @@ public class HeaderUI : SkippedUpdateBehaviour, IStateBase, IState<BasicUIState,
     private void CanEnvoleAge()
     {
         IncreaseAgeStatus status = Model.Instance.D.City.PlayerCivilization.CurrentCivilization.GetIncreaseAgeStatus();
-        bool canEvolve = status == IncreaseAgeStatus.CAN_INCREASE
+        bool canEvolve = status == IncreaseAgeStatus.AVAILABLE
                          || status == IncreaseAgeStatus.RESOURCE_SHORTAGE;
         // Finished tweens are pruned first so isEnvolveAgeState reflects only tweens still
         // running; after the intro ends and the loop starts, the loop keeps it true.

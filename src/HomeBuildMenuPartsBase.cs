@@ -314,7 +314,7 @@ public class HomeBuildMenuPartsBase : MonoBehaviour
       "Prefabs/SceneHome/UI/ShorteningConfirmDialog",
       new TransitionDialog(),
       Daughters.CategoryEnum.Common,
-      onAdd: (go) =>
+      setup: (go) =>
       {
         var dialog = go.GetComponent<ShorteningConfirmDialog>();
         dialog.Init((IOtherBuilding)targetData, buildCost, Model.Instance.D.PlayerService.VirtualMoney, () =>

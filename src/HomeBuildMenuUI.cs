@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Daughters;
 using Sisters;
 using DataModel.BuildingClasses;
 using Home;

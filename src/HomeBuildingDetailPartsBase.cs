@@ -224,9 +224,8 @@ public class HomeBuildingDetailPartsBase : DetailDialogItem
 				SetAtlas);
 		}
 
-		// Buildings with no category and expand objects have no built/limit count.
-		if (buildCategory != BuildingCategory.none &&
-            buildCategory != BuildingCategory.expand_object)
+		// Expand objects have no built/limit count.
+		if (buildCategory != BuildingCategory.expand_object)
         {
             var buildNowNum = Model.Instance.D.City.GetNumberBuilt(buildingClassId);
 			var limitNum = Model.Instance.D.City.GetBuildingLimitNum(buildingClassId);
@@ -263,7 +262,7 @@ public class HomeBuildingDetailPartsBase : DetailDialogItem
             // RESOURCE_DESTROY_CHECK still allows demolition, after an extra confirmation in
             // ExecuteDemolish. Every other status except IMPOSSIBLE shows a dimmed button, which
             // explains the block when pressed.
-            if (removeStatus == RemoveStatus.Ok
+            if (removeStatus == RemoveStatus.AVAILABLE
                     || removeStatus == RemoveStatus.RESOURCE_DESTROY_CHECK)
             {
                 demolishButton.gameObject.SetActive(true);
@@ -369,9 +368,9 @@ public class HomeBuildingDetailPartsBase : DetailDialogItem
 		IBuilding targetBuilding = TargetObject.BuildData;
 		RemoveStatus status = targetBuilding.GetStatusRemove();
 
-		// Ok and RESOURCE_DESTROY_CHECK both lead to RemoveBuildingStart; only the confirmation
+		// AVAILABLE and RESOURCE_DESTROY_CHECK both lead to RemoveBuildingStart; only the confirmation
 		// text differs.
-		if ((int)status == (int)RemoveStatus.Ok)
+		if ((int)status == (int)RemoveStatus.AVAILABLE)
 		{
 			UICommonDialog.Show(
 			DMUtility.GetDicMappedString("CITY_DIALOG_BUILDING_CONFIRM_DEMOLISH_DES"),
@@ -417,7 +416,7 @@ public class HomeBuildingDetailPartsBase : DetailDialogItem
 		int targetBuildingClassID = BuildTargetObject.BuildingClassID;
 		BuildStatus buildStatus = Model.Instance.D.City.GetStatusBuild(targetBuildingClassID);
 
-		if (buildStatus == BuildStatus.Ok)
+		if (buildStatus == BuildStatus.AVAILABLE)
 		{
 			// A building that was shown at a discount but whose sale has since ended is not built;
 			// after the dialog, isReturnBack makes the next ActiveScreen close this screen.
@@ -447,9 +446,9 @@ public class HomeBuildingDetailPartsBase : DetailDialogItem
 		// full.
 		bool isMaxSameTimeNull = Model.Instance.D.City.IsMaxSameTimeBuildNum() && time.HasValue && (time.HasValue && time.Value > 0);
 
-		// The status enum is compared as int, so any status that maps to the same number as Ok
+		// The status enum is compared as int, so any status that maps to the same number as AVAILABLE
 		// also passes this check.
-		if (!isMaxSameTimeNull && (int)upgradeStatus == (int)RaiseLevelStatus.Ok)
+		if (!isMaxSameTimeNull && (int)upgradeStatus == (int)RaiseLevelStatus.AVAILABLE)
 		{
 			StartCoroutine(WaitExecuteLevelUp());
 		}

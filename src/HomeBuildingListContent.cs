@@ -300,7 +300,7 @@ public class HomeBuildingListContent : HomeHorizontalListContentBase
         // is rebuilt instead of building at the old price.
         if (isInitDiscounted && !building.IsDiscounted)
         {
-            UICommonDialog.Show("CITY_ERROR_DIALOG_SALE_EVENT_END_DES".GetDicMappedString(), UICommonDialog.ButtonType.Positive, (type) =>
+            UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_SALE_EVENT_END_DES"), UICommonDialog.ButtonType.Positive, (type) =>
             {
                 SetupListView();
             });
@@ -310,7 +310,7 @@ public class HomeBuildingListContent : HomeHorizontalListContentBase
         var id = building.BuildingClassID;
         var status = Model.Instance.D.City.GetStatusBuild(id);
 
-        if (status == BuildStatus.OK)
+        if (status == BuildStatus.AVAILABLE)
         {
             // Recorded before the build starts so that coming back to the list scrolls to this
             // building.
@@ -382,9 +382,9 @@ public class HomeBuildingListContent : HomeHorizontalListContentBase
         if (building.IsCharged)
         {
             UICommonDialog.Show(
-                "CITY_DIALOG_BUILDING_CONFIRM_GEM_BUILDING_DES".GetDicMappedString(),
-                "CITY_DIALOG_BUILDING_CONFIRM_GEM_BUILDING_OK".GetDicMappedString(),
-                "CITY_DIALOG_BUILDING_CONFIRM_GEM_BUILDING_NO".GetDicMappedString(),
+                DMUtility.GetDicMappedString("CITY_DIALOG_BUILDING_CONFIRM_GEM_BUILDING_DES"),
+                DMUtility.GetDicMappedString("CITY_DIALOG_BUILDING_CONFIRM_GEM_BUILDING_OK"),
+                DMUtility.GetDicMappedString("CITY_DIALOG_BUILDING_CONFIRM_GEM_BUILDING_NO"),
                 null,
                 UICommonDialog.ButtonType.Positive | UICommonDialog.ButtonType.Negative,
                 (type) =>
@@ -504,23 +504,23 @@ public class HomeBuildingListContent : HomeHorizontalListContentBase
                 var limit = building.LimitOpenNextLevel;
                 if (limit == null)
                 {
-                    UICommonDialog.Show("CITY_ERROR_LIMIT_BUILDING_END_DES".GetDicMappedString(),
+                    UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_LIMIT_BUILDING_END_DES"),
                                             UICommonDialog.ButtonStyle.Positive,
-                                            "CITY_ERROR_LIMIT_BUILDING_END_OK".GetDicMappedString());
+                                            DMUtility.GetDicMappedString("CITY_ERROR_LIMIT_BUILDING_END_OK"));
                 }
                 else
                 {
-                    UICommonDialog.Show(string.Format("CITY_ERROR_LIMIT_BUILDING_LV_DES".GetDicMappedString(), limit),
+                    UICommonDialog.Show(string.Format(DMUtility.GetDicMappedString("CITY_ERROR_LIMIT_BUILDING_LV_DES"), limit),
                                             UICommonDialog.ButtonStyle.Positive,
-                                            "CITY_ERROR_LIMIT_BUILDING_LV_OK".GetDicMappedString());
+                                            DMUtility.GetDicMappedString("CITY_ERROR_LIMIT_BUILDING_LV_OK"));
                 }
                 break;
 
             // レベル足りない
             case BuildStatus.INSUFFICIENT_LEVEL:
-                UICommonDialog.Show("CITY_ERROR_DIALOG_BUILDING_SHORTAGE_LEVEL_DES".GetDicMappedString(),
+                UICommonDialog.Show(DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_SHORTAGE_LEVEL_DES"),
                                         UICommonDialog.ButtonStyle.Positive,
-                                        "CITY_ERROR_DIALOG_BUILDING_SHORTAGE_LEVEL_OK".GetDicMappedString());
+                                        DMUtility.GetDicMappedString("CITY_ERROR_DIALOG_BUILDING_SHORTAGE_LEVEL_OK"));
                 break;
 
             default:

@@ -77,9 +77,9 @@ public class IdSearchScreen : UISceneNode {
 
   private void OnIdNotFound() {
     UICommonDialog.Show(
-      title            : DMUtility.GetDicMappedString("PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES"),
-      buttonStyle      : UICommonDialog.ButtonStyle.Positive,
-      positiveLabel    : DMUtility.GetDicMappedString("PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES_OK"),
+      mainText         : DMUtility.GetDicMappedString("PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES"),
+      style0           : UICommonDialog.ButtonStyle.Positive,
+      text0            : DMUtility.GetDicMappedString("PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES_OK"),
       callback         : null
     );
   }

@@ -540,7 +540,7 @@ public abstract class RankingListBase : JITContentProtocol
   /// <summary>
   /// タブの切り替えコールバック
   /// </summary>
-  protected void OnCtrlTabValue(int index, bool isValue, bool isEnabled = true)
+  protected void OnCtrlTabValue(int index, bool isValue = true, bool isEnabled = true)
   {
     if (this.onCtrlTabValue != null)
     {

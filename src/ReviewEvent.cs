@@ -37,10 +37,9 @@ public class ReviewEvent : CityEvent
                     callback();
                 }
             },
-            isBackButtonEnable: true, onBackButton: null, 
-            negativeAction: () =>
+            onBackKeyAction: () =>
             {
-                // Back or negative closing also saves, then goes to the inquiry prompt.
+                // The back key also saves, then goes to the inquiry prompt.
                 G.playerService.Save(this);
                 ShowInquiryDialogConfirm(callback);
             }
@@ -70,9 +69,7 @@ public class ReviewEvent : CityEvent
                 }
                 callback();
             },
-            isBackButtonEnable: true,
-            onBackButton: null,
-            negativeAction: () =>
+            onBackKeyAction: () =>
             {
                 // Closing this way removes the top screen before callback.
                 UISceneManager.Instance.RemoveScreen();

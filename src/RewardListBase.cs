@@ -123,7 +123,7 @@ public abstract class RewardListBase : JITContentProtocol
     /// Lets a subclass switch a tab on or off through the screen that owns the tabs; this does
     /// nothing until SetTabValueCtrlDelegate has been called.
     /// </summary>
-    protected void OnCtrlTabValue(int index, bool isValue)
+    protected void OnCtrlTabValue(int index, bool isValue = true)
     {
         if (onCtrlTabValue != null)
         {

@@ -97,7 +97,7 @@ public class SimpleBuyingDialog
 
                     // Only the right (positive) button buys; any other result goes to
                     // cancelDialogCallback, never to cancelCallback.
-                    if (type == (int)UICommonDialog.ResultFlag.Right)
+                    if (type == 1)
                     {
                         BuyVirtualMoney(boughtVirtualMoneyCallback, cancelCallback);
                     }
@@ -147,7 +147,7 @@ public class SimpleBuyingDialog
                     DMUtility.GetDicMappedString("COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_OK"),
                     delegate(int type) {
 
-                        if (type == (int)UICommonDialog.ResultFlag.Right)
+                        if (type == 1)
                         {
                             BuyVirtualMoney(boughtVirtualMoneyCallback, cancelCallback);
                         }

@@ -44,7 +44,7 @@ public class OwnerSoldierListContent : SoldierListContentBase
     /// </summary>
     public override void OnSubButtonClick()
     {
-        var type = ShowType == SoldierListContentBase.SoldierShowType.BasicInfo ? SoldierListContentBase.SoldierShowType.AttackInfo : SoldierListContentBase.SoldierShowType.BasicInfo;
+        var type = ShowType == SoldierListContentBase.SoldierShowType.BasicInfo ? SoldierListContentBase.SoldierShowType.StatueInfo : SoldierListContentBase.SoldierShowType.BasicInfo;
         ShowType = type;
         foreach(var i in Lists.Values) {
             i.CurrType = ShowType;

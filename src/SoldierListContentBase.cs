@@ -243,7 +243,7 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
         this.InformationValueLabel.text = string.Format("{0} / {1}", currentCount, currentCapacity);
         // The label turns red when the count is equal to or above capacity, for example 50 / 50.
         this.InformationValueLabelAOE.FontColor = currentCount >= currentCapacity ?
-                                                    UILabelAOE.FontColorType.Red :
+                                                    UILabelAOE.FontColorType.Warning :
                                                     UILabelAOE.FontColorType.DarkBrown;
 
         // The text width may have changed, so the grid is laid out again.

@@ -52,7 +52,7 @@ public class SyncBattleMathingConfirmDialog : UISceneNode {
 	public void OnClickRanking() {
 		// Arena info is refreshed first so the open-period check below uses current data rather
 		// than a cached flag.
-		Model.Instance.D.SyncBattleService.RefreshArenaInfo(() => {
+		Model.Instance.D.ArenaBattleService.RefreshArenaInfo(() => {
 			// 期間外の時
 			if (!Model.Instance.D.SyncBattleService.IsOpenSyncBattle) {
 				string msg = DMUtility.GetDicMappedString("BATTLE_SYNC_ERROR_DIALOG_RANKING_OUT_OF_PERIOD_DES");
@@ -62,7 +62,7 @@ public class SyncBattleMathingConfirmDialog : UISceneNode {
 			// This dialog is removed before the ranking screen is pushed, so the ranking screen is
 			// not stacked above it.
 			UISceneManager.Instance.RemoveScreen();
-			RankingScreen.ShowSyncBattleRankingList();
+			RankingScreen.ShowArenaRankingList();
 		});
 	}
 

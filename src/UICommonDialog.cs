@@ -520,7 +520,7 @@ public class UICommonDialog : UISceneNode
 
         // Attributes are reassigned on every Set, dropping any added earlier with
         // AddUISceneAttributes.
-        sceneAttributes = isFatalError ? UISceneAttributes.FatalErrorDialog : UISceneAttributes.StrongDialog;
+        sceneAttributes = isFatalError ? UISceneAttributes.ErrorDialog : UISceneAttributes.StrongDialog;
 
         // サイズが変わっているかもしれないので，リポジションを呼ぶ
         grid.Reposition();

@@ -209,7 +209,7 @@ public sealed class UIJITCircularContent : UIJITContentBase
         cachedScroll.ResetPosition();
     }
 
-    public override void Populate(int index, float offset = 0.5f, float origneOffset = 0.5f)
+    public override void Populate(int index = 0, float offset = 0.5f, float origneOffset = 0.5f)
     {
         if (isCenterOn == false)
             throw new NotImplementedException("this class can use only centerOn list!! plz implements..");

@@ -142,7 +142,7 @@ public sealed class UIJITContent : UIJITContentBase {
     /// that cell should sit, and origneOffset replaces it when the whole list is shorter than the
     /// view.
     /// </summary>
-    public override void Populate(int index, float offset = 0.0f, float origneOffset = 0.0f) {
+    public override void Populate(int index = 0, float offset = 0.0f, float origneOffset = 0.0f) {
         ContentClear();
         cachedScroll.ResetPosition();
         cachedScroll.StopScroll();

@@ -38,7 +38,7 @@ public abstract class UIJITContentBase : MonoBehaviour {
 
     public abstract void Empty();
 
-    public abstract void Populate(int index, float offset = 0f, float origneOffset = 0.0f);
+    public abstract void Populate(int index = 0, float offset = 0f, float origneOffset = 0.0f);
 
     /// <summary>
     /// UIJITContent hides this with its own version that also treats Pivot.Top like Center.

@@ -395,7 +395,7 @@ public class UISceneManager
     // DaughtersManager.SpawnメソッドのCategoryのデフォルトはスコープ外にしている。
     public bool AddAnimation(String prefabPath, Transition transition, Action<GameObject> setup=null) {
 
-        GameObject obj = Utility.Instantiate (prefabPath);
+        GameObject obj = Utility.Instantiate (prefabPath, null);
         obj.SetActive (true);
         return Add (obj, transition, setup, CategoryEnum.Default);
     }
@@ -648,7 +648,7 @@ public class UISceneManager
         }
     }
 
-    public void RemoveUntilRoot(bool ignoreSubRoot, bool sceneChange) {
+    public void RemoveUntilRoot(bool ignoreSubRoot = false, bool sceneChange = false) {
         if (current == root) {
             throw new UnityException("there is nothing to remove :)");
         }

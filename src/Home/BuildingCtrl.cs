@@ -161,7 +161,7 @@ namespace Home
             if (this.isUseItem)
             {
                 BuildStatus statusBuildWithItem = Model.Instance.D.City.GetStatusBuildWithItem(this.buildingObject.PrevClassId, this.buildingObject.TileX, this.buildingObject.TileY);
-                if (statusBuildWithItem == BuildStatus.POSSIBILITY)
+                if (statusBuildWithItem == BuildStatus.AVAILABLE)
                 {
                     build = Model.Instance.D.City.BuildWithItem(this.buildingObject.PrevClassId, this.buildingObject.TileX, this.buildingObject.TileY);
                 }

@@ -38,7 +38,7 @@ namespace Home
             }
 
             // Forces the icon on first so the status refresh below has an icon to update.
-            if (this.BuildData.GetStatusHarvest() == DataModel.HarvestStatus.DISABLE)
+            if (this.BuildData.GetStatusHarvest() == DataModel.HarvestStatus.AVAILABLE_HIDDEN)
             {
                 this.InitRecoveryIcon(DataModel.HarvestStatus.AVAILABLE_SHOWN);
             }
