@@ -280,7 +280,7 @@ public class AllianceRecruitSetting : BasicAllianceWidget
 		string text = (!alliance.IsScouting) ? DMUtility.GetDicMappedString("SORT_ALLIANCE_FOUND_ALLIANCE_DISPLAY_RECRUIT_OFF") : DMUtility.GetDicMappedString("SORT_ALLIANCE_FOUND_ALLIANCE_DISPLAY_RECRUIT_ON");
 		memberRecruitLabel.text = text;
 		memberAutoJoinIcon.spriteName = ((!alliance.auto_join) ? "icon-auto-approval-off" : "icon-auto-approval-on");
-		memberAutoJoin.text = alliance.auto_join.AutoJoinToLocalizedString();
+		memberAutoJoin.text = DMUtility.AutoJoinToLocalizedString(alliance.auto_join);
 		memberComment.text = alliance.scout_comment;
 		memberFlagSprite.spriteName = alliance.Country.SymbolGraphic;
 		memberFrequencyIcon.spriteName = GetAlliancePlayStyleIcon(alliance.PlayStyle);

@@ -47,7 +47,7 @@ internal class ChatChannelChange : UISceneNode
 	{
 		this.currentChannelNumber = currentChannelNumber;
 		this.onChatChannelChanged = callback;
-		this.descriptionLabel.text = String.Format(Model.Instance.D.UIDicMapping.Get("CHAT_WORLD_CAT_ROOM_CHANGE_DES"), DataModel.Model.Instance.D.Constant.WORLD_CHAT_ROOM_NUMBER_LIMIT);
+		this.descriptionLabel.text = String.Format(Model.Instance.D.UIDicMapping.Get("CHAT_WORLD_CAT_ROOM_CHANGE_DES"), Model.Instance.D.Constant.WORLD_CHAT_ROOM_NUMBER_LIMIT);
 	}
 
 	public void OnInputTextChange()
@@ -149,7 +149,7 @@ internal class ChatChannelChange : UISceneNode
 		int channelNumber = 0;
 		int.TryParse(channelString, out channelNumber);
 		// Text that does not parse becomes 0 and fails, but the last valid number is kept.
-		if (channelNumber <= 0 || channelNumber > DataModel.Model.Instance.D.Constant.WORLD_CHAT_ROOM_NUMBER_LIMIT)
+		if (channelNumber <= 0 || channelNumber > Model.Instance.D.Constant.WORLD_CHAT_ROOM_NUMBER_LIMIT)
 		{
 			return false;
 		}

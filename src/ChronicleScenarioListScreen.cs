@@ -29,7 +29,7 @@ public class ChronicleScenarioListScreen : UISceneNode
     {
         UISceneManager.Instance.ProcessLoadingIndicatorCommand(new PreloadCommand(chronicle.BackgroundGraphic), () =>
         {
-            Daughters.UISceneManager.Instance.AddScreen("Prefabs/Chronicle/ChronicleScenarioListScreen", new TransitionBottom(), CategoryEnum.PreBattle, (go) =>
+            UISceneManager.Instance.AddScreen("Prefabs/Chronicle/ChronicleScenarioListScreen", new TransitionBottom(), CategoryEnum.PreBattle, (go) =>
             {
                 var screen = go.GetComponent<ChronicleScenarioListScreen>();
                 screen.Setup(chronicle);

@@ -73,8 +73,7 @@ public class CopyrightScreen : UISceneNode
 						var copyrightScreen = obj.GetComponent<CopyrightScreen>();
 						copyrightScreen.SetUp();
 					});
-			},
-			isCloseNetworkFreezeIfLoadingComplete: true
+			}
 		);
 	}
 

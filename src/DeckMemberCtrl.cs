@@ -253,7 +253,7 @@ public class DeckMemberCtrl : MonoBehaviour
 
         // basic soldier
         this.basicSoldierCountLabel.text = string.Format("x {0} / {1}", heroSoldier.SoldierCount, heroSoldier.SoldierMaxCount);
-        this.basicSoldierAgeLevel.text = soldier.Technology.Age.AgeToRomanNum();
+        this.basicSoldierAgeLevel.text = DMUtility.AgeToRomanNum(soldier.Technology.Age);
         // Returns the widget to blink when the hero and soldier classes match, or null when there
         // is nothing to animate.
         UIWidget matchingEffectWidget = basicHeroClassMatchingCtrl.Setup(heroSoldierCategory, subSoldierCategory);
@@ -274,7 +274,7 @@ public class DeckMemberCtrl : MonoBehaviour
 
         // detail soldier
         this.detailSoldierCountLabel.text = string.Format("x {0} / {1}", heroSoldier.SoldierCount, heroSoldier.SoldierMaxCount);
-        this.detailSoldierAgeLevel.text = soldier.Technology.Age.AgeToRomanNum();
+        this.detailSoldierAgeLevel.text = DMUtility.AgeToRomanNum(soldier.Technology.Age);
         matchingEffectWidget = detailHeroClassMatchingCtrl.Setup(heroSoldierCategory, subSoldierCategory);
         if (matchingEffectWidget != null)
         {

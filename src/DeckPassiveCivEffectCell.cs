@@ -25,7 +25,7 @@ public class DeckPassiveCivEffectCell : MonoBehaviour
     public void Setup(int civId, IDeckPassiveEffect effect)
     {
         // Civilization icon uses variant 1 of the icon name.
-        civIcon.spriteName = civId.CivilizationToIconName(1);
+        civIcon.spriteName = DMUtility.CivilizationToIconName(civId, 1);
 
         // Exactly one class icon stays on, or all four for "all"; other categories leave the
         // previous state and label.

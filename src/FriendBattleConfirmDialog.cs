@@ -227,7 +227,7 @@ public class FriendBattleConfirmDialog : UISceneNode
 			LoadThumbnailHelper.Load(() =>
 			{
 				this.done++;
-			}, isLoadThumbnailInfo: false);
+			});
 		}
 	}
 

@@ -125,7 +125,7 @@ public class FriendBattleMatchingLoading : MonoBehaviour
 			}
 
 			var rect = gameObject.GetComponent<UIPanel>();
-			UIAnimationUtil.FadeOut(rect, onFinished: () =>
+			UIAnimationUtil.FadeOut(rect, UIAnimationUtil.PopupDuration, callback: () =>
 			{
 				rect.alpha = 1;
 				ResourceManager.Unspawn(this.gameObject);

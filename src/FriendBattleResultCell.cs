@@ -3,6 +3,7 @@ using DataModel;
 using Daughters;
 using UnityEngine;
 using Sisters;
+using BattleFinishType = BattleModel.BattleFinishType;
 
 
 public class FriendBattleResultCell : JITContentCell

@@ -161,7 +161,7 @@ public class GuideObjectiveUI : UnityEngine.MonoBehaviour
 		{
 			// These commands cannot work without a target id, so a missing one throws with the
 			// sequence number; the other commands accept a null target.
-			int? targetValue = info.TargetValue;
+			long? targetValue = info.TargetValue;
 			if (!targetValue.HasValue)
 			{
 				throw new UnityEngine.UnityException("sequence must has target id..." + info.SequenceNo);
@@ -171,7 +171,7 @@ public class GuideObjectiveUI : UnityEngine.MonoBehaviour
 		}
 		case Sisters.GuideCommand.screen_transition:
 		{
-			int? targetValue = info.TargetValue;
+			long? targetValue = info.TargetValue;
 			if (!targetValue.HasValue)
 			{
 				throw new UnityEngine.UnityException("sequence must has target id..." + info.SequenceNo);
@@ -184,7 +184,7 @@ public class GuideObjectiveUI : UnityEngine.MonoBehaviour
 			break;
 		case Sisters.GuideCommand.select_building_cell:
 		{
-			int? targetValue = info.TargetValue;
+			long? targetValue = info.TargetValue;
 			if (!targetValue.HasValue)
 			{
 				throw new UnityEngine.UnityException("sequence must has target id..." + info.SequenceNo);
@@ -206,7 +206,7 @@ public class GuideObjectiveUI : UnityEngine.MonoBehaviour
 			break;
 		case Sisters.GuideCommand.select_soldier:
 		{
-			int? targetValue = info.TargetValue;
+			long? targetValue = info.TargetValue;
 			if (!targetValue.HasValue)
 			{
 				throw new UnityEngine.UnityException("sequence must has target id..." + info.SequenceNo);

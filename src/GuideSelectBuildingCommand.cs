@@ -112,7 +112,7 @@ public sealed class GuideSelectBuildingCommand : AbstractGuideObjectiveCommand
 
 		switch (transitionStatus)
 		{
-			case TransStatus.Normal:
+			case TransStatus.WaitTrans:
 				return Status.Run;
 			case TransStatus.TransWrongNode:
 				return Status.Fail;

@@ -142,7 +142,7 @@ public sealed class GuideSelectCampaignBattleCommand : AbstractGuideObjectiveCom
 	{
 		switch (transitionStatus)
 		{
-			case TransStatus.Normal:
+			case TransStatus.WaitTrans:
 				return Status.Run;
 			case TransStatus.TransWrongNode:
 				// 시작 타이밍에 실패해서 최초 시작 시점을 지나쳐도 가이드 실패는 아니다.

@@ -44,7 +44,7 @@ public sealed class GuideSelectDeckMemberCommand : AbstractGuideObjectiveCommand
 	{
 		switch (transitionStatus)
 		{
-			case TransStatus.Normal:
+			case TransStatus.WaitTrans:
 				return Status.Run;
 			case TransStatus.TransWrongNode:
 				return Status.Fail;

@@ -39,7 +39,7 @@ public sealed class GuideSelectEnchantCommand : AbstractGuideObjectiveCommand
     {
         switch (transitionStatus)
         {
-            case TransStatus.Normal:
+            case TransStatus.WaitTrans:
                 return Status.Run;
             case TransStatus.TransWrongNode:
                 return Status.Fail;

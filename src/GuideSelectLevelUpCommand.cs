@@ -83,7 +83,7 @@ public sealed class GuideSelectLevelUpCommand : AbstractGuideObjectiveCommand
 
 		switch (transitionStatus)
 		{
-			case TransStatus.Normal:
+			case TransStatus.WaitTrans:
 				return Status.Run;
 			case TransStatus.TransWrongNode:
 				return Status.Fail;

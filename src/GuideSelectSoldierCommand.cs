@@ -128,7 +128,7 @@ public sealed class GuideSelectSoldierCommand : AbstractGuideObjectiveCommand
 	{
 		switch (transitionStatus)
 		{
-			case TransStatus.Normal:
+			case TransStatus.WaitTrans:
 				return Status.Run;
 			case TransStatus.TransWrongNode:
 				return Status.Fail;

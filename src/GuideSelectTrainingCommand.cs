@@ -62,7 +62,7 @@ public sealed class GuideSelectTrainingCommand : AbstractGuideObjectiveCommand
 
 		switch (transitionStatus)
 		{
-			case TransStatus.Normal:
+			case TransStatus.WaitTrans:
 				return Status.Run;
 			case TransStatus.TransWrongNode:
 				return Status.Fail;

@@ -524,9 +524,9 @@ public class HeroEnchantViewCtrl : UISceneNode
         resourceCostContainer.SetActive(false);
         tabClickTxt.cachedGameObject.SetActive(true);
         ViewState = HeroEnchantViewState.ENCHANT_STATE_ANI;
-        heroEffect.Spawn(heroImg.transform);
-        bgEffect.Spawn(transform);
-        textEffect.Spawn(transform);
+        heroEffect.Spawn(heroImg.transform, Vector3.zero);
+        bgEffect.Spawn(transform, Vector3.zero);
+        textEffect.Spawn(transform, Vector3.zero);
 
         // Labels must be set up before Play, so the text effect shows localized text from the
         // first frame.
@@ -878,7 +878,7 @@ public class HeroEnchantViewCtrl : UISceneNode
             LoadThumbnailHelper.Load(() =>
             {
                 done++;
-            }, unload: false, forceReload: false);
+            });
 
             // コーチマーク読み込み
             required++;

@@ -595,7 +595,7 @@ public class HomeBuildingListContent : HomeHorizontalListContentBase
             var civilizationId = Model.Instance.D.City.PlayerCivilization.CurrentCivilization.CivilizationID;
             var civilizationABName = DMUtility.GetBuildingAssetBundleName(civilizationId);
             var civilizationAtlasName = DMUtility.GetBuildingAtlasName(civilizationId);
-            this.civilizationABName = civilizationABName.AssetBundlePathOf(civilizationAtlasName);
+            this.civilizationABName = DMUtility.AssetBundlePathOf(civilizationABName, civilizationAtlasName);
 
             if(!ResourceManager.ReserveIfContains("Prefabs/SceneHome/UI/BuildingListCell"))
             {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Sisters;
 
 /// <summary>
 /// 建物詳細ウィンドウのコンポーネントを制御する

@@ -445,7 +445,7 @@ public class ShopCell : MonoBehaviour
             }
 
             this.costSprite.gameObject.SetActive(true);
-            this.costSprite.spriteName = virtualCommodity.product.CostType.CostTypeToSprite();
+            this.costSprite.spriteName = DMUtility.CostTypeToSprite(virtualCommodity.product.CostType);
             this.costSprite.MakePixelPerfect();
 
             // Pins the currency icon 8 pixels left of the label, with its width taken from the
@@ -634,7 +634,7 @@ public class ShopCell : MonoBehaviour
         }
         else
         {
-            atlasPath = this.virtualCommodity.product.Atlas.AtlasTypeToPath();
+            atlasPath = DMUtility.AtlasTypeToPath(this.virtualCommodity.product.Atlas);
         }
         
         // The sprite is assigned in the load callback, so it may appear after Setup returns; the

@@ -234,7 +234,7 @@ public class ShopPurchaseDialog : UISceneNode
             }
         }
 
-        var costSprite = this.commodity.product.CostType.CostTypeToSprite();
+        var costSprite = DMUtility.CostTypeToSprite(this.commodity.product.CostType);
         this.titleLabel.text = this.commodity.product.Name;
         this.costValueSprite.spriteName = costSprite; 
         this.currentValueSprite.spriteName = costSprite;
@@ -244,7 +244,7 @@ public class ShopPurchaseDialog : UISceneNode
         // Shows the player's balance of the same currency as the cost, so the two can be compared
         // side by side.
         this.currentValueLabel.text = this.CurrentValueByCostType().ToString();
-        var atlasPath = this.commodity.product.Atlas.AtlasTypeToPath();
+        var atlasPath = DMUtility.AtlasTypeToPath(this.commodity.product.Atlas);
         LoadAtlasHelper.Load(atlasPath, () =>
         {
             this.thumbnailSprite.atlas = LoadAtlasHelper.Get(atlasPath, CategoryEnum.Shop);

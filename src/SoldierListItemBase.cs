@@ -1,4 +1,5 @@
 using UnityEngine;
+using Sisters;
 
 public class SoldierListItemBase : JITContentCell
 {

@@ -69,6 +69,24 @@ public static class StringExtension
         return Resize(str, 16);
     }
 
+    /// <summary>
+    /// Drops emoji: characters outside the basic plane (surrogate pairs), the symbol and dingbat
+    /// blocks, and the joiner and variation selectors that go with them.
+    /// </summary>
+    public static string RejectEmoji(this string str)
+    {
+        var sb = new System.Text.StringBuilder(str.Length);
+        foreach (char c in str)
+        {
+            if (char.IsSurrogate(c) || (c >= '\u2600' && c <= '\u27BF') || c == '\u200D' || (c >= '\uFE00' && c <= '\uFE0F'))
+            {
+                continue;
+            }
+            sb.Append(c);
+        }
+        return sb.ToString();
+    }
+
     public static string Bold(this string str)
     {
         return string.Format("<b>{0}</b>", str);

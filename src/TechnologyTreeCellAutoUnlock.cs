@@ -80,7 +80,7 @@ public class TechnologyTreeCellAutoUnlock : TechnologyTreeCell
             else if (this.TechInfo.Technology.IsCampaignTechnology)
             {
                 DataModel.ICampaignScenario campaignScenario = this.TechInfo.Technology.CampaignScenario;
-                this.lockLabel.text = string.Format(Model.Instance.D.UIDicMapping.Get("TECHNOLOGY_UNLOCK_SCENARIO_TEXT"), campaignScenario.CampaignScenarioID, campaignScenario.Status.Value.ToLocalizedString());
+                this.lockLabel.text = string.Format(Model.Instance.D.UIDicMapping.Get("TECHNOLOGY_UNLOCK_SCENARIO_TEXT"), campaignScenario.CampaignScenarioID, DMUtility.ToLocalizedString(campaignScenario.Status.Value));
                 ((Component)this.lockLabel).gameObject.SetActive(true);
             }
             ((Component)this.disableSprite).gameObject.SetActive(true);

@@ -249,7 +249,7 @@ public class UnitMaterialManager
   /// then spawns it under rootModel. The carriage is optional: its creation and material setup both
   /// tolerate a null model.
   /// </summary>
-  public CreateResult CreateUnitModel( string path, string texPath, HorseModelType horseModelType, HorseTextureType horseTextureType, UnityEngine.GameObject rootModel, ColorType colorType, float scale = 1.0f )
+  public CreateResult CreateUnitModel( string path, string texPath, HorseModelType horseModelType, HorseTextureType horseTextureType, UnityEngine.GameObject rootModel, ColorType colorType = ColorType.None, float scale = 1.0f )
   {
     // ユニットの生成
 

@@ -87,7 +87,7 @@ public class WorldMapDominance : MonoBehaviour
 
         if (dominanceData == null)
         {
-            DominanceService dominanceService = Model.Instance.D.DominanceService;
+            IDominanceService dominanceService = Model.Instance.D.DominanceService;
             if (dominanceService.IsOpen)
             {
                 this.dominanceData = dominanceService.DominanceData;
@@ -129,7 +129,7 @@ public class WorldMapDominance : MonoBehaviour
     /// <returns>フェード対象</returns>
     public UIRect GetFadeTarget()
     {
-        DominanceService dominanceService = Model.Instance.D.DominanceService;
+        IDominanceService dominanceService = Model.Instance.D.DominanceService;
         if (dominanceService.IsOpen)
         {
             return infoObj.GetComponent<UIRect>();
@@ -186,7 +186,7 @@ public class WorldMapDominance : MonoBehaviour
                     // OPEN.
                     if (this.dominanceData == null)
                     {
-                        DominanceService dominanceService = Model.Instance.D.DominanceService;
+                        IDominanceService dominanceService = Model.Instance.D.DominanceService;
                         this.dominanceData = dominanceService.DominanceData;
                     }
                     bool isAllianceDominance = dominance.IsAllianceDominance;
@@ -232,7 +232,7 @@ public class WorldMapDominance : MonoBehaviour
         // The open or closed layout follows DominanceService.IsOpen, not the event status passed
         // in.
         infoTitleLabel.text = DMUtility.GetDicMappedString(this.currentSetting.InfoTitleText);
-        DominanceService dominanceService = Model.Instance.D.DominanceService;
+        IDominanceService dominanceService = Model.Instance.D.DominanceService;
         if (dominanceService.IsOpen)
         {
             titleOpenSprite.spriteName = this.currentSetting.TitleOpenSpriteName;

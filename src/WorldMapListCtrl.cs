@@ -282,8 +282,7 @@ public class WorldMapListCtrl : WorldMapListView
             }
             else if (!listItem.IsLock)
             {
-                // ゲーム再開時の挙動も考慮して、SetFocus ではなく直接代入
-                DataModel.Model.Instance.D.CampaignService.FocusWorldMapPosition = scenario.BeforeFocusPosition();
+                Model.Instance.D.CampaignService.SetFocusClearedCampaignScenario(scenario);
                 WorldMapScenarioDetailScreen.Show(scenario);
             }
             pinCtrl.SelectPin(scenario);

@@ -677,7 +677,7 @@ public class WorldMapScreen : UISceneNode, IGuideObjectiveNode
 				this.OnScreenPanelActive (callback);
 			};
 			this.clearEffect = new Effect("Effects.unity3d|Effects/WorldMap/wmap002/wmap002", Category);
-			this.clearEffect.Spawn(screenPanel.transform);
+			this.clearEffect.Spawn(screenPanel.transform, UnityEngine.Vector3.zero);
 			var background = ResourceManager.Get<UnityEngine.Texture2D>("ui-bg-category-clear.unity3d|ui-bg-category-clear", Category);
 			var bgTexture = clearEffect.CachedTransform.FindChild("back-ground").GetComponent<UITexture>();
 			bgTexture.mainTexture = background;

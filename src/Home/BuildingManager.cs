@@ -58,7 +58,7 @@ public class BuildingManager : MonoBehaviour
 	/// </summary>
 	public void StartUp() {
 		foreach(BuildingObject buildingObject in buildingObjList) {
-			buildingObject.Ctrl.Change((int)BuildingStatus.GROWING, false);
+			buildingObject.Ctrl.Change((int)BuildingCtrl.Mode.StateCheck, false);
 		}
 
 		//回収可能オブジェクトアイコン表示
@@ -219,8 +219,8 @@ public class BuildingManager : MonoBehaviour
 			ctrl.shutDownCallBack = CtrlFinishCallback;
 
 			// The status change runs before the add, so the building is not yet in buildingObjList
-			// while INIT is entered.
-			ctrl.Change((int)BuildingStatus.INIT, false);
+			// while StateCheck is entered.
+			ctrl.Change((int)BuildingCtrl.Mode.StateCheck, false);
 
 			buildingObjList.Add(bo);
 
@@ -268,9 +268,9 @@ public class BuildingManager : MonoBehaviour
 
 				buildingObjList.Add(bo);
 
-				// Newly bought buildings start in MOVE with IsMove set. GetMoveTargetObject relies
+				// Newly bought buildings start in PlaceSelect with IsMove set. GetMoveTargetObject relies
 				// on this flag to find the one being placed.
-				ctrl.Change((int)BuildingStatus.MOVE, false);
+				ctrl.Change((int)BuildingCtrl.Mode.PlaceSelect, false);
 				ctrl.IsMove = true;
 
 				if(compCallback != null) {
@@ -308,9 +308,9 @@ public class BuildingManager : MonoBehaviour
 				wonderObject.ShowWonderEffect(-1);
 			}
 
-			// Only produce_resource buildings reload graphics and play the change effect and
-			// sound. Each one plays its own effect and SE.
-			if(build.BuildingCategory != BuildingCategory.produce_resource) {
+			// Only the town centre reloads its graphics and plays the change effect and
+			// sound.
+			if(build.BuildingCategory != BuildingCategory.town_center) {
 				continue;
 			}
 
@@ -412,8 +412,8 @@ public class BuildingManager : MonoBehaviour
 			}
 
 			//時代進化を行う
-			if(buildingObject.BuildingCategory == BuildingCategory.produce_resource) {
-				buildingObject.Ctrl.Change((int)BuildingStatus.AGING, false);
+			if(buildingObject.BuildingCategory == BuildingCategory.town_center) {
+				buildingObject.Ctrl.Change((int)BuildingCtrl.Mode.Evolution, false);
 			}
 		}
 	}
@@ -451,27 +451,27 @@ public class BuildingManager : MonoBehaviour
 			}
 
 			//ハーベスタ（資源生産建物）
-			if(buildingObject.BuildingCategory != BuildingCategory.produce_resource
+			if(buildingObject.BuildingCategory != BuildingCategory.town_center
 			   && buildingObject.BuildData.CivilizationGraphicId != civilization) {
-				// Non-produce_resource buildings are kept only when their graphic civilization is
+				// Buildings other than the town centre are kept only when their graphic civilization is
 				// the current one, their graphic exists for their age and they are not common
 				// buildings.
 				continue;
 			}
 
 			//ハーベスタ（資源生産建物）
-			if(buildingObject.BuildingCategory != BuildingCategory.produce_resource
+			if(buildingObject.BuildingCategory != BuildingCategory.town_center
 			   && !DMUtility.IsExitBuildingGraphic(buildingObject.BuildData.BuildingClassId, buildingObject.BuildData.CivilizationAge) ) {
 				continue;
 			}
 			//ハーベスタ（資源生産建物）
-			if(buildingObject.BuildingCategory != BuildingCategory.produce_resource
+			if(buildingObject.BuildingCategory != BuildingCategory.town_center
 			   && DMUtility.IsCommonBuilding(buildingObject.BuildData.BuildingClassId, buildingObject.BuildData.CivilizationAge)) {
 				continue;
 			}
 			//拠点
-			if(buildingObject.BuildingCategory == BuildingCategory.produce_resource) {
-				// If several produce_resource buildings pass the filters, the last one seen
+			if(buildingObject.BuildingCategory == BuildingCategory.town_center) {
+				// If several town centres pass the filters, the last one seen
 				// becomes townhall. It is still added to effectTarget as well.
 				townhall = buildingObject; //拠点だけあとにしたい
 			}
@@ -520,11 +520,11 @@ public class BuildingManager : MonoBehaviour
 
 			if(isStart) {
 				// 生産演出開始
-				buildingObjList[i].Ctrl.Change((int)BuildingStatus.TRAINING, false);
+				buildingObjList[i].Ctrl.Change((int)BuildingCtrl.Mode.Train, false);
 			}
 			else {
 				// 生産開始しない
-				buildingObjList[i].Ctrl.Change((int)BuildingStatus.TRAINED, false);
+				buildingObjList[i].Ctrl.Change((int)BuildingCtrl.Mode.Normal, false);
 			}
 			break;
 		}

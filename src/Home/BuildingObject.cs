@@ -631,7 +631,7 @@ namespace Home
 			// While the fade-in runs, Update skips repositioning; the flag is cleared only by the
 			// fade's completion callback.
 			this.isGaugeFade = true;
-			UIAnimationUtil.FadeIn (progressCtrl.Widget, ProgressFadeTime, 0f, OnComplete: () => {
+			UIAnimationUtil.FadeIn (progressCtrl.Widget, ProgressFadeTime, 0f, callback: () => {
 				this.isGaugeFade = false;
 			});
 		}
@@ -693,7 +693,7 @@ namespace Home
 			// Fades only pool-managed gauges; HideProductionGauge runs when the fade completes.
 			if (progressCtrl != null && ResourceManager.IsPoolManaged (progressCtrl.gameObject)) {
 				this.isGaugeFade = true;
-				UIAnimationUtil.FadeOut (progressCtrl.Widget, ProgressFadeTime, 0f, OnComplete: HideProductionGauge);
+				UIAnimationUtil.FadeOut (progressCtrl.Widget, ProgressFadeTime, 0f, callback: HideProductionGauge);
 			}
 		}
 
@@ -848,7 +848,7 @@ namespace Home
 			// fades out; the old one is unspawned when the fade completes.
 			recoveryIconUI = null;
 
-			UIAnimationUtil.FadeOut (tweenTarget, ProgressFadeTime, 0f, OnComplete: () => {
+			UIAnimationUtil.FadeOut (tweenTarget, ProgressFadeTime, 0f, callback: () => {
 				ResourceManager.Unspawn (target);
 			});
 		}
@@ -975,20 +975,20 @@ namespace Home
 				}
 			}
 
-			Ctrl.Change (BuildingCtrl.Kind.LEVEL_UP);
+			Ctrl.Change ((int)BuildingCtrl.Mode.LevelUp);
 		}
 
 		public virtual void OnRemoveStart ()
 		{
 			buildData.Remove ();
-			Ctrl.Change (BuildingCtrl.Kind.REMOVE);
+			Ctrl.Change ((int)BuildingCtrl.Mode.Removing);
 		}
 
 		public virtual void OnBuildStopClick ()
 		{
 			buildData.CancelBuild ();
 			UISceneManager.Instance.ResourcesUI.RefreshLabels ();
-			Ctrl.Change (BuildingCtrl.Kind.COMPLETED_BUILD);
+			Ctrl.Change ((int)BuildingCtrl.Mode.Removed);
 		}
 
 		public virtual void OnLevelUpStopClick ()

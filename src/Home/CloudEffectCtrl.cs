@@ -70,7 +70,7 @@ namespace Home
 			cameraAnimator.Play(info.nameHash, 0, 0.0f);
 
 			cloudObject = ResourceManager.Spawn("Prefabs/SceneHome/UI/TransitionEffect", NGUIToolsAOE.GetUIRoot().transform);
-			cloudObject.GetComponent<TransitionEffect>().Show(show: false);
+			cloudObject.GetComponent<TransitionEffect>().Show(false);
 		}
 
 		void ExecZoomIn()
@@ -78,7 +78,7 @@ namespace Home
 			if (cameraAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1.0f) {
 				cameraAnimator.enabled = false;
 				ResourceManager.Unspawn(cloudObject);
-				this.Change(Mode.Idle);
+				this.Change((int)Mode.Idle);
 
 				if (eventFinishCallback != null) {
 					eventFinishCallback();
@@ -104,7 +104,7 @@ namespace Home
 			cameraAnimator.Play(info.nameHash, 0, 1.0f);
 
 			cloudObject = ResourceManager.Spawn("Prefabs/SceneHome/UI/TransitionEffect", NGUIToolsAOE.GetUIRoot().transform);
-			cloudObject.GetComponent<TransitionEffect>().Show(show: true);
+			cloudObject.GetComponent<TransitionEffect>().Show(true);
 		}
 
 		void ExecZoomOut()
@@ -112,7 +112,7 @@ namespace Home
 			if (cameraAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime <= 0.0f) {
 				cameraAnimator.enabled = false;
 				ResourceManager.Unspawn(cloudObject);
-				this.Change(Mode.Idle);
+				this.Change((int)Mode.Idle);
 
 				if (eventFinishCallback != null) {
 					eventFinishCallback();

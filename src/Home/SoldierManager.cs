@@ -234,10 +234,10 @@ namespace Home
 					ctrl.SetInitPos(pos);
 					// cancelFade places the figure already working in the yard; otherwise it moves
 					// in with its entry step.
-					ctrl.Change(cancelFade ? (int)SoldierCtrl.Mode.Work_Out : (int)SoldierCtrl.Mode.Move_In_Yard);
+					ctrl.Change(cancelFade ? (int)SoldierCtrl.Mode.Wander : (int)SoldierCtrl.Mode.FadeIn);
 				} else {
 					ctrl.SetInitPos(pos);
-					ctrl.Change((int)SoldierCtrl.Mode.Work);
+					ctrl.Change((int)SoldierCtrl.Mode.GoMilitaryYard);
 				}
 				if (compCallback != null) compCallback();
 			}, null));
@@ -290,7 +290,7 @@ namespace Home
 			for (int i = 0; i < soldierObjList.Count; ++i) {
 				SoldierCtrl ctrl = soldierObjList[i].Ctrl;
 				if (Util.IsTargetBuilding(ctrl.GetMilitaryYard(), targetBuilding)) {
-					ctrl.Change(isShow ? (int)SoldierCtrl.Mode.Display_In : (int)SoldierCtrl.Mode.Display_Out, true);
+					ctrl.Change(isShow ? (int)SoldierCtrl.Mode.Show : (int)SoldierCtrl.Mode.Hide, true);
 				}
 			}
 		}
@@ -310,7 +310,7 @@ namespace Home
 			for (int i = 0; i < soldierObjList.Count; ++i) {
 				SoldierCtrl ctrl = soldierObjList[i].Ctrl;
 				if(ctrl.GetMilitaryYard().BuildingId == buildingId) {
-					ctrl.Change((int)SoldierCtrl.Mode.FlyToWork_Point, true);
+					ctrl.Change((int)SoldierCtrl.Mode.GoTarget, true);
 				}
 			}
 		}
@@ -375,7 +375,7 @@ namespace Home
 						SoldierCtrl ctrl = showSoldiers.Find(s => s.GetMilitaryYard().BuildingId == kvp.Key);
 						if (ctrl != null) {
 							ctrl.LinkMilitaryYard(GetMilitaryYard());
-							ctrl.Change((int)SoldierCtrl.Mode.FlyToWork_Point, true);
+							ctrl.Change((int)SoldierCtrl.Mode.GoTarget, true);
 						}
 					}
 				}

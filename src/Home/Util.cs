@@ -233,7 +233,7 @@ namespace Home
 		/**
 		 * スクリーン座標をマップ座標系にコンバートする
 		 */
-		public static Vector3 ConvScreenToMapPos(Vector3 position, int layer, Vector3 offset)
+		public static Vector3 ConvScreenToMapPos(Vector3 position, int layer, Vector3 offset = default(Vector3))
 		{
 			// Returns Vector3.zero, with no offset added, when the ray hits nothing on the given
 			// layer mask, so callers cannot tell a miss from a hit on tile (0, 0).

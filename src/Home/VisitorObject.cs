@@ -114,7 +114,7 @@ namespace Home
 		{
 			if (headIcon)
 			{
-				Daughters.UIAnimationUtil.FadeIn(headIcon.Widget);
+				UIAnimationUtil.FadeIn(headIcon.Widget, UIAnimationUtil.PopupDuration);
 			}
 		}
 
@@ -122,7 +122,7 @@ namespace Home
 		{
 			if (headIcon)
 			{
-				Daughters.UIAnimationUtil.FadeOut(headIcon.Widget);
+				UIAnimationUtil.FadeOut(headIcon.Widget, UIAnimationUtil.PopupDuration);
 			}
 
 		}
@@ -242,7 +242,7 @@ namespace Home
 
 				var dialogComp = currentDialog.GetComponent<HomeVisitorFriendDialog>();
 				var iconPath = DMUtility.HeroThumbnailToAssetBundle(visitor.Person.IconGraphic);
-				var atlasName = iconPath.ConvAssetBundleName(iconPath);
+				var atlasName = Utility.ConvAssetBundleName(iconPath, iconPath);
 				UIAtlas atlas = null;
 
 				if (ResourceManager.ReserveIfContains(atlasName))

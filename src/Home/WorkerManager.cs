@@ -245,7 +245,7 @@ namespace Home
         {
             var city = Model.Instance.D.City;
             var targetBuilding = city.GetBuilding(buildId);
-            // Only carpenters whose linked building matches the target switch to BUILDING_IN;
+            // Only carpenters whose linked building matches the target walk to it again;
             // ordinary workers are left alone.
             foreach (WorkerObject wod in this.workerObjList)
             {
@@ -259,7 +259,7 @@ namespace Home
                 // 対象の建物であれば建造を開始する.
                 if (ctrl.CheckTargetBuilding(targetBuilding))
                 {
-                    ctrl.Change((int)CarpenterCtrl.MODE.BUILDING_IN, true);
+                    ctrl.Change((int)CarpenterCtrl.Mode.GoTarget, true);
                 } 
             }
 
@@ -296,10 +296,10 @@ namespace Home
                         // and scale calls reach it from the first frame.
                         this.workerObjList.Add(wo);            
                         ctrl.LinkTargetBuilding(targetBuilding);
-                        // The target and start position are linked before WALK starts, so the
+                        // The target and start position are linked before GoTarget starts, so the
                         // first walk already heads to the building.
                         ctrl.SetStartPosition(startPosIndex);
-                        ctrl.Change((int)CarpenterCtrl.MODE.WALK, false);
+                        ctrl.Change((int)CarpenterCtrl.Mode.GoTarget, false);
 
                         // コールバック
                         if (compCallback != null)
@@ -338,7 +338,7 @@ namespace Home
                                         ctrl.LinkTargetBuilding(targetBuilding);
                                     }
                
-                                    ctrl.Change((int)WorkerCtrl.MODE.WALK, false);
+                                    ctrl.Change((int)WorkerCtrl.Mode.GoTarget, false);
 
                                     // コールバック
                                     if (compCallback != null)
@@ -362,7 +362,7 @@ namespace Home
                     ctrl.shutDownCallBack = this.CtrlFinishCallback;
                     
                     this.visitorObjList.Add(vo);            
-                    ctrl.Change((int)VisitorCtrl.MODE.WALK, false);
+                    ctrl.Change((int)VisitorCtrl.Mode.GoTarget, false);
 
                     // コールバック
                     if (compCallback != null)
@@ -602,8 +602,8 @@ namespace Home
         /// <summary>ワーカーが出現する.</summary>
         private void PopWorker()
         {
-            // Only the first non-carpenter that is walking is sent to a building each tick. If
-            // none is walking, nothing happens this tick.
+            // Only the first non-carpenter hidden in Ready reappears each tick. If none is
+            // hidden, nothing happens this tick.
             foreach (var wObj in this.workerObjList)
             {
                 if (wObj.IsCarpenter)
@@ -613,14 +613,14 @@ namespace Home
 
                 WorkerCtrl wCtrl = wObj.WorkerCtrl;
 
-                // 歩行中でなければスキップする
-                if (!wCtrl.IsMode((int)WorkerCtrl.MODE.WALK))
+                // 待機中（非表示）でなければスキップする
+                if (!wCtrl.IsMode((int)WorkerCtrl.Mode.Ready))
                 {
                     continue;
                 }
 
-                // 建造物前に行くようにする
-                wCtrl.Change((int)WorkerCtrl.MODE.WORKER_BUILDING, false);
+                // 再び出現させる
+                wCtrl.Change((int)WorkerCtrl.Mode.Start, false);
                 break;
             }
         }

@@ -57,7 +57,7 @@ namespace Home.Animal
 
 			this.animalObject = this.baseObject as AnimalObject;
 
-			this.Change(Mode.Ready);
+			this.Change((int)Mode.Ready);
 		}
 
 		private void InitGoTarget()
@@ -86,7 +86,7 @@ namespace Home.Animal
 
 		protected override void OnMoveEnd()
 		{
-			this.Change(Mode.Wait);
+			this.Change((int)Mode.Wait);
 		}
 
 		private void InitWait()
@@ -106,24 +106,24 @@ namespace Home.Animal
 
 			if (this.GetNowMode() == (int)Mode.Touch)
 			{
-				this.Change(Mode.GoTarget);
+				this.Change((int)Mode.GoTarget);
 				return;
 			}
 
 			// After each wait, 30% chance to leave, otherwise pick a new target.
 			if (UnityEngine.Random.Range(0, 100) < MoveEndLeaveRate)
 			{
-				this.Change(Mode.Leave);
+				this.Change((int)Mode.Leave);
 			}
 			else
 			{
-				this.Change(Mode.GoTarget);
+				this.Change((int)Mode.GoTarget);
 			}
 		}
 
 		public void OnDeadMotionComplete()
 		{
-			this.Change(Mode.Leave);
+			this.Change((int)Mode.Leave);
 		}
 
 		protected override void InitLeave()
@@ -139,7 +139,7 @@ namespace Home.Animal
 				this.OnLeave();
 			}
 
-			this.Change(Mode.Ready);
+			this.Change((int)Mode.Ready);
 		}
 
 		private void InitReady()
@@ -155,7 +155,7 @@ namespace Home.Animal
 			var renderers = this.baseObject.GetComponentsInChildren<Renderer>();
 			UnitMaterialManager.Instance.StartFadeIn(renderers, this.leaveTime);
 			this.baseObject.CachedTransform.localPosition = this.GetTownCenterPosition() - StartPositionOffset;
-			this.Change(Mode.GoTarget);
+			this.Change((int)Mode.GoTarget);
 		}
 
 		protected override void StartUpdatePath()
@@ -167,7 +167,7 @@ namespace Home.Animal
 		public override void UpdatePath()
 		{
 			// forceInit re-runs StartUpdatePath even when already in UpdatePath mode.
-			this.Change(Mode.UpdatePath, forceInit: true);
+			this.Change((int)Mode.UpdatePath, true);
 		}
 
 		public void OnTouch()
@@ -178,7 +178,7 @@ namespace Home.Animal
 			{
 				return;
 			}
-			this.Change(Mode.Touch, forceInit: true);
+			this.Change((int)Mode.Touch, true);
 		}
 
 		private void InitTouch()
@@ -189,7 +189,7 @@ namespace Home.Animal
 			// isTouch.
 			if(UnityEngine.Random.Range(0, 100) < DeadMotionRate)
 			{
-				this.Change(Mode.Damage);
+				this.Change((int)Mode.Damage);
 				return;
 			}
 
@@ -213,7 +213,7 @@ namespace Home.Animal
 			{
 				return;
 			}
-			this.Change(Mode.Leave);
+			this.Change((int)Mode.Leave);
 		}
 	}
 }

@@ -53,7 +53,7 @@ namespace Home.Animal {
             c.onHide = onHide;
 
             c.SetParent(rootModel);
-            c.InitAnimation("Motions/Motions_Mechanim/AnimatorControllers/" + data.Animation, result.Unit);
+            c.InitAnimation("Motions/Motions_Mechanim/AnimatorControllers/" + data.Animation, result.Unit, null);
             c.Ctrl = rootModel.AddComponent<AnimalCtrl>();
             c.Ctrl.OnLeave += c.OnLeaveObject;
             c.CachedGameObject = rootModel;
