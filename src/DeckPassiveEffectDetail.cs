@@ -156,7 +156,7 @@ public class DeckPassiveEffectDetail : UISceneNode
                 return null;
             }
 
-            if ( effectList[index].Source == DeckPassiveSource.Civ )
+            if ( effectList[index].Source == DeckPassiveSource.Civilization )
             {
                 var civCell = ResourceManager.Spawn("Prefabs/Deck/DeckPassiveCivEffectCell", jitContent.transform, CategoryEnum.Deck, true );
                 civCell.GetComponent<DeckPassiveCivEffectCell>().Setup( Model.Instance.D.City.PlayerCivilization.CurrentCivilization.CivilizationID, effectList[index] );

@@ -286,43 +286,43 @@ public class DeckSoldierListContent : HomeHorizontalListContentBase
         {
             case 1:
                 return order == SortDialog.SortOrder.Asc
-                     ? SoldierSortType.SortLevelAsc
-                     : SoldierSortType.SortLevelDescend;
+                     ? SoldierSortType.SortAsc
+                     : SoldierSortType.IDDesc;
 
             case 2:
                 return order == SortDialog.SortOrder.Asc
-                     ? SoldierSortType.SortPowerAsc
-                     : SoldierSortType.SortPowerDescend;
+                     ? SoldierSortType.HPAsc
+                     : SoldierSortType.HPDesc;
 
             case 3:
                 return order == SortDialog.SortOrder.Asc
-                     ? SoldierSortType.SortAttackAsc
-                     : SoldierSortType.SortAttackDescend;
+                     ? SoldierSortType.AttackAsc
+                     : SoldierSortType.AttackDesc;
 
             case 4:
                 return order == SortDialog.SortOrder.Asc
-                     ? SoldierSortType.SortDefenseAsc
-                     : SoldierSortType.SortDefenseDescend;
+                     ? SoldierSortType.DefenceAsc
+                     : SoldierSortType.DefenceDesc;
 
             case 5:
                 return order == SortDialog.SortOrder.Asc
-                     ? SoldierSortType.SortHealthAsc
-                     : SoldierSortType.SortHealthDescend;
+                     ? SoldierSortType.RangeDefenceAsc
+                     : SoldierSortType.RangeDefenceDesc;
 
             case 6:
                 return order == SortDialog.SortOrder.Asc
-                     ? SoldierSortType.SortCriticalAsc
-                     : SoldierSortType.SortCriticalDescend;
+                     ? SoldierSortType.MoveSpeedAsc
+                     : SoldierSortType.MoveSpeedDesc;
 
             case 7:
                 return order == SortDialog.SortOrder.Asc
-                     ? SoldierSortType.SortAjilityAsc
-                     : SoldierSortType.SortAjilityDescend;
+                     ? SoldierSortType.MaxAttackRangeAsc
+                     : SoldierSortType.MaxAttackRangeDesc;
 
             case 8:
                 return order == SortDialog.SortOrder.Asc
-                     ? SoldierSortType.SortMobilityAsc
-                     : SoldierSortType.SortMobilityDescend;
+                     ? SoldierSortType.AttackSpeedAsc
+                     : SoldierSortType.AttackSpeedDesc;
 
             default:
                 return SoldierSortType.SortAsc;

@@ -292,7 +292,7 @@ public class DominanceRankingList : RankingListBase
                             DMUtility.GetDicMappedString(division.Name));
                 if (header != null)
                 {
-                    header.ChangeLabel(Name);
+                    header.ChangeLabel(Name, false);
                 }
                 break;
             }

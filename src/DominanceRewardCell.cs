@@ -78,7 +78,7 @@ public class DominanceRewardCell : MonoBehaviour {
 		int rewardCount = rankRewardInfo.Rewards.Count;
 
 		for (int i = 0; i < rewardCount; i++) {
-			GameObject thumbnail = RewardThumbnailCtrl.CreateRewardThumbnail(rankRewardInfo.Rewards[i]
+			GameObject thumbnail = RewardThumbnailCtrl.CreateRewardThumbnail(new RewardData(rankRewardInfo.Rewards[i])
 				, rewardGrid.transform, Daughters.CategoryEnum.PreBattle
 				, rewardThumbnailSize, rewardGrid.depth,CommonBalloonBase.ArrowDirection.Top);
             thumbnail.name = i.ToString();
@@ -116,7 +116,7 @@ public class DominanceRewardCell : MonoBehaviour {
 		int rewardCount = dailyRewardInfo.Rewards.Count;
 
 		for (int i = 0; i < rewardCount; i++) {
-			GameObject thumbnail = RewardThumbnailCtrl.CreateRewardThumbnail(dailyRewardInfo.Rewards[i]
+			GameObject thumbnail = RewardThumbnailCtrl.CreateRewardThumbnail(new RewardData(dailyRewardInfo.Rewards[i])
 				, rewardGrid.transform, Daughters.CategoryEnum.PreBattle
 				, rewardThumbnailSize, rewardGrid.depth,CommonBalloonBase.ArrowDirection.Top);
 			thumbnail.name = i.ToString();

@@ -126,7 +126,7 @@ public class FacebookFriendBase : UISceneNode {
 
 		GameObject go = ResourceManager.Spawn("Prefabs/Friend/FacebookFriendCell", verticalListView.cachedTransform, Daughters.CategoryEnum.Friend, true);
 		VerticalListItem item = go.GetComponent<VerticalListItem>();
-		item.Initialize(itemID, "FacebookFriendCell" + itemID);
+		item.Initialize(itemID, "FacebookFriendCell" + itemID, true);
 
 		FacebookFriendCell cell = item.GetComponent<FacebookFriendCell>();
 		cell.SetupFriend(friendList[itemID - 1]);

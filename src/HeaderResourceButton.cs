@@ -198,7 +198,7 @@ public class HeaderResourceButton : MonoBehaviour
 
     #region Callback Method
     /// <summary>
-    /// Opens the shop only for the resources category, after the tutorial, on the player's own home
+    /// Opens the shop only for the item category, after the tutorial, on the player's own home
     /// while the home scene is idle and active.
     /// </summary>
     void OnClick()
@@ -206,7 +206,7 @@ public class HeaderResourceButton : MonoBehaviour
         if (!IsEnableOnClick) return;
 
         if (!Model.Instance.D.PlayerService.IsTutorialClear) return;
-        if(category != ShopBase.CategoryType.Resources) return;
+        if(category != ShopBase.CategoryType.Item) return;
         var manager = UISceneManager.Instance;
         if (manager.State != UISceneManager.StateEnum.Idle) return;
         if (manager.Current == null) return;

@@ -197,7 +197,7 @@ public class HeroDetailScreen : UISceneNode
                     {
                         var screen = go.GetComponent<HeroDetailScreen>();
                         var ctrl = screen.Setup<SecretBoxResultCtrl>(hero: secretBoxResult.GainHero, hasFooter: true);
-                        ctrl.Setup(secretBoxResult: secretBoxResult, isSwap: true);
+                        ctrl.Setup(secretBoxResult: secretBoxResult);
                     });
             });
     }

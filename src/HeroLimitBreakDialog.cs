@@ -166,7 +166,7 @@ public class HeroLimitBreakDialog : UISceneNode
 	public static void Show(IHeroLimitBreak limitBreak, Daughters.CategoryEnum category, System.Action onClosed = null)
 	{
 		UISceneManager.Instance.ProcessLoadingIndicatorCommand(new LoadingCommand(), () => {
-			UISceneManager.Instance.AddScreen<System.Action<GameObject>>(
+			UISceneManager.Instance.AddScreen(
 				"Prefabs/HeroEnchant/HeroLimitBreakDialog",
 				new TransitionDialog(),
 				category,

@@ -20,7 +20,7 @@ public abstract class HeroListCtrlBase : IDisposable
     /// <summary>
     /// Column order and cell order matter. The sort index saved in PersonData selects a cell here,
     /// and selectedHeroSortType maps indexes 1 to 3 to rarity, level and army, with anything else
-    /// falling back to id.
+    /// falling back to the creation order (SORT_HERO_NEW).
     /// </summary>
     protected readonly SortColumn sortParam = new SortColumn("SORT_TITLE_HERO_STATUS", new List<SortDialog.SortCellParam>()
     {
@@ -197,11 +197,11 @@ public abstract class HeroListCtrlBase : IDisposable
                 case 1:
                     return o == SortDialog.SortOrder.Asc ? HeroSortType.RarityAsc : HeroSortType.RarityDesc;
                 case 2:
-                    return o == SortDialog.SortOrder.Asc ? HeroSortType.LvAsc : HeroSortType.LvDesc;
+                    return o == SortDialog.SortOrder.Asc ? HeroSortType.LevelAsc : HeroSortType.LevelDesc;
                 case 3:
-                    return o == SortDialog.SortOrder.Asc ? HeroSortType.ArmyAsc : HeroSortType.ArmyDesc;
+                    return o == SortDialog.SortOrder.Asc ? HeroSortType.NumberOfSoldierAsc : HeroSortType.NumberOfSoldierDesc;
                 default:
-                    return o == SortDialog.SortOrder.Asc ? HeroSortType.IdAsc : HeroSortType.IdDesc;
+                    return o == SortDialog.SortOrder.Asc ? HeroSortType.CreatedAtAsc : HeroSortType.CreatedAtDesc;
             }
         }
     }

@@ -168,7 +168,7 @@ public class HeroSellComfirmDialog : UISceneNode
 
 		UISceneManager.Instance.ProcessLoadingIndicatorCommand(new PreloadCommand(), () =>
 		{
-			UISceneManager.Instance.AddScreen<System.Action<GameObject>>(
+			UISceneManager.Instance.AddScreen(
 				"Prefabs/HeroList/HeroSellComfirmDialog",
 				new TransitionDialog(),
 				Daughters.CategoryEnum.Deck,

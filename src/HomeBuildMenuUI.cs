@@ -363,7 +363,7 @@ public class HomeBuildMenuUI : UISceneNode, IGuideObjectiveNode
                 : (raiseStatus == RaiseLevelStatus.LOCKED || raiseStatus == RaiseLevelStatus.MAX_LEVEL) &&
                   building.Status == BuildingStatus.AVAILABLE;
             
-            buildLevelValueLabelAOE.FontColor = locked ? UILabelAOE.FontColorType.Red : UILabelAOE.FontColorType.Base;
+            buildLevelValueLabelAOE.FontColor = locked ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.Default;
         }
         else
         {

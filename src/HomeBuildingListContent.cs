@@ -525,7 +525,7 @@ public class HomeBuildingListContent : HomeHorizontalListContentBase
 
             default:
                 //予期しないエラー
-                UICommonDialog.Show("Unexpected Error [BuildingList#Build]::" + status);
+                UICommonDialog.Show("Unexpected Error [BuildingList#Build]::" + status, UICommonDialog.ButtonType.Positive);
                 break;
         }
     }

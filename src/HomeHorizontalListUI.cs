@@ -139,7 +139,7 @@ public partial class HomeHorizontalListUI : UISceneNode ,
 	/// </summary>
 	void OnTweenStateChange(UIScrollViewItemTween obj)
 	{
-		if (obj.Status == UIScrollViewItemTween.State.None)
+		if (obj.Status == ScrollViewItemTweenEnum.Off)
 		{
 			scrollTween.onStatusChanged -= OnTweenStateChange;
 
@@ -343,7 +343,7 @@ public partial class HomeHorizontalListUI : UISceneNode ,
 		sortButtonIcon.gameObject.SetActive(true);
 		sortButtonIcon.spriteName = spriteName;
 
-		if (order != SortDialog.SortOrder.Non)
+		if (order != SortDialog.SortOrder.None)
 		{
 			sortDirIconObj.SetActive(true);
 			

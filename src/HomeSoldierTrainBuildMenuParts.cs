@@ -113,7 +113,7 @@ public class HomeSoldierTrainBuildMenuParts : HomeBuildMenuPartsBase
 			DetailDialog component = go.GetComponent<DetailDialog>();
 			DataModel.IProduceSoldierBuilding produceSoldierBuilding = Model.Instance.D.City.GetProduceSoldierBuilding(TargetObject.BuildData.BuildingId);
 			SoldierViewDetailDialogItem soldierViewDetailDialogItem = component.Setup<SoldierViewDetailDialogItem>();
-			soldierViewDetailDialogItem.Setup(produceSoldierBuilding, produceSoldierBuilding.SoldierTypeId, SoldierDetailDialogItem.Mode.Discontinue);
+			soldierViewDetailDialogItem.Setup(produceSoldierBuilding, produceSoldierBuilding.SoldierTypeId, SoldierDetailDialogItem.Mode.Discontinue, false, -1);
 		});
 	}
 

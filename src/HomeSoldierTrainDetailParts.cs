@@ -83,8 +83,8 @@ public class HomeSoldierTrainDetailParts : HomeBuildingDetailPartsBase {
 		// 0.15, formatted with a sign and two decimals.
 		double prevTrainCostReduce  = 1.0 - building.SoldierCostFactor;
 		double nextTrainCostReduce = 1.0 - building.NextLevelSoldierCostFactor;
-		string ui = DMUtility.UINumberFormatter(prevTrainCostReduce, UIPARENTHESES: true, UIDECIMALPOINTDIGIT: 2, UISIGN: true);
-		string uiel = DMUtility.UINumberFormatter(nextTrainCostReduce, UIPARENTHESES: true, UIDECIMALPOINTDIGIT: 2, UISIGN: true);
+		string ui = DMUtility.UINumberFormatter(prevTrainCostReduce, true, 2, true, DMUtility.UINFSignPlusMinus.plusMinus, true);
+		string uiel = DMUtility.UINumberFormatter(nextTrainCostReduce, true, 2, true, DMUtility.UINFSignPlusMinus.plusMinus, true);
 		levelUpTrainCostReduceInfo.Setup(ui, uiel, prevTrainCostReduce.CompareTo(nextTrainCostReduce), true, false);
 		
 		SetCommonLevelUpInfo(levelUpInfo);
@@ -117,14 +117,14 @@ public class HomeSoldierTrainDetailParts : HomeBuildingDetailPartsBase {
 		if (null == TargetObject) {
 			trainCount = BuildTargetObject.LimitTraining;
 			periodFactor = 1.0f - BuildTargetObject.SoldierPeriodFactor;
-			ui = DMUtility.UINumberFormatter(1.0f - BuildTargetObject.SoldierCostFactor, UIPARENTHESES: true, UIDECIMALPOINTDIGIT: 2, UISIGN: true);
+			ui = DMUtility.UINumberFormatter(1.0f - BuildTargetObject.SoldierCostFactor, true, 2, true, DMUtility.UINFSignPlusMinus.plusMinus, true);
 		}
 		else {
 			var building = TargetObject.BuildData;
 			var data = Model.Instance.D.City.GetProduceSoldierBuilding(building.BuildingId);
 			trainCount = data.LimitTraining;
 			periodFactor = 1.0f - building.SoldierPeriodFactor;
-			ui = DMUtility.UINumberFormatter(1.0f - building.SoldierCostFactor, UIPARENTHESES: true, UIDECIMALPOINTDIGIT: 2, UISIGN: true);
+			ui = DMUtility.UINumberFormatter(1.0f - building.SoldierCostFactor, true, 2, true, DMUtility.UINFSignPlusMinus.plusMinus, true);
 		}
 		
 
@@ -138,7 +138,7 @@ public class HomeSoldierTrainDetailParts : HomeBuildingDetailPartsBase {
         trainTimeReduceLabel.cachedTransform.parent.gameObject.SetActive(visibleFlag);
         if (visibleFlag)
         {
-            string periodUi = DMUtility.UINumberFormatter(periodFactor, UIPARENTHESES: true, UIDECIMALPOINTDIGIT: 2, UISIGN: true);
+            string periodUi = DMUtility.UINumberFormatter(periodFactor, true, 2, true, DMUtility.UINFSignPlusMinus.plusMinus, true);
             trainTimeReduceLabel.text = periodUi;
         }
 		

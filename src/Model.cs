@@ -5,7 +5,6 @@ using System.Linq;
 using Sisters;
 using DataModel;
 using DataStorageImplements;
-using EpPartyTrack;
 using System.Collections.Generic;
 using System.IO;
 

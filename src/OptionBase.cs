@@ -161,7 +161,7 @@ public class OptionBase : UISceneNode {
     if (SocialServiceManager.PlatformGameService.IsPersonDataLinked) {
       SocialServiceManager.PlatformGameService.Unlink (this.OnPlatformServiceChangeCallback);
     } else {
-      SocialServiceManager.PlatformGameService.Authenticate (this.OnPlatformServiceChangeCallback);
+      SocialServiceManager.PlatformGameService.Authenticate (this.OnPlatformServiceChangeCallback, null, true);
     }
   }
 
@@ -221,6 +221,6 @@ public class OptionBase : UISceneNode {
   }
 
   public void OnGraphicsQualitySettingClick () {
-    GraphicsQualitySettingDialog.Show ();
+    GraphicsQualitySettingDialog.Show (false);
   }
 }

@@ -154,7 +154,7 @@ public class ProfileTitleList : UISceneNode {
 
     private void OnCellTap(PersonTitleMaster title) {
       var command = new TitleSetCommand(title, selectedCallback);
-      UISceneManager.Instance.ProcessLoadingIndicatorCommand(command);
+      UISceneManager.Instance.ProcessLoadingIndicatorCommand(command, null);
     }
   }
 

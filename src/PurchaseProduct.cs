@@ -54,7 +54,7 @@ public abstract class PurchaseProduct : IPurchaseProduct
 	protected ItemMaster GetSecretBoxTicketMasterByManagedVirtualMoney(VirtualMoneyCategory category, int? relationalId) {
 		if (category == VirtualMoneyCategory.money) return null;
 		foreach (var secretBox in DataModelImplements.G.secretBoxService.GetActiveSecretBoxes()) {
-			if (secretBox.Type == ConstantType.ConstSecretBoxType.Ticket) {
+			if (secretBox.PayType == SecretBoxPayType.Ticket) {
 				IEnumerable<SecretBoxTicketMaster> list = DataModelImplements.G.secretboxMRepos.GetSecretBoxTicketMasters(secretBox.ID);
 				// A box with no ticket masters ends the search at once; later boxes are not
 				// checked.

@@ -100,15 +100,15 @@ public class SecretBoxResultCtrl : HeroDetailCtrlBase
 			switch (secretBox.PayType)
 			{
 				case DataModel.SecretBoxPayType.Gem:
-					payButton.Setup (secretBox, OnSecretBoxClickShortageGem, enableTenButton: true);
+					payButton.Setup (secretBox, OnSecretBoxClickShortageGem, bright: true);
 					break;
 				case DataModel.SecretBoxPayType.Ticket:
-					payButton.Setup (secretBox, OnSecretBoxClickShortageTicket, enableTenButton: true);
+					payButton.Setup (secretBox, OnSecretBoxClickShortageTicket, bright: true);
 					break;
 				case DataModel.SecretBoxPayType.GachaPoint:
-					// Gacha points disable the ten-draw button in both this handler and the
+					// A gacha point shortage shows a dimmed button in both this handler and the
 					// refresh.
-					payButton.Setup (secretBox, SecretBoxUIHelper.ShowDialogShortagePoint, enableTenButton: false);
+					payButton.Setup (secretBox, SecretBoxUIHelper.ShowDialogShortagePoint, bright: false);
 					break;
 			}
 		}
@@ -195,7 +195,7 @@ public class SecretBoxResultCtrl : HeroDetailCtrlBase
 		if (secretBox.EnoughValue)
 		{
 			// 回例：回す / 使用して回す
-			this.payButton.Setup (secretBox, base.OnSecretBoxClick, enableTenButton: true);
+			this.payButton.Setup (secretBox, base.OnSecretBoxClick, bright: true);
 		}
 		else
 		{
@@ -203,14 +203,14 @@ public class SecretBoxResultCtrl : HeroDetailCtrlBase
 			switch (secretBox.PayType)
 			{
 				case DataModel.SecretBoxPayType.Gem:
-					this.payButton.Setup (secretBox, this.OnSecretBoxClickShortageGem, enableTenButton: true);
+					this.payButton.Setup (secretBox, this.OnSecretBoxClickShortageGem, bright: true);
 					break;
 				case DataModel.SecretBoxPayType.Ticket:
-					this.payButton.Setup (secretBox, this.OnSecretBoxClickShortageTicket, enableTenButton: true);
+					this.payButton.Setup (secretBox, this.OnSecretBoxClickShortageTicket, bright: true);
 					break;
 				case DataModel.SecretBoxPayType.GachaPoint:
 					// GPは一種類しかないので権利は考慮しない
-					this.payButton.Setup (secretBox, SecretBoxUIHelper.ShowDialogShortagePoint, enableTenButton: false);
+					this.payButton.Setup (secretBox, SecretBoxUIHelper.ShowDialogShortagePoint, bright: false);
 					break;
 			}
 		}

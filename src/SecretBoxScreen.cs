@@ -188,15 +188,15 @@ public class SecretBoxScreen : UISceneNode {
 		var count = secretBoxes.Count;
 		for (var i = 0; i < count; i++) {
 			if (secretBoxes[i].Type == SecretBoxType.Special) {
-				// A Special box replaces the current pick unless the pick is also non-Common and
-				// started later; a Common box met earlier is always overwritten by a Special one.
+				// A Special box replaces the current pick unless the pick is also non-Normal and
+				// started later; a Normal box met earlier is always overwritten by a Special one.
 				// Among several Special boxes the latest start wins, and ties go to the later
 				// entry in the list.
-				if (result != null && result.Type != SecretBoxType.Common && result.TimeStartSeconds > secretBoxes[i].TimeStartSeconds) continue;
+				if (result != null && result.Type != SecretBoxType.Normal && result.TimeStartSeconds > secretBoxes[i].TimeStartSeconds) continue;
 				result = secretBoxes[i];
-			} else if (secretBoxes[i].Type == SecretBoxType.Common) {
-				// A Common box always takes over, so when both kinds exist the result depends on
-				// list order: the last Common or Special entry seen wins under the rule above.
+			} else if (secretBoxes[i].Type == SecretBoxType.Normal) {
+				// A Normal box always takes over, so when both kinds exist the result depends on
+				// list order: the last Normal or Special entry seen wins under the rule above.
 				result = secretBoxes[i];
 			}
 		}
@@ -248,7 +248,7 @@ public class SecretBoxScreen : UISceneNode {
 	}
 
 	public void OnProbabilityClick() {
-		SecretBoxProbability.Show(activeSecretBox);
+		SecretBoxProbability.Show(activeSecretBox, activeSecretBox.PayItem == null ? (int?)null : activeSecretBox.PayItem.ItemMID);
 	}
 
 	public void RightArrowButtonClick() {
@@ -548,7 +548,7 @@ public class SecretBoxScreen : UISceneNode {
 			}
 		}
 
-		if (secretBox.PayType == SecretBoxPayType.None) {
+		if (secretBox.PayType == SecretBoxPayType.GachaPoint) {
 			changeTicketButton.gameObject.SetActive(false);
 		} else {
 			changeTicketButton.gameObject.SetActive(true);
@@ -561,7 +561,7 @@ public class SecretBoxScreen : UISceneNode {
 	}
 
 	private void SetupScrollView(ISecretBox secretBox) {
-		for (var i = 0; i < secretBox.PromotionHeroes.Count; i++) {
+		for (var i = 0; i < secretBox.PromotionHeroes.Length; i++) {
 			var go = ResourceManager.Spawn("Prefabs/SecretBox/SecretBoxHero", eventList.transform, Daughters.CategoryEnum.SecretBox);
 			var script = go.GetComponent<SecretBoxHero>();
 			script.Setup(secretBox.PromotionHeroes[i].SpriteName);

@@ -137,7 +137,7 @@ public class SecretBoxTab : MonoBehaviour
 				playableArea.SetActive(true);
 			}
 		}
-		else if (payType == SecretBoxPayType.SocialPoint)
+		else if (payType == SecretBoxPayType.GachaPoint)
 		{
 			// Integer division gives whole draws only, e.g. 250 points at 100 per draw shows 2.
 			var playableCount = SecretBox.OwnValue / SecretBox.PayValue;

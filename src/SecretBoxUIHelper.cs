@@ -276,7 +276,7 @@ public static class SecretBoxUIHelper
 					})
 				);
 			},
-			failureCallback: () => 
+			noLongerAvailableCallback: () => 
 			{
 				// Any failed draw is reported with the sale-ended dialog.
 				UISceneManager.StopIndicator();

@@ -949,7 +949,7 @@ public class ShopBase : UISceneNode
 						var shop = go.GetComponent<ShopBase>();
 						shop.isSubRoot = isSubRoot;
 						shop.EfLoader = comm.EfLoader;
-						shop.Setup(comm, type: type, buttonClose: buttonClose);
+						shop.Setup(comm, cat: type, buttonClose: buttonClose);
 					}, false, false);
 			}
 		, true);

@@ -51,9 +51,9 @@ public class ShopVirtualMoneyHistory : UISceneNode
         get { return displayableCategory; }
         set
         {
-            // The none category is rejected here because the title, the cells and the holdings
+            // The Unknown category is rejected here because the title, the cells and the holdings
             // panel all branch on Gem versus other.
-            if (value == DisplayableVirtualMoneyCategory.none)
+            if (value == DisplayableVirtualMoneyCategory.Unknown)
                 throw new UnityException("invalid DisplayableVirtualMoneyCategory");
             displayableCategory = value;
         }

@@ -44,7 +44,7 @@ public class ShopVirtualMoneyHistoryCell : MonoBehaviour
     /// </summary>
     public void Setup(IConsumeVirtualMoneyLog log, DisplayableVirtualMoneyCategory virtualMoneyType)
     {
-        if (virtualMoneyType == DisplayableVirtualMoneyCategory.none)
+        if (virtualMoneyType == DisplayableVirtualMoneyCategory.Unknown)
             throw new UnityException("invalid DisplayableVirtualMoneyCategory");
         this.virtualMoneyType = virtualMoneyType;
 
@@ -61,7 +61,7 @@ public class ShopVirtualMoneyHistoryCell : MonoBehaviour
 
     public void Setup(DataModel.IGainVirtualMoneyLog log, DisplayableVirtualMoneyCategory virtualMoneyType)
     {
-        if (virtualMoneyType == DisplayableVirtualMoneyCategory.none)
+        if (virtualMoneyType == DisplayableVirtualMoneyCategory.Unknown)
             throw new UnityException("invalid DisplayableVirtualMoneyCategory");
         this.virtualMoneyType = virtualMoneyType;
 

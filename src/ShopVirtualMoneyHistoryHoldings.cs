@@ -24,7 +24,7 @@ public class ShopVirtualMoneyHistoryHoldings : MonoBehaviour
 
     public void Setup(IVirtualMoneyBalance balance, DisplayableVirtualMoneyCategory virtualMoneyType)
     {
-        if (virtualMoneyType == DisplayableVirtualMoneyCategory.none)
+        if (virtualMoneyType == DisplayableVirtualMoneyCategory.Unknown)
             throw new UnityException("invalid DisplayableVirtualMoneyCategory");
 
         // The time shown is the client clock at the moment of display, not a time carried by the

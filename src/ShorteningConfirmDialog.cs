@@ -236,8 +236,8 @@ public class ShorteningConfirmDialog : UISceneNode
 		{
 			// 進化チェック
 			var category = this.targetBuilding.BuildingCategory;
-			// Civil buildings are checked for age evolution instead of building status.
-			if (category == Sisters.BuildingCategory.CIVIL)
+			// The town centre is checked for age evolution instead of building status.
+			if (category == Sisters.BuildingCategory.town_center)
 			{
 				isFinishedError = !Home.Util.IsAgeIncreasingCurrentCiv();
 				finishedTitle = "CITY_ERROR_DIALOG_AGE_EVOLVE_FINISHED_DES";
@@ -267,7 +267,7 @@ public class ShorteningConfirmDialog : UISceneNode
 				else
 				{
 					// ステータスが作業中でない場合は、エラーを表示
-					isFinishedError = this.targetBuilding.Status != Sisters.BuildingStatus.WORKING && this.targetBuilding.Status != Sisters.BuildingStatus.RAISING_LEVEL;
+					isFinishedError = this.targetBuilding.Status != Sisters.BuildingStatus.UNDER_CONSTRUCTION && this.targetBuilding.Status != Sisters.BuildingStatus.RAISING_LEVEL;
 					//レベル変更のエラー確認
 					if (isFinishedError && this.showBuildingStatus == Sisters.BuildingStatus.RAISING_LEVEL)
 					{

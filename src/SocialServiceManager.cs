@@ -12,10 +12,10 @@ public class SocialServiceManager
     {
         get
         {
-            // The mode is read from PlayerPrefs once and cached; the default is FromMock.
+            // The mode is read from PlayerPrefs once and cached; the default is Fail.
             if (!editorDebugModeValue.HasValue)
             {
-                editorDebugModeValue = PlayerPrefs.GetInt("PlatformGameServiceDebugMode", (int)PlatformGameServiceDebugMode.FromMock);
+                editorDebugModeValue = PlayerPrefs.GetInt("PlatformGameServiceDebugMode", (int)PlatformGameServiceDebugMode.Fail);
             }
             return (PlatformGameServiceDebugMode)editorDebugModeValue.Value;
         }

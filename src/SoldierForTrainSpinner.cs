@@ -97,15 +97,15 @@ public class SoldierForTrainSpinner : ISoldierCountSpinner
 	public int UpdateNumCallback(NodeSpinner spinner)
 	{
 		DataModel.DataModelComposition d = Model.Instance.D;
-		int flag = (int)(NodeSpinner.SoldierFlags.OK);
+		int flag = 0;
 
 		int totalSoldiers = d.City.SoldierPoolVacancy;
 
-		// With a full pool the OK flag stays set and the over flag is added, and OnSpinnerClick
-		// shows the pool limit error.
+		// With a full pool the NO_ROOM flag is set, and OnSpinnerClick shows the pool limit
+		// error.
 		if (totalSoldiers == 0)
 		{
-			flag |= (int)(NodeSpinner.SoldierFlags.SOLDIER_NUM_IS_OVER);
+			flag |= NodeSpinner.NO_ROOM;
 		}
 
 		int maxTrain = Mathf.Min(building.LimitTraining, totalSoldiers);
@@ -134,7 +134,7 @@ public class SoldierForTrainSpinner : ISoldierCountSpinner
 	{
 		int flag = spinner.UpdateNumLabels();
 
-		if (spinner.CheckFlag(flag, (int)(NodeSpinner.SoldierFlags.SOLDIER_NUM_IS_OVER)))
+		if (spinner.CheckFlag(flag, NodeSpinner.NO_ROOM))
 		{
 			var type = UICommonDialog.ButtonStyle.Positive;
 
@@ -148,7 +148,7 @@ public class SoldierForTrainSpinner : ISoldierCountSpinner
 				true
 			);
 		}
-		else if (spinner.CheckFlag(flag, (int)(NodeSpinner.SoldierFlags.NOT_ENOUGH_RES)))
+		else if (spinner.CheckFlag(flag, NodeSpinner.RESOURCE_INSUFFICIENT))
 		{
 			Home.Util.OpenSimpleBuyingResourceDialog(
 				Home.Util.ResourceBuyingMode.TrainSoldier,

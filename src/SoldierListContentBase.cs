@@ -292,28 +292,28 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
         {
             case 1: //ソート:兵士
                 return order == SortDialog.SortOrder.Asc ?
-                    DataModel.TroopsClasses.SoldierSortType.SortIdAsc : DataModel.TroopsClasses.SoldierSortType.SortIdDesc;
+                    DataModel.TroopsClasses.SoldierSortType.SortAsc : DataModel.TroopsClasses.SoldierSortType.IDDesc;
             case 2: //ソート:体力
                 return order == SortDialog.SortOrder.Asc ?
-                    DataModel.TroopsClasses.SoldierSortType.SortHealthAsc : DataModel.TroopsClasses.SoldierSortType.SortHealthDesc;
+                    DataModel.TroopsClasses.SoldierSortType.HPAsc : DataModel.TroopsClasses.SoldierSortType.HPDesc;
                 case 3: //ソート:攻撃力
                     return order == SortDialog.SortOrder.Asc ?
-                        DataModel.TroopsClasses.SoldierSortType.SortAttackAsc : DataModel.TroopsClasses.SoldierSortType.SortAttackDesc;
+                        DataModel.TroopsClasses.SoldierSortType.AttackAsc : DataModel.TroopsClasses.SoldierSortType.AttackDesc;
                 case 4: //ソート:近接防御
                     return order == SortDialog.SortOrder.Asc ?
-                        DataModel.TroopsClasses.SoldierSortType.SortDefenseAsc : DataModel.TroopsClasses.SoldierSortType.SortDefenseDesc;
+                        DataModel.TroopsClasses.SoldierSortType.DefenceAsc : DataModel.TroopsClasses.SoldierSortType.DefenceDesc;
                 case 5: //ソート:遠隔防御
                     return order == SortDialog.SortOrder.Asc ?
-                        DataModel.TroopsClasses.SoldierSortType.SortRangeDefenseAsc : DataModel.TroopsClasses.SoldierSortType.SortRangeDefenseDesc;
+                        DataModel.TroopsClasses.SoldierSortType.RangeDefenceAsc : DataModel.TroopsClasses.SoldierSortType.RangeDefenceDesc;
                 case 6: //ソート:移動速度
                     return order == SortDialog.SortOrder.Asc ?
-                        DataModel.TroopsClasses.SoldierSortType.SortMoveSpeedAsc : DataModel.TroopsClasses.SoldierSortType.SortMoveSpeedDesc;
+                        DataModel.TroopsClasses.SoldierSortType.MoveSpeedAsc : DataModel.TroopsClasses.SoldierSortType.MoveSpeedDesc;
                 case 7: //ソート:射程
                     return order == SortDialog.SortOrder.Asc ?
-                        DataModel.TroopsClasses.SoldierSortType.SortAttackRangeAsc : DataModel.TroopsClasses.SoldierSortType.SortAttackRangeDesc;
+                        DataModel.TroopsClasses.SoldierSortType.MaxAttackRangeAsc : DataModel.TroopsClasses.SoldierSortType.MaxAttackRangeDesc;
                 case 8: //ソート:攻撃速度
                     return order == SortDialog.SortOrder.Asc ?
-                        DataModel.TroopsClasses.SoldierSortType.SortAttackSpeedAsc : DataModel.TroopsClasses.SoldierSortType.SortAttackSpeedDesc;
+                        DataModel.TroopsClasses.SoldierSortType.AttackSpeedAsc : DataModel.TroopsClasses.SoldierSortType.AttackSpeedDesc;
             default:
                 return DataModel.TroopsClasses.SoldierSortType.SortAsc;
         }

@@ -251,7 +251,7 @@ public class SortDialog : UISceneNode
     /// <summary>
     /// パラメータ作成のヘルパメソッド
     /// </summary>
-    public static SortCellParam CreateParam(string label, IconType iconType, bool isReset = false)
+    public static SortCellParam CreateParam(string label, IconType iconType = IconType.None, bool isReset = false)
     {
         return new SortCellParam(label, iconType, isReset, SortOrder.None);
     }

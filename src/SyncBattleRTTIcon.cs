@@ -177,11 +177,11 @@ public class SyncBattleRTTIcon : MonoBehaviour
 			target:			this.iconSprite,
 			duration:		BlinkDuration,
 			period:			period,
-			fromAlpha:		BlinkStartAlpha,
-			toAlpha:		BlinkLastAlpha,
-			backToZero:		false,
-			eventName:		string.Empty,
-			setBackToStart:	true);
+			firstAlpha:		BlinkStartAlpha,
+			lastAlpha:		BlinkLastAlpha,
+			firstAnimIsIn:	false,
+			soundEffect:	string.Empty,
+			autoPlay:		false);
 
 		chain.play();	// 点滅開始
 	}

@@ -184,7 +184,7 @@ public class TechnologyTreeTileCtrl : IDisposable {
 
 	RelationalTreeCell CreateRelationCell(ITechnologyGridTile currentTileInfo) {
 		// セル自身が装飾用の場合は矢印の表示無し
-		bool isDummyTile = (currentTileInfo.Mesh == TechnologyTileMesh.INVISIBLE) || (currentTileInfo.Mesh == TechnologyTileMesh.DOT);
+		bool isDummyTile = (currentTileInfo.Mesh == TechnologyTileMesh.EMPTY) || (currentTileInfo.Mesh == TechnologyTileMesh.DOT);
 		if (isDummyTile) {
 			return new RelationalTreeCell(currentTileInfo.X, currentTileInfo.Y, false, false, false, false);
 		}

@@ -91,7 +91,7 @@ public class TechnologyUnsealedDialog : UISceneNode
         cancelButton.isEnabled = isTutorial;
         if (isTutorial)
         {
-            cancelButton.SetBrightnessImmediate();
+            cancelButton.SetBrightnessImmediate(true);
         }
         else
         {

@@ -94,7 +94,7 @@ public sealed class TutorialBattleUseHeroSkillCommand : AbstractTutorialCommand
 			// Resuming, executing once and pausing again lets the skill take effect in the model
 			// while the battle stays frozen for the next step.
 			BattleMainModel.Instance.BattleResume();
-			BattleMainModel.Instance.Execute();
+			BattleMainModel.Instance.Execute(0f);
 			BattleMainModel.Instance.BattlePause();
 			return true;
 		}

@@ -161,14 +161,14 @@ public sealed class TutorialBattleWaitAICommand : AbstractTutorialCommand
 		// by the player's path length scaled by the speed ratio, so both heroes reach their points
 		// about together. For example, a player 100 units away and an enemy at twice the speed put
 		// the enemy 200 units back.
-		new Battle.HeroForceSortieCommand(TargetEnemyHeroModel, enemyAttackTargetPos + vector2 * (Vector3.Magnitude(playerAttackTargetPos - TargetHeroModel.CenterPosition) * (float)(TargetEnemyHeroModel.HeroParam.MoveSpeed / TargetHeroModel.HeroParam.MoveSpeed)));
+		new Battle.HeroForceSortieCommand(TargetEnemyHeroModel, enemyAttackTargetPos + vector2 * (Vector3.Magnitude(playerAttackTargetPos - TargetHeroModel.CenterPosition) * (float)(TargetEnemyHeroModel.HeroParam.MoveSpeed / TargetHeroModel.HeroParam.MoveSpeed)), 0f);
 		playerHero = Battle.Hero.GetHeroGameObject(TargetHeroModel);
 		playerHero.OnDeviateOutOfSelect();
 		playerHero.ChangeTutorialFreeMode();
 		BattleMainModel.Instance.BattleResume();
 		// One model step after the forced sortie, so the enemy's display object can exist for
 		// WaitCheckAttackMode to find.
-		BattleMainModel.Instance.Execute();
+		BattleMainModel.Instance.Execute(0f);
 		BattleMainModel.Instance.BattlePause();
 	}
 

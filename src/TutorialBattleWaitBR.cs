@@ -57,7 +57,7 @@ public class TutorialBattleWaitBR : AbstractTutorialCommand
 			}
 			// Moves the effect 50 units left of the sprite.
 			localPosition += b;
-			ShowEffect(localPosition, Quaternion.Euler(0f, 180f, 0f), "tuto004_anim");
+			ShowEffect(localPosition, Quaternion.Euler(0f, 180f, 0f), "tuto004_anim", null);
 			SetTapArea(localPosition, Vector3.zero);
 		}
 	}

@@ -41,7 +41,7 @@ public sealed class TutorialBattleWaitSpawnHeroCommand : AbstractTutorialCommand
 		BattleMainModel.Instance.BattleResume();
 		// One model step right away so the move order takes effect while the battle stays paused
 		// until SetUp.
-		BattleMainModel.Instance.Execute();
+		BattleMainModel.Instance.Execute(0f);
 		BattleMainModel.Instance.BattlePause();
 	}
 

@@ -474,7 +474,7 @@ public abstract class UISceneNode : MonoBehaviour, IStateBase, ITutorialNode, IU
 
 						if (headerCtrl != null)
 						{
-							headerCtrl.ChangeLabel(Name, animation: false, isNonLocalize: isNonLocalizeHeader);
+							headerCtrl.ChangeLabel(Name, animate: false, isNonLocalize: isNonLocalizeHeader);
 						}
 					}
 				}
@@ -776,7 +776,7 @@ public abstract class UISceneNode : MonoBehaviour, IStateBase, ITutorialNode, IU
 					}
 				}
 
-				headerCtrl.ChangeLabel(Name, animation:false, isNonLocalize: isNonLocalizeHeader);
+				headerCtrl.ChangeLabel(Name, animate:false, isNonLocalize: isNonLocalizeHeader);
 			}
 		}
 

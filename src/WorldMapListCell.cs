@@ -174,7 +174,7 @@ public class WorldMapListCell : MonoBehaviour
                 if (data.IsUnlocked)
                 {
                     this.goCategory.SetActive(true);
-                    this.button.SetBrightnessImmediate();
+                    this.button.SetBrightnessImmediate(true);
                 }
                 else
                 {
@@ -209,7 +209,7 @@ public class WorldMapListCell : MonoBehaviour
                     this.easyStar.SetActive(data.Easy.Status == CampaignLevelStatus.CLEARED);
                     this.normalStar.SetActive(data.Normal.Status == CampaignLevelStatus.CLEARED);
                     this.hardStar.SetActive(data.Hard.Status == CampaignLevelStatus.CLEARED);
-                    this.button.SetBrightnessImmediate();
+                    this.button.SetBrightnessImmediate(true);
                 }
                 else
                 {

@@ -474,7 +474,7 @@ public abstract class WorldMapListView : MonoBehaviour
             get
             {
                 return isCategory ?
-                       (this as CategoryListItemData).Data :
+                       (object)(this as CategoryListItemData).Data :
                        (this as ScenarioListItemData).Data;
             }
         }

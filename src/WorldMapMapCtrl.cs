@@ -103,8 +103,8 @@ public class WorldMapMapCtrl : CameraBaseCtrl
 	/// </summary>
 	protected void ReloadFogAnim()
 	{
-		ICampaignCategory[] categories = Model.Instance.D.CampaignService.CampaignCategories;
-		var categoriesLength = categories.Length;
+		IList<ICampaignCategory> categories = Model.Instance.D.CampaignService.CampaignCategories;
+		var categoriesLength = categories.Count;
 		for (var i = 0; i < categoriesLength; i++)
 		{
 			ICampaignCategory category = categories[i];
@@ -240,13 +240,13 @@ public class WorldMapMapCtrl : CameraBaseCtrl
 	{
 		// 街、首都（城前）
 		IBuilding building = null;
-		// After the loop, building is the first Story building or, if there is none, the last
-		// building checked. At least one building id is required.
-		int[] bids = Model.Instance.D.City.GetBuildingIds();
-		for (int i = 0, count = bids.Length; i < count; i++)
+		// After the loop, building is the town centre or, if there is none, the last building
+		// checked. At least one building id is required.
+		List<int> bids = Model.Instance.D.City.GetBuildingIds();
+		for (int i = 0, count = bids.Count; i < count; i++)
 		{
 			building = Model.Instance.D.City.GetBuilding(bids[i]);
-			if (building.BuildingCategory == Sisters.BuildingType.Story)
+			if (building.BuildingCategory == BuildingCategory.town_center)
 			{
 				break;
 			}

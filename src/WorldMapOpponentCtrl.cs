@@ -257,8 +257,8 @@ public class WorldMapOpponentCtrl : WorldMapOverlayPartBaseCtrl
 
 		// The fight tag and description pop in, but the description tag is enabled only for
 		// async-battle rivals.
-		this.currentAnim.Add(UIAnimationUtil.OpenPop(this.FightTagWidget, this.popUpPosition, this.AnimDuration, true));
-		this.currentAnim.Add(UIAnimationUtil.OpenPop(this.descriptionWidget, this.popUpPosition, this.AnimDuration, false));
+		this.currentAnim.Add(UIAnimationUtil.OpenPop(this.FightTagWidget, this.popUpPosition, AnimDuration, true));
+		this.currentAnim.Add(UIAnimationUtil.OpenPop(this.descriptionWidget, this.popUpPosition, AnimDuration, false));
 		this.FightTag.SetActive(true);
 		if (this.opponentData != null)
 		{

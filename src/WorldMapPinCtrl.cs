@@ -124,7 +124,7 @@ public class WorldMapPinCtrl : MonoBehaviour
     {
         // A hidden pin, or any pin during the async battle tutorial, becomes current without
         // SetCurrentPin(pin), so the other pins keep their state.
-        if (WorldMapScenarioPinCtrl.PinStatus.HIDDEN == scenario.Easy.Status ||
+        if (CampaignLevelStatus.LOCKED == scenario.Easy.Status ||
             Model.Instance.D.BattleService.IsAsyncBattleTutorial)
         {
             // 非表示ピンをタップした時にタップしたピンを表示するように修正
@@ -230,7 +230,7 @@ public class WorldMapPinCtrl : MonoBehaviour
     {
         // Hidden scenarios, and every scenario during the async battle tutorial, only shake and
         // play the alert sound.
-        if (WorldMapScenarioPinCtrl.PinStatus.HIDDEN == scenario.Easy.Status || 
+        if (CampaignLevelStatus.LOCKED == scenario.Easy.Status || 
             Model.Instance.D.BattleService.IsAsyncBattleTutorial)
         {
             this.ResetCurrentPin();

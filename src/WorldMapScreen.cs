@@ -960,11 +960,11 @@ public class WorldMapScreen : UISceneNode, IGuideObjectiveNode
 					ResourceManager.AddLoadRequest(fogAssetBundlePathName, PriorityEnum.Asynchronous, LifeTimeEnum.OnLevelChange, LoadComplete);
 				}
 				IBuilding storage = null;
-				// Stops at the first building whose category is Storage. Its class, age and
+				// Stops at the first building whose category is pool_resource (the storehouse). Its class, age and
 				// civilization choose the atlas that is preloaded.
 				foreach (int id in Model.Instance.D.City.GetBuildingIds()) {
 					storage = Model.Instance.D.City.GetBuilding (id);
-					if (storage.BuildingCategory == DataModel.BuildingCategory.Storage) {
+					if (storage.BuildingCategory == Sisters.BuildingCategory.pool_resource) {
 						break;
 					}
 				}

@@ -84,7 +84,7 @@ namespace Home
 		/// <param name="init">Init.</param>
 		/// <param name="exec">Exec.</param>
 		/// <param name="dest">Dest.</param>
-		protected void SetMode(int mode, System.Action init, System.Action exec, System.Action dest)
+		protected void SetMode(int mode, System.Action init, System.Action exec = null, System.Action dest = null)
 		{
 			ModeParams param;
 			param = new ModeParams();

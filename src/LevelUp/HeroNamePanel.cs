@@ -83,8 +83,8 @@ namespace LevelUp
       // Alpha is reset before the fade starts, so the panel stays invisible during
       // FadeInDelayTime.
       this.panel.alpha = 0f;
-      UIFadeSupport.FadeIn(this, 0.5f, base.FadeInDelayTime,
-        this.AlphaUpdateMethod, this.CompleteFadeInMethod, this.gameObject, iTween.EaseType.easeInOutCubic);
+      UIFadeSupport.FadeIn(this, 0.5f, FadeInDelayTime,
+        AlphaUpdateMethod, CompleteFadeInMethod, this.gameObject, iTween.EaseType.easeInOutCubic);
     }
 
     /// <summary>
@@ -96,7 +96,7 @@ namespace LevelUp
       // Show.
       float DelayTime = 0.3f;
       UISlideSupport.Slide(
-        this, OutPosition, InPosition, 1f, DelayTime, this.CompleteSlideMethod, this.gameObject, iTween.EaseType.linear);
+        this, OutPosition, InPosition, 1f, DelayTime, CompleteSlideMethod, this.gameObject, iTween.EaseType.linear);
     }
 
     /// <summary>

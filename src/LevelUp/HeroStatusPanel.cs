@@ -69,14 +69,14 @@ namespace LevelUp
     {
       // The fade waits for the base FadeOutDuration, so this panel appears only after the previous
       // one has faded out.
-      float beforeParam = base.FadeOutDuration;
+      float beforeParam = FadeOutDuration;
       this.panel.alpha = 0f;
       UIFadeSupport.FadeIn(
         this,
         0.5f,
         beforeParam,
-        this.AlphaUpdateMethod,
-        this.CompleteFadeInMethod,
+        AlphaUpdateMethod,
+        CompleteFadeInMethod,
         this.gameObject,
         iTween.EaseType.easeInOutCubic);
     }
@@ -87,9 +87,9 @@ namespace LevelUp
     protected override void PanelSlide()
     {
       // The slide uses the same delay as the fade-in so the two effects start together.
-      float beforeParam = base.FadeOutDuration;
+      float beforeParam = FadeOutDuration;
       UISlideSupport.Slide(
-        this, OutPosition, InPosition, 1f, beforeParam, this.CompleteSlideMethod, this.gameObject, iTween.EaseType.linear);
+        this, OutPosition, InPosition, 1f, beforeParam, CompleteSlideMethod, this.gameObject, iTween.EaseType.linear);
     }
 
     /// <summary>

@@ -63,7 +63,7 @@ namespace LevelUp
       // There is no delay here, unlike the hero panels. The ease-out slide moves the panel 120
       // units up over 1 second.
       UISlideSupport.Slide(
-        this, OutPosition, InPosition, 1f, 0f, this.CompleteSlideMethod, this.gameObject, iTween.EaseType.easeOutCirc);
+        this, OutPosition, InPosition, 1f, 0f, CompleteSlideMethod, this.gameObject, iTween.EaseType.easeOutCirc);
     }
 
     /// <summary>
