@@ -776,7 +776,7 @@ public abstract class UISceneNode : MonoBehaviour, IStateBase, ITutorialNode, IU
 					}
 				}
 
-				headerCtrl.ChangeLabel(Name, animate:false, isNonLocalize: isNonLocalizeHeader);
+				headerCtrl.ChangeLabel(Name, animate: false, isNonLocalize: isNonLocalizeHeader);
 			}
 		}
 
