@@ -593,13 +593,13 @@ public class SoldierListItem : JITContentCell
 		
 		PrepUpperHalf();
 		// stat
-		hp.text = DMUtility.UINumberFormatter(soldierInfo.Health);
-		atk.text = DMUtility.UINumberFormatter(soldierInfo.Attack);
-		def.text = DMUtility.UINumberFormatter(soldierInfo.Defense);
-		rngeDef.text = DMUtility.UINumberFormatter(soldierInfo.RangeDefense);
-		speed.text = DMUtility.UINumberFormatter(soldierInfo.MoveSpeed);
-		atkRnge.text = DMUtility.UINumberFormatter(soldierInfo.MaxAttackRange);
-		interval.text = DMUtility.UINumberFormatter(soldierInfo.AttackSpeed, false, 2);
+		hp.text = DMUtility.UINumberFormatter(soldierInfo.Health, isZeroStop: true);
+		atk.text = DMUtility.UINumberFormatter(soldierInfo.Attack, isZeroStop: true);
+		def.text = DMUtility.UINumberFormatter(soldierInfo.Defense, isZeroStop: true);
+		rngeDef.text = DMUtility.UINumberFormatter(soldierInfo.RangeDefense, isZeroStop: true);
+		speed.text = DMUtility.UINumberFormatter(soldierInfo.MoveSpeed, isZeroStop: true);
+		atkRnge.text = DMUtility.UINumberFormatter(soldierInfo.MaxAttackRange, isZeroStop: true);
+		interval.text = DMUtility.UINumberFormatter(soldierInfo.AttackSpeed, decimalPoint: 2, isZeroStop: true);
 
 		// Building-specific cost and time take priority. With no building and no soldier data, the
 		// row shows zero cost and zero time.
@@ -631,7 +631,7 @@ public class SoldierListItem : JITContentCell
 		
 		
 		
-		costLabel.text = DMUtility.UINumberFormatter(soldierInfo.ProductionCost);
+		costLabel.text = DMUtility.UINumberFormatter(soldierInfo.ProductionCost,isZeroStop:true);
 		
 		SetSoldierLevelAndAge(soldier.Technology.Level, soldier.Technology.Age);
 		CheckCivCharge();
