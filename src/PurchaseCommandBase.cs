@@ -52,7 +52,7 @@ public abstract class PurchaseCommandBase
 				(AppStoreResult response) => {
 					// already_processed counts as success, so a receipt that is resent (for
 					// example after a resume) still finishes the transaction.
-					if(response.result_code == StoreResultCode.ok || response.result_code == StoreResultCode.already_processed) {
+					if(response.result_code == StoreResultCode.processed_successfully || response.result_code == StoreResultCode.already_processed) {
                         finishPurchase(purchasedProduct);
                     } else {
                         // Any other server result code is cast directly to PurchasedResponseKind,
