@@ -101,7 +101,7 @@ namespace DataModel
     /// <summary>
     /// 状態遷移時のEffectイベント情報
     /// </summary>
-    public interface IMotionStateEffectEventData
+    public interface IMotionStateEffectEventData : IMotionStateEventData
     {
         /// <summary>
         /// エフェクトタイプ

@@ -622,6 +622,7 @@ namespace Sisters
 	/// </summary>
 	public enum ErrorCode
 	{
+		OK = 0,
 		FORCE_UPDATE = 1001,
 		MAINTENANCE,
 		USER_BANNED = 1016,
@@ -896,8 +897,9 @@ namespace Sisters
 	public enum LanguageCode
 	{
 		/// <summary>
-		/// zht is 3 and ko is 4.
+		/// zht is 3 and ko is 4; Undefined sends no language.
 		/// </summary>
+		Undefined = 0,
 		en = 1,
 		ja,
 		zht,

@@ -53,6 +53,8 @@ namespace UnityEngine
 		public void Rebind() { m_params.Clear(); m_state = m_statePath = 0; m_normalized = 0f; m_last = -1f; }
 		public void StopPlayback() { }
 
+		// One layer is kept; its states are named under it, as in "Base Layer.Name".
+		public string GetLayerName(int layerIndex) { return "Base Layer"; }
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime)
