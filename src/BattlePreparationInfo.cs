@@ -1,5 +1,7 @@
 using UnityEngine;
+using DataModel;
 using Daughters;
+using Sisters;
 
 /// <summary>
 /// Info panel showing either opponent/player profile, campaign lead hero or alliance dominance

@@ -5,6 +5,8 @@ using DataModel;
 using DataModelRemote;
 using Sisters;
 using SecretBoxType = Sisters.SecretBoxType;
+using ResourceSet = DataModel.ResourceSet;
+using TroopsClasses = DataModel.TroopsClasses;
 
 namespace DataModelImplements
 {
@@ -93,7 +95,7 @@ namespace DataModelImplements
             // true.
             return this.GetActiveSecretBoxes().Any(delegate(ISecretBox secretBox)
             {
-                if (secretBox.PayType != SecretBoxPayType.Ticket && secretBox.PayType != SecretBoxPayType.VirtualMoney)
+                if (secretBox.PayType != SecretBoxPayType.Ticket && secretBox.PayType != SecretBoxPayType.Gem)
                 {
                     return false;
                 }
