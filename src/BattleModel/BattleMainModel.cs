@@ -313,7 +313,7 @@ namespace BattleModel
             }
             
             // The final 0 is the amount sent with the timeout event.
-            BattleWinLoseConditionModel.SendEvent(Sisters.CampaignTargetType.unknown, Sisters.CampaignActionType.timeout, 0);
+            BattleWinLoseConditionModel.SendEvent(Sisters.CampaignTargetType.none, Sisters.CampaignActionType.timeout, 0);
         }
 
         /// <summary>

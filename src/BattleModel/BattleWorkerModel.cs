@@ -297,7 +297,7 @@ namespace BattleModel
                 case WorkerStatus.SyncBeginBuild:
                     // The build command is resent after a sync restore, because the building
                     // showed no progress and may never have started on the other side.
-                    BattleBaseCtrl.SyncInstance.PhotonCommand.SendBuild(this.BuildingModel.ModelKey);
+                    Battle.BattleBaseCtrl.SyncInstance.PhotonCommand.SendBuild(this.BuildingModel.ModelKey);
                     this.Status = WorkerStatus.Build;
                     break;
 
@@ -418,12 +418,12 @@ namespace BattleModel
                 {
                     // In a synced battle only the owner sends the build; the opponent's copy waits
                     // for that command.
-                    BattleBaseCtrl.SyncInstance.PhotonCommand.SendBuild(this.BuildingModel.ModelKey);
+                    Battle.BattleBaseCtrl.SyncInstance.PhotonCommand.SendBuild(this.BuildingModel.ModelKey);
                 }
             }
             else
             {
-                new BuildCommand(this.BuildingModel.ModelKey);
+                new Battle.BuildCommand(this.BuildingModel.ModelKey);
             }
         }
 
