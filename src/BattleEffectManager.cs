@@ -419,9 +419,9 @@ public class BattleEffectManager : MonoBehaviour
 	                                       Vector3 aPos,
 	                                       bool isWithinEyesight,
 	                                       bool isPlaySound,
-	                                       EffectLoader.SkillEffectNameType nameType = EffectLoader.SkillEffectNameType.DEFAULT,
-	                                       EffectLoader.SkillEffectNameSuffix suffixType = EffectLoader.SkillEffectNameSuffix.EMPTY,
-	                                       EffectLoader.SkillEffectNameSuffix soundSuffixType = EffectLoader.SkillEffectNameSuffix.EMPTY,
+	                                       EffectLoader.SkillEffectNameType nameType = EffectLoader.SkillEffectNameType.Skill,
+	                                       EffectLoader.SkillEffectNameSuffix suffixType = EffectLoader.SkillEffectNameSuffix.none,
+	                                       EffectLoader.SkillEffectNameSuffix soundSuffixType = EffectLoader.SkillEffectNameSuffix.none,
 	                                       System.Action callback = null )
 	{
 		var effect = EffectLoader.Instance.GetSkillEffectResource( aType, nameType, suffixType );

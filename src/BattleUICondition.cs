@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Daughters;
 using Battle;
+using EventManager = Battle.BattleSound.EventManager;
 using BattleModel;
 using Sisters;
 

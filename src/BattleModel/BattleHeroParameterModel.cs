@@ -1153,7 +1153,7 @@ namespace BattleModel
 
 		public string SkillShortDescription => this.slot.skill != null ? this.slot.skill.ShortDescription : string.Empty;
 
-		public string SkillGraphicName => this.slot.skill != null ? DataModel.DMUtility.SkillIconName(slot.skill) : string.Empty;
+		public string SkillGraphicName => this.slot.skill != null ? DMUtility.SkillIconName(slot.skill) : string.Empty;
 
 		public bool IsSkillTimeZero => this.slot.skill != null && this.slot.skill.SkillTime == 0d;
 
