@@ -12,7 +12,7 @@ public static class BattleConst
     /// Enum consts are also copied in at compile time, so a renumbered HeroAIGroupID member leaves
     /// already-built callers holding the old number.
     /// </summary>
-    public const HeroAIGroupID InitialHeroAI = HeroAIGroupID.ElementAiGroup01;
+    public const HeroAIGroupID InitialHeroAI = HeroAIGroupID.ATKMode;
 
     public const string BUILDING_COLLAPSE_CONTROLLER = "Motions/Collapse/destroy-building-con";
 

@@ -188,7 +188,7 @@ public class BattleEffectManager : MonoBehaviour
 		ResourceManager.Spawn("Prefabs/SceneBattle/BattleEffectManager", null, Daughters.CategoryEnum.Battle, true);
 	}
 	
-	public void ReserveThrowEffect(BattleEffectManager.ThrowEffectType type, Vector3 startPos, Vector3 targetPos, float throwTime )
+	public void ReserveThrowEffect(BattleEffectManager.ThrowEffectType type, Vector3 startPos, Vector3 targetPos, float throwTime = 0f )
 	{
 		// New reservations are stored as countdowns and fired from Update.
 		if(throwEffectList == null) { return; }
@@ -418,7 +418,7 @@ public class BattleEffectManager : MonoBehaviour
 	                                       Transform parent,
 	                                       Vector3 aPos,
 	                                       bool isWithinEyesight,
-	                                       bool isPlaySound,
+	                                       bool isPlaySound = true,
 	                                       EffectLoader.SkillEffectNameType nameType = EffectLoader.SkillEffectNameType.Skill,
 	                                       EffectLoader.SkillEffectNameSuffix suffixType = EffectLoader.SkillEffectNameSuffix.none,
 	                                       EffectLoader.SkillEffectNameSuffix soundSuffixType = EffectLoader.SkillEffectNameSuffix.none,
@@ -705,7 +705,7 @@ public class BattleEffectManager : MonoBehaviour
 	// ヒーロースキルカットインの追加
 	public void AddSkillCutinHero( BattleModel.BattleHeroModel heroModel,
 	                              bool forceCutIn,
-	                              bool showInvokeEffect,
+	                              bool showInvokeEffect = false,
 	                              string customDescription = null )
 	{
 		// A null hero is never queued, so the queue holds only real models.

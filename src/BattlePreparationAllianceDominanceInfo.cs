@@ -63,7 +63,7 @@ public class BattlePreparationAllianceDominanceInfo : MonoBehaviour
 		if (!isEnemy)
 		{
 			//! 敵以外(正しくは自分)の情報を表示する場合はドミナンスの文明評価を行ったかどうか表示する
-			bool isSelectedDominanceCivilization = DataModel.Model.Instance.D.DominanceService.IsDominanceCivilizationSelected();
+			bool isSelectedDominanceCivilization = Model.Instance.D.DominanceService.IsDominanceCivilizationSelected();
 			this.domiCivEvaluated.cachedGameObject.SetActive(isSelectedDominanceCivilization);
 			this.domiCivEvaluatedLight.cachedGameObject.SetActive(isSelectedDominanceCivilization);
 			if (isSelectedDominanceCivilization)

@@ -226,7 +226,7 @@ public class BattlePreparationDeckDetailItem : MonoBehaviour
 
 		// Slots 0 and 1 point the arrow right and shift the balloon down by 32; other slots point
 		// left and shift it up by 32.
-		balloon = CommonBalloonBase.ShowHeroSkill(slot.hero.Skill, heroSkillBalloonRoot, slotNumber < 2 ? CommonBalloonBase.ArrowDirection.Right : CommonBalloonBase.ArrowDirection.Left,
+		balloon = CommonBalloonBase.ShowHeroSkill(slot.hero.Skill, heroSkillBalloonRoot, slotNumber < 2 ? CommonBalloonBase.ArrowDirection.TopRight : CommonBalloonBase.ArrowDirection.TopLeft,
 			                                          slotNumber < 2 ? -SkillBalloonOffset : SkillBalloonOffset);
 		screen.OpenHeroSkillBalloon(balloon);
 	}

@@ -9,6 +9,7 @@ using Battle.SyncBattle;
 using Battle.SyncBattle.Message;
 using BattleResult;
 using Sisters;
+using ResourceSet = DataModel.ResourceSet;
 
 /// <summary>
 /// Pre-battle screen shared by every battle type. Each static Show entry point first runs a preload
@@ -41,7 +42,7 @@ public class BattlePreparationScreen : UISceneNode
     /// Each Init method overwrites it, so every entry point must set it before any is* property is
     /// read.
     /// </summary>
-    static BattleType battleType = BattleType.Async;
+    static BattleType battleType = BattleType.@async;
 
     public enum AnimationState
     {
@@ -183,7 +184,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Campaign;
+            return battleType == BattleType.campaign;
         }
     }
 
@@ -194,7 +195,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Async;
+            return battleType == BattleType.@async;
         }
     }
 
@@ -205,7 +206,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Rob;
+            return battleType == BattleType.rob;
         }
     }
 
@@ -216,7 +217,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Revenge;
+            return battleType == BattleType.revenge;
         }
     }
 
@@ -227,7 +228,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Chronicle;
+            return battleType == BattleType.chronicle;
         }
     }
 
@@ -238,7 +239,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Dominance;
+            return battleType == BattleType.dominance;
         }
     }
 
@@ -249,7 +250,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.SyncArena;
+            return battleType == BattleType.sync_arena;
         }
     }
 
@@ -260,7 +261,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.SyncFriend;
+            return battleType == BattleType.sync_friend;
         }
     }
 
@@ -287,7 +288,7 @@ public class BattlePreparationScreen : UISceneNode
         {
             // Both campaign and skirmish battles count as experience-event battles, so
             // PrepareBattleStart runs the event period checks for both.
-            return battleType == BattleType.Campaign || battleType == BattleType.Async;
+            return battleType == BattleType.campaign || battleType == BattleType.@async;
         }
     }
 
@@ -491,7 +492,7 @@ public class BattlePreparationScreen : UISceneNode
     public static void ShowArena(Func<bool> onBattleStart)
     {
         // 同期戦対戦準備始点
-        UISceneManager.Instance.ProcessLoadingIndicatorCommand(new SyncBattlePreloadCommand(BattleType.SyncArena), () =>
+        UISceneManager.Instance.ProcessLoadingIndicatorCommand(new SyncBattlePreloadCommand(BattleType.sync_arena), () =>
         {
             UISceneManager.Instance.AddScreen("Prefabs/PreBattle/BattlePreparation", new TransitionBottom(), Daughters.CategoryEnum.PreBattle, (GameObject go) =>
             {
@@ -511,7 +512,7 @@ public class BattlePreparationScreen : UISceneNode
     public static void ShowFriend(Func<bool> onBattleStart)
     {
         // 同期戦対戦準備始点
-        UISceneManager.Instance.ProcessLoadingIndicatorCommand(new SyncBattlePreloadCommand(BattleType.SyncFriend), () =>
+        UISceneManager.Instance.ProcessLoadingIndicatorCommand(new SyncBattlePreloadCommand(BattleType.sync_friend), () =>
         {
             UISceneManager.Instance.AddScreen("Prefabs/PreBattle/BattlePreparation", new TransitionBottom(), Daughters.CategoryEnum.PreBattle, (GameObject go) =>
             {
@@ -1671,7 +1672,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // 勢力値計算用データセットアップ
-        battleType = BattleType.Async;
+        battleType = BattleType.@async;
 
         // 対戦相手ID取得
         asyncEnemyId = enemyId;
@@ -1750,7 +1751,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // キャンペーンレベルをアサイン
-        battleType = BattleType.Campaign;
+        battleType = BattleType.campaign;
         // campaignLevel must not be null. Conditions, rewards, tutorial and start all read it.
         campaignLevel = level;
         this.mapMaster = mapMaster;
@@ -1806,7 +1807,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // キャンペーンレベルをアサイン
-        battleType = BattleType.Rob;
+        battleType = BattleType.rob;
         campaignLevel = null;
         isAllianceDominance = false;
 
@@ -1866,7 +1867,7 @@ public class BattlePreparationScreen : UISceneNode
         soldierEmptyAnimationList.Clear();
         dominanceEvaluateAnimationList.Clear();
 
-        battleType = BattleType.Revenge;
+        battleType = BattleType.revenge;
         this.revengeInfo = revengeInfo;
         isAllianceDominance = false;
 
@@ -1923,7 +1924,7 @@ public class BattlePreparationScreen : UISceneNode
         soldierEmptyAnimationList.Clear();
         dominanceEvaluateAnimationList.Clear();
 
-        battleType = BattleType.Chronicle;
+        battleType = BattleType.chronicle;
         chronicleScenario = scenario;
         mapMaster = scenario.Map;
         isAllianceDominance = false;
@@ -1979,7 +1980,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // 勢力値計算用データセットアップ
-        battleType = BattleType.Dominance;
+        battleType = BattleType.dominance;
         campaignLevel = null;
 
         // 確認ダイアログ
@@ -2050,7 +2051,7 @@ public class BattlePreparationScreen : UISceneNode
         soldierEmptyAnimationList.Clear();
         dominanceEvaluateAnimationList.Clear();
 
-        battleType = BattleType.SyncArena;
+        battleType = BattleType.sync_arena;
         campaignLevel = null;
 
         // 確認ダイアログ
@@ -2139,7 +2140,7 @@ public class BattlePreparationScreen : UISceneNode
         soldierEmptyAnimationList.Clear();
         dominanceEvaluateAnimationList.Clear();
 
-        battleType = BattleType.SyncFriend;
+        battleType = BattleType.sync_friend;
         campaignLevel = null;
 
         // 確認ダイアログ
@@ -2204,7 +2205,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // 勢力値計算用データセットアップ
-        battleType = BattleType.SyncFriend;
+        battleType = BattleType.sync_friend;
         campaignLevel = null;
         isAllianceDominance = false;
 
@@ -3584,7 +3585,7 @@ public class BattlePreparationScreen : UISceneNode
         {
             // Exactly one background load is counted, whichever branch runs.
             required++;
-            if (battleType != BattleType.SyncArena || Model.Instance.D.ArenaBattleService.ArenaInfo.ArenaBattleType == ArenaBattleType.normal)
+            if (battleType != BattleType.sync_arena || Model.Instance.D.ArenaBattleService.ArenaInfo.ArenaBattleType == ArenaBattleType.normal)
             {
                 ActiveArmy ene = BattleCondition.EnemyArmy;
                 LoadBackgroundHelper.Load(ene.Civ, () => { count++; });

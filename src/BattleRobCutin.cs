@@ -44,7 +44,7 @@ public class BattleRobCutin : UISceneNode
         "Prefabs/SceneHome/UI/BattleRobCutin",
         new TransitionOverlay(),
         category: Daughters.CategoryEnum.Home,
-        onAdd: (go) =>
+        setup: (go) =>
         {
           // 先制カットインのアニメーション用に持っている画像は戦闘エフェクト側で持っている識別子だと重複してしまう為重複を避ける加工を実施
           var assetSpriteHashKey = DMUtility.HeroSpriteToAssetBundle(spriteName) + "|" + spriteName;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Daughters;
 using Battle;
-using EventManager = Battle.BattleSound.EventManager;
 using BattleModel;
 using Sisters;
 
@@ -283,9 +282,9 @@ public class BattleUICondition : MonoBehaviour {
 			break;
 		}
 		if (type == DisplayType.Clear ) {
-			EventManager.Instance.PlayWinConditionEvent();
+			BattleSound.EventManager.Instance.PlayWinConditionEvent();
 		} else if (type == DisplayType.Win) {
-			EventManager.Instance.PlayPreBattleWinConditionEvent();
+			BattleSound.EventManager.Instance.PlayPreBattleWinConditionEvent();
 		}
 	}
 
@@ -551,8 +550,8 @@ public class BattleUICondition : MonoBehaviour {
 		Prepare();
 		// The win condition event is stopped before the lose event plays, so the two never
 		// overlap.
-		EventManager.Instance.StopWinLoseConditionEvent();
-		EventManager.Instance.PlayPreBattleLoseConditionEvent();
+		BattleSound.EventManager.Instance.StopWinLoseConditionEvent();
+		BattleSound.EventManager.Instance.PlayPreBattleLoseConditionEvent();
 		if (showConditionAnimation != null) {
 			showConditionAnimation.destroy();
 			showConditionAnimation = null;
@@ -672,7 +671,7 @@ public class BattleUICondition : MonoBehaviour {
 		if (state == State.Skip) { return; }
 		state = State.Skip;
 
-		EventManager.Instance.StopWinLoseConditionEvent();
+		BattleSound.EventManager.Instance.StopWinLoseConditionEvent();
 
 		DestoryConditionAnimation();
 		DestroyClearAnimation();

@@ -779,7 +779,7 @@ public class BattleUIHeader : MonoBehaviour
 			tween.destroy();
 		}
 
-		tween = UIAnimationUtil.BlinkAnimation(pinchGauge, 0.3f, 0f, 1f, 0f, true, string.Empty, isLoop: true);
+		tween = UIAnimationUtil.BlinkAnimation(pinchGauge, 0.3f, 0f, 1f, 0f, true, string.Empty);
 
 		if (isPlayer)
 		{
@@ -1000,7 +1000,7 @@ public class BattleUIHeader : MonoBehaviour
 		var obj = BattleUIController.Instance.Spawn("Prefabs/SceneBattle/UI/BattleUIPause", BattleUIController.BattleUILayer.Pause, true);
 		this.pauseUI = obj.GetComponent<BattleUIPause>();
 		this.pauseUI.Setup(
-			DataModel.BattleCondition.IsCampaignBattleType ? BattleUIPause.BattleMode.Campaign : (DataModel.BattleCondition.IsSync ? BattleUIPause.BattleMode.Sync : BattleUIPause.BattleMode.Normal),
+			DataModel.BattleCondition.IsCampaignBattleType ? BattleUIPause.BattleMode.CampaignBattle : (DataModel.BattleCondition.IsSync ? BattleUIPause.BattleMode.SyncBattle : BattleUIPause.BattleMode.AsyncBattle),
 			DataModel.BattleCondition.IsCampaignBattleType ? BattleWinLoseConditionModel.WinConditions : new List<BattleWinLoseCondition>(),
 			DataModel.BattleCondition.IsCampaignBattleType ? BattleWinLoseConditionModel.LoseConditions : new List<BattleWinLoseCondition>(),
 			() =>

@@ -45,7 +45,7 @@ public class BattleUILastConditionLabel : MonoBehaviour
         {
             ResourceManager.AddLoadRequest(path, Daughters.PriorityEnum.Synchronous, LifeTimeEnum.OnLevelChange);
         }
-        GameObject obj = BattleUIController.Instance.Spawn(path, layer: BattleUIController.BattleUILayer.MainEffect, isPoolManaged: false);
+        GameObject obj = BattleUIController.Instance.Spawn(path, layer: BattleUIController.BattleUILayer.MainEffect);
         BattleUILastConditionLabel script = obj.GetComponent<BattleUILastConditionLabel>();
 
         script.Setup(condition, isWin);

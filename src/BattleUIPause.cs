@@ -425,7 +425,7 @@ public class BattleUIPause : MonoBehaviour {
         // runs from a non-paused state.
         ResumeBattle();
 
-        BattleMainModel.Instance.BattleEnd(BattleFinishType.Lose);
+        BattleMainModel.Instance.BattleEnd(BattleFinishType.Lose, false, true, false, null);
     }
 
     private void OnCommonCloseCallback()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using DMUtility = DataModel.DMUtility;
 using Daughters;
 
 /// <summary>

@@ -429,7 +429,7 @@ public class BattleUITargetCursor : MonoBehaviour {
 		var collectionConfig = new GoTweenCollectionConfig().setId(UIAnimationUtil.AnimationId);
 		openTween = new GoTweenFlow(collectionConfig);
 
-		openTween.insert(0f, selectCircleTransform.scaleTo(AnimationDuration, Vector3.one * DisplayObject.UnitColliderCustomFocusRate));
+		openTween.insert(0f, selectCircleTransform.scaleTo(AnimationDuration, Vector3.one * (float)DisplayObject.UnitColliderCustomFocusRate));
 		
 		// Coming back from Pickup, the opaque target cursor fades out while the circle grows to
 		// the focus scale.
@@ -497,7 +497,7 @@ public class BattleUITargetCursor : MonoBehaviour {
 		var collectionConfig = new GoTweenCollectionConfig().setId(UIAnimationUtil.AnimationId);
 
 		openTween = new GoTweenFlow(collectionConfig);
-		openTween.insert(0f, Go.to(targetCursorTransform, AnimationDuration, new GoTweenConfig().scale(DisplayObject.UnitColliderCustomFocusRate)));
+		openTween.insert(0f, Go.to(targetCursorTransform, AnimationDuration, new GoTweenConfig().scale((float)DisplayObject.UnitColliderCustomFocusRate)));
 		openTween.insert(0f, Go.to(targetCursorTransform, AnimationDuration, new GoTweenConfig().materialColor(Color.white, "_Color")));
 
 		openTween.insert(0f, Go.to(selectCircleTransform, AnimationDuration, new GoTweenConfig().scale(0f)));
@@ -568,13 +568,13 @@ public class BattleUITargetCursor : MonoBehaviour {
 
 		// Enlarges to the focus scale plus the 0.15 extra ping-pong amplitude (1.55 - 1). A focus
 		// rate of 1.2 gives 1.75.
-		var scaleToEnlarge = new GoTweenConfig().scale(Vector3.one * (DisplayObject.UnitColliderCustomFocusRate + (AimingEndScale - 1f)));
+		var scaleToEnlarge = new GoTweenConfig().scale(Vector3.one * ((float)DisplayObject.UnitColliderCustomFocusRate + (AimingEndScale - 1f)));
 		scaleToEnlarge.easeType = GoEaseType.ExpoOut;
 
 		var scaleToNormal = new GoTweenConfig().scale(Vector3.one);
 		scaleToNormal.easeType = GoEaseType.ExpoIn;
 
-		targetCursorTransform.localScale = Vector3.one * DisplayObject.UnitColliderCustomFocusRate;
+		targetCursorTransform.localScale = Vector3.one * (float)DisplayObject.UnitColliderCustomFocusRate;
 
 		// FrameMillis is seconds per frame (1 / targetFrameRate). At 30 fps one frame is about
 		// 0.033 s. The enlarge runs over frames 0-4 and the shrink back over frames 4-10. The

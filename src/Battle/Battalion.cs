@@ -180,17 +180,17 @@ namespace Battle
 		/// <returns></returns>
 		public static string CurrentPlayerAIBundleName()
 		{
-			if (BattleModel.DataModel.BattleCondition.BattleSettingCount == 1 && BattleModel.DataModel.BattleCondition.IsTutorial)
+			if (DataModel.BattleCondition.BattleSettingCount == 1 && DataModel.BattleCondition.IsTutorial)
 			{
 				return "ai-player-tutorial.unity3d";
 			}
 
 			// AI の番号
-			int aiNumber = BattleModel.DataModel.BattleCondition.EnemyPlayerAIId;
+			int aiNumber = DataModel.BattleCondition.EnemyPlayerAIId;
 
 			// キャンペーンかどうか判定
-			if (BattleModel.DataModel.BattleCondition.IsCampaignBattleType
-				|| BattleModel.DataModel.BattleCondition.IsTutorial
+			if (DataModel.BattleCondition.IsCampaignBattleType
+				|| DataModel.BattleCondition.IsTutorial
 			)
 			{
 				// Example: an AI id of 7 formats as "-0007", which gives
@@ -202,7 +202,7 @@ namespace Battle
 			}
 
 			// AI ランダムの番号
-			int aiRandomNumber = BattleModel.DataModel.BattleCondition.EnemyPlayerAIRandomId;
+			int aiRandomNumber = DataModel.BattleCondition.EnemyPlayerAIRandomId;
 
 			// Example: AI id 3 with random id 12 formats as "-0312". An AI id of 0, or a random id
 			// of -1, falls back to the base name.
@@ -233,9 +233,9 @@ namespace Battle
 
 			// The player's own battalion and both battalions in synced battles use the auto-play
 			// tree. Other battalions load the opponent AI bundle.
-			if (battalionModel.IsPlayerGroup() == true || BattleModel.DataModel.BattleCondition.IsSync == true)
+			if (battalionModel.IsPlayerGroup() == true || DataModel.BattleCondition.IsSync == true)
 			{
-				if (BattleModel.DataModel.BattleCondition.EnableAutoMode == true)
+				if (DataModel.BattleCondition.EnableAutoMode == true)
 				{
 					// リソース登録
 					if (!ResourceManager.ReserveIfContains(
@@ -298,17 +298,17 @@ namespace Battle
 		/// <returns></returns>
 		private static string CurrentPlayerAIBundlePath()
 		{
-			if (BattleModel.DataModel.BattleCondition.BattleSettingCount == 1 && BattleModel.DataModel.BattleCondition.IsTutorial)
+			if (DataModel.BattleCondition.BattleSettingCount == 1 && DataModel.BattleCondition.IsTutorial)
 			{
 				return "ai-player-tutorial.unity3d|ai-player-tutorial";
 			}
 
 			// AI の番号
-			int aiNumber = BattleModel.DataModel.BattleCondition.EnemyPlayerAIId;
+			int aiNumber = DataModel.BattleCondition.EnemyPlayerAIId;
 
 			// キャンペーンかどうか判定
-			if (BattleModel.DataModel.BattleCondition.IsCampaignBattleType
-				|| BattleModel.DataModel.BattleCondition.IsTutorial
+			if (DataModel.BattleCondition.IsCampaignBattleType
+				|| DataModel.BattleCondition.IsTutorial
 			)
 			{
 				string numberString = aiNumber == 0 ? string.Empty : string.Format("-{0:D4}", aiNumber);
@@ -317,7 +317,7 @@ namespace Battle
 			}
 
 			// AI ランダムの番号
-			int aiRandomNumber = BattleModel.DataModel.BattleCondition.EnemyPlayerAIRandomId;
+			int aiRandomNumber = DataModel.BattleCondition.EnemyPlayerAIRandomId;
 
 			// The rules here match CurrentPlayerAIBundleName, with "|name" added after the bundle
 			// name. Unlike that method, this logs an error whenever the random id is -1, even when

@@ -143,8 +143,8 @@ namespace Battle
 			{
 				for (int j = startY; j < endY; ++j)
 				{
-					var isBuilding = objectMapInfo.CheckBuilding(i, j, BattleObjectMapInfo.CollisionPriority.Building);
-					var isInviolability = objectMapInfo.CheckInviolability(i, j, BattleObjectMapInfo.CollisionPriority.Building);
+					var isBuilding = objectMapInfo.CheckBuilding(i, j);
+					var isInviolability = objectMapInfo.CheckInviolability(i, j);
 					// The Build flag marks a blocked cell. It is cleared only when the cell holds
 					// neither a building nor an inviolable area.
 					if (isBuilding == false && isInviolability == false)

@@ -146,7 +146,7 @@ namespace Battle
             }
             // Only the placements for this army's side are added, after the general building
             // areas, so buildingAreas holds general areas first.
-            BattleMapObjectPlacement.MapObjectType areaType = isOwnSide ? BattleMapObjectPlacement.MapObjectType.MyBuildingArea : BattleMapObjectPlacement.MapObjectType.EnemyBuildingArea;
+            BattleMapObjectPlacement.MapObjectType areaType = isOwnSide ? BattleMapObjectPlacement.MapObjectType.PlayerBuilingArea : BattleMapObjectPlacement.MapObjectType.EnemyBuildingArea;
             placements = BattleMapObjectPlacement.GetList( areaType );
             if ( placements != null )
             {

@@ -762,7 +762,7 @@ namespace Battle
 			var garrison = BattleGarrisonModel.Get(DataModel.BattleCondition.MyArmy.GroupID);
 			if (garrison != null)
 			{
-				this.battleCamera.MoveAndZoomForTarget(garrison.CenterPosition, this.battleCamera.MaxDistance);
+				this.battleCamera.MoveAndZoomForTarget(garrison.CenterPosition, this.battleCamera.MaxDistance, 0);
 			}
 		}
 

@@ -51,13 +51,13 @@ namespace Battle
             GameObject rootObj = new GameObject(string.Format("Harvester({0}_{1})", battleModel.GroupId, battleModel.ModelKey));
             // The unit model is built under rootObj before the layer is set below, so
             // SetLayerRecursively also reaches the spawned model children.
-            UnitMaterialManager.Instance.CreateUnitModel(modelAssetName, materialName, Sisters.HorseModelType.none, Sisters.HorseTextureType.none, rootObj);
+            UnitMaterialManager.Instance.CreateUnitModel(modelAssetName, materialName, Sisters.HorseModelType.none, Sisters.HorseTextureType.none, rootObj, battleModel.IsPlayerGroup() ? UnitMaterialManager.ColorType.Blue : UnitMaterialManager.ColorType.Red);
 
             Harvester harvester = DisplayObject.GetSpecifiedComponent<Harvester>(rootObj);
             harvester.SetParent(rootObj, null);
             harvester.LinkDataModel(battleModel);
 
-            DataModel.IMotionData motionData = Model.Instance.D.MotionEventService.GetWorkerMotionEventData(battalion.activeArmy.Civ, true);
+            DataModel.IMotionData motionData = Model.Instance.D.MotionEventService.GetWorkerMotionEventData(battalion.activeArmy.Civ, true, false);
             harvester.InitAnimation(harvester.CachedGameObject, motionData);
             harvester.InitGameObject();
             // Status changes from the model drive the animations and the End cleanup. Start also

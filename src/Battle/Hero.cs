@@ -2,7 +2,6 @@ namespace Battle
 {
 	using BattleModel;
 	using BehaviorDesigner.Runtime;
-	using BehaviorDesigner.Runtime.Tasks;
 	using DataModel;
 	using Daughters;
 	using Pathfinding;
@@ -1569,7 +1568,7 @@ namespace Battle
 			base.LinkDataModel(battleModel);
 			this.HeroModel = battleModel as BattleHeroModel;
 			this.heroParam = this.HeroModel.ParameterModel as BattleHeroParameterModel;
-			this.targetManager = new TargetManager(battleModel.MaxAttackRange, this.heroParam.IsLongRangeUnit);
+			this.targetManager = new TargetManager((float)battleModel.MaxAttackRange, this.heroParam.IsLongRangeUnit);
 			this.HeroModel.SetOneChangeMotionStateHandler(this.OnChangeMotionState);
 		}
 
@@ -1771,7 +1770,7 @@ namespace Battle
 		private static IEnumerator StartCreate(BattleHeroModel battleModel, bool isForceSortie)
 		{
 			// ユニットプール情報
-			var unitPool = Daughters.UnitPoolManager.GetUnitPool(battleModel.PoolKey);
+			var unitPool = UnitPoolManager.GetUnitPool(battleModel.PoolKey);
 			var weof = new WaitForEndOfFrame();
 
 
@@ -3096,7 +3095,7 @@ namespace Battle
 		public void CreateTutorialMovePath(Vector3 targetPos)
 		{
 			// チュートリアルで使われる経路作成
-			this.Path.StartPath(this.HeroModel.CenterPosition, targetPos, null);
+			this.Path.StartPath(this.HeroModel.CenterPosition, targetPos, (Seeker)null);
 		}
 
 		/// <summary>

@@ -473,7 +473,7 @@ namespace Battle
 					civ = DataModel.BattleCondition.EnemyArmy.Civ;
 				}
 
-				UnitMaterialManager.ColorType colorType = model.IsPlayerGroup() ? UnitMaterialManager.ColorType.BLUE : UnitMaterialManager.ColorType.RED;
+				UnitMaterialManager.ColorType colorType = model.IsPlayerGroup() ? UnitMaterialManager.ColorType.Blue : UnitMaterialManager.ColorType.Red;
 				string assetBundleModel = DMUtility.AssetBundlePathOf(bundlePath, "model");
 				string textureName = DMUtility.AssetBundlePathOf(bundlePath, "tex-" + colorType.ColorTypeName());
 
@@ -575,7 +575,7 @@ namespace Battle
 		{
 			// 工事中のオブジェクトを生成
 			BattleBuildingParameterModel paramModel = BuildingModel.ParameterModel as BattleBuildingParameterModel;
-			UnitMaterialManager.ColorType colorType = BuildingModel.IsPlayerGroup() ? UnitMaterialManager.ColorType.BLUE : UnitMaterialManager.ColorType.RED;
+			UnitMaterialManager.ColorType colorType = BuildingModel.IsPlayerGroup() ? UnitMaterialManager.ColorType.Blue : UnitMaterialManager.ColorType.Red;
 
 			string bundlePath = "building-under-construction-4x4-b.unity3d";
 			string assetBundleModel = "building-under-construction-4x4-b.unity3d|model";

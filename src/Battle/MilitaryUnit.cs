@@ -26,7 +26,7 @@ namespace Battle
         /// </summary>
         protected static UnitMaterialManager.CreateResult CreateUnitModel(string path, string texPath, Sisters.HorseModelType horseModelType, Sisters.HorseTextureType horseTextureType, UnityEngine.GameObject rootModel, int groupId)
         {
-            UnitMaterialManager.ColorType inFaction = (DataModel.BattleCondition.MyArmy.GroupID != groupId) ? UnitMaterialManager.ColorType.Enemy : UnitMaterialManager.ColorType.Ally;
+            UnitMaterialManager.ColorType inFaction = (DataModel.BattleCondition.MyArmy.GroupID != groupId) ? UnitMaterialManager.ColorType.Red : UnitMaterialManager.ColorType.Blue;
             return UnitMaterialManager.Instance.CreateUnitModel(path, texPath, horseModelType, horseTextureType, rootModel, inFaction, 8F);
         }
         

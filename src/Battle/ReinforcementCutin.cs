@@ -38,7 +38,7 @@ namespace Battle
             {
                 ResourceManager.AddLoadRequest("Prefabs/SceneBattle/UI/CutInEffect/ReinforcementCutin", Daughters.PriorityEnum.Synchronous, Daughters.LifeTimeEnum.OnLevelChange);
             }
-            Battle.ReinforcementCutin reinforcementCutin = Battle.BattleUIController.Instance.Spawn("Prefabs/SceneBattle/UI/CutInEffect/ReinforcementCutin", Battle.BattleUIController.BattleUILayer.MainEffect, true).GetComponent<Battle.ReinforcementCutin>();
+            Battle.ReinforcementCutin reinforcementCutin = BattleUIController.Instance.Spawn("Prefabs/SceneBattle/UI/CutInEffect/ReinforcementCutin", BattleUIController.BattleUILayer.MainEffect, true).GetComponent<Battle.ReinforcementCutin>();
             string b = DMUtility.HeroSpriteToAssetBundle(spriteName);
             string text = Utility.ConvAssetBundleName(b, spriteName, false);
             // The hero texture is loaded synchronously here because Setup reads it straight away.
@@ -97,7 +97,7 @@ namespace Battle
             localPosition3.x = (float)(-(float)num);
             this.text.text = DMUtility.GetDicMappedString("CAMPAIGN_BATTLE_REINFORCEMENT_EFFECT");
             GoTweenCollectionConfig collectionConfig = new GoTweenCollectionConfig();
-            string animationId = UIAnimationUtil.AnimationId;
+            int animationId = UIAnimationUtil.AnimationId;
             this.timeline = new GoTweenFlow(collectionConfig.onComplete(new System.Action<AbstractGoTween>(this.OnComplete)).setId(animationId));
             this.timeline.insert(0F, this.CreateFadeTween(this.background, 0.1F, true, 0.7F));
             this.timeline.insert(0F, this.CreateMoveTween(this.belt.cachedTransform, 0F, 0.15F));

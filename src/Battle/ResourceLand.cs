@@ -127,7 +127,7 @@ namespace Battle
 		public void DestroyDisplayObject()
 		{
 			//削除の際にscoutのコールバックLinkDataModel内で登録したコールバックを除去しておく
-			((ModelAdaptor.BattleDataModel as BattleModel.BattleResourceLandModel).OnScout -= OnScouted);
+			(ModelAdaptor.BattleDataModel as BattleModel.BattleResourceLandModel).OnScout -= OnScouted;
 
 			// AStar更新
 			BattleBaseCtrl.Instance.OnAStarPathUpdate(pathCollider.bounds);

@@ -302,7 +302,7 @@ namespace Battle
             var param = weaponModel.ParameterModel as BattleWeaponParameterModel;
             string resourceName = param.GraphicName;
             string textureName = param.TestureName;
-            var colorType = weaponModel.IsPlayerGroup() ? UnitMaterialManager.ColorType.P : UnitMaterialManager.ColorType.E;
+            var colorType = weaponModel.IsPlayerGroup() ? UnitMaterialManager.ColorType.Blue : UnitMaterialManager.ColorType.Red;
             var weaponObject = new GameObject(string.Format("Weapon({0}_{1})", weaponModel.GroupId, weaponModel.ModelKey));
             UnitMaterialManager.Instance.CreateUnitModel(resourceName, textureName, Sisters.HorseModelType.none, Sisters.HorseTextureType.none, weaponObject, colorType, 8f);
             var collider = Battle.DisplayObject.GetSpecifiedComponent<SphereCollider>(weaponObject);
@@ -513,7 +513,7 @@ namespace Battle
                 case BattleWeaponModel.WeaponStatus.Sortying:
 
                 this.InitSortie();
-                Utility.SetLayerRecursively(this.CachedGameObject, weaponModel.IsPlayerGroup() ? DataModel.LayerConst.Character : DataModel.LayerConst.EnemyCharacter);
+                Utility.SetLayerRecursively(this.CachedGameObject, weaponModel.IsPlayerGroup() ? LayerConst.Character : LayerConst.EnemyCharacter);
                 // In synced battles the AI runs only for the player's own weapons; the opponent's
                 // state comes over the network.
                 this.aiPrefab.SetActive(!DataModel.BattleCondition.IsSync || ModelAdaptor.IsPlayerGroup());
@@ -660,7 +660,7 @@ namespace Battle
             constraint.constrainAroundTags = true;
             constraint.walkable = true;
             constraint.constrainArea = true;
-            constraint.area = (int)DataModel.AOEPath.EnableArea;
+            constraint.area = (int)AOEPath.EnableArea;
             this.putableNnConstraint = constraint;
 
             // Both path ends snap to graph nodes, which matches the node-snapped spawn position.

@@ -30,14 +30,14 @@ namespace Battle
 			var motionBundleName = DMUtility.CivilizationToWorkerBundleName( battalion.activeArmy.Civ, true, false, true );
 			var unitObj = new GameObject( string.Format( "Worker({0}_{1})", battleModel.GroupId, battleModel.ModelKey ) );
 
-			var material_ret = UnitMaterialManager.Instance.CreateUnitModel(bundleName, motionBundleName, HorseModelType.none, HorseTextureType.none, unitObj);
+			var material_ret = UnitMaterialManager.Instance.CreateUnitModel(bundleName, motionBundleName, HorseModelType.none, HorseTextureType.none, unitObj, battleModel.IsPlayerGroup() ? UnitMaterialManager.ColorType.Blue : UnitMaterialManager.ColorType.Red);
 			var ret = DisplayObject.GetSpecifiedComponent<Worker>( unitObj );
 
 			ret.SetParent( unitObj, null );
 			ret.LinkDataModel( battleModel );
 			ret.InitGameObject();
 
-			var motionEventData = Model.Instance.D.MotionEventService.GetWorkerMotionEventData( battalion.activeArmy.Civ );
+			var motionEventData = Model.Instance.D.MotionEventService.GetWorkerMotionEventData( battalion.activeArmy.Civ, true, false );
 			ret.InitAnimation( ret.CachedGameObject, motionEventData );
 
 			battleModel.OnWorkerStatusChanged += ret.OnWorkerModelStatusChanged;

@@ -779,7 +779,7 @@ namespace BattleModel
                         OnHeroSortied(HeroId);
                     }
                     SendBattleLog(BattleLogModel.LogType.Sortie);
-                    BaseLogManager.Instance.Set(LogType.HeroSortie, new object[]
+                    BaseLogManager.Instance.Set(MiroNia.Common.Logger.LogType.HeroSortie, new object[]
                     { BattleTimer.elapsedTime, GroupId, Index, heroParameterModel.ProductionCost });
                 }
                 else if (BeforeStatus == HeroStatus.Dead
@@ -1174,7 +1174,7 @@ namespace BattleModel
             }
             
             // ゲーム動作ログ
-            BaseLogManager.Instance.Set(LogType.UseSkill, new object[]
+            BaseLogManager.Instance.Set(MiroNia.Common.Logger.LogType.UseSkill, new object[]
             { BattleTimer.elapsedTime, GroupId, Index });
             
             // スキルが使えない状態にする

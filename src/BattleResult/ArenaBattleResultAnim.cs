@@ -292,7 +292,7 @@ namespace BattleResult
 
 			// Shows the indicators for the new promotion or demotion series with the after win
 			// count, then fades them in from alpha 0.
-			if (a.AfterBattleType != ArenaBattleType.none)
+			if (a.AfterBattleType != ArenaBattleType.normal)
 			{
 				indicatorArea.gameObject.SetActive(true);
 				indicatorArea.alpha = 0;
@@ -395,7 +395,7 @@ namespace BattleResult
 		{
 			// With no series after the battle, the series just finished, so the last slot is lit.
 			// For promotion this is rank_up_win_count − 1.
-			if (arenaResults.AfterBattleType == ArenaBattleType.none)
+			if (arenaResults.AfterBattleType == ArenaBattleType.normal)
 			{
 				var masterData = arenaResults.BeforeArenaMaster;
 				if (arenaResults.BeforeBattleType == ArenaBattleType.rank_up)

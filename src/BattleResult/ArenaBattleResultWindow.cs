@@ -244,7 +244,7 @@ namespace BattleResult
 				//結果アニメ
 				if (r.IsDemotion ||
 					r.IsPromotion ||
-					r.AfterBattleType == ArenaBattleType.none)
+					r.AfterBattleType == ArenaBattleType.normal)
 				{
 					anims.Enqueue( new BattleCountMaxAnim(results, indicatorArea, fullScreenEffect));
 

@@ -184,7 +184,6 @@ namespace BattleResult
 
         #endregion
 
-        [SerializeField]
         private void SetUp(
             bool isTimeUp,
             Sisters.OtherPerson person,

@@ -143,7 +143,7 @@ namespace BattleResult
             if (results.DominanceResults.IsUpdatePointHighScore)
             {
                 totalPointLabel.FontColor = UILabelAOE.FontColorType.Yellow;
-                totalPointAnim = UIAnimationUtil.BlinkingLoopAnimation(totalPointLabel.Label);
+                totalPointAnim = UIAnimationUtil.BlinkingLoopAnimation(totalPointLabel.Label, 1.0f);
                 totalPointAnim.play();
             }
             else

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DataModel;
 using Sisters;
+using ResourceSet = DataModel.ResourceSet;
 using UnityEngine;
 
 namespace BattleResult

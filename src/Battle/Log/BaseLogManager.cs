@@ -82,13 +82,13 @@ namespace Battle.Log
 		{
 			if ( isPause )
 			{
-				Logger.AddLog( Logger.LogType.ApplicationPause, ( byte )1 );
+				Logger.AddLog( Logger.LogType.Suspend, ( byte )1 );
 				Backup();
 			}
 			else
 			{
 				Logger.RecoveryBackup( logBackupCategory );
-				Logger.AddLog( Logger.LogType.ApplicationResume, ( byte )1 );
+				Logger.AddLog( Logger.LogType.Resume, ( byte )1 );
 			}
 		}
 

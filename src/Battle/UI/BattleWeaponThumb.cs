@@ -88,7 +88,7 @@ namespace Battle.UI
 		protected override void SetTypeIcon()
 		{
 			var weaponModel = this.battleModel.ParameterModel as BattleWeaponParameterModel;
-			this.typeIcon.spriteName = weaponModel.WeaponCategory.ToSpriteIconName(modeSkillIcon : false);
+			this.typeIcon.spriteName = weaponModel.WeaponCategory.ToSpriteIconName();
 		}
 
 		protected override Material GetMaterial()

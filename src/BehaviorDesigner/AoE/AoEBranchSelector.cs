@@ -35,7 +35,7 @@ namespace BehaviorDesigner.AoE
 			// Keeps the last enabled Behavior on the object. The lookup is skipped once a behavior
 			// is found.
 			if (_behavior == null) {
-				Behavior[] behaviors = Task.gameObject.GetComponents<Behavior>();
+				Behavior[] behaviors = gameObject.GetComponents<Behavior>();
 				for (int i = 0, max = behaviors.Length; i < max; i++) {
 					var behavior = behaviors[i];
 					if (BehaviorManager.instance.IsBehaviorEnabled(behavior)) _behavior = behavior;

@@ -210,7 +210,7 @@ namespace BehaviorDesigner.AoE
 			}
 
 			//候補建物が複数あれば抽選する
-			if( buildingPriority == BattleAIDefine.MoveToBuildingPriority.random ) {
+			if( buildingPriority == BattleAIDefine.MoveToBuildingPriority.none ) {
 				// Random.Range with int arguments excludes the max, so any index is valid.
 				return targetBuildingModel[ UnityEngine.Random.Range( 0, targetBuildingModel.Count ) ];
 			}

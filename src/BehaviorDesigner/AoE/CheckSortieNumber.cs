@@ -34,7 +34,7 @@ namespace BehaviorDesigner.AoE
             var displayObject = transform.parent.GetComponent<DisplayObject>();
             int groupId = displayObject.ModelAdaptor.GroupId;
             // groupType picks the battalion once at wake; changing it later has no effect.
-            this.battalionModel = (groupType == BattleAIDefine.GroupType.friend)
+            this.battalionModel = (groupType == BattleAIDefine.GroupType.myself)
                 ? BattleBattalionModel.Get(groupId) : BattleBattalionModel.GetOtherBattalion(groupId);
             this.myGroupId = groupId;
         }
@@ -53,7 +53,7 @@ namespace BehaviorDesigner.AoE
                 // Friendly heroes are always counted. Opposing heroes count only while visible to
                 // this group.
                 if(
-                    (groupType != BattleAIDefine.GroupType.friend)
+                    (groupType != BattleAIDefine.GroupType.myself)
                     //ここで視野の判定を行う
                     && !hero.IsWithinEyesight(this.myGroupId)) {
                         continue;

@@ -35,7 +35,7 @@ namespace BehaviorDesigner.AoE
         {
             var displayObject = transform.parent.GetComponent<DisplayObject>();
             int groupId = displayObject.ModelAdaptor.GroupId;
-            BattleBattalionModel battalionModel = (groupType == BattleAIDefine.GroupType.friend)
+            BattleBattalionModel battalionModel = (groupType == BattleAIDefine.GroupType.myself)
                 ? displayObject.ModelAdaptor.BattleDataModel as BattleBattalionModel : BattleBattalionModel.GetOtherBattalion(groupId);
         }
 

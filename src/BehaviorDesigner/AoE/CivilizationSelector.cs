@@ -20,7 +20,7 @@ namespace BehaviorDesigner.AoE
     public class CivilizationSelector : Conditional
     {
         [SerializeField]
-        private CivilizationType civilizationType = CivilizationType.none;          // 判定文明
+        private CivilizationType civilizationType = (CivilizationType)0;          // 判定文明
 
         BattleBattalionModel battalionModel;
 
@@ -37,7 +37,7 @@ namespace BehaviorDesigner.AoE
         public override TaskStatus OnUpdate()
         {
             // Leaving the type at none only logs an error; the comparison still runs against none.
-            if (this.civilizationType == CivilizationType.none)
+            if (this.civilizationType == (CivilizationType)0)
             {
                 Debug.LogError("You must choose Civilization Type");
             }

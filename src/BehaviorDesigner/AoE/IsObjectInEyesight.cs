@@ -138,7 +138,7 @@ namespace BehaviorDesigner.AoE
 		{
 			// ResourceLand and None fall through to none; ResourceLand never reaches this path
 			// from OnUpdate, and None is rejected in OnAwake.
-			BattleBuildingType changeType = BattleBuildingType.none;
+			BattleBuildingType changeType = (BattleBuildingType)0;
 
 			switch (target)
 			{

@@ -249,7 +249,7 @@ namespace BehaviorDesigner.AoE
 			}
 			
 			// Random choice ignores order; Range with ints excludes Count.
-			if(this.buildingPriority == BattleAIDefine.MoveToBuildingPriority.random)
+			if(this.buildingPriority == BattleAIDefine.MoveToBuildingPriority.none)
 			{
 				return filteredList[Random.Range(0, filteredList.Count)];
 			}

@@ -185,7 +185,7 @@ namespace BehaviorDesigner.AoE
                     {
                         // A failed path to an unwalkable node marks that point so it is not picked
                         // again for this group.
-                        BattleObjectMapInfo.AddInviolability(Executor.ModelAdaptor.GroupId, target);
+                        BattleObjectMapInfo.AddInviolability(Executor.ModelAdaptor.GroupId, target, 1);
                     }
                     movableUnit.RemoveOpenEyesightTarget();
                 }

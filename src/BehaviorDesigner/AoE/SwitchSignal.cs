@@ -10,7 +10,7 @@ namespace BehaviorDesigner.AoE
 	public class SwitchSignal : AoESwitch
 	{
 		[SerializeField]
-		private AISignal targetSignal = AISignal.NONE;
+		private AISignal targetSignal = AISignal.none;
 
 		/// <summary>
 		/// Children run only while the executor reports targetSignal as on.

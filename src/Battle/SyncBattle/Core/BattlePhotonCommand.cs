@@ -637,7 +637,7 @@ namespace Battle.SyncBattle.Core
 			// A building that exists but has no worker linked to it is sent in the
 			// SyncCreateWorker status instead.
 			SyncBuildingParam param = model.GetSyncBuilding();
-			if (model.Status == BattleBuildingModel.BuildingStatus.Exist &&
+			if (model.Status == BattleBuildingModel.BuildingStatus.Construction &&
 			    !BattleWorkerModel.WorkerModels.Exists(w => w.BuildingModel != null && w.BuildingModel == model))
 			{
 				// ワーカーを休業中に建物の待機へ変更

@@ -87,7 +87,7 @@ namespace Battle.SyncBattle.Core
 
            // reconnectMaxCount stays 0 when Config is null, so the first ReconnectStart already
            // exceeds the limit and ends the battle.
-           var service = DataModel.Model.Instance.D.SyncBattleService;
+           var service = Model.Instance.D.SyncBattleService;
 
             if (service.Config != null)
             {
@@ -407,7 +407,7 @@ namespace Battle.SyncBattle.Core
             if (this.errorParam == null)
             {
                 this.errorParam = new SyncBattleCtrl.PhotonErrorHandlerData(
-                    SyncBattleCtrl.DialogType.EnemyDisconnect, BattleFinishType.Win, isConnnectionError: true);
+                    SyncBattleCtrl.DialogType.EnemyDisconnect, BattleFinishType.Win, isConnectionError: true);
             }            
             WaitReconnectStart();
             base.OnPhotonPlayerDisconnected(otherPlayer);
@@ -421,7 +421,7 @@ namespace Battle.SyncBattle.Core
             // A local disconnect always replaces any pending error with a loss, even an
             // opponent-disconnect win.
             this.errorParam = new SyncBattleCtrl.PhotonErrorHandlerData(
-                SyncBattleCtrl.DialogType.PlayerDisconnect, BattleFinishType.Lose, isConnnectionError: true);
+                SyncBattleCtrl.DialogType.PlayerDisconnect, BattleFinishType.Lose, isConnectionError: true);
             this.isReconnecting = false;
             ReconnectStart();
             base.OnDisconnectedFromPhoton();
@@ -433,7 +433,7 @@ namespace Battle.SyncBattle.Core
         public override void OnFailedToConnectToPhoton(DisconnectCause cause)
         {
             this.errorParam = new SyncBattleCtrl.PhotonErrorHandlerData(
-                SyncBattleCtrl.DialogType.PlayerDisconnect, BattleFinishType.Lose, isConnnectionError: true);
+                SyncBattleCtrl.DialogType.PlayerDisconnect, BattleFinishType.Lose, isConnectionError: true);
             this.isReconnecting = false;
             ReconnectStart();
             base.OnFailedToConnectToPhoton(cause);
@@ -447,7 +447,7 @@ namespace Battle.SyncBattle.Core
             // OnConnectionFail and OnLeftRoom only record a loss without starting a retry; they
             // rely on a later disconnect callback to call ReconnectStart.
             this.errorParam = new SyncBattleCtrl.PhotonErrorHandlerData(
-                SyncBattleCtrl.DialogType.PlayerDisconnect, BattleFinishType.Lose, isConnnectionError: true);
+                SyncBattleCtrl.DialogType.PlayerDisconnect, BattleFinishType.Lose, isConnectionError: true);
             base.OnConnectionFail(cause);
         }
 
@@ -457,7 +457,7 @@ namespace Battle.SyncBattle.Core
         public override void OnLeftRoom()
         {
             this.errorParam = new SyncBattleCtrl.PhotonErrorHandlerData(
-                SyncBattleCtrl.DialogType.PlayerDisconnect, BattleFinishType.Lose, isConnnectionError: true);
+                SyncBattleCtrl.DialogType.PlayerDisconnect, BattleFinishType.Lose, isConnectionError: true);
             base.OnLeftRoom();
         }
 

@@ -909,7 +909,7 @@ namespace Battle.SyncBattle.Core
              index =>
                 {
                     // The result is ended through BattleMainModel only after the dialog is closed.
-                    BattleMainModel.Instance.BattleEnd(finishType, false, true, false, forceEnd : this.PhotonCommand.IsConfirm);
+                    BattleMainModel.Instance.BattleEnd(finishType, false, true, false, null, this.PhotonCommand.IsConfirm);
                 }, true);
         }
 
@@ -946,7 +946,7 @@ namespace Battle.SyncBattle.Core
             if (BattleWinLoseConditionModel.IsFinish && !isForceEnd)
             {
                 // 開始WAIT状態中にエラーが出た場合、接続中アイコンが残ったままになる事に対応
-                if (CurrentStatus == Status.Init || this.CurrentStatus == Status.PreStart)
+                if (CurrentStatus == Status.WaitPrestart || this.CurrentStatus == Status.PreStart)
                 {
                     // エラー処理（アプリが落ちたりする緊急避難処理）の保留
                     if (this.photonErrorHandlerData == null)
@@ -961,7 +961,7 @@ namespace Battle.SyncBattle.Core
             }
 
             // 開始前、終了演出中、終了演出後に通信エラーが起きたらそのまま接続終了する。
-            if (this.CurrentStatus == Status.Init || this.CurrentStatus == Status.PreStart || this.CurrentStatus == Status.PreEnd)
+            if (this.CurrentStatus == Status.WaitPrestart || this.CurrentStatus == Status.PreStart || this.CurrentStatus == Status.PreEnd)
             {
                 // エラー処理（アプリが落ちたりする緊急避難処理）の保留
                 if (this.photonErrorHandlerData == null)
@@ -1018,7 +1018,7 @@ namespace Battle.SyncBattle.Core
             UICommonDialog.Show(text.A, UICommonDialog.ButtonStyle.Positive, text.B,
                 index =>
                     {
-                        BattleMainModel.Instance.BattleEnd(finishType, isTimeup, isGiveup, isConnectionError, forceEnd: isForceEnd);
+                        BattleMainModel.Instance.BattleEnd(finishType, isTimeup, isGiveup, isConnectionError, null, isForceEnd);
                     }, true);
         }
 

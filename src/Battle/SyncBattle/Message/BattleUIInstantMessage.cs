@@ -45,7 +45,7 @@ namespace Battle.SyncBattle.Message
         public static void Show(System.Action onScreenTouch, bool isConnected)
         {
             var obj = BattleUIController.Instance.Spawn("Prefabs/SceneBattle/UI/BattleUIInstantMessage",
-                                                        layer: BattleUIController.BattleUILayer.Pause, isPoolManaged: true);
+                                                        layer: BattleUIController.BattleUILayer.Pause);
             instance = obj.GetComponent<BattleUIInstantMessage>();
             // The send button is shown only while connected, so the local side cannot pick a
             // message without a connection.
@@ -102,7 +102,7 @@ namespace Battle.SyncBattle.Message
             else 
             {
                 // The preset messages offered depend on whether the local player lost.
-                var sitation = DMUtility.IsLose(BattleModel.BattleWinLoseConditionModel.FinishType) ? SyncBattleCommentSituation.AfterBattleLose : SyncBattleCommentSituation.AfterBattleWin;
+                var sitation = DMUtility.IsLose(BattleModel.BattleWinLoseConditionModel.FinishType) ? SyncBattleCommentSituation.battle_lose : SyncBattleCommentSituation.battle_win;
                 InstantMessageList.Show(sitation, messageListRoot, CategoryEnum.Battle, messageRoot[0], () =>
                 {
                     // After our own message is sent, the sender's portrait (index 0) opens.

@@ -90,7 +90,7 @@ namespace Battle.SyncBattle.Message
       // The opponent's balloon mirrors the player's: it sits on the right side for messages sent
       // after the battle ends.
       var pivot = info.IsBattleFinish ? InstantMessageBalloon.Pivot.Right : InstantMessageBalloon.Pivot.BottomRight;
-      var category = info.IsBattleFinish ? Daughters.CategoryEnum.Battle : Daughters.CategoryEnum.BattleNormalUI;
+      var category = info.IsBattleFinish ? Daughters.CategoryEnum.Battle : Daughters.CategoryEnum.Battle;
 
       if(enemyBalloon == null)
       {
