@@ -6,7 +6,8 @@ namespace Battle
 	/// <summary>
 	/// 最終条件演出
 	/// Shows what decided the battle before the win/lose effect: the camera goes to the model that
-	/// achieved the last condition, a building there collapses, and the condition's label is shown.
+	/// achieved the last condition, a building there collapses or a hero plays its death, and the
+	/// condition's label is shown.
 	/// A battle decided by no condition (a draw, a giveup, a connection error) goes straight on.
 	/// </summary>
 	public class BattleLastConditionEffectCtrl
@@ -44,10 +45,16 @@ namespace Battle
 
 			battleCamera.MoveForTarget(target.CenterPosition, (int)CameraMoveForTargetCommand.MoveTime.Medium, () =>
 			{
-				MilitaryCenter building = DisplayObject.GetDisplayObject(target) as MilitaryCenter;
+				DisplayObject display = DisplayObject.GetDisplayObject(target);
+				MilitaryCenter building = display as MilitaryCenter;
+				Hero hero = display as Hero;
 				if (building != null)
 				{
 					building.PlayLastConditionCollapsedAnimation(ShowLabel);
+				}
+				else if (hero != null && target.ParameterModel.IsDead)
+				{
+					hero.PlayLastConditionDeadMotion(ShowLabel);
 				}
 				else
 				{
