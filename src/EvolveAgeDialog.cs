@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DataModel;
 using Sisters;
 using UnityEngine;
+using ResourceSet = DataModel.ResourceSet;
 
 /// <summary>
 /// Confirmation dialog for advancing the player's civilization one age, listing the next age's
@@ -252,7 +253,7 @@ public class EvolveAgeDialog : UISceneNode
 	{
 		// The button stays bright for a resource shortage because pressing it opens the buying
 		// dialog.
-		evolveButton.bright = increaseStatus == IncreaseAgeStatus.OK || increaseStatus == IncreaseAgeStatus.RESOURCE_SHORTAGE;
+		evolveButton.bright = increaseStatus == IncreaseAgeStatus.AVAILABLE || increaseStatus == IncreaseAgeStatus.RESOURCE_SHORTAGE;
 	}
 
 	/// <summary>

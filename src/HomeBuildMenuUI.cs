@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Daughters;
 using Sisters;
 using DataModel.BuildingClasses;
 using Home;
@@ -362,7 +363,7 @@ public class HomeBuildMenuUI : UISceneNode, IGuideObjectiveNode
                 : (raiseStatus == RaiseLevelStatus.LOCKED || raiseStatus == RaiseLevelStatus.MAX_LEVEL) &&
                   building.Status == BuildingStatus.AVAILABLE;
             
-            buildLevelValueLabelAOE.FontColor = locked ? UILabelAOE.FontColorType.Red : UILabelAOE.FontColorType.Base;
+            buildLevelValueLabelAOE.FontColor = locked ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.Default;
         }
         else
         {

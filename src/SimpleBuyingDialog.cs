@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using Sisters;
 using DataModel;
+using ResourceSet = DataModel.ResourceSet;
 
 /// <summary>
 ///     通貨タイプなど指定されたアイテムを軽量に購入するためのダイアログを表示する機能を提供する
@@ -96,7 +97,7 @@ public class SimpleBuyingDialog
 
                     // Only the right (positive) button buys; any other result goes to
                     // cancelDialogCallback, never to cancelCallback.
-                    if (type == (int)UICommonDialog.ResultFlag.Right)
+                    if (type == 1)
                     {
                         BuyVirtualMoney(boughtVirtualMoneyCallback, cancelCallback);
                     }
@@ -146,7 +147,7 @@ public class SimpleBuyingDialog
                     DMUtility.GetDicMappedString("COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_OK"),
                     delegate(int type) {
 
-                        if (type == (int)UICommonDialog.ResultFlag.Right)
+                        if (type == 1)
                         {
                             BuyVirtualMoney(boughtVirtualMoneyCallback, cancelCallback);
                         }

@@ -246,7 +246,7 @@ public class UISceneManager
             }
 
             // これがないとUnityエラーが大量発生する
-            if (transition.ActiveTiming == TransitionActiveTiming.Preload && !obj.activeSelf) {
+            if (transition.ActiveTiming == TransitionActiveTiming.A && !obj.activeSelf) {
                 obj.SetActive(true);
             }
 
@@ -354,9 +354,9 @@ public class UISceneManager
 
             State |= StateEnum.Transition;
 
-            // Preload-timing transitions need the object active from the start; other timings turn
+            // A-timing transitions need the object active from the start; other timings turn
             // it on later in the Forward handler.
-            if (transition.ActiveTiming != TransitionActiveTiming.Preload) {
+            if (transition.ActiveTiming != TransitionActiveTiming.A) {
                 obj.SetActive(false);
             }
 
@@ -395,7 +395,7 @@ public class UISceneManager
     // DaughtersManager.SpawnメソッドのCategoryのデフォルトはスコープ外にしている。
     public bool AddAnimation(String prefabPath, Transition transition, Action<GameObject> setup=null) {
 
-        GameObject obj = Utility.Instantiate (prefabPath);
+        GameObject obj = Utility.Instantiate (prefabPath, null);
         obj.SetActive (true);
         return Add (obj, transition, setup, CategoryEnum.Default);
     }
@@ -629,7 +629,7 @@ public class UISceneManager
     }
 
 
-    public void RemoveScreen(bool sceneChange) {
+    public void RemoveScreen(bool sceneChange = false) {
         if (current == root) {
             throw new UnityException("there is nothing to remove :)");
         }
@@ -648,7 +648,7 @@ public class UISceneManager
         }
     }
 
-    public void RemoveUntilRoot(bool ignoreSubRoot, bool sceneChange) {
+    public void RemoveUntilRoot(bool ignoreSubRoot = false, bool sceneChange = false) {
         if (current == root) {
             throw new UnityException("there is nothing to remove :)");
         }

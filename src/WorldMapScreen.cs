@@ -677,7 +677,7 @@ public class WorldMapScreen : UISceneNode, IGuideObjectiveNode
 				this.OnScreenPanelActive (callback);
 			};
 			this.clearEffect = new Effect("Effects.unity3d|Effects/WorldMap/wmap002/wmap002", Category);
-			this.clearEffect.Spawn(screenPanel.transform);
+			this.clearEffect.Spawn(screenPanel.transform, UnityEngine.Vector3.zero);
 			var background = ResourceManager.Get<UnityEngine.Texture2D>("ui-bg-category-clear.unity3d|ui-bg-category-clear", Category);
 			var bgTexture = clearEffect.CachedTransform.FindChild("back-ground").GetComponent<UITexture>();
 			bgTexture.mainTexture = background;
@@ -960,11 +960,11 @@ public class WorldMapScreen : UISceneNode, IGuideObjectiveNode
 					ResourceManager.AddLoadRequest(fogAssetBundlePathName, PriorityEnum.Asynchronous, LifeTimeEnum.OnLevelChange, LoadComplete);
 				}
 				IBuilding storage = null;
-				// Stops at the first building whose category is Storage. Its class, age and
+				// Stops at the first building whose category is pool_resource (the storehouse). Its class, age and
 				// civilization choose the atlas that is preloaded.
 				foreach (int id in Model.Instance.D.City.GetBuildingIds()) {
 					storage = Model.Instance.D.City.GetBuilding (id);
-					if (storage.BuildingCategory == DataModel.BuildingCategory.Storage) {
+					if (storage.BuildingCategory == Sisters.BuildingCategory.pool_resource) {
 						break;
 					}
 				}

@@ -4,6 +4,7 @@ using DataModel;
 using Sisters;
 using ResourceSet = DataModel.ResourceSet;
 using UnityEngine;
+using ResourceSet = DataModel.ResourceSet;
 
 namespace BattleResult
 {

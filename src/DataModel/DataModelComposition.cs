@@ -29,6 +29,8 @@ namespace DataModel
 			G.heroTrimmingService = new HeroTrimmingService();
 			G.friendBattleService = new FriendBattleService();
 			G.arenaBattleService = new ArenaBattleService();
+			// The battle service reads the campaign state when it is made.
+			G.campaignService = new CampaignService();
 			G.battleSrvc = new BattleService();
 			G.reviewRequest = new ReviewRequest();
 		}
@@ -47,13 +49,17 @@ namespace DataModel
 			G.playerCivilization = new PlayerCivilization(interior.civilization);
 			G.technologyTree = new TechnologyTree(interior.unlocked_technologies);
 			G.city = new City(interior, response.one_x_one_expand_object_destroyed_count, response.two_x_two_expand_object_destroyed_count, response.four_x_four_expand_object_destroyed_count);
-			G.deckService = new DeckService(response.decks, response.heroes);
+			G.deckService = new DeckService(response.decks, response.heroes, response.person.deck_enable_page, interior.possession.merge_success_bonus);
 			G.itemService = new ItemService(response.items, interior.building_items);
 			G.shopService = new ShopService(response.limited_commodity_counter, response.alliance_limited_commodity_counter, response.limited_virtual_money_counter);
 			G.allianceService = new AllianceService(response.alliance, response.alliance_member_list, response.my_join_application);
 			G.objectiveService = new ObjectiveService(response.achieved_objectives, response.objective_statistic, response.achieved_limited_objectives, response.limited_objective_statistic);
 			G.loginBonusService = new LoginBonusService(response.login_bonus_info);
 			G.newsService = new NewsService(response.special_news);
+			// The world map response replaces the campaign and chronicle services with its own
+			// state; the battle service reads the campaign state when it is made.
+			G.campaignService = new CampaignService();
+			G.chronicleService = new ChronicleService();
 			G.battleSrvc = new BattleService(response.async_offensive_battle_count, response.incomplete_battle_type, response.incomplete_battle_id);
 			G.battleRobService = new BattleRobService(response.rob_req);
 			G.dataLinkService = new DataLinkService(response.data_link);
@@ -67,9 +73,6 @@ namespace DataModel
 			G.secretBoxService = new SecretBoxService();
 			G.notificationService = new NotificationService();
 			G.navigationService = new NavigationService();
-			// The world map response replaces these two with its own state.
-			G.campaignService = new CampaignService();
-			G.chronicleService = new ChronicleService();
 			G.dominanceService = new DominanceService();
 			G.syncBattleService = new SyncBattleService();
 		}
