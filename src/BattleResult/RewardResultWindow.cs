@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DataModel;
 using Sisters;
-using ResourceSet = DataModel.ResourceSet;
 using UnityEngine;
 using ResourceSet = DataModel.ResourceSet;
 
