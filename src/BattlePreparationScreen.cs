@@ -1,3 +1,4 @@
+using BattleModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;

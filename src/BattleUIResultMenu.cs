@@ -1,3 +1,4 @@
+using BattleModel;
 using UnityEngine;
 using System.Collections.Generic;
 

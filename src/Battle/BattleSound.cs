@@ -1,3 +1,4 @@
+using BattleModel;
 using System.Collections.Generic;
 using UnityEngine;
 using DataModel;

@@ -1,3 +1,4 @@
+using BattleModel;
 using Daughters;
 using UnityEngine;
 using DataModel;

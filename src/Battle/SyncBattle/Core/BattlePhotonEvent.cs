@@ -1,3 +1,4 @@
+using BattleModel;
 using System.Collections;
 using UnityEngine;
 
@@ -371,7 +372,7 @@ namespace Battle.SyncBattle.Core
         {
             // A room that no longer exists cannot be rejoined, so the count is set to the maximum
             // and the next ReconnectStart goes past the limit and reports the error.
-            if (int.Parse(codeAndMsg[0].ToString()) == ErrorCode.GameDoesNotExist)
+            if (int.Parse(codeAndMsg[0].ToString()) == ExitGames.Client.Photon.ErrorCode.GameDoesNotExist)
             {
                 this.reconnectCount = this.reconnectMaxCount;
             }
