@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using DataModel;
 using Daughters;
+using Constants = DataModel.Constants;
 using Sisters;
 
 /// <summary>

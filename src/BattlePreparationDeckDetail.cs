@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Daughters;
+using Constants = DataModel.Constants;
 using DataModel;
 
 public class BattlePreparationDeckDetail : MonoBehaviour

@@ -5,6 +5,7 @@ using UnityEngine;
 using BattleModel;
 using DataModel;
 using Daughters;
+using Constants = Daughters.Constants;
 using MotionEventUtility = PridaDor.MotionEvent.MotionEventUtility;
 using Sisters;
 
