@@ -1,3 +1,4 @@
+using BattleModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,7 +43,7 @@ public class BattlePreparationScreen : UISceneNode
     /// Each Init method overwrites it, so every entry point must set it before any is* property is
     /// read.
     /// </summary>
-    static BattleType battleType = BattleType.Async;
+    static BattleType battleType = BattleType.@async;
 
     public enum AnimationState
     {
@@ -184,7 +185,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Campaign;
+            return battleType == BattleType.campaign;
         }
     }
 
@@ -195,7 +196,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Async;
+            return battleType == BattleType.@async;
         }
     }
 
@@ -206,7 +207,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Rob;
+            return battleType == BattleType.rob;
         }
     }
 
@@ -217,7 +218,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Revenge;
+            return battleType == BattleType.revenge;
         }
     }
 
@@ -228,7 +229,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Chronicle;
+            return battleType == BattleType.chronicle;
         }
     }
 
@@ -239,7 +240,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.Dominance;
+            return battleType == BattleType.dominance;
         }
     }
 
@@ -250,7 +251,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.SyncArena;
+            return battleType == BattleType.sync_arena;
         }
     }
 
@@ -261,7 +262,7 @@ public class BattlePreparationScreen : UISceneNode
     {
         get
         {
-            return battleType == BattleType.SyncFriend;
+            return battleType == BattleType.sync_friend;
         }
     }
 
@@ -288,7 +289,7 @@ public class BattlePreparationScreen : UISceneNode
         {
             // Both campaign and skirmish battles count as experience-event battles, so
             // PrepareBattleStart runs the event period checks for both.
-            return battleType == BattleType.Campaign || battleType == BattleType.Async;
+            return battleType == BattleType.campaign || battleType == BattleType.@async;
         }
     }
 
@@ -492,7 +493,7 @@ public class BattlePreparationScreen : UISceneNode
     public static void ShowArena(Func<bool> onBattleStart)
     {
         // 同期戦対戦準備始点
-        UISceneManager.Instance.ProcessLoadingIndicatorCommand(new SyncBattlePreloadCommand(BattleType.SyncArena), () =>
+        UISceneManager.Instance.ProcessLoadingIndicatorCommand(new SyncBattlePreloadCommand(BattleType.sync_arena), () =>
         {
             UISceneManager.Instance.AddScreen("Prefabs/PreBattle/BattlePreparation", new TransitionBottom(), Daughters.CategoryEnum.PreBattle, (GameObject go) =>
             {
@@ -512,7 +513,7 @@ public class BattlePreparationScreen : UISceneNode
     public static void ShowFriend(Func<bool> onBattleStart)
     {
         // 同期戦対戦準備始点
-        UISceneManager.Instance.ProcessLoadingIndicatorCommand(new SyncBattlePreloadCommand(BattleType.SyncFriend), () =>
+        UISceneManager.Instance.ProcessLoadingIndicatorCommand(new SyncBattlePreloadCommand(BattleType.sync_friend), () =>
         {
             UISceneManager.Instance.AddScreen("Prefabs/PreBattle/BattlePreparation", new TransitionBottom(), Daughters.CategoryEnum.PreBattle, (GameObject go) =>
             {
@@ -1672,7 +1673,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // 勢力値計算用データセットアップ
-        battleType = BattleType.Async;
+        battleType = BattleType.@async;
 
         // 対戦相手ID取得
         asyncEnemyId = enemyId;
@@ -1751,7 +1752,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // キャンペーンレベルをアサイン
-        battleType = BattleType.Campaign;
+        battleType = BattleType.campaign;
         // campaignLevel must not be null. Conditions, rewards, tutorial and start all read it.
         campaignLevel = level;
         this.mapMaster = mapMaster;
@@ -1807,7 +1808,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // キャンペーンレベルをアサイン
-        battleType = BattleType.Rob;
+        battleType = BattleType.rob;
         campaignLevel = null;
         isAllianceDominance = false;
 
@@ -1867,7 +1868,7 @@ public class BattlePreparationScreen : UISceneNode
         soldierEmptyAnimationList.Clear();
         dominanceEvaluateAnimationList.Clear();
 
-        battleType = BattleType.Revenge;
+        battleType = BattleType.revenge;
         this.revengeInfo = revengeInfo;
         isAllianceDominance = false;
 
@@ -1924,7 +1925,7 @@ public class BattlePreparationScreen : UISceneNode
         soldierEmptyAnimationList.Clear();
         dominanceEvaluateAnimationList.Clear();
 
-        battleType = BattleType.Chronicle;
+        battleType = BattleType.chronicle;
         chronicleScenario = scenario;
         mapMaster = scenario.Map;
         isAllianceDominance = false;
@@ -1980,7 +1981,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // 勢力値計算用データセットアップ
-        battleType = BattleType.Dominance;
+        battleType = BattleType.dominance;
         campaignLevel = null;
 
         // 確認ダイアログ
@@ -2051,7 +2052,7 @@ public class BattlePreparationScreen : UISceneNode
         soldierEmptyAnimationList.Clear();
         dominanceEvaluateAnimationList.Clear();
 
-        battleType = BattleType.SyncArena;
+        battleType = BattleType.sync_arena;
         campaignLevel = null;
 
         // 確認ダイアログ
@@ -2140,7 +2141,7 @@ public class BattlePreparationScreen : UISceneNode
         soldierEmptyAnimationList.Clear();
         dominanceEvaluateAnimationList.Clear();
 
-        battleType = BattleType.SyncFriend;
+        battleType = BattleType.sync_friend;
         campaignLevel = null;
 
         // 確認ダイアログ
@@ -2205,7 +2206,7 @@ public class BattlePreparationScreen : UISceneNode
         dominanceEvaluateAnimationList.Clear();
 
         // 勢力値計算用データセットアップ
-        battleType = BattleType.SyncFriend;
+        battleType = BattleType.sync_friend;
         campaignLevel = null;
         isAllianceDominance = false;
 
@@ -3585,7 +3586,7 @@ public class BattlePreparationScreen : UISceneNode
         {
             // Exactly one background load is counted, whichever branch runs.
             required++;
-            if (battleType != BattleType.SyncArena || Model.Instance.D.ArenaBattleService.ArenaInfo.ArenaBattleType == ArenaBattleType.normal)
+            if (battleType != BattleType.sync_arena || Model.Instance.D.ArenaBattleService.ArenaInfo.ArenaBattleType == ArenaBattleType.normal)
             {
                 ActiveArmy ene = BattleCondition.EnemyArmy;
                 LoadBackgroundHelper.Load(ene.Civ, () => { count++; });
