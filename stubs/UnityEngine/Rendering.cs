@@ -258,6 +258,7 @@ namespace UnityEngine
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.m_emitted = 0; }
 		public void Emit(int count) { m_emitted += count; }
+		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { m_emitted++; }
 		public int GetParticles(Particle[] particles) { int n = Mathf.Min(particles.Length, particleCount); return n; }
 		public void SetParticles(Particle[] particles, int size) { m_emitted = size; }
 	}

@@ -170,3 +170,12 @@ public interface IPunCallbacks
 	void OnOwnershipRequest(object[] viewAndPlayer);
 	void OnLobbyStatisticsUpdate();
 }
+
+/// <summary>PUN's static helpers, as far as src/ calls them.</summary>
+public static class Extensions
+{
+	public static bool Contains(int[] target, int nr)
+	{
+		return target != null && Array.IndexOf(target, nr) >= 0;
+	}
+}
