@@ -1,3 +1,5 @@
+// Stand-in for the Google Play in-app billing bridge: the store is not on this machine and answers
+// unpaid (see the class comment); only a test's own call may set it otherwise.
 using System;
 using System.Collections.Generic;
 using System.Linq;
