@@ -1,0 +1,37 @@
+// The start: a console program that plays the engine's part. It builds the scenes the game asks for
+// (Scenes.cs), loads Opening, and reads the host's touch screen from standard input:
+//   tap NAME    clicks the named object of the open screens (its button or toggle acts), or calls
+//               the click handler of that name on an open screen (see `screen`)
+//   frames N    runs N frames of 1/30 s, paced to the clock
+//   screen      prints the open screens, the text of their labels and buttons, and their handlers
+//   quit
+// The engine's Debug log and each scene change are printed as they come. The game's data lies under
+// $GAME_DATA_DIR (default: <temp>/GameData); the server stand-in must be running.
+using System;
+using UnityEngine;
+
+namespace Player
+{
+	static class Program
+	{
+		static void Main()
+		{
+			Scenes.Register();
+			EngineHost.LoadScene("Opening");
+			string line;
+			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null) {
+				string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+				int n;
+				if (words.Length == 0) continue;
+				else if (words[0] == "quit") break;
+				else if (words[0] == "screen") Scenes.Print(Console.Out);
+				else if (words[0] == "frames" && words.Length == 2 && int.TryParse(words[1], out n)) Scenes.Run(n);
+				else if (words[0] == "tap" && words.Length == 2) {
+					if (!Scenes.Tap(words[1])) Console.WriteLine("nothing to tap named " + words[1]);
+				}
+				else Console.WriteLine("commands: tap NAME, frames N, screen, quit");
+			}
+			Application.Quit();
+		}
+	}
+}
