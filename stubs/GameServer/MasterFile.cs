@@ -19,6 +19,7 @@ namespace GameServer
 		public readonly int Version;
 		public readonly List<AssetBundleListMaster> Bundles;
 		public readonly HashSet<int> Civilizations;
+		public readonly List<InitialHeroesMaster> InitialHeroes;
 
 		public MasterFile(string folder)
 		{
@@ -38,6 +39,7 @@ namespace GameServer
 				Version = DataModel.SqliteMasterLoader.GetVersion(conn);
 				Bundles = AssetBundleListMaster.LoadAll(conn, string.Empty).ToList();
 				Civilizations = new HashSet<int>(CivilizationMaster.LoadAll(conn, string.Empty).Select(c => c.civilization_m_id));
+				InitialHeroes = InitialHeroesMaster.LoadAll(conn, string.Empty).ToList();
 			} finally {
 				conn.Close();
 			}

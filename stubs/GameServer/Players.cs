@@ -17,6 +17,13 @@ namespace GameServer
 		public int CivilizationId, AuthCount;
 		public LanguageCode Language;
 		public long CreatedAt, LastLoginAt, LastCommandId;
+		public int SynchronizeCount;
+		public TutorialProgress Tutorial = TutorialProgress.battle_tutorial_clear;
+		public List<PersonHero> Heroes = new List<PersonHero>();
+		public PersonPossession Possession = new PersonPossession(0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+		public Dictionary<string, object> Setting = new Dictionary<string, object>();
+		public List<PersonReward> Rewards = new List<PersonReward>();
+		public List<Information> News = new List<Information>(), AllianceNews = new List<Information>();
 	}
 
 	public sealed partial class Server
@@ -31,6 +38,11 @@ namespace GameServer
 			return new Dictionary<string, Func<Call, Dictionary<string, object>>> {
 				{ "account/get_master_version", MasterVersion },
 				{ "account/create", Create },
+				{ "account/login", Login },
+				{ "battle/world_map", WorldMap },
+				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
+				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count, call.Player.AllianceNews, call.Player.AllianceNews.Count).Serialize() },
+				{ "interior/save", Save },
 			};
 		}
 
@@ -70,10 +82,62 @@ namespace GameServer
 				CommonKey = Convert.ToBase64String(key), DeviceId = call["device_id"], DeviceModel = call["device_model"],
 				Language = LanguageOf(call), CreatedAt = Now,
 			};
+			player.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == civilization).OrderBy(h => h.sort_id)
+				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, player.CreatedAt)).ToList();
 			players[player.Id] = player;
 			byte[] masked = Encoding.UTF8.GetBytes(player.CommonKey);
 			for (int i = 0; i < masked.Length; i++) masked[i] ^= mask[i % mask.Length];
 			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
+		}
+
+		// A login from the device that made the account, counting up from its last login; it gets a
+		// new token and the player's state. The account is made after the battle tutorial.
+		Dictionary<string, object> Login(Call call)
+		{
+			Player p = call.Player;
+			if (p == null) throw new ApiError(ErrorCode.PERSON_ID_NOT_FOUND, "no player");
+			if (call["uuid"] != p.Uuid) throw new ApiError(ErrorCode.INVALID_TOKEN, "another device");
+			int count = call.Int("auth_count");
+			if (p.AuthCount > 0 && count != p.AuthCount + 1)
+				throw new ApiError(ErrorCode.INVALID_AUTH_COUNT, "auth count " + count, new Dictionary<string, object> { { "auth_count", p.AuthCount } });
+			p.AuthCount = count;
+			p.Token = Guid.NewGuid().ToString("N");
+			p.LastLoginAt = Now;
+			var person = new PrivatePerson(p.Id, p.Name, 1, 0, p.LastLoginAt, 0, SnsType.no_sns, 0, 1, p.Language, new List<int>(),
+				p.Heroes.Select(h => h.hero_m_id).Distinct().ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
+				p.Tutorial, 0, false, string.Empty, string.Empty, p.CreatedAt);
+			var civilization = new PersonCivilizationState(p.CivilizationId, null, new List<PersonCivilization> { new PersonCivilization(p.CivilizationId, 1, 0, 1, 0) });
+			var interior = new Interior(p.LastCommandId, 0, p.Setting, new List<PersonSoldier>(), p.Possession, new List<PersonSoldierProduce>(),
+				new List<PersonBuildingItem>(), new List<PersonBuilding>(), new List<PersonResourceBonus>(), new List<PersonUnlockedTechnology>(), civilization);
+			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), null, new List<AllianceMemberWithPersonInfo>(), null,
+				new List<PersonBattleDeck>(), p.Heroes, new List<PersonItem>(), new List<PersonLimitedCommodityCounter>(), new List<PersonLimitedVirtualMoneyCounter>(),
+				person, p.Token, master.Hash, new AsyncOffensiveBattleCount(0, 0), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
+				new List<SpecialNews>(), 0, 0, 0, new List<PersonAchievedObjective>(), new List<PersonObjectiveStatistic>(),
+				new List<PersonAchievedLimitedObjective>(), new List<PersonLimitedObjectiveStatistic>(), interior,
+				new DeviceDataLinkState(false, false, new List<int>()), 0, false, 0, 0, false, null,
+				new ChatConnectionInfo(0, "world-" + p.Language, null)).Serialize();
+		}
+
+		// No campaign played yet and no rivals: the world map of the player's possessions.
+		Dictionary<string, object> WorldMap(Call call)
+		{
+			return new WorldMapResponse(new List<CampaignStatus>(), new List<WorldMapRival>(), 0, 0, call.Player.Possession,
+				new List<PersonWorldMapTreasure>(), new List<ChronicleScenarioStatus>(), null, new List<DominanceRival>()).Serialize();
+		}
+
+		// The queued city commands: the next login starts after the last one saved, with the tutorial
+		// progress they report.
+		Dictionary<string, object> Save(Call call)
+		{
+			var commands = MiniJSON.Json.Deserialize(call["commands"]) as List<object>;
+			if (commands == null) throw new ApiError(ErrorCode.INVALID_ARGS, "commands is no list");
+			foreach (InteriorCommand c in commands.Select(o => new InteriorCommand((Dictionary<string, object>)o))) {
+				if (c.command_id <= call.Player.LastCommandId) throw new ApiError(ErrorCode.CONFLICT_CHANGES, "command " + c.command_id + " was saved before");
+				call.Player.LastCommandId = c.command_id;
+				if (c.code == CommandCode.update_tutorial_progress) call.Player.Tutorial = new UpdateTutorialProgress(c.result).tutorial_progress;
+			}
+			call.Player.SynchronizeCount = call.Int("synchronize_count");
+			return new Dictionary<string, object>();
 		}
 
 		static LanguageCode LanguageOf(Call call)
