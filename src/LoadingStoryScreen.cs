@@ -246,7 +246,7 @@ public class LoadingStoryScreen : UISceneNode
 			ProgressMain = progress;
 
 			labelStatus.text = string.Format(downloadText, currentFileNum, totalFileNum);
-			speedLabel.text = Utility.Utility.ReadableSuffixes(speed);
+			speedLabel.text = Utility.ReadableSuffixes(speed);
 		}
 
 		if (IsInitialized && isMoving && failedFileNum == 0)

@@ -29,12 +29,6 @@ public enum RTPCValue_type
 	RTPCValue_Unavailable
 };
 
-public enum TransitionActiveTiming
-{
-	A,
-	Forward
-};
-
 public enum TransitionState
 {
 	A,

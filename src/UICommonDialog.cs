@@ -520,7 +520,7 @@ public class UICommonDialog : UISceneNode
 
         // Attributes are reassigned on every Set, dropping any added earlier with
         // AddUISceneAttributes.
-        sceneAttributes = isFatalError ? UISceneAttributes.FatalErrorDialog : UISceneAttributes.StrongDialog;
+        sceneAttributes = isFatalError ? UISceneAttributes.ErrorDialog : UISceneAttributes.StrongDialog;
 
         // サイズが変わっているかもしれないので，リポジションを呼ぶ
         grid.Reposition();
@@ -589,7 +589,7 @@ public class UICommonDialog : UISceneNode
 
     private void ForceAddScene(Action callback)
     {
-        // Attributes drop back from FatalErrorDialog to StrongDialog before the next dialog is
+        // Attributes drop back from ErrorDialog to StrongDialog before the next dialog is
         // added.
         sceneAttributes = UISceneAttributes.StrongDialog;
         if (callback != null)

@@ -621,6 +621,7 @@ namespace Sisters
 	/// </summary>
 	public enum ErrorCode
 	{
+		OK = 0,
 		FORCE_UPDATE = 1001,
 		MAINTENANCE,
 		USER_BANNED = 1016,
@@ -894,6 +895,7 @@ namespace Sisters
 {
 	public enum LanguageCode
 	{
+		Undefined = 0,
 		/// <summary>
 		/// zht is 3 and ko is 4.
 		/// </summary>
