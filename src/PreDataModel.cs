@@ -50,8 +50,8 @@ public class PreDataModel : IPreDataModel
     public void SetName(string name)
     {
         var status = DataModelImplements.G.textService.GetNamingStatus(name);
-        // Any status other than Ok throws, and Name keeps its old value.
-        if(status.Status != TextStatus.Ok) throw new Exception(status.ToString());
+        // Any status other than AVAILABLE throws, and Name keeps its old value.
+        if(status.Status != TextStatus.AVAILABLE) throw new Exception(status.ToString());
         this.Name = name;
     }
 

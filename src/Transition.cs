@@ -5,7 +5,8 @@ public enum TransitionActiveTiming
 {
     A,
     Forward,
-    Reverse
+    Reverse,
+    Preload
 }
 
 /// <summary>

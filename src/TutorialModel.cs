@@ -111,7 +111,7 @@ public class TutorialModel
 				DataModel.BattleCondition.Initialize();
 				
 				this.tutorials = Model.Instance.D.TutorialService.GetBattleSequenceList(battleTutorialid);
-				Model.Instance.D.TutorialService.BattlePreparation(battleTutorialid);
+				Model.Instance.D.TutorialService.BattlePreparation(battleTutorialid, null);
 				
 				break;
 				

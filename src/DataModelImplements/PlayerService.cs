@@ -207,7 +207,7 @@ namespace DataModelImplements
                 if (requiredPointTechnologyTutorial < 0)
                 {
                     TechnologyMaster requiredTechnologyMaster = null;
-                    List<TutorialSequenceMaster> seqMasters = G.tutorialMRepos.GetTutorialSequenceMaster(G.constant.TECHNOLOGY_TUTORIAL_ID);
+                    IEnumerable<TutorialSequenceMaster> seqMasters = G.tutorialMRepos.GetTutorialSequenceMaster(G.constant.TECHNOLOGY_TUTORIAL_ID);
                     foreach (TutorialSequenceMaster seqMaster in seqMasters)
                     {
                         if (seqMaster.command == TutorialCommand.select_technology_cell)
