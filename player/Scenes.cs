@@ -25,17 +25,18 @@ namespace Player
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot", "UI Root/Camera: Camera UICamera" };
 
-		static readonly Dictionary<string, string> prefabs = new Dictionary<string, string> {
-			{ "Prefabs/Startup/Joga", "Joga" },
-			{ "Prefabs/Startup/Title", "Title" },
-			{ "Prefabs/Startup/LoadingStoryScreen", "LoadingStoryScreen" },
-			{ "Prefabs/Startup/RegisterUI", "RegisterUI" },
-			{ "Prefabs/Terms/TermsUI", "TermsCtrl" },
-			{ "Prefabs/Dialogs/Common/CommonDialog", "UICommonDialog" },
-			{ "Prefabs/Common/UI/LoadingScreen", "LoadingScreen" },
-			{ "Prefabs/Common/UI/NotificationScreen", "NotificationScreen" },
-			{ "Prefabs/Help/InquiryScreen", "InquiryScreen" },
-			{ "Prefabs/Option/GraphicsQualitySettingDialog", "GraphicsQualitySettingDialog" },
+		// The screens of the start: each prefab's root holds its panel and the screen's script.
+		static readonly string[] prefabs = {
+			"Prefabs/Startup/Joga: UIPanel Joga",
+			"Prefabs/Startup/Title: UIPanel Title",
+			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
+			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
+			"Prefabs/Terms/TermsUI: UIPanel TermsCtrl",
+			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
+			"Prefabs/Common/UI/LoadingScreen: UIPanel LoadingScreen",
+			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
+			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
+			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
 		};
 
 		public const float FrameTime = 1f / 30f;
@@ -46,14 +47,12 @@ namespace Player
 			ApiEndPoint.server = ApiEndPoint.Server.Localhost;
 			foreach (var scene in scenes) {
 				string name = scene.Key;
-				string[] objects = uiRoot.Concat(scene.Value).ToArray();
+				string[] objects = scene.Value.Concat(uiRoot).ToArray();
 				EngineHost.RegisterScene(name, () => Build(name, objects), (int)Enum.Parse(typeof(SceneName), name));
 			}
-			foreach (var prefab in prefabs) {
-				GameObject go = Resources.Load<GameObject>(prefab.Key);
-				Type type = Script(prefab.Value);
-				if (type == null) UnityEngine.Debug.LogError("prefab " + prefab.Key + ": no script " + prefab.Value + " in the build");
-				else if (go.GetComponents(type).Length == 0) go.AddComponent(type);
+			foreach (string line in prefabs) {
+				string[] parts = line.Split(':');
+				AddScripts(Resources.Load<GameObject>(parts[0]), parts[1], parts[0]);
 			}
 		}
 
@@ -61,6 +60,15 @@ namespace Player
 		static Type Script(string name)
 		{
 			return typeof(UIRoot).Assembly.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
+		}
+
+		static void AddScripts(GameObject go, string scripts, string where)
+		{
+			foreach (string script in scripts.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
+				Type type = Script(script);
+				if (type == null) UnityEngine.Debug.LogError(where + ": no script " + script + " in the build");
+				else if (go.GetComponents(type).Length == 0) go.AddComponent(type);
+			}
 		}
 
 		static void Build(string scene, string[] objects)
@@ -77,11 +85,7 @@ namespace Player
 					if (go == null) { child.SetActive(false); roots.Add(child); } else child.transform.SetParent(go.transform, false);
 					go = child;
 				}
-				foreach (string script in parts[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
-					Type type = Script(script);
-					if (type == null) UnityEngine.Debug.LogError("scene " + scene + ": no script " + script + " in the build");
-					else go.AddComponent(type);
-				}
+				AddScripts(go, parts[1], scene);
 			}
 			foreach (GameObject root in roots) root.SetActive(true);
 		}
@@ -101,7 +105,7 @@ namespace Player
 		public static IEnumerable<UISceneNode> Screens()
 		{
 			UISceneNode current = UISceneManager.Instance.Current;
-			return Object.FindObjectsOfType<UISceneNode>().OrderBy(n => n == current ? 0 : 1);
+			return Object.FindObjectsOfType<UISceneNode>().Where(n => n.Status != BasicUIState.Undefined).OrderBy(n => n == current ? 0 : 1);
 		}
 
 		static IEnumerable<MethodInfo> Handlers(MonoBehaviour mb)
