@@ -126,6 +126,10 @@ public class Game : MonoBehaviour
 		// ResourceManager must exist before Fade and the scene code that loads assets through it.
 		ResourceManager.EnsureCreation();
 		
+		// The platform game service (sign-in, achievements) is made once per launch; the terms
+		// screen and the reboot use it.
+		SocialServiceManager.Initialize();
+		
 		// Fadeクラスの生成
 		gameObject.AddComponent<Fade>();		
 			
