@@ -25,14 +25,17 @@ namespace Player
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot", "UI Root/Camera: Camera UICamera" };
 
-		// The screens of the start: each prefab's root holds its panel and the screen's script.
+		// The screens of the start: each prefab's root holds its panel and the screen's script (the
+		// terms' text list scrolls in the screen's own panel).
 		static readonly string[] prefabs = {
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
 			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
-			"Prefabs/Terms/TermsUI: UIPanel TermsCtrl",
+			"Prefabs/Terms/TermsUI: UIPanelMod UIScrollViewMod TermsCtrl",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
+			"Prefabs/Common/UI/HeaderUITitle: UIPanel HeaderUITitleCtrl",
+			"Prefabs/Common/UI/frame: UIPanel",
 			"Prefabs/Common/UI/LoadingScreen: UIPanel LoadingScreen",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
