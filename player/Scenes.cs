@@ -14,19 +14,20 @@ namespace Player
 {
 	public static class Scenes
 	{
-		// "path: scripts" per object; a path "A/B" is child B of root A.
+		// "path: scripts" per object; a path "A/B" is child B of root A. "Main Camera" is tagged
+		// MainCamera, as a new scene's camera is.
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
 			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl" } },
-			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl", "A*: AstarPath", "EasyTouch: EasyTouch" } },
-			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl", "A*: AstarPath", "EasyTouch: EasyTouch" } },
+			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl", "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
+			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl", "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot", "UI Root/Camera: Camera UICamera" };
 
-		// The screens of the start: each prefab's root holds its panel and the screen's script (the
-		// terms' text list scrolls in the screen's own panel).
+		// The prefabs of the start: each screen's root holds its panel and the screen's script (the
+		// terms' text list scrolls in the screen's own panel, the loading screen's background fits its widget); a manager prefab holds its manager.
 		static readonly string[] prefabs = {
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
@@ -36,7 +37,8 @@ namespace Player
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/Common/UI/HeaderUITitle: UIPanel HeaderUITitleCtrl",
 			"Prefabs/Common/UI/frame: UIPanel",
-			"Prefabs/Common/UI/LoadingScreen: UIPanel LoadingScreen",
+			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
+			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
@@ -85,12 +87,15 @@ namespace Player
 					Transform t = go == null ? roots.Select(r => r.transform).FirstOrDefault(r => r.name == name) : go.transform.Find(name);
 					if (t != null) { go = t.gameObject; continue; }
 					var child = new GameObject(name);
+					if (name == "Main Camera") child.tag = "MainCamera";
 					if (go == null) { child.SetActive(false); roots.Add(child); } else child.transform.SetParent(go.transform, false);
 					go = child;
 				}
 				AddScripts(go, parts[1], scene);
 			}
-			foreach (GameObject root in roots) root.SetActive(true);
+			// The Game wakes first (the rest reads Model and G), then the UI root (cameras and screens
+			// look it up when they wake).
+			foreach (GameObject root in roots.OrderBy(r => r.name == "Game" ? 0 : r.name == "UI Root" ? 1 : 2).ToList()) root.SetActive(true);
 		}
 
 		/// <summary>Runs frames of FrameTime, paced to the clock as the engine is (replies come in real time).</summary>

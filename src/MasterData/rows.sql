@@ -118,7 +118,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('CITY_TUTORIAL_ID', 0),
   ('GUIDE_OBJECTIVE_TUTORIAL_ID', 0),
   ('TECHNOLOGY_TUTORIAL_ID', 0),
-  ('FIRST_BATTLE_TUTORIAL_ID', 0),
+  ('FIRST_BATTLE_TUTORIAL_ID', 1),
   ('INITIAL_SOLDIER_ID', 0),
   ('INFORMATION_SUMMARY_LOAD_NUMBER', 0),
   ('SECRET_BOX_RARITY_SUPER_RARE', 0),
@@ -203,6 +203,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('TERMS_OF_USE_MAIN_TAB_4_DES_GP', 'Payment Services Act<br>No in-game currency is sold in this build.', '資金決済法に基づく表記<br>このビルドでは有償通貨の販売はありません。', NULL, NULL),
   ('START_UP_TERMS_OF_USE_CONFIRM', 'Please agree to the Terms of Use to start the game.', 'ゲームを始めるには利用規約に同意してください。', NULL, NULL),
   ('START_UP_TERMS_OF_USE_OK', 'OK', 'OK', NULL, NULL),
+  ('LOADING_HINT_01', 'Tap the screen for the next tip.', '画面をタップすると次のヒントを表示します。', NULL, NULL),
   ('CIVILIZATION_NAME_01', 'Britons', 'ブリトン', NULL, NULL),
   ('CIVILIZATION_NAME_02', 'Celts', 'ケルト', NULL, NULL),
   ('CIVILIZATION_NAME_03', 'Chinese', '中国', NULL, NULL),
@@ -212,3 +213,13 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CIVILIZATION_NAME_07', 'Saracens', 'サラセン', NULL, NULL),
   ('CIVILIZATION_NAME_08', 'Vikings', 'バイキング', NULL, NULL),
   ('CIVILIZATION_NAME_09', 'Koreans', '朝鮮', NULL, NULL);
+
+-- The tip of the loading screen between scenes (text only).
+INSERT INTO message_loading_screen_m (graphic, dic_key) VALUES ('', 'LOADING_HINT_01');
+
+-- The first battle tutorial, which agreeing to the terms starts: a map, both armies' civilization
+-- and age, their (empty) deck and technology packs, one resource a second, three minutes.
+INSERT INTO battle_tutorial_m (battle_tutorial_id, tutorial_id, battle_map_id, fog_enable, initial_battle_resource, battle_resource_add_interval, time_limit_sec, player_civ, player_age, player_deck_id, player_technology_pack_id, player_garrison_hp, enemy_civ, enemy_age, enemy_deck_id, enemy_technology_pack_id, enemy_garrison_hp) VALUES
+  (1, 1, 1, 0, 0, 1000000, 180, 1, 1, 1, 1, NULL, 2, 1, 2, 2, NULL);
+INSERT INTO battle_map_m (id, map_data, description, weather, map_object, effect, time_limit_sec, use_target, size_x, size_y) VALUES
+  (1, 1, '', 0, 1, 0, 180, 0, 64, 64);
