@@ -16,18 +16,20 @@ namespace Player
 	{
 		// "path: scripts" per object; a path "A/B" is child B of root A. "Main Camera" is tagged
 		// MainCamera, as a new scene's camera is.
+		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground:", "A*: AstarPath", "EasyTouch: EasyTouch" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
 			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl" } },
-			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl", "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
-			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl", "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
+			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
+			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot", "UI Root/Camera: Camera UICamera" };
 
-		// The prefabs of the start: each screen's root holds its panel and the screen's script (the
-		// terms' text list scrolls in the screen's own panel, the loading screen's background fits its widget); a manager prefab holds its manager.
+		// The prefabs of the start: each screen's root holds its panel (the terms' text list scrolls
+		// in it; the loading screen's background fits a widget) and the screen's script; a manager's
+		// prefab holds the manager.
 		static readonly string[] prefabs = {
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
