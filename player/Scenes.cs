@@ -106,9 +106,20 @@ namespace Player
 			var clock = Stopwatch.StartNew();
 			for (int i = 0; i < frames && !EngineHost.QuitRequested; i++) {
 				EngineHost.Frame(FrameTime);
+				ReportScreens();
 				int wait = (int)((i + 1) * FrameTime * 1000 - clock.ElapsedMilliseconds);
 				if (wait > 0) Thread.Sleep(wait);
 			}
+		}
+
+		static HashSet<UISceneNode> shown = new HashSet<UISceneNode>();
+
+		// Prints each screen as it opens.
+		static void ReportScreens()
+		{
+			var now = new HashSet<UISceneNode>(Object.FindObjectsOfType<UISceneNode>().Where(n => n.Status != BasicUIState.Undefined));
+			foreach (UISceneNode node in now) if (!shown.Contains(node)) Console.WriteLine("[screen] " + node.Name);
+			shown = now;
 		}
 
 		/// <summary>The open screens, the current one first.</summary>
