@@ -115,7 +115,7 @@ namespace GameServer
 				new List<SpecialNews>(), 0, 0, 0, new List<PersonAchievedObjective>(), new List<PersonObjectiveStatistic>(),
 				new List<PersonAchievedLimitedObjective>(), new List<PersonLimitedObjectiveStatistic>(), interior,
 				new DeviceDataLinkState(false, false, new List<int>()), 0, false, 0, 0, false, null,
-				new ChatConnectionInfo(0, "world-" + p.Language, null)).Serialize();
+				new ChatConnectionInfo(0, "world_" + p.Language + "_1", null)).Serialize();
 		}
 
 		// No campaign played yet and no rivals: the world map of the player's possessions.
