@@ -39,6 +39,7 @@ namespace Player
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/Common/UI/HeaderUITitle: UIPanel HeaderUITitleCtrl",
 			"Prefabs/Common/UI/frame: UIPanel",
+			"Prefabs/Common/UI/LoadingIndicator: UIPanel LoadingIndicator",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
