@@ -24,6 +24,7 @@ namespace GameServer
 		public Dictionary<string, object> Setting = new Dictionary<string, object>();
 		public List<PersonReward> Rewards = new List<PersonReward>();
 		public List<Information> News = new List<Information>(), AllianceNews = new List<Information>();
+		public List<PersonVisitor> Visitors = new List<PersonVisitor>();
 	}
 
 	public sealed partial class Server
@@ -43,6 +44,8 @@ namespace GameServer
 				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
 				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count, call.Player.AllianceNews, call.Player.AllianceNews.Count).Serialize() },
 				{ "interior/save", Save },
+				// No alliance yet: no members, only the player's own visitors.
+				{ "alliance/get_visitor_list", call => new GetVisitorListResponse(new List<AllianceMemberWithPersonInfo>(), new PersonVisitorsInfo(call.Player.Visitors)).Serialize() },
 			};
 		}
 
