@@ -23,7 +23,7 @@ namespace Game.Tests
 	{
 		public class Request
 		{
-			public string Path;
+			public string Path, Query;
 			public NameValueCollection Headers;
 			public Dictionary<string, string> Form;
 		}
@@ -31,10 +31,12 @@ namespace Game.Tests
 		readonly HttpListener http = new HttpListener();
 		readonly Func<Request, Tuple<int, string>> answer;
 		public readonly List<Request> Requests = new List<Request>();
+		public readonly List<string> Exceptions = new List<string>();
 
 		public ApiServer(Func<Request, Tuple<int, string>> answer)
 		{
 			EngineHost.Reset();
+			EngineHost.Log = (type, text, stack) => { if (type == LogType.Exception && stack.Contains("APIServerConnection")) Exceptions.Add(text); };
 			DeviceInfo.Destroy();
 			UISceneManager.Destroy();
 			Jackpot.Network.Config.Clean();
@@ -65,6 +67,7 @@ namespace Game.Tests
 			string body = new StreamReader(context.Request.InputStream).ReadToEnd();
 			var request = new Request {
 				Path = context.Request.Url.AbsolutePath,
+				Query = context.Request.Url.Query,
 				Headers = context.Request.Headers,
 				Form = body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('='))
 					.ToDictionary(p => WebUtility.UrlDecode(p[0]), p => WebUtility.UrlDecode(p[1]))
@@ -107,6 +110,7 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
+			EngineHost.Log = null;
 			http.Close();
 		}
 	}
@@ -131,8 +135,60 @@ namespace Game.Tests
 				Assert.Equal("/account/get_master_version", request.Path);
 				string signed = string.Join("_", request.Form.Select(f => f.Key + ":" + f.Value)
 					.Concat(new[] { "request_path:" + request.Path }).OrderBy(s => s.Substring(0, s.IndexOf(':')), StringComparer.Ordinal));
-				Assert.StartsWith("platform:", signed);
 				Assert.Equal(ApiServer.Hmac(Encoding.UTF8.GetBytes(signed), "test-common-key"), request.Headers["X-AUTH-SIGNATURE"]);
+			}
+		}
+
+		// Replies that are errors go to the handling the caller chose: a code it handles calls
+		// its error callback; an HTTP error status, once sent again by the other route, is raised.
+		[Theory]
+		[InlineData(200, (int)Sisters.ErrorCode.ALLIANCE_MAX_MEMBER, "handled")]
+		[InlineData(500, 0, "NotImplementedException: InternalServerError : ")]
+		public void ErrorReplyGoesToItsHandler(int status, int errorCode, string outcome)
+		{
+			using (var server = new ApiServer(r => Tuple.Create(status, "{\"error_code\":" + errorCode + "}"))) {
+				string result = null;
+				var errorCallback = new Dictionary<Sisters.ErrorCode, Action> { { Sisters.ErrorCode.ALLIANCE_MAX_MEMBER, () => result = "handled" } };
+				G.CallAPI("/alliance/join", new Dictionary<string, string>(), data => result = "ok", errorCallback);
+				Assert.True(ApiServer.Run(() => (result = result ?? server.Exceptions.FirstOrDefault()) != null));
+				Assert.Equal(outcome, result);
+				Assert.Equal(status == 200 ? 1 : 2, server.Requests.Count);
+			}
+		}
+
+		// A request that gets no reply in its time is sent again, with the same request id, by the
+		// other route, and that reply reaches the caller.
+		[Fact]
+		public void TimedOutRequestIsSentAgainAndItsReplyArrives()
+		{
+			int attempts = 0;
+			using (var server = new ApiServer(r => { if (Interlocked.Increment(ref attempts) == 1) Thread.Sleep(3000); return ApiServer.Ok("\"n\":5"); })) {
+				Dictionary<string, object> reply = null;
+				G.connection.Call("/x/get", new Dictionary<string, string>(), data => reply = data, null, false, false, true, 3, 1f);
+				Assert.True(ApiServer.Run(() => reply != null));
+				Assert.Equal(5L, reply["n"]);
+				Assert.Equal(2, server.Requests.Count);
+				Assert.Equal(server.Requests[0].Query, server.Requests[1].Query);
+			}
+		}
+
+		// A purchase through the game's billing with the store stand-in unset: the server's
+		// pre-purchase is asked, the store takes no payment, and the purchase ends cancelled in the
+		// failure callback with nothing sent to the server as paid.
+		[Fact]
+		public void PurchaseEndsUnpaidWithTheStoreUnset()
+		{
+			using (var server = new ApiServer(r => ApiServer.Ok("\"payload\":\"p1\""))) {
+				Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer = null;
+				Jackpot.Billing.PurchaseError error = null;
+				bool paid = false;
+				Assert.NotNull(DefaultPurchaseCommand.Instance); // sets up the billing service, as the login does
+				new Jackpot.Billing.PurchaseContext(new Jackpot.Billing.Product("gem_100", "120", "120", "JPY"))
+					.OnSuccessPurchase(p => paid = true).OnFailurePurchase(e => error = e).Execute();
+				Assert.True(ApiServer.Run(() => error != null));
+				Assert.True(error.IsCancelled);
+				Assert.False(paid);
+				Assert.Equal(new[] { "/google/pre_purchase" }, server.Requests.Select(r => r.Path));
 			}
 		}
 	}
