@@ -185,7 +185,9 @@ namespace UnityEngine
 			foreach (Type t in type.Assembly.GetTypes())
 				if (!t.IsAbstract && type.IsAssignableFrom(t) && t.Name.EndsWith(name) && ((object)best == null || t.Name.Length < best.Name.Length))
 					best = t;
-			return best;
+			if ((object)best != null) return best;
+			PlaceholderComponentAttribute usual = (PlaceholderComponentAttribute)Attribute.GetCustomAttribute(type, typeof(PlaceholderComponentAttribute));
+			return usual == null ? null : usual.Type;
 		}
 
 		static Type Concrete(Type type)

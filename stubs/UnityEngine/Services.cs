@@ -335,6 +335,10 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	// Not the engine's: names the concrete component a blank prefab holds where an abstract base class
+	// is asked for and no class is named after the prefab (e.g. a UI root's panel).
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class PlaceholderComponentAttribute : Attribute { public readonly Type Type; public PlaceholderComponentAttribute(Type type) { Type = type; } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
