@@ -1,0 +1,56 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using DataModel;
+using Sisters;
+using Xunit;
+
+// A master file as LoadDB opens it: the game's SqliteConnection over native sqlcipher, keyed with
+// APIConfig's PRAGMA key, tables from src/MasterData/schema.sql.
+static class MasterDb
+{
+	public static SqliteConnection Create(params string[] sql)
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "src/MasterData/schema.sql"))) dir = Path.GetDirectoryName(dir);
+		string path = Path.Combine(Path.GetTempPath(), "master-" + Environment.ProcessId + ".db");
+		File.WriteAllBytes(path, new byte[0]);
+		var conn = new SqliteConnection(path);
+		conn.Open();
+		conn.ExecuteNonQuery("PRAGMA key=\"" + APIConfig.masterDBKey + "\"");
+		string schema = Regex.Replace(File.ReadAllText(Path.Combine(dir, "src/MasterData/schema.sql")), "--[^\n]*", "");
+		foreach (string s in schema.Split(';').Concat(sql).Where(s => s.Trim().Length > 0)) conn.ExecuteNonQuery(s);
+		return conn;
+	}
+}
+
+public class MasterDataTests
+{
+	// Every SELECT of the master setup and of every master class finds its table and columns.
+	[Fact]
+	public void EmptyMasterFileLoadsThroughEveryLoader()
+	{
+		UnityEngine.EngineHost.Reset();
+		SqliteConnection conn = MasterDb.Create();
+		Assert.Equal(0, SqliteMasterLoader.GetVersion(conn));
+		SqliteMasterLoader.Preload(conn, LanguageCode.en);
+		// Only the required aoe_constant / aoe_parameter keys are added, one by one as the loaders ask.
+		for (Match m = null; ; ) {
+			try { SqliteMasterLoader.Load(conn, APIServerConnection.EditorPlatformCode); break; }
+			catch (Exception e) when ((m = Regex.Match(e.Message, "^could not find (constant|parameter) master for key: (\\w+)$")).Success) {
+				conn.ExecuteNonQuery(string.Format("INSERT INTO aoe_{0} ({0}_key, {0}_value) VALUES ('{1}', 1)", m.Groups[1].Value, m.Groups[2].Value));
+			}
+		}
+		var loaders = typeof(LoadDB).Assembly.GetTypes()
+			.Select(t => t.GetMethod("LoadAll", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(SqliteConnection), typeof(string) }, null))
+			.Where(m => m != null).ToList();
+		Assert.True(loaders.Count > 150);
+		foreach (MethodInfo load in loaders)
+			try { ((IEnumerable)load.Invoke(null, new object[] { conn, "" })).Cast<object>().ToList(); }
+			catch (Exception e) { throw new Exception(load.DeclaringType + ": " + e.Message, e); }
+		conn.Close();
+	}
+}
