@@ -196,13 +196,16 @@ namespace UnityEngine
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? type : null;
 		}
 
-		// Null serialized fields of engine-object types get blank stand-ins (children named after the field).
+		// Null serialized fields of engine-object types get blank stand-ins (children named after the field);
+		// null serialized lists and arrays come empty, as from a prefab.
 		static void FillPlaceholders(Component c, int depth)
 		{
 			for (Type t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					Type ft = f.FieldType;
+					if ((ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) && Cloner.Serialized(f) && f.GetValue(c) == null)
+						f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
 					if (!typeof(Object).IsAssignableFrom(ft) || ft == typeof(Object) || !Cloner.Serialized(f) || f.GetValue(c) != null) continue;
 					object v = null;
 					if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))

@@ -211,7 +211,7 @@ namespace UnityEngine
 		public float nearClipPlane = 0.1f, farClipPlane = 100f, fieldOfView = 60f, orthographicSize = 10f;
 		public bool orthographic;
 	}
-	public sealed class GUILayer : Behaviour { }
+	[RequireComponent(typeof(Camera))] public sealed class GUILayer : Behaviour { }
 	public sealed class GUITexture : Behaviour
 	{
 		public Texture texture;
