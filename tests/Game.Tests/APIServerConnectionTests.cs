@@ -5,6 +5,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -20,7 +21,7 @@ public class APIServerConnectionTests
 	// request_path without the query), sorted and joined by "_", HMAC-SHA1 with the common key;
 	// the reply is accepted only with its own signature.
 	[Fact]
-	public void PostIsSignedAsTheRuleSaysAndSignedReplyReachesCallback()
+	public async Task PostIsSignedAsTheRuleSaysAndSignedReplyReachesCallback()
 	{
 		EngineHost.Reset();
 		ApiEndPoint.server = ApiEndPoint.Server.Localhost;
@@ -36,8 +37,9 @@ public class APIServerConnectionTests
 			Dictionary<string, object> reply = null;
 			new APIServerConnection().Call("/account/login", new Dictionary<string, string> { { "Hero_Id", "12" }, { "name", "a b" } }, d => reply = d, null);
 
-			Assert.True(context.Wait(10000));
-			HttpListenerRequest request = context.Result.Request;
+			Assert.Same(context, await Task.WhenAny(context, Task.Delay(10000)));
+			HttpListenerContext ctx = await context;
+			HttpListenerRequest request = ctx.Request;
 			string form = new StreamReader(request.InputStream).ReadToEnd();
 			Assert.Equal("/account/login", request.Url.AbsolutePath);
 			Assert.StartsWith("request_id=", request.Url.Query.TrimStart('?'));
@@ -46,7 +48,7 @@ public class APIServerConnectionTests
 			Assert.Equal(Hmac("common-key", "hero_id:12_name:a b_request_path:/account/login_updated_at:-1"), request.Headers["X-AUTH-SIGNATURE"]);
 
 			string body = "{\"error_code\":0,\"x\":3}";
-			HttpListenerResponse response = context.Result.Response;
+			HttpListenerResponse response = ctx.Response;
 			response.Headers["X-AUTH-SIGNATURE"] = Hmac(APIConfig.responseCommonKey, body);
 			byte[] bytes = Encoding.UTF8.GetBytes(body);
 			response.OutputStream.Write(bytes, 0, bytes.Length);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using DataModel;
+using DataModelImplements;
 using Sisters;
 using Xunit;
 
@@ -29,12 +30,14 @@ static class MasterDb
 
 public class MasterDataTests
 {
-	// Every SELECT of the master setup and of every master class finds its table and columns.
+	// Every SELECT of the master setup and of every master class finds its table and columns; the
+	// game constants come from aoe_constant: a stored row wins even at 0, an absent optional key
+	// gives its default.
 	[Fact]
 	public void EmptyMasterFileLoadsThroughEveryLoader()
 	{
 		UnityEngine.EngineHost.Reset();
-		SqliteConnection conn = MasterDb.Create();
+		SqliteConnection conn = MasterDb.Create("INSERT INTO aoe_constant VALUES ('SNS_SHARE_FIRST_LOGIN_RATE', 0)");
 		Assert.Equal(0, SqliteMasterLoader.GetVersion(conn));
 		SqliteMasterLoader.Preload(conn, LanguageCode.en);
 		// Only the required aoe_constant / aoe_parameter keys are added, one by one as the loaders ask.
@@ -44,6 +47,9 @@ public class MasterDataTests
 				conn.ExecuteNonQuery(string.Format("INSERT INTO aoe_{0} ({0}_key, {0}_value) VALUES ('{1}', 1)", m.Groups[1].Value, m.Groups[2].Value));
 			}
 		}
+		Assert.Equal(0, G.constant.SNS_SHARE_FIRST_LOGIN_RATE);
+		Assert.Equal(100000, G.constant.SNS_SHARE_SECRET_BOX_RATE);
+		Assert.Equal(1, G.constant.MAX_DECK_ENABLE_PAGE);
 		var loaders = typeof(LoadDB).Assembly.GetTypes()
 			.Select(t => t.GetMethod("LoadAll", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(SqliteConnection), typeof(string) }, null))
 			.Where(m => m != null).ToList();
@@ -52,5 +58,23 @@ public class MasterDataTests
 			try { ((IEnumerable)load.Invoke(null, new object[] { conn, "" })).Cast<object>().ToList(); }
 			catch (Exception e) { throw new Exception(load.DeclaringType + ": " + e.Message, e); }
 		conn.Close();
+	}
+
+	// Screen texts: ui key -> dictionary key (ui_dic_mapping_m) -> the device language's column of
+	// dic_m, "<br>" as a line break; an unmapped key or an empty text shows the key itself.
+	[Theory]
+	[InlineData(LanguageCode.en, "TITLE_START", "Tap to\nstart")]
+	[InlineData(LanguageCode.ja, "TITLE_START", "スタート")]
+	[InlineData(LanguageCode.en, "TITLE_EMPTY", "TITLE_EMPTY")]
+	[InlineData(LanguageCode.en, "NOT_MAPPED", "NOT_MAPPED")]
+	public void DictionaryMappedTextFollowsTheLanguage(LanguageCode lang, string key, string text)
+	{
+		UnityEngine.EngineHost.Reset();
+		SqliteConnection conn = MasterDb.Create(
+			"INSERT INTO ui_dic_mapping_m VALUES ('TITLE_START', 'DIC_START'), ('TITLE_EMPTY', 'DIC_EMPTY')",
+			"INSERT INTO dic_m (dic_key, en, ja) VALUES ('DIC_START', 'Tap to<br>start', 'スタート'), ('DIC_EMPTY', NULL, '空')");
+		SqliteMasterLoader.Preload(conn, lang);
+		conn.Close();
+		Assert.Equal(text, DMUtility.GetDicMappedString(key));
 	}
 }
