@@ -28,6 +28,11 @@ public class ApiEndPoint {
     }
 
     public static Server server = Server.Production;
+
+    /// <summary>
+    /// Host and port of the Localhost entry: this machine; a host or test may choose the port.
+    /// </summary>
+    public static string localhost = "127.0.0.1:5000";
     public static Env    env    = Env.Dev;
 
     /// <summary>
@@ -141,7 +146,7 @@ public class ApiEndPoint {
                 case Server.SandBox:
                     return fqdn + "/static/sandbox/";
                 default:
-                    return "http://127.0.0.1:5000/";
+                    return "http://" + localhost + "/";
             }
         }
     }
@@ -181,7 +186,7 @@ public class ApiEndPoint {
             case Server.SandBox:
                 return fqdn + "/sandbox/";
             default:
-                return "127.0.0.1:5000/";
+                return localhost + "/";
         }
     }
 

@@ -25,13 +25,17 @@ public class APIServerConnectionTests
 	{
 		EngineHost.Reset();
 		ApiEndPoint.server = ApiEndPoint.Server.Localhost;
+		var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		ApiEndPoint.localhost = "127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
 		new GameObject("Game").AddComponent<LoadDB>();
 		DeviceInfo.Instance.Clear();
 		DeviceInfo.Instance.CommonKey = "common-key";
 		DeviceInfo.Instance.Token = "tok";
 
 		using (var listener = new HttpListener()) {
-			listener.Prefixes.Add("http://127.0.0.1:5000/");
+			listener.Prefixes.Add("http://" + ApiEndPoint.localhost + "/");
 			listener.Start();
 			var context = listener.GetContextAsync();
 			Dictionary<string, object> reply = null;
