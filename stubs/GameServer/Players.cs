@@ -1,0 +1,149 @@
+// Stand-in for the game's API server: the players' state kept in memory and the API paths of the
+// start, each reply computed from the request and that state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Sisters;
+
+namespace GameServer
+{
+	/// <summary>What the server keeps of one player.</summary>
+	sealed class Player
+	{
+		public int Id;
+		public string Uuid, Name, CommonKey, Token, DeviceId, DeviceModel;
+		public int CivilizationId, AuthCount;
+		public LanguageCode Language;
+		public long CreatedAt, LastLoginAt, LastCommandId;
+		public int SynchronizeCount;
+		public TutorialProgress Tutorial = TutorialProgress.battle_tutorial_clear;
+		public List<PersonHero> Heroes = new List<PersonHero>();
+		public PersonPossession Possession = new PersonPossession(0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+		public Dictionary<string, object> Setting = new Dictionary<string, object>();
+		public List<PersonReward> Rewards = new List<PersonReward>();
+		public List<Information> News = new List<Information>(), AllianceNews = new List<Information>();
+	}
+
+	public sealed partial class Server
+	{
+		// The private half of APIConfig.rsaPublicKey: it opens the mask of account/create.
+		const string RsaPrivateKey = "<RSAKeyValue><Modulus>yyWX6MqKmCToaQyZMBOjSBHZUKL7z5iU/EAd6QtuqEeFyYDl88RfOonyLEnGELJ36vcQ2+IIhmJ8QpPbcEpIDgMO0PIrhMgJQw51N2oASwSOcemW0y3S4gbzMJIr6mSEqRuU5U7i2nV1KoyFCQF1Wc4Zh71q+RAysPK2RCW5mks=</Modulus><Exponent>AQAB</Exponent><P>+wviogeXZM9EY2fklRAwC0gtdPMsADs2FoonT7r8DTXLSIuj3ovFqcVJ5ijNgJXAhdgNKO/X8nEJ7sOjxg+gVQ==</P><Q>zyfAkinGLd0IHDxIaAbnZwKhY4a8LMguj2cdvxzKskRUkhrW+N5o4P2DL0hqa4+WpZam7zDPL9cKqgsN9PBwHw==</Q><DP>Qcd3dqUukgeND87lIfm/3PTolEAzQ0xAe99vNYD1EjEKNtP/+Av/muBK4LfIQOz8KRXXPOa7Wpcr1xgEDZ2CkQ==</DP><DQ>V9thNdxXu83ZibgbcVs0OyEHd6GGH2wLKzCtkgdRBEgsogaWE9ioHHwIbj5FPDcaykHZrOpDhOOsFzA3DCIJOw==</DQ><InverseQ>GDWO3/ZVmdP7I/+DV1bF72etVIojzl4tNDeTvnUUPfkLBMWKXXk+GAhf0aEYyxNV3/uhu8j7aIBwRoymL+SRHA==</InverseQ><D>H7abs2zDHCNO4O9ljrrSF7MpoMwA0ZS5VXPQ94ugV8bqnN1xiI+UajgUxVMzB3JFBDpTuG/d8tS3H1GjxTDjdHz/wnFQ9wP+okMDYURFV5ay1mcag5lZyvH08cZLwVDHh0vKrHZAMV5vP+YSAub32aF5V5cLNiUVJhlm7FWa52k=</D></RSAKeyValue>";
+
+		readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
+
+		Dictionary<string, Func<Call, Dictionary<string, object>>> Handlers()
+		{
+			return new Dictionary<string, Func<Call, Dictionary<string, object>>> {
+				{ "account/get_master_version", MasterVersion },
+				{ "account/create", Create },
+				{ "account/login", Login },
+				{ "battle/world_map", WorldMap },
+				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
+				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count, call.Player.AllianceNews, call.Player.AllianceNews.Count).Serialize() },
+				{ "interior/save", Save },
+			};
+		}
+
+		// The version and hash of the master file, and the bundles of the asking platform.
+		Dictionary<string, object> MasterVersion(Call call)
+		{
+			var platform = (AssetBundlePlatformType)call.Int("platform");
+			List<AssetBundleInfo> bundles = master.BundlesOf(platform)
+				.Select(b => new AssetBundleInfo(b.filename, b.filesize, b.asset_bundle_upload_history_id)).ToList();
+			return new GetMasterVersionResponse(master.Version, master.Hash, false, bundles).Serialize();
+		}
+
+		// A new player: the common key goes back masked with the mask that only the client knows,
+		// which it sent encrypted with the public key.
+		Dictionary<string, object> Create(Call call)
+		{
+			byte[] mask;
+			try {
+				using (var rsa = new RSACryptoServiceProvider()) {
+					rsa.FromXmlString(RsaPrivateKey);
+					mask = rsa.Decrypt(Convert.FromBase64String(call["mask"]), true);
+				}
+			} catch (CryptographicException) {
+				throw new ApiError(ErrorCode.BAD_REQUEST, "mask cannot be read");
+			} catch (FormatException) {
+				throw new ApiError(ErrorCode.BAD_REQUEST, "mask cannot be read");
+			}
+			if (mask.Length == 0) throw new ApiError(ErrorCode.BAD_REQUEST, "empty mask");
+			string name = call["name"];
+			int civilization = call.Int("main_civilization_id");
+			if (name.Trim().Length == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "empty name");
+			if (!master.Civilizations.Contains(civilization)) throw new ApiError(ErrorCode.INVALID_ARGS, "unknown civilization " + civilization);
+			var key = new byte[24];
+			using (var rng = RandomNumberGenerator.Create()) rng.GetBytes(key);
+			var player = new Player {
+				Id = players.Count + 1, Uuid = call["uuid"], Name = name, CivilizationId = civilization,
+				CommonKey = Convert.ToBase64String(key), DeviceId = call["device_id"], DeviceModel = call["device_model"],
+				Language = LanguageOf(call), CreatedAt = Now,
+			};
+			player.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == civilization).OrderBy(h => h.sort_id)
+				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, player.CreatedAt)).ToList();
+			players[player.Id] = player;
+			byte[] masked = Encoding.UTF8.GetBytes(player.CommonKey);
+			for (int i = 0; i < masked.Length; i++) masked[i] ^= mask[i % mask.Length];
+			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
+		}
+
+		// A login from the device that made the account, counting up from its last login; it gets a
+		// new token and the player's state. The account is made after the battle tutorial.
+		Dictionary<string, object> Login(Call call)
+		{
+			Player p = call.Player;
+			if (p == null) throw new ApiError(ErrorCode.PERSON_ID_NOT_FOUND, "no player");
+			if (call["uuid"] != p.Uuid) throw new ApiError(ErrorCode.INVALID_TOKEN, "another device");
+			int count = call.Int("auth_count");
+			if (p.AuthCount > 0 && count != p.AuthCount + 1)
+				throw new ApiError(ErrorCode.INVALID_AUTH_COUNT, "auth count " + count, new Dictionary<string, object> { { "auth_count", p.AuthCount } });
+			p.AuthCount = count;
+			p.Token = Guid.NewGuid().ToString("N");
+			p.LastLoginAt = Now;
+			var person = new PrivatePerson(p.Id, p.Name, 1, 0, p.LastLoginAt, 0, SnsType.no_sns, 0, 1, p.Language, new List<int>(),
+				p.Heroes.Select(h => h.hero_m_id).Distinct().ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
+				p.Tutorial, 0, false, string.Empty, string.Empty, p.CreatedAt);
+			var civilization = new PersonCivilizationState(p.CivilizationId, null, new List<PersonCivilization> { new PersonCivilization(p.CivilizationId, 1, 0, 1, 0) });
+			var interior = new Interior(p.LastCommandId, 0, p.Setting, new List<PersonSoldier>(), p.Possession, new List<PersonSoldierProduce>(),
+				new List<PersonBuildingItem>(), new List<PersonBuilding>(), new List<PersonResourceBonus>(), new List<PersonUnlockedTechnology>(), civilization);
+			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), null, new List<AllianceMemberWithPersonInfo>(), null,
+				new List<PersonBattleDeck>(), p.Heroes, new List<PersonItem>(), new List<PersonLimitedCommodityCounter>(), new List<PersonLimitedVirtualMoneyCounter>(),
+				person, p.Token, master.Hash, new AsyncOffensiveBattleCount(0, 0), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
+				new List<SpecialNews>(), 0, 0, 0, new List<PersonAchievedObjective>(), new List<PersonObjectiveStatistic>(),
+				new List<PersonAchievedLimitedObjective>(), new List<PersonLimitedObjectiveStatistic>(), interior,
+				new DeviceDataLinkState(false, false, new List<int>()), 0, false, 0, 0, false, null,
+				new ChatConnectionInfo(0, "world-" + p.Language, null)).Serialize();
+		}
+
+		// No campaign played yet and no rivals: the world map of the player's possessions.
+		Dictionary<string, object> WorldMap(Call call)
+		{
+			return new WorldMapResponse(new List<CampaignStatus>(), new List<WorldMapRival>(), 0, 0, call.Player.Possession,
+				new List<PersonWorldMapTreasure>(), new List<ChronicleScenarioStatus>(), null, new List<DominanceRival>()).Serialize();
+		}
+
+		// The queued city commands: the next login starts after the last one saved, with the tutorial
+		// progress they report.
+		Dictionary<string, object> Save(Call call)
+		{
+			var commands = MiniJSON.Json.Deserialize(call["commands"]) as List<object>;
+			if (commands == null) throw new ApiError(ErrorCode.INVALID_ARGS, "commands is no list");
+			foreach (InteriorCommand c in commands.Select(o => new InteriorCommand((Dictionary<string, object>)o))) {
+				if (c.command_id <= call.Player.LastCommandId) throw new ApiError(ErrorCode.CONFLICT_CHANGES, "command " + c.command_id + " was saved before");
+				call.Player.LastCommandId = c.command_id;
+				if (c.code == CommandCode.update_tutorial_progress) call.Player.Tutorial = new UpdateTutorialProgress(c.result).tutorial_progress;
+			}
+			call.Player.SynchronizeCount = call.Int("synchronize_count");
+			return new Dictionary<string, object>();
+		}
+
+		static LanguageCode LanguageOf(Call call)
+		{
+			int code;
+			return int.TryParse(call.Headers["X-LANGUAGE"], out code) && Enum.IsDefined(typeof(LanguageCode), code) ? (LanguageCode)code : LanguageCode.ja;
+		}
+	}
+}
