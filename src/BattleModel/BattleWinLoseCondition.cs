@@ -12,6 +12,8 @@ namespace BattleModel
 	{
         public readonly int Index;
         readonly ICampaignCondition condition;
+        System.Func<int> countBuildings;
+        int targetQuantity;
 
         public BattleWinLoseCondition(ICampaignCondition condition, int index)
         {
@@ -19,10 +21,10 @@ namespace BattleModel
             IsAchieved = false;
             Index = index;
             TargetQuantity = condition.TargetQuantity;
-            // For all_destroy, the quantity given by the condition is replaced by a count taken
-            // when this object is built, so it must be constructed after the armies and the
-            // starting buildings exist. Any target type not listed in the switch keeps
-            // condition.TargetQuantity.
+            // For all_destroy, the quantity given by the condition is replaced by a count: of the
+            // squads when this object is built, of the starting buildings at the first read of
+            // TargetQuantity (the conditions are made before the first frame builds them). Any
+            // target type not listed in the switch keeps condition.TargetQuantity.
             if (condition.ActionType == CampaignActionType.all_destroy)
             {
                 switch (condition.TargetType)
@@ -37,16 +39,16 @@ namespace BattleModel
                         // The second argument selects every starting building when true and battle
                         // buildings only when false. The all_building and battle_building pairs
                         // differ only in this flag.
-                        TargetQuantity = BattleBuildingModel.GetInitPlacementBuilding(BattleCondition.MyArmy.GroupID, true).Count;
+                        countBuildings = () => BattleBuildingModel.GetInitPlacementBuilding(BattleCondition.MyArmy.GroupID, true).Count;
                         break;
                     case CampaignTargetType.player_battle_building:
-                        TargetQuantity = BattleBuildingModel.GetInitPlacementBuilding(BattleCondition.MyArmy.GroupID, false).Count;
+                        countBuildings = () => BattleBuildingModel.GetInitPlacementBuilding(BattleCondition.MyArmy.GroupID, false).Count;
                         break;
                     case CampaignTargetType.enemy_all_building:
-                        TargetQuantity = BattleBuildingModel.GetInitPlacementBuilding(BattleCondition.EnemyArmy.GroupID, true).Count;
+                        countBuildings = () => BattleBuildingModel.GetInitPlacementBuilding(BattleCondition.EnemyArmy.GroupID, true).Count;
                         break;
                     case CampaignTargetType.enemy_battle_building:
-                        TargetQuantity = BattleBuildingModel.GetInitPlacementBuilding(BattleCondition.EnemyArmy.GroupID, false).Count;
+                        countBuildings = () => BattleBuildingModel.GetInitPlacementBuilding(BattleCondition.EnemyArmy.GroupID, false).Count;
                         break;
                 }
             }
@@ -59,10 +61,22 @@ namespace BattleModel
         public int TargetId { get { return condition.TargetId; } }
 
         /// <summary>
-        /// For all_destroy squad or building targets, this is the count taken in the constructor.
-        /// For other objectives it is the condition's own quantity.
+        /// For all_destroy squad or building targets, this is the count of the squads or of the
+        /// starting buildings. For other objectives it is the condition's own quantity.
         /// </summary>
-        public int TargetQuantity { get; private set; }
+        public int TargetQuantity
+        {
+            get
+            {
+                if (countBuildings != null)
+                {
+                    targetQuantity = countBuildings();
+                    countBuildings = null;
+                }
+                return targetQuantity;
+            }
+            private set { targetQuantity = value; }
+        }
 
         public string Title { get { return condition.Title; } }
 
