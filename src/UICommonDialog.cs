@@ -589,7 +589,7 @@ public class UICommonDialog : UISceneNode
 
     private void ForceAddScene(Action callback)
     {
-        // Attributes drop back from FatalErrorDialog to StrongDialog before the next dialog is
+        // Attributes drop back from ErrorDialog to StrongDialog before the next dialog is
         // added.
         sceneAttributes = UISceneAttributes.StrongDialog;
         if (callback != null)

@@ -185,7 +185,9 @@ namespace UnityEngine
 			foreach (Type t in type.Assembly.GetTypes())
 				if (!t.IsAbstract && type.IsAssignableFrom(t) && t.Name.EndsWith(name) && ((object)best == null || t.Name.Length < best.Name.Length))
 					best = t;
-			return best;
+			if ((object)best != null) return best;
+			PlaceholderComponentAttribute usual = (PlaceholderComponentAttribute)Attribute.GetCustomAttribute(type, typeof(PlaceholderComponentAttribute));
+			return usual == null ? null : usual.Type;
 		}
 
 		static Type Concrete(Type type)
@@ -196,13 +198,16 @@ namespace UnityEngine
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? type : null;
 		}
 
-		// Null serialized fields of engine-object types get blank stand-ins (children named after the field).
+		// Null serialized fields of engine-object types get blank stand-ins (children named after the field);
+		// null serialized lists and arrays come empty, as from a prefab.
 		static void FillPlaceholders(Component c, int depth)
 		{
 			for (Type t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					Type ft = f.FieldType;
+					if ((ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) && Cloner.Serialized(f) && f.GetValue(c) == null)
+						f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
 					if (!typeof(Object).IsAssignableFrom(ft) || ft == typeof(Object) || !Cloner.Serialized(f) || f.GetValue(c) != null) continue;
 					object v = null;
 					if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
