@@ -27,9 +27,9 @@ namespace Player
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot", "UI Root/Camera: Camera UICamera" };
 
-		// The prefabs of the start: each screen's root holds its panel (the terms' text list scrolls
-		// in it; the loading screen's background fits a widget) and the screen's script; a manager's
-		// prefab holds the manager.
+		// The prefabs of the start ("prefab > child: scripts" for a child): each screen's root holds
+		// its panel (the terms' text list scrolls in it; the loading screen's background fits a
+		// widget) and the screen's script; a manager's prefab holds the manager.
 		static readonly string[] prefabs = {
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
@@ -39,6 +39,7 @@ namespace Player
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
+			"Prefabs/Common/UI/LoadingScreen > background/root: UIWidget",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
@@ -56,8 +57,10 @@ namespace Player
 				EngineHost.RegisterScene(name, () => Build(name, objects), (int)Enum.Parse(typeof(SceneName), name));
 			}
 			foreach (string line in prefabs) {
-				string[] parts = line.Split(':');
-				AddScripts(Resources.Load<GameObject>(parts[0]), parts[1], parts[0]);
+				string[] parts = line.Split(':'), path = parts[0].Split('>');
+				GameObject go = Resources.Load<GameObject>(path[0].Trim());
+				if (path.Length > 1) go = go.transform.Find(path[1].Trim()).gameObject;
+				AddScripts(go, parts[1], parts[0]);
 			}
 		}
 
