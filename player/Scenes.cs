@@ -16,7 +16,7 @@ namespace Player
 	{
 		// "path: scripts" per object; a path "A/B" is child B of root A. "Main Camera" is tagged
 		// MainCamera, as a new scene's camera is.
-		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground:", "A*: AstarPath", "EasyTouch: EasyTouch" };
+		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground: BattleMapLoader", "World/Buildings:", "World/Units:", "A*: AstarPath", "EasyTouch: EasyTouch" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
