@@ -35,7 +35,6 @@ sealed class ApiServer : IDisposable
 		EngineHost.Log = (type, text, stack) => { if (type == LogType.Exception && stack.Contains("APIServerConnection")) Exceptions.Add(text); };
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
-		UIRoot.list.Clear();
 		Jackpot.Network.Config.Clean();
 		ApiEndPoint.server = ApiEndPoint.Server.Localhost;
 		ApiEndPoint.IsCloudFrontAvailable = true;
@@ -171,6 +170,7 @@ public class NetworkTests
 			Assert.True(ApiServer.Run(() => reply != null));
 			Assert.Equal(5L, reply["n"]);
 			Assert.Equal(3, server.Requests.Select(r => r.Query).Count(q => q == server.Requests[0].Query));
+			for (int i = 0; i < 30; i++) EngineHost.Frame(1f / 30f);	// the buttons' click lock lets go
 		}
 	}
 
