@@ -1,5 +1,6 @@
 -- Rows of the master data file that the start needs (Opening scene: title, master setup, first
--- download, terms of use), in the plainest form: read after schema.sql by the server stand-in.
+-- download, terms of use, and the first battle tutorial they lead to), in the plainest form: read
+-- after schema.sql by the server stand-in.
 -- Every key that ConstantMasterRepositorySqlite and ParameterMasterRepositorySqlite require has a
 -- row (they throw on a missing one); a value the start does not read is 0.
 
