@@ -201,7 +201,8 @@ namespace UnityEngine
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? type : null;
 		}
 
-		// Null serialized fields of engine-object types get blank stand-ins (children named after the field);
+		// Null serialized fields of engine-object types get blank stand-ins (children named after the field),
+		// a component field the matching component of an ancestor where there is one;
 		// null serialized lists and arrays come empty, as from a prefab.
 		static void FillPlaceholders(Component c, int depth)
 		{
@@ -217,6 +218,11 @@ namespace UnityEngine
 					{
 						Type ct = ft == typeof(GameObject) || ft == typeof(Transform) ? null : Concrete(ft);
 						if (ft != typeof(GameObject) && ft != typeof(Transform) && (object)ct == null) continue;
+						// A reference within the prefab: the matching component of an ancestor (on the object
+						// itself a widget would stand for the child widgets its screen names).
+						for (Transform a = c.transform.m_parent; (object)a != null && v == null && (object)ct != null; a = a.m_parent)
+							v = a.gameObject.m_components.FirstOrDefault(x => !x.m_destroyed && ft.IsInstanceOfType(x));
+						if (v != null) { f.SetValue(c, v); continue; }
 						GameObject g = new GameObject(f.Name, c.gameObject.m_asset) { m_placeholder = true };
 						g.transform.SetParent(c.transform, false);
 						v = ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? (object)g.transform : AddComponent(g, ct, depth - 1);
