@@ -415,7 +415,7 @@ namespace Daughters
 			Touch(entry, category);
 			entry.UnloadUnused |= unloadUnused;
 
-			PoolManaged item = TakeIdle(path) ?? Create(path, prefab);
+			PoolManaged item = TakeIdle(path) ?? Create(path, prefab, enabled);
 			GameObject go = item.gameObject;
 			used[go] = item;
 			Transform t = go.transform;
@@ -432,9 +432,16 @@ namespace Daughters
 			return go;
 		}
 
-		private PoolManaged Create(string path, GameObject prefab)
+		/// <summary>
+		/// A copy of the prefab; a hidden one is copied from the prefab set inactive, so it neither
+		/// wakes nor runs OnEnable/OnDisable before it is shown.
+		/// </summary>
+		private PoolManaged Create(string path, GameObject prefab, bool active)
 		{
+			bool prefabActive = prefab.activeSelf;
+			if (!active) { prefab.SetActive(false); }
 			var go = (GameObject)Instantiate(prefab);
+			prefab.SetActive(prefabActive);
 			go.name = prefab.name;
 			var item = go.GetComponent<PoolManaged>() ?? go.AddComponent<PoolManaged>();
 			item.UniqueID = Guid.NewGuid();
@@ -517,8 +524,7 @@ namespace Daughters
 			list.RemoveAll(i => i == null);
 			while (list.Count < count)
 			{
-				var item = Create(path, prefab);
-				item.gameObject.SetActive(false);
+				var item = Create(path, prefab, false);
 				item.transform.parent = transform;
 				list.Add(item);
 			}
