@@ -163,7 +163,7 @@ namespace UnityEngine
 			s_nest = PlaceholderDepth - levels + 1;
 			try
 			{
-				if (levels > 0) FillPlaceholders(c, levels);
+				FillPlaceholders(c, levels);
 				if (c is MonoBehaviour) Refresh((MonoBehaviour)c);
 			}
 			finally { s_nest = nest; }
@@ -198,31 +198,50 @@ namespace UnityEngine
 			if (type == typeof(Renderer)) return typeof(MeshRenderer);
 			if (type == typeof(Collider)) return typeof(BoxCollider);
 			if (type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
+			if (type.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(type)) return OnlyConcrete(type);
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? type : null;
 		}
 
+		// An abstract script with a single concrete class in its assembly can only be that one.
+		static readonly Dictionary<Type, Type> s_only = new Dictionary<Type, Type>();
+		static Type OnlyConcrete(Type type)
+		{
+			Type t;
+			if (s_only.TryGetValue(type, out t)) return t;
+			List<Type> all = type.Assembly.GetTypes().Where(x => !x.IsAbstract && type.IsAssignableFrom(x)).Take(2).ToList();
+			return s_only[type] = all.Count == 1 ? all[0] : null;
+		}
+
 		// Null serialized fields of engine-object types get blank stand-ins (children named after the field),
-		// a component field the matching component of an ancestor where there is one;
-		// null serialized lists and arrays come empty, as from a prefab.
+		// a component field the component its class requires on the object, or the matching component
+		// of an ancestor, where there is one;
+		// null serialized lists and arrays come empty, as from a prefab. New objects are made only while depth
+		// lasts; assets (materials, textures), lists and ancestors' components at any depth.
 		static void FillPlaceholders(Component c, int depth)
 		{
 			for (Type t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					Type ft = f.FieldType;
-					if ((ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) && Cloner.Serialized(f) && f.GetValue(c) == null)
-						f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+					if (ft.IsArray && Cloner.Serialized(f))
+						f.SetValue(c, PlaceholderArray(c, f.Name, ft.GetElementType(), depth, (Array)f.GetValue(c)));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Cloner.Serialized(f) && f.GetValue(c) == null)
+						f.SetValue(c, Activator.CreateInstance(ft));
 					if (!typeof(Object).IsAssignableFrom(ft) || ft == typeof(Object) || !Cloner.Serialized(f) || f.GetValue(c) != null) continue;
 					object v = null;
 					if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
 					{
 						Type ct = ft == typeof(GameObject) || ft == typeof(Transform) ? null : Concrete(ft);
 						if (ft != typeof(GameObject) && ft != typeof(Transform) && (object)ct == null) continue;
-						// A reference within the prefab: the matching component of an ancestor (on the object
-						// itself a widget would stand for the child widgets its screen names).
+						// A reference within the prefab: a component that this one requires on its object, or
+						// the matching component of an ancestor (on the object itself a widget would stand for
+						// the child widgets its screen names).
+						if (c.GetType().GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>().Any(r => new[] { r.m_Type0, r.m_Type1, r.m_Type2 }.Any(x => (object)x != null && ft.IsAssignableFrom(x))))
+							v = c.gameObject.m_components.FirstOrDefault(x => !x.m_destroyed && ft.IsInstanceOfType(x));
 						for (Transform a = c.transform.m_parent; (object)a != null && v == null && (object)ct != null; a = a.m_parent)
 							v = a.gameObject.m_components.FirstOrDefault(x => !x.m_destroyed && ft.IsInstanceOfType(x));
 						if (v != null) { f.SetValue(c, v); continue; }
+						if (depth <= 0) continue;
 						GameObject g = new GameObject(f.Name, c.gameObject.m_asset) { m_placeholder = true };
 						g.transform.SetParent(c.transform, false);
 						v = ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? (object)g.transform : AddComponent(g, ct, depth - 1);
@@ -234,6 +253,24 @@ namespace UnityEngine
 					}
 					if (v != null) f.SetValue(c, v);
 				}
+		}
+
+		// A null array of objects holds PlaceholderArrayLength blank children (field0, field1, ...), as many
+		// as the code's fixed indexes reach, and one the code made holds blank children where it holds
+		// null; a null array of anything else comes empty.
+		const int PlaceholderArrayLength = 4;
+		static Array PlaceholderArray(Component c, string name, Type et, int depth, Array a)
+		{
+			Type ct = et == typeof(GameObject) || et == typeof(Transform) ? et : Concrete(et);
+			if (a == null) a = Array.CreateInstance(et, (object)ct == null || depth <= 0 ? 0 : PlaceholderArrayLength);
+			for (int i = 0; i < a.Length && (object)ct != null && depth > 0; i++)
+			{
+				if (a.GetValue(i) != null) continue;
+				GameObject g = new GameObject(name + i, c.gameObject.m_asset) { m_placeholder = true };
+				g.transform.SetParent(c.transform, false);
+				a.SetValue(ct == typeof(GameObject) ? (object)g : ct == typeof(Transform) ? (object)g.transform : AddComponent(g, ct, depth - 1), i);
+			}
+			return a;
 		}
 
 		internal static Type FindType(string name)
@@ -493,6 +530,9 @@ namespace UnityEngine
 		}
 		internal static void Frame(float dt)
 		{
+			// The host's input between frames belongs to the frame that ended: what it destroyed goes
+			// before this frame's updates, as at the end of that frame.
+			FlushDestroys();
 			Application.ProcessPendingLoad();
 			Time.Advance(dt);
 			s_phase = Time.frameCount * 2;
@@ -503,6 +543,11 @@ namespace UnityEngine
 			RunUpdates("LateUpdate");
 			s_phase++;
 			RunCoroutines(true);
+			FlushDestroys();
+		}
+
+		static void FlushDestroys()
+		{
 			foreach (KeyValuePair<Object, float> p in s_destroyQueue.ToArray())
 				if (p.Value <= Time.time) { s_destroyQueue.Remove(p); DestroyNow(p.Key); }
 		}

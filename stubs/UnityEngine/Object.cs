@@ -154,10 +154,15 @@ namespace UnityEngine
 			return m_placeholder && (includeInactive || m_activeSelf) ? Engine.AddPlaceholderComponent(this, type) : null;
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.ComponentsInChildren(this, typeof(T), includeInactive).Cast<T>().ToArray(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Engine.ComponentsInChildren(this, type, includeInactive).ToArray(); }
+		// A placeholder model asked for its renderers holds one (the mesh it would show).
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			Component[] found = Engine.ComponentsInChildren(this, type, includeInactive).ToArray();
+			return found.Length == 0 && m_placeholder && type == typeof(Renderer) ? new[] { GetComponent(type) } : found;
+		}
 
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 		public Component GetComponentInParent(Type type)

@@ -207,7 +207,9 @@ namespace UnityEngine
 	}
 	public sealed class Projector : Behaviour
 	{
-		public Material material;
+		// The scene's projector holds its material; with no art it is a blank one.
+		Material m_material;
+		public Material material { get { return m_material ?? (m_material = new Material((Shader)null) { name = "Default-Material" }); } set { m_material = value; } }
 		public float nearClipPlane = 0.1f, farClipPlane = 100f, fieldOfView = 60f, orthographicSize = 10f;
 		public bool orthographic;
 	}
