@@ -15,26 +15,28 @@ namespace Player
 	public static class Scenes
 	{
 		// "path: scripts" per object; a path "A/B" is child B of root A. "Main Camera" is tagged
-		// MainCamera, as a new scene's camera is.
-		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground: BattleMapLoader", "World/Buildings:", "World/Units:", "A*: AstarPath", "EasyTouch: EasyTouch" };
+		// MainCamera, as a new scene's camera is. A battle's controller sits under the UI root, as
+		// its UI controller (a child the engine makes for its field) belongs there.
+		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground: BattleMapLoader", "World/Buildings:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch", "Directional light: Light" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
 			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl" } },
-			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
-			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
+			{ "Battle", new[] { "UI Root/Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
+			{ "SyncBattle", new[] { "UI Root/Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
 		};
-		static readonly string[] uiRoot = { "UI Root: UIRoot", "UI Root/Camera: Camera UICamera" };
+		static readonly string[] uiRoot = { "UI Root: UIRoot UIPanel", "UI Root/Camera: Camera UICamera" };
 
 		// The prefabs of the start ("prefab > child: scripts" for a child): each screen's root holds
-		// its panel (the terms' text list scrolls in it; the loading screen's background fits a
-		// widget) and the screen's script; a manager's prefab holds the manager.
+		// its panel (the terms' text list scrolls in it; the loading and name screens' backgrounds
+		// fit a widget) and the screen's script; a manager's prefab holds the manager.
 		static readonly string[] prefabs = {
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
 			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
+			"Prefabs/Startup/RegisterUI > background/root: UIWidget",
 			"Prefabs/Terms/TermsUI: UIPanelMod UIScrollViewMod TermsCtrl",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
