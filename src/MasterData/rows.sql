@@ -7,11 +7,38 @@
 INSERT INTO masterdata_version (version) VALUES (1);
 
 -- Android (AssetBundlePlatformType 2): the font bundle that master setup requires, the shaders,
--- and the backgrounds of the story screen and of the terms screen.
+-- and the backgrounds of the story screen and of the terms screen; then what the battle tutorial
+-- loads: its map and map objects, effects, AI trees, battle UI atlases, and the models, textures
+-- and thumbnails of both armies' hero, soldiers, workers and buildings.
 INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
   (2, 'font-japanese.unity3d', 1024, '', 1),
   (2, 'Shaders.unity3d', 1024, '', 1),
-  (2, 'ui-background.unity3d', 4096, '', 1);
+  (2, 'ui-background.unity3d', 4096, '', 1),
+  (2, 'battle-map001.unity3d', 1024, '', 1),
+  (2, 'battle-map-object001.unity3d', 1024, '', 1),
+  (2, 'Effects.unity3d', 1024, '', 1),
+  (2, 'ai-player-tutorial.unity3d', 1024, '', 1),
+  (2, 'ai-hero.unity3d', 1024, '', 1),
+  (2, 'ai-skill.unity3d', 1024, '', 1),
+  (2, 'ai-building.unity3d', 1024, '', 1),
+  (2, 'ai-weapon.unity3d', 1024, '', 1),
+  (2, 'ui-battle.unity3d', 1024, '', 1),
+  (2, 'ui-battle-condition.unity3d', 1024, '', 1),
+  (2, 'ui-battle-buildings-civ01.unity3d', 1024, '', 1),
+  (2, 'ui-battle-buildings-civ02.unity3d', 1024, '', 1),
+  (2, 'ui-hero-thumb00.unity3d', 1024, '', 1),
+  (2, 'hero-001.unity3d', 1024, '', 1),
+  (2, 'unit-hero-001.unity3d', 1024, '', 1),
+  (2, 'unit-militia-civ01.unity3d', 1024, '', 1),
+  (2, 'unit-texture-militia-civ01.unity3d', 1024, '', 1),
+  (2, 'unit-worker-man-civ01.unity3d', 1024, '', 1),
+  (2, 'unit-texture-worker-man-civ01.unity3d', 1024, '', 1),
+  (2, 'unit-worker-man-civ02.unity3d', 1024, '', 1),
+  (2, 'unit-texture-worker-man-civ02.unity3d', 1024, '', 1),
+  (2, 'building-garrison-civ01.unity3d', 1024, '', 1),
+  (2, 'building-garrison-civ02.unity3d', 1024, '', 1),
+  (2, 'building-resource.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-4x4-b.unity3d', 1024, '', 1);
 
 INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BUILDING_WONDER_COEFFICIENT_RATE', 0),
@@ -59,7 +86,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BATTLE_RESOURCE_FIRST_AMOUNT', 0),
   ('BATTLE_RESOURCE_SET_INTERVAL', 0),
   ('BATTLE_RESOURCE_START_VALUE', 0),
-  ('BATTLE_RESOURCE_GET_LIMIT', 0),
+  ('BATTLE_RESOURCE_GET_LIMIT', 200),
   ('BATTLE_RESOURCE_GET_BASE', 0),
   ('BATTLE_RESOURCE_GET_BASE_ADD_INTERVAL', 0),
   ('BATTLE_RESOURCE_GET_WAIT_TIME', 0),
@@ -219,8 +246,56 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 INSERT INTO message_loading_screen_m (graphic, dic_key) VALUES ('', 'LOADING_HINT_01');
 
 -- The first battle tutorial, which agreeing to the terms starts: a map, both armies' civilization
--- and age, their (empty) deck and technology packs, one resource a second, three minutes.
+-- and age, their deck and technology packs, 100 resources to start with and one more a second,
+-- three minutes.
 INSERT INTO battle_tutorial_m (battle_tutorial_id, tutorial_id, battle_map_id, fog_enable, initial_battle_resource, battle_resource_add_interval, time_limit_sec, player_civ, player_age, player_deck_id, player_technology_pack_id, player_garrison_hp, enemy_civ, enemy_age, enemy_deck_id, enemy_technology_pack_id, enemy_garrison_hp) VALUES
-  (1, 1, 1, 0, 0, 1000000, 180, 1, 1, 1, 1, NULL, 2, 1, 2, 2, NULL);
+  (1, 1, 1, 0, 100, 1000000, 180, 1, 1, 1, 1, NULL, 2, 1, 2, 2, NULL);
 INSERT INTO battle_map_m (id, map_data, description, weather, map_object, effect, time_limit_sec, use_target, size_x, size_y) VALUES
-  (1, 1, '', 0, 1, 0, 180, 0, 64, 64);
+  (1, 1, '', 0, 1, 0, 180, 0, 320, 320);
+
+-- The armies of the first battle tutorial: the player's deck 1 holds one hero leading ten militia;
+-- the enemy's deck 2 is empty (it has only its garrison).
+INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_id, soldier_quantity, enemy_ai) VALUES
+  (1, 0, 1, 1, 1, 10, NULL);
+INSERT INTO hero_m (hero_m_id, name, description, rarity, civilization_m_id, skill_m_id, graphic, hero_animation, horse_model_type, horse_texture_type, voice_se) VALUES
+  (1, 'HERO_NAME_1', '', 1, 1, 1, 'hero-001', 'hero', 1, 1, '1');
+INSERT INTO hero_level_m (hero_m_id, level, level_exp, next_level_exp, max_number_of_soldier, sortie_time, soldier_category, soldier_type, bonus_parameter1, parameter1_rate, bonus_parameter2, parameter2_rate, bonus_parameter3, parameter3_rate) VALUES
+  (1, 1, 0, 100, 10, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL);
+-- The hero's skill: raises its own battalion's attack power by a fifth for five seconds, once.
+INSERT INTO hero_skill_m (id, name, description, short_description, graphic, skill_type, skill_category, skill_effect_type, skill_target_id, skill_range, skill_time, skill_charge_time, skill_count_limit, skill_required_resource, skill_required_eyesight_rate, skill_add_status1, skill_add_status2, skill_add_status3) VALUES
+  (1, 'SKILL_NAME_1', '', '', 'skill-001', 1, 1, 3000, 1, 0, 5000000, 10000000, 1, 0, 0, 1, 0, 0);
+INSERT INTO hero_skill_target_m (id, target_type) VALUES (1, 101);
+INSERT INTO skill_state_change_m (id, effect_target, effect_value, rate, effect_time, variable1, variable2, variable3) VALUES
+  (1, 100, 1200000, 1000000, 5000000, 0, 0, 0);
+INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag) VALUES
+  (1, 10, 'SOLDIER_NAME_1', '', '', 0, 10, 1, 100, 10, 1, 1, 1000000, 1, 1000000, 1, 0);
+INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
+  (1, 1, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01');
+-- Both armies' garrison, which the first technology (in both armies' technology packs) unlocks.
+INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
+  (1, 'TECHNOLOGY_NAME_1', '', 0, 1, 1, 1, NULL, 0, 0, 0, 0, '', '', 0, '', '', '');
+INSERT INTO technology_pack_m (technology_pack_id, technology_m_id) VALUES (1, 1), (2, 1);
+INSERT INTO battle_building_m (battle_building_m_id, name, size_x, size_y, building_type, sort) VALUES
+  (1, 'BATTLE_BUILDING_NAME_1', 4, 4, 1010, 1);
+INSERT INTO battle_building_level_m (battle_building_m_id, level, required_technology_m_id, battle_build_cost, build_time, hp, base_battle_power, attack_power, field_view, min_attack_range, max_attack_range, attack_speed, defense_power, range_defense_power, description, range_attack_flag, battle_cap) VALUES
+  (1, 1, 1, 0, 0, 1000, 10, 10, 10, 0, 5, 1000000, 1, 1, '', 0, 10);
+INSERT INTO battle_building_graphic_m (battle_building_m_id, level, civilization_m_id, graphic, battle_thumbnail_graphic, common_bundle) VALUES
+  (1, 1, 1, 'building-garrison-civ01', 'garrison', 0),
+  (1, 1, 2, 'building-garrison-civ02', 'garrison', 0);
+INSERT INTO battle_soldier_category_m (soldier_type, soldier_category) VALUES (10, 10);
+
+-- The steps of the first battle tutorial (tutorial 1): a word on the goal, the player taps the
+-- garrison and the hero its menu offers, waits for the hero to come out, and the tutorial ends.
+INSERT INTO tutorial_sequence_m (tutorial_id, sequence_no, message, message_position, command, target_value, waiting_time) VALUES
+  (1, 1, 'TUTORIAL_BATTLE_GOAL', 2, 0, NULL, 0),
+  (1, 2, 'TUTORIAL_BATTLE_TAP_GARRISON', 2, 101, 1010, 0),
+  (1, 3, 'TUTORIAL_BATTLE_SPAWN_HERO', 2, 104, 0, 0),
+  (1, 4, 'TUTORIAL_BATTLE_WAIT_HERO', 2, 105, NULL, 0),
+  (1, 5, 'TUTORIAL_BATTLE_END', 2, 118, NULL, 0);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TUTORIAL_BATTLE_GOAL', 'Destroy the enemy garrison to win.', '敵の拠点を破壊すれば勝利です。', NULL, NULL),
+  ('TUTORIAL_BATTLE_TAP_GARRISON', 'Tap your garrison.', '自軍の拠点をタップしましょう。', NULL, NULL),
+  ('TUTORIAL_BATTLE_SPAWN_HERO', 'Tap the hero to send him out.', '武将をタップして出撃させましょう。', NULL, NULL),
+  ('TUTORIAL_BATTLE_WAIT_HERO', 'Your hero is on his way.', '武将が出撃します。', NULL, NULL),
+  ('TUTORIAL_BATTLE_END', 'The battle tutorial is over.', '戦闘チュートリアル終了です。', NULL, NULL),
+  ('HERO_NAME_1', 'Arthur', 'アーサー', NULL, NULL);
