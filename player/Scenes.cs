@@ -14,28 +14,37 @@ namespace Player
 {
 	public static class Scenes
 	{
-		// "path: scripts" per object; a path "A/B" is child B of root A.
+		// "path: scripts" per object; a path "A/B" is child B of root A. "Main Camera" is tagged
+		// MainCamera, as a new scene's camera is.
+		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground:", "A*: AstarPath", "EasyTouch: EasyTouch" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
 			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl" } },
-			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl", "A*: AstarPath", "EasyTouch: EasyTouch" } },
-			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl", "A*: AstarPath", "EasyTouch: EasyTouch" } },
+			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
+			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot", "UI Root/Camera: Camera UICamera" };
 
-		static readonly Dictionary<string, string> prefabs = new Dictionary<string, string> {
-			{ "Prefabs/Startup/Joga", "Joga" },
-			{ "Prefabs/Startup/Title", "Title" },
-			{ "Prefabs/Startup/LoadingStoryScreen", "LoadingStoryScreen" },
-			{ "Prefabs/Startup/RegisterUI", "RegisterUI" },
-			{ "Prefabs/Terms/TermsUI", "TermsCtrl" },
-			{ "Prefabs/Dialogs/Common/CommonDialog", "UICommonDialog" },
-			{ "Prefabs/Common/UI/LoadingScreen", "LoadingScreen" },
-			{ "Prefabs/Common/UI/NotificationScreen", "NotificationScreen" },
-			{ "Prefabs/Help/InquiryScreen", "InquiryScreen" },
-			{ "Prefabs/Option/GraphicsQualitySettingDialog", "GraphicsQualitySettingDialog" },
+		// The prefabs of the start: each screen's root holds its panel (the terms' text list scrolls
+		// in it; the loading screen's background fits a widget) and the screen's script; a manager's
+		// prefab holds the manager.
+		static readonly string[] prefabs = {
+			"Prefabs/Startup/Joga: UIPanel Joga",
+			"Prefabs/Startup/Title: UIPanel Title",
+			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
+			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
+			"Prefabs/Terms/TermsUI: UIPanelMod UIScrollViewMod TermsCtrl",
+			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
+			"Prefabs/Common/UI/HeaderUITitle: UIPanel HeaderUITitleCtrl",
+			"Prefabs/Common/UI/frame: UIPanel",
+			"Prefabs/Common/UI/LoadingIndicator: UIPanel LoadingIndicator",
+			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
+			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
+			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
+			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
+			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
 		};
 
 		public const float FrameTime = 1f / 30f;
@@ -46,14 +55,12 @@ namespace Player
 			ApiEndPoint.server = ApiEndPoint.Server.Localhost;
 			foreach (var scene in scenes) {
 				string name = scene.Key;
-				string[] objects = uiRoot.Concat(scene.Value).ToArray();
+				string[] objects = scene.Value.Concat(uiRoot).ToArray();
 				EngineHost.RegisterScene(name, () => Build(name, objects), (int)Enum.Parse(typeof(SceneName), name));
 			}
-			foreach (var prefab in prefabs) {
-				GameObject go = Resources.Load<GameObject>(prefab.Key);
-				Type type = Script(prefab.Value);
-				if (type == null) UnityEngine.Debug.LogError("prefab " + prefab.Key + ": no script " + prefab.Value + " in the build");
-				else if (go.GetComponents(type).Length == 0) go.AddComponent(type);
+			foreach (string line in prefabs) {
+				string[] parts = line.Split(':');
+				AddScripts(Resources.Load<GameObject>(parts[0]), parts[1], parts[0]);
 			}
 		}
 
@@ -61,6 +68,15 @@ namespace Player
 		static Type Script(string name)
 		{
 			return typeof(UIRoot).Assembly.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
+		}
+
+		static void AddScripts(GameObject go, string scripts, string where)
+		{
+			foreach (string script in scripts.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
+				Type type = Script(script);
+				if (type == null) UnityEngine.Debug.LogError(where + ": no script " + script + " in the build");
+				else if (go.GetComponents(type).Length == 0) go.AddComponent(type);
+			}
 		}
 
 		static void Build(string scene, string[] objects)
@@ -74,16 +90,15 @@ namespace Player
 					Transform t = go == null ? roots.Select(r => r.transform).FirstOrDefault(r => r.name == name) : go.transform.Find(name);
 					if (t != null) { go = t.gameObject; continue; }
 					var child = new GameObject(name);
+					if (name == "Main Camera") child.tag = "MainCamera";
 					if (go == null) { child.SetActive(false); roots.Add(child); } else child.transform.SetParent(go.transform, false);
 					go = child;
 				}
-				foreach (string script in parts[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
-					Type type = Script(script);
-					if (type == null) UnityEngine.Debug.LogError("scene " + scene + ": no script " + script + " in the build");
-					else go.AddComponent(type);
-				}
+				AddScripts(go, parts[1], scene);
 			}
-			foreach (GameObject root in roots) root.SetActive(true);
+			// The Game wakes first (the rest reads Model and G), then the UI root (cameras and screens
+			// look it up when they wake).
+			foreach (GameObject root in roots.OrderBy(r => r.name == "Game" ? 0 : r.name == "UI Root" ? 1 : 2).ToList()) root.SetActive(true);
 		}
 
 		/// <summary>Runs frames of FrameTime, paced to the clock as the engine is (replies come in real time).</summary>
@@ -92,16 +107,27 @@ namespace Player
 			var clock = Stopwatch.StartNew();
 			for (int i = 0; i < frames && !EngineHost.QuitRequested; i++) {
 				EngineHost.Frame(FrameTime);
+				ReportScreens();
 				int wait = (int)((i + 1) * FrameTime * 1000 - clock.ElapsedMilliseconds);
 				if (wait > 0) Thread.Sleep(wait);
 			}
+		}
+
+		static HashSet<UISceneNode> shown = new HashSet<UISceneNode>();
+
+		// Prints each screen as it opens.
+		static void ReportScreens()
+		{
+			var now = new HashSet<UISceneNode>(Object.FindObjectsOfType<UISceneNode>().Where(n => n.Status != BasicUIState.Undefined));
+			foreach (UISceneNode node in now) if (!shown.Contains(node)) Console.WriteLine("[screen] " + node.Name);
+			shown = now;
 		}
 
 		/// <summary>The open screens, the current one first.</summary>
 		public static IEnumerable<UISceneNode> Screens()
 		{
 			UISceneNode current = UISceneManager.Instance.Current;
-			return Object.FindObjectsOfType<UISceneNode>().OrderBy(n => n == current ? 0 : 1);
+			return Object.FindObjectsOfType<UISceneNode>().Where(n => n.Status != BasicUIState.Undefined).OrderBy(n => n == current ? 0 : 1);
 		}
 
 		static IEnumerable<MethodInfo> Handlers(MonoBehaviour mb)
