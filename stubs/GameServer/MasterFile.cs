@@ -1,6 +1,6 @@
 // Stand-in for the game's API server: the master data file it serves, built at start from
 // src/MasterData/schema.sql and rows.sql with the game's own SqliteConnection (native sqlcipher) and
-// the PRAGMA key that APIConfig holds.
+// the PRAGMA key that APIConfig holds; rows in *.sql files of its folder (a test's own) come after them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,8 +32,8 @@ namespace GameServer
 			try {
 				conn.ExecuteNonQuery("PRAGMA key=\"" + APIConfig.masterDBKey + "\"");
 				conn.ExecuteNonQuery("BEGIN");
-				foreach (string name in new[] { "schema.sql", "rows.sql" })
-					foreach (string statement in Statements(File.ReadAllLines(Path.Combine(sqlDir, name))))
+				foreach (string file in new[] { Path.Combine(sqlDir, "schema.sql"), Path.Combine(sqlDir, "rows.sql") }.Concat(Directory.GetFiles(folder, "*.sql").OrderBy(f => f)))
+					foreach (string statement in Statements(File.ReadAllLines(file)))
 						conn.ExecuteNonQuery(statement);
 				conn.ExecuteNonQuery("COMMIT");
 				Version = DataModel.SqliteMasterLoader.GetVersion(conn);

@@ -1,0 +1,81 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Sisters;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game's start against the server stand-in on a free 127.0.0.1 port, in folder dir: Open
+/// builds the server (with the test's own master rows beside the shipped ones) and loads the
+/// Opening scene; OpenMaster taps the splash and the title until the master file is open; Start
+/// goes on to make an account and log in as the name entry does (Model.CreateAccount), so that G
+/// and Model.Instance.D hold the player's services. Stop ends the server and deletes dir.
+/// </summary>
+static class LoginFixture
+{
+	public static GameServer.Server Open(string dir, string masterRows = null)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "client"));
+		EngineHost.Reset();
+		DeviceInfo.Destroy();
+		UISceneManager.Destroy();
+		UIRoot.list.Clear();
+		Jackpot.Network.Config.Clean();
+		ApiEndPoint.IsCloudFrontAvailable = true;
+		var free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		ApiEndPoint.localhost = "127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		Directory.CreateDirectory(Path.Combine(dir, "server"));
+		if (masterRows != null) File.WriteAllText(Path.Combine(dir, "server", "test-rows.sql"), masterRows);
+		var server = new GameServer.Server(Path.Combine(dir, "server"));
+		server.Start();
+		Player.Scenes.Register();
+		EngineHost.LoadScene("Opening");
+		return server;
+	}
+
+	public static void OpenMaster()
+	{
+		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is Joga)), "splash shown");
+		Assert.True(Player.Scenes.Tap("OnClickScreen"));
+		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is Title)), "title shown");
+		Assert.True(Player.Scenes.Tap("OnClickStart"));
+		Assert.True(RunUntil(() => DeviceInfo.Instance.MasterVersion > 0), "master file checked and opened");
+	}
+
+	public static GameServer.Server Start(string dir, string masterRows = null)
+	{
+		GameServer.Server server = Open(dir, masterRows);
+		OpenMaster();
+		bool done = false;
+		Model.Instance.CreateAccount("Tester", CivilizationType.BRITONS, LanguageCode.en, null, () => done = true);
+		Assert.True(RunUntil(() => done), "account made and logged in");
+		return server;
+	}
+
+	public static void Stop(GameServer.Server server, string dir)
+	{
+		if (server != null) server.Dispose();
+		// The screens let go as at a scene change (the title's shown flag is static).
+		UISceneManager.Instance.ResetRoot();
+		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		if (Directory.Exists(dir)) Directory.Delete(dir, true);
+	}
+
+	/// <summary>Runs frames until done (false after a minute).</summary>
+	public static bool RunUntil(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done()) {
+			if (clock.Elapsed > TimeSpan.FromSeconds(60)) return false;
+			Player.Scenes.Run(1);
+		}
+		return true;
+	}
+}
