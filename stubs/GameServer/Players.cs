@@ -10,7 +10,7 @@ using Sisters;
 namespace GameServer
 {
 	/// <summary>What the server keeps of one player.</summary>
-	sealed class Player
+	sealed partial class Player
 	{
 		public int Id;
 		public string Uuid, Name, CommonKey, Token, DeviceId, DeviceModel;
@@ -44,6 +44,8 @@ namespace GameServer
 				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
 				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count, call.Player.AllianceNews, call.Player.AllianceNews.Count).Serialize() },
 				{ "interior/save", Save },
+				{ "deck/set", DeckSet },
+				{ "merge/enchant", MergeEnchant },
 				// No alliance yet: no members, only the player's own visitors.
 				{ "alliance/get_visitor_list", call => new GetVisitorListResponse(new List<AllianceMemberWithPersonInfo>(), new PersonVisitorsInfo(call.Player.Visitors)).Serialize() },
 			};
@@ -113,7 +115,7 @@ namespace GameServer
 			var interior = new Interior(p.LastCommandId, 0, p.Setting, new List<PersonSoldier>(), p.Possession, new List<PersonSoldierProduce>(),
 				new List<PersonBuildingItem>(), new List<PersonBuilding>(), new List<PersonResourceBonus>(), new List<PersonUnlockedTechnology>(), civilization);
 			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), null, new List<AllianceMemberWithPersonInfo>(), null,
-				new List<PersonBattleDeck>(), p.Heroes, new List<PersonItem>(), new List<PersonLimitedCommodityCounter>(), new List<PersonLimitedVirtualMoneyCounter>(),
+				DecksOf(p), p.Heroes, p.Items, new List<PersonLimitedCommodityCounter>(), new List<PersonLimitedVirtualMoneyCounter>(),
 				person, p.Token, master.Hash, new AsyncOffensiveBattleCount(0, 0), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
 				new List<SpecialNews>(), 0, 0, 0, new List<PersonAchievedObjective>(), new List<PersonObjectiveStatistic>(),
 				new List<PersonAchievedLimitedObjective>(), new List<PersonLimitedObjectiveStatistic>(), interior,

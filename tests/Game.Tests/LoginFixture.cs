@@ -13,7 +13,8 @@ using Xunit;
 /// builds the server (with the test's own master rows beside the shipped ones) and loads the
 /// Opening scene; OpenMaster taps the splash and the title until the master file is open; Start
 /// goes on to make an account and log in as the name entry does (Model.CreateAccount), so that G
-/// and Model.Instance.D hold the player's services. Stop ends the server and deletes dir.
+/// and Model.Instance.D hold the player's services; PastTutorial saves the city tutorial as cleared
+/// and logs in again, as the next start after the tutorial. Stop ends the server and deletes dir.
 /// </summary>
 static class LoginFixture
 {
@@ -56,6 +57,15 @@ static class LoginFixture
 		Model.Instance.CreateAccount("Tester", CivilizationType.BRITONS, LanguageCode.en, null, () => done = true);
 		Assert.True(RunUntil(() => done), "account made and logged in");
 		return server;
+	}
+
+	public static void PastTutorial()
+	{
+		bool done = false;
+		DataModelImplements.G.commandQueue.UpdateTutorialProgress(TutorialProgress.city_tutorial_clear);
+		DataModelImplements.G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
+		Assert.True(RunUntil(() => done), "tutorial saved and logged in again");
+		Assert.True(DataModelImplements.G.playerService.IsTutorialClear);
 	}
 
 	public static void Stop(GameServer.Server server, string dir)
