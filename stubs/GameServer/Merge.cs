@@ -21,13 +21,14 @@ namespace GameServer
 		static readonly string[] mergeEventKeys = { "MERGE_BONUS_PROBABILITY_RATE", "MERGE_EXP_RATE", "MERGE_COST_RATE" };
 
 		/// <summary>
-		/// A test's own call, for what play would have brought the player: resources and items.
+		/// A test's own call, for what play and purchases would have brought the player: gems,
+		/// resources and items.
 		/// </summary>
-		public void Give(int personId, int food, int wood, int stone, int gold, params PersonItem[] items)
+		public void Give(int personId, int money, ResourceSet resources, params PersonItem[] items)
 		{
 			lock (gate) {
 				PersonPossession have = players[personId].Possession;
-				have.food += food; have.wood += wood; have.stone += stone; have.gold += gold;
+				have.money += money; have.food += resources.Food; have.wood += resources.Wood; have.stone += resources.Stone; have.gold += resources.Gold;
 				foreach (PersonItem item in items) AddItem(players[personId], item.item_m_id, item.amount);
 			}
 		}

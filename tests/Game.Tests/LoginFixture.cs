@@ -12,7 +12,8 @@ using Xunit;
 /// The game's start against the server stand-in on a free 127.0.0.1 port, in folder dir: Open
 /// builds the server (with the test's own master rows beside the shipped ones) and loads the
 /// Opening scene; OpenMaster taps the splash and the title until the master file is open; Start
-/// goes on to make an account and log in as the name entry does (Model.CreateAccount), so that G
+/// goes on with the first run's download to the terms screen, then makes an account and logs in
+/// as the name entry does (Model.CreateAccount), so that G
 /// and Model.Instance.D hold the player's services; PastTutorial saves the city tutorial as cleared
 /// and logs in again, as the next start after the tutorial. Stop ends the server and deletes dir.
 /// </summary>
@@ -53,6 +54,10 @@ static class LoginFixture
 	{
 		GameServer.Server server = Open(dir, masterRows);
 		OpenMaster();
+		// The first run's download ends on the terms screen, where the title's start waits.
+		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "download complete");
+		Assert.True(Player.Scenes.Tap("OnButton0Click"));
+		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is TermsCtrl)), "terms shown");
 		bool done = false;
 		Model.Instance.CreateAccount("Tester", CivilizationType.BRITONS, LanguageCode.en, null, () => done = true);
 		Assert.True(RunUntil(() => done), "account made and logged in");
@@ -71,8 +76,8 @@ static class LoginFixture
 	public static void Stop(GameServer.Server server, string dir)
 	{
 		if (server != null) server.Dispose();
-		// The screens let go as at a scene change (the title's shown flag is static).
-		UISceneManager.Instance.ResetRoot();
+		// The title keeps a static shown flag until its screen is destroyed.
+		foreach (Title title in UnityEngine.Object.FindObjectsOfType<Title>()) UnityEngine.Object.DestroyImmediate(title.gameObject);
 		EngineHost.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
