@@ -16,7 +16,7 @@ namespace Player
 	{
 		// "path: scripts" per object; a path "A/B" is child B of root A. "Main Camera" is tagged
 		// MainCamera, as a new scene's camera is.
-		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground:", "A*: AstarPath", "EasyTouch: EasyTouch" };
+		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground: BattleMapLoader", "World/Buildings:", "World/Units:", "A*: AstarPath", "EasyTouch: EasyTouch" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
@@ -27,9 +27,9 @@ namespace Player
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot", "UI Root/Camera: Camera UICamera" };
 
-		// The prefabs of the start: each screen's root holds its panel (the terms' text list scrolls
-		// in it; the loading screen's background fits a widget) and the screen's script; a manager's
-		// prefab holds the manager.
+		// The prefabs of the start ("prefab > child: scripts" for a child): each screen's root holds
+		// its panel (the terms' text list scrolls in it; the loading screen's background fits a
+		// widget) and the screen's script; a manager's prefab holds the manager.
 		static readonly string[] prefabs = {
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
@@ -37,11 +37,9 @@ namespace Player
 			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
 			"Prefabs/Terms/TermsUI: UIPanelMod UIScrollViewMod TermsCtrl",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
-			"Prefabs/Common/UI/HeaderUITitle: UIPanel HeaderUITitleCtrl",
-			"Prefabs/Common/UI/frame: UIPanel",
-			"Prefabs/Common/UI/LoadingIndicator: UIPanel LoadingIndicator",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
+			"Prefabs/Common/UI/LoadingScreen > background/root: UIWidget",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
@@ -59,8 +57,10 @@ namespace Player
 				EngineHost.RegisterScene(name, () => Build(name, objects), (int)Enum.Parse(typeof(SceneName), name));
 			}
 			foreach (string line in prefabs) {
-				string[] parts = line.Split(':');
-				AddScripts(Resources.Load<GameObject>(parts[0]), parts[1], parts[0]);
+				string[] parts = line.Split(':'), path = parts[0].Split('>');
+				GameObject go = Resources.Load<GameObject>(path[0].Trim());
+				if (path.Length > 1) go = go.transform.Find(path[1].Trim()).gameObject;
+				AddScripts(go, parts[1], parts[0]);
 			}
 		}
 
