@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Sisters;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,8 @@ static class LoginFixture
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "client"));
 		EngineHost.Reset();
+		// The title's static shown flag is cleared by its OnDestroy, which the engine's reset skips.
+		typeof(Title).GetField("isShown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
 		UIRoot.list.Clear();
@@ -76,8 +79,6 @@ static class LoginFixture
 	public static void Stop(GameServer.Server server, string dir)
 	{
 		if (server != null) server.Dispose();
-		// The title keeps a static shown flag until its screen is destroyed.
-		foreach (Title title in UnityEngine.Object.FindObjectsOfType<Title>()) UnityEngine.Object.DestroyImmediate(title.gameObject);
 		EngineHost.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
