@@ -14,9 +14,9 @@ using Xunit;
 /// builds the server (with the test's own master rows beside the shipped ones) and loads the
 /// Opening scene; OpenMaster taps the splash and the title until the master file is open; Start
 /// goes on with the first run's download to the terms screen, then makes an account and logs in
-/// as the name entry does (Model.CreateAccount), so that G
-/// and Model.Instance.D hold the player's services; PastTutorial saves the city tutorial as cleared
-/// and logs in again, as the next start after the tutorial. Stop ends the server and deletes dir.
+/// as the name entry does (Model.CreateAccount), so that G and Model.Instance.D hold the player's
+/// services; PastTutorial saves the city tutorial as cleared and logs in again, as the next start
+/// after the tutorial. Stop ends the server and deletes dir.
 /// </summary>
 static class LoginFixture
 {
