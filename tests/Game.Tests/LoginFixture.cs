@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Sisters;
 using UnityEngine;
 using Xunit;
@@ -12,8 +13,10 @@ using Xunit;
 /// The game's start against the server stand-in on a free 127.0.0.1 port, in folder dir: Open
 /// builds the server (with the test's own master rows beside the shipped ones) and loads the
 /// Opening scene; OpenMaster taps the splash and the title until the master file is open; Start
-/// goes on to make an account and log in as the name entry does (Model.CreateAccount), so that G
-/// and Model.Instance.D hold the player's services. Stop ends the server and deletes dir.
+/// goes on with the first run's download to the terms screen, then makes an account and logs in
+/// as the name entry does (Model.CreateAccount), so that G and Model.Instance.D hold the player's
+/// services; PastTutorial saves the city tutorial as cleared and logs in again, as the next start
+/// after the tutorial. Stop ends the server and deletes dir.
 /// </summary>
 static class LoginFixture
 {
@@ -21,6 +24,8 @@ static class LoginFixture
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "client"));
 		EngineHost.Reset();
+		// The title's static shown flag is cleared by its OnDestroy, which the engine's reset skips.
+		typeof(Title).GetField("isShown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
 		UIRoot.list.Clear();
@@ -52,17 +57,28 @@ static class LoginFixture
 	{
 		GameServer.Server server = Open(dir, masterRows);
 		OpenMaster();
+		// The first run's download ends on the terms screen, where the title's start waits.
+		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "download complete");
+		Assert.True(Player.Scenes.Tap("OnButton0Click"));
+		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is TermsCtrl)), "terms shown");
 		bool done = false;
 		Model.Instance.CreateAccount("Tester", CivilizationType.BRITONS, LanguageCode.en, null, () => done = true);
 		Assert.True(RunUntil(() => done), "account made and logged in");
 		return server;
 	}
 
+	public static void PastTutorial()
+	{
+		bool done = false;
+		DataModelImplements.G.commandQueue.UpdateTutorialProgress(TutorialProgress.city_tutorial_clear);
+		DataModelImplements.G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
+		Assert.True(RunUntil(() => done), "tutorial saved and logged in again");
+		Assert.True(DataModelImplements.G.playerService.IsTutorialClear);
+	}
+
 	public static void Stop(GameServer.Server server, string dir)
 	{
 		if (server != null) server.Dispose();
-		// The screens let go as at a scene change (the title's shown flag is static).
-		UISceneManager.Instance.ResetRoot();
 		EngineHost.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
