@@ -64,6 +64,11 @@ namespace GameServer
 			if (ApiEndPoint.StaticPath != Url) listener.Prefixes.Add(ApiEndPoint.StaticPath);
 			master = new MasterFile(folder);
 			api = Handlers();
+			AlliancePaths(api);
+			SocialPaths(api);
+			RewardPaths(api);
+			PurchasePaths(api);
+			ChroniclePaths(api);
 		}
 
 		public void Start()

@@ -1,0 +1,84 @@
+// Stand-in for the game's API server: chronicle battles (start and finish of the scenarios of the
+// chronicle event on now, as chronicle_m and chronicle_scenario_m of the master file give them),
+// each reply computed from the request and the player's state. The stand-in hands out no battle
+// rewards: the result reports the player's values unchanged.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DataStorageImplements;
+using Sisters;
+
+namespace GameServer
+{
+	sealed partial class Player
+	{
+		public readonly HashSet<int> ChronicleCleared = new HashSet<int>();
+		public long ChronicleBattleId;
+		public int ChronicleScenarioId;
+	}
+
+	public sealed partial class Server
+	{
+		long lastBattleId;
+
+		void ChroniclePaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
+		{
+			api.Add("chronicle/start", ChronicleStart);
+			api.Add("chronicle/finish", ChronicleFinish);
+		}
+
+		// The chronicle whose event runs now, or the error that it is over (or not begun).
+		ChronicleMaster RunningChronicle()
+		{
+			ChronicleMaster c = Masters(conn => new[] { new ChronicleMasterRepositorySqlite(conn).GetMostRecentTermChronicleMaster(Now) })[0];
+			if (c == null || Now < c.term_start || c.term_end <= Now) throw new ApiError(ErrorCode.BATTLE_EVENT_FINISHED, "no chronicle event now");
+			return c;
+		}
+
+		// A scenario of the running chronicle that is open to the player: its first one, or one
+		// after a cleared one; the battle items used are the player's and used up.
+		Dictionary<string, object> ChronicleStart(Call call)
+		{
+			Player p = call.Player;
+			int scenarioId = call.Int("scenario_id");
+			var list = MiniJSON.Json.Deserialize(call["used_items"]) as List<object>;
+			if (list == null) throw new ApiError(ErrorCode.INVALID_ARGS, "used_items is no list");
+			List<int> used = list.Select(Convert.ToInt32).ToList();
+			if (used.GroupBy(id => id).Any(g => p.Items.Where(x => x.item_m_id == g.Key).Sum(x => x.amount) < g.Count()))
+				throw new ApiError(ErrorCode.INVALID_ARGS, "items short: " + call["used_items"]);
+			ChronicleMaster c = RunningChronicle();
+			List<int> order = Masters(conn => new ChronicleMasterRepositorySqlite(conn).GetChronicleScenarioMasterList(c.chronicle_id)).Select(s => s.chronicle_scenario_id).ToList();
+			int i = order.IndexOf(scenarioId);
+			if (i < 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no scenario " + scenarioId + " in chronicle " + c.chronicle_id);
+			if (i > 0 && !p.ChronicleCleared.Contains(order[i - 1])) throw new ApiError(ErrorCode.INVALID_ARGS, "scenario " + scenarioId + " is locked");
+			p.ChronicleBattleId = ++lastBattleId;
+			p.ChronicleScenarioId = scenarioId;
+			foreach (int id in used) AddItem(p, id, -1);
+			return new ChronicleScenarioStartResponse(p.ChronicleBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
+		}
+
+		// The player's battle ends; a win clears its scenario. The reply lists every scenario the
+		// player has cleared.
+		Dictionary<string, object> ChronicleFinish(Call call)
+		{
+			Player p = call.Player;
+			if (p.ChronicleBattleId == 0 || p.ChronicleBattleId.ToString() != call["battle_id"])
+				throw new ApiError(ErrorCode.INVALID_ARGS, "no battle " + call["battle_id"] + " of the player");
+			var reason = (BattleFinishReason)call.Int("finished_reason");
+			p.ChronicleBattleId = 0;
+			RunningChronicle();
+			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) p.ChronicleCleared.Add(p.ChronicleScenarioId);
+			return new ChronicleScenarioFinishResponse(Unchanged(p.Possession), p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList()).Serialize();
+		}
+
+		static BattleResultRewards Unchanged(PersonPossession s)
+		{
+			Func<int, ChangesExt> ext = v => new ChangesExt(v, v, 0, 0, 0, 0);
+			Func<int, Changes> same = v => new Changes(v, v);
+			return new BattleResultRewards(same(1), ext(0), ext(1), ext(0), same(0), same(0), new List<HeroChanges>(), new List<HeroChanges>(),
+				ext(s.food), ext(s.gold), ext(s.wood), ext(s.stone), same(s.money), same(s.social_point), 0, same(0), same(0), new List<int>(),
+				new List<LimitBreakResult>(), new List<int>(), new List<BattleRewardItem>(), new List<PersonReward>(), new List<PersonResourceBonus>(),
+				0, 0, 0, 0, new List<PersonObjectiveStatistic>(), new List<BattleDecreaseSoldier>(), 0, 0, new List<int>(), new List<int>(), false);
+		}
+	}
+}
