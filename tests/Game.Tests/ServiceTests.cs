@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DataModel;
+using DataModel.HelpClasses;
+using DataModelImplements;
+using Sisters;
+using Xunit;
+
+/// <summary>
+/// The player's services after the game's own start and login against the server stand-in: one
+/// call of each service reaching its server path, and what the service reports after the reply.
+/// </summary>
+public class ServiceTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "ServiceTests-" + Guid.NewGuid().ToString("N"));
+	readonly List<string> log = new List<string>();
+	GameServer.Server server;
+	int me;
+
+	// The player past the city tutorial: calls that save the city first wait for its end.
+	void Start(params string[] masterRows)
+	{
+		server = LoginFixture.Start(dir, string.Join("\n", masterRows));
+		LoginFixture.PastTutorial();
+		server.Log = line => { lock (log) log.Add(line); };
+		me = G.playerService.ID;
+	}
+
+	public void Dispose()
+	{
+		LoginFixture.Stop(server, dir);
+	}
+
+	/// <summary>Makes the call and runs frames until its callback has the answer.</summary>
+	static T Await<T>(Action<Action<T>> call)
+	{
+		T answer = default(T);
+		bool done = false;
+		call(a => { answer = a; done = true; });
+		Assert.True(LoginFixture.RunUntil(() => done), "no answer");
+		return answer;
+	}
+
+	// An application to an alliance, with an embassy standing: an auto-join alliance with room
+	// takes the player in at once (no application stays) and is the alliance the service then
+	// reports, the player among its members; another keeps the application and the player is in
+	// none; a full one calls the full-alliance callback.
+	[Theory]
+	[InlineData(true, 10, "joined")]
+	[InlineData(false, 10, "applied")]
+	[InlineData(true, 1, "full")]
+	public void JoinApplicationToAnAlliance(bool autoJoin, int maxMember, string outcome)
+	{
+		Start("INSERT INTO building_m (building_m_id, name, age, size_x, size_y, building_category) VALUES (30, 'EMBASSY', 1, 2, 2, 3);",
+			"INSERT INTO building_level_m VALUES (30, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);", "INSERT INTO building_limit_m VALUES (30, 1, 1);");
+		G.city.Build(30, 4, 4);
+		long id = server.AddAlliance(server.AddPlayer("Leader"), "Knights", autoJoin, maxMember);
+		string result = Await<string>(done => G.allianceService.SendJoinApplication(id, a => done(a == null ? "joined" : "applied"),
+			null, null, null, () => done("full"), () => done("no embassy"), null, null));
+		Assert.Equal(outcome, result);
+		PrivateAlliance alliance = null;
+		IList<AllianceMemberWithPersonInfo> members = Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetAllianceInfo((a, m) => { alliance = a; done(m); }));
+		Assert.Equal(outcome == "joined" ? id : (long?)null, alliance == null ? (long?)null : alliance.id);
+		Assert.Equal(outcome == "joined", members.Any(m => m.person.id == me));
+		AllianceJoinAppWithAllianceInfo application = G.allianceService.GetAllianceApplicationFromMe();
+		Assert.Equal(outcome == "applied" ? id : (long?)null, application == null ? (long?)null : application.alliance.id);
+	}
+
+	// Retrieving one of two presents: the box the service reports loses it and the possession
+	// gains its amount; asking for it again reports it gone and changes nothing.
+	[Fact]
+	public void RetrievedPresentLeavesTheBoxForThePossession()
+	{
+		Start();
+		long gems = server.GiveReward(me, GameElementType.money, 0, 50, "gift");
+		long wood = server.GiveReward(me, GameElementType.wood, 0, 300, "gift");
+		G.rewardService.ClearRewardListCache();	// as the box screen opens
+		Assert.Equal(new[] { wood, gems }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.ID));
+		Assert.Equal(2, G.rewardService.GetCountNotOpenedList());
+		IRewardRetrieveResult result = Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gems }, done));
+		Assert.Equal(new[] { gems }, result.Retrieved.Select(r => r.ID));
+		Assert.Equal(1, G.rewardService.GetCountNotOpenedList());
+		Assert.Equal(new[] { wood }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.ID));
+		Assert.Equal(50, G.playerService.VirtualMoney);
+		result = Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gems }, done));
+		Assert.True(result.FailedExistence);
+		Assert.Empty(result.Retrieved);
+		Assert.Equal(1, G.rewardService.GetCountNotOpenedList());
+		Assert.Equal(50, G.playerService.VirtualMoney);
+	}
+
+	// A purchase with the store stand-in unset: it ends cancelled, the server hears of no
+	// payment, and the gem balance (free gems from a present) stays as it was.
+	[Fact]
+	public void UnpaidPurchaseLeavesTheBalanceAsItWas()
+	{
+		Start("INSERT INTO managed_virtual_money_m VALUES (1, 1, NULL);");
+		long gift = server.GiveReward(me, GameElementType.money, 0, 100, "gift");
+		Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gift }, done));
+		IVirtualMoneyBalance before = Await<IVirtualMoneyBalance>(done => G.purchaseService.GetMoneyBalance(DisplayableVirtualMoneyCategory.Gem, done));
+		Assert.Equal(100, before.FreeVirtualMoney);
+		Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer = null;
+		Jackpot.Billing.PurchaseError error = Await<Jackpot.Billing.PurchaseError>(done =>
+			DefaultPurchaseCommand.Instance.Purchase(new Jackpot.Billing.Product("gem_100", "120", "120", "JPY"), () => done(null), done));
+		Assert.True(error != null && error.IsCancelled);
+		IVirtualMoneyBalance after = Await<IVirtualMoneyBalance>(done => G.purchaseService.GetMoneyBalance(DisplayableVirtualMoneyCategory.Gem, done));
+		Assert.Equal(new[] { 100, 100, 0 }, new[] { after.TotalVirtualMoney, after.FreeVirtualMoney, after.PurchasedVirtualMoney });
+		Assert.Equal(100, G.playerService.VirtualMoney);
+		lock (log) {
+			Assert.Contains(log, l => l.Contains("/google/pre_purchase -> ok"));
+			Assert.DoesNotContain(log, l => l.Contains("/google/purchase"));
+		}
+	}
+
+	// A friend request to another player: the service reports OTHER before and REQUESTED after,
+	// as does a new login's service from the server's lists.
+	[Fact]
+	public void FriendRequestMakesThePlayerRequested()
+	{
+		Start();
+		int other = server.AddPlayer("Other");
+		Assert.Equal(FriendType.OTHER, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
+		FriendRequestWithPersonInfo sent = Await<FriendRequestWithPersonInfo>(done => G.friendService.SendFriendRequest(other, done, null, null));
+		Assert.Equal(other, sent.person.id);
+		Assert.Equal(FriendType.REQUESTED, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
+		G.friendService = new FriendService();
+		Assert.Equal(FriendType.REQUESTED, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
+	}
+
+	// help_m rows by big category in master order: a page is New until changed once, then Read,
+	// and its big category Read once all its pages are; direct_help_m points at one page.
+	[Fact]
+	public void HelpPageIsReadOnceChanged()
+	{
+		Start("INSERT INTO help_m VALUES ('HELP_A', 'HELP_A1', 'D', ''), ('HELP_B', 'HELP_B1', 'D', ''), ('HELP_A', 'HELP_A2', 'D', '');",
+			"INSERT INTO direct_help_m VALUES (3, 'HELP_A', 'HELP_A2');");
+		List<IHelpBigCategory> bigs = G.helpService.GetBigCategories();
+		Assert.Equal(new[] { "HELP_A", "HELP_B" }, bigs.Select(b => b.Title));
+		IList<IHelpSmallCategory> pages = bigs[0].GetSmallCategoryList();
+		Assert.Equal(new[] { "HELP_A1", "HELP_A2" }, pages.Select(p => p.Title));
+		Assert.True(pages[0].ChangeState());
+		Assert.False(pages[0].ChangeState());
+		Assert.Equal(new[] { CategoryState.Read, CategoryState.New }, pages.Select(p => p.GetState()));
+		Assert.Equal(CategoryState.New, bigs[0].GetBigCategoryState());
+		IHelpSmallCategory arena = G.helpService.GetSmallCategoyByHelpType(DirectHelpType.arena);
+		Assert.Equal("HELP_A2", arena.Title);
+		Assert.True(arena.ChangeState());
+		Assert.Equal(CategoryState.Read, bigs[0].GetBigCategoryState());
+		Assert.Equal(CategoryState.New, bigs[1].GetBigCategoryState());
+	}
+
+	// A battle of the running chronicle's first scenario: a win clears it (CLEARED) and opens the
+	// next (NOT_CLEARED instead of LOCKED) in the chronicle the service then reports; a loss
+	// changes nothing.
+	[Theory]
+	[InlineData(BattleFinishReason.WIN_BUILD, CampaignLevelStatus.CLEARED, CampaignLevelStatus.NOT_CLEARED)]
+	[InlineData(BattleFinishReason.LOSE_BUILD, CampaignLevelStatus.NOT_CLEARED, CampaignLevelStatus.LOCKED)]
+	public void ChronicleBattleResult(BattleFinishReason reason, CampaignLevelStatus first, CampaignLevelStatus second)
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start(string.Format("INSERT INTO chronicle_m VALUES (1, {0}, {1}, 'CHRONICLE', '', '', {0}, {1});", now - 60, now + 3600),
+			"INSERT INTO chronicle_scenario_m (chronicle_id, chronicle_scenario_id, time_limit_sec, map_id, enemy_civ, enemy_age) VALUES (1, 11, 180, 1, 1, 1), (1, 12, 180, 1, 1, 1);");
+		IChronicle chronicle = G.chronicleService.Chronicle;
+		Assert.Equal(new[] { CampaignLevelStatus.NOT_CLEARED, CampaignLevelStatus.LOCKED }, chronicle.Scenarios.Select(s => s.Status));
+		Assert.True(Await<bool>(done => G.chronicleService.BattleStart((ChronicleScenario)chronicle.Scenarios[0], new List<int>(), done, null, null, null)));
+		Await<List<ChronicleScenarioStatus>>(done => Assert.True(G.chronicleService.ReportBattleFinish(reason, (rewards, statuses) => done(statuses), null)));
+		Assert.Equal(new[] { first, second }, G.chronicleService.Chronicle.Scenarios.Select(s => s.Status));
+	}
+}
