@@ -119,9 +119,13 @@ namespace UnityEngine
 
 		internal static void ResetAll()
 		{
-			// As at quitting, live behaviours are disabled first (NGUI's lists of roots and panels empty).
-			foreach (MonoBehaviour mb in s_objects.ToArray().SelectMany(g => g.m_components.OfType<MonoBehaviour>().ToArray()))
+			// As at quitting, live behaviours are disabled, then destroyed (NGUI's lists of roots and
+			// panels empty, screens drop their statics).
+			MonoBehaviour[] all = s_objects.ToArray().SelectMany(g => g.m_components.OfType<MonoBehaviour>().ToArray()).ToArray();
+			foreach (MonoBehaviour mb in all)
 				if (mb.m_running) { mb.m_running = false; Call(mb, "OnDisable"); }
+			foreach (MonoBehaviour mb in all)
+				if (mb.m_awoken) Call(mb, "OnDestroy");
 			foreach (GameObject g in s_objects) { g.m_destroyed = true; foreach (Component c in g.m_components) c.m_destroyed = true; }
 			s_objects.Clear(); s_behaviours.Clear(); s_startQueue.Clear(); s_coroutines.Clear(); s_destroyQueue.Clear(); s_invokes.Clear();
 			s_phase = 0;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using Sisters;
 using UnityEngine;
 using Xunit;
@@ -24,11 +23,8 @@ static class LoginFixture
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "client"));
 		EngineHost.Reset();
-		// The title's static shown flag is cleared by its OnDestroy, which the engine's reset skips.
-		typeof(Title).GetField("isShown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
-		UIRoot.list.Clear();
 		Jackpot.Network.Config.Clean();
 		ApiEndPoint.IsCloudFrontAvailable = true;
 		var free = new TcpListener(IPAddress.Loopback, 0);
