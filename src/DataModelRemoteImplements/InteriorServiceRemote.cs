@@ -29,7 +29,7 @@ namespace DataModelRemoteImplements
 				return;
 			}
 
-			if (SaveCallback.Count != 0) {
+			if (IsSaving) {
 				SaveCallback.Add (callback);
 				return;
 			}
