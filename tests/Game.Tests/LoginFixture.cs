@@ -11,8 +11,8 @@ using Xunit;
 /// <summary>
 /// The game's start against the server stand-in on a free 127.0.0.1 port, in folder dir: Open
 /// builds the server (with the test's own master rows beside the shipped ones) and loads the
-/// Opening scene; OpenMaster taps the splash and the title until the master file is open; Start
-/// goes on with the first run's download to the terms screen, then makes an account and logs in
+/// Opening scene; OpenMaster taps the splash and the title until the master file is open; ToTerms
+/// goes on with the first run's download to the terms screen; Start does both, then makes an account and logs in
 /// as the name entry does (Model.CreateAccount), so that G and Model.Instance.D hold the player's
 /// services; PastTutorial saves the city tutorial as cleared and logs in again, as the next start
 /// after the tutorial. Stop ends the server and deletes dir.
@@ -49,14 +49,19 @@ static class LoginFixture
 		Assert.True(RunUntil(() => DeviceInfo.Instance.MasterVersion > 0), "master file checked and opened");
 	}
 
-	public static GameServer.Server Start(string dir, string masterRows = null)
+	public static void ToTerms()
 	{
-		GameServer.Server server = Open(dir, masterRows);
-		OpenMaster();
 		// The first run's download ends on the terms screen, where the title's start waits.
 		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "download complete");
 		Assert.True(Player.Scenes.Tap("OnButton0Click"));
 		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is TermsCtrl)), "terms shown");
+	}
+
+	public static GameServer.Server Start(string dir, string masterRows = null)
+	{
+		GameServer.Server server = Open(dir, masterRows);
+		OpenMaster();
+		ToTerms();
 		bool done = false;
 		Model.Instance.CreateAccount("Tester", CivilizationType.BRITONS, LanguageCode.en, null, () => done = true);
 		Assert.True(RunUntil(() => done), "account made and logged in");

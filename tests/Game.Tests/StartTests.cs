@@ -20,4 +20,30 @@ public class StartTests
 			LoginFixture.Stop(server, dir);
 		}
 	}
+
+	// Agreeing to the terms starts the first battle tutorial: the battle loads and shows the first
+	// step; tapping on through the steps taps the garrison, which opens its hero menu.
+	[Fact]
+	public void AgreeingToTheTermsStartsTheBattleTutorial()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "StartTests-" + Guid.NewGuid().ToString("N"));
+		GameServer.Server server = null;
+		try {
+			server = LoginFixture.Open(dir);
+			LoginFixture.OpenMaster();
+			LoginFixture.ToTerms();
+			Assert.True(Player.Scenes.Tap("OnAgreeClicked"));
+			Assert.True(LoginFixture.RunUntil(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "battle loaded, tutorial shown");
+			Assert.Equal(Battle.BattleBaseCtrl.Status.Battle, Battle.BattleBaseCtrl.Instance.CurrentStatus);
+			// The goal is read, then the garrison tapped (each tap after the click lock lets go).
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("nxStepButton"));
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("nxStepButton"));
+			Assert.True(LoginFixture.RunUntil(() => Battle.UI.SpawnHeroRingMenu.Menu != null), "hero menu open");
+			Player.Scenes.Run(20);	// the buttons' click lock lets go
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
 }
