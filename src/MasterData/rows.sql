@@ -298,4 +298,5 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('TUTORIAL_BATTLE_SPAWN_HERO', 'Tap the hero to send him out.', '武将をタップして出撃させましょう。', NULL, NULL),
   ('TUTORIAL_BATTLE_WAIT_HERO', 'Your hero is on his way.', '武将が出撃します。', NULL, NULL),
   ('TUTORIAL_BATTLE_END', 'The battle tutorial is over.', '戦闘チュートリアル終了です。', NULL, NULL),
-  ('HERO_NAME_1', 'Arthur', 'アーサー', NULL, NULL);
+  ('HERO_NAME_1', 'Arthur', 'アーサー', NULL, NULL),
+  ('BATTLE_BUILDING_NAME_1', 'Garrison', '拠点', NULL, NULL);
