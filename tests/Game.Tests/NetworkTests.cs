@@ -77,7 +77,7 @@ sealed class ApiServer : IDisposable
 			while (http.IsListening) {
 				HttpListenerContext context;
 				try { context = await http.GetContextAsync(); } catch (Exception) { return; }
-				Task.Run(() => Serve(context));
+				new Thread(() => Serve(context)) { IsBackground = true }.Start();	// a slow answer holds no pool thread
 			}
 		});
 	}
