@@ -20,7 +20,7 @@ namespace Player
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
-			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl" } },
+			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Main Camera: Camera", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "EasyTouch: EasyTouch" } },
 			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
 			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
@@ -43,6 +43,7 @@ namespace Player
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
+			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI LeftBadgesUpdate",
 		};
 
 		public const float FrameTime = 1f / 30f;
