@@ -44,6 +44,7 @@ namespace GameServer
 				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
 				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count, call.Player.AllianceNews, call.Player.AllianceNews.Count).Serialize() },
 				{ "interior/save", Save },
+				{ "interior/get_new_reward_and_info_count", NewRewardAndInfoCount },
 				{ "deck/set", DeckSet },
 				{ "merge/enchant", MergeEnchant },
 				// No alliance yet: no members, only the player's own visitors.
@@ -89,6 +90,7 @@ namespace GameServer
 			};
 			player.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == civilization).OrderBy(h => h.sort_id)
 				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, player.CreatedAt)).ToList();
+			FoundCity(player);
 			players[player.Id] = player;
 			byte[] masked = Encoding.UTF8.GetBytes(player.CommonKey);
 			for (int i = 0; i < masked.Length; i++) masked[i] ^= mask[i % mask.Length];
@@ -112,8 +114,8 @@ namespace GameServer
 				p.Heroes.Select(h => h.hero_m_id).Distinct().ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
 				p.Tutorial, 0, false, string.Empty, string.Empty, p.CreatedAt);
 			var civilization = new PersonCivilizationState(p.CivilizationId, null, new List<PersonCivilization> { new PersonCivilization(p.CivilizationId, 1, 0, 1, 0) });
-			var interior = new Interior(p.LastCommandId, 0, p.Setting, new List<PersonSoldier>(), p.Possession, new List<PersonSoldierProduce>(),
-				new List<PersonBuildingItem>(), new List<PersonBuilding>(), new List<PersonResourceBonus>(), new List<PersonUnlockedTechnology>(), civilization);
+			var interior = new Interior(p.LastCommandId, p.MaxBuildingId, p.Setting, new List<PersonSoldier>(), p.Possession, new List<PersonSoldierProduce>(),
+				new List<PersonBuildingItem>(), p.Buildings, new List<PersonResourceBonus>(), new List<PersonUnlockedTechnology>(), civilization);
 			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), null, new List<AllianceMemberWithPersonInfo>(), null,
 				DecksOf(p), p.Heroes, p.Items, new List<PersonLimitedCommodityCounter>(), new List<PersonLimitedVirtualMoneyCounter>(),
 				person, p.Token, master.Hash, new AsyncOffensiveBattleCount(0, 0), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
@@ -131,7 +133,7 @@ namespace GameServer
 		}
 
 		// The queued city commands: the next login starts after the last one saved, with the tutorial
-		// progress they report.
+		// progress they report and the buildings they build (City.cs).
 		Dictionary<string, object> Save(Call call)
 		{
 			var commands = MiniJSON.Json.Deserialize(call["commands"]) as List<object>;
@@ -140,6 +142,7 @@ namespace GameServer
 				if (c.command_id <= call.Player.LastCommandId) throw new ApiError(ErrorCode.CONFLICT_CHANGES, "command " + c.command_id + " was saved before");
 				call.Player.LastCommandId = c.command_id;
 				if (c.code == CommandCode.update_tutorial_progress) call.Player.Tutorial = new UpdateTutorialProgress(c.result).tutorial_progress;
+				if (c.code == CommandCode.city_build) CityBuild(call.Player, c);
 			}
 			call.Player.SynchronizeCount = call.Int("synchronize_count");
 			return new Dictionary<string, object>();
