@@ -122,6 +122,8 @@ namespace Home
 			loader.HideLoadingScreen();
 			// The home screen makes itself the root of the UI stack when it wakes.
 			ResourceManager.Spawn("Prefabs/SceneHome/UI/UIHomeScene", NGUIToolsAOE.GetUIRoot().transform, CategoryEnum.Home).GetComponent<UIHomeScene>();
+			// The header that the home screen brings starts from the player's resources.
+			if (IsMyHome && UISceneManager.Instance.ResourcesUI != null) { UISceneManager.Instance.ResourcesUI.DirectRefreshLabels(); }
 			CurrentStatus = Status.StartHomeEvent;
 			ObjManager.StartUp();
 			if (IsMyHome)
