@@ -5,8 +5,7 @@ public enum TransitionActiveTiming
 {
     A,
     Forward,
-    Reverse,
-    Preload
+    Reverse
 }
 
 /// <summary>

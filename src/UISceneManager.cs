@@ -246,7 +246,7 @@ public class UISceneManager
             }
 
             // これがないとUnityエラーが大量発生する
-            if (transition.ActiveTiming == TransitionActiveTiming.Preload && !obj.activeSelf) {
+            if (transition.ActiveTiming == TransitionActiveTiming.A && !obj.activeSelf) {
                 obj.SetActive(true);
             }
 
@@ -356,7 +356,7 @@ public class UISceneManager
 
             // A-timing transitions need the object active from the start; other timings turn
             // it on later in the Forward handler.
-            if (transition.ActiveTiming != TransitionActiveTiming.Preload) {
+            if (transition.ActiveTiming != TransitionActiveTiming.A) {
                 obj.SetActive(false);
             }
 
