@@ -12,6 +12,9 @@
 //   EngineHost.EchoLog           write log lines to the console (default true)
 //   EngineHost.QuitRequested     set by Application.Quit
 //   EngineHost.SetScreenSize(w, h)
+//   EngineHost.RegisterAsset(name, fill)   what an asset of that name holds (fill adds it; it is then no
+//                                blank placeholder), e.g. the "model" of a bundle its mesh and collider
+//   EngineHost.Touch(position)   the screen point of a touch: Input.mousePosition from then on
 // Data folders: Application.persistentDataPath etc. lie under $GAME_DATA_DIR (default: <temp>/GameData).
 using System;
 using System.Collections.Generic;
@@ -23,6 +26,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
 		static readonly Dictionary<string, int> s_indices = new Dictionary<string, int>();
+		internal static readonly Dictionary<string, Action<GameObject>> s_assets = new Dictionary<string, Action<GameObject>>();
 		public static Action<LogType, string, string> Log;
 		public static bool EchoLog = true;
 		public static bool QuitRequested;
@@ -53,11 +57,13 @@ namespace UnityEngine
 		public static void Pause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
 		public static void Focus(bool focused) { Engine.SendToAll("OnApplicationFocus", focused); }
 		public static void SetScreenSize(int width, int height) { Screen.s_width = width; Screen.s_height = height; }
+		public static void RegisterAsset(string name, Action<GameObject> fill) { s_assets[name] = fill; }
+		public static void Touch(Vector3 position) { Input.s_pointer = position; }
 
 		public static void Reset()
 		{
 			Engine.ResetAll();
-			s_builders.Clear(); s_indices.Clear();
+			s_builders.Clear(); s_indices.Clear(); s_assets.Clear(); Input.s_pointer = Vector3.zero;
 			Application.s_level = ""; Application.s_levelIndex = 0; Application.s_pendingLevel = null;
 			Application.s_callback = null; Application.s_received = null;
 			PlayerPrefs.Drop();

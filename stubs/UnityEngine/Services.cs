@@ -212,6 +212,8 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = new GameObject(name, true) { m_placeholder = true };
+				Action<GameObject> fill;
+				if (EngineHost.s_assets.TryGetValue(name, out fill)) { go.m_placeholder = false; fill(go); }
 				return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
 			}
 			Object o = (Object)Activator.CreateInstance(type, true);
@@ -273,10 +275,12 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	// No input device: nothing is pressed and there are no touches.
+	// No input device: nothing is pressed and there are no touches; the pointer is where the host last
+	// touched (EngineHost.Touch).
 	public static class Input
 	{
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		internal static Vector3 s_pointer;
+		public static Vector3 mousePosition { get { return s_pointer; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 		public static bool GetMouseButtonDown(int button) { return false; }
