@@ -1,7 +1,8 @@
 // The start: a console program that plays the engine's part. It builds the scenes the game asks for
 // (Scenes.cs), loads Opening, and reads the host's touch screen from standard input:
-//   tap NAME    clicks the named object of the open screens (its button or toggle acts), or calls
-//               the click handler of that name on an open screen (see `screen`)
+//   tap NAME    clicks the named object of the open screens (its button or toggle acts) or touches
+//               the named object of the world (a building), or calls the click handler of that name
+//               on an open screen (see `screen`)
 //   frames N    runs N frames of 1/30 s, paced to the clock
 //   screen      prints the open screens, the text of their labels and buttons, and their handlers
 //   quit

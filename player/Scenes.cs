@@ -20,7 +20,7 @@ namespace Player
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
-			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Main Camera: Camera", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "EasyTouch: EasyTouch" } },
+			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Main Camera: Camera", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
 			{ "Battle", new[] { "Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
 			{ "SyncBattle", new[] { "Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
@@ -46,6 +46,10 @@ namespace Player
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI LeftBadgesUpdate",
 		};
 
+		// What the 3D models of the bundles hold, by asset name: a building's mesh and the collider
+		// that a tap hits, a unit's mesh and animator.
+		static readonly string[] assets = { "model: MeshRenderer BoxCollider", "unit: MeshRenderer Animator" };
+
 		public const float FrameTime = 1f / 30f;
 
 		/// <summary>Selects the server stand-in and registers the scenes and prefabs.</summary>
@@ -62,6 +66,10 @@ namespace Player
 				GameObject go = Resources.Load<GameObject>(path[0].Trim());
 				if (path.Length > 1) go = go.transform.Find(path[1].Trim()).gameObject;
 				AddScripts(go, parts[1], parts[0]);
+			}
+			foreach (string line in assets) {
+				string[] parts = line.Split(':');
+				EngineHost.RegisterAsset(parts[0], go => AddScripts(go, parts[1], parts[0]));
 			}
 		}
 
@@ -139,12 +147,28 @@ namespace Player
 
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene) as a finger would, so its
-		/// button or toggle acts; else calls the OnClick handler of that name on an open screen.
+		/// button or toggle acts (an object of the world is tapped where it shows on the screen);
+		/// else calls the OnClick handler of that name on an open screen.
 		/// </summary>
 		public static bool Tap(string name)
 		{
 			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
 				?? GameObject.Find(name);
+			if (go != null && !Under<UIRoot>(go.transform) && Camera.main != null) {
+				// An object of the world: a finger where it shows, on the first point of its colliders
+				// (centre, then near each corner) that no other object covers.
+				Collider[] own = go.GetComponentsInChildren<Collider>();
+				foreach (Bounds b in own.Select(c => c.bounds))
+					foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
+						Vector3 s = Camera.main.WorldToScreenPoint(p);
+						Ray ray = Camera.main.ScreenPointToRay(s);
+						RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
+						if (s.z <= 0f || hits.Length == 0 || !hits.All(h => own.Contains(h.collider))) continue;
+						EngineHost.Touch(s);
+						EasyTouch.Raise(EasyTouch.EventType.On_SimpleTap, new Gesture { position = s, startPosition = s });
+						return true;
+					}
+			}
 			if (go != null) {
 				UICamera.Click(go);
 				return true;
@@ -166,9 +190,9 @@ namespace Player
 		}
 
 		// Queries that add nothing: on a placeholder, GetComponentInParent would add what it asks for.
-		static bool InButton(Transform t)
+		static bool Under<T>(Transform t)
 		{
-			for (; t != null; t = t.parent) if (t.GetComponents<UIButton>().Length > 0) return true;
+			for (; t != null; t = t.parent) if (t.GetComponents<T>().Length > 0) return true;
 			return false;
 		}
 
@@ -178,7 +202,7 @@ namespace Player
 			foreach (UISceneNode node in Screens()) {
 				w.WriteLine("screen " + node.Name + (node == UISceneManager.Instance.Current ? " (current)" : ""));
 				foreach (UILabel label in node.GetComponentsInChildren<UILabel>())
-					if (!string.IsNullOrEmpty(label.text) && !InButton(label.transform))
+					if (!string.IsNullOrEmpty(label.text) && !Under<UIButton>(label.transform))
 						w.WriteLine("  label " + label.name + ": " + label.text.Replace("\n", " / "));
 				foreach (UIButton button in node.GetComponentsInChildren<UIButton>()) {
 					UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
