@@ -54,9 +54,9 @@ INSERT INTO person_level_m (level, level_exp, multi_build_limit, reward_civiliza
 
 	// A refused build spends nothing and queues nothing.
 	[Theory]
-	[InlineData(101, 20, 20, BuildStatus.MAX_NUMBER_BUILT)]
-	[InlineData(102, 20, 20, BuildStatus.RESOURCE_NOT_ENOUGH)]
-	[InlineData(103, 20, 20, BuildStatus.INSUFFICIENT_LEVEL)]
+	[InlineData(101, 30, 30, BuildStatus.MAX_NUMBER_BUILT)]
+	[InlineData(102, 30, 30, BuildStatus.RESOURCE_NOT_ENOUGH)]
+	[InlineData(103, 30, 30, BuildStatus.INSUFFICIENT_LEVEL)]
 	[InlineData(104, 1, 1, BuildStatus.NOT_VACANT)]
 	[InlineData(104, 39, 20, BuildStatus.NOT_VACANT)]
 	public void BuildIsRefused(int classId, int x, int y, BuildStatus status)
