@@ -44,6 +44,9 @@ namespace Player
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI LeftBadgesUpdate",
+			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
+			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanelMod UIScrollViewMod HomeHorizontalListUI",
 		};
 
 		// What the 3D models of the bundles hold, by asset name: a building's mesh and the collider
@@ -139,6 +142,14 @@ namespace Player
 			return Object.FindObjectsOfType<UISceneNode>().Where(n => n.Status != BasicUIState.Undefined).OrderBy(n => n == current ? 0 : 1);
 		}
 
+		// The bars beside the screens under the UI root (the header, the home top UI): its active
+		// children that are no screen.
+		static IEnumerable<GameObject> Bars()
+		{
+			return Object.FindObjectsOfType<UIRoot>().SelectMany(r => Enumerable.Range(0, r.transform.childCount).Select(i => r.transform.GetChild(i).gameObject))
+				.Where(g => g.activeInHierarchy && g.GetComponents<UISceneNode>().Length == 0 && g.GetComponents<Camera>().Length == 0);
+		}
+
 		static IEnumerable<MethodInfo> Handlers(MonoBehaviour mb)
 		{
 			return mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -148,7 +159,7 @@ namespace Player
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene) as a finger would, so its
 		/// button or toggle acts (an object of the world is tapped where it shows on the screen);
-		/// else calls the OnClick handler of that name on an open screen.
+		/// else calls the OnClick handler of that name on an open screen or bar.
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -173,8 +184,8 @@ namespace Player
 				UICamera.Click(go);
 				return true;
 			}
-			foreach (UISceneNode node in Screens())
-				foreach (MonoBehaviour mb in node.GetComponents<MonoBehaviour>()) {
+			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
+				foreach (MonoBehaviour mb in panel.GetComponents<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == name);
 					if (m == null) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
@@ -196,21 +207,26 @@ namespace Player
 			return false;
 		}
 
-		/// <summary>Each open screen: its labels and buttons with their text, and its click handlers.</summary>
+		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers.</summary>
 		public static void Print(System.IO.TextWriter w)
 		{
-			foreach (UISceneNode node in Screens()) {
-				w.WriteLine("screen " + node.Name + (node == UISceneManager.Instance.Current ? " (current)" : ""));
-				foreach (UILabel label in node.GetComponentsInChildren<UILabel>())
-					if (!string.IsNullOrEmpty(label.text) && !Under<UIButton>(label.transform))
-						w.WriteLine("  label " + label.name + ": " + label.text.Replace("\n", " / "));
-				foreach (UIButton button in node.GetComponentsInChildren<UIButton>()) {
-					UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
-					w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
-				}
-				var handlers = node.GetComponents<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
-				if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
+			foreach (UISceneNode screen in Screens())
+				Print(w, screen.gameObject, "screen " + screen.Name + (screen == UISceneManager.Instance.Current ? " (current)" : ""));
+			foreach (GameObject bar in Bars()) Print(w, bar, "bar " + bar.name);
+		}
+
+		static void Print(System.IO.TextWriter w, GameObject node, string title)
+		{
+			w.WriteLine(title);
+			foreach (UILabel label in node.GetComponentsInChildren<UILabel>())
+				if (!string.IsNullOrEmpty(label.text) && !Under<UIButton>(label.transform))
+					w.WriteLine("  label " + label.name + ": " + label.text.Replace("\n", " / "));
+			foreach (UIButton button in node.GetComponentsInChildren<UIButton>()) {
+				UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
+				w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
 			}
+			var handlers = node.GetComponents<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
+			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
 		}
 	}
 }

@@ -302,7 +302,13 @@ namespace UnityEngine
 		}
 		public Transform root { get { Transform t = this; while ((object)t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int index) { return m_children[index]; }
+		public Transform GetChild(int index)
+		{
+			// A blank prefab holds whatever child the code looks for.
+			while (gameObject.m_placeholder && index >= m_children.Count && index >= 0)
+				new GameObject("child" + m_children.Count, gameObject.m_asset) { m_placeholder = true }.m_transform.SetParent(this, false);
+			return m_children[index];
+		}
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
 		public Transform Find(string path)
