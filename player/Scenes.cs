@@ -21,7 +21,7 @@ namespace Player
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
-			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl" } },
+			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Main Camera: Camera", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
 			{ "Battle", new[] { "UI Root/Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
 			{ "SyncBattle", new[] { "UI Root/Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
@@ -45,7 +45,15 @@ namespace Player
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
+			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI LeftBadgesUpdate",
+			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
+			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanelMod UIScrollViewMod HomeHorizontalListUI",
 		};
+
+		// What the 3D models of the bundles hold, by asset name: a building's mesh and the collider
+		// that a tap hits, a unit's mesh and animator.
+		static readonly string[] assets = { "model: MeshRenderer BoxCollider", "unit: MeshRenderer Animator" };
 
 		public const float FrameTime = 1f / 30f;
 
@@ -63,6 +71,10 @@ namespace Player
 				GameObject go = Resources.Load<GameObject>(path[0].Trim());
 				if (path.Length > 1) go = go.transform.Find(path[1].Trim()).gameObject;
 				AddScripts(go, parts[1], parts[0]);
+			}
+			foreach (string line in assets) {
+				string[] parts = line.Split(':');
+				EngineHost.RegisterAsset(parts[0], go => AddScripts(go, parts[1], parts[0]));
 			}
 		}
 
@@ -132,6 +144,14 @@ namespace Player
 			return Object.FindObjectsOfType<UISceneNode>().Where(n => n.Status != BasicUIState.Undefined).OrderBy(n => n == current ? 0 : 1);
 		}
 
+		// The bars beside the screens under the UI root (the header, the home top UI): its active
+		// children that are no screen.
+		static IEnumerable<GameObject> Bars()
+		{
+			return Object.FindObjectsOfType<UIRoot>().SelectMany(r => Enumerable.Range(0, r.transform.childCount).Select(i => r.transform.GetChild(i).gameObject))
+				.Where(g => g.activeInHierarchy && g.GetComponents<UISceneNode>().Length == 0 && g.GetComponents<Camera>().Length == 0);
+		}
+
 		static IEnumerable<MethodInfo> Handlers(MonoBehaviour mb)
 		{
 			return mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -140,18 +160,34 @@ namespace Player
 
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene) as a finger would, so its
-		/// button or toggle acts; else calls the OnClick handler of that name on an open screen.
+		/// button or toggle acts (an object of the world is tapped where it shows on the screen);
+		/// else calls the OnClick handler of that name on an open screen or bar.
 		/// </summary>
 		public static bool Tap(string name)
 		{
 			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
 				?? GameObject.Find(name);
+			if (go != null && !Under<UIRoot>(go.transform) && Camera.main != null) {
+				// An object of the world: a finger where it shows, on the first point of its colliders
+				// (centre, then near each corner) that no other object covers.
+				Collider[] own = go.GetComponentsInChildren<Collider>();
+				foreach (Bounds b in own.Select(c => c.bounds))
+					foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
+						Vector3 s = Camera.main.WorldToScreenPoint(p);
+						Ray ray = Camera.main.ScreenPointToRay(s);
+						RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
+						if (s.z <= 0f || hits.Length == 0 || !hits.All(h => own.Contains(h.collider))) continue;
+						EngineHost.Touch(s);
+						EasyTouch.Raise(EasyTouch.EventType.On_SimpleTap, new Gesture { position = s, startPosition = s });
+						return true;
+					}
+			}
 			if (go != null) {
 				UICamera.Click(go);
 				return true;
 			}
-			foreach (UISceneNode node in Screens())
-				foreach (MonoBehaviour mb in node.GetComponents<MonoBehaviour>()) {
+			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
+				foreach (MonoBehaviour mb in panel.GetComponents<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == name);
 					if (m == null) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
@@ -167,27 +203,32 @@ namespace Player
 		}
 
 		// Queries that add nothing: on a placeholder, GetComponentInParent would add what it asks for.
-		static bool InButton(Transform t)
+		static bool Under<T>(Transform t)
 		{
-			for (; t != null; t = t.parent) if (t.GetComponents<UIButton>().Length > 0) return true;
+			for (; t != null; t = t.parent) if (t.GetComponents<T>().Length > 0) return true;
 			return false;
 		}
 
-		/// <summary>Each open screen: its labels and buttons with their text, and its click handlers.</summary>
+		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers.</summary>
 		public static void Print(System.IO.TextWriter w)
 		{
-			foreach (UISceneNode node in Screens()) {
-				w.WriteLine("screen " + node.Name + (node == UISceneManager.Instance.Current ? " (current)" : ""));
-				foreach (UILabel label in node.GetComponentsInChildren<UILabel>())
-					if (!string.IsNullOrEmpty(label.text) && !InButton(label.transform))
-						w.WriteLine("  label " + label.name + ": " + label.text.Replace("\n", " / "));
-				foreach (UIButton button in node.GetComponentsInChildren<UIButton>()) {
-					UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
-					w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
-				}
-				var handlers = node.GetComponents<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
-				if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
+			foreach (UISceneNode screen in Screens())
+				Print(w, screen.gameObject, "screen " + screen.Name + (screen == UISceneManager.Instance.Current ? " (current)" : ""));
+			foreach (GameObject bar in Bars()) Print(w, bar, "bar " + bar.name);
+		}
+
+		static void Print(System.IO.TextWriter w, GameObject node, string title)
+		{
+			w.WriteLine(title);
+			foreach (UILabel label in node.GetComponentsInChildren<UILabel>())
+				if (!string.IsNullOrEmpty(label.text) && !Under<UIButton>(label.transform))
+					w.WriteLine("  label " + label.name + ": " + label.text.Replace("\n", " / "));
+			foreach (UIButton button in node.GetComponentsInChildren<UIButton>()) {
+				UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
+				w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
 			}
+			var handlers = node.GetComponents<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
+			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
 		}
 	}
 }
