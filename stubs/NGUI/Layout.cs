@@ -236,8 +236,8 @@ public class UIScrollView : MonoBehaviour
 	public bool smoothDragStart = true;
 	public float scrollWheelFactor = 0.25f;
 	public float momentumAmount = 35f;
-	// Scroll bars are only those the code sets.
-	[NonSerialized] public UIProgressBar horizontalScrollBar;
+	// The horizontal scroll bar is the prefab's (the code reads the home list's); the vertical one only one the code sets.
+	public UIProgressBar horizontalScrollBar;
 	[NonSerialized] public UIProgressBar verticalScrollBar;
 	public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
 	public Vector2 customMovement = new Vector2(1f, 0f);

@@ -219,19 +219,37 @@ namespace UnityEngine
 		// Null serialized fields of engine-object types get blank stand-ins (children named after the field),
 		// a component field the component its class requires on the object, or the matching component
 		// of an ancestor, where there is one;
-		// null serialized lists and arrays come empty, as from a prefab. New objects are made only while depth
+		// null serialized lists and arrays come empty (a list of objects holds the children field0, field1, ...
+		// that the host laid out), a null field of a plain serializable class holds a new
+		// one (the serializer always makes it), a struct's fields are filled in turn, as from a prefab. New objects are made only while depth
 		// lasts; assets (materials, textures), lists and ancestors' components at any depth.
-		static void FillPlaceholders(Component c, int depth)
+		static void FillPlaceholders(Component c, int depth) { FillPlaceholders(c, c, depth, 0); }
+
+		// target is the component or a serializable struct held in one of its fields (nest levels
+		// down), whose engine-object fields are filled as the component's own.
+		static void FillPlaceholders(Component c, object target, int depth, int nest)
 		{
-			for (Type t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			for (Type t = target.GetType(); t.Assembly != typeof(Object).Assembly && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					Type ft = f.FieldType;
 					if (ft.IsArray && Cloner.Serialized(f))
-						f.SetValue(c, PlaceholderArray(c, f.Name, ft.GetElementType(), depth, (Array)f.GetValue(c)));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Cloner.Serialized(f) && f.GetValue(c) == null)
-						f.SetValue(c, Activator.CreateInstance(ft));
-					if (!typeof(Object).IsAssignableFrom(ft) || ft == typeof(Object) || !Cloner.Serialized(f) || f.GetValue(c) != null) continue;
+						f.SetValue(target, PlaceholderArray(c, f.Name, ft.GetElementType(), depth, (Array)f.GetValue(target)));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Cloner.Serialized(f) && f.GetValue(target) == null)
+					{
+						var list = (IList)Activator.CreateInstance(ft);
+						Type et = ft.GetGenericArguments()[0];
+						if (typeof(Object).IsAssignableFrom(et)) foreach (object o in PlaceholderArray(c, f.Name, et, 0, null)) list.Add(o);
+						f.SetValue(target, list);
+					}
+					else if (!ft.IsPrimitive && !ft.IsEnum && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(Object).Assembly
+						&& (ft.IsValueType || ft.GetConstructor(Type.EmptyTypes) != null) && nest < 4 && Cloner.Serialized(f))
+					{
+						object inner = f.GetValue(target) ?? Activator.CreateInstance(ft);
+						if (ft.IsValueType) FillPlaceholders(c, inner, depth, nest + 1);
+						f.SetValue(target, inner);
+					}
+					if (!typeof(Object).IsAssignableFrom(ft) || ft == typeof(Object) || !Cloner.Serialized(f) || f.GetValue(target) != null) continue;
 					object v = null;
 					if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
 					{
@@ -244,35 +262,51 @@ namespace UnityEngine
 							v = c.gameObject.m_components.FirstOrDefault(x => !x.m_destroyed && ft.IsInstanceOfType(x));
 						for (Transform a = c.transform.m_parent; (object)a != null && v == null && (object)ct != null; a = a.m_parent)
 							v = a.gameObject.m_components.FirstOrDefault(x => !x.m_destroyed && ft.IsInstanceOfType(x));
-						if (v != null) { f.SetValue(c, v); continue; }
-						if (depth <= 0) continue;
-						GameObject g = new GameObject(f.Name, c.gameObject.m_asset) { m_placeholder = true };
-						g.transform.SetParent(c.transform, false);
-						v = ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? (object)g.transform : AddComponent(g, ct, depth - 1);
+						if (v != null) { f.SetValue(target, v); continue; }
+						// The prefab's child of the field's name, where the host laid one out.
+						GameObject g = Named(c.transform, f.Name);
+						if (g == null && depth <= 0) continue;
+						if (g == null) { g = new GameObject(f.Name, c.gameObject.m_asset) { m_placeholder = true }; g.transform.SetParent(c.transform, false); }
+						v = ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? (object)g.transform : g.GetComponent(ft) ?? AddComponent(g, ct, depth - 1);
 					}
 					else if (!ft.IsAbstract)
 					{
 						try { Object o = (Object)Activator.CreateInstance(ft, true); o.name = f.Name; v = o; }
 						catch (MissingMethodException) { }
 					}
-					if (v != null) f.SetValue(c, v);
+					if (v != null) f.SetValue(target, v);
 				}
+		}
+
+		static GameObject Named(Transform t, string name)
+		{
+			foreach (Transform c in t.m_children)
+			{
+				if (c.name == name && !c.m_destroyed) return c.gameObject;
+				GameObject g = Named(c, name);
+				if (g != null) return g;
+			}
+			return null;
 		}
 
 		// A null array of objects holds PlaceholderArrayLength blank children (field0, field1, ...), as many
 		// as the code's fixed indexes reach, and one the code made holds blank children where it holds
-		// null; a null array of anything else comes empty.
+		// null; a null array of values as many default values (the lists a prefab keeps beside each other
+		// match); a null array of anything else comes empty. Where the host laid out children field0,
+		// field1, ... the array holds those.
 		const int PlaceholderArrayLength = 4;
 		static Array PlaceholderArray(Component c, string name, Type et, int depth, Array a)
 		{
 			Type ct = et == typeof(GameObject) || et == typeof(Transform) ? et : Concrete(et);
-			if (a == null) a = Array.CreateInstance(et, (object)ct == null || depth <= 0 ? 0 : PlaceholderArrayLength);
-			for (int i = 0; i < a.Length && (object)ct != null && depth > 0; i++)
+			int laid = 0;
+			while (Named(c.transform, name + laid) != null) laid++;
+			if (a == null) a = Array.CreateInstance(et, laid > 0 ? laid : et.IsValueType || (object)ct != null && depth > 0 ? PlaceholderArrayLength : 0);
+			for (int i = 0; i < a.Length && (object)ct != null && (depth > 0 || i < laid); i++)
 			{
 				if (a.GetValue(i) != null) continue;
-				GameObject g = new GameObject(name + i, c.gameObject.m_asset) { m_placeholder = true };
-				g.transform.SetParent(c.transform, false);
-				a.SetValue(ct == typeof(GameObject) ? (object)g : ct == typeof(Transform) ? (object)g.transform : AddComponent(g, ct, depth - 1), i);
+				GameObject g = Named(c.transform, name + i);
+				if (g == null) { g = new GameObject(name + i, c.gameObject.m_asset) { m_placeholder = true }; g.transform.SetParent(c.transform, false); }
+				a.SetValue(ct == typeof(GameObject) ? (object)g : ct == typeof(Transform) ? (object)g.transform : g.GetComponent(ct) ?? AddComponent(g, ct, depth - 1), i);
 			}
 			return a;
 		}
