@@ -28,9 +28,11 @@ namespace Player
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot UIPanel", "UI Root/Camera: Camera UICamera" };
 
-		// The prefabs of the start ("prefab > child: scripts" for a child): each screen's root holds
-		// its panel (the terms' text list scrolls in it; the loading and name screens' backgrounds
-		// fit a widget) and the screen's script; a manager's prefab holds the manager.
+		// The prefabs of the start ("prefab > child: scripts" for a child, laid out before the script
+		// whose field of that name it is): each screen's root holds its panel (the terms' text list
+		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
+		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
+		// header's resource buttons show its labels and bars, in the order of their types.
 		static readonly string[] prefabs = {
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
@@ -45,10 +47,23 @@ namespace Player
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons0: HeaderResourceButton type=Food labelValue=labelFood labelAoeValue=labelFood progressBar=progressFood",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons1: HeaderResourceButton type=Wood labelValue=labelWood labelAoeValue=labelWood progressBar=progressWood",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons2: HeaderResourceButton type=Stone labelValue=labelStone labelAoeValue=labelStone progressBar=progressStone",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
+			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
-			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanelMod UIScrollViewMod HomeHorizontalListUI",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list: UIPanelMod UIScrollViewMod",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons0: UISprite",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons1: UISprite",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons2: UISprite",
+			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",
+			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
 		};
 
 		// What the 3D models of the bundles hold, by asset name: a building's mesh and the collider
@@ -84,12 +99,23 @@ namespace Player
 			return typeof(UIRoot).Assembly.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
 		}
 
+		// "field=value" after a script is what the prefab holds in that script's field: an enum's
+		// value, or the prefab's object of that name (a child of the script's object where there is
+		// none yet) with a component of the field's type.
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
+			Component last = null;
 			foreach (string script in scripts.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
+				string[] set = script.Split('=');
+				if (set.Length == 2) {
+					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;
+					f.SetValue(last, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
+					continue;
+				}
 				Type type = Script(script);
 				if (type == null) UnityEngine.Debug.LogError(where + ": no script " + script + " in the build");
-				else if (go.GetComponents(type).Length == 0) go.AddComponent(type);
+				else last = go.GetComponents(type).FirstOrDefault() ?? go.AddComponent(type);
 			}
 		}
 
@@ -155,13 +181,14 @@ namespace Player
 		static IEnumerable<MethodInfo> Handlers(MonoBehaviour mb)
 		{
 			return mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-				.Where(m => m.Name.StartsWith("On") && m.Name.Contains("Click") && m.GetParameters().Length == 0 && m.ReturnType == typeof(void));
+				.Where(m => m.Name.StartsWith("On") && (m.Name.Contains("Click") || m.Name.EndsWith("Button")) && m.GetParameters().Length == 0 && m.ReturnType == typeof(void));
 		}
 
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene) as a finger would, so its
 		/// button or toggle acts (an object of the world is tapped where it shows on the screen);
-		/// else calls the OnClick handler of that name on an open screen or bar.
+		/// else calls the click handler of that name on an open screen or bar (or on a part of one, a
+		/// list's first cell for instance).
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -187,7 +214,7 @@ namespace Player
 				return true;
 			}
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
-				foreach (MonoBehaviour mb in panel.GetComponents<MonoBehaviour>()) {
+				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == name);
 					if (m == null) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
@@ -227,7 +254,7 @@ namespace Player
 				UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
 				w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
 			}
-			var handlers = node.GetComponents<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
+			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
 			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
 		}
 	}
