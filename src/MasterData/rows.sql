@@ -208,15 +208,17 @@ INSERT INTO civilization_m (civilization_m_id, name, feature_description, detail
   (9, 'CIVILIZATION_NAME_09', '', '', '', '', '', 9);
 
 -- The city (Home): the town centre that a new city is founded with (4 x 4, kept) and a decoration
--- (2 x 2) that the build menu offers, their first levels (cost, build time) and limits, and the
--- first player level (two builds at a time).
+-- (2 x 2) that the build menu offers first, their first levels (cost, build time) and limits, and
+-- the first player level (two builds at a time).
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
-  (1, 'BUILDING_NAME_TOWN_CENTER', NULL, 1, 'town-center', 4, 4, 0, 0, 1, 0, 2000000000, 0, '', ''),
-  (2, 'BUILDING_NAME_STATUE', NULL, 1, 'statue', 2, 2, 1, 0, 2, 0, 2000000000, 40, '', '');
+  (1, 'BUILDING_NAME_TOWN_CENTER', NULL, 1, 'town-center', 4, 4, 0, 0, 2, 0, 2000000000, 0, '', ''),
+  (2, 'BUILDING_NAME_STATUE', NULL, 1, 'statue', 2, 2, 1, 0, 1, 0, 2000000000, 40, '', '');
 INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
   (1, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0),
   (2, 1, '', '', 100, 50, 0, 0, 0, 60, 0, 0);
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (1, 1, 1), (2, 1, 5);
+-- Their look from the first age: the town centre's differs by civilization, the decoration's is common.
+INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (1, 1, 0, 0), (2, 1, 1, 0);
 INSERT INTO person_level_m (level, level_exp, multi_build_limit, reward_civilization_point) VALUES (1, 0, 2, 0);
 -- The first civilization level of each civilization (the header shows it).
 INSERT INTO civilization_level_m (civilization_m_id, level, level_exp, civilization_point) VALUES
