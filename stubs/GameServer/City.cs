@@ -54,6 +54,12 @@ namespace GameServer
 			AddBuilding(p, m.building_m_id, build.x, build.y, command.executed_at + build.build_time);
 		}
 
+		/// <summary>A test's own look at the player's city: the buildings the server holds.</summary>
+		public List<PersonBuilding> BuildingsOf(int personId)
+		{
+			lock (gate) return players[personId].Buildings.ToList();
+		}
+
 		static bool Overlaps(PersonBuilding b, BuildingMaster bm, int x, int y, BuildingMaster m)
 		{
 			return b.removed_at == 0 && x < b.x + bm.size_x && b.x < x + m.size_x && y < b.y + bm.size_y && b.y < y + m.size_y;

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Linq;
+using DataModelImplements;
+using Xunit;
+
+public class HomeTests
+{
+	// A returning player (past the tutorial, 1000 of each resource) opens the build list from the
+	// home top UI, picks the decoration (building_m 2, the list's first), places it where the game
+	// puts it and confirms: the city holds it, and the save carries it to the server's city.
+	[Fact]
+	public void ReturningPlayerBuildsFromTheHomeUI()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "HomeTests-" + Guid.NewGuid().ToString("N"));
+		GameServer.Server server = null;
+		try {
+			server = LoginFixture.Start(dir);
+			server.Give(DeviceInfo.Instance.PersonId, 0, new DataModel.ResourceSet(1000, 1000, 1000, 1000));
+			LoginFixture.PastTutorial();
+			Game.Instance.ChangeScene(SceneName.Home, true);
+			Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
+			Assert.True(Player.Scenes.Tap("OnClickBuild"));
+			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().FirstOrDefault() is HomeHorizontalListUI), "build list shown");
+			Player.Scenes.Run(20);	// the buttons' click lock lets go
+			Assert.True(Player.Scenes.Tap("OnExecuteClick"));
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnYesButton"));
+			DataModel.IBuilding built = G.city.GetBuildingsByBuildingClassId(2).Single();
+			Assert.Equal(new DataModel.ResourceSet(900, 950, 1000, 1000), G.city.Resource);
+			Assert.Equal(Sisters.CommandCode.city_build, G.commandQueue.GetLastCommand().code);
+			bool saved = false;
+			G.interiorServiceRemote.Save(() => saved = true);
+			Assert.True(LoginFixture.RunUntil(() => saved), "the server took the commands");
+			Sisters.PersonBuilding held = server.BuildingsOf(DeviceInfo.Instance.PersonId).Single(b => b.building_m_id == 2);
+			Assert.Equal(new[] { built.X, built.Y }, new[] { held.x, held.y });
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
+}
