@@ -69,6 +69,7 @@ namespace GameServer
 			RewardPaths(api);
 			PurchasePaths(api);
 			ChroniclePaths(api);
+			ShopPaths(api);
 		}
 
 		public void Start()
