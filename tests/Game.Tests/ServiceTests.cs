@@ -114,6 +114,50 @@ public class ServiceTests : IDisposable
 		}
 	}
 
+	// Gems from a present, as play would bring them.
+	void GiveGems(int amount)
+	{
+		long gift = server.GiveReward(me, GameElementType.money, 0, amount, "gift");
+		Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gift }, done));
+	}
+
+	// A shop item bought with gems: its price leaves the balance and the commodity's amount of
+	// the item comes in, on the client and (a new login) on the server; the buying log lists it.
+	[Fact]
+	public void BoughtShopItemSpendsItsPrice()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
+			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, 1, 30, 0, NULL, 2, NULL, '', 1);", now - 60, now + 3600));
+		GiveGems(100);
+		Assert.Equal(DataModel.ShopClasses.BuyStatus.OK, G.shopService.GetStatusBuy(900, 30, 1));
+		DataModel.ShopClasses.BuyResponse bought = Await<DataModel.ShopClasses.BuyResponse>(done => G.shopService.Buy(900, 30, 1, done, null, null, null, null, null, null, null, null));
+		Assert.NotNull(bought);
+		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		IList<IShopBuyingLog> logs = Await<IList<IShopBuyingLog>>(done => G.shopService.GetLogs(done));
+		Assert.Equal(new[] { "30 x1" }, logs.Select(l => l.Cost + " x" + l.BoughtAmount));
+		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
+		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+	}
+
+	// A draw from a gem box: its cost leaves the balance and a hero of its drop list joins the
+	// player, on the client and (a new login) on the server.
+	[Fact]
+	public void SecretBoxDrawSpendsItsCostForAHero()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start(string.Format("INSERT INTO secret_box_m VALUES (900, 1, 9, 'BOX', 1, 50, {0}, {1}, NULL, NULL, '', '', 1);", now - 60, now + 3600),
+			"INSERT INTO secret_box_drop_group_m VALUES (9, 1, 100);", "INSERT INTO secret_box_drop_m VALUES (900, 1, 1, 10);");
+		GiveGems(60);
+		int heroes = G.deckService.GetOwnHeroes().Count;
+		ISecretBox box = G.secretBoxService.GetActiveSecretBox(900);
+		SecretBoxResult result = Await<SecretBoxResult>(done => G.secretBoxService.SecretBoxUse(box, done, () => done(null)));
+		Assert.Equal(1, result.GainHero.HeroMId);
+		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
+		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+	}
+
 	// A friend request to another player: the service reports OTHER before and REQUESTED after,
 	// as does a new login's service from the server's lists.
 	[Fact]
