@@ -70,6 +70,7 @@ namespace GameServer
 			PurchasePaths(api);
 			ChroniclePaths(api);
 			ShopPaths(api);
+			ObjectivePaths(api);
 		}
 
 		public void Start()
