@@ -158,6 +158,42 @@ public class ServiceTests : IDisposable
 		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
 	}
 
+	// Objectives met on the client, reported with the one of a locked group first: the server
+	// takes the unlocking one (its reward pack goes to the present box) and the other only in a
+	// later report, once; the service then shows both achieved.
+	[Fact]
+	public void ObjectiveOfALockedGroupIsAchievedAfterItsKey()
+	{
+		Start("INSERT INTO objective_m VALUES (901, 'OBJ_A', 6001, 1, '', 1, 1, 901, NULL, 1), (902, 'OBJ_B', 6002, 1, '', 1, 1, 902, NULL, 1);",
+			"INSERT INTO objective_reward_pack_m VALUES (901, 1, 6, 0, 10, 0), (902, 1, 3, 0, 100, 0);", "INSERT INTO objective_group_unlock_m VALUES (6002, 901);");
+		G.objectiveService.UpdateObjectiveCriteriaIncr(ObjectiveGroup.save_deck, 1);
+		G.objectiveService.UpdateObjectiveCriteriaIncr(ObjectiveGroup.merge_enchant, 1);
+		Func<int, DataModelImplements.PersonObjective> objective = id => new DataModelImplements.PersonObjective(G.objectiveMRepos.GetObjectiveMaster(id));
+		Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { objective(902), objective(901) }, () => done(true)));
+		Assert.Equal(new[] { true, false }, new[] { G.objectiveService.GetIsAchievedFlag(901), G.objectiveService.GetIsAchievedFlag(902) });
+		Assert.Equal(new[] { GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
+		Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { objective(902), objective(901) }, () => done(true)));
+		Assert.True(G.objectiveService.GetIsAchievedFlag(902));
+		G.rewardService.ClearRewardListCache();
+		Assert.Equal(new[] { GameElementType.wood, GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
+	}
+
+	// Two operators' news: the one marked read and sent is no longer new in the next fetch.
+	[Fact]
+	public void ReadNewsIsNoLongerNew()
+	{
+		Start();
+		long first = server.AddNews(me, InformationCategory.operation_news, "NEWS_1", "");
+		long second = server.AddNews(me, InformationCategory.operation_news, "NEWS_2", "");
+		Await<bool>(done => G.newsService.FetchInformations(() => done(true)));
+		Assert.Equal(2, G.newsService.UnreadInformationCount);
+		G.newsService.MarkInformationRead(InformationCategory.operation_news, first);
+		Assert.Equal(1, G.newsService.UnreadInformationCount);
+		Await<bool>(done => G.newsService.ReadInformation(InformationCategory.operation_news, () => done(true)));
+		Await<bool>(done => G.newsService.FetchInformations(() => done(true)));
+		Assert.Equal(new[] { second + ":True", first + ":False" }, G.newsService.InformationData.ManagementInfo.Select(n => n.id + ":" + n.is_new));
+	}
+
 	// A friend request to another player: the service reports OTHER before and REQUESTED after,
 	// as does a new login's service from the server's lists.
 	[Fact]
