@@ -128,7 +128,7 @@ public class ServiceTests : IDisposable
 	{
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
-			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, 1, 30, 0, NULL, 2, NULL, '', 1);", now - 60, now + 3600));
+			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, 1, 30, 0, 0, 2, 0, '', 1);", now - 60, now + 3600));
 		GiveGems(100);
 		Assert.Equal(DataModel.ShopClasses.BuyStatus.OK, G.shopService.GetStatusBuy(900, 30, 1));
 		DataModel.ShopClasses.BuyResponse bought = Await<DataModel.ShopClasses.BuyResponse>(done => G.shopService.Buy(900, 30, 1, done, null, null, null, null, null, null, null, null));
@@ -138,6 +138,22 @@ public class ServiceTests : IDisposable
 		Assert.Equal(new[] { "30 x1" }, logs.Select(l => l.Cost + " x" + l.BoughtAmount));
 		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
 		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+	}
+
+	// Items bought straight from a list (as the boost screen does), the same item twice: each is
+	// charged at its shop price and both come in, on the client and (a new login) on the server.
+	[Fact]
+	public void DirectlyBoughtItemsAreEachCharged()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
+			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, '', '', {0}, {1}, 10, 900, 1, 30, 0, 0, 1, 0, '', 1);", now - 60, now + 3600));
+		GiveGems(100);
+		IMyItem item = G.itemService.GetItemById(900);
+		Assert.Equal("bought", Await<string>(done => G.itemService.BuyItem(new List<IMyItem> { item, item }, () => done("bought"), () => done("short"), () => done("period"), () => done("limit"))));
+		Assert.Equal(new[] { 40, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
+		Assert.Equal(new[] { 40, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
 	}
 
 	// A draw from a gem box: its cost leaves the balance and a hero of its drop list joins the
