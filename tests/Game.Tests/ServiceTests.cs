@@ -140,6 +140,23 @@ public class ServiceTests : IDisposable
 		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
 	}
 
+	// Two purchases of one commodity: one limited to a single purchase sells once, then calls
+	// the limit's callback; one priced in proof points the player lacks calls its callback.
+	// Only what sold is paid and given.
+	[Theory]
+	[InlineData(ShopCostType.money, 1, "bought limit", 70, 2)]
+	[InlineData(ShopCostType.proof_point, 0, "proof proof", 100, 0)]
+	public void ShopPurchaseBeyondItsMeans(ShopCostType costType, int limit, string outcomes, int gems, int items)
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
+			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, {2}, 30, {3}, 0, 2, 0, '', 1);", now - 60, now + 3600, (int)costType, limit));
+		GiveGems(100);
+		Func<string> buy = () => Await<string>(done => G.shopService.Buy(900, 30, 1, r => done("bought"), null, null, null, null, null, null, () => done("limit"), () => done("proof")));
+		Assert.Equal(outcomes, buy() + " " + buy());
+		Assert.Equal(new[] { gems, items }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+	}
+
 	// Items bought straight from a list (as the boost screen does), the same item twice: each is
 	// charged at its shop price and both come in, on the client and (a new login) on the server.
 	[Fact]
