@@ -69,6 +69,7 @@ namespace GameServer
 			RewardPaths(api);
 			PurchasePaths(api);
 			ChroniclePaths(api);
+			BattlePaths(api);
 		}
 
 		public void Start()
