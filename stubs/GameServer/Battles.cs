@@ -15,6 +15,10 @@ namespace GameServer
 		public long CampaignBattleId;
 		public CampaignBattle CampaignOn;
 		public bool CampaignEvent;
+		public long AsyncBattleId;
+		public int AsyncRival, AsyncNpc, AsyncMap, BattleCount, BattleWinCount;
+		public List<int> AsyncItems;
+		public ResourceSet AsyncReward;
 	}
 
 	public sealed partial class Server
@@ -24,6 +28,12 @@ namespace GameServer
 			api["battle/world_map"] = BattleWorldMap;
 			api.Add("battle/campaign_start", CampaignStart);
 			api.Add("battle/campaign_finish", CampaignFinish);
+			api.Add("battle/rival_info", call => new RivalInfoResponse(RivalArgsOf(call.Player, Rival(call.Player, call.Int("person_id")))).Serialize());
+			api.Add("battle/restricted_check", call => new RestrictedCheckResponse(false, 0).Serialize());
+			api.Add("battle/async_start", AsyncStart);
+			api.Add("battle/async_finish", AsyncFinish);
+			api.Add("battle/get_restore_battle", RestoreBattle);
+			api.Add("battle/finish_restore_battle", FinishRestoreBattle);
 		}
 
 		List<CampaignStatus> CampaignStatuses(Player p)
@@ -35,7 +45,11 @@ namespace GameServer
 		Dictionary<string, object> BattleWorldMap(Call call)
 		{
 			Player p = call.Player;
-			return new WorldMapResponse(CampaignStatuses(p), new List<WorldMapRival>(), 0, 0, p.Possession,
+			int category = Masters(c => WorldMapCampaignScenarioMaster.LoadAll(c, string.Empty)).Where(m => m.campaign_scenario_id <= (p.Campaign.Count == 0 ? 0 : p.Campaign.Keys.Max()) + 1)
+				.Select(m => m.campaign_category_id).DefaultIfEmpty(0).Max();
+			List<OtherPerson> rivals = players.Values.Where(o => o != p).Take(5).Select(o => RivalPerson(o)).ToList();
+			var worldRivals = category == 0 || rivals.Count == 0 ? new List<WorldMapRival>() : new List<WorldMapRival> { new WorldMapRival(category, rivals) };
+			return new WorldMapResponse(CampaignStatuses(p), worldRivals, 0, 0, p.Possession,
 				new List<PersonWorldMapTreasure>(), p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList(), null, new List<DominanceRival>()).Serialize();
 		}
 
@@ -104,6 +118,98 @@ namespace GameServer
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
 			}
 			return new CampaignFinishResponse(result, CampaignStatuses(p)).Serialize();
+		}
+
+		// Async battles: every other player is a rival, of the first tier class (the stand-in keeps
+		// no honor points); the reward of a win is the battle reward rates of aoe_constant (of an
+		// NPC, plus the player's tier bonus, as the preparation screen shows it).
+		TierClassesMaster FirstTier()
+		{
+			return Masters(c => TierClassesMaster.LoadAll(c, string.Empty)).OrderBy(t => t.id).FirstOrDefault();
+		}
+
+		OtherPerson RivalPerson(Player o)
+		{
+			TierClassesMaster tier = FirstTier();
+			return new OtherPerson(o.Id, o.Name, 1, 0, o.CivilizationId, 1, 1, o.LastLoginAt, SnsType.no_sns, o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, tier == null ? 0 : tier.id);
+		}
+
+		Player Rival(Player p, int id)
+		{
+			Player o;
+			if (id == p.Id || !players.TryGetValue(id, out o)) throw new ApiError(ErrorCode.PERSON_ID_NOT_FOUND, "no rival " + id);
+			return o;
+		}
+
+		RivalArgs RivalArgsOf(Player p, Player o)
+		{
+			return new RivalArgs(RivalPerson(o), o.Heroes, DecksOf(o), new List<int>(), AsyncReward(0), null);
+		}
+
+		ResourceSet AsyncReward(int bonus)
+		{
+			Dictionary<string, int> k = Masters(c => AoeConstant.LoadAll(c, string.Empty)).ToDictionary(x => x.constant_key, x => x.constant_value);
+			Func<string, int> r = key => (int)Math.Round((double)k["BATTLE_REWARD_RESOURCE_RATE"] / 1000000 * k[key] / 1000000) + bonus;
+			return new ResourceSet(r("BATTLE_REWARD_FOOD_RATE"), r("BATTLE_REWARD_WOOD_RATE"), r("BATTLE_REWARD_STONE_RATE"), r("BATTLE_REWARD_GOLD_RATE"));
+		}
+
+		// A battle against another player or an NPC of battle_npc_m, on a map of battle_map_m.
+		Dictionary<string, object> AsyncStart(Call call)
+		{
+			Player p = call.Player;
+			int rival = call.Int("person_id"), npc = 0, map = call.Int("map_id");
+			if (rival == 0) {
+				npc = call.Int("battle_npc_id");
+				if (!Masters(c => BattleNPCMaster.LoadAll(c, string.Empty)).Any(n => n.battle_npc_id == npc)) throw new ApiError(ErrorCode.INVALID_ARGS, "no npc " + npc);
+			} else Rival(p, rival);
+			if (!Masters(c => BattleMapMaster.LoadAll(c, string.Empty)).Any(m => m.id == map)) throw new ApiError(ErrorCode.INVALID_ARGS, "no map " + map);
+			TierClassesMaster tier = FirstTier();
+			p.AsyncReward = AsyncReward(npc != 0 && tier != null ? tier.resources_bonus : 0);
+			p.AsyncItems = UseItems(p, call["used_items"]);
+			p.AsyncBattleId = ++lastBattleId;
+			p.AsyncRival = rival; p.AsyncNpc = npc; p.AsyncMap = map;
+			return new AsyncStartResponse(p.AsyncBattleId, new List<BattleDecreaseSoldier>(), p.AsyncItems).Serialize();
+		}
+
+		// The player's async battle ends; a win brings its reward.
+		Dictionary<string, object> AsyncFinish(Call call)
+		{
+			Player p = call.Player;
+			if (p.AsyncBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no async battle of the player");
+			var reason = (BattleFinishReason)call.Int("finished_reason");
+			p.AsyncBattleId = 0;
+			PersonPossession s = p.Possession;
+			BattleResultRewards result = Unchanged(s);
+			p.BattleCount++;
+			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
+				p.BattleWinCount++;
+				s.food += p.AsyncReward.food; s.wood += p.AsyncReward.wood; s.stone += p.AsyncReward.stone; s.gold += p.AsyncReward.gold;
+				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone;
+			}
+			int tier = RivalPerson(p).tier_class_m_id;
+			return new AsyncFinishResponse(result, new AsyncBattleResults(new Changes(tier, tier), new Changes(0, 0), new Changes(0, 0), p.BattleCount, p.BattleWinCount)).Serialize();
+		}
+
+		// The player's battle not finished (a campaign or an async one) named by its type and id.
+		Dictionary<string, object> RestoreBattle(Call call)
+		{
+			Player p = call.Player;
+			var type = (BattleType)call.Int("incomplete_battle_type");
+			string id = call["incomplete_battle_id"];
+			if (type == BattleType.campaign && p.CampaignBattleId != 0 && p.CampaignBattleId.ToString() == id)
+				return new RestoreBattleResponse(p.CampaignOn, null, 0, null, 0, new List<int>(), null, new List<BattleDecreaseSoldier>()).Serialize();
+			if (type == BattleType.@async && p.AsyncBattleId != 0 && p.AsyncBattleId.ToString() == id)
+				return new RestoreBattleResponse(null, null, p.AsyncNpc, p.AsyncRival == 0 ? null : RivalArgsOf(p, players[p.AsyncRival]), p.AsyncMap, p.AsyncItems, null, new List<BattleDecreaseSoldier>()).Serialize();
+			throw new ApiError(ErrorCode.INVALID_ARGS, "no battle " + type + " " + id + " to restore");
+		}
+
+		// The battle not finished is given up: it ends as lost.
+		Dictionary<string, object> FinishRestoreBattle(Call call)
+		{
+			RestoreBattle(call);
+			if ((BattleType)call.Int("incomplete_battle_type") == BattleType.campaign) call.Player.CampaignBattleId = 0;
+			else { call.Player.AsyncBattleId = 0; call.Player.BattleCount++; }
+			return new Dictionary<string, object>();
 		}
 	}
 }

@@ -70,4 +70,30 @@ INSERT INTO campaign_reward_m VALUES (1, 1, 1, 1, 3, 0, 100, 0), (2, 1, 1, 0, 3,
 		Assert.Equal(second, G.campaignService.CampaignCategories[0].CampaignScenarios[1].GetCampaignLevel(CampaignDifficulty.easy).Status);
 		Assert.Equal(woodBefore + wood, G.playerService.Wood);
 	}
+
+	// An async battle against another player from the world map's rivals: a win brings the reward
+	// that the rival's info shows (the battle reward rates) and counts as a won battle; a loss
+	// brings nothing.
+	[Theory]
+	[InlineData(BattleFinishReason.WIN_BUILD, 1, 50)]
+	[InlineData(BattleFinishReason.LOSE_TIME, 0, 0)]
+	public void AsyncBattleResult(BattleFinishReason reason, int wins, int food)
+	{
+		server = LoginFixture.Start(dir, Campaign + @"
+INSERT INTO tier_classes_m VALUES (1, 1, 1, 'TIER', 100, 0, 0, 0, 0, 0, 0, 0);
+UPDATE aoe_constant SET constant_value = 50000000 WHERE constant_key = 'BATTLE_REWARD_RESOURCE_RATE';
+UPDATE aoe_constant SET constant_value = 1000000 WHERE constant_key IN ('BATTLE_REWARD_FOOD_RATE', 'BATTLE_REWARD_WOOD_RATE');");
+		LoginFixture.PastTutorial();
+		int rival = server.AddPlayer("Rival");
+		WorldMap();
+		Assert.Equal(rival, Assert.Single(Assert.Single(G.campaignService.WorldMapRivals).rival_persons).id);
+		int foodBefore = G.playerService.Food;
+		Await<bool>(done => G.battleSrvc.LoadRivalInfo(rival, () => done(true)));
+		Assert.Equal(50, G.battleSrvc.RivalInfo.rival_args.async_resource_reward.food);
+		Assert.True(Await<bool>(done => G.battleSrvc.AsyncReportStart(rival, false, 1, new List<int>(), done, null, null)));
+		Await<bool>(done => G.battleSrvc.AsyncReportFinish(reason, 100, () => done(true), null));
+		Assert.Equal(wins, G.battleSrvc.FinishResponse.async_battle_results.battle_win_count);
+		WorldMap();
+		Assert.Equal(foodBefore + food, G.playerService.Food);
+	}
 }
