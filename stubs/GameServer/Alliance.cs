@@ -25,6 +25,8 @@ namespace GameServer
 		{
 			api.Add("alliance/get_alliance_info", AllianceInfo);
 			api.Add("alliance/send_join_application", SendJoinApplication);
+			// The player's visitors, and the members of the player's alliance (none outside one).
+			api.Add("alliance/get_visitor_list", call => new GetVisitorListResponse(MembersOf(AllianceOf(call.Player.Id)), new PersonVisitorsInfo(call.Player.Visitors)).Serialize());
 		}
 
 		/// <summary>An alliance that player masterId founds (for a test's own call); its id.</summary>
@@ -48,21 +50,39 @@ namespace GameServer
 		// outside any alliance, the application the player has sent, if any.
 		Dictionary<string, object> AllianceInfo(Call call)
 		{
-			int me = call.Player.Id;
-			Alliance a = AllianceOf(me);
-			var none = new List<PersonObjectiveStatistic>();
+			PrivateAlliance alliance;
+			List<AllianceMemberWithPersonInfo> members;
+			AllianceJoinAppWithAllianceInfo application;
+			Alliance a = AllianceState(call.Player, out alliance, out members, out application);
+			var applications = a == null || a.MasterId != call.Player.Id ? new List<AllianceJoinAppWithPersonInfo>()
+				: a.Applications.Select(x => new AllianceJoinAppWithPersonInfo(Other(players[x.Key]), x.Value)).ToList();
+			return new GetAllianceInfoResponse(alliance, members, application, new List<PersonObjectiveStatistic>(), applications, 0,
+				a == null ? null : "alliance_" + a.Id).Serialize();
+		}
+
+		// The alliance of player p as the player sees it and its members, or (outside any) the
+		// application p has sent; the alliance itself, or null.
+		Alliance AllianceState(Player p, out PrivateAlliance alliance, out List<AllianceMemberWithPersonInfo> members, out AllianceJoinAppWithAllianceInfo application)
+		{
+			Alliance a = AllianceOf(p.Id);
+			alliance = null;
+			members = MembersOf(a);
+			application = null;
 			if (a == null) {
-				Alliance applied = alliances.FirstOrDefault(x => x.Applications.ContainsKey(me));
-				var application = applied == null ? null : new AllianceJoinAppWithAllianceInfo(OtherAlliance(applied), applied.Applications[me]);
-				return new GetAllianceInfoResponse(null, new List<AllianceMemberWithPersonInfo>(), application, none, new List<AllianceJoinAppWithPersonInfo>(), 0, null).Serialize();
+				Alliance applied = alliances.FirstOrDefault(x => x.Applications.ContainsKey(p.Id));
+				if (applied != null) application = new AllianceJoinAppWithAllianceInfo(OtherAlliance(applied), applied.Applications[p.Id]);
+				return null;
 			}
 			OtherAlliance o = OtherAlliance(a);
-			var alliance = new PrivateAlliance(a.Id, a.Name, o.level, a.MaxMember, o.master_person, 0, 0, 0, 0, a.TotalPoint, a.Comment, a.AutoJoin, null,
+			alliance = new PrivateAlliance(a.Id, a.Name, o.level, a.MaxMember, o.master_person, 0, 0, 0, 0, a.TotalPoint, a.Comment, a.AutoJoin, null,
 				new List<int>(), o.ranking, a.Members.Count, null, o.play_style, o.play_motivation, string.Empty, false);
-			var members = a.Members.Select(m => new AllianceMemberWithPersonInfo(Other(players[m.Key]), 0, 0, 0, 0, 0, 0, 0, null, m.Value)).ToList();
-			var applications = a.MasterId != me ? new List<AllianceJoinAppWithPersonInfo>()
-				: a.Applications.Select(x => new AllianceJoinAppWithPersonInfo(Other(players[x.Key]), x.Value)).ToList();
-			return new GetAllianceInfoResponse(alliance, members, null, none, applications, 0, "alliance_" + a.Id).Serialize();
+			return a;
+		}
+
+		List<AllianceMemberWithPersonInfo> MembersOf(Alliance a)
+		{
+			return a == null ? new List<AllianceMemberWithPersonInfo>()
+				: a.Members.Select(m => new AllianceMemberWithPersonInfo(Other(players[m.Key]), 0, 0, 0, 0, 0, 0, 0, null, m.Value)).ToList();
 		}
 
 		// An auto-join alliance with room takes the player in at once (no application comes back);

@@ -1,5 +1,8 @@
-// Stand-in for the game's API server: the player's battle decks and /deck/set, each reply computed
-// from the request and the decks the player holds.
+// Stand-in for the game's API server: the player's battle decks and heroes, /deck/set, the purchase
+// of a deck page (/deck/buy_enable_page) and the sale of heroes (/hero/sell) at the costs and prices
+// of the master file's aoe_constant, hero_m and hero_level_cap_m; each reply computed from the
+// request and what the player holds.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sisters;
@@ -9,6 +12,7 @@ namespace GameServer
 	sealed partial class Player
 	{
 		public List<PersonBattleDeck> Decks;
+		public int DeckPages = 1;
 	}
 
 	public sealed partial class Server
@@ -24,9 +28,20 @@ namespace GameServer
 			return p.Decks;
 		}
 
+		void DeckPaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
+		{
+			api.Add("deck/set", call => {
+				call.Player.Decks = CheckDecks(call);
+				return new DeckSetResponse(call.Player.Decks, new List<PersonObjectiveStatistic>()).Serialize();
+			});
+			api.Add("deck/buy_enable_page", BuyEnablePage);
+			api.Add("hero/sell", SellHeroes);
+		}
+
 		// The decks sent replace those of the same id; each must be the player's, hold only the
-		// player's heroes, each once, and one of all the decks stays the favourite.
-		Dictionary<string, object> DeckSet(Call call)
+		// player's heroes, each once, and one of all the decks stays the favourite. The decks the
+		// player would hold then.
+		List<PersonBattleDeck> CheckDecks(Call call)
 		{
 			Player p = call.Player;
 			var json = MiniJSON.Json.Deserialize(call["decks_json"]) as Dictionary<string, object>;
@@ -41,8 +56,55 @@ namespace GameServer
 			}
 			List<PersonBattleDeck> decks = held.Select(h => sent.FirstOrDefault(d => d.id == h.id) ?? h).ToList();
 			if (decks.Count(d => d.is_favorite) != 1) throw new ApiError(ErrorCode.INVALID_ARGS, "no single favourite deck");
-			p.Decks = decks;
-			return new DeckSetResponse(decks, new List<PersonObjectiveStatistic>()).Serialize();
+			return decks;
+		}
+
+		int Constant(string key)
+		{
+			return Masters(c => AoeConstant.LoadAll(c, string.Empty)).First(m => m.constant_key == key).constant_value;
+		}
+
+		// One more page, below MAX_DECK_ENABLE_PAGE, for COST_DECK_ENABLE_PAGE gems; it holds a
+		// new empty deck.
+		Dictionary<string, object> BuyEnablePage(Call call)
+		{
+			Player p = call.Player;
+			int cost = Constant("COST_DECK_ENABLE_PAGE");
+			if (p.DeckPages >= Constant("MAX_DECK_ENABLE_PAGE")) throw new ApiError(ErrorCode.INVALID_ARGS, "no more deck pages");
+			if (p.Possession.money < cost) throw new ApiError(ErrorCode.INVALID_ARGS, "gems short");
+			List<PersonBattleDeck> decks = DecksOf(p);
+			p.Possession.money -= cost;
+			p.DeckPages++;
+			decks.Add(new PersonBattleDeck(decks.Max(d => d.id) + 1, string.Empty, p.DeckPages, false, new List<PersonBattleDeckDetail>()));
+			return new DeckBuyEnablePageResponse(PersonOf(p), p.Possession, decks).Serialize();
+		}
+
+		// Heroes of the player in no deck, each once, sold for social points: per hero, with base
+		// rarity^B * C, base * ((level - 1) / (max level - 1))^2 * F + base * (1 + cap-ups * H)
+		// (HERO_SELL_CALC_*, in millionths; max level the highest cap of the rarity).
+		Dictionary<string, object> SellHeroes(Call call)
+		{
+			Player p = call.Player;
+			var list = MiniJSON.Json.Deserialize(call["hero_ids_json"]) as List<object>;
+			if (list == null || list.Count == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no heroes");
+			List<long> ids = list.Select(Convert.ToInt64).ToList();
+			List<PersonHero> sold = p.Heroes.Where(h => ids.Contains(h.id)).ToList();
+			if (sold.Count != ids.Count || ids.Distinct().Count() != ids.Count) throw new ApiError(ErrorCode.INVALID_ARGS, "not heroes of the player");
+			if (DecksOf(p).Any(d => d.hero_list.Any(x => ids.Contains(x.hero_id)))) throw new ApiError(ErrorCode.INVALID_ARGS, "a hero is in a deck");
+			List<HeroMaster> heroes = Masters(c => HeroMaster.LoadAll(c, string.Empty));
+			List<HeroLevelCapMaster> caps = Masters(c => HeroLevelCapMaster.LoadAll(c, string.Empty));
+			double b = Constant("HERO_SELL_CALC_B") * 0.000001, a = Constant("HERO_SELL_CALC_C") * 0.000001;
+			double f = Constant("HERO_SELL_CALC_F") * 0.000001, hh = Constant("HERO_SELL_CALC_H") * 0.000001;
+			long price = 0;
+			foreach (PersonHero h in sold) {
+				int rarity = heroes.First(m => m.hero_m_id == h.hero_m_id).rarity;
+				int max = caps.Where(m => m.rarity == rarity).Select(m => m.level_cap).DefaultIfEmpty(0).Max();
+				double based = Math.Pow(rarity, b) * a;
+				price += (long)Math.Round(based * Math.Pow((h.level - 1.0) / (max - 1.0), 2.0) * f + based * (1.0 + h.level_cap_up_count * hh));
+			}
+			p.Heroes.RemoveAll(h => ids.Contains(h.id));
+			p.Possession.social_point = (int)Math.Min(int.MaxValue, p.Possession.social_point + price);
+			return new HeroSellResponse(p.Possession).Serialize();
 		}
 	}
 }

@@ -64,6 +64,7 @@ namespace GameServer
 			if (ApiEndPoint.StaticPath != Url) listener.Prefixes.Add(ApiEndPoint.StaticPath);
 			master = new MasterFile(folder);
 			api = Handlers();
+			DeckPaths(api);
 			AlliancePaths(api);
 			SocialPaths(api);
 			RewardPaths(api);

@@ -45,10 +45,8 @@ namespace GameServer
 				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count, call.Player.AllianceNews, call.Player.AllianceNews.Count).Serialize() },
 				{ "interior/save", Save },
 				{ "interior/get_new_reward_and_info_count", NewRewardAndInfoCount },
-				{ "deck/set", DeckSet },
 				{ "merge/enchant", MergeEnchant },
-				// No alliance yet: no members, only the player's own visitors.
-				{ "alliance/get_visitor_list", call => new GetVisitorListResponse(new List<AllianceMemberWithPersonInfo>(), new PersonVisitorsInfo(call.Player.Visitors)).Serialize() },
+				{ "person/tutorial_clear", TutorialClear },
 			};
 		}
 
@@ -110,19 +108,27 @@ namespace GameServer
 			p.AuthCount = count;
 			p.Token = Guid.NewGuid().ToString("N");
 			p.LastLoginAt = Now;
-			var person = new PrivatePerson(p.Id, p.Name, 1, 0, p.LastLoginAt, 0, SnsType.no_sns, 0, 1, p.Language, new List<int>(),
-				p.Heroes.Select(h => h.hero_m_id).Distinct().ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
-				p.Tutorial, 0, false, string.Empty, string.Empty, p.CreatedAt);
 			var civilization = new PersonCivilizationState(p.CivilizationId, null, new List<PersonCivilization> { new PersonCivilization(p.CivilizationId, 1, 0, 1, 0) });
 			var interior = new Interior(p.LastCommandId, p.MaxBuildingId, p.Setting, new List<PersonSoldier>(), p.Possession, new List<PersonSoldierProduce>(),
 				new List<PersonBuildingItem>(), p.Buildings, new List<PersonResourceBonus>(), new List<PersonUnlockedTechnology>(), civilization);
-			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), null, new List<AllianceMemberWithPersonInfo>(), null,
+			PrivateAlliance alliance;
+			List<AllianceMemberWithPersonInfo> members;
+			AllianceJoinAppWithAllianceInfo application;
+			AllianceState(p, out alliance, out members, out application);
+			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), alliance, members, application,
 				DecksOf(p), p.Heroes, p.Items, new List<PersonLimitedCommodityCounter>(), new List<PersonLimitedVirtualMoneyCounter>(),
-				person, p.Token, master.Hash, new AsyncOffensiveBattleCount(0, 0), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
+				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(0, 0), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
 				new List<SpecialNews>(), 0, 0, 0, new List<PersonAchievedObjective>(), new List<PersonObjectiveStatistic>(),
 				new List<PersonAchievedLimitedObjective>(), new List<PersonLimitedObjectiveStatistic>(), interior,
 				new DeviceDataLinkState(false, false, new List<int>()), 0, false, 0, 0, false, null,
-				new ChatConnectionInfo(0, "world_" + p.Language + "_1", null)).Serialize();
+				new ChatConnectionInfo(0, "world_" + p.Language + "_1", alliance == null ? null : "alliance_" + alliance.id)).Serialize();
+		}
+
+		static PrivatePerson PersonOf(Player p)
+		{
+			return new PrivatePerson(p.Id, p.Name, 1, 0, p.LastLoginAt, 0, SnsType.no_sns, 0, p.DeckPages, p.Language, new List<int>(),
+				p.Heroes.Select(h => h.hero_m_id).Distinct().ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
+				p.Tutorial, 0, false, string.Empty, string.Empty, p.CreatedAt);
 		}
 
 		// No campaign played yet and no rivals: the world map of the player's possessions.
@@ -136,6 +142,12 @@ namespace GameServer
 		// progress they report and the buildings they build (City.cs).
 		Dictionary<string, object> Save(Call call)
 		{
+			SaveCommands(call);
+			return new Dictionary<string, object>();
+		}
+
+		void SaveCommands(Call call)
+		{
 			var commands = MiniJSON.Json.Deserialize(call["commands"]) as List<object>;
 			if (commands == null) throw new ApiError(ErrorCode.INVALID_ARGS, "commands is no list");
 			foreach (InteriorCommand c in commands.Select(o => new InteriorCommand((Dictionary<string, object>)o))) {
@@ -145,7 +157,18 @@ namespace GameServer
 				if (c.code == CommandCode.city_build) CityBuild(call.Player, c);
 			}
 			call.Player.SynchronizeCount = call.Int("synchronize_count");
-			return new Dictionary<string, object>();
+		}
+
+		// The end of the city tutorial: the decks as /deck/set takes them and the queued commands
+		// as /interior/save does, then the progress cleared. The server keeps no tutorial rewards:
+		// the reply lists the presents in the player's box.
+		Dictionary<string, object> TutorialClear(Call call)
+		{
+			List<PersonBattleDeck> decks = CheckDecks(call);
+			SaveCommands(call);
+			call.Player.Decks = decks;
+			call.Player.Tutorial = TutorialProgress.city_tutorial_clear;
+			return new PersonTutorialClearResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize();
 		}
 
 		static LanguageCode LanguageOf(Call call)
