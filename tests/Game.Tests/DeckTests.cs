@@ -109,6 +109,40 @@ UPDATE aoe_parameter SET parameter_value = 1000000 WHERE parameter_key IN ('MERG
 			LoginFixture.PastTutorial();
 			Assert.Equal(status, G.deckService.GetBuyDeckStatus());
 			if (status != BuyDeckStatus.OK) Assert.ThrowsAny<Exception>(() => G.deckService.BuyDeck(null));
+			if (status != BuyDeckStatus.OK) return;
+			bool bought = false;
+			G.deckService.BuyDeck(() => bought = true);
+			Assert.True(LoginFixture.RunUntil(() => bought), "page bought");
+			Login();
+			Assert.Equal(new[] { 2, 2, 0 }, new[] { G.deckService.DeckEnablePage, G.deckService.GetDecks().Length, G.playerService.VirtualMoney });
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
+
+	// A hero taken out of the deck is sold through /hero/sell at its price (HERO_SELL_CALC_C 100 for
+	// rarity 1 at level 1): the game and the next login hold it no more, and the social points.
+	[Fact]
+	public void SoldHeroIsPaidInSocialPoints()
+	{
+		string dir = NewDir();
+		GameServer.Server server = null;
+		try {
+			server = LoginFixture.Start(dir, Rows + "UPDATE aoe_constant SET constant_value = 100000000 WHERE constant_key = 'HERO_SELL_CALC_C';\n");
+			LoginFixture.PastTutorial();
+			Assert.True(G.deckService.SetHero(0, 1, null));
+			bool done = false;
+			G.deckService.SaveDeck(() => done = true);
+			Assert.True(LoginFixture.RunUntil(() => done), "deck saved");
+			Assert.Equal(SellHeroStatus.OK, G.deckService.GetSellHeroStatus(2));
+			done = false;
+			G.deckService.SellHero(2, () => done = true);
+			Assert.True(LoginFixture.RunUntil(() => done), "sold");
+			Assert.Null(G.deckService.GetHeroByID(2));
+			Assert.Equal(100, G.playerService.SocialPoint);
+			Login();
+			Assert.Equal(new long[] { 1 }, G.deckService.GetOwnHeroes().Select(h => h.person_hero_id));
+			Assert.Equal(100, G.playerService.SocialPoint);
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}

@@ -168,4 +168,30 @@ public class ServiceTests : IDisposable
 		Await<List<ChronicleScenarioStatus>>(done => Assert.True(G.chronicleService.ReportBattleFinish(reason, (rewards, statuses) => done(statuses), null)));
 		Assert.Equal(new[] { first, second }, G.chronicleService.Chronicle.Scenarios.Select(s => s.Status));
 	}
+
+	// The end of the city tutorial (/person/tutorial_clear): the present waiting comes back as its
+	// reward, and the progress stays cleared at the next login.
+	[Fact]
+	public void TutorialEndIsKeptCleared()
+	{
+		server = LoginFixture.Start(dir);
+		server.GiveReward(G.playerService.ID, GameElementType.wood, 0, 300, "gift");
+		Assert.False(G.playerService.IsTutorialClear);
+		IList<ITutorialReward> rewards = Await<IList<ITutorialReward>>(done => G.playerService.EndTutorial(done));
+		Assert.Equal(new[] { 300 }, rewards.Select(r => r.Num));
+		Assert.True(G.playerService.IsTutorialClear);
+		Await<bool>(done => Model.Instance.Login(() => done(true), false));
+		Assert.True(G.playerService.IsTutorialClear);
+	}
+
+	// A player in an alliance logs in again: the alliance service holds it and its members.
+	[Fact]
+	public void ReloginKeepsTheAlliance()
+	{
+		Start();
+		long id = server.AddAlliance(me, "Knights", false, 10);
+		Await<bool>(done => Model.Instance.Login(() => done(true), false));
+		Assert.Equal(id, G.allianceService.MyAlliance.id);
+		Assert.Equal(new[] { me }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id));
+	}
 }
