@@ -20,6 +20,7 @@ namespace GameServer
 		public int SynchronizeCount;
 		public TutorialProgress Tutorial = TutorialProgress.battle_tutorial_clear;
 		public List<PersonHero> Heroes = new List<PersonHero>();
+		public readonly HashSet<int> KnownHeroes = new HashSet<int>();
 		public PersonPossession Possession = new PersonPossession(0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 		public Dictionary<string, object> Setting = new Dictionary<string, object>();
 		public List<PersonReward> Rewards = new List<PersonReward>();
@@ -124,10 +125,12 @@ namespace GameServer
 				new ChatConnectionInfo(0, "world_" + p.Language + "_1", alliance == null ? null : "alliance_" + alliance.id)).Serialize();
 		}
 
+		// The heroes the player has known stay known after they are sold.
 		static PrivatePerson PersonOf(Player p)
 		{
+			p.KnownHeroes.UnionWith(p.Heroes.Select(h => h.hero_m_id));
 			return new PrivatePerson(p.Id, p.Name, 1, 0, p.LastLoginAt, 0, SnsType.no_sns, 0, p.DeckPages, p.Language, new List<int>(),
-				p.Heroes.Select(h => h.hero_m_id).Distinct().ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
+				p.KnownHeroes.ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
 				p.Tutorial, 0, false, string.Empty, string.Empty, p.CreatedAt);
 		}
 
