@@ -19,6 +19,10 @@ namespace GameServer
 		public int AsyncRival, AsyncNpc, AsyncMap, BattleCount, BattleWinCount;
 		public List<int> AsyncItems;
 		public ResourceSet AsyncReward;
+		public List<PersonWorldMapTreasure> Treasures = new List<PersonWorldMapTreasure>();
+		public long RobId, RobBattleId, RobDue;
+		public int Robber;
+		public ResourceSet RobLoot;
 	}
 
 	public sealed partial class Server
@@ -26,6 +30,17 @@ namespace GameServer
 		void BattlePaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
 		{
 			api["battle/world_map"] = BattleWorldMap;
+			// A login reports the player's async battles and the battle not finished, if any.
+			Func<Call, Dictionary<string, object>> login = api["account/login"];
+			api["account/login"] = call => {
+				Dictionary<string, object> reply = login(call);
+				Player p = call.Player;
+				reply["async_offensive_battle_count"] = new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount).Serialize();
+				BattleType type = p.CampaignBattleId != 0 ? BattleType.campaign : p.AsyncBattleId != 0 ? BattleType.@async : p.RobBattleId != 0 ? BattleType.rob : BattleType.none;
+				reply["incomplete_battle_type"] = (int)type;
+				reply["incomplete_battle_id"] = type == BattleType.campaign ? p.CampaignBattleId : type == BattleType.@async ? p.AsyncBattleId : p.RobBattleId;
+				return reply;
+			};
 			api.Add("battle/campaign_start", CampaignStart);
 			api.Add("battle/campaign_finish", CampaignFinish);
 			api.Add("battle/rival_info", call => new RivalInfoResponse(RivalArgsOf(call.Player, Rival(call.Player, call.Int("person_id")))).Serialize());
@@ -34,6 +49,12 @@ namespace GameServer
 			api.Add("battle/async_finish", AsyncFinish);
 			api.Add("battle/get_restore_battle", RestoreBattle);
 			api.Add("battle/finish_restore_battle", FinishRestoreBattle);
+			api.Add("battle/world_map_treasure_receive", TreasureReceive);
+			api.Add("battle_rob/battle_rob_info", call => new BattleRobInfoResponse(RobInfo(call.Player)).Serialize());
+			api.Add("battle_rob/showed_battle_rob_info", RobShowed);
+			api.Add("battle_rob/start_intercept", call => InterceptStart(call, false));
+			api.Add("battle_rob/restart_intercept", call => InterceptStart(call, true));
+			api.Add("battle_rob/finish", InterceptFinish);
 		}
 
 		List<CampaignStatus> CampaignStatuses(Player p)
@@ -50,7 +71,7 @@ namespace GameServer
 			List<OtherPerson> rivals = players.Values.Where(o => o != p).Take(5).Select(o => RivalPerson(o)).ToList();
 			var worldRivals = category == 0 || rivals.Count == 0 ? new List<WorldMapRival>() : new List<WorldMapRival> { new WorldMapRival(category, rivals) };
 			return new WorldMapResponse(CampaignStatuses(p), worldRivals, 0, 0, p.Possession,
-				new List<PersonWorldMapTreasure>(), p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList(), null, new List<DominanceRival>()).Serialize();
+				p.Treasures, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList(), null, new List<DominanceRival>()).Serialize();
 		}
 
 		// The override of a parameter that holds now, if any.
@@ -200,6 +221,8 @@ namespace GameServer
 				return new RestoreBattleResponse(p.CampaignOn, null, 0, null, 0, new List<int>(), null, new List<BattleDecreaseSoldier>()).Serialize();
 			if (type == BattleType.@async && p.AsyncBattleId != 0 && p.AsyncBattleId.ToString() == id)
 				return new RestoreBattleResponse(null, null, p.AsyncNpc, p.AsyncRival == 0 ? null : RivalArgsOf(p, players[p.AsyncRival]), p.AsyncMap, p.AsyncItems, null, new List<BattleDecreaseSoldier>()).Serialize();
+			if (type == BattleType.rob && p.RobBattleId != 0 && p.RobBattleId.ToString() == id)
+				return new RestoreBattleResponse(null, null, 0, null, 0, new List<int>(), RobInfo(p), new List<BattleDecreaseSoldier>()).Serialize();
 			throw new ApiError(ErrorCode.INVALID_ARGS, "no battle " + type + " " + id + " to restore");
 		}
 
@@ -207,9 +230,115 @@ namespace GameServer
 		Dictionary<string, object> FinishRestoreBattle(Call call)
 		{
 			RestoreBattle(call);
-			if ((BattleType)call.Int("incomplete_battle_type") == BattleType.campaign) call.Player.CampaignBattleId = 0;
+			var type = (BattleType)call.Int("incomplete_battle_type");
+			if (type == BattleType.campaign) call.Player.CampaignBattleId = 0;
+			else if (type == BattleType.rob) Loot(call.Player);
 			else { call.Player.AsyncBattleId = 0; call.Player.BattleCount++; }
 			return new Dictionary<string, object>();
+		}
+
+		long lastTreasureId;
+
+		/// <summary>A treasure of world_map_treasure_m's kinds put on a category of the player's world map (a test's own call, for what play would bring); its id.</summary>
+		public long PlaceTreasure(int personId, int categoryId, GameElementType type, int amount)
+		{
+			lock (gate) {
+				if (!Masters(c => WorldMapTreasureMaster.LoadAll(c, string.Empty)).Any(m => m.game_element_type == type)) throw new ArgumentException("no treasure of " + type);
+				var t = new PersonWorldMapTreasure(++lastTreasureId, personId, categoryId, type, amount);
+				players[personId].Treasures.Add(t);
+				return t.id;
+			}
+		}
+
+		// A treasure on the player's map goes to the possession.
+		Dictionary<string, object> TreasureReceive(Call call)
+		{
+			Player p = call.Player;
+			PersonWorldMapTreasure t = p.Treasures.FirstOrDefault(x => x.id.ToString() == call["world_map_treasure_id"]);
+			if (t == null) throw new ApiError(ErrorCode.INVALID_ARGS, "no treasure " + call["world_map_treasure_id"]);
+			p.Treasures.Remove(t);
+			Grant(p, new PersonReward(t.id, t.game_element_type, 0, t.amount, 0, string.Empty, Now, null, null));
+			return new WorldMapTreasureReceiveResponse(p.Possession).Serialize();
+		}
+
+		long lastRobId;
+
+		/// <summary>A raid of robber on the player's city, due in seconds unless the player intercepts it (a test's own call, for what play would bring); its id. The loot is the battle reward rates of aoe_constant.</summary>
+		public long Rob(int personId, int robber, int seconds)
+		{
+			lock (gate) {
+				Player p = players[personId];
+				p.RobId = ++lastRobId;
+				p.Robber = robber;
+				p.RobDue = Now + seconds;
+				p.RobLoot = AsyncReward(0);
+				return p.RobId;
+			}
+		}
+
+		// The player's raid while it is open; once it is due (not intercepted), its loot is taken
+		// and there is none.
+		BattleRobInformation RobInfo(Player p)
+		{
+			if (p.RobId != 0 && p.RobBattleId == 0 && p.RobDue <= Now) Loot(p);
+			if (p.RobId == 0) return null;
+			Player o = players[p.Robber];
+			return new BattleRobInformation(p.RobId, RivalPerson(o), new BattleDeckDetails(DecksOf(o)[0].hero_list.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList()),
+				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(new List<int>()),
+				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), new BattleRobLootFullSet(p.RobLoot), (int)Math.Max(0, p.RobDue - Now));
+		}
+
+		// The raid's loot leaves the possession (as much as there is); the raid ends.
+		BattleRobLootedResult Loot(Player p)
+		{
+			PersonPossession s = p.Possession;
+			Func<int, int, Changes> take = (have, loot) => new Changes(have, Math.Max(0, have - loot));
+			var looted = new BattleRobLootedResult(take(s.food, p.RobLoot.food), take(s.gold, p.RobLoot.gold), take(s.wood, p.RobLoot.wood), take(s.stone, p.RobLoot.stone), RivalPerson(players[p.Robber]));
+			s.food = looted.food.after; s.gold = looted.gold.after; s.wood = looted.wood.after; s.stone = looted.stone.after;
+			p.RobId = 0; p.RobBattleId = 0;
+			return looted;
+		}
+
+		Dictionary<string, object> RobShowed(Call call)
+		{
+			BattleRobInformation info = RobInfo(call.Player);
+			if (info == null || info.rob_id.ToString() != call["rob_id"]) throw new ApiError(ErrorCode.INVALID_ARGS, "no raid " + call["rob_id"]);
+			return new BattleRobInfoResponse(info).Serialize();
+		}
+
+		// An intercept of the open raid before it is due, on a map of battle_map_m; a restart
+		// names the raid whose intercept is on.
+		Dictionary<string, object> InterceptStart(Call call, bool restart)
+		{
+			Player p = call.Player;
+			int map = call.Int("map_id");
+			if (restart ? p.RobBattleId == 0 || p.RobId.ToString() != call["rob_id"] : RobInfo(p) == null || p.RobDue <= Now)
+				throw new ApiError(ErrorCode.BATTLE_ROB_EXPIRED, "no raid to intercept");
+			if (map != 0 && !Masters(c => BattleMapMaster.LoadAll(c, string.Empty)).Any(m => m.id == map)) throw new ApiError(ErrorCode.INVALID_ARGS, "no map " + map);
+			List<int> used = UseItems(p, call["used_items"]);
+			p.RobBattleId = ++lastBattleId;
+			return restart ? new BattleRobReStartResponse(p.RobBattleId, new List<BattleDecreaseSoldier>(), used).Serialize()
+				: new BattleRobStartResponse(p.RobBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
+		}
+
+		// The intercept ends the raid: a win brings battle_rob_reward_m's rewards of the player's
+		// tier, a loss lets the raid take its loot.
+		Dictionary<string, object> InterceptFinish(Call call)
+		{
+			Player p = call.Player;
+			if (p.RobBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no intercept of the player");
+			var reason = (BattleFinishReason)call.Int("finished_reason");
+			BattleResultRewards result = Unchanged(p.Possession);
+			BattleRobLootedResult looted = null;
+			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
+				int tier = RivalPerson(p).tier_class_m_id;
+				foreach (BattleRobRewardMaster r in Masters(c => BattleRobRewardMaster.LoadAll(c, string.Empty)).Where(r => r.tier_class_m_id == tier))
+					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, r.amount, 0, string.Empty, Now, null, null));
+				p.RobId = 0; p.RobBattleId = 0;
+				PersonPossession s = p.Possession;
+				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
+			} else looted = Loot(p);
+			return new BattleRobFinishResponse(looted, result).Serialize();
 		}
 	}
 }

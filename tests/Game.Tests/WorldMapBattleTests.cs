@@ -33,6 +33,28 @@ INSERT INTO campaign_reward_m VALUES (1, 1, 1, 1, 3, 0, 100, 0), (2, 1, 1, 0, 3,
 		LoginFixture.Stop(server, dir);
 	}
 
+	const string Rewards = @"
+INSERT INTO tier_classes_m VALUES (1, 1, 1, 'TIER', 100, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO battle_rob_reward_m VALUES (1, 2, 0, 20);
+INSERT INTO world_map_treasure_m VALUES (3);
+UPDATE aoe_constant SET constant_value = 50000000 WHERE constant_key = 'BATTLE_REWARD_RESOURCE_RATE';
+UPDATE aoe_constant SET constant_value = 1000000 WHERE constant_key IN ('BATTLE_REWARD_FOOD_RATE', 'BATTLE_REWARD_WOOD_RATE');";
+
+	static void Login()
+	{
+		bool done = false;
+		Model.Instance.Login(() => done = true, false);
+		Assert.True(LoginFixture.RunUntil(() => done), "logged in again");
+	}
+
+	// An async battle against rival, from its info to its result.
+	static void AsyncBattle(int rival, BattleFinishReason reason)
+	{
+		Await<bool>(done => G.battleSrvc.LoadRivalInfo(rival, () => done(true)));
+		Assert.True(Await<bool>(done => G.battleSrvc.AsyncReportStart(rival, false, 1, new List<int>(), done, null, null)));
+		Await<bool>(done => G.battleSrvc.AsyncReportFinish(reason, 100, () => done(true), null));
+	}
+
 	static void WorldMap()
 	{
 		bool done = false;
@@ -79,21 +101,73 @@ INSERT INTO campaign_reward_m VALUES (1, 1, 1, 1, 3, 0, 100, 0), (2, 1, 1, 0, 3,
 	[InlineData(BattleFinishReason.LOSE_TIME, 0, 0)]
 	public void AsyncBattleResult(BattleFinishReason reason, int wins, int food)
 	{
-		server = LoginFixture.Start(dir, Campaign + @"
-INSERT INTO tier_classes_m VALUES (1, 1, 1, 'TIER', 100, 0, 0, 0, 0, 0, 0, 0);
-UPDATE aoe_constant SET constant_value = 50000000 WHERE constant_key = 'BATTLE_REWARD_RESOURCE_RATE';
-UPDATE aoe_constant SET constant_value = 1000000 WHERE constant_key IN ('BATTLE_REWARD_FOOD_RATE', 'BATTLE_REWARD_WOOD_RATE');");
-		LoginFixture.PastTutorial();
+		Start(Campaign + Rewards);
 		int rival = server.AddPlayer("Rival");
 		WorldMap();
 		Assert.Equal(rival, Assert.Single(Assert.Single(G.campaignService.WorldMapRivals).rival_persons).id);
 		int foodBefore = G.playerService.Food;
-		Await<bool>(done => G.battleSrvc.LoadRivalInfo(rival, () => done(true)));
+		AsyncBattle(rival, reason);
 		Assert.Equal(50, G.battleSrvc.RivalInfo.rival_args.async_resource_reward.food);
-		Assert.True(Await<bool>(done => G.battleSrvc.AsyncReportStart(rival, false, 1, new List<int>(), done, null, null)));
-		Await<bool>(done => G.battleSrvc.AsyncReportFinish(reason, 100, () => done(true), null));
 		Assert.Equal(wins, G.battleSrvc.FinishResponse.async_battle_results.battle_win_count);
 		WorldMap();
 		Assert.Equal(foodBefore + food, G.playerService.Food);
+	}
+
+	// A treasure on the world map goes to the possession once, and leaves the map.
+	[Fact]
+	public void TreasureGoesToThePossession()
+	{
+		Start(Campaign + Rewards);
+		long id = server.PlaceTreasure(G.playerService.ID, 1, GameElementType.wood, 30);
+		WorldMap();
+		Assert.Equal(id, Assert.Single(G.campaignService.PersonWorldMapTreasures).id);
+		int wood = G.playerService.Wood;
+		Await<bool>(done => G.battleSrvc.worldMapTreasureReceive(id, () => done(true)));
+		Assert.Equal(wood + 30, G.playerService.Wood);
+		WorldMap();
+		Assert.Empty(G.campaignService.PersonWorldMapTreasures);
+		Assert.Equal(wood + 30, G.playerService.Wood);
+	}
+
+	// A campaign battle left unfinished is the next login's battle to restore; once finished
+	// (given up) there is none.
+	[Fact]
+	public void UnfinishedBattleIsRestoredOnce()
+	{
+		Start(Campaign);
+		var level = (CampaignLevel)G.campaignService.GetCampaignScenarioByScenarioId(1).GetCampaignLevel(CampaignDifficulty.easy);
+		Assert.True(Await<bool>(done => G.campaignService.BattleStart(level, false, new List<int>(), done, null, null, null)));
+		Login();
+		Assert.True(Await<bool>(done => G.battleSrvc.CallRestoreBattle(done)));
+		Assert.Equal(1, G.battleSrvc.RestoreResponse.campaign_scenario_args.campaign_scenario_id);
+		Await<bool>(done => G.battleSrvc.CallRestoreBattleFinish(() => done(true)));
+		Login();
+		Assert.False(G.battleSrvc.IsExistRestartBattle());
+	}
+
+	// A raid on the city after a won battle: an intercept won brings battle_rob_reward_m's rewards
+	// of the player's tier; one lost lets the raid take its loot (the battle reward rates). The
+	// raid is over either way.
+	[Theory]
+	[InlineData(BattleFinishReason.WIN_SOLDIER, 20, 0)]
+	[InlineData(BattleFinishReason.LOSE_SOLDIER, 0, 50)]
+	public void InterceptedRaidResult(BattleFinishReason reason, int gold, int food)
+	{
+		Start(Campaign + Rewards);
+		AsyncBattle(server.AddPlayer("Rival"), BattleFinishReason.WIN_BUILD);
+		Login();
+		long rob = server.Rob(G.playerService.ID, server.AddPlayer("Robber"), 600);
+		Await<bool>(done => G.battleRobService.LoadBattleRobInfo(true, () => done(true)));
+		Assert.Equal(rob, G.battleRobService.BattleRobInfo.battle_rob_info.rob_id);
+		Assert.True(G.battleRobService.CanBattleRob());
+		int[] before = { G.playerService.Gold, G.playerService.Food };
+		G.battleRobService.LoadRivalInfo();
+		Assert.True(Await<bool>(done => G.battleRobService.BattleRobReportStart(1, new List<int>(), done, () => done(false), null, null)));
+		Await<bool>(done => G.battleRobService.BattleRobReportFinish(reason, 100, () => done(true), null));
+		Assert.Equal(food > 0, G.battleRobService.HasBattleRobLooted());
+		WorldMap();
+		Assert.Equal(new[] { before[0] + gold, before[1] - food }, new[] { G.playerService.Gold, G.playerService.Food });
+		Await<bool>(done => G.battleRobService.LoadBattleRobInfo(true, () => done(true)));
+		Assert.False(G.battleRobService.HasBattleRob());
 	}
 }
