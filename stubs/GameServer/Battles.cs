@@ -41,6 +41,7 @@ namespace GameServer
 				reply["incomplete_battle_id"] = type == BattleType.campaign ? p.CampaignBattleId : type == BattleType.@async ? p.AsyncBattleId : p.RobBattleId;
 				return reply;
 			};
+			DominancePaths(api);
 			api.Add("battle/campaign_start", CampaignStart);
 			api.Add("battle/campaign_finish", CampaignFinish);
 			api.Add("battle/rival_info", call => new RivalInfoResponse(RivalArgsOf(call.Player, Rival(call.Player, call.Int("person_id")))).Serialize());
@@ -70,8 +71,10 @@ namespace GameServer
 				.Select(m => m.campaign_category_id).DefaultIfEmpty(0).Max();
 			List<OtherPerson> rivals = players.Values.Where(o => o != p).Take(5).Select(o => RivalPerson(o)).ToList();
 			var worldRivals = category == 0 || rivals.Count == 0 ? new List<WorldMapRival>() : new List<WorldMapRival> { new WorldMapRival(category, rivals) };
-			return new WorldMapResponse(CampaignStatuses(p), worldRivals, 0, 0, p.Possession,
+			Dictionary<string, object> reply = new WorldMapResponse(CampaignStatuses(p), worldRivals, 0, 0, p.Possession,
 				p.Treasures, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList(), null, new List<DominanceRival>()).Serialize();
+			if (call["event_flag"] == "1") DominanceWorldMap(p, reply);
+			return reply;
 		}
 
 		// The override of a parameter that holds now, if any.

@@ -170,4 +170,37 @@ UPDATE aoe_constant SET constant_value = 1000000 WHERE constant_key IN ('BATTLE_
 		Await<bool>(done => G.battleRobService.LoadBattleRobInfo(true, () => done(true)));
 		Assert.False(G.battleRobService.HasBattleRob());
 	}
+
+	// A battle of the dominance event on: its points are the base point times the coefficients of
+	// the axes it scored on (clear time only in a win; a loss at the lose rate); the first battle
+	// of the day brings the daily reward; the player is first of the ranking with them.
+	[Theory]
+	[InlineData(BattleFinishReason.WIN_BUILD, 300)]
+	[InlineData(BattleFinishReason.LOSE_BUILD, 75)]
+	public void DominanceBattlePoints(BattleFinishReason reason, int points)
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start(Rewards + string.Format(@"
+INSERT INTO dominance_m VALUES (1, 1, 'DOM', '', '', '', 0, {0}, {0}, {1}, {1});
+INSERT INTO dominance_tier_division_detail_m VALUES (1, 1, 'DIV');
+INSERT INTO dominance_evaluation_axis_m VALUES (1, 1000, 0), (1, 1, 1);
+INSERT INTO dominance_score_coefficient_m VALUES (1, 1000, 1500000), (1, 1, 2000000);
+INSERT INTO dominance_daily_reward_m VALUES (1, 1, 1, 1, 'D', '', 1, 1);
+INSERT INTO dominance_daily_reward_pack_m VALUES (1, 1, 2, 0, 40);
+UPDATE aoe_constant SET constant_value = 100 WHERE constant_key = 'DOMINANCE_EVALUATION_BASE_POINT';
+UPDATE aoe_constant SET constant_value = 500000 WHERE constant_key = 'DOMINANCE_LOSE_EVALUATION_RATE';", now - 60, now + 3600));
+		int rival = server.AddPlayer("Rival"), gold = G.playerService.Gold;
+		Await<bool>(done => G.dominanceService.RefreshDominanceData(() => done(true)));
+		IPersonDominance dominance = G.dominanceService.PersonDominance;
+		Await<bool>(done => dominance.BattlePreload(rival, () => done(true)));
+		Assert.True(Await<bool>(done => dominance.BattleStart(rival, 1, new List<int>(), 0, done, null, null, null, null, null, null)));
+		var axes = new Dictionary<DominanceEvaluationAxis, int> { { DominanceEvaluationAxis.hero, 2 }, { DominanceEvaluationAxis.clear_time, 90 } };
+		Await<bool>(done => dominance.BattleFinish(reason, 100, axes, () => done(true), null));
+		Assert.Equal(points, dominance.FinishResponse.dominance_battle_result.gained_point.after);
+		Assert.Equal(points, dominance.GetHighScore(DominanceRankingAwardType.total));
+		DominanceRanking mine = Assert.Single(Await<IList<DominanceRanking>>(done => G.dominanceService.PersonDominance.GetMyRanking(DominanceRankingAwardType.total, done)));
+		Assert.Equal(new[] { G.playerService.ID, 1, points }, new[] { mine.person.id, mine.rank, mine.point });
+		WorldMap();
+		Assert.Equal(gold + 40, G.playerService.Gold);
+	}
 }
