@@ -51,9 +51,14 @@ namespace Player
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanelMod UIScrollViewMod HomeHorizontalListUI",
 		};
 
-		// What the 3D models of the bundles hold, by asset name: a building's mesh and the collider
-		// that a tap hits, a unit's mesh and animator.
-		static readonly string[] assets = { "model: MeshRenderer BoxCollider", "unit: MeshRenderer Animator" };
+		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"
+		// for a child on a layer of LayerConst, at a place): a building's model its mesh, the
+		// collider that a tap hits and the path collider (whose bounds the A* grid updates); a
+		// unit's its mesh and animator; the map's object placement the two sides' bases.
+		static readonly string[] assets = {
+			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
+			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
+		};
 
 		public const float FrameTime = 1f / 30f;
 
@@ -72,10 +77,8 @@ namespace Player
 				if (path.Length > 1) go = go.transform.Find(path[1].Trim()).gameObject;
 				AddScripts(go, parts[1], parts[0]);
 			}
-			foreach (string line in assets) {
-				string[] parts = line.Split(':');
-				EngineHost.RegisterAsset(parts[0], go => AddScripts(go, parts[1], parts[0]));
-			}
+			foreach (IGrouping<string, string> asset in assets.GroupBy(l => l.Split(':', '>')[0].Trim()))
+				EngineHost.RegisterAsset(asset.Key, go => { foreach (string line in asset) Fill(go, line); });
 		}
 
 		// Scripts by name: the game's (with NGUI and the plug-ins) or the engine's.
@@ -91,6 +94,22 @@ namespace Player
 				if (type == null) UnityEngine.Debug.LogError(where + ": no script " + script + " in the build");
 				else if (go.GetComponents(type).Length == 0) go.AddComponent(type);
 			}
+		}
+
+		static void Fill(GameObject go, string line)
+		{
+			string[] parts = line.Split(':'), path = parts[0].Split('>');
+			if (path.Length > 1) {
+				string[] words = path[1].Split(new[] { ' ', '(', ')' }, StringSplitOptions.RemoveEmptyEntries);
+				var child = new GameObject(words[0]);
+				child.transform.SetParent(go.transform, false);
+				foreach (string layer in words.Where(w => w.StartsWith("@")))
+					child.layer = (int)typeof(LayerConst).GetField(layer.Substring(1)).GetValue(null);
+				float[] at = words.Skip(1).Where(w => !w.StartsWith("@")).Select(float.Parse).ToArray();
+				if (at.Length == 3) child.transform.localPosition = new Vector3(at[0], at[1], at[2]);
+				go = child;
+			}
+			AddScripts(go, parts[1], parts[0]);
 		}
 
 		static void Build(string scene, string[] objects)
