@@ -14,12 +14,15 @@ namespace Player
 {
 	public static class Scenes
 	{
-		// "path: scripts" per object; a path "A/B" is child B of root A. "Main Camera" is tagged
-		// MainCamera, as a new scene's camera is. A battle's controller sits under the UI root, as
-		// its UI controller (a child the engine makes for its field) belongs there.
+		// "path: scripts" per object; a path "A/B" is child B of root A; "path (inactive)" is saved
+		// inactive; "scripts; field = path" sets a GameObject field of the scripts to that object.
+		// "Main Camera" is tagged MainCamera, as a new scene's camera is. The Opening holds no Game:
+		// its controller makes it from the prefab at its start, then shows the opening's UI. A
+		// battle's controller sits under the UI root, as its UI controller (a child the engine
+		// makes for its field) belongs there.
 		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground: BattleMapLoader", "World/Buildings:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch", "Directional light: Light" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
-			{ "Opening", new[] { "Game: LocalizationFont CoroutineLauncher Game Model LoadDB", "UI Root/OpeningTop: OpeningTop", "OpeningCtrl: OpeningCtrl" } },
+			{ "Opening", new[] { "UI Root/OpeningTop (inactive): OpeningTop", "OpeningCtrl: OpeningCtrl; openingUI = UI Root/OpeningTop" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
 			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Main Camera: Camera", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
 			{ "Battle", new[] { "UI Root/Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
@@ -30,8 +33,10 @@ namespace Player
 
 		// The prefabs of the start ("prefab > child: scripts" for a child): each screen's root holds
 		// its panel (the terms' text list scrolls in it; the loading and name screens' backgrounds
-		// fit a widget) and the screen's script; a manager's prefab holds the manager.
+		// fit a widget) and the screen's script; a manager's prefab holds the manager; the Game's
+		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts.
 		static readonly string[] prefabs = {
+			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
@@ -116,10 +121,12 @@ namespace Player
 		{
 			Console.WriteLine("[scene] " + scene);
 			var roots = new List<GameObject>();
+			var links = new List<KeyValuePair<GameObject, string>>();
 			foreach (string line in objects) {
-				string[] parts = line.Split(':');
+				string[] parts = line.Split(':'), scripts = parts[1].Split(';');
+				string path = parts[0].Replace(" (inactive)", "");
 				GameObject go = null;
-				foreach (string name in parts[0].Split('/')) {
+				foreach (string name in path.Split('/')) {
 					Transform t = go == null ? roots.Select(r => r.transform).FirstOrDefault(r => r.name == name) : go.transform.Find(name);
 					if (t != null) { go = t.gameObject; continue; }
 					var child = new GameObject(name);
@@ -127,11 +134,26 @@ namespace Player
 					if (go == null) { child.SetActive(false); roots.Add(child); } else child.transform.SetParent(go.transform, false);
 					go = child;
 				}
-				AddScripts(go, parts[1], scene);
+				if (path != parts[0]) go.SetActive(false);
+				AddScripts(go, scripts[0], scene);
+				if (scripts.Length > 1) links.Add(new KeyValuePair<GameObject, string>(go, scripts[1]));
 			}
-			// The Game wakes first (the rest reads Model and G), then the UI root (cameras and screens
-			// look it up when they wake).
-			foreach (GameObject root in roots.OrderBy(r => r.name == "Game" ? 0 : r.name == "UI Root" ? 1 : 2).ToList()) root.SetActive(true);
+			foreach (KeyValuePair<GameObject, string> link in links) {
+				string[] field = link.Value.Split('=');
+				foreach (MonoBehaviour mb in link.Key.GetComponents<MonoBehaviour>()) {
+					FieldInfo f = mb.GetType().GetField(field[0].Trim(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (f != null) f.SetValue(mb, Made(roots, field[1].Trim()));
+				}
+			}
+			// The UI root wakes first (cameras and screens look it up when they wake).
+			foreach (GameObject root in roots.OrderBy(r => r.name == "UI Root" ? 0 : 1).ToList()) root.SetActive(true);
+		}
+
+		static GameObject Made(List<GameObject> roots, string path)
+		{
+			string[] names = path.Split(new[] { '/' }, 2);
+			GameObject root = roots.First(r => r.name == names[0]);
+			return names.Length == 1 ? root : root.transform.Find(names[1]).gameObject;
 		}
 
 		/// <summary>Runs frames of FrameTime, paced to the clock as the engine is (replies come in real time).</summary>
