@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class StartTests
@@ -22,9 +23,11 @@ public class StartTests
 	}
 
 	// Agreeing to the terms starts the first battle tutorial: the battle loads and shows the first
-	// step; tapping on through the steps taps the garrison, which opens its hero menu.
+	// step; tapping on through the steps taps the garrison, which opens its hero menu, and sends the
+	// hero out, which ends the tutorial: the game goes back to the Opening (keeping its one Game)
+	// and on to the name entry.
 	[Fact]
-	public void AgreeingToTheTermsStartsTheBattleTutorial()
+	public void AgreeingToTheTermsPlaysTheBattleTutorialOnToTheNameEntry()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "StartTests-" + Guid.NewGuid().ToString("N"));
 		GameServer.Server server = null;
@@ -42,6 +45,11 @@ public class StartTests
 			Assert.True(Player.Scenes.Tap("nxStepButton"));
 			Assert.True(LoginFixture.RunUntil(() => Battle.UI.SpawnHeroRingMenu.Menu != null), "hero menu open");
 			Player.Scenes.Run(20);	// the buttons' click lock lets go
+			Assert.True(Player.Scenes.Tap("nxStepButton"));
+			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is RegisterUI)), "tutorial ended, name entry shown");
+			Assert.Equal("Opening", UnityEngine.Application.loadedLevelName);
+			Assert.Equal(TutorialModel.ProgressEnum.InputPlayerInfo, Model.Instance.TutorialModel.Progress);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<Game>());
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}
