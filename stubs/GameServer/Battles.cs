@@ -69,7 +69,7 @@ namespace GameServer
 			Player p = call.Player;
 			int category = Masters(c => WorldMapCampaignScenarioMaster.LoadAll(c, string.Empty)).Where(m => m.campaign_scenario_id <= (p.Campaign.Count == 0 ? 0 : p.Campaign.Keys.Max()) + 1)
 				.Select(m => m.campaign_category_id).DefaultIfEmpty(0).Max();
-			List<OtherPerson> rivals = players.Values.Where(o => o != p).Take(5).Select(o => RivalPerson(o)).ToList();
+			List<OtherPerson> rivals = players.Values.Where(o => o != p).Select(o => RivalPerson(o)).ToList();
 			var worldRivals = category == 0 || rivals.Count == 0 ? new List<WorldMapRival>() : new List<WorldMapRival> { new WorldMapRival(category, rivals) };
 			Dictionary<string, object> reply = new WorldMapResponse(CampaignStatuses(p), worldRivals, 0, 0, p.Possession,
 				p.Treasures, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList(), null, new List<DominanceRival>()).Serialize();

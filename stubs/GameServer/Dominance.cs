@@ -175,7 +175,7 @@ namespace GameServer
 			DominanceMaster d = DominanceShown();
 			if (d == null || Now < d.term_event_start || d.term_event_end <= Now) return;
 			reply["dominance_info"] = DominanceInfoOf(p, d).Serialize();
-			reply["dominance_rivals"] = players.Values.Where(o => o != p).Take(5)
+			reply["dominance_rivals"] = players.Values.Where(o => o != p)
 				.Select(o => new DominanceRival(RivalPerson(o), awardTypes.Select(t => new DominanceRank(t, RankOf(o, d, t))).Where(r => r.rank > 0).ToList()).Serialize()).ToList();
 		}
 
