@@ -1,6 +1,10 @@
-// Stand-in for the game's API server: the world map's battles (campaign battles by the levels of
-// campaign_level_m and the rewards of campaign_reward_m), each reply computed from the request and
-// the player's state: the difficulty cleared of each scenario, the battle on, the possession.
+// Stand-in for the game's API server: the world map and its battles, each reply computed from the
+// request and the player's state: campaign battles by the levels of campaign_level_m and the
+// rewards of campaign_reward_m (the difficulty cleared of each scenario kept); async battles
+// against the other players (the world map's rivals) or battle_npc_m's NPCs, won for the battle
+// reward rates of aoe_constant; treasures on the map; raids on the player's city and their
+// intercepts (battle_rob_reward_m's rewards, or the raid's loot); the battle not finished, which a
+// login reports and restore_battle gives back or ends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
