@@ -64,11 +64,13 @@ namespace GameServer
 			if (ApiEndPoint.StaticPath != Url) listener.Prefixes.Add(ApiEndPoint.StaticPath);
 			master = new MasterFile(folder);
 			api = Handlers();
+			DeckPaths(api);
 			AlliancePaths(api);
 			SocialPaths(api);
 			RewardPaths(api);
 			PurchasePaths(api);
 			ChroniclePaths(api);
+			BattlePaths(api);
 			ShopPaths(api);
 			ObjectivePaths(api);
 		}

@@ -1,0 +1,351 @@
+// Stand-in for the game's API server: the world map and its battles, each reply computed from the
+// request and the player's state: campaign battles by the levels of campaign_level_m and the
+// rewards of campaign_reward_m (the difficulty cleared of each scenario kept); async battles
+// against the other players (the world map's rivals) or battle_npc_m's NPCs, won for the battle
+// reward rates of aoe_constant; treasures on the map; raids on the player's city and their
+// intercepts (battle_rob_reward_m's rewards, or the raid's loot); the battle not finished, which a
+// login reports and restore_battle gives back or ends.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DataStorageImplements;
+using Sisters;
+
+namespace GameServer
+{
+	sealed partial class Player
+	{
+		public readonly SortedDictionary<int, CampaignDifficulty> Campaign = new SortedDictionary<int, CampaignDifficulty>();
+		public long CampaignBattleId;
+		public CampaignBattle CampaignOn;
+		public bool CampaignEvent;
+		public long AsyncBattleId;
+		public int AsyncRival, AsyncNpc, AsyncMap, BattleCount, BattleWinCount;
+		public List<int> AsyncItems;
+		public ResourceSet AsyncReward;
+		public List<PersonWorldMapTreasure> Treasures = new List<PersonWorldMapTreasure>();
+		public long RobId, RobBattleId, RobDue;
+		public int Robber;
+		public ResourceSet RobLoot;
+	}
+
+	public sealed partial class Server
+	{
+		void BattlePaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
+		{
+			api["battle/world_map"] = BattleWorldMap;
+			// A login reports the player's async battles and the battle not finished, if any.
+			Func<Call, Dictionary<string, object>> login = api["account/login"];
+			api["account/login"] = call => {
+				Dictionary<string, object> reply = login(call);
+				Player p = call.Player;
+				reply["async_offensive_battle_count"] = new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount).Serialize();
+				BattleType type = p.CampaignBattleId != 0 ? BattleType.campaign : p.AsyncBattleId != 0 ? BattleType.@async : p.RobBattleId != 0 ? BattleType.rob : BattleType.none;
+				reply["incomplete_battle_type"] = (int)type;
+				reply["incomplete_battle_id"] = type == BattleType.campaign ? p.CampaignBattleId : type == BattleType.@async ? p.AsyncBattleId : p.RobBattleId;
+				return reply;
+			};
+			DominancePaths(api);
+			api.Add("battle/campaign_start", CampaignStart);
+			api.Add("battle/campaign_finish", CampaignFinish);
+			api.Add("battle/rival_info", call => new RivalInfoResponse(RivalArgsOf(call.Player, Rival(call.Player, call.Int("person_id")))).Serialize());
+			api.Add("battle/restricted_check", call => new RestrictedCheckResponse(false, 0).Serialize());
+			api.Add("battle/async_start", AsyncStart);
+			api.Add("battle/async_finish", AsyncFinish);
+			api.Add("battle/get_restore_battle", RestoreBattle);
+			api.Add("battle/finish_restore_battle", FinishRestoreBattle);
+			api.Add("battle/world_map_treasure_receive", TreasureReceive);
+			api.Add("battle_rob/battle_rob_info", call => new BattleRobInfoResponse(RobInfo(call.Player)).Serialize());
+			api.Add("battle_rob/showed_battle_rob_info", RobShowed);
+			api.Add("battle_rob/start_intercept", call => InterceptStart(call, false));
+			api.Add("battle_rob/restart_intercept", call => InterceptStart(call, true));
+			api.Add("battle_rob/finish", InterceptFinish);
+		}
+
+		List<CampaignStatus> CampaignStatuses(Player p)
+		{
+			return p.Campaign.Select(c => new CampaignStatus(c.Key, c.Value)).ToList();
+		}
+
+		// The player's campaign progress and possession.
+		Dictionary<string, object> BattleWorldMap(Call call)
+		{
+			Player p = call.Player;
+			int category = Masters(c => WorldMapCampaignScenarioMaster.LoadAll(c, string.Empty)).Where(m => m.campaign_scenario_id <= (p.Campaign.Count == 0 ? 0 : p.Campaign.Keys.Max()) + 1)
+				.Select(m => m.campaign_category_id).DefaultIfEmpty(0).Max();
+			List<OtherPerson> rivals = players.Values.Where(o => o != p).Select(o => RivalPerson(o)).ToList();
+			var worldRivals = category == 0 || rivals.Count == 0 ? new List<WorldMapRival>() : new List<WorldMapRival> { new WorldMapRival(category, rivals) };
+			Dictionary<string, object> reply = new WorldMapResponse(CampaignStatuses(p), worldRivals, 0, 0, p.Possession,
+				p.Treasures, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList(), null, new List<DominanceRival>()).Serialize();
+			if (call["event_flag"] == "1") DominanceWorldMap(p, reply);
+			return reply;
+		}
+
+		// The override of a parameter that holds now, if any.
+		AoeParameterOverride OverrideNow(string key)
+		{
+			return Masters(c => AoeParameterOverride.LoadAll(c, string.Empty)).FirstOrDefault(o => o.parameter_key == key && o.start <= Now && Now <= o.end);
+		}
+
+		// Used battle items must be the player's; they are used up.
+		List<int> UseItems(Player p, string json)
+		{
+			var list = MiniJSON.Json.Deserialize(json) as List<object>;
+			if (list == null) throw new ApiError(ErrorCode.INVALID_ARGS, "used_items is no list");
+			List<int> used = list.Select(Convert.ToInt32).ToList();
+			if (used.GroupBy(id => id).Any(g => p.Items.Where(x => x.item_m_id == g.Key).Sum(x => x.amount) < g.Count()))
+				throw new ApiError(ErrorCode.INVALID_ARGS, "items short: " + json);
+			foreach (int id in used) AddItem(p, id, -1);
+			return used;
+		}
+
+		// A level of campaign_level_m open to the player: the scenario is at most one past the last
+		// one cleared, the difficulty at most one above the one cleared there. An event battle
+		// needs the campaign event (the override of CAMP_REWARD_AMOUNT_RATE) on now.
+		Dictionary<string, object> CampaignStart(Call call)
+		{
+			Player p = call.Player;
+			int scenario = call.Int("campaign_scenario_id");
+			var difficulty = (CampaignDifficulty)call.Int("difficulty");
+			if (Masters(c => new[] { new CampaignMasterRepositorySqlite(c).GetCampaignLevelMaster(scenario, difficulty) })[0] == null)
+				throw new ApiError(ErrorCode.INVALID_ARGS, "no campaign level " + scenario + "/" + difficulty);
+			CampaignDifficulty cleared;
+			p.Campaign.TryGetValue(scenario, out cleared);
+			if (scenario > (p.Campaign.Count == 0 ? 0 : p.Campaign.Keys.Max()) + 1 || (int)difficulty > (int)cleared + 1)
+				throw new ApiError(ErrorCode.INVALID_ARGS, "campaign level " + scenario + "/" + difficulty + " is locked");
+			bool isEvent = call["is_event"] == "1";
+			if (isEvent && OverrideNow("CAMP_REWARD_AMOUNT_RATE") == null) throw new ApiError(ErrorCode.BATTLE_EVENT_FINISHED, "no campaign event now");
+			List<int> used = UseItems(p, call["used_items"]);
+			p.CampaignBattleId = ++lastBattleId;
+			p.CampaignOn = new CampaignBattle(scenario, difficulty);
+			p.CampaignEvent = isEvent;
+			return new CampaignStartResponse(p.CampaignBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
+		}
+
+		// The player's battle ends; a win clears its level and brings the level's rewards: the
+		// first-clear rows the first time, the others after (resources at the event's rate).
+		Dictionary<string, object> CampaignFinish(Call call)
+		{
+			Player p = call.Player;
+			if (p.CampaignBattleId == 0 || p.CampaignBattleId.ToString() != call["campaign_battle_id"])
+				throw new ApiError(ErrorCode.INVALID_ARGS, "no campaign battle " + call["campaign_battle_id"] + " of the player");
+			p.CampaignBattleId = 0;
+			CampaignBattle b = p.CampaignOn;
+			PersonPossession s = p.Possession;
+			BattleResultRewards result = Unchanged(s);
+			if (call["is_win"] == "1") {
+				CampaignDifficulty cleared;
+				bool first = !p.Campaign.TryGetValue(b.campaign_scenario_id, out cleared) || cleared < b.difficulty;
+				if (first) p.Campaign[b.campaign_scenario_id] = b.difficulty;
+				AoeParameterOverride o = p.CampaignEvent ? OverrideNow("CAMP_REWARD_AMOUNT_RATE") : null;
+				foreach (CampaignRewardMaster r in Masters(c => new CampaignMasterRepositorySqlite(c).GetCampaignRewardMasterList(b.campaign_scenario_id, b.difficulty, first))) {
+					bool resource = r.game_element_type >= GameElementType.food && r.game_element_type <= GameElementType.stone;
+					int amount = o != null && resource && !first ? (int)Math.Ceiling(r.amount * DataModel.Permillion.ToRate(o.parameter_value)) : r.amount;
+					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, amount, 0, string.Empty, Now, null, null));
+				}
+				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
+			}
+			return new CampaignFinishResponse(result, CampaignStatuses(p)).Serialize();
+		}
+
+		// Async battles: every other player is a rival, of the first tier class (the stand-in keeps
+		// no honor points); the reward of a win is the battle reward rates of aoe_constant (of an
+		// NPC, plus the player's tier bonus, as the preparation screen shows it).
+		TierClassesMaster FirstTier()
+		{
+			return Masters(c => TierClassesMaster.LoadAll(c, string.Empty)).OrderBy(t => t.id).FirstOrDefault();
+		}
+
+		OtherPerson RivalPerson(Player o)
+		{
+			TierClassesMaster tier = FirstTier();
+			return new OtherPerson(o.Id, o.Name, 1, 0, o.CivilizationId, 1, 1, o.LastLoginAt, SnsType.no_sns, o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, tier == null ? 0 : tier.id);
+		}
+
+		Player Rival(Player p, int id)
+		{
+			Player o;
+			if (id == p.Id || !players.TryGetValue(id, out o)) throw new ApiError(ErrorCode.PERSON_ID_NOT_FOUND, "no rival " + id);
+			return o;
+		}
+
+		RivalArgs RivalArgsOf(Player p, Player o)
+		{
+			return new RivalArgs(RivalPerson(o), o.Heroes, DecksOf(o), new List<int>(), AsyncReward(0), null);
+		}
+
+		ResourceSet AsyncReward(int bonus)
+		{
+			Dictionary<string, int> k = Masters(c => AoeConstant.LoadAll(c, string.Empty)).ToDictionary(x => x.constant_key, x => x.constant_value);
+			Func<string, int> r = key => (int)Math.Round((double)k["BATTLE_REWARD_RESOURCE_RATE"] / 1000000 * k[key] / 1000000) + bonus;
+			return new ResourceSet(r("BATTLE_REWARD_FOOD_RATE"), r("BATTLE_REWARD_WOOD_RATE"), r("BATTLE_REWARD_STONE_RATE"), r("BATTLE_REWARD_GOLD_RATE"));
+		}
+
+		// A battle against another player or an NPC of battle_npc_m, on a map of battle_map_m.
+		Dictionary<string, object> AsyncStart(Call call)
+		{
+			Player p = call.Player;
+			int rival = call.Int("person_id"), npc = 0, map = call.Int("map_id");
+			if (rival == 0) {
+				npc = call.Int("battle_npc_id");
+				if (!Masters(c => BattleNPCMaster.LoadAll(c, string.Empty)).Any(n => n.battle_npc_id == npc)) throw new ApiError(ErrorCode.INVALID_ARGS, "no npc " + npc);
+			} else Rival(p, rival);
+			if (!Masters(c => BattleMapMaster.LoadAll(c, string.Empty)).Any(m => m.id == map)) throw new ApiError(ErrorCode.INVALID_ARGS, "no map " + map);
+			TierClassesMaster tier = FirstTier();
+			p.AsyncReward = AsyncReward(npc != 0 && tier != null ? tier.resources_bonus : 0);
+			p.AsyncItems = UseItems(p, call["used_items"]);
+			p.AsyncBattleId = ++lastBattleId;
+			p.AsyncRival = rival; p.AsyncNpc = npc; p.AsyncMap = map;
+			return new AsyncStartResponse(p.AsyncBattleId, new List<BattleDecreaseSoldier>(), p.AsyncItems).Serialize();
+		}
+
+		// The player's async battle ends; a win brings its reward.
+		Dictionary<string, object> AsyncFinish(Call call)
+		{
+			Player p = call.Player;
+			if (p.AsyncBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no async battle of the player");
+			var reason = (BattleFinishReason)call.Int("finished_reason");
+			p.AsyncBattleId = 0;
+			PersonPossession s = p.Possession;
+			BattleResultRewards result = Unchanged(s);
+			p.BattleCount++;
+			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
+				p.BattleWinCount++;
+				s.food += p.AsyncReward.food; s.wood += p.AsyncReward.wood; s.stone += p.AsyncReward.stone; s.gold += p.AsyncReward.gold;
+				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone;
+			}
+			int tier = RivalPerson(p).tier_class_m_id;
+			return new AsyncFinishResponse(result, new AsyncBattleResults(new Changes(tier, tier), new Changes(0, 0), new Changes(0, 0), p.BattleCount, p.BattleWinCount)).Serialize();
+		}
+
+		// The player's battle not finished (a campaign or an async one) named by its type and id.
+		Dictionary<string, object> RestoreBattle(Call call)
+		{
+			Player p = call.Player;
+			var type = (BattleType)call.Int("incomplete_battle_type");
+			string id = call["incomplete_battle_id"];
+			if (type == BattleType.campaign && p.CampaignBattleId != 0 && p.CampaignBattleId.ToString() == id)
+				return new RestoreBattleResponse(p.CampaignOn, null, 0, null, 0, new List<int>(), null, new List<BattleDecreaseSoldier>()).Serialize();
+			if (type == BattleType.@async && p.AsyncBattleId != 0 && p.AsyncBattleId.ToString() == id)
+				return new RestoreBattleResponse(null, null, p.AsyncNpc, p.AsyncRival == 0 ? null : RivalArgsOf(p, players[p.AsyncRival]), p.AsyncMap, p.AsyncItems, null, new List<BattleDecreaseSoldier>()).Serialize();
+			if (type == BattleType.rob && p.RobBattleId != 0 && p.RobBattleId.ToString() == id)
+				return new RestoreBattleResponse(null, null, 0, null, 0, new List<int>(), RobInfo(p), new List<BattleDecreaseSoldier>()).Serialize();
+			throw new ApiError(ErrorCode.INVALID_ARGS, "no battle " + type + " " + id + " to restore");
+		}
+
+		// The battle not finished is given up: it ends as lost.
+		Dictionary<string, object> FinishRestoreBattle(Call call)
+		{
+			RestoreBattle(call);
+			var type = (BattleType)call.Int("incomplete_battle_type");
+			if (type == BattleType.campaign) call.Player.CampaignBattleId = 0;
+			else if (type == BattleType.rob) Loot(call.Player);
+			else { call.Player.AsyncBattleId = 0; call.Player.BattleCount++; }
+			return new Dictionary<string, object>();
+		}
+
+		long lastTreasureId;
+
+		/// <summary>A treasure of world_map_treasure_m's kinds put on a category of the player's world map (a test's own call, for what play would bring); its id.</summary>
+		public long PlaceTreasure(int personId, int categoryId, GameElementType type, int amount)
+		{
+			lock (gate) {
+				if (!Masters(c => WorldMapTreasureMaster.LoadAll(c, string.Empty)).Any(m => m.game_element_type == type)) throw new ArgumentException("no treasure of " + type);
+				var t = new PersonWorldMapTreasure(++lastTreasureId, personId, categoryId, type, amount);
+				players[personId].Treasures.Add(t);
+				return t.id;
+			}
+		}
+
+		// A treasure on the player's map goes to the possession.
+		Dictionary<string, object> TreasureReceive(Call call)
+		{
+			Player p = call.Player;
+			PersonWorldMapTreasure t = p.Treasures.FirstOrDefault(x => x.id.ToString() == call["world_map_treasure_id"]);
+			if (t == null) throw new ApiError(ErrorCode.INVALID_ARGS, "no treasure " + call["world_map_treasure_id"]);
+			p.Treasures.Remove(t);
+			Grant(p, new PersonReward(t.id, t.game_element_type, 0, t.amount, 0, string.Empty, Now, null, null));
+			return new WorldMapTreasureReceiveResponse(p.Possession).Serialize();
+		}
+
+		long lastRobId;
+
+		/// <summary>A raid of robber on the player's city, due in seconds unless the player intercepts it (a test's own call, for what play would bring); its id. The loot is the battle reward rates of aoe_constant.</summary>
+		public long Rob(int personId, int robber, int seconds)
+		{
+			lock (gate) {
+				Player p = players[personId];
+				p.RobId = ++lastRobId;
+				p.Robber = robber;
+				p.RobDue = Now + seconds;
+				p.RobLoot = AsyncReward(0);
+				return p.RobId;
+			}
+		}
+
+		// The player's raid while it is open; once it is due (not intercepted), its loot is taken
+		// and there is none.
+		BattleRobInformation RobInfo(Player p)
+		{
+			if (p.RobId != 0 && p.RobBattleId == 0 && p.RobDue <= Now) Loot(p);
+			if (p.RobId == 0) return null;
+			Player o = players[p.Robber];
+			return new BattleRobInformation(p.RobId, RivalPerson(o), new BattleDeckDetails(DecksOf(o)[0].hero_list.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList()),
+				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(new List<int>()),
+				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), new BattleRobLootFullSet(p.RobLoot), (int)Math.Max(0, p.RobDue - Now));
+		}
+
+		// The raid's loot leaves the possession (as much as there is); the raid ends.
+		BattleRobLootedResult Loot(Player p)
+		{
+			PersonPossession s = p.Possession;
+			Func<int, int, Changes> take = (have, loot) => new Changes(have, Math.Max(0, have - loot));
+			var looted = new BattleRobLootedResult(take(s.food, p.RobLoot.food), take(s.gold, p.RobLoot.gold), take(s.wood, p.RobLoot.wood), take(s.stone, p.RobLoot.stone), RivalPerson(players[p.Robber]));
+			s.food = looted.food.after; s.gold = looted.gold.after; s.wood = looted.wood.after; s.stone = looted.stone.after;
+			p.RobId = 0; p.RobBattleId = 0;
+			return looted;
+		}
+
+		Dictionary<string, object> RobShowed(Call call)
+		{
+			BattleRobInformation info = RobInfo(call.Player);
+			if (info == null || info.rob_id.ToString() != call["rob_id"]) throw new ApiError(ErrorCode.INVALID_ARGS, "no raid " + call["rob_id"]);
+			return new BattleRobInfoResponse(info).Serialize();
+		}
+
+		// An intercept of the open raid before it is due, on a map of battle_map_m; a restart
+		// names the raid whose intercept is on.
+		Dictionary<string, object> InterceptStart(Call call, bool restart)
+		{
+			Player p = call.Player;
+			int map = call.Int("map_id");
+			if (restart ? p.RobBattleId == 0 || p.RobId.ToString() != call["rob_id"] : RobInfo(p) == null || p.RobDue <= Now)
+				throw new ApiError(ErrorCode.BATTLE_ROB_EXPIRED, "no raid to intercept");
+			if (map != 0 && !Masters(c => BattleMapMaster.LoadAll(c, string.Empty)).Any(m => m.id == map)) throw new ApiError(ErrorCode.INVALID_ARGS, "no map " + map);
+			List<int> used = UseItems(p, call["used_items"]);
+			p.RobBattleId = ++lastBattleId;
+			return restart ? new BattleRobReStartResponse(p.RobBattleId, new List<BattleDecreaseSoldier>(), used).Serialize()
+				: new BattleRobStartResponse(p.RobBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
+		}
+
+		// The intercept ends the raid: a win brings battle_rob_reward_m's rewards of the player's
+		// tier, a loss lets the raid take its loot.
+		Dictionary<string, object> InterceptFinish(Call call)
+		{
+			Player p = call.Player;
+			if (p.RobBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no intercept of the player");
+			var reason = (BattleFinishReason)call.Int("finished_reason");
+			BattleResultRewards result = Unchanged(p.Possession);
+			BattleRobLootedResult looted = null;
+			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
+				int tier = RivalPerson(p).tier_class_m_id;
+				foreach (BattleRobRewardMaster r in Masters(c => BattleRobRewardMaster.LoadAll(c, string.Empty)).Where(r => r.tier_class_m_id == tier))
+					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, r.amount, 0, string.Empty, Now, null, null));
+				p.RobId = 0; p.RobBattleId = 0;
+				PersonPossession s = p.Possession;
+				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
+			} else looted = Loot(p);
+			return new BattleRobFinishResponse(looted, result).Serialize();
+		}
+	}
+}
