@@ -33,18 +33,7 @@ namespace GameServer
 	{
 		void BattlePaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
 		{
-			api["battle/world_map"] = BattleWorldMap;
-			// A login reports the player's async battles and the battle not finished, if any.
-			Func<Call, Dictionary<string, object>> login = api["account/login"];
-			api["account/login"] = call => {
-				Dictionary<string, object> reply = login(call);
-				Player p = call.Player;
-				reply["async_offensive_battle_count"] = new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount).Serialize();
-				BattleType type = p.CampaignBattleId != 0 ? BattleType.campaign : p.AsyncBattleId != 0 ? BattleType.@async : p.RobBattleId != 0 ? BattleType.rob : BattleType.none;
-				reply["incomplete_battle_type"] = (int)type;
-				reply["incomplete_battle_id"] = type == BattleType.campaign ? p.CampaignBattleId : type == BattleType.@async ? p.AsyncBattleId : p.RobBattleId;
-				return reply;
-			};
+			api.Add("battle/world_map", BattleWorldMap);
 			DominancePaths(api);
 			api.Add("battle/campaign_start", CampaignStart);
 			api.Add("battle/campaign_finish", CampaignFinish);

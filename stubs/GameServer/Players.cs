@@ -41,7 +41,6 @@ namespace GameServer
 				{ "account/get_master_version", MasterVersion },
 				{ "account/create", Create },
 				{ "account/login", Login },
-				{ "battle/world_map", WorldMap },
 				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
 				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count, call.Player.AllianceNews, call.Player.AllianceNews.Count).Serialize() },
 				{ "interior/save", Save },
@@ -116,12 +115,15 @@ namespace GameServer
 			List<AllianceMemberWithPersonInfo> members;
 			AllianceJoinAppWithAllianceInfo application;
 			AllianceState(p, out alliance, out members, out application);
+			// The battle not finished, if any (Battles.cs).
+			BattleType type = p.CampaignBattleId != 0 ? BattleType.campaign : p.AsyncBattleId != 0 ? BattleType.@async : p.RobBattleId != 0 ? BattleType.rob : BattleType.none;
+			long battleId = type == BattleType.campaign ? p.CampaignBattleId : type == BattleType.@async ? p.AsyncBattleId : p.RobBattleId;
 			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), alliance, members, application,
 				DecksOf(p), p.Heroes, p.Items, new List<PersonLimitedCommodityCounter>(), new List<PersonLimitedVirtualMoneyCounter>(),
-				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(0, 0), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
+				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
 				new List<SpecialNews>(), 0, 0, 0, new List<PersonAchievedObjective>(), new List<PersonObjectiveStatistic>(),
 				new List<PersonAchievedLimitedObjective>(), new List<PersonLimitedObjectiveStatistic>(), interior,
-				new DeviceDataLinkState(false, false, new List<int>()), 0, false, 0, 0, false, null,
+				new DeviceDataLinkState(false, false, new List<int>()), 0, false, (int)type, battleId, false, null,
 				new ChatConnectionInfo(0, "world_" + p.Language + "_1", alliance == null ? null : "alliance_" + alliance.id)).Serialize();
 		}
 
@@ -132,13 +134,6 @@ namespace GameServer
 			return new PrivatePerson(p.Id, p.Name, 1, 0, p.LastLoginAt, 0, SnsType.no_sns, 0, p.DeckPages, p.Language, new List<int>(),
 				p.KnownHeroes.ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
 				p.Tutorial, 0, false, string.Empty, string.Empty, p.CreatedAt);
-		}
-
-		// No campaign played yet and no rivals: the world map of the player's possessions.
-		Dictionary<string, object> WorldMap(Call call)
-		{
-			return new WorldMapResponse(new List<CampaignStatus>(), new List<WorldMapRival>(), 0, 0, call.Player.Possession,
-				new List<PersonWorldMapTreasure>(), new List<ChronicleScenarioStatus>(), null, new List<DominanceRival>()).Serialize();
 		}
 
 		// The queued city commands: the next login starts after the last one saved, with the tutorial
