@@ -42,7 +42,7 @@ namespace GameServer
 				{ "account/create", Create },
 				{ "account/login", Login },
 				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
-				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count, call.Player.AllianceNews, call.Player.AllianceNews.Count).Serialize() },
+				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count(n => n.is_new), call.Player.AllianceNews, call.Player.AllianceNews.Count(n => n.is_new)).Serialize() },
 				{ "interior/save", Save },
 				{ "interior/get_new_reward_and_info_count", NewRewardAndInfoCount },
 				{ "merge/enchant", MergeEnchant },
@@ -119,10 +119,10 @@ namespace GameServer
 			BattleType type = p.CampaignBattleId != 0 ? BattleType.campaign : p.AsyncBattleId != 0 ? BattleType.@async : p.RobBattleId != 0 ? BattleType.rob : BattleType.none;
 			long battleId = type == BattleType.campaign ? p.CampaignBattleId : type == BattleType.@async ? p.AsyncBattleId : p.RobBattleId;
 			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), alliance, members, application,
-				DecksOf(p), p.Heroes, p.Items, new List<PersonLimitedCommodityCounter>(), new List<PersonLimitedVirtualMoneyCounter>(),
+				DecksOf(p), p.Heroes, p.Items, p.ShopCounters, new List<PersonLimitedVirtualMoneyCounter>(),
 				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
-				new List<SpecialNews>(), 0, 0, 0, new List<PersonAchievedObjective>(), new List<PersonObjectiveStatistic>(),
-				new List<PersonAchievedLimitedObjective>(), new List<PersonLimitedObjectiveStatistic>(), interior,
+				loginNews.Where(n => n.display_start <= Now && Now < n.display_end).ToList(), 0, 0, 0, p.Achieved, new List<PersonObjectiveStatistic>(),
+				p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), interior,
 				new DeviceDataLinkState(false, false, new List<int>()), 0, false, (int)type, battleId, false, null,
 				new ChatConnectionInfo(0, "world_" + p.Language + "_1", alliance == null ? null : "alliance_" + alliance.id)).Serialize();
 		}
