@@ -66,6 +66,7 @@ namespace GameServer
 			api = Handlers();
 			AlliancePaths(api);
 			SocialPaths(api);
+			PersonPaths(api);
 			RewardPaths(api);
 			PurchasePaths(api);
 			ChroniclePaths(api);
