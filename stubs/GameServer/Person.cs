@@ -78,6 +78,12 @@ namespace GameServer
 			lock (gate) players[personId].HonorPoints += points;
 		}
 
+		/// <summary>A visit of one player to another's city (a test's own call, for what that player does).</summary>
+		public void Visit(int from, int to)
+		{
+			lock (gate) players[to].Footprints[from] = Now;
+		}
+
 		Player PlayerOf(int id)
 		{
 			Player p;

@@ -34,7 +34,7 @@ public class ServiceTests : IDisposable
 	}
 
 	/// <summary>Makes the call and runs frames until its callback has the answer.</summary>
-	static T Await<T>(Action<Action<T>> call)
+	internal static T Await<T>(Action<Action<T>> call)
 	{
 		T answer = default(T);
 		bool done = false;
