@@ -73,6 +73,17 @@ INSERT INTO hero_level_m (hero_m_id, level, level_exp, next_level_exp, max_numbe
 		Assert.Equal("not found", ServiceTests.Await<string>(done => G.playerService.GetProfile(other + 1, (p, a, i, r) => done(p.name), () => done("not found"))));
 	}
 
+	// The push switch with the device's token and object id reaches the server: the option
+	// service's callback runs on its answer, and the player service keeps them.
+	[Fact]
+	public void PushSettingReachesTheServer()
+	{
+		Start();
+		Assert.True(ServiceTests.Await<bool>(done => G.optionService.SetRemotePushNotification(false, "token", "object", () => done(true))));
+		Assert.False(G.playerService.RemotePushOn);
+		Assert.True(G.playerService.HasObjectId && G.playerService.HasDeviceToken);
+	}
+
 	// The other player's request accepted makes both friends: FRIEND, also to a new service from
 	// the server's lists; the request the player had sent that player is settled with it.
 	[Fact]
