@@ -15,6 +15,7 @@ namespace GameServer
 		public SnsType Sns = SnsType.no_sns;
 		public string SnsId, SnsToken, PushToken, PushObjectId;
 		public bool PushOn;
+		public long RenamedAt;
 		/// <summary>Who visited the city last, and when (one per visitor).</summary>
 		public Dictionary<int, long> Footprints = new Dictionary<int, long>();
 	}
@@ -104,6 +105,7 @@ namespace GameServer
 			if (call.Form.TryGetValue("name", out name)) {
 				if (name.Trim().Length == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "empty name");
 				call.Player.Name = name;
+				call.Player.RenamedAt = Now;
 			}
 			if (call.Form.ContainsKey("title_m_id")) call.Player.TitleId = call.Int("title_m_id");
 			return new PersonUpdateProfileResponse(new ChatConnectionInfo(0, "world_" + call.Player.Language + "_1", null)).Serialize();
