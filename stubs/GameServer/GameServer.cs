@@ -72,6 +72,8 @@ namespace GameServer
 			PurchasePaths(api);
 			ChroniclePaths(api);
 			BattlePaths(api);
+			ShopPaths(api);
+			ObjectivePaths(api);
 		}
 
 		public void Start()

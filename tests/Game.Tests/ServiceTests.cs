@@ -114,6 +114,119 @@ public class ServiceTests : IDisposable
 		}
 	}
 
+	// Gems from a present, as play would bring them.
+	void GiveGems(int amount)
+	{
+		long gift = server.GiveReward(me, GameElementType.money, 0, amount, "gift");
+		Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gift }, done));
+	}
+
+	// A shop item bought with gems: its price leaves the balance and the commodity's amount of
+	// the item comes in, on the client and (a new login) on the server; the buying log lists it.
+	[Fact]
+	public void BoughtShopItemSpendsItsPrice()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
+			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, 1, 30, 0, 0, 2, 0, '', 1);", now - 60, now + 3600));
+		GiveGems(100);
+		Assert.Equal(DataModel.ShopClasses.BuyStatus.OK, G.shopService.GetStatusBuy(900, 30, 1));
+		DataModel.ShopClasses.BuyResponse bought = Await<DataModel.ShopClasses.BuyResponse>(done => G.shopService.Buy(900, 30, 1, done, null, null, null, null, null, null, null, null));
+		Assert.NotNull(bought);
+		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		IList<IShopBuyingLog> logs = Await<IList<IShopBuyingLog>>(done => G.shopService.GetLogs(done));
+		Assert.Equal(new[] { "30 x1" }, logs.Select(l => l.Cost + " x" + l.BoughtAmount));
+		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
+		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+	}
+
+	// Two purchases of one commodity: one limited to a single purchase sells once, then calls
+	// the limit's callback; one priced in proof points the player lacks calls its callback.
+	// Only what sold is paid and given.
+	[Theory]
+	[InlineData(ShopCostType.money, 1, "bought limit", 70, 2)]
+	[InlineData(ShopCostType.proof_point, 0, "proof proof", 100, 0)]
+	public void ShopPurchaseBeyondItsMeans(ShopCostType costType, int limit, string outcomes, int gems, int items)
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
+			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, {2}, 30, {3}, 0, 2, 0, '', 1);", now - 60, now + 3600, (int)costType, limit));
+		GiveGems(100);
+		Func<string> buy = () => Await<string>(done => G.shopService.Buy(900, 30, 1, r => done("bought"), null, null, null, null, null, null, () => done("limit"), () => done("proof")));
+		Assert.Equal(outcomes, buy() + " " + buy());
+		Assert.Equal(new[] { gems, items }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+	}
+
+	// Items bought straight from a list (as the boost screen does), the same item twice: each is
+	// charged at its shop price and both come in, on the client and (a new login) on the server.
+	[Fact]
+	public void DirectlyBoughtItemsAreEachCharged()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
+			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, '', '', {0}, {1}, 10, 900, 1, 30, 0, 0, 1, 0, '', 1);", now - 60, now + 3600));
+		GiveGems(100);
+		IMyItem item = G.itemService.GetItemById(900);
+		Assert.Equal("bought", Await<string>(done => G.itemService.BuyItem(new List<IMyItem> { item, item }, () => done("bought"), () => done("short"), () => done("period"), () => done("limit"))));
+		Assert.Equal(new[] { 40, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
+		Assert.Equal(new[] { 40, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+	}
+
+	// A draw from a gem box: its cost leaves the balance and a hero of its drop list joins the
+	// player, on the client and (a new login) on the server.
+	[Fact]
+	public void SecretBoxDrawSpendsItsCostForAHero()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Start(string.Format("INSERT INTO secret_box_m VALUES (900, 1, 9, 'BOX', 1, 50, {0}, {1}, NULL, NULL, '', '', 1);", now - 60, now + 3600),
+			"INSERT INTO secret_box_drop_group_m VALUES (9, 1, 100);", "INSERT INTO secret_box_drop_m VALUES (900, 1, 1, 10);");
+		GiveGems(60);
+		int heroes = G.deckService.GetOwnHeroes().Count;
+		ISecretBox box = G.secretBoxService.GetActiveSecretBox(900);
+		SecretBoxResult result = Await<SecretBoxResult>(done => G.secretBoxService.SecretBoxUse(box, done, () => done(null)));
+		Assert.Equal(1, result.GainHero.HeroMId);
+		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
+		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+	}
+
+	// Objectives met on the client, reported with the one of a locked group first: the server
+	// takes the unlocking one (its reward pack goes to the present box) and the other only in a
+	// later report, once; the service then shows both achieved.
+	[Fact]
+	public void ObjectiveOfALockedGroupIsAchievedAfterItsKey()
+	{
+		Start("INSERT INTO objective_m VALUES (901, 'OBJ_A', 6001, 1, '', 1, 1, 901, NULL, 1), (902, 'OBJ_B', 6002, 1, '', 1, 1, 902, NULL, 1);",
+			"INSERT INTO objective_reward_pack_m VALUES (901, 1, 6, 0, 10, 0), (902, 1, 3, 0, 100, 0);", "INSERT INTO objective_group_unlock_m VALUES (6002, 901);");
+		G.objectiveService.UpdateObjectiveCriteriaIncr(ObjectiveGroup.save_deck, 1);
+		G.objectiveService.UpdateObjectiveCriteriaIncr(ObjectiveGroup.merge_enchant, 1);
+		Func<int, DataModelImplements.PersonObjective> objective = id => new DataModelImplements.PersonObjective(G.objectiveMRepos.GetObjectiveMaster(id));
+		Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { objective(902), objective(901) }, () => done(true)));
+		Assert.Equal(new[] { true, false }, new[] { G.objectiveService.GetIsAchievedFlag(901), G.objectiveService.GetIsAchievedFlag(902) });
+		Assert.Equal(new[] { GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
+		Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { objective(902), objective(901) }, () => done(true)));
+		Assert.True(G.objectiveService.GetIsAchievedFlag(902));
+		G.rewardService.ClearRewardListCache();
+		Assert.Equal(new[] { GameElementType.wood, GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
+	}
+
+	// Two operators' news: the one marked read and sent is no longer new in the next fetch.
+	[Fact]
+	public void ReadNewsIsNoLongerNew()
+	{
+		Start();
+		long first = server.AddNews(me, InformationCategory.operation_news, "NEWS_1", "");
+		long second = server.AddNews(me, InformationCategory.operation_news, "NEWS_2", "");
+		Await<bool>(done => G.newsService.FetchInformations(() => done(true)));
+		Assert.Equal(2, G.newsService.UnreadInformationCount);
+		G.newsService.MarkInformationRead(InformationCategory.operation_news, first);
+		Assert.Equal(1, G.newsService.UnreadInformationCount);
+		Await<bool>(done => G.newsService.ReadInformation(InformationCategory.operation_news, () => done(true)));
+		Await<bool>(done => G.newsService.FetchInformations(() => done(true)));
+		Assert.Equal(new[] { second + ":True", first + ":False" }, G.newsService.InformationData.ManagementInfo.Select(n => n.id + ":" + n.is_new));
+	}
+
 	// A friend request to another player: the service reports OTHER before and REQUESTED after,
 	// as does a new login's service from the server's lists.
 	[Fact]
