@@ -67,6 +67,7 @@ namespace GameServer
 			DeckPaths(api);
 			AlliancePaths(api);
 			SocialPaths(api);
+			PersonPaths(api);
 			RewardPaths(api);
 			PurchasePaths(api);
 			ChroniclePaths(api);
