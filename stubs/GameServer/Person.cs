@@ -16,6 +16,8 @@ namespace GameServer
 		public string SnsId, SnsToken, PushToken, PushObjectId;
 		public bool PushOn;
 		public long RenamedAt;
+		/// <summary>The hero chosen as icon, else the first hero held.</summary>
+		public int Icon { get { return IconHeroId != 0 ? IconHeroId : Heroes.Select(h => h.hero_m_id).FirstOrDefault(); } }
 		/// <summary>Who visited the city last, and when (one per visitor).</summary>
 		public Dictionary<int, long> Footprints = new Dictionary<int, long>();
 	}

@@ -131,9 +131,9 @@ namespace GameServer
 		static PrivatePerson PersonOf(Player p)
 		{
 			p.KnownHeroes.UnionWith(p.Heroes.Select(h => h.hero_m_id));
-			return new PrivatePerson(p.Id, p.Name, 1, 0, p.LastLoginAt, 0, SnsType.no_sns, 0, p.DeckPages, p.Language, new List<int>(),
-				p.KnownHeroes.ToList(), p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, 0,
-				p.Tutorial, 0, false, string.Empty, string.Empty, p.CreatedAt);
+			return new PrivatePerson(p.Id, p.Name, 1, p.TitleId, p.LastLoginAt, p.RenamedAt, p.Sns, 0, p.DeckPages, p.Language, new List<int>(),
+				p.KnownHeroes.ToList(), p.Icon, p.HonorPoints, 0,
+				p.Tutorial, 0, p.PushOn, p.PushToken ?? string.Empty, p.PushObjectId ?? string.Empty, p.CreatedAt);
 		}
 
 		// The queued city commands: the next login starts after the last one saved, with the tutorial

@@ -127,7 +127,7 @@ namespace GameServer
 		static OtherPerson Other(Player p)
 		{
 			return new OtherPerson(p.Id, p.Name, 1, p.TitleId, p.CivilizationId, 1, 1, p.LastLoginAt, p.Sns,
-				p.IconHeroId != 0 ? p.IconHeroId : p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), p.HonorPoints, 0);
+				p.Icon, p.HonorPoints, 0);
 		}
 	}
 }
