@@ -317,3 +317,6 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('TUTORIAL_BATTLE_END', 'The battle tutorial is over.', '戦闘チュートリアル終了です。', NULL, NULL),
   ('HERO_NAME_1', 'Arthur', 'アーサー', NULL, NULL),
   ('BATTLE_BUILDING_NAME_1', 'Garrison', '拠点', NULL, NULL);
+
+-- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
+INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
