@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DataModel;
+using DataModelImplements;
+using Sisters;
+using Xunit;
+
+/// <summary>
+/// The alliance jobs through the game's own AllianceService after its start and login against the
+/// server stand-in; the other players are the server's own (AddPlayer), acting through its calls.
+/// </summary>
+public class AllianceTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "AllianceTests-" + Guid.NewGuid().ToString("N"));
+	GameServer.Server server;
+	int me, other;
+
+	// The player past the city tutorial, and another player.
+	void Start(params string[] masterRows)
+	{
+		server = LoginFixture.Start(dir, string.Join("\n", masterRows));
+		LoginFixture.PastTutorial();
+		me = G.playerService.ID;
+		other = server.AddPlayer("Other");
+	}
+
+	public void Dispose()
+	{
+		LoginFixture.Stop(server, dir);
+	}
+
+	static T Await<T>(Action<Action<T>> call)
+	{
+		return ServiceTests.Await(call);
+	}
+
+	static string Constant(string key, int value)
+	{
+		return "UPDATE aoe_constant SET constant_value = " + value + " WHERE constant_key = '" + key + "';";
+	}
+
+	// The player founds an alliance and is its master; with otherJoins the other player applies and is accepted.
+	long Establish(bool otherJoins, bool scouting = false)
+	{
+		PrivateAlliance founded = Await<PrivateAlliance>(done => G.allianceService.EstablishAlliance("Knights", "hello", "join us", AlliancePlayStyle.casual,
+			AlliancePlayMotivation.friendship, false, scouting, 1, (a, m) => done(a), null, null));
+		if (otherJoins) {
+			server.ApplyToAlliance(other, founded.id);
+			Await<AllianceMemberWithPersonInfo>(done => G.allianceService.AcceptJoinApplication(other, done, null, null, null, null, null));
+		}
+		return founded.id;
+	}
+
+	IEnumerable<int> Members()
+	{
+		return Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetAllianceMemberList(done)).Select(m => m.person.id).OrderBy(id => id);
+	}
+
+	// A founded alliance: the founder is its master and only member, at the first level's member
+	// limit, as a fresh fetch and another player's look at it report; a second one is refused.
+	[Fact]
+	public void FoundedAllianceHasItsMaster()
+	{
+		Start();
+		long id = Establish(false);
+		Assert.Equal(me, G.allianceService.MyAlliance.master_person.id);
+		Assert.Equal(20, G.allianceService.MyAlliance.max_member);
+		Assert.Equal(new[] { me }, Members());
+		Assert.Equal("Knights", Await<OtherAlliance>(done => G.allianceService.GetOtherAllianceInfo(id, done, null)).name);
+		Assert.Equal(new[] { me }, Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetOtherAllianceMemberInfo(id, done, null)).Select(m => m.person.id));
+		Assert.Equal("joined", Await<string>(done => G.allianceService.EstablishAlliance("Rooks", "", "", AlliancePlayStyle.active, AlliancePlayMotivation.rewards, true, false, 1,
+			(a, m) => done("founded"), () => done("joined"), null)));
+		Assert.Equal("not found", Await<string>(done => G.allianceService.GetOtherAllianceInfo(id + 1, a => done("found"), () => done("not found"))));
+	}
+
+	// An application to the master's alliance, in its list: accepted, the applicant is a member
+	// of it as the master sees it and as the server keeps it; rejected, the applicant is not.
+	// Either way the list is empty after and the same answer again finds no application.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ApplicationAcceptedOrRejected(bool accept)
+	{
+		Start();
+		long id = Establish(false);
+		server.ApplyToAlliance(other, id);
+		Assert.Equal(new[] { other }, Await<IList<AllianceJoinAppWithPersonInfo>>(done => G.allianceService.GetAllianceJoinApplicationList(done, null, null)).Select(a => a.person.id));
+		Func<string> answer = () => Await<string>(done => {
+			if (accept) G.allianceService.AcceptJoinApplication(other, m => done("member " + m.person.id), () => done("none"), null, null, null, null);
+			else G.allianceService.RejectJoinApplication(other, () => done("rejected"), () => done("none"), null, null);
+		});
+		Assert.Equal(accept ? "member " + other : "rejected", answer());
+		Assert.Equal(accept ? new[] { me, other } : new[] { me }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id));
+		Assert.Equal(accept ? new[] { me, other } : new[] { me }, Members());
+		Assert.Empty(Await<IList<AllianceJoinAppWithPersonInfo>>(done => G.allianceService.GetAllianceJoinApplicationList(done, null, null)));
+		Assert.Equal("none", answer());
+	}
+
+	// The player's own application withdrawn: none is left, and withdrawing again finds none.
+	[Fact]
+	public void ApplicationWithdrawn()
+	{
+		Start("INSERT INTO building_m (building_m_id, name, age, size_x, size_y, building_category) VALUES (30, 'EMBASSY', 1, 2, 2, 3);",
+			"INSERT INTO building_level_m VALUES (30, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);", "INSERT INTO building_limit_m VALUES (30, 1, 1);");
+		G.city.Build(30, 4, 4);
+		long id = server.AddAlliance(other, "Knights", false, 10);
+		Assert.NotNull(Await<AllianceJoinAppWithAllianceInfo>(done => G.allianceService.SendJoinApplication(id, done, null, null, null, null, null, null, null)));
+		Assert.Equal("withdrawn", Await<string>(done => G.allianceService.WithdrawJoinApplication(() => done("withdrawn"), () => done("none"))));
+		Assert.Null(G.allianceService.GetAllianceApplicationFromMe());
+		Assert.Equal("none", Await<string>(done => G.allianceService.WithdrawJoinApplication(() => done("withdrawn"), () => done("none"))));
+		Await<bool>(done => Model.Instance.Login(() => done(true), false));
+		Assert.Null(G.allianceService.GetAllianceApplicationFromMe());
+	}
+
+	// An invited player's application is taken in at once; a player in an alliance cannot be invited.
+	[Fact]
+	public void InvitedPlayerJoinsAtOnce()
+	{
+		Start();
+		Establish(false);
+		Assert.Equal("invited", Await<string>(done => G.allianceService.SendInvite(other, () => done("invited"), null, () => done("in one"), null, null)));
+		server.ApplyToAlliance(other, G.allianceService.MyAlliance.id);
+		Assert.Equal(new[] { me, other }, Members());
+		Assert.Equal("in one", Await<string>(done => G.allianceService.SendInvite(other, () => done("invited"), null, () => done("in one"), null, null)));
+	}
+
+	// The master expels a member, who is then no member; expelling again finds no member.
+	[Fact]
+	public void MemberExpelled()
+	{
+		Start();
+		Establish(true);
+		Func<string> expel = () => Await<string>(done => G.allianceService.ExpelAllianceMember(other, () => done("expelled"), () => done("no member"), null, null, null));
+		Assert.Equal("expelled", expel());
+		Assert.Equal(new[] { me }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id));
+		Assert.Equal(new[] { me }, Members());
+		Assert.Equal("no member", expel());
+	}
+
+	// The master cannot leave; after handing the leadership to the other member the player may,
+	// and is then in no alliance, which has only the new master left.
+	[Fact]
+	public void MasterLeavesAfterTransferringTheLeadership()
+	{
+		Start();
+		long id = Establish(true);
+		Func<string> leave = () => Await<string>(done => G.allianceService.LeaveAlliance(() => done("left"), () => done("master"), null, null, null));
+		Assert.Equal("master", leave());
+		Assert.Equal("no candidate", Await<string>(done => G.allianceService.TransferLeadership(server.AddPlayer("Third"), () => done("done"), () => done("no candidate"), null, null, null, null)));
+		Await<bool>(done => G.allianceService.TransferLeadership(other, () => done(true), null, null, null, null, null));
+		Assert.Equal(other, G.allianceService.MyAlliance.master_person.id);
+		Assert.Equal("left", leave());
+		Assert.Null(G.allianceService.MyAlliance);
+		Assert.Equal(new[] { other }, Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetOtherAllianceMemberInfo(id, done, null)).Select(m => m.person.id));
+	}
+
+	// A member may not dissolve the alliance; its master does, and it is then found no more.
+	[Fact]
+	public void AllianceDissolvedByItsMaster()
+	{
+		Start();
+		long id = server.AddAlliance(server.AddPlayer("Third"), "Rooks", true, 10);
+		server.ApplyToAlliance(me, id);
+		Func<string> dissolve = () => Await<string>(done => G.allianceService.DissolveAlliance(() => done("dissolved"), () => done("not in"), () => done("not master"), null));
+		Assert.Equal("not master", dissolve());
+		Await<bool>(done => G.allianceService.LeaveAlliance(() => done(true), null, null, null, null));
+		id = Establish(true);
+		Assert.Equal("dissolved", dissolve());
+		Assert.Null(G.allianceService.MyAlliance);
+		Assert.Equal("not found", Await<string>(done => G.allianceService.GetOtherAllianceInfo(id, a => done("found"), () => done("not found"))));
+		Assert.Equal("not in", dissolve());
+	}
+
+	// The master's new name, comment and auto join are what the next fetch reports; a rename
+	// within ALLIANCE_NAME_CHANGE_INTERVAL is refused.
+	[Fact]
+	public void ConfigurationChangesTheAlliance()
+	{
+		Start(Constant("ALLIANCE_NAME_CHANGE_INTERVAL", 3600));
+		Establish(false);
+		Await<bool>(done => G.allianceService.AllianceConfiguration(() => done(true), null, null, null, null, null, false, "Rooks", "welcome", true));
+		PrivateAlliance a = Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
+		Assert.Equal(new object[] { "Rooks", "welcome", true }, new object[] { a.name, a.public_comment, a.auto_join });
+		Assert.False(G.allianceService.CanRename);
+		Assert.Equal("cooling", Await<string>(done => G.allianceService.AllianceConfiguration(() => done("renamed"), null, null, null, () => done("cooling"), null, false, "Bishops")));
+	}
+}
