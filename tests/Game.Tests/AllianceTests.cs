@@ -17,10 +17,11 @@ public class AllianceTests : IDisposable
 	GameServer.Server server;
 	int me, other;
 
-	// The player past the city tutorial, and another player.
+	// The player past the city tutorial with 1000 of each resource, and another player.
 	void Start(params string[] masterRows)
 	{
 		server = LoginFixture.Start(dir, string.Join("\n", masterRows));
+		server.Give(DeviceInfo.Instance.PersonId, 0, new DataModel.ResourceSet(1000, 1000, 1000, 1000));
 		LoginFixture.PastTutorial();
 		me = G.playerService.ID;
 		other = server.AddPlayer("Other");
@@ -185,5 +186,85 @@ public class AllianceTests : IDisposable
 		Assert.Equal(new object[] { "Rooks", "welcome", true }, new object[] { a.name, a.public_comment, a.auto_join });
 		Assert.False(G.allianceService.CanRename);
 		Assert.Equal("cooling", Await<string>(done => G.allianceService.AllianceConfiguration(() => done("renamed"), null, null, null, () => done("cooling"), null, false, "Bishops")));
+	}
+
+	// A message another member posted is on the player's board beside the player's own, newest
+	// first; the master deletes the other's message.
+	[Fact]
+	public void BoardMessagesReadAndDeleted()
+	{
+		Start();
+		Establish(true);
+		server.PostOnBoard(other, "hello from the other");
+		IList<AllianceBbs> board = Await<IList<AllianceBbs>>(done => G.allianceService.SendBbsMessage("hello from me", AllianceActivity.message, null, done, null, null, null, null, null));
+		Assert.Equal(new[] { "hello from me:" + me, "hello from the other:" + other }, board.Select(b => b.Message + ":" + b.Sender.id));
+		board = Await<IList<AllianceBbs>>(done => G.allianceService.DeleteBbsMessage(board[1], done, null, null));
+		Assert.Equal(new[] { me }, board.Select(b => b.Sender.id));
+		Assert.Equal(new[] { me }, Await<IList<AllianceBbs>>(done => G.allianceService.GetLatestBbsMessageList(done, null)).Select(b => b.Sender.id));
+	}
+
+	// The player answers another member's request for food: the food leaves the player's stock,
+	// the request names the player; a second answer finds it answered.
+	[Fact]
+	public void AssistanceAnswersARequest()
+	{
+		Start(Constant("ALLIANCE_MEMBER_ASSIST_INTERVAL", 3600), Constant("ALLIANCE_MEMBER_ASSIST_RESOURCE", 30));
+		Establish(true);
+		server.PostOnBoard(other, string.Empty, GameElementType.food);
+		AllianceBbs request = Await<IList<AllianceBbs>>(done => G.allianceService.GetLatestBbsMessageList(done, null)).Single();
+		Assert.Equal(new object[] { GameElementType.food, 30, null }, new object[] { request.ResouceType, request.Amount, request.AssistedPerson });
+		int food = G.playerService.Food;
+		Func<string> assist = () => Await<string>(done => G.allianceService.AssistAllianceMember(request, b => done("assisted by " + b.Single().AssistedPerson.id),
+			null, () => done("answered"), null, null, null, () => done("short")));
+		Assert.Equal("assisted by " + me, assist());
+		Assert.Equal(food - 30, G.playerService.Food);
+		Assert.Equal("answered", assist());
+	}
+
+	// Food given to the alliance: one point per RESOURCE_CONTRIBUTION_FOOD_PROPORTION to the
+	// member and the alliance, whose activity log tells of it; the food leaves the stock.
+	[Fact]
+	public void ContributionGivesPoints()
+	{
+		Start(Constant("RESOURCE_CONTRIBUTION_FOOD_PROPORTION", 10));
+		Establish(false);
+		int food = G.playerService.Food;
+		IList<AllianceMemberWithPersonInfo> members = Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.ContributeToAlliance((a, m) => done(m), null, null, food: 50));
+		Assert.Equal(new[] { 5 }, members.Select(m => m.contributed_alliance_point));
+		Assert.Equal(5, G.allianceService.MyAlliance.total_alliance_point);
+		Assert.Equal(food - 50, G.playerService.Food);
+		Assert.Equal(new[] { AllianceActivity.contribute, AllianceActivity.establish },
+			Await<IList<AllianceBbs>>(done => G.allianceService.GetLatestActivityList(done, null)).Select(b => b.ActivityId));
+	}
+
+	// A founded alliance that recruits is on the scout board and found by part of its name;
+	// closed by its master, it is on neither.
+	[Fact]
+	public void ScoutBoardListsRecruitingAlliances()
+	{
+		Start();
+		long id = Establish(false, true);
+		Func<IEnumerable<long>> board = () => Await<IList<AllianceScoutBoardWithAllianceInfo>>(done => G.allianceService.GetLatestAllianceScoutBoard(done)).Select(s => s.alliance.id);
+		Func<IEnumerable<long>> search = () => Await<IList<AllianceScoutBoardWithAllianceInfo>>(done => G.allianceService.GetLatestAllianceScoutByAllianceName("nig", done)).Select(s => s.alliance.id);
+		Assert.Equal(new[] { id }, board());
+		Assert.Equal(new[] { id }, search());
+		Await<bool>(done => G.allianceService.AllianceScoutConfiguration(() => done(true), null, null, null, null, null, false));
+		Assert.Empty(board());
+		Assert.Empty(search());
+	}
+
+	// Alliances ranked by their points: the top page, and the page around the player's alliance
+	// with its place in it.
+	[Fact]
+	public void RankingOrdersAlliancesByPoints()
+	{
+		Start(Constant("RESOURCE_CONTRIBUTION_FOOD_PROPORTION", 10));
+		long first = server.AddAlliance(other, "Rooks", false, 10);
+		long id = Establish(false);
+		Await<bool>(done => G.allianceService.ContributeToAlliance((a, m) => done(true), null, null, food: 10));
+		List<long> top = null;
+		Assert.Equal(2, Await<int>(done => G.allianceService.GetTopAllianceRankingPage((list, total, i) => { top = list.Select(a => a.id).ToList(); done(total); })));
+		Assert.Equal(new[] { id, first }, top);
+		Assert.Equal(0, Await<int>(done => G.allianceService.GetMyAllianceRankingPage((list, total, i) => done(i))));
 	}
 }
