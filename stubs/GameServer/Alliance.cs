@@ -1,7 +1,8 @@
 // Stand-in for the game's API server: alliances, their members, join applications and invitations,
 // and an alliance's life (founding, settings, leadership, leaving, expelling, dissolving), each reply
 // computed from the request and the players' state; rules from the master data (alliance_level_m,
-// alliance_function_control_m, aoe_constant). The board, contributions and rankings: AllianceBoard.cs.
+// alliance_function_control_m, aoe_constant). The board, contributions and rankings: AllianceBoard.cs;
+// revenges: AllianceRevenge.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +25,7 @@ namespace GameServer
 			public readonly Dictionary<int, long> Applications = new Dictionary<int, long>();
 			public readonly HashSet<int> Invited = new HashSet<int>();
 			public readonly List<Post> Posts = new List<Post>();
+			public readonly List<Revenge> Revenges = new List<Revenge>();
 		}
 
 		sealed class Member
@@ -65,6 +67,7 @@ namespace GameServer
 			api.Add("alliance/get_other_alliance_info", call => new GetOtherAllianceInfoResponse(OtherAlliance(Target(call))).Serialize());
 			api.Add("alliance/get_other_alliance_member", call => new GetOtherAllianceMemberResponse(MembersOf(Target(call))).Serialize());
 			AllianceBoardPaths(api);
+			AllianceRevengePaths(api);
 		}
 
 		/// <summary>An alliance that player masterId founds (for a test's own call); its id.</summary>
@@ -139,7 +142,9 @@ namespace GameServer
 			AllianceJoinAppWithAllianceInfo application;
 			Alliance a = AllianceState(call.Player, out alliance, out members, out application);
 			var applications = a == null || a.MasterId != call.Player.Id ? new List<AllianceJoinAppWithPersonInfo>() : ApplicationsTo(a);
-			return new GetAllianceInfoResponse(alliance, members, application, new List<PersonObjectiveStatistic>(), applications, 0,
+			long read;
+			long.TryParse(call.Form.ContainsKey("alliance_read_revenge_id") ? call["alliance_read_revenge_id"] : "0", out read);
+			return new GetAllianceInfoResponse(alliance, members, application, new List<PersonObjectiveStatistic>(), applications, a == null ? 0 : a.Revenges.Count(r => r.Id > read),
 				a == null ? null : "alliance_" + a.Id).Serialize();
 		}
 

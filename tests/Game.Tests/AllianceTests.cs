@@ -267,4 +267,27 @@ public class AllianceTests : IDisposable
 		Assert.Equal(new[] { id, first }, top);
 		Assert.Equal(0, Await<int>(done => G.allianceService.GetMyAllianceRankingPage((list, total, i) => done(i))));
 	}
+
+	// A rival who beat the other member: a new revenge the next fetch counts, in the list to be
+	// fought, with the loot to win back; the player fights it and wins, and it is won, no more
+	// to be fought.
+	[Fact]
+	public void RevengeFoughtAndWon()
+	{
+		Start(Constant("ALLIANCE_REVENGE_TIME_LIMIT", 3600), "INSERT INTO tier_classes_m VALUES (1, 1, 1, 'TIER', 100, 0, 0, 0, 0, 0, 0, 0);");
+		Establish(true);
+		long id = server.AddRevenge(other, server.AddPlayer("Rival"), 10, 20, 30, 40);
+		Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetAllianceMemberList(done));
+		Assert.Equal(1, G.allianceService.NewRevengeCount);
+		Func<IAllianceRevengeInformation> revenge = () => Await<IList<IAllianceRevengeInformation>>(done => G.allianceService.GetRevengeList(done)).Single();
+		Assert.Equal(new object[] { id, "Rival", RevengeStatus.available, true }, new object[] { revenge().RevengeId, revenge().RivalPerson.name, revenge().Status, revenge().CanBattle });
+		Assert.Equal(0, G.allianceService.NewRevengeCount);
+		Await<bool>(done => G.allianceService.LoadRevengeInfo(id, () => done(true)));
+		Assert.Equal(new[] { 10, 20, 30, 40 }, new[] { G.allianceService.GetRevengeResourceSet().Food, G.allianceService.GetRevengeResourceSet().Wood,
+			G.allianceService.GetRevengeResourceSet().Stone, G.allianceService.GetRevengeResourceSet().Gold });
+		Assert.Equal("started", Await<string>(done => G.allianceService.RevengeReportStart(id, 1, new List<int>(), () => done("started"), null, () => done("in battle"), () => done("time out"), null, null)));
+		Await<bool>(done => G.allianceService.RevengeReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true)));
+		Assert.Equal(new object[] { RevengeStatus.win, false }, new object[] { revenge().Status, revenge().CanBattle });
+		Assert.Equal("in battle", Await<string>(done => G.allianceService.RevengeReportStart(id, 1, new List<int>(), () => done("started"), null, () => done("in battle"), () => done("time out"), null, null)));
+	}
 }

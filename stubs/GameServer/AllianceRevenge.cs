@@ -1,0 +1,106 @@
+// Stand-in for the game's API server: an alliance's revenges (a rival who beat a member, whom any
+// member may fight within ALLIANCE_REVENGE_TIME_LIMIT, one at a time, the loot going to the
+// winner), each reply computed from the request and the alliances' state (Alliance.cs).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Sisters;
+
+namespace GameServer
+{
+	public sealed partial class Server
+	{
+		sealed class Revenge
+		{
+			public long Id, CreatedAt;
+			public int PersonId, RivalId;
+			public int? Challenger;
+			public RevengeStatus Status = RevengeStatus.available;
+			public ResourceSet Loot;
+		}
+
+		long lastRevengeId;
+
+		void AllianceRevengePaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
+		{
+			api.Add("alliance/get_revenge_list", call => {
+				Alliance a = MemberOf(call.Player);
+				int limit = Constant("ALLIANCE_REVENGE_LIST_LIMIT");
+				IEnumerable<Revenge> list = a.Revenges.OrderByDescending(r => r.Id);
+				return new GetAllianceRevengeListResponse((limit > 0 ? list.Take(limit) : list).Select(r => new AllianceRevengeListInfo(RevengeOf(r), RivalPerson(players[r.RivalId]),
+					OtherAllianceOf(players[r.RivalId]), r.Challenger.HasValue ? Other(players[r.Challenger.Value]) : null)).ToList()).Serialize();
+			});
+			api.Add("alliance/revenge_info", call => new AllianceRevengeInfoResponse(RevengeOf(RevengeIn(MemberOf(call.Player), call))).Serialize());
+			api.Add("alliance/revenge_start", RevengeStart);
+			api.Add("alliance/revenge_finish", RevengeFinish);
+		}
+
+		/// <summary>Rival rivalId beat player personId, taking loot: a revenge for the player's alliance
+		/// (a test's own call, for what the battles do); its id.</summary>
+		public long AddRevenge(int personId, int rivalId, int food, int wood, int stone, int gold)
+		{
+			lock (gate) {
+				Alliance a = MemberOf(players[personId]);
+				var r = new Revenge { Id = ++lastRevengeId, CreatedAt = Now, PersonId = personId, RivalId = rivalId, Loot = new ResourceSet(food, wood, stone, gold) };
+				a.Revenges.Add(r);
+				Activity(a, personId, AllianceActivity.revenge_occurrence);
+				return r.Id;
+			}
+		}
+
+		Revenge RevengeIn(Alliance a, Call call)
+		{
+			long id;
+			Revenge r = long.TryParse(call["revenge_id"], out id) ? a.Revenges.FirstOrDefault(x => x.Id == id) : null;
+			if (r == null) throw new ApiError(ErrorCode.INVALID_ARGS, "no revenge " + call["revenge_id"]);
+			return r;
+		}
+
+		// The rival as the revenge shows it: the first deck, the heroes, no technologies, all soldiers.
+		AllianceRevenge RevengeOf(Revenge r)
+		{
+			Player o = players[r.RivalId];
+			return new AllianceRevenge(r.Id, r.CreatedAt, r.PersonId, r.RivalId, r.Challenger,
+				new BattleDeckDetails(DecksOf(o)[0].hero_list.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList()),
+				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(new List<int>()),
+				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), RivalPerson(o), r.Loot, r.Status);
+		}
+
+		// A member fights a revenge that no one else fights and no one has won, within its time, on a map of battle_map_m.
+		Dictionary<string, object> RevengeStart(Call call)
+		{
+			Player p = call.Player;
+			Revenge r = RevengeIn(MemberOf(p), call);
+			int map = call.Int("map_id");
+			if (r.Status == RevengeStatus.win || (r.Status == RevengeStatus.in_battle && r.Challenger != p.Id)) throw new ApiError(ErrorCode.ALLIANCE_REVENGE_NOT_AVAILABLE, "revenge " + r.Id + " is " + r.Status);
+			if (r.CreatedAt + Constant("ALLIANCE_REVENGE_TIME_LIMIT") < Now) throw new ApiError(ErrorCode.ALLIANCE_REVENGE_TIME_OUT, "revenge " + r.Id + " made at " + r.CreatedAt);
+			if (!Masters(c => BattleMapMaster.LoadAll(c, string.Empty)).Any(m => m.id == map)) throw new ApiError(ErrorCode.INVALID_ARGS, "no map " + map);
+			List<int> used = UseItems(p, call["used_items"]);
+			r.Status = RevengeStatus.in_battle;
+			r.Challenger = p.Id;
+			return new AllianceRevengeStartResponse(++lastBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
+		}
+
+		// A win takes the loot back for the winner; otherwise the revenge is open again.
+		Dictionary<string, object> RevengeFinish(Call call)
+		{
+			Player p = call.Player;
+			Alliance a = MemberOf(p);
+			Revenge r = RevengeIn(a, call);
+			if (r.Status != RevengeStatus.in_battle || r.Challenger != p.Id) throw new ApiError(ErrorCode.ALLIANCE_REVENGE_NOT_AVAILABLE, "revenge " + r.Id + " is not the player's battle");
+			var reason = (BattleFinishReason)call.Int("finished_reason");
+			PersonPossession s = p.Possession;
+			BattleResultRewards result = Unchanged(s);
+			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
+				r.Status = RevengeStatus.win;
+				s.food += r.Loot.food; s.wood += r.Loot.wood; s.stone += r.Loot.stone; s.gold += r.Loot.gold;
+				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone;
+				Activity(a, p.Id, AllianceActivity.revenge_success);
+			} else {
+				r.Status = RevengeStatus.available;
+				r.Challenger = null;
+			}
+			return new AllianceRevengeFinishResponse(result).Serialize();
+		}
+	}
+}
