@@ -3,6 +3,7 @@
 //   tap NAME    clicks the named object of the open screens (its button or toggle acts) or touches
 //               the named object of the world (a building), or calls the click handler of that name
 //               on an open screen (see `screen`)
+//   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
 //   frames N    runs N frames of 1/30 s, paced to the clock
 //   screen      prints the open screens, the text of their labels and buttons, and their handlers
 //   quit
@@ -30,7 +31,10 @@ namespace Player
 				else if (words[0] == "tap" && words.Length == 2) {
 					if (!Scenes.Tap(words[1])) Console.WriteLine("nothing to tap named " + words[1]);
 				}
-				else Console.WriteLine("commands: tap NAME, frames N, screen, quit");
+				else if (words[0] == "type" && words.Length == 2) {
+					if (!Scenes.Type(words[1])) Console.WriteLine("no input to type into");
+				}
+				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, quit");
 			}
 			Application.Quit();
 		}

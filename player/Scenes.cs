@@ -264,6 +264,19 @@ namespace Player
 			return false;
 		}
 
+		/// <summary>
+		/// Types text on the host's keyboard into the selected input of the open screens (else
+		/// selects their first input, as a tap on it would) and ends it with the keyboard's return.
+		/// </summary>
+		public static bool Type(string text)
+		{
+			UIInput input = Screens().SelectMany(n => n.GetComponentsInChildren<UIInput>()).OrderBy(i => i.isSelected ? 0 : 1).FirstOrDefault();
+			if (input == null) return false;
+			input.isSelected = true;
+			UICamera.Type(text + "\n");
+			return true;
+		}
+
 		static IEnumerable<GameObject> Tree(Transform t)
 		{
 			yield return t.gameObject;
