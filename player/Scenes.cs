@@ -36,7 +36,9 @@ namespace Player
 		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
 		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
 		// header's resource buttons show its labels and bars, in the order of their types; the Game's
-		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts.
+		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts. A
+		// child "(complete)" holds only the scripts listed (the civilization list has no protocol
+		// holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -45,6 +47,11 @@ namespace Player
 			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
 			"Prefabs/Startup/RegisterUI > background/root: UIWidget",
 			"Prefabs/Terms/TermsUI: UIPanelMod UIScrollViewMod TermsCtrl",
+			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea: UIPanelMod UIScrollViewMod",
+			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea/jitContent (complete): UIJITContent",
+			"Prefabs/Civilization/CivilizationSelectScreen > background/root: UIWidget",
+			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
+			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
@@ -92,9 +99,10 @@ namespace Player
 				EngineHost.RegisterScene(name, () => Build(name, objects), (int)Enum.Parse(typeof(SceneName), name));
 			}
 			foreach (string line in prefabs) {
-				string[] parts = line.Split(':'), path = parts[0].Split('>');
+				string[] parts = line.Split(':'), path = parts[0].Replace(" (complete)", "").Split('>');
 				GameObject go = Resources.Load<GameObject>(path[0].Trim());
 				if (path.Length > 1) go = go.transform.Find(path[1].Trim()).gameObject;
+				if (parts[0].EndsWith(" (complete)")) EngineHost.Complete(go);
 				AddScripts(go, parts[1], parts[0]);
 			}
 			foreach (IGrouping<string, string> asset in assets.GroupBy(l => l.Split(':', '>')[0].Trim()))

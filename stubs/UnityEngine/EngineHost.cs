@@ -59,6 +59,8 @@ namespace UnityEngine
 		public static void SetScreenSize(int width, int height) { Screen.s_width = width; Screen.s_height = height; }
 		public static void RegisterAsset(string name, Action<GameObject> fill) { s_assets[name] = fill; }
 		public static void Touch(Vector3 position) { Input.s_pointer = position; }
+		/// <summary>The host laid out go with all that it holds: no blank placeholder any more (asking it for what it lacks finds nothing).</summary>
+		public static void Complete(GameObject go) { go.m_placeholder = false; }
 
 		public static void Reset()
 		{
