@@ -52,6 +52,8 @@ namespace Player
 			"Prefabs/Civilization/CivilizationSelectScreen > background/root: UIWidget",
 			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
 			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
+			"Prefabs/Civilization/CiviDetail > background/root: UIWidget",
+			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",

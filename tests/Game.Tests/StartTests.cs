@@ -54,4 +54,39 @@ public class StartTests
 			LoginFixture.Stop(server, dir);
 		}
 	}
+
+	// The name entry, where a first run resumes once its battle tutorial is done (the progress the
+	// game stores): a name typed and confirmed opens the civilization selection; a civilization
+	// chosen and confirmed makes the account with both and goes on to the Home scene and its city
+	// tutorial.
+	[Fact]
+	public void ANameAndACivilizationMakeTheAccountAndGoHome()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "StartTests-" + Guid.NewGuid().ToString("N"));
+		GameServer.Server server = null;
+		try {
+			server = LoginFixture.Open(dir);
+			PlayerPrefs.SetInt(PrefKey.TUTORIAL_PROGRESS, (int)TutorialModel.ProgressEnum.InputPlayerInfo);
+			LoginFixture.OpenMaster();
+			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "download complete");
+			Assert.True(Player.Scenes.Tap("OnButton0Click"));
+			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is RegisterUI)), "name entry shown");
+			Assert.True(Player.Scenes.Type("Tester"));
+			Assert.True(Player.Scenes.Tap("OnConfirmClicked"));
+			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is CivilizationSelectScreen)), "civilizations shown");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnCellClicked"));
+			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is CivilizationDetail)), "civilization detail shown");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnSelectButtonClicked"));
+			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "choice asked");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnButton1Click"));
+			Assert.True(LoginFixture.RunUntil(() => UnityEngine.Application.loadedLevelName == "Home" && Home.HomeCtrl.Instance != null), "home loaded");
+			Assert.Equal("Tester", Model.Instance.D.PlayerService.Name);
+			Assert.Equal(TutorialModel.ProgressEnum.CityTutorial, Model.Instance.TutorialModel.Progress);
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
 }
