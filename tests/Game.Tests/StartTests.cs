@@ -68,25 +68,33 @@ public class StartTests
 			server = LoginFixture.Open(dir);
 			PlayerPrefs.SetInt(PrefKey.TUTORIAL_PROGRESS, (int)TutorialModel.ProgressEnum.InputPlayerInfo);
 			LoginFixture.OpenMaster();
-			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "download complete");
+			Assert.True(Shown<UICommonDialog>(), "download complete");
 			Assert.True(Player.Scenes.Tap("OnButton0Click"));
-			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is RegisterUI)), "name entry shown");
+			Assert.True(Shown<RegisterUI>(), "name entry shown");
 			Assert.True(Player.Scenes.Type("Tester"));
 			Assert.True(Player.Scenes.Tap("OnConfirmClicked"));
-			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is CivilizationSelectScreen)), "civilizations shown");
-			Player.Scenes.Run(20);
+			Assert.True(Shown<CivilizationSelectScreen>(), "civilizations shown");
 			Assert.True(Player.Scenes.Tap("OnCellClicked"));
-			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is CivilizationDetail)), "civilization detail shown");
-			Player.Scenes.Run(20);
+			Assert.True(Shown<CivilizationDetail>(), "civilization detail shown");
 			Assert.True(Player.Scenes.Tap("OnSelectButtonClicked"));
-			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "choice asked");
-			Player.Scenes.Run(20);
+			Assert.True(Shown<UICommonDialog>(), "choice asked");
 			Assert.True(Player.Scenes.Tap("OnButton1Click"));
 			Assert.True(LoginFixture.RunUntil(() => UnityEngine.Application.loadedLevelName == "Home" && Home.HomeCtrl.Instance != null), "home loaded");
 			Assert.Equal("Tester", Model.Instance.D.PlayerService.Name);
+			Assert.Equal(Sisters.CivilizationType.BRITONS, (Sisters.CivilizationType)Model.Instance.D.City.PlayerCivilization.CurrentCivilization.CivilizationID);
+			Player.Scenes.Run(300);
 			Assert.Equal(TutorialModel.ProgressEnum.CityTutorial, Model.Instance.TutorialModel.Progress);
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}
+	}
+
+	// Runs frames until a screen of type T is the current one and ready for a tap (the buttons'
+	// click lock let go).
+	static bool Shown<T>() where T : UISceneNode
+	{
+		bool shown = LoginFixture.RunUntil(() => UISceneManager.Instance.Current is T && UISceneManager.Instance.Current.Status == BasicUIState.Active);
+		Player.Scenes.Run(20);
+		return shown;
 	}
 }
