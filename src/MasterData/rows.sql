@@ -317,3 +317,18 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('TUTORIAL_BATTLE_END', 'The battle tutorial is over.', '戦闘チュートリアル終了です。', NULL, NULL),
   ('HERO_NAME_1', 'Arthur', 'アーサー', NULL, NULL),
   ('BATTLE_BUILDING_NAME_1', 'Garrison', '拠点', NULL, NULL);
+
+-- The words of the name entry and of the first civilization selection (its list, its detail and
+-- the question that confirms the choice, {0} the civilization's name).
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('NAME_REGISTRATION', 'Name', '名前登録', NULL, NULL),
+  ('NAME_SELECT_DESCRIPTION', 'Enter your name.', '名前を入力してください。', NULL, NULL),
+  ('NAME_SELECT_CONFIRM', 'Is this name all right?', 'この名前でよろしいですか？', NULL, NULL),
+  ('CIVILIZATION_SELECT_MAIN_TITLE', 'Civilization', '文明選択', NULL, NULL),
+  ('CIVILIZATION_SELECT_DESCRIPTION', 'Choose your civilization.', '文明を選んでください。', NULL, NULL),
+  ('CIVILIZATION_DETAIL_TITLE', 'Civilization', '文明', NULL, NULL),
+  ('CIVILIZATION_DETAIL_HISTORY', 'History', '歴史', NULL, NULL),
+  ('CIVILIZATION_SELECT_OK', 'Choose', '選択', NULL, NULL),
+  ('CIVILIZATION_SELECT_DIALOG_CONFIRM', 'Start with {0}?', '{0}で始めますか？', NULL, NULL),
+  ('CIVILIZATION_SELECT_DIALOG_OK', 'Yes', 'はい', NULL, NULL),
+  ('CIVILIZATION_SELECT_DIALOG_NO', 'No', 'いいえ', NULL, NULL);
