@@ -67,9 +67,13 @@ namespace GameServer
 			DeckPaths(api);
 			AlliancePaths(api);
 			SocialPaths(api);
+			PersonPaths(api);
 			RewardPaths(api);
 			PurchasePaths(api);
 			ChroniclePaths(api);
+			BattlePaths(api);
+			ShopPaths(api);
+			ObjectivePaths(api);
 		}
 
 		public void Start()
