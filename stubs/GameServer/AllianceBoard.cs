@@ -1,7 +1,7 @@
 // Stand-in for the game's API server: an alliance's board (messages and resource requests with the
 // members' assistance), its activity log, contributions, the scout board and the alliance ranking,
 // each reply computed from the request and the alliances' state (Alliance.cs); page sizes, intervals
-// and point rates from aoe_constant (0: no paging, no interval, no points).
+// and point rates from aoe_constant (a size or rate of 0: no paging, no points).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,7 +78,11 @@ namespace GameServer
 		// The board (or the activity log), newest first, from before the message_id sent; MESSAGE_PER_PAGE a page.
 		List<AllianceBbsWithPersonInfo> Page(Alliance a, bool board, Call call)
 		{
-			long before = call.Form.ContainsKey("message_id") ? call.Int("message_id") : long.MaxValue;
+			return Page(a, board, call.Form.ContainsKey("message_id") ? call.Int("message_id") : long.MaxValue);
+		}
+
+		List<AllianceBbsWithPersonInfo> Page(Alliance a, bool board, long before)
+		{
 			int size = Constant("MESSAGE_PER_PAGE");
 			IEnumerable<Post> posts = a.Posts.Where(p => p.OnBoard == board && p.Id < before).OrderByDescending(p => p.Id);
 			return (size > 0 ? posts.Take(size) : posts).Select(p => new AllianceBbsWithPersonInfo(p.Id, Other(players[p.PersonId]), p.Message, p.Activity, p.SentAt, p.UpdatedAt)).ToList();
@@ -92,8 +96,7 @@ namespace GameServer
 
 		Dictionary<string, object> BoardReply(Alliance a, Func<List<AllianceBbsWithPersonInfo>, List<AllianceBbsAssistInfo>, Dictionary<string, object>> reply)
 		{
-			var first = new Call { Form = new Dictionary<string, string>() };
-			List<AllianceBbsWithPersonInfo> page = Page(a, true, first);
+			List<AllianceBbsWithPersonInfo> page = Page(a, true, long.MaxValue);
 			return reply(page, AssistsOf(a, page));
 		}
 
