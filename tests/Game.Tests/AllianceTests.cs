@@ -76,6 +76,16 @@ public class AllianceTests : IDisposable
 		Assert.Equal("not found", Await<string>(done => G.allianceService.GetOtherAllianceInfo(id + 1, a => done("found"), () => done("not found"))));
 	}
 
+	// While a control row of alliance_function_control_m locks founding, founding is refused.
+	[Fact]
+	public void LockedFoundingIsRefused()
+	{
+		Start("INSERT INTO alliance_function_control_m VALUES (1, 0, 2000000000, 0, 1, 1, 1, 1, 'LOCKED');");
+		Assert.Equal("locked", Await<string>(done => G.allianceService.EstablishAlliance("Knights", "", "", AlliancePlayStyle.active, AlliancePlayMotivation.rewards, true, false, 1,
+			(a, m) => done("founded"), null, () => done("locked"))));
+		Assert.Null(G.allianceService.MyAlliance);
+	}
+
 	// An application to the master's alliance, in its list: accepted, the applicant is a member
 	// of it as the master sees it and as the server keeps it; rejected, the applicant is not.
 	// Either way the list is empty after and the same answer again finds no application.
