@@ -120,8 +120,9 @@ namespace Home
 			while (!ObjManager.IsInitComp) { yield return null; }
 
 			loader.HideLoadingScreen();
-			// The home screen makes itself the root of the UI stack when it wakes.
-			ResourceManager.Spawn("Prefabs/SceneHome/UI/UIHomeScene", NGUIToolsAOE.GetUIRoot().transform, CategoryEnum.Home).GetComponent<UIHomeScene>();
+			// The home screen, on the UI root (the screens, the top UI and the tutorial lie under it),
+			// makes itself the root of the UI stack when it wakes.
+			NGUIToolsAOE.GetUIRoot().AddComponent<UIHomeScene>();
 			// The header that the home screen brings starts from the player's resources.
 			if (IsMyHome && UISceneManager.Instance.ResourcesUI != null) { UISceneManager.Instance.ResourcesUI.DirectRefreshLabels(); }
 			CurrentStatus = Status.StartHomeEvent;
