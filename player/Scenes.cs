@@ -67,7 +67,8 @@ namespace Player
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
 			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
-			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI LeftBadgesUpdate",
+			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
+			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget",
@@ -119,7 +120,8 @@ namespace Player
 
 		// "field=value" after a script is what the prefab holds in that script's field: an enum's
 		// value, or the prefab's object of that name (a child of the script's object where there is
-		// none yet) with a component of the field's type.
+		// none yet) with a component of the field's type; for an event list, "Script.Method" of the
+		// prefab that the event calls.
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
@@ -127,6 +129,12 @@ namespace Player
 				string[] set = script.Split('=');
 				if (set.Length == 2) {
 					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (f.FieldType == typeof(List<EventDelegate>)) {
+						string[] call = set[1].Split('.');
+						Type owner = Script(call[0]);
+						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First(), call[1]));
+						continue;
+					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;
 					f.SetValue(last, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
 					continue;
