@@ -262,10 +262,16 @@ namespace Home
 		}
 
 		/// <summary>
-		/// A tutorial step is over: the city takes input again.
+		/// A tutorial is over: the city tutorial's end shows its clear screen (which clears it and
+		/// gives the city back to the player); after another, the city takes input again.
 		/// </summary>
 		public void EndTutorial()
 		{
+			if (Model.Instance.TutorialModel.Progress == TutorialModel.ProgressEnum.CityTutorial)
+			{
+				TutorialClearScreen.Show();
+				return;
+			}
 			IsPickObjectEnable = true;
 			HomeTopUI.RestoreStock();
 			var header = UISceneManager.Instance.ResourcesUI;
