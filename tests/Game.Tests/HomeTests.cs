@@ -38,4 +38,35 @@ public class HomeTests
 			LoginFixture.Stop(server, dir);
 		}
 	}
+	// A new account resumes in the Home scene with its city tutorial (the progress stored): the
+	// player taps on through its steps (the build list opened, the decoration built and placed), and
+	// its end clears the tutorial on the client and the server.
+	[Fact]
+	public void NewPlayerPlaysTheCityTutorialToItsEnd()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "HomeTests-" + Guid.NewGuid().ToString("N"));
+		GameServer.Server server = null;
+		try {
+			server = LoginFixture.Start(dir);
+			Assert.Equal(TutorialModel.ProgressEnum.CityTutorial, Model.Instance.TutorialModel.Progress);
+			Game.Instance.ChangeScene(SceneName.Home, true);
+			foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" }) {
+				Assert.True(LoginFixture.RunUntil(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "tutorial shown before " + tap);
+				Player.Scenes.Run(20);
+				Assert.True(Player.Scenes.Tap(tap), tap);
+			}
+			Assert.True(LoginFixture.RunUntil(() => Model.Instance.TutorialModel.Progress == TutorialModel.ProgressEnum.Finished), "tutorial ended");
+			Assert.Single(G.city.GetBuildingsByBuildingClassId(2));
+			Assert.Single(server.BuildingsOf(DeviceInfo.Instance.PersonId), b => b.building_m_id == 2);
+			Assert.Equal(Sisters.TutorialProgress.city_tutorial_clear, G.playerService.TutorialProgress);
+			// The server's: the next login's answer.
+			bool done = false;
+			Model.Instance.Login(() => done = true, false);
+			Assert.True(LoginFixture.RunUntil(() => done), "logged in again");
+			Assert.Equal(Sisters.TutorialProgress.city_tutorial_clear, G.playerService.TutorialProgress);
+			Assert.Single(G.city.GetBuildingsByBuildingClassId(2));
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
 }
