@@ -79,6 +79,7 @@ static class LoginFixture
 
 	public static void Stop(GameServer.Server server, string dir)
 	{
+		Player.Scenes.Run(20);	// a button's click lock (static) lets go before the engine is reset
 		if (server != null) server.Dispose();
 		EngineHost.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
