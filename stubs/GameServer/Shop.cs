@@ -101,15 +101,18 @@ namespace GameServer
 		{
 			Player p = call.Player;
 			Purchase b = CheckPurchase(p, call.Int("shop_commodity_m_id"), call.Int("amount"), call.Int("cost"), call.Int("resource_amount"));
+			// Alliance goods: the master spends the points that the members' contributions gave.
+			Alliance a = null;
 			if (b.Commodity.cost_type == ShopCostType.alliance_point) {
-				Alliance a = AllianceOf(p.Id);
+				a = AllianceOf(p.Id);
 				if (a == null) throw new ApiError(ErrorCode.NOT_IN_ALLIANCE, "no alliance");
 				if (a.MasterId != p.Id) throw new ApiError(ErrorCode.NOT_MASTER_OF_ALLIANCE, "not the master");
-				throw new ApiError(ErrorCode.ALLIANCE_POINT_NOT_ENOUGH, "the alliance holds no points");
+				if (a.Point < b.Cost) throw new ApiError(ErrorCode.ALLIANCE_POINT_NOT_ENOUGH, "alliance points short");
+				a.Point -= b.Cost;
 			}
-			Spend(p, b.Commodity.cost_type, b.Cost);
+			else Spend(p, b.Commodity.cost_type, b.Cost);
 			Deliver(p, b);
-			return new ShopBuyResponse(p.ShopCounters, new List<AllianceLimitedCommodityCounter>(), p.Possession, p.Items, p.Rewards, null,
+			return new ShopBuyResponse(p.ShopCounters, new List<AllianceLimitedCommodityCounter>(), p.Possession, p.Items, p.Rewards, a == null ? null : PrivateAllianceOf(a),
 				new List<int>(), new List<PersonObjectiveStatistic>()).Serialize();
 		}
 
