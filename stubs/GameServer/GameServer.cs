@@ -74,6 +74,7 @@ namespace GameServer
 			BattlePaths(api);
 			ShopPaths(api);
 			ObjectivePaths(api);
+			SyncPaths(api);
 		}
 
 		public void Start()
