@@ -61,6 +61,7 @@ namespace GameServer
 			api.Add("sync/arena_my_ranking", MyArenaRanking);
 			api.Add("friend_battle/send_invitation", SendInvitation);
 			api.Add("friend_battle/cancel_invitation", CancelInvitation);
+			LinkPaths(api);	// the chat and the data link (Links.cs)
 		}
 
 		// The event has no end; the AppID goes AES-256-CBC encrypted with APIConfig.photonAppIDKey.
