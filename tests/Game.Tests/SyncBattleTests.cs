@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using BattleModel;
+using DataModel;
+using DataModelImplements;
+using Sisters;
+using Xunit;
+
+/// <summary>
+/// Real-time battles through the game's own services, after its start and login against the
+/// server stand-in: the player hosts a battle against another player on the shipped map.
+/// </summary>
+public class SyncBattleTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "SyncBattleTests-" + Guid.NewGuid().ToString("N"));
+	GameServer.Server server;
+	int rival;
+
+	void Start(string rows)
+	{
+		server = LoginFixture.Start(dir, "INSERT INTO sync_battle_map_m VALUES (1);\nINSERT INTO initial_heroes_m VALUES (1, 1, 1);\n" + rows);
+		LoginFixture.PastTutorial();
+		rival = server.AddPlayer("Rival");
+	}
+
+	public void Dispose()
+	{
+		LoginFixture.Stop(server, dir);
+	}
+
+	// The host's start and the rival's army, as the lobby gets them before the battle.
+	long Host(BattleType type, ArenaClassType arenaClass)
+	{
+		long id = ServiceTests.Await<long>(done => G.syncBattleService.BattleHostStart(type, rival, 1, arenaClass, 1, 2, done, null, null, null));
+		Assert.True(ServiceTests.Await<bool>(done => G.syncBattleService.GetRivalInfo(type, id, rival, done, null)));
+		return id;
+	}
+
+	// An arena battle moves the player's points by the class's fluctuation, on the result and on
+	// the arena info the server gives after; reaching the class's upper point opens a rank-up
+	// match; a draw moves nothing; a loss at 0 points in the lowest class stays at 0.
+	[Theory]
+	[InlineData(BattleFinishReason.WIN_BUILD, 20, 10, ArenaBattleType.normal)]
+	[InlineData(BattleFinishReason.WIN_BUILD, 10, 10, ArenaBattleType.rank_up)]
+	[InlineData(BattleFinishReason.DRAW, 20, 0, ArenaBattleType.normal)]
+	[InlineData(BattleFinishReason.LOSE_BUILD, 20, 0, ArenaBattleType.normal)]
+	public void ArenaBattleMovesThePoints(BattleFinishReason reason, int upper, int points, ArenaBattleType match)
+	{
+		Start(string.Format("INSERT INTO arena_m VALUES (1, 1000000, 0);\nINSERT INTO arena_class_m VALUES (1, 1, 'B', 10, {0}, 3, 2, 3, 2, NULL), (1, 2, 'A', 20, 100, 3, 2, 3, 2, NULL);", upper));
+		ServiceTests.Await<bool>(done => G.arenaBattleService.RefreshArenaInfo(() => done(true)));
+		Host(BattleType.sync_arena, ArenaClassType.beginner);
+		ArenaBattleResult result = ServiceTests.Await<ArenaBattleResult>(done => G.arenaBattleService.ReportArenaBattleFinish(reason, (r, a) => done(a)));
+		Assert.Equal(points, result.point.after);
+		Assert.Equal(match != ArenaBattleType.normal, result.is_occur_class_change_match);
+		ServiceTests.Await<bool>(done => G.arenaBattleService.RefreshArenaInfo(() => done(true)));
+		Assert.Equal(points, G.arenaBattleService.ArenaInfo.ArenaPoint);
+		Assert.Equal(match, G.arenaBattleService.ArenaInfo.ArenaBattleType);
+	}
+
+	// A friend battle won and reported is listed in the player's results as a win over the rival.
+	[Fact]
+	public void FriendBattleResultIsListed()
+	{
+		Start(string.Empty);
+		Host(BattleType.sync_friend, ArenaClassType.beginner);
+		ServiceTests.Await<bool>(done => G.friendBattleService.ReportFriendBattleFinish(BattleFinishReason.WIN_SOLDIER, () => done(true)));
+		ServiceTests.Await<bool>(done => G.friendBattleService.RefreshFriendBattleResults(() => done(true)));
+		ISyncBattleResult result = Assert.Single(G.friendBattleService.ResultList);
+		Assert.True(result.FirstPlayer.IsMe);
+		Assert.Equal(new[] { BattleFinishType.Win, BattleFinishType.Lose }, new[] { result.FirstPlayer.FinishType, result.SecondPlayer.FinishType });
+		Assert.Equal(rival, result.SecondPlayer.PlayerID);
+	}
+
+	// An invitation to a friend battle needs a message, and one at a time until it is cancelled.
+	[Theory]
+	[InlineData("", "invalid")]
+	[InlineData("come", "sent,failed,cancelled,sent")]
+	public void FriendBattleInvitation(string message, string outcomes)
+	{
+		Start(string.Empty);
+		var got = new List<string>();
+		foreach (string expected in outcomes.Split(',')) {
+			if (expected == "cancelled") {
+				ServiceTests.Await<bool>(done => G.friendBattleService.CancelInvitation(G.playerService.ID, 0, () => done(true)));
+				got.Add(expected);
+				continue;
+			}
+			got.Add(ServiceTests.Await<string>(done => G.friendBattleService.SendInvitation("room", message, () => done("sent"), () => done("failed"), () => done("invalid"))));
+		}
+		Assert.Equal(outcomes, string.Join(",", got));
+	}
+}
