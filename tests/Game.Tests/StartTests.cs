@@ -54,4 +54,47 @@ public class StartTests
 			LoginFixture.Stop(server, dir);
 		}
 	}
+
+	// The name entry, where a first run resumes once its battle tutorial is done (the progress the
+	// game stores): a name typed and confirmed opens the civilization selection; a civilization
+	// chosen and confirmed makes the account with both and goes on to the Home scene and its city
+	// tutorial.
+	[Fact]
+	public void ANameAndACivilizationMakeTheAccountAndGoHome()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "StartTests-" + Guid.NewGuid().ToString("N"));
+		GameServer.Server server = null;
+		try {
+			server = LoginFixture.Open(dir);
+			PlayerPrefs.SetInt(PrefKey.TUTORIAL_PROGRESS, (int)TutorialModel.ProgressEnum.InputPlayerInfo);
+			LoginFixture.OpenMaster();
+			Assert.True(Shown<UICommonDialog>(), "download complete");
+			Assert.True(Player.Scenes.Tap("OnButton0Click"));
+			Assert.True(Shown<RegisterUI>(), "name entry shown");
+			Assert.True(Player.Scenes.Type("Tester"));
+			Assert.True(Player.Scenes.Tap("OnConfirmClicked"));
+			Assert.True(Shown<CivilizationSelectScreen>(), "civilizations shown");
+			Assert.True(Player.Scenes.Tap("OnCellClicked"));
+			Assert.True(Shown<CivilizationDetail>(), "civilization detail shown");
+			Assert.True(Player.Scenes.Tap("OnSelectButtonClicked"));
+			Assert.True(Shown<UICommonDialog>(), "choice asked");
+			Assert.True(Player.Scenes.Tap("OnButton1Click"));
+			Assert.True(LoginFixture.RunUntil(() => UnityEngine.Application.loadedLevelName == "Home" && Home.HomeCtrl.Instance != null), "home loaded");
+			Assert.Equal("Tester", Model.Instance.D.PlayerService.Name);
+			Assert.Equal(Sisters.CivilizationType.BRITONS, (Sisters.CivilizationType)Model.Instance.D.City.PlayerCivilization.CurrentCivilization.CivilizationID);
+			Player.Scenes.Run(300);
+			Assert.Equal(TutorialModel.ProgressEnum.CityTutorial, Model.Instance.TutorialModel.Progress);
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
+
+	// Runs frames until a screen of type T is the current one and ready for a tap (the buttons'
+	// click lock let go).
+	static bool Shown<T>() where T : UISceneNode
+	{
+		bool shown = LoginFixture.RunUntil(() => UISceneManager.Instance.Current is T && UISceneManager.Instance.Current.Status == BasicUIState.Active);
+		Player.Scenes.Run(20);
+		return shown;
+	}
 }
