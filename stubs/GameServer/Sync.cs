@@ -282,7 +282,8 @@ namespace GameServer
 		// all sync battles, or the arena's) have just reached: their packs go to the possession.
 		SyncDailyReward DailyReward(Player p, BattleResultRewards rewards)
 		{
-			int id = Constant("SYNC_BATTLE_DAILY_REWARD_ID");
+			AoeParameterOverride o = OverrideNow("SYNC_BATTLE_DAILY_REWARD_ID");
+			int id = o != null ? o.parameter_value : Masters(c => AoeParameter.LoadAll(c, string.Empty)).First(x => x.parameter_key == "SYNC_BATTLE_DAILY_REWARD_ID").parameter_value;
 			List<SyncDailyRewardMaster> rows = Masters(c => SyncDailyRewardMaster.LoadAll(c, string.Empty)).Where(r => r.sync_reward_id == id).ToList();
 			if (rows.Count == 0) return null;
 			Func<SyncDailyRewardType, int> plays = t => t == SyncDailyRewardType.battle_play ? p.DailyPlays : p.DailyArenaPlays;

@@ -43,6 +43,13 @@ public class ServiceTests : IDisposable
 		return answer;
 	}
 
+	/// <summary>Another account made on the device and logged in, as the name entry makes it; the one before stays on the server.</summary>
+	internal static void NewAccount(string name)
+	{
+		Await<bool>(done => Model.Instance.CreateAccount(name, CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
+		LoginFixture.PastTutorial();
+	}
+
 	// An application to an alliance, with an embassy standing: an auto-join alliance with room
 	// takes the player in at once (no application stays) and is the alliance the service then
 	// reports, the player among its members; another keeps the application and the player is in

@@ -17,16 +17,17 @@ public class SyncBattleTests : IDisposable
 	GameServer.Server server;
 	int rival;
 
-	void Start(string rows)
-	{
-		server = LoginFixture.Start(dir, "INSERT INTO sync_battle_map_m VALUES (1);\nINSERT INTO initial_heroes_m VALUES (1, 1, 1);\n" + rows);
-		LoginFixture.PastTutorial();
-		rival = server.AddPlayer("Rival");
-	}
-
 	public void Dispose()
 	{
 		LoginFixture.Stop(server, dir);
+	}
+
+	// The rival is the first account made on the device, the player a second one.
+	void Start(string rows)
+	{
+		server = LoginFixture.Start(dir, "INSERT INTO sync_battle_map_m VALUES (1);\nINSERT INTO initial_heroes_m VALUES (1, 1, 1);\n" + rows);
+		rival = G.playerService.ID;
+		ServiceTests.NewAccount("Host");
 	}
 
 	// The host's start and the rival's army, as the lobby gets them before the battle.
