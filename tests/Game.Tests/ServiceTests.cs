@@ -314,4 +314,36 @@ public class ServiceTests : IDisposable
 		Assert.Equal(id, G.allianceService.MyAlliance.id);
 		Assert.Equal(new[] { me }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id));
 	}
+
+	// A move to another world channel of three (one player each): an empty one takes the player,
+	// who is then online there; the channel of the device's first account is full.
+	[Fact]
+	public void WorldChatChannelChange()
+	{
+		Start("UPDATE aoe_constant SET constant_value = 3 WHERE constant_key = 'WORLD_CHAT_ROOM_NUMBER_LIMIT';",
+			"UPDATE aoe_constant SET constant_value = 1 WHERE constant_key = 'WORLD_CHAT_ROOM_PLAYER_LIMIT';");
+		NewAccount("Second");
+		Await<bool>(done => G.chatService.ChatLogin(() => done(true), null, null));
+		Func<int, string> change = n => Await<string>(done => G.chatService.ChangeWorldChatChannel(n, () => done("changed"), () => done("invalid"), () => done("maintenance"), () => done("full"), () => done("unauthorized")));
+		Assert.Equal(new[] { "changed", "full" }, new[] { change(2), change(1) });
+		Assert.EndsWith("_2", G.chatService.KMSWorldChannelId);
+		Assert.Equal(1, Await<int>(done => G.chatService.GetOnlineUserCount(G.chatService.KMSWorldChannelId, done)));
+	}
+
+	// A data link made on one device is taken up on another that has its own account: the link
+	// names the first account, which the other device overwrites its own with and logs in as.
+	[Fact]
+	public void DataLinkMovesTheAccount()
+	{
+		Start();
+		var link = new PersonDataLink(DataLinkServiceType.google_play, "player-1", "passcode");
+		Assert.Equal("linked", Await<string>(done => G.dataLinkService.Link(link, false, () => done("linked"), p => done("linked to " + p.id))));
+		NewAccount("Other device");
+		LinkedPerson linked = Await<LinkedPerson>(done => G.dataLinkService.Link(link, false, () => done(null), done));
+		Assert.Equal(me, linked.id);
+		Await<bool>(done => G.dataLinkService.Overwrite(link, linked.id, () => done(true)));
+		Await<bool>(done => new AccountService().Transfer(() => done(true), link, linked));
+		Await<bool>(done => Model.Instance.Login(() => done(true), false));
+		Assert.Equal(new object[] { me, "Tester" }, new object[] { G.playerService.ID, G.playerService.Name });
+	}
 }

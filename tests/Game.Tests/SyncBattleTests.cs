@@ -57,6 +57,8 @@ public class SyncBattleTests : IDisposable
 		ServiceTests.Await<bool>(done => G.arenaBattleService.RefreshArenaInfo(() => done(true)));
 		Assert.Equal(points, G.arenaBattleService.ArenaInfo.ArenaPoint);
 		Assert.Equal(match, G.arenaBattleService.ArenaInfo.ArenaBattleType);
+		ArenaRanking mine = Assert.Single(ServiceTests.Await<IList<ArenaRanking>>(done => G.arenaBattleService.GetArenaRanking(0, done)));
+		Assert.Equal(new[] { G.playerService.ID, 1, points }, new[] { mine.person.id, mine.rank, mine.score });
 	}
 
 	// A friend battle won and reported is listed in the player's results as a win over the rival.
