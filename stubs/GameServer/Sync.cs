@@ -298,16 +298,17 @@ namespace GameServer
 			return new SyncDailyReward(new SyncDailyRewardStatus(p.DailyDay, rows[0].daily_reward_type, plays(rows[0].daily_reward_type)), achieved);
 		}
 
-		// The player's finished battles of the type, the latest first: each side's result as both
-		// reported it (a side that has not reported has not won) and its deck.
+		// The player's finished battles of the type, the latest first: each side's result as it
+		// reported it (one that has not reported won if the other side lost) and its deck.
 		Dictionary<string, object> ResultInfo(Call call)
 		{
 			Player p = call.Player;
 			var type = (BattleType)call.Int("battle_type");
 			Func<SyncBattle, int, SyncBattleResultPersonInfo> side = (b, id) => {
 				Player o = players[id];
-				bool? r;
-				return new SyncBattleResultPersonInfo(b.Result.TryGetValue(id, out r) && r == true, new SyncBattlePerson(o.Id, o.Name, 1, o.CivilizationId, 1, 1, 0,
+				bool? r, other;
+				bool won = b.Result.TryGetValue(id, out r) ? r == true : b.Result.TryGetValue(id == b.Host ? b.Guest : b.Host, out other) && other == false;
+				return new SyncBattleResultPersonInfo(won, new SyncBattlePerson(o.Id, o.Name, 1, o.CivilizationId, 1, 1, 0,
 					o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), o.GrandMaster),
 					DeckHeroes(o).Select((h, i) => new SyncBattleDeckDetail(i, h.hero_m_id, h.level, 0, 0)).ToList());
 			};

@@ -61,17 +61,21 @@ public class SyncBattleTests : IDisposable
 		Assert.Equal(new[] { G.playerService.ID, 1, points }, new[] { mine.person.id, mine.rank, mine.score });
 	}
 
-	// A friend battle won and reported is listed in the player's results as a win over the rival.
-	[Fact]
-	public void FriendBattleResultIsListed()
+	// A friend battle reported is listed in the player's results against the rival: won, or lost
+	// by the player's disconnect.
+	[Theory]
+	[InlineData(false, BattleFinishType.Win, BattleFinishType.Lose)]
+	[InlineData(true, BattleFinishType.Lose, BattleFinishType.Win)]
+	public void FriendBattleResultIsListed(bool disconnect, BattleFinishType mine, BattleFinishType rivals)
 	{
 		Start(string.Empty);
 		Host(BattleType.sync_friend, ArenaClassType.beginner);
-		ServiceTests.Await<bool>(done => G.friendBattleService.ReportFriendBattleFinish(BattleFinishReason.WIN_SOLDIER, () => done(true)));
+		if (disconnect) ServiceTests.Await<bool>(done => G.friendBattleService.ReportFriendBattleFinishByMyDisconnect(() => done(true)));
+		else ServiceTests.Await<bool>(done => G.friendBattleService.ReportFriendBattleFinish(BattleFinishReason.WIN_SOLDIER, () => done(true)));
 		ServiceTests.Await<bool>(done => G.friendBattleService.RefreshFriendBattleResults(() => done(true)));
 		ISyncBattleResult result = Assert.Single(G.friendBattleService.ResultList);
 		Assert.True(result.FirstPlayer.IsMe);
-		Assert.Equal(new[] { BattleFinishType.Win, BattleFinishType.Lose }, new[] { result.FirstPlayer.FinishType, result.SecondPlayer.FinishType });
+		Assert.Equal(new[] { mine, rivals }, new[] { result.FirstPlayer.FinishType, result.SecondPlayer.FinishType });
 		Assert.Equal(rival, result.SecondPlayer.PlayerID);
 	}
 
