@@ -130,9 +130,14 @@ namespace GameServer
 			return new ArenaMyRankingListResponse(ArenaPage(ranking, i - ArenaPage(ranking, 0).Count / 2)).Serialize();
 		}
 
+		static bool InBattle(SyncBattle b, Player p)
+		{
+			return b.Host == p.Id || b.Guest == p.Id && b.Joined;
+		}
+
 		SyncBattle Unfinished(Player p)
 		{
-			return syncBattles.FirstOrDefault(b => (b.Host == p.Id || b.Guest == p.Id) && !b.Result.ContainsKey(p.Id));
+			return syncBattles.FirstOrDefault(b => InBattle(b, p) && !b.Result.ContainsKey(p.Id));
 		}
 
 		// The host opens a battle against its rival on a map of sync_battle_map_m; the guest joins the
@@ -150,7 +155,7 @@ namespace GameServer
 				if (Arena() == null || !ArenaRunning) throw new ApiError(ErrorCode.BATTLE_EVENT_FINISHED, "no arena term now");
 				if ((ArenaClassType)call.Int("arena_class_type") != p.ArenaClass) throw new ApiError(ErrorCode.INVALID_ARGS, "not the player's class");
 			}
-			if (Unfinished(p) != null && (!call.Form.ContainsKey("sync_battle_id") || Unfinished(p).Id.ToString() != call["sync_battle_id"]))
+			if (Unfinished(p) != null)
 				throw new ApiError(ErrorCode.RESTRICTED_BATTLE, "a battle not finished");
 			SyncBattle b;
 			if (!call.Form.ContainsKey("sync_battle_id")) {
@@ -167,7 +172,7 @@ namespace GameServer
 
 		SyncBattle BattleOf(Call call, Player p, ErrorCode error)
 		{
-			SyncBattle b = syncBattles.FirstOrDefault(x => x.Id.ToString() == call["sync_battle_id"] && (x.Host == p.Id || x.Guest == p.Id));
+			SyncBattle b = syncBattles.FirstOrDefault(x => x.Id.ToString() == call["sync_battle_id"] && InBattle(x, p));
 			if (b == null) throw new ApiError(error, "no battle " + call["sync_battle_id"] + " of the player");
 			return b;
 		}
@@ -312,7 +317,7 @@ namespace GameServer
 					o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), o.GrandMaster),
 					DeckHeroes(o).Select((h, i) => new SyncBattleDeckDetail(i, h.hero_m_id, h.level, 0, 0)).ToList());
 			};
-			return new SyncGetResultInfoResponse(syncBattles.Where(b => b.Type == type && b.FinishedAt > 0 && (b.Host == p.Id || b.Guest == p.Id)).OrderByDescending(b => b.Id)
+			return new SyncGetResultInfoResponse(syncBattles.Where(b => b.Type == type && b.FinishedAt > 0 && InBattle(b, p)).OrderByDescending(b => b.Id)
 				.Select(b => new SyncBattleResultInfo((int)b.FinishedAt, side(b, b.Host), side(b, b.Guest))).ToList()).Serialize();
 		}
 
