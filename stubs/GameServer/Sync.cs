@@ -24,6 +24,7 @@ namespace GameServer
 		public int ArenaPoints, ArenaMatchLeft, ArenaMatchWins, ArenaBattles, DailyDay, DailyPlays, DailyArenaPlays;
 		public bool GrandMaster;
 		public FriendBattleInvitation Invitation;
+		public readonly HashSet<int> DailyAchieved = new HashSet<int>();
 	}
 
 	public sealed partial class Server
@@ -218,7 +219,7 @@ namespace GameServer
 			if (b.Type != type || b.Result.ContainsKey(p.Id)) throw new ApiError(ErrorCode.INVALID_ARGS, "battle " + b.Id + " is no " + type + " to finish");
 			b.Result[p.Id] = won;
 			b.FinishedAt = Now;
-			if (p.DailyDay != (int)(Now / 86400)) { p.DailyDay = (int)(Now / 86400); p.DailyPlays = p.DailyArenaPlays = 0; }
+			if (p.DailyDay != (int)(Now / 86400)) { p.DailyDay = (int)(Now / 86400); p.DailyPlays = p.DailyArenaPlays = 0; p.DailyAchieved.Clear(); }
 			p.DailyPlays++;
 			if (type == BattleType.sync_friend) return new FriendFinishBattleResponse(SyncConfig()).Serialize();
 			p.DailyArenaPlays++;
@@ -284,7 +285,7 @@ namespace GameServer
 		}
 
 		// The daily reward rows of SYNC_BATTLE_DAILY_REWARD_ID whose criterion the day's battles (of
-		// all sync battles, or the arena's) have just reached: their packs go to the possession.
+		// all sync battles, or the arena's) have reached, once a day: their packs go to the possession.
 		SyncDailyReward DailyReward(Player p, BattleResultRewards rewards)
 		{
 			AoeParameterOverride o = OverrideNow("SYNC_BATTLE_DAILY_REWARD_ID");
@@ -293,7 +294,7 @@ namespace GameServer
 			if (rows.Count == 0) return null;
 			Func<SyncDailyRewardType, int> plays = t => t == SyncDailyRewardType.battle_play ? p.DailyPlays : p.DailyArenaPlays;
 			var achieved = new List<SyncDailyRewardAchieved>();
-			foreach (SyncDailyRewardMaster r in rows.Where(r => r.criterion == plays(r.daily_reward_type))) {
+			foreach (SyncDailyRewardMaster r in rows.Where(r => r.criterion <= plays(r.daily_reward_type) && p.DailyAchieved.Add(r.daily_id)).ToList()) {
 				achieved.Add(new SyncDailyRewardAchieved(p.DailyDay, r.daily_id, r.sync_reward_id));
 				foreach (SyncDailyRewardPackMaster pack in Masters(c => SyncDailyRewardPackMaster.LoadAll(c, string.Empty)).Where(x => x.reward_pack_id == r.daily_reward_pack_id))
 					Grant(p, new PersonReward(0, pack.game_element_type, pack.element_m_id, pack.amount, 0, r.name, Now, null, null));
