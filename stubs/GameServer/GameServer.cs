@@ -180,7 +180,8 @@ namespace GameServer
 		{
 			string personId = call.Headers["X-PERSON-ID"];
 			if (personId == null) {
-				if (!call.Path.StartsWith("/account/")) throw new ApiError(ErrorCode.INVALID_TOKEN, "no player");
+				// A device with no player yet may still ask which account a data link names.
+				if (!call.Path.StartsWith("/account/") && call.Path != "/data_link/check") throw new ApiError(ErrorCode.INVALID_TOKEN, "no player");
 				return;
 			}
 			int id;

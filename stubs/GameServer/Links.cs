@@ -115,6 +115,11 @@ namespace GameServer
 			return new DataLinkResponse((LinkedPerson)null).Serialize();
 		}
 
+		bool HasLink(int personId, DataLinkServiceType type)
+		{
+			return dataLinks.Any(l => l.Value.PersonId == personId && l.Key.StartsWith((int)type + ":"));
+		}
+
 		void DropLinks(int personId, int type)
 		{
 			foreach (string k in dataLinks.Where(l => l.Value.PersonId == personId && l.Key.StartsWith(type + ":")).Select(l => l.Key).ToList()) dataLinks.Remove(k);
@@ -134,7 +139,7 @@ namespace GameServer
 		Dictionary<string, object> Unlink(Call call)
 		{
 			int type = call.Int("service_type");
-			if (!dataLinks.Any(l => l.Value.PersonId == call.Player.Id && l.Key.StartsWith(type + ":"))) throw new ApiError(ErrorCode.INVALID_ARGS, "no link of service " + type);
+			if (!HasLink(call.Player.Id, (DataLinkServiceType)type)) throw new ApiError(ErrorCode.INVALID_ARGS, "no link of service " + type);
 			DropLinks(call.Player.Id, type);
 			return new Dictionary<string, object>();
 		}

@@ -86,13 +86,19 @@ namespace GameServer
 				CommonKey = Convert.ToBase64String(key), DeviceId = call["device_id"], DeviceModel = call["device_model"],
 				Language = LanguageOf(call), CreatedAt = Now,
 			};
-			player.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == civilization).OrderBy(h => h.sort_id)
-				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, player.CreatedAt)).ToList();
-			FoundCity(player);
+			Begin(player);
 			players[player.Id] = player;
 			byte[] masked = Encoding.UTF8.GetBytes(player.CommonKey);
 			for (int i = 0; i < masked.Length; i++) masked[i] ^= mask[i % mask.Length];
 			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
+		}
+
+		// A new player's first heroes (those of its civilization) and city.
+		void Begin(Player p)
+		{
+			p.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == p.CivilizationId).OrderBy(h => h.sort_id)
+				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, p.CreatedAt)).ToList();
+			FoundCity(p);
 		}
 
 		// A login from the device that made the account, counting up from its last login; it gets a
@@ -123,8 +129,8 @@ namespace GameServer
 				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
 				loginNews.Where(n => n.display_start <= Now && Now < n.display_end).ToList(), 0, 0, 0, p.Achieved, new List<PersonObjectiveStatistic>(),
 				p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), interior,
-				new DeviceDataLinkState(false, false, new List<int>()), 0, false, (int)type, battleId, false, null,
-				new ChatConnectionInfo(0, "world_" + p.Language + "_1", alliance == null ? null : "alliance_" + alliance.id)).Serialize();
+				new DeviceDataLinkState(HasLink(p.Id, DataLinkServiceType.game_center), HasLink(p.Id, DataLinkServiceType.google_play), p.ReportedAchievements.ToList()),
+				0, false, (int)type, battleId, false, null, ChatConnection(p, 0)).Serialize();
 		}
 
 		// The heroes the player has known stay known after they are sold.

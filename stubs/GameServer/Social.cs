@@ -53,7 +53,7 @@ namespace GameServer
 		{
 			lock (gate) {
 				var p = new Player { Id = players.Count + 1, Name = name, CivilizationId = master.Civilizations.Min(), CreatedAt = Now, LastLoginAt = Now };
-				FoundCity(p);
+				Begin(p);
 				players[p.Id] = p;
 				return p.Id;
 			}
