@@ -25,6 +25,7 @@ namespace GameServer
 		{
 			api.Add("chronicle/start", ChronicleStart);
 			api.Add("chronicle/finish", ChronicleFinish);
+			api.Add("chronicle/get_cleared_scenario", call => new GetClearedScenarioResponse(call.Player.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList()).Serialize());
 		}
 
 		// The chronicle whose event runs now, or the error that it is over (or not begun).

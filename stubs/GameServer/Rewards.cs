@@ -14,6 +14,8 @@ namespace GameServer
 		void RewardPaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
 		{
 			api.Add("reward/retrieve", Retrieve);
+			// The presents opened, the latest first.
+			api.Add("reward/opened_history", call => new RewardOpenedHistoryResponse(call.Player.Rewards.Where(r => r.opened_at != null).OrderByDescending(r => r.opened_at).ToList()).Serialize());
 		}
 
 		/// <summary>A present put in the player's box (a test's own call, for what play would bring); its id.</summary>
