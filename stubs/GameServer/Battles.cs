@@ -79,12 +79,19 @@ namespace GameServer
 		// Used battle items must be the player's; they are used up.
 		List<int> UseItems(Player p, string json)
 		{
+			List<int> used = HeldItems(p, json);
+			foreach (int id in used) AddItem(p, id, -1);
+			return used;
+		}
+
+		// The battle items of the JSON list, each one the player holds.
+		static List<int> HeldItems(Player p, string json)
+		{
 			var list = MiniJSON.Json.Deserialize(json) as List<object>;
 			if (list == null) throw new ApiError(ErrorCode.INVALID_ARGS, "used_items is no list");
 			List<int> used = list.Select(Convert.ToInt32).ToList();
 			if (used.GroupBy(id => id).Any(g => p.Items.Where(x => x.item_m_id == g.Key).Sum(x => x.amount) < g.Count()))
 				throw new ApiError(ErrorCode.INVALID_ARGS, "items short: " + json);
-			foreach (int id in used) AddItem(p, id, -1);
 			return used;
 		}
 

@@ -42,11 +42,7 @@ namespace GameServer
 		{
 			Player p = call.Player;
 			int scenarioId = call.Int("scenario_id");
-			var list = MiniJSON.Json.Deserialize(call["used_items"]) as List<object>;
-			if (list == null) throw new ApiError(ErrorCode.INVALID_ARGS, "used_items is no list");
-			List<int> used = list.Select(Convert.ToInt32).ToList();
-			if (used.GroupBy(id => id).Any(g => p.Items.Where(x => x.item_m_id == g.Key).Sum(x => x.amount) < g.Count()))
-				throw new ApiError(ErrorCode.INVALID_ARGS, "items short: " + call["used_items"]);
+			List<int> used = HeldItems(p, call["used_items"]);
 			ChronicleMaster c = RunningChronicle();
 			List<int> order = Masters(conn => new ChronicleMasterRepositorySqlite(conn).GetChronicleScenarioMasterList(c.chronicle_id)).Select(s => s.chronicle_scenario_id).ToList();
 			int i = order.IndexOf(scenarioId);
