@@ -155,7 +155,8 @@ namespace GameServer
 		OtherPerson RivalPerson(Player o)
 		{
 			TierClassesMaster tier = FirstTier();
-			return new OtherPerson(o.Id, o.Name, 1, 0, o.CivilizationId, 1, 1, o.LastLoginAt, SnsType.no_sns, o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, tier == null ? 0 : tier.id);
+			PersonCivilization civ = Played(o, o.CivilizationId);
+			return new OtherPerson(o.Id, o.Name, o.Level, 0, o.CivilizationId, civ.age, civ.level, o.LastLoginAt, SnsType.no_sns, o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, tier == null ? 0 : tier.id);
 		}
 
 		Player Rival(Player p, int id)
@@ -333,6 +334,7 @@ namespace GameServer
 			var reason = (BattleFinishReason)call.Int("finished_reason");
 			BattleResultRewards result = Unchanged(p.Possession);
 			BattleRobLootedResult looted = null;
+			p.Raids++;
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
 				int tier = RivalPerson(p).tier_class_m_id;
 				foreach (BattleRobRewardMaster r in Masters(c => BattleRobRewardMaster.LoadAll(c, string.Empty)).Where(r => r.tier_class_m_id == tier))

@@ -43,7 +43,7 @@ namespace GameServer
 			});
 			api.Add("person/update_tutorial_progress", call => {
 				call.Player.Tutorial = Defined<TutorialProgress>(call.Int("tutorial_progress"));
-				return new PersonUpdateTutorialProgressResponse(new List<PersonReward>(), call.Player.Possession, new List<PersonSoldier>()).Serialize();
+				return new PersonUpdateTutorialProgressResponse(call.Player.Rewards, call.Player.Possession, SoldiersOf(call.Player)).Serialize();
 			});
 			api.Add("person/update_device", UpdateDevice);
 			api.Add("person/update_sns", UpdateSns);
@@ -153,11 +153,10 @@ namespace GameServer
 			Player p = PlayerOf(call.Int("target_person_id"));
 			if (p != call.Player) p.Footprints[call.Player.Id] = Now;
 			long now = Now;
-			List<OtherBuildingData> buildings = p.Buildings.Where(b => b.removed_at == 0).Select(b => new OtherBuildingData(b.id, b.building_m_id, b.x, b.y,
-				b.built_at > now ? BuildingStatus.UNDER_CONSTRUCTION : b.raised_level_at > now ? BuildingStatus.RAISING_LEVEL : BuildingStatus.AVAILABLE,
-				b.level_value, b.civilization_m_id, b.civilization_graphic_id)).ToList();
+			List<OtherBuildingData> buildings = p.Buildings.Where(b => StatusAt(b, now) != BuildingStatus.REMOVED).Select(b => new OtherBuildingData(b.id, b.building_m_id, b.x, b.y,
+				StatusAt(b, now), LevelAt(b, now), b.civilization_m_id, b.civilization_graphic_id)).ToList();
 			return new GetOtherCityDataResponse(new OtherCityData(buildings),
-				new OtherCivilizationData(new List<OtherCivilizationAgeData> { new OtherCivilizationAgeData(p.CivilizationId, 1) }), Other(p)).Serialize();
+				new OtherCivilizationData(CivilizationStateOf(p).civilizations.Select(c => new OtherCivilizationAgeData(c.civilization_m_id, c.age)).ToList()), Other(p)).Serialize();
 		}
 
 		// All players by honour points, most first; equal points share a rank; data_position is the

@@ -21,7 +21,8 @@ namespace GameServer
 		public TutorialProgress Tutorial = TutorialProgress.battle_tutorial_clear;
 		public List<PersonHero> Heroes = new List<PersonHero>();
 		public readonly HashSet<int> KnownHeroes = new HashSet<int>();
-		public PersonPossession Possession = new PersonPossession(0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+		public PersonPossession Possession;
+		public int Level = 1, Exp, LoginDays;
 		public Dictionary<string, object> Setting = new Dictionary<string, object>();
 		public List<PersonReward> Rewards = new List<PersonReward>();
 		public List<Information> News = new List<Information>(), AllianceNews = new List<Information>();
@@ -93,9 +94,12 @@ namespace GameServer
 			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
 		}
 
-		// A new player's first heroes (those of its civilization) and city.
+		// A new player's first heroes (those of its civilization), possession and city. No master
+		// table holds the possession: it is enough for the first buildings after the city tutorial
+		// (whose own builds are free), and no gems.
 		void Begin(Player p)
 		{
+			p.Possession = new PersonPossession(0, 0, 1000, 1000, 1000, 1000, 0, 0, 0, 0);
 			p.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == p.CivilizationId).OrderBy(h => h.sort_id)
 				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, p.CreatedAt)).ToList();
 			FoundCity(p);
@@ -113,10 +117,8 @@ namespace GameServer
 				throw new ApiError(ErrorCode.INVALID_AUTH_COUNT, "auth count " + count, new Dictionary<string, object> { { "auth_count", p.AuthCount } });
 			p.AuthCount = count;
 			p.Token = Guid.NewGuid().ToString("N");
+			if (p.LastLoginAt / (24 * 3600) != Now / (24 * 3600)) p.LoginDays++;	// the days logged in on
 			p.LastLoginAt = Now;
-			var civilization = new PersonCivilizationState(p.CivilizationId, null, new List<PersonCivilization> { new PersonCivilization(p.CivilizationId, 1, 0, 1, 0) });
-			var interior = new Interior(p.LastCommandId, p.MaxBuildingId, p.Setting, new List<PersonSoldier>(), p.Possession, new List<PersonSoldierProduce>(),
-				new List<PersonBuildingItem>(), p.Buildings, new List<PersonResourceBonus>(), new List<PersonUnlockedTechnology>(), civilization);
 			PrivateAlliance alliance;
 			List<AllianceMemberWithPersonInfo> members;
 			AllianceJoinAppWithAllianceInfo application;
@@ -127,50 +129,39 @@ namespace GameServer
 			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), alliance, members, application,
 				DecksOf(p), p.Heroes, p.Items, p.ShopCounters, new List<PersonLimitedVirtualMoneyCounter>(),
 				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
-				loginNews.Where(n => n.display_start <= Now && Now < n.display_end).ToList(), 0, 0, 0, p.Achieved, new List<PersonObjectiveStatistic>(),
-				p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), interior,
+				loginNews.Where(n => n.display_start <= Now && Now < n.display_end).ToList(), p.ExpandDestroyed[1], p.ExpandDestroyed[2], p.ExpandDestroyed[4],
+				p.Achieved, new List<PersonObjectiveStatistic>(), p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), InteriorOf(p),
 				new DeviceDataLinkState(HasLink(p.Id, DataLinkServiceType.game_center), HasLink(p.Id, DataLinkServiceType.google_play), p.ReportedAchievements.ToList()),
-				0, false, (int)type, battleId, false, null, ChatConnection(p, 0)).Serialize();
+				0, false, (int)type, battleId, ReviewNotice(p), null, ChatConnection(p, 0)).Serialize();
 		}
 
 		// The heroes the player has known stay known after they are sold.
 		static PrivatePerson PersonOf(Player p)
 		{
 			p.KnownHeroes.UnionWith(p.Heroes.Select(h => h.hero_m_id));
-			return new PrivatePerson(p.Id, p.Name, 1, p.TitleId, p.LastLoginAt, p.RenamedAt, p.Sns, 0, p.DeckPages, p.Language, new List<int>(),
+			return new PrivatePerson(p.Id, p.Name, p.Level, p.TitleId, p.LastLoginAt, p.RenamedAt, p.Sns, p.Exp, p.DeckPages, p.Language, new List<int>(),
 				p.KnownHeroes.ToList(), p.Icon, p.HonorPoints, 0,
 				p.Tutorial, 0, p.PushOn, p.PushToken ?? string.Empty, p.PushObjectId ?? string.Empty, p.CreatedAt);
 		}
 
-		// The queued city commands: the next login starts after the last one saved, with the tutorial
-		// progress they report and the buildings they build (City.cs).
+		// The queued city commands (Interior.cs): the next login starts after the last one saved.
 		Dictionary<string, object> Save(Call call)
 		{
 			SaveCommands(call);
 			return new Dictionary<string, object>();
 		}
 
-		void SaveCommands(Call call)
-		{
-			var commands = MiniJSON.Json.Deserialize(call["commands"]) as List<object>;
-			if (commands == null) throw new ApiError(ErrorCode.INVALID_ARGS, "commands is no list");
-			foreach (InteriorCommand c in commands.Select(o => new InteriorCommand((Dictionary<string, object>)o))) {
-				if (c.command_id <= call.Player.LastCommandId) throw new ApiError(ErrorCode.CONFLICT_CHANGES, "command " + c.command_id + " was saved before");
-				call.Player.LastCommandId = c.command_id;
-				if (c.code == CommandCode.update_tutorial_progress) call.Player.Tutorial = new UpdateTutorialProgress(c.result).tutorial_progress;
-				if (c.code == CommandCode.city_build) CityBuild(call.Player, c);
-			}
-			call.Player.SynchronizeCount = call.Int("synchronize_count");
-		}
-
 		// The end of the city tutorial: the decks as /deck/set takes them and the queued commands
-		// as /interior/save does, then the progress cleared. The server keeps no tutorial rewards:
-		// the reply lists the presents in the player's box.
+		// as /interior/save does, the soldier pool filled with the first soldier as the client
+		// fills it, then the progress cleared. The server keeps no tutorial rewards: the reply
+		// lists the presents in the player's box.
 		Dictionary<string, object> TutorialClear(Call call)
 		{
 			List<PersonBattleDeck> decks = CheckDecks(call);
 			SaveCommands(call);
 			call.Player.Decks = decks;
+			int vacancy = SoldierVacancy(call.Player, Now);
+			if (vacancy > 0) AddSoldiers(call.Player, Constant("INITIAL_SOLDIER_ID"), vacancy);
 			call.Player.Tutorial = TutorialProgress.city_tutorial_clear;
 			return new PersonTutorialClearResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize();
 		}

@@ -126,7 +126,8 @@ namespace GameServer
 
 		static OtherPerson Other(Player p)
 		{
-			return new OtherPerson(p.Id, p.Name, 1, p.TitleId, p.CivilizationId, 1, 1, p.LastLoginAt, p.Sns,
+			PersonCivilization civ = Played(p, p.CivilizationId);
+			return new OtherPerson(p.Id, p.Name, p.Level, p.TitleId, p.CivilizationId, civ.age, civ.level, p.LastLoginAt, p.Sns,
 				p.Icon, p.HonorPoints, 0);
 		}
 	}

@@ -314,7 +314,8 @@ namespace GameServer
 				Player o = players[id];
 				bool? r, other;
 				bool won = b.Result.TryGetValue(id, out r) ? r == true : b.Result.TryGetValue(id == b.Host ? b.Guest : b.Host, out other) && other == false;
-				return new SyncBattleResultPersonInfo(won, new SyncBattlePerson(o.Id, o.Name, 1, o.CivilizationId, 1, 1, 0,
+				PersonCivilization civ = Played(o, o.CivilizationId);
+				return new SyncBattleResultPersonInfo(won, new SyncBattlePerson(o.Id, o.Name, o.Level, o.CivilizationId, civ.age, civ.level, o.TitleId,
 					o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), o.GrandMaster),
 					DeckHeroes(o).Select((h, i) => new SyncBattleDeckDetail(i, h.hero_m_id, h.level, 0, 0)).ToList());
 			};
@@ -330,7 +331,8 @@ namespace GameServer
 			string room = call["room_name"], message = call["invite_message"];
 			if (message.Trim().Length == 0 || message.Length > 100) throw new ApiError(ErrorCode.FRIEND_BATTLE_INVALID_INVITE_MESSAGE, "invite message of " + message.Length + " characters");
 			if (room.Length == 0 || p.Invitation != null) throw new ApiError(ErrorCode.FRIEND_BATTLE_INVITE_FAILED, "no room, or an invitation out");
-			p.Invitation = new FriendBattleInvitation(1, (CivilizationType)p.CivilizationId, 1, 1, p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), Now, room, message);
+			PersonCivilization civ = Played(p, p.CivilizationId);
+			p.Invitation = new FriendBattleInvitation(p.Level, (CivilizationType)p.CivilizationId, civ.level, civ.age, p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), Now, room, message);
 			ChatInfo(p);
 			return new Dictionary<string, object>();
 		}

@@ -21,7 +21,6 @@ public class AllianceTests : IDisposable
 	void Start(params string[] masterRows)
 	{
 		server = LoginFixture.Start(dir, string.Join("\n", masterRows));
-		server.Give(DeviceInfo.Instance.PersonId, 0, new DataModel.ResourceSet(1000, 1000, 1000, 1000));
 		LoginFixture.PastTutorial();
 		me = G.playerService.ID;
 		other = server.AddPlayer("Other");

@@ -24,7 +24,6 @@ INSERT INTO person_level_m (level, level_exp, multi_build_limit, reward_civiliza
 	static GameServer.Server Built(string dir)
 	{
 		GameServer.Server server = LoginFixture.Start(dir, Rows);
-		server.Give(DeviceInfo.Instance.PersonId, 0, new DataModel.ResourceSet(1000, 1000, 1000, 1000));
 		LoginFixture.PastTutorial();
 		G.city.Build(101, 0, 0);
 		return server;

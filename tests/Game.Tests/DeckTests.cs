@@ -74,7 +74,7 @@ UPDATE aoe_parameter SET parameter_value = 1000000 WHERE parameter_key IN ('MERG
 		GameServer.Server server = null;
 		try {
 			server = LoginFixture.Start(dir, Rows + events);
-			server.Give(DeviceInfo.Instance.PersonId, 0, new ResourceSet(1000, 1000, 1000, 1000), new PersonItem(501, 2));
+			server.Give(DeviceInfo.Instance.PersonId, 0, ResourceSet.Empty, new PersonItem(501, 2));
 			LoginFixture.PastTutorial();
 			IHero hero = G.deckService.GetHeroByID(1);
 			var items = new List<int> { 501, 501 };

@@ -16,7 +16,6 @@ public class HomeTests
 		GameServer.Server server = null;
 		try {
 			server = LoginFixture.Start(dir);
-			server.Give(DeviceInfo.Instance.PersonId, 0, new DataModel.ResourceSet(1000, 1000, 1000, 1000));
 			LoginFixture.PastTutorial();
 			Game.Instance.ChangeScene(SceneName.Home, true);
 			Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");

@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using DataModelImplements;
+using Xunit;
+
+/// <summary>
+/// The city commands that the client saves, as the server stand-in keeps them: a new player past
+/// the city tutorial (1000 of each resource, no gems).
+/// </summary>
+public class InteriorTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "InteriorTests-" + Guid.NewGuid().ToString("N"));
+	readonly GameServer.Server server;
+
+	public InteriorTests()
+	{
+		server = LoginFixture.Start(dir);
+		LoginFixture.PastTutorial();
+	}
+
+	public void Dispose()
+	{
+		LoginFixture.Stop(server, dir);
+	}
+
+	// The statue (100 food, 50 wood, a minute to build) built, saved and moved: the next start
+	// shows the city as it was left.
+	[Fact]
+	public void ARestartShowsTheCityAsItWasLeft()
+	{
+		int id = G.city.Build(2, 10, 10).BuildingId;
+		G.city.GetBuilding(id).Move(12, 10);
+		bool done = false;
+		G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
+		Assert.True(LoginFixture.RunUntil(() => done), "saved and started again");
+		DataModel.IBuilding statue = G.city.GetBuilding(id);
+		Assert.Equal(new[] { 2, 12, 10 }, new[] { statue.BuildingClassId, statue.X, statue.Y });
+		Assert.Equal(Sisters.BuildingStatus.UNDER_CONSTRUCTION, statue.Status);
+		Assert.Equal(new DataModel.ResourceSet(900, 950, 1000, 1000), G.city.Resource);
+	}
+
+	// A build that the possession cannot pay (a client whose state went astray) is refused with the
+	// conflict that the client shows before it starts again; the server's city is unchanged.
+	[Fact]
+	public void ACommandThePossessionCannotPayIsRefused()
+	{
+		G.commandQueue.CityBuild(2, 60, 10, 10, new Sisters.ResourceSet(1001, 0, 0, 0));
+		G.interiorServiceRemote.Save(() => { });
+		Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "the conflict shown");
+		Assert.DoesNotContain(server.BuildingsOf(G.playerService.ID), b => b.building_m_id == 2);
+		bool done = false;
+		Model.Instance.Login(() => done = true, false);
+		Assert.True(LoginFixture.RunUntil(() => done), "started again");
+		Assert.Equal(new DataModel.ResourceSet(1000, 1000, 1000, 1000), G.city.Resource);
+	}
+}
