@@ -82,6 +82,11 @@ namespace GameServer
 			commands.Add(CommandCode.reset_technology, ResetTechnology);
 		}
 
+		static List<int> ActiveTechnologies(Player p)
+		{
+			return p.Technologies.Values.Where(t => t.is_active).Select(t => t.technology_m_id).ToList();
+		}
+
 		List<PersonSoldier> SoldiersOf(Player p)
 		{
 			return p.Soldiers.Where(s => s.Value > 0).Select(s => new PersonSoldier(s.Key, s.Value)).ToList();

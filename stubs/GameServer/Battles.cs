@@ -25,6 +25,8 @@ namespace GameServer
 		public ResourceSet AsyncReward;
 		public List<PersonWorldMapTreasure> Treasures = new List<PersonWorldMapTreasure>();
 		public long RobId, RobBattleId, RobDue;
+		/// <summary>The logs of the player's battles, by battle type and id (a backup sent again replaces its log).</summary>
+		public readonly Dictionary<string, byte[]> BattleLogs = new Dictionary<string, byte[]>();
 		public int Robber;
 		public ResourceSet RobLoot;
 	}
@@ -38,7 +40,10 @@ namespace GameServer
 			api.Add("battle/campaign_start", CampaignStart);
 			api.Add("battle/campaign_finish", CampaignFinish);
 			api.Add("battle/rival_info", call => new RivalInfoResponse(RivalArgsOf(call.Player, Rival(call.Player, call.Int("person_id")))).Serialize());
-			api.Add("battle/restricted_check", call => new RestrictedCheckResponse(false, 0).Serialize());
+			api.Add("battle/restricted_check", call => {
+				int seconds;
+				return new RestrictedCheckResponse(MaintenanceNear(out seconds), seconds).Serialize();
+			});
 			api.Add("battle/async_start", AsyncStart);
 			api.Add("battle/async_finish", AsyncFinish);
 			api.Add("battle/get_restore_battle", RestoreBattle);
@@ -49,6 +54,18 @@ namespace GameServer
 			api.Add("battle_rob/start_intercept", call => InterceptStart(call, false));
 			api.Add("battle_rob/restart_intercept", call => InterceptStart(call, true));
 			api.Add("battle_rob/finish", InterceptFinish);
+			api.Add("battle/send_log", SendLog);
+		}
+
+		// A battle's log, as the client writes it, kept with the player.
+		Dictionary<string, object> SendLog(Call call)
+		{
+			var type = Defined<BattleType>(call.Int("battle_type"));
+			long id;
+			if (call.Body == null || call.Body.Length == 0 || !long.TryParse(call["battle_id"], out id)) throw new ApiError(ErrorCode.INVALID_ARGS, "no log of a battle");
+			call.Player.BattleLogs[type + "/" + id] = call.Body;
+			Log(string.Format("server: player {0} battle log {1} {2}: {3} bytes{4}", call.Player.Id, type, id, call.Body.Length, call["is_backup"] == "1" ? " (backup)" : string.Empty));
+			return new Dictionary<string, object>();
 		}
 
 		List<CampaignStatus> CampaignStatuses(Player p)
@@ -168,7 +185,7 @@ namespace GameServer
 
 		RivalArgs RivalArgsOf(Player p, Player o)
 		{
-			return new RivalArgs(RivalPerson(o), o.Heroes, DecksOf(o), new List<int>(), AsyncReward(0), null);
+			return new RivalArgs(RivalPerson(o), o.Heroes, DecksOf(o), ActiveTechnologies(o), AsyncReward(0), null);
 		}
 
 		ResourceSet AsyncReward(int bonus)
@@ -288,7 +305,7 @@ namespace GameServer
 			if (p.RobId == 0) return null;
 			Player o = players[p.Robber];
 			return new BattleRobInformation(p.RobId, RivalPerson(o), new BattleDeckDetails(DecksOf(o)[0].hero_list.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList()),
-				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(new List<int>()),
+				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
 				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), new BattleRobLootFullSet(p.RobLoot), (int)Math.Max(0, p.RobDue - Now));
 		}
 

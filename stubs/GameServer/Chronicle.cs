@@ -1,7 +1,7 @@
 // Stand-in for the game's API server: chronicle battles (start and finish of the scenarios of the
 // chronicle event on now, as chronicle_m and chronicle_scenario_m of the master file give them),
-// each reply computed from the request and the player's state. The stand-in hands out no battle
-// rewards: the result reports the player's values unchanged.
+// each reply computed from the request and the player's state; a win brings chronicle_reward_m's
+// rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,8 +54,8 @@ namespace GameServer
 			return new ChronicleScenarioStartResponse(p.ChronicleBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
 		}
 
-		// The player's battle ends; a win clears its scenario. The reply lists every scenario the
-		// player has cleared.
+		// The player's battle ends; a win clears its scenario and brings its rewards: the first-clear
+		// rows the first time, the others after. The reply lists every scenario the player has cleared.
 		Dictionary<string, object> ChronicleFinish(Call call)
 		{
 			Player p = call.Player;
@@ -63,9 +63,16 @@ namespace GameServer
 				throw new ApiError(ErrorCode.INVALID_ARGS, "no battle " + call["battle_id"] + " of the player");
 			var reason = (BattleFinishReason)call.Int("finished_reason");
 			p.ChronicleBattleId = 0;
-			RunningChronicle();
-			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) p.ChronicleCleared.Add(p.ChronicleScenarioId);
-			return new ChronicleScenarioFinishResponse(Unchanged(p.Possession), p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList()).Serialize();
+			ChronicleMaster c = RunningChronicle();
+			PersonPossession s = p.Possession;
+			BattleResultRewards result = Unchanged(s);
+			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
+				bool first = p.ChronicleCleared.Add(p.ChronicleScenarioId);
+				foreach (ChronicleRewardMaster r in Masters(conn => new ChronicleMasterRepositorySqlite(conn).GetRewardMasterList(c.chronicle_id, p.ChronicleScenarioId, first)))
+					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, r.amount, 0, string.Empty, Now, null, null));
+				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
+			}
+			return new ChronicleScenarioFinishResponse(result, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList()).Serialize();
 		}
 
 		static BattleResultRewards Unchanged(PersonPossession s)

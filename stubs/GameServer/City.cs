@@ -307,11 +307,12 @@ namespace GameServer
 			}
 		}
 
-		// The badges of the home screen: rewards not opened yet and news not read yet.
+		// The badges of the home screen: rewards not opened yet, news not read yet, and the notice of
+		// the next maintenance (Maintenance.cs).
 		Dictionary<string, object> NewRewardAndInfoCount(Call call)
 		{
 			Player p = call.Player;
-			return new GetLatestRewardAndInformationResponse(p.Rewards.Count(r => r.opened_at == null), p.News.Count(n => n.is_new), null, 0, 0).Serialize();
+			return new GetLatestRewardAndInformationResponse(p.Rewards.Count(r => r.opened_at == null), p.News.Count(n => n.is_new), MaintenanceNotice(p), 0, 0).Serialize();
 		}
 	}
 }

@@ -2,8 +2,9 @@
 // ApiEndPoint's Localhost entry. It serves the master data file and the asset bundles that its list
 // names, and answers the API paths of the start (Players.cs) from each request and the players'
 // state kept in memory. Requests are checked as APIServerConnection signs them (HMAC-SHA1 of the
-// sorted body and path, keyed by the player's common key); replies are the Sisters messages'
-// Serialize() plus error_code and timestamp, signed with APIConfig.responseCommonKey.
+// sorted body and path, keyed by the player's common key; a PUT of raw bytes, its arguments in the
+// query, signs the bytes' SHA-1 and the path); replies are the Sisters messages' Serialize() plus
+// error_code and timestamp, signed with APIConfig.responseCommonKey.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,11 +27,12 @@ namespace GameServer
 			public ApiError(ErrorCode code, string description, Dictionary<string, object> explanation = null) : base(description) { Code = code; Explanation = explanation; }
 		}
 
-		/// <summary>One API request: its path, form body, headers and the player that sent it.</summary>
+		/// <summary>One API request: its path, form body (or a PUT's query and raw body), headers and the player that sent it.</summary>
 		sealed class Call
 		{
 			public string Path;
 			public Dictionary<string, string> Form;
+			public byte[] Body;
 			public WebHeaderCollection Headers;
 			public Player Player;
 			public string this[string key] {
@@ -108,12 +110,17 @@ namespace GameServer
 					else Send(ctx, file, "application/octet-stream");
 					return;
 				}
-				string body;
-				using (var reader = new StreamReader(req.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+				byte[] raw;
+				using (var bytes = new MemoryStream()) { req.InputStream.CopyTo(bytes); raw = bytes.ToArray(); }
+				string body = Encoding.UTF8.GetString(raw);
 				var call = new Call { Path = path, Form = ParseForm(body), Headers = (WebHeaderCollection)req.Headers };
+				if (req.HttpMethod == "PUT") {
+					call.Body = raw;
+					call.Form = req.QueryString.AllKeys.Where(k => k != null).ToDictionary(k => k, k => req.QueryString[k]);
+				}
 				Func<Call, Dictionary<string, object>> handler;
 				if (!api.TryGetValue(path.TrimStart('/'), out handler)) {
-					Log("server: POST " + path + " -> 404");
+					Log("server: " + req.HttpMethod + " " + path + " -> 404");
 					ctx.Response.StatusCode = 404;
 					return;
 				}
@@ -124,12 +131,12 @@ namespace GameServer
 						reply = handler(call);
 					}
 					reply["error_code"] = 0;
-					Log("server: POST " + path + " -> ok");
+					Log("server: " + req.HttpMethod + " " + path + " -> ok");
 				} catch (ApiError e) {
 					reply = new Dictionary<string, object> {
 						{ "error_code", (int)e.Code }, { "description", e.Message }, { "payload", body }, { "explanation", e.Explanation }
 					};
-					Log(string.Format("server: POST {0} -> {1} {2}", path, e.Code, e.Message));
+					Log(string.Format("server: {0} {1} -> {2} {3}", req.HttpMethod, path, e.Code, e.Message));
 				}
 				reply["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				string text = MiniJSON.Json.Serialize(reply);
@@ -189,7 +196,9 @@ namespace GameServer
 				throw new ApiError(ErrorCode.PERSON_ID_NOT_FOUND, "unknown player " + personId);
 			var signed = new SortedDictionary<string, string>();
 			signed.Add("request_path", call.Path);
-			foreach (var item in call.Form) signed.Add(item.Key.ToLower(), item.Value);
+			if (call.Body != null) {
+				using (var sha1 = SHA1.Create()) signed.Add("payload_hash", string.Concat(sha1.ComputeHash(call.Body).Select(b => b.ToString("x2"))));
+			} else foreach (var item in call.Form) signed.Add(item.Key.ToLower(), item.Value);
 			string raw = string.Join("_", signed.Select(p => p.Key + ":" + p.Value));
 			if (Hmac(raw, call.Player.CommonKey) != call.Headers["X-AUTH-SIGNATURE"])
 				throw new ApiError(ErrorCode.BAD_REQUEST, "signature mismatch");

@@ -73,7 +73,9 @@ namespace GameServer
 				aes.GenerateIV();
 				byte[] plain = Encoding.UTF8.GetBytes(photonAppId);
 				byte[] pid = aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
-				return new SyncBattleConfig(Convert.ToBase64String(pid), Convert.ToBase64String(aes.IV), "local_", true, 0, 0, false, 0,
+				int seconds;
+				bool near = MaintenanceNear(out seconds);
+				return new SyncBattleConfig(Convert.ToBase64String(pid), Convert.ToBase64String(aes.IV), "local_", true, 0, 0, near, seconds,
 					1000, 30, 100, false, 5, 3, 10, 3);
 			}
 		}
@@ -191,7 +193,7 @@ namespace GameServer
 			var details = DecksOf(o).First(d => d.is_favorite).hero_list.Where(d => o.Heroes.Any(h => h.id == d.hero_id))
 				.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList();
 			return new SyncGetRivalInfoResponse(RivalPerson(o), ArenaInfoOf(o) ?? new Sisters.ArenaInfo(SyncConfig(), null, null), new BattleDeckDetails(details),
-				new BattleHeroes(heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(new List<int>()),
+				new BattleHeroes(heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
 				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>())).Serialize();
 		}
 

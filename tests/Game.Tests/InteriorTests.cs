@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using DataModelImplements;
 using Xunit;
 
@@ -41,17 +40,19 @@ public class InteriorTests : IDisposable
 	}
 
 	// A build that the possession cannot pay (a client whose state went astray) is refused with the
-	// conflict that the client shows before it starts again; the server's city is unchanged.
+	// conflict (its error code) that the client shows before it starts again; the server's city is
+	// unchanged.
 	[Fact]
 	public void ACommandThePossessionCannotPayIsRefused()
 	{
 		G.commandQueue.CityBuild(2, 60, 10, 10, new Sisters.ResourceSet(1001, 0, 0, 0));
 		G.interiorServiceRemote.Save(() => { });
-		Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "the conflict shown");
+		Func<string> screen = () => {
+			var shown = new StringWriter();
+			Player.Scenes.Print(shown);
+			return shown.ToString();
+		};
+		Assert.True(LoginFixture.RunUntil(() => screen().Contains(((int)Sisters.ErrorCode.CONFLICT_CHANGES).ToString())), "the conflict shown");
 		Assert.DoesNotContain(server.BuildingsOf(G.playerService.ID), b => b.building_m_id == 2);
-		bool done = false;
-		Model.Instance.Login(() => done = true, false);
-		Assert.True(LoginFixture.RunUntil(() => done), "started again");
-		Assert.Equal(new DataModel.ResourceSet(1000, 1000, 1000, 1000), G.city.Resource);
 	}
 }

@@ -1,0 +1,51 @@
+// Stand-in for the game's API server: the planned maintenances that its operators announce, read at
+// start from the news data file beside the master rows (MasterData/news.json): the notice of the
+// next one (a day, an hour and ten minutes before it starts, each once per player until read) that
+// /interior/get_new_reward_and_info_count carries, and the restriction of battles in its last ten
+// minutes before (/battle/restricted_check, the sync battles' settings).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Sisters;
+
+namespace GameServer
+{
+	public sealed partial class Server
+	{
+		const long NoticeDay = 24 * 3600, NoticeHour = 3600, NoticeJustBefore = 600;
+		List<OperationMaintenanceNews> maintenances;
+
+		// The maintenances of the data file, the next one first.
+		List<OperationMaintenanceNews> Maintenances()
+		{
+			if (maintenances == null) {
+				var news = MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "MasterData", "news.json"))) as Dictionary<string, object>;
+				maintenances = ((List<object>)news["maintenance"]).Cast<Dictionary<string, object>>()
+					.Select(m => new OperationMaintenanceNews((long)m["id"], (long)m["start"], (long)m["end"], (string)m["description"], OperationMaintenanceNewsType.day_ago))
+					.OrderBy(m => m.start_time).ToList();
+			}
+			return maintenances;
+		}
+
+		// The notice the player has not read of the next maintenance: the latest one due.
+		OperationMaintenanceNews MaintenanceNotice(Player p)
+		{
+			OperationMaintenanceNews next = Maintenances().FirstOrDefault(m => Now < m.start_time);
+			if (next == null || next.start_time - Now > NoticeDay) return null;
+			var type = next.start_time - Now <= NoticeJustBefore ? OperationMaintenanceNewsType.just_before
+				: next.start_time - Now <= NoticeHour ? OperationMaintenanceNewsType.little_ago : OperationMaintenanceNewsType.day_ago;
+			if (p.MaintenanceNewsRead.Contains(next.operation_news_id + ":" + (int)type)) return null;
+			return new OperationMaintenanceNews(next.operation_news_id, next.start_time, next.end_time, next.description, type);
+		}
+
+		// Whether a maintenance restricts battles now (it starts within ten minutes, or is on), and
+		// the seconds until it starts.
+		bool MaintenanceNear(out int seconds)
+		{
+			OperationMaintenanceNews next = Maintenances().FirstOrDefault(m => Now < m.end_time);
+			seconds = next == null ? 0 : (int)Math.Max(0, next.start_time - Now);
+			return next != null && next.start_time - Now <= NoticeJustBefore;
+		}
+	}
+}
