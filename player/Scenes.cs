@@ -35,7 +35,8 @@ namespace Player
 		// whose field of that name it is): each screen's root holds its panel (the terms' text list
 		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
 		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
-		// header's resource buttons show its labels and bars, in the order of their types; the Game's
+		// header's resource buttons show its labels and bars, in the order of their types; the
+		// civilization detail lists two effects (an effect row's values compare two labels); the Game's
 		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts. A
 		// child "(complete)" holds only the scripts listed (the civilization list has no protocol
 		// holder: the screen sets its own protocol).
@@ -53,6 +54,8 @@ namespace Player
 			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
 			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
 			"Prefabs/Civilization/CiviDetail > background/root: UIWidget",
+			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",
+			"Prefabs/Civilization/CiviDetail > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",

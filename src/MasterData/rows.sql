@@ -42,9 +42,9 @@ INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundl
 
 INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BUILDING_WONDER_COEFFICIENT_RATE', 0),
-  ('COST_DECK_ENABLE_PAGE', 0),
+  ('COST_DECK_ENABLE_PAGE', 100),
   ('COST_PENALTY_COEFFICIENT_UNIQUE_SOLDIER', 0),
-  ('MAX_DECK_ENABLE_PAGE', 0),
+  ('MAX_DECK_ENABLE_PAGE', 3),
   ('EXPLORE_BASE_RATE', 0),
   ('EXPLORE_BE_FRIEND_AT_RATE', 0),
   ('EXPLORE_AMOUNT_RATE', 0),
@@ -111,10 +111,10 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BATTLE_REWARD_WOOD_RATE', 0),
   ('BATTLE_REWARD_STONE_RATE', 0),
   ('BATTLE_REWARD_GOLD_RATE', 0),
-  ('HERO_SELL_CALC_B', 0),
-  ('HERO_SELL_CALC_C', 0),
-  ('HERO_SELL_CALC_F', 0),
-  ('HERO_SELL_CALC_H', 0),
+  ('HERO_SELL_CALC_B', 1000000),
+  ('HERO_SELL_CALC_C', 100000000),
+  ('HERO_SELL_CALC_F', 2000000),
+  ('HERO_SELL_CALC_H', 500000),
   ('SHOP_RESOURCE_RATE', 0),
   ('GEM_VALUE_SEGM_A', 0),
   ('GEM_VALUE_SEGM_B', 0),
@@ -147,7 +147,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('GUIDE_OBJECTIVE_TUTORIAL_ID', 0),
   ('TECHNOLOGY_TUTORIAL_ID', 0),
   ('FIRST_BATTLE_TUTORIAL_ID', 1),
-  ('INITIAL_SOLDIER_ID', 0),
+  ('INITIAL_SOLDIER_ID', 1),
   ('INFORMATION_SUMMARY_LOAD_NUMBER', 0),
   ('SECRET_BOX_RARITY_SUPER_RARE', 0),
   ('SECRET_BOX_RARITY_RARE_PLUS', 0),
@@ -167,7 +167,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('DOMINANCE_RANKING_SCROLL_NUMBER', 0),
   ('DOMINANCE_EVALUATION_BASE_POINT', 0),
   ('DOMINANCE_LOSE_EVALUATION_RATE', 0),
-  ('TECHNOLOGY_RESET_GEM_VALUE', 0),
+  ('TECHNOLOGY_RESET_GEM_VALUE', 50),
   ('BATTLE_EXP_BONUS_BEFORE_END_MINUTES', 0),
   ('EVENT_WIN_NO_CONSUME_BEFORE_END_MINUTES', 0),
   ('USER_REVIEW_RECOMMEND_DAY', 0),
@@ -187,11 +187,11 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
 
 INSERT INTO aoe_parameter (parameter_key, parameter_value) VALUES
   ('CAMP_REWARD_AMOUNT_RATE', 0),
-  ('MERGE_BONUS_PROBABILITY_GREAT', 0),
-  ('MERGE_BONUS_PROBABILITY_ULTIMATE', 0),
-  ('MERGE_BONUS_PROBABILITY_RATE', 0),
-  ('MERGE_COST_RATE', 0),
-  ('MERGE_EXP_RATE', 0),
+  ('MERGE_BONUS_PROBABILITY_GREAT', 100000),
+  ('MERGE_BONUS_PROBABILITY_ULTIMATE', 50000),
+  ('MERGE_BONUS_PROBABILITY_RATE', 1000000),
+  ('MERGE_COST_RATE', 1000000),
+  ('MERGE_EXP_RATE', 1000000),
   ('SYNC_BATTLE_DAILY_REWARD_ID', 0);
 
 -- The civilizations that the story screen shows while the first download runs (names are
@@ -360,3 +360,200 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
+
+-- Army, civilization and heroes (issue 22; ids 20-39): a training building, two soldiers and two
+-- siege weapons, three ages with their costs and effects, civilization levels, a technology tree,
+-- three heroes to start with for each civilization, hero levels and caps, enchant items, and the
+-- costs of a merge.
+
+-- The barracks (2 x 2, soldier training: militia): levels 1 and 2 (cost, build time, the
+-- civilization exp its completion gives), two at player level 1; the soldiers it houses, how many
+-- it trains at once and the cost cut of its level; the soldiers it trains (cost of one, seconds).
+INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
+  (20, 'BUILDING_NAME_BARRACKS', NULL, 1, 'barracks', 2, 2, 1, 0, 3, 0, 2000000000, 20, '', '');
+INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
+  (20, 1, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 100, 0, 0, 0, 30, 0, 100),
+  (20, 2, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 300, 100, 0, 0, 300, 0, 200);
+INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (20, 1, 2);
+INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (20, 1, 1, 0);
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (20, 1, 30), (20, 2, 60);
+INSERT INTO building_soldier_training_level_m (building_m_id, building_level, simultaneously_training_count, cost_resource_rate) VALUES
+  (20, 1, 10, 0), (20, 2, 20, 50000);
+INSERT INTO building_soldier_training_type_m (building_m_id, battle_soldier_m_id, cost_food, cost_wood, cost_stone, cost_gold, period_produce_sec) VALUES
+  (20, 1, 30, 10, 0, 0, 10),
+  (20, 20, 20, 30, 0, 0, 15);
+
+-- The spearman (technology 20 opens it), and both soldiers' look in each civilization (the
+-- civilizations past the second wear the first one's).
+INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag) VALUES
+  (20, 20, 'SOLDIER_NAME_20', 'SOLDIER_DESCRIPTION_20', '', 20, 12, 1, 120, 8, 2, 1, 1000000, 1, 1000000, 1, 0);
+INSERT INTO battle_soldier_category_m (soldier_type, soldier_category) VALUES (20, 20);
+INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
+  (1, 2, 'unit-militia-civ02', 'unit-texture-militia-civ02', 1, 1, 'militia-civ02'),
+  (1, 3, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (1, 4, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (1, 5, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (1, 6, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (1, 7, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (1, 8, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (1, 9, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (20, 1, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
+  (20, 2, 'unit-spearman-civ02', 'unit-texture-spearman-civ02', 1, 1, 'spearman-civ02'),
+  (20, 3, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
+  (20, 4, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
+  (20, 5, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
+  (20, 6, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
+  (20, 7, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
+  (20, 8, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
+  (20, 9, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01');
+
+-- Siege weapons: a ram (technology 22) and a mangonel (technology 23, which the second age opens).
+INSERT INTO battle_weapon_siege_m (battle_weapon_siege_m_id, weapon_siege_type, weapon_siege_category, weapon_siege_group, level, technology_m_id, name, description, sort, base_battle_power, battle_cap, cost, hp, field_view, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec) VALUES
+  (20, 2050, 3040, 10, 1, 22, 'WEAPON_NAME_20', 'WEAPON_DESCRIPTION_20', 1, 30, 1, 20, 500, 5, 40, 5, 10, 2000000, 1, 500000, 20),
+  (21, 2020, 3020, 11, 1, 23, 'WEAPON_NAME_21', 'WEAPON_DESCRIPTION_21', 2, 40, 1, 30, 300, 9, 50, 2, 2, 3000000, 8, 400000, 30);
+INSERT INTO battle_weapon_siege_graphic_m (battle_weapon_siege_m_id, civilization_m_id, graphic, graphic_2d, battle_thumbnail_graphic, texture) VALUES
+  (20, 1, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'), (20, 2, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'),
+  (20, 3, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'), (20, 4, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'),
+  (20, 5, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'), (20, 6, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'),
+  (20, 7, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'), (20, 8, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'),
+  (20, 9, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'),
+  (21, 1, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel'), (21, 2, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel'),
+  (21, 3, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel'), (21, 4, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel'),
+  (21, 5, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel'), (21, 6, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel'),
+  (21, 7, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel'), (21, 8, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel'),
+  (21, 9, 'unit-mangonel', 'mangonel', 'mangonel', 'unit-texture-mangonel');
+
+-- Three ages for each civilization: the second asks 300 food and wood and a minute, the third
+-- also stone and gold, five minutes and civilization level 2. Civilization levels 2 and 3 (the
+-- exp they start at, the civilization points they give).
+INSERT INTO civilization_age_m (civilization_m_id, age, increase_age_period, increase_age_food, increase_age_wood, increase_age_stone, increase_age_gold, increase_age_level) VALUES
+  (1, 1, 0, 0, 0, 0, 0, 1), (1, 2, 60, 300, 300, 0, 0, 1), (1, 3, 300, 800, 800, 200, 200, 2),
+  (2, 1, 0, 0, 0, 0, 0, 1), (2, 2, 60, 300, 300, 0, 0, 1), (2, 3, 300, 800, 800, 200, 200, 2),
+  (3, 1, 0, 0, 0, 0, 0, 1), (3, 2, 60, 300, 300, 0, 0, 1), (3, 3, 300, 800, 800, 200, 200, 2),
+  (4, 1, 0, 0, 0, 0, 0, 1), (4, 2, 60, 300, 300, 0, 0, 1), (4, 3, 300, 800, 800, 200, 200, 2),
+  (5, 1, 0, 0, 0, 0, 0, 1), (5, 2, 60, 300, 300, 0, 0, 1), (5, 3, 300, 800, 800, 200, 200, 2),
+  (6, 1, 0, 0, 0, 0, 0, 1), (6, 2, 60, 300, 300, 0, 0, 1), (6, 3, 300, 800, 800, 200, 200, 2),
+  (7, 1, 0, 0, 0, 0, 0, 1), (7, 2, 60, 300, 300, 0, 0, 1), (7, 3, 300, 800, 800, 200, 200, 2),
+  (8, 1, 0, 0, 0, 0, 0, 1), (8, 2, 60, 300, 300, 0, 0, 1), (8, 3, 300, 800, 800, 200, 200, 2),
+  (9, 1, 0, 0, 0, 0, 0, 1), (9, 2, 60, 300, 300, 0, 0, 1), (9, 3, 300, 800, 800, 200, 200, 2);
+INSERT INTO civilization_level_m (civilization_m_id, level, level_exp, civilization_point) VALUES
+  (1, 2, 100, 20), (1, 3, 300, 30), (2, 2, 100, 20), (2, 3, 300, 30), (3, 2, 100, 20), (3, 3, 300, 30),
+  (4, 2, 100, 20), (4, 3, 300, 30), (5, 2, 100, 20), (5, 3, 300, 30), (6, 2, 100, 20), (6, 3, 300, 30),
+  (7, 2, 100, 20), (7, 3, 300, 30), (8, 2, 100, 20), (8, 3, 300, 30), (9, 2, 100, 20), (9, 3, 300, 30);
+-- Their effects in battle, growing with the age: the Britons' militia strike harder, the Celts'
+-- spearmen last longer (rates in millionths).
+INSERT INTO civilization_effect_m (effect_id, effect_target, description) VALUES
+  (20, 1002, 'CIVILIZATION_EFFECT_20'), (21, 1002, 'CIVILIZATION_EFFECT_21');
+INSERT INTO civilization_battle_soldier_strengthen_m (effect_id, soldier_category, ability_type) VALUES (20, 10, 2), (21, 20, 1);
+INSERT INTO civilization_effect_age_m (civilization_m_id, age, effect_id, effect_value, effect_value_type) VALUES
+  (1, 1, 20, 100000, 1), (1, 2, 20, 150000, 1), (1, 3, 20, 200000, 1),
+  (2, 1, 21, 100000, 1), (2, 2, 21, 150000, 1), (2, 3, 21, 200000, 1);
+
+-- The technology tree (every civilization's): in Units the spearman (5 points), then a tenth off the
+-- militia's training time (5), then a tenth off their cost (second age, 10); in Siege the ram (5)
+-- and the mangonel, which the second age opens by itself; in Empire a tenth more food, likewise.
+-- Each tree starts at a root tile (0, 0).
+INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
+  (20, 'TECHNOLOGY_NAME_20', 'TECHNOLOGY_EFFECT_20', 1, 1, 1, 0, NULL, 5, 0, 0, 1, '', 'technology-spearman', 1, '', '', ''),
+  (21, 'TECHNOLOGY_NAME_21', 'TECHNOLOGY_EFFECT_21', 6, 1, 1, 0, NULL, 5, 10, 0.1, 0, '%', 'technology-militia-time', 1, '', '', ''),
+  (22, 'TECHNOLOGY_NAME_22', 'TECHNOLOGY_EFFECT_22', 3, 1, 1, 0, NULL, 5, 0, 0, 1, '', 'technology-ram', 1, '', '', ''),
+  (23, 'TECHNOLOGY_NAME_23', 'TECHNOLOGY_EFFECT_23', 3, 2, 1, 1, NULL, 0, 0, 0, 1, '', 'technology-mangonel', 1, '', '', ''),
+  (24, 'TECHNOLOGY_NAME_24', 'TECHNOLOGY_EFFECT_24', 5, 2, 1, 0, NULL, 10, 10, 0.1, 0, '%', 'technology-militia-cost', 1, '', '', ''),
+  (25, 'TECHNOLOGY_NAME_25', 'TECHNOLOGY_EFFECT_25', 4, 2, 1, 1, NULL, 0, 10, 0.1, 0, '%', 'technology-food', 1, '', '', '');
+INSERT INTO technology_civilization_m (technology_m_id, civilization_m_id) VALUES
+  (20, 1), (20, 2), (20, 3), (20, 4), (20, 5), (20, 6), (20, 7), (20, 8), (20, 9),
+  (21, 1), (21, 2), (21, 3), (21, 4), (21, 5), (21, 6), (21, 7), (21, 8), (21, 9),
+  (22, 1), (22, 2), (22, 3), (22, 4), (22, 5), (22, 6), (22, 7), (22, 8), (22, 9),
+  (23, 1), (23, 2), (23, 3), (23, 4), (23, 5), (23, 6), (23, 7), (23, 8), (23, 9),
+  (24, 1), (24, 2), (24, 3), (24, 4), (24, 5), (24, 6), (24, 7), (24, 8), (24, 9),
+  (25, 1), (25, 2), (25, 3), (25, 4), (25, 5), (25, 6), (25, 7), (25, 8), (25, 9);
+INSERT INTO technology_precondition_m (technology_m_id, pre_technology_m_id) VALUES (21, 20), (24, 21);
+INSERT INTO technology_interior_soldier_time_m (technology_m_id, soldier_category, effect_rate) VALUES (21, 10, 100000);
+INSERT INTO technology_interior_soldier_cost_m (technology_m_id, soldier_category, effect_rate) VALUES (24, 10, 100000);
+INSERT INTO technology_interior_production_m (technology_m_id, resource_type, effect_rate) VALUES (25, 1, 100000);
+INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES
+  (1, 0, 0, NULL, 17), (1, 1, 0, 20, 1), (1, 2, 0, 21, 1), (1, 3, 0, 24, 15),
+  (4, 0, 0, NULL, 17), (4, 1, 0, 22, 1), (4, 2, 0, 23, 15),
+  (6, 0, 0, NULL, 17), (6, 1, 0, 25, 15);
+
+-- Heroes: two more of the Britons and three of the Celts (rarity 1, the first hero's skill); each
+-- civilization starts with three (the civilizations past the second with the Britons' three).
+-- Levels 1-5 (exp each starts at and the next needs, the soldiers the hero leads and their kind);
+-- a hero of rarity 1 reaches level 3, or 5 after a cap-up.
+INSERT INTO hero_m (hero_m_id, name, description, rarity, civilization_m_id, skill_m_id, graphic, hero_animation, horse_model_type, horse_texture_type, voice_se) VALUES
+  (20, 'HERO_NAME_20', '', 1, 1, 1, 'hero-020', 'hero', 1, 1, '20'),
+  (21, 'HERO_NAME_21', '', 1, 1, 1, 'hero-021', 'hero', 1, 1, '21'),
+  (22, 'HERO_NAME_22', '', 1, 2, 1, 'hero-022', 'hero', 1, 1, '22'),
+  (23, 'HERO_NAME_23', '', 1, 2, 1, 'hero-023', 'hero', 1, 1, '23'),
+  (24, 'HERO_NAME_24', '', 1, 2, 1, 'hero-024', 'hero', 1, 1, '24');
+INSERT INTO initial_heroes_m (civilization_m_id, sort_id, hero_m_id) VALUES
+  (1, 1, 1), (1, 2, 20), (1, 3, 21), (2, 1, 22), (2, 2, 23), (2, 3, 24),
+  (3, 1, 1), (3, 2, 20), (3, 3, 21), (4, 1, 1), (4, 2, 20), (4, 3, 21), (5, 1, 1), (5, 2, 20), (5, 3, 21),
+  (6, 1, 1), (6, 2, 20), (6, 3, 21), (7, 1, 1), (7, 2, 20), (7, 3, 21), (8, 1, 1), (8, 2, 20), (8, 3, 21),
+  (9, 1, 1), (9, 2, 20), (9, 3, 21);
+INSERT INTO hero_level_m (hero_m_id, level, level_exp, next_level_exp, max_number_of_soldier, sortie_time, soldier_category, soldier_type, bonus_parameter1, parameter1_rate, bonus_parameter2, parameter2_rate, bonus_parameter3, parameter3_rate) VALUES
+  (1, 2, 100, 250, 12, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (1, 3, 250, 450, 14, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (1, 4, 450, 700, 16, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (1, 5, 700, 1000, 18, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (20, 1, 0, 100, 10, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL), (20, 2, 100, 250, 12, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (20, 3, 250, 450, 14, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL), (20, 4, 450, 700, 16, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (20, 5, 700, 1000, 18, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (21, 1, 0, 100, 10, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (21, 2, 100, 250, 12, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (21, 3, 250, 450, 14, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (21, 4, 450, 700, 16, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (21, 5, 700, 1000, 18, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (22, 1, 0, 100, 10, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (22, 2, 100, 250, 12, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (22, 3, 250, 450, 14, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (22, 4, 450, 700, 16, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (22, 5, 700, 1000, 18, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (23, 1, 0, 100, 10, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL), (23, 2, 100, 250, 12, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (23, 3, 250, 450, 14, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL), (23, 4, 450, 700, 16, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (23, 5, 700, 1000, 18, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (24, 1, 0, 100, 10, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (24, 2, 100, 250, 12, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (24, 3, 250, 450, 14, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (24, 4, 450, 700, 16, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (24, 5, 700, 1000, 18, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL);
+INSERT INTO hero_level_cap_m (rarity, level_cap_up_count, level_cap) VALUES (1, 0, 3), (1, 1, 5);
+
+-- Enchanting: two items that give a hero exp (100 and 300), which the shop sells (the small one
+-- for 10 gems in the item shop or 50 social points, the large one for 100 social points), and
+-- what one item costs by the hero's level.
+INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_type, effect_value, effect_value2, graphic, thumbnail_graphic, atlas) VALUES
+  (20, 20, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', '', 2, 100, 0, 'item-enchant-small', 'item-enchant-small', 1),
+  (21, 21, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', '', 2, 300, 0, 'item-enchant-large', 'item-enchant-large', 1);
+INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
+  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
+  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
+  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, NULL, NULL, 1, NULL, 'item-enchant-large', 1);
+INSERT INTO merge_cost_enchant_m (hero_level, food, wood, stone, gold) VALUES
+  (1, 50, 50, 0, 0), (2, 100, 100, 0, 0), (3, 150, 150, 0, 0), (4, 200, 200, 0, 0), (5, 250, 250, 0, 0);
+
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BUILDING_NAME_BARRACKS', 'Barracks', '兵舎', NULL, NULL),
+  ('BUILDING_DESCRIPTION_BARRACKS', 'Trains militia and spearmen and houses them.', '民兵と槍兵を訓練し、駐屯させます。', NULL, NULL),
+  ('SOLDIER_NAME_1', 'Militia', '民兵', NULL, NULL),
+  ('SOLDIER_NAME_20', 'Spearman', '槍兵', NULL, NULL),
+  ('SOLDIER_DESCRIPTION_20', 'Strong against cavalry.', '騎兵に強い歩兵です。', NULL, NULL),
+  ('WEAPON_NAME_20', 'Battering Ram', '破城槌', NULL, NULL),
+  ('WEAPON_DESCRIPTION_20', 'Breaks buildings at close range.', '近くの建物を打ち壊します。', NULL, NULL),
+  ('WEAPON_NAME_21', 'Mangonel', 'マンゴネル', NULL, NULL),
+  ('WEAPON_DESCRIPTION_21', 'Hurls stones from afar.', '遠くから石を投げつけます。', NULL, NULL),
+  ('CIVILIZATION_EFFECT_20', 'Militia attack +{0}', '民兵の攻撃力+{0}', NULL, NULL),
+  ('CIVILIZATION_EFFECT_21', 'Spearman HP +{0}', '槍兵のHP+{0}', NULL, NULL),
+  ('TECHNOLOGY_NAME_20', 'Spearman', '槍兵', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_20', 'Barracks can train spearmen.', '兵舎で槍兵を訓練できるようになります。', NULL, NULL),
+  ('TECHNOLOGY_NAME_21', 'Drill', '教練', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_21', 'Militia train faster.', '民兵の訓練時間が短くなります。', NULL, NULL),
+  ('TECHNOLOGY_NAME_22', 'Battering Ram', '破城槌', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_22', 'Battering rams can be used in battle.', '戦闘で破城槌を使えるようになります。', NULL, NULL),
+  ('TECHNOLOGY_NAME_23', 'Mangonel', 'マンゴネル', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_23', 'Mangonels can be used in battle.', '戦闘でマンゴネルを使えるようになります。', NULL, NULL),
+  ('TECHNOLOGY_NAME_24', 'Conscription', '徴兵', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_24', 'Militia cost less to train.', '民兵の訓練費用が安くなります。', NULL, NULL),
+  ('TECHNOLOGY_NAME_25', 'Horse Collar', '馬具', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_25', 'Farms yield more food.', '食料の生産量が増えます。', NULL, NULL),
+  ('HERO_NAME_20', 'Boudica', 'ブーディカ', NULL, NULL),
+  ('HERO_NAME_21', 'Alfred', 'アルフレッド', NULL, NULL),
+  ('HERO_NAME_22', 'Brian Boru', 'ブライアン・ボル', NULL, NULL),
+  ('HERO_NAME_23', 'Vercingetorix', 'ウェルキンゲトリクス', NULL, NULL),
+  ('HERO_NAME_24', 'William Wallace', 'ウィリアム・ウォレス', NULL, NULL),
+  ('ITEM_NAME_20', 'Training Scroll', '訓練の書', NULL, NULL),
+  ('ITEM_DESCRIPTION_20', 'Gives a hero 100 exp when enchanted.', '強化すると武将に経験値100を与えます。', NULL, NULL),
+  ('ITEM_NAME_21', 'War Manual', '兵法書', NULL, NULL),
+  ('ITEM_DESCRIPTION_21', 'Gives a hero 300 exp when enchanted.', '強化すると武将に経験値300を与えます。', NULL, NULL);

@@ -18,12 +18,14 @@ namespace GameServer
 	public sealed partial class Server
 	{
 		// A player's decks, first asked for at the first login: one per enabled page (the account
-		// starts with one), the first the favourite and led by the player's heroes in order.
-		static List<PersonBattleDeck> DecksOf(Player p)
+		// starts with one), the first the favourite and led by the player's heroes in order, each
+		// with the first soldier (INITIAL_SOLDIER_ID).
+		List<PersonBattleDeck> DecksOf(Player p)
 		{
 			if (p.Decks == null) {
+				int soldier = Constant("INITIAL_SOLDIER_ID");
 				p.Decks = new List<PersonBattleDeck> { new PersonBattleDeck(1, string.Empty, 1, true,
-					p.Heroes.Take(DataModel.Constants.DECK_MEMBER_COUNT).Select((h, i) => new PersonBattleDeckDetail(h.id, 0, i)).ToList()) };
+					p.Heroes.Take(DataModel.Constants.DECK_MEMBER_COUNT).Select((h, i) => new PersonBattleDeckDetail(h.id, soldier, i)).ToList()) };
 			}
 			return p.Decks;
 		}

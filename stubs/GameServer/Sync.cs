@@ -195,7 +195,7 @@ namespace GameServer
 				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>())).Serialize();
 		}
 
-		static List<PersonHero> DeckHeroes(Player o)
+		List<PersonHero> DeckHeroes(Player o)
 		{
 			return DecksOf(o).First(d => d.is_favorite).hero_list.Select(d => o.Heroes.FirstOrDefault(h => h.id == d.hero_id)).Where(h => h != null).ToList();
 		}
