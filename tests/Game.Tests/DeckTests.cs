@@ -57,7 +57,7 @@ public class DeckTests
 		}
 	}
 
-	// The social points of a sold hero buy two training scrolls (item 20, 50 points each, 100 exp);
+	// A new player (1000 of each resource): the social points of a sold hero buy two training scrolls (item 20, 50 points each, 100 exp);
 	// a merge of both into hero 1 at level 1 costs 50 food and 50 wood each (merge_cost_enchant_m
 	// at MERGE_COST_RATE 1), and their 200 exp take it to level 2 (from 100 exp); /merge/enchant
 	// takes the cost and uses the items.
@@ -68,7 +68,6 @@ public class DeckTests
 		GameServer.Server server = null;
 		try {
 			server = LoginFixture.Start(dir);
-			server.Give(DeviceInfo.Instance.PersonId, 0, new ResourceSet(1000, 1000, 1000, 1000));
 			LoginFixture.PastTutorial();
 			ThirdHeroOutOfTheDeck();
 			bool done = false;
