@@ -57,7 +57,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('RESOURCE_CONTRIBUTION_AMOUNT', 0),
   ('RESOURCE_CONTRIBUTION_NEXT_AMOUNT', 0),
   ('RESOURCE_CONTRIBUTION_PUSH_SECOND', 0),
-  ('MARKETPLACE_GIVING_MIN_LOT', 0),
+  ('MARKETPLACE_GIVING_MIN_LOT', 100),
   ('MAX_MESSAGE_NUMBER', 0),
   ('MESSAGE_PER_PAGE', 0),
   ('ALLIANCE_SCOUT_PER_PAGE', 0),
@@ -79,7 +79,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('ASYNC_UNLOCK_SCENARIO_NUMBER', 0),
   ('TIRE_GOLD_WIN_CONSECUTIVE_AMOUNT', 0),
   ('ASYNC_CHANGE_BASE_COST', 0),
-  ('BUILDING_APPEARANCE_CHANGE_RATE', 0),
+  ('BUILDING_APPEARANCE_CHANGE_RATE', 500000),
   ('BATTLE_BUILDING_AMOUNT', 0),
   ('BATTLE_WEAPON_AMOUNT', 0),
   ('BATTLE_RESOURCE_AMOUNT', 0),
@@ -116,26 +116,26 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('HERO_SELL_CALC_F', 0),
   ('HERO_SELL_CALC_H', 0),
   ('SHOP_RESOURCE_RATE', 0),
-  ('GEM_VALUE_SEGM_A', 0),
-  ('GEM_VALUE_SEGM_B', 0),
-  ('GEM_VALUE_SEGM_C', 0),
-  ('GEM_VALUE_SEGM_D', 0),
-  ('GEM_VALUE_BASE_P', 0),
-  ('GEM_VALUE_BASE_Q', 0),
-  ('GEM_VALUE_BASE_R', 0),
-  ('GEM_VALUE_BASE_S', 0),
-  ('RESOURCE_VALUE_SEGM_A', 0),
-  ('RESOURCE_VALUE_SEGM_B', 0),
-  ('RESOURCE_VALUE_SEGM_C', 0),
-  ('RESOURCE_VALUE_SEGM_D', 0),
-  ('RESOURCE_VALUE_SEGM_E', 0),
-  ('RESOURCE_VALUE_SEGM_F', 0),
-  ('RESOURCE_VALUE_BASE_A', 0),
-  ('RESOURCE_VALUE_BASE_B', 0),
-  ('RESOURCE_VALUE_BASE_C', 0),
-  ('RESOURCE_VALUE_BASE_D', 0),
-  ('RESOURCE_VALUE_BASE_E', 0),
-  ('RESOURCE_VALUE_BASE_F', 0),
+  ('GEM_VALUE_SEGM_A', 60),
+  ('GEM_VALUE_SEGM_B', 3600),
+  ('GEM_VALUE_SEGM_C', 86400),
+  ('GEM_VALUE_SEGM_D', 604800),
+  ('GEM_VALUE_BASE_P', 1),
+  ('GEM_VALUE_BASE_Q', 20),
+  ('GEM_VALUE_BASE_R', 260),
+  ('GEM_VALUE_BASE_S', 1000),
+  ('RESOURCE_VALUE_SEGM_A', 100),
+  ('RESOURCE_VALUE_SEGM_B', 1000),
+  ('RESOURCE_VALUE_SEGM_C', 10000),
+  ('RESOURCE_VALUE_SEGM_D', 100000),
+  ('RESOURCE_VALUE_SEGM_E', 1000000),
+  ('RESOURCE_VALUE_SEGM_F', 10000000),
+  ('RESOURCE_VALUE_BASE_A', 1),
+  ('RESOURCE_VALUE_BASE_B', 5),
+  ('RESOURCE_VALUE_BASE_C', 25),
+  ('RESOURCE_VALUE_BASE_D', 125),
+  ('RESOURCE_VALUE_BASE_E', 600),
+  ('RESOURCE_VALUE_BASE_F', 3000),
   ('TIPS_DISPLAY_TIME', 5),
   ('CIVILIZATION_DISPLAY_TIME', 5),
   ('HIGH_RARITY_HERO_LEVEL', 0),
@@ -360,3 +360,108 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
+
+-- The city (Home), its buildings beside the town centre and the statue: a production building of
+-- each resource (food, wood, stone, gold), a storehouse and a marketplace (2 x 2, common to every
+-- civilization, drawn in the civilization's style), and two expansion objects (a tree 1 x 1 and a
+-- rock 2 x 2) that lock the ground under them until cleared; sorted after the statue, which the
+-- city tutorial builds as the list's first.
+INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
+  (3, 'BUILDING_NAME_MILL', NULL, 1, 'mill', 2, 2, 1, 1, 3, 0, 2000000000, 10, '', ''),
+  (4, 'BUILDING_NAME_LUMBER_CAMP', NULL, 1, 'lumber-camp', 2, 2, 1, 1, 4, 0, 2000000000, 11, '', ''),
+  (5, 'BUILDING_NAME_MINING_CAMP', NULL, 1, 'mining-camp', 2, 2, 1, 1, 5, 0, 2000000000, 12, '', ''),
+  (6, 'BUILDING_NAME_GOLD_MINE', NULL, 1, 'gold-mine', 2, 2, 1, 1, 6, 0, 2000000000, 13, '', ''),
+  (7, 'BUILDING_NAME_STOREHOUSE', NULL, 1, 'storehouse', 2, 2, 1, 0, 7, 0, 2000000000, 2, '', ''),
+  (8, 'BUILDING_NAME_MARKETPLACE', NULL, 1, 'marketplace', 2, 2, 1, 0, 8, 0, 2000000000, 4, '', ''),
+  (9, 'BUILDING_NAME_EXPAND_TREE', NULL, 1, 'expand-tree', 1, 1, 0, 0, 9, 0, 2000000000, 60, '', ''),
+  (10, 'BUILDING_NAME_EXPAND_ROCK', NULL, 1, 'expand-rock', 2, 2, 0, 0, 10, 0, 2000000000, 60, '', '');
+-- Levels 1-3 (cost food, wood, stone, gold; build and removal seconds): the town centre's second
+-- level; a production building is paid in the other resources; the expansion objects' only level.
+INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
+  (1, 2, '', '', 400, 400, 100, 50, 0, 120, 0, 0),
+  (3, 1, '', '', 0, 60, 0, 0, 0, 10, 10, 0), (3, 2, '', '', 0, 150, 20, 0, 0, 30, 10, 0), (3, 3, '', '', 0, 300, 60, 20, 0, 60, 10, 0),
+  (4, 1, '', '', 60, 0, 0, 0, 0, 10, 10, 0), (4, 2, '', '', 150, 0, 20, 0, 0, 30, 10, 0), (4, 3, '', '', 300, 0, 60, 20, 0, 60, 10, 0),
+  (5, 1, '', '', 50, 50, 0, 0, 0, 10, 10, 0), (5, 2, '', '', 120, 120, 0, 0, 0, 30, 10, 0), (5, 3, '', '', 250, 250, 0, 20, 0, 60, 10, 0),
+  (6, 1, '', '', 80, 80, 0, 0, 0, 10, 10, 0), (6, 2, '', '', 150, 150, 40, 0, 0, 30, 10, 0), (6, 3, '', '', 300, 300, 100, 0, 0, 60, 10, 0),
+  (7, 1, '', '', 100, 100, 0, 0, 0, 20, 10, 0), (7, 2, '', '', 200, 200, 50, 0, 0, 40, 10, 0), (7, 3, '', '', 400, 400, 100, 50, 0, 80, 10, 0),
+  (8, 1, '', '', 150, 150, 50, 0, 0, 20, 10, 0),
+  (9, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0),
+  (10, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES
+  (3, 1, 2), (4, 1, 2), (5, 1, 2), (6, 1, 2), (7, 1, 2), (8, 1, 1), (9, 1, 20), (10, 1, 20);
+-- Each in the civilization's style from the first age but the expansion objects (common).
+INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES
+  (3, 1, 0, 0), (4, 1, 0, 0), (5, 1, 0, 0), (6, 1, 0, 0), (7, 1, 0, 0), (8, 1, 0, 0), (9, 1, 1, 0), (10, 1, 1, 0);
+-- The floor under a production building, for the first two civilizations.
+INSERT INTO building_underlay_graphic_m (building_m_id, civilization_m_id, age, bundle_name) VALUES
+  (3, 1, 1, 'building-underlay-resource.unity3d'), (3, 2, 1, 'building-underlay-resource.unity3d'),
+  (4, 1, 1, 'building-underlay-resource.unity3d'), (4, 2, 1, 'building-underlay-resource.unity3d'),
+  (5, 1, 1, 'building-underlay-resource.unity3d'), (5, 2, 1, 'building-underlay-resource.unity3d'),
+  (6, 1, 1, 'building-underlay-resource.unity3d'), (6, 2, 1, 'building-underlay-resource.unity3d');
+-- Production: per hour, and what a building holds until harvested.
+INSERT INTO building_resource_gain_m (building_m_id, building_level, produce_per_hour, pool_amount) VALUES
+  (3, 1, 3600, 300), (3, 2, 7200, 600), (3, 3, 10800, 900),
+  (4, 1, 3600, 300), (4, 2, 7200, 600), (4, 3, 10800, 900),
+  (5, 1, 1800, 150), (5, 2, 3600, 300), (5, 3, 5400, 450),
+  (6, 1, 1800, 150), (6, 2, 3600, 300), (6, 3, 5400, 450);
+-- Storage of each resource: the town centre's and the storehouse's.
+INSERT INTO building_resource_stock_m (building_m_id, building_level, food, wood, stone, gold) VALUES
+  (1, 1, 1000, 1000, 1000, 1000), (1, 2, 2000, 2000, 2000, 2000),
+  (7, 1, 1000, 1000, 1000, 1000), (7, 2, 2000, 2000, 2000, 2000), (7, 3, 3000, 3000, 3000, 3000);
+-- The marketplace's rates per million (ResourceType: food 1, gold 2, wood 3, stone 4): food, wood
+-- and stone two for one, gold four of them for one and one for two.
+INSERT INTO building_marketplace_m (giving_type, taking_type, trade_rate) VALUES
+  (1, 3, 500000), (1, 4, 500000), (1, 2, 250000),
+  (3, 1, 500000), (3, 4, 500000), (3, 2, 250000),
+  (4, 1, 500000), (4, 3, 500000), (4, 2, 250000),
+  (2, 1, 2000000), (2, 3, 2000000), (2, 4, 2000000);
+-- Clearing an expansion object: gold or gems, more for each one of its size cleared before.
+INSERT INTO city_expand_object_cost_m (destroyed_count, size_x, size_y, cost_gold, cost_money) VALUES
+  (0, 1, 1, 20, 2), (1, 1, 1, 40, 4), (2, 1, 1, 80, 8), (3, 1, 1, 160, 16),
+  (0, 2, 2, 50, 5), (1, 2, 2, 100, 10), (2, 2, 2, 200, 20), (3, 2, 2, 400, 40);
+-- The buildings' levels open with the first age's technology (an age technology, which a city
+-- holds from the age it has reached): the town centre up to 2, the others up to 3.
+INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
+  (3, 'TECHNOLOGY_NAME_3', '', 10, 1, 1, 1, NULL, 0, 0, 0, 0, '', '', 0, '', '', '');
+INSERT INTO building_technology_m (technology_m_id, building_m_id, building_level_limit) VALUES
+  (3, 1, 2), (3, 3, 3), (3, 4, 3), (3, 5, 3), (3, 6, 3), (3, 7, 3), (3, 8, 1);
+-- Their models (the first two civilizations' styles, the second's for a change of exterior), the
+-- models under construction and the floor, and the build list's thumbnails.
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'building-town-center-age1-civ01.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-statue-age1.unity3d', 1024, '', 1),
+  (2, 'building-mill-age1-civ01.unity3d', 1024, '', 1),
+  (2, 'building-mill-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-lumber-camp-age1-civ01.unity3d', 1024, '', 1),
+  (2, 'building-lumber-camp-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-mining-camp-age1-civ01.unity3d', 1024, '', 1),
+  (2, 'building-mining-camp-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-gold-mine-age1-civ01.unity3d', 1024, '', 1),
+  (2, 'building-gold-mine-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-storehouse-age1-civ01.unity3d', 1024, '', 1),
+  (2, 'building-storehouse-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-marketplace-age1-civ01.unity3d', 1024, '', 1),
+  (2, 'building-marketplace-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-expand-tree-age1.unity3d', 1024, '', 1),
+  (2, 'building-expand-rock-age1.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-1x1.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-2x2.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-4x4.unity3d', 1024, '', 1),
+  (2, 'building-underlay-resource.unity3d', 1024, '', 1),
+  (2, 'ui-civilization-common.unity3d', 1024, '', 1),
+  (2, 'ui-buildings-common.unity3d', 1024, '', 1),
+  (2, 'ui-buildings-civ01.unity3d', 1024, '', 1),
+  (2, 'ui-buildings-civ02.unity3d', 1024, '', 1);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BUILDING_NAME_TOWN_CENTER', 'Town Center', '町の中心', NULL, NULL),
+  ('BUILDING_NAME_STATUE', 'Statue', '像', NULL, NULL),
+  ('BUILDING_NAME_MILL', 'Mill', '製粉所', NULL, NULL),
+  ('BUILDING_NAME_LUMBER_CAMP', 'Lumber Camp', '木こり小屋', NULL, NULL),
+  ('BUILDING_NAME_MINING_CAMP', 'Mining Camp', '採石場', NULL, NULL),
+  ('BUILDING_NAME_GOLD_MINE', 'Gold Mine', '金鉱', NULL, NULL),
+  ('BUILDING_NAME_STOREHOUSE', 'Storehouse', '倉庫', NULL, NULL),
+  ('BUILDING_NAME_MARKETPLACE', 'Marketplace', '市場', NULL, NULL),
+  ('BUILDING_NAME_EXPAND_TREE', 'Tree', '木', NULL, NULL),
+  ('BUILDING_NAME_EXPAND_ROCK', 'Rock', '岩', NULL, NULL),
+  ('TECHNOLOGY_NAME_3', 'Buildings of the Dark Age', '暗黒時代の建物', NULL, NULL);
