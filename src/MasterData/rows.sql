@@ -426,11 +426,8 @@ INSERT INTO technology_m (technology_m_id, name, effect_description, target_cate
 INSERT INTO building_technology_m (technology_m_id, building_m_id, building_level_limit) VALUES
   (3, 1, 2), (3, 3, 3), (3, 4, 3), (3, 5, 3), (3, 6, 3), (3, 7, 3), (3, 8, 1);
 -- Their models (the first two civilizations' styles, the second's for a change of exterior), the
--- models under construction and the floor, and the build list's thumbnails.
+-- floor, and the build list's thumbnails.
 INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
-  (2, 'building-town-center-age1-civ01.unity3d', 1024, '', 1),
-  (2, 'building-town-center-age1-civ02.unity3d', 1024, '', 1),
-  (2, 'building-statue-age1.unity3d', 1024, '', 1),
   (2, 'building-mill-age1-civ01.unity3d', 1024, '', 1),
   (2, 'building-mill-age1-civ02.unity3d', 1024, '', 1),
   (2, 'building-lumber-camp-age1-civ01.unity3d', 1024, '', 1),
@@ -445,9 +442,6 @@ INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundl
   (2, 'building-marketplace-age1-civ02.unity3d', 1024, '', 1),
   (2, 'building-expand-tree-age1.unity3d', 1024, '', 1),
   (2, 'building-expand-rock-age1.unity3d', 1024, '', 1),
-  (2, 'building-under-construction-1x1.unity3d', 1024, '', 1),
-  (2, 'building-under-construction-2x2.unity3d', 1024, '', 1),
-  (2, 'building-under-construction-4x4.unity3d', 1024, '', 1),
   (2, 'building-underlay-resource.unity3d', 1024, '', 1),
   (2, 'ui-civilization-common.unity3d', 1024, '', 1),
   (2, 'ui-buildings-common.unity3d', 1024, '', 1),

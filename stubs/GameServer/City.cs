@@ -143,15 +143,20 @@ namespace GameServer
 		}
 
 		// A new city: the town centre of the player's civilization (or a common one) in the middle of
-		// the 40 x 40 tiles.
+		// the 40 x 40 tiles, and two of each expansion object in a row above it, which lock the ground
+		// under them until they are cleared.
 		void FoundCity(Player p)
 		{
-			BuildingMaster center = Masters(c => BuildingMaster.LoadAll(c, string.Empty))
+			List<BuildingMaster> masters = Masters(c => BuildingMaster.LoadAll(c, string.Empty));
+			BuildingMaster center = masters
 				.Where(m => m.building_category == BuildingCategory.town_center && (m.civilization_m_id == null || m.civilization_m_id == p.CivilizationId))
 				.OrderBy(m => m.age).FirstOrDefault();
 			if (center == null) return;
 			int x = (DataModel.Constants.CITY_SIZE_X - center.size_x) / 2, y = (DataModel.Constants.CITY_SIZE_Y - center.size_y) / 2;
 			AddBuilding(p, center.building_m_id, x, y, p.CreatedAt);
+			int at = x - 4;
+			foreach (BuildingMaster m in masters.Where(m => m.building_category == BuildingCategory.expand_object).OrderBy(m => m.building_m_id))
+				for (int i = 0; i < 2; i++, at += m.size_x + 1) AddBuilding(p, m.building_m_id, at, y - 4, p.CreatedAt);
 		}
 
 		PersonBuilding AddBuilding(Player p, int classId, int x, int y, long builtAt)
