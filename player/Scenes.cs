@@ -15,16 +15,21 @@ namespace Player
 	public static class Scenes
 	{
 		// "path: scripts" per object; a path "A/B" is child B of root A; "path (inactive)" is saved
-		// inactive; "scripts; field = path" sets a GameObject field of the scripts to that object.
-		// "Main Camera" is tagged MainCamera, as a new scene's camera is. The Opening holds no Game:
-		// its controller makes it from the prefab at its start, then shows the opening's UI. A
-		// battle's controller sits under the UI root, as its UI controller (a child the engine
-		// makes for its field) belongs there.
+		// inactive, "path @Layer" lies on that layer of LayerConst; "scripts; field = path" sets a
+		// GameObject field of the scripts to that object. "Main Camera" is tagged MainCamera, as a
+		// new scene's camera is. The Opening holds no Game: its controller makes it from the prefab
+		// at its start, then shows the opening's UI. The home's camera sits on a rig turned 45
+		// degrees (MapCamera moves it along the rig's axes), looks 30 degrees down, and its animator
+		// plays the clouds' parting as the city shows; its ground, which the screen's centre and a
+		// dragged building are cast onto, lies on the Field layer under the city (40 x 40 tiles of
+		// 10); its A* object holds the path finder that the buildings and workers ask. A battle's
+		// controller sits under the UI root, as its UI controller (a child the engine makes for its
+		// field) belongs there.
 		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground: BattleMapLoader", "World/Buildings:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch", "Directional light: Light" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "UI Root/OpeningTop (inactive): OpeningTop", "OpeningCtrl: OpeningCtrl; openingUI = UI Root/OpeningTop" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
-			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Main Camera: Camera", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
+			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Camera Rig: Transform localEulerAngles=0,45,0", "Camera Rig/Main Camera: Camera Animator Transform localEulerAngles=30,0,0", "World/Ground @Field: BoxCollider center=200,-1,200 size=400,2,400", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch" } },
 			{ "Battle", new[] { "UI Root/Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
 			{ "SyncBattle", new[] { "UI Root/Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
@@ -81,12 +86,19 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
 		};
 
-		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"
-		// for a child on a layer of LayerConst, at a place): a building's model its mesh, the
-		// collider that a tap hits and the path collider (whose bounds the A* grid updates); a
-		// unit's its mesh and animator; the map's object placement the two sides' bases.
+		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the
+		// bundles whose names begin so ("asset > child @Layer (x y z): scripts" for a child on a
+		// layer of LayerConst, at a place): a building's model its mesh, the collider that a tap hits
+		// and the path collider (whose bounds the A* grid updates), over the building's tiles from
+		// its corner (a town centre 4 x 4, a statue 2 x 2, the models under construction as their
+		// names say); a unit's its mesh and animator; the map's object placement the two sides' bases.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
+			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
+			"building-statue|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-statue|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-under-construction-1x1.|model: MeshRenderer BoxCollider center=5,5,5 size=10,10,10", "building-under-construction-1x1.|model > path @PathCollision: BoxCollider center=5,5,5 size=10,10,10",
+			"building-under-construction-2x2.|model: MeshRenderer BoxCollider center=10,5,10 size=20,10,20", "building-under-construction-2x2.|model > path @PathCollision: BoxCollider center=10,5,10 size=20,10,20",
+			"building-under-construction-4x4.|model: MeshRenderer BoxCollider center=20,5,20 size=40,10,40", "building-under-construction-4x4.|model > path @PathCollision: BoxCollider center=20,5,20 size=40,10,40",
 			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
 		};
 
@@ -119,9 +131,10 @@ namespace Player
 		}
 
 		// "field=value" after a script is what the prefab holds in that script's field: an enum's
-		// value, or the prefab's object of that name (a child of the script's object where there is
-		// none yet) with a component of the field's type; for an event list, "Script.Method" of the
-		// prefab that the event calls.
+		// value, a vector "x,y,z" (of a field or property: a collider's centre and size, a
+		// transform's localEulerAngles), or the prefab's object of that name (a child of the
+		// script's object where there is none yet) with a component of the field's type; for an
+		// event list, "Script.Method" of the prefab that the event calls.
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
@@ -129,6 +142,12 @@ namespace Player
 				string[] set = script.Split('=');
 				if (set.Length == 2) {
 					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (f == null || f.FieldType == typeof(Vector3)) {
+						float[] v = set[1].Split(',').Select(float.Parse).ToArray();
+						if (f != null) f.SetValue(last, new Vector3(v[0], v[1], v[2]));
+						else last.GetType().GetProperty(set[0]).SetValue(last, new Vector3(v[0], v[1], v[2]));
+						continue;
+					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
 						string[] call = set[1].Split('.');
 						Type owner = Script(call[0]);
@@ -168,7 +187,8 @@ namespace Player
 			var links = new List<KeyValuePair<GameObject, string>>();
 			foreach (string line in objects) {
 				string[] parts = line.Split(':'), scripts = parts[1].Split(';');
-				string path = parts[0].Replace(" (inactive)", "");
+				string[] layer = parts[0].Replace(" (inactive)", "").Split(new[] { " @" }, StringSplitOptions.None);
+				string path = layer[0];
 				GameObject go = null;
 				foreach (string name in path.Split('/')) {
 					Transform t = go == null ? roots.Select(r => r.transform).FirstOrDefault(r => r.name == name) : go.transform.Find(name);
@@ -178,7 +198,8 @@ namespace Player
 					if (go == null) { child.SetActive(false); roots.Add(child); } else child.transform.SetParent(go.transform, false);
 					go = child;
 				}
-				if (path != parts[0]) go.SetActive(false);
+				if (parts[0].Contains(" (inactive)")) go.SetActive(false);
+				if (layer.Length > 1) go.layer = (int)typeof(LayerConst).GetField(layer[1]).GetValue(null);
 				AddScripts(go, scripts[0], scene);
 				if (scripts.Length > 1) links.Add(new KeyValuePair<GameObject, string>(go, scripts[1]));
 			}
@@ -244,15 +265,15 @@ namespace Player
 		}
 
 		/// <summary>
-		/// Clicks the named object of the open screens (or of the scene) as a finger would, so its
-		/// button or toggle acts (an object of the world is tapped where it shows on the screen);
-		/// else calls the click handler of that name on an open screen or bar (or on a part of one, a
-		/// list's first cell for instance).
+		/// Clicks the named object of the open screens (or of the scene, or the city's building of
+		/// that name) as a finger would, so its button or toggle acts (an object of the world is
+		/// tapped where it shows on the screen); else calls the click handler of that name on an open
+		/// screen or bar (or on a part of one, a list's first cell for instance).
 		/// </summary>
 		public static bool Tap(string name)
 		{
 			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
-				?? GameObject.Find(name);
+				?? GameObject.Find(name) ?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
 			if (go != null && !Under<UIRoot>(go.transform) && Camera.main != null) {
 				// An object of the world: a finger where it shows, on the first point of its colliders
 				// (centre, then near each corner) that no other object covers.
@@ -308,12 +329,19 @@ namespace Player
 			return false;
 		}
 
-		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers.</summary>
+		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers; the city's buildings by name.</summary>
 		public static void Print(System.IO.TextWriter w)
 		{
 			foreach (UISceneNode screen in Screens())
 				Print(w, screen.gameObject, "screen " + screen.Name + (screen == UISceneManager.Instance.Current ? " (current)" : ""));
 			foreach (GameObject bar in Bars()) Print(w, bar, "bar " + bar.name);
+			if (Buildings().Any()) w.WriteLine("world " + string.Join(", ", Buildings().Select(b => b.BuildData.Name)));
+		}
+
+		// The city's buildings (the objects that hold a building's data).
+		static IEnumerable<Home.BuildingObject> Buildings()
+		{
+			return Object.FindObjectsOfType<Home.BuildingObject>().Where(b => b.BuildData != null);
 		}
 
 		static void Print(System.IO.TextWriter w, GameObject node, string title)

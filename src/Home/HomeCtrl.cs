@@ -140,9 +140,19 @@ namespace Home
 			{
 				SoundManager.Instance.PlayBGM(string.Format("Play_BGM_NAISEI_AGE_{0}", OtherCity.Person.Age));
 			}
+			// The city shows as the clouds part over its town centre, where the camera is placed.
+			bool shown = false;
+			gameObject.AddComponent<CloudEffectCtrl>().Play((int)CloudEffectCtrl.Mode.ZoomOut, CameraCtrl.GetComponent<Animator>(), () => shown = true);
+			while (!shown) { yield return null; }
 			// One frame for the root screen and the top UI to settle before input is taken.
 			yield return null;
 			CurrentStatus = Status.Home;
+			// The home screen keeps the header's buttons off through its first show; then they are
+			// the player's, unless a tutorial holds them (its end gives them back).
+			HeaderUI header = UISceneManager.Instance.ResourcesUI;
+			if (!IsMyHome || header == null) { yield break; }
+			while (header.Status == BasicUIState.Showing) { yield return null; }
+			if (!TutorialUI.IsShow) { header.SetEnable(true); }
 		}
 
 		#region visiting

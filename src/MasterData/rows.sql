@@ -139,8 +139,8 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('TIPS_DISPLAY_TIME', 5),
   ('CIVILIZATION_DISPLAY_TIME', 5),
   ('HIGH_RARITY_HERO_LEVEL', 0),
-  ('TUTORIAL_FIRST_BUILD_POSITION_X', 0),
-  ('TUTORIAL_FIRST_BUILD_POSITION_Y', 0),
+  ('TUTORIAL_FIRST_BUILD_POSITION_X', 15),
+  ('TUTORIAL_FIRST_BUILD_POSITION_Y', 15),
   ('TUTORIAL_BATTLE_BUILDING_TIME_RATE', 0),
   ('TUTORIAL_CITY_BUILDING_TIME_RATE', 0),
   ('CITY_TUTORIAL_ID', 0),
@@ -360,3 +360,15 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
+
+-- City world: the bundles of the city's buildings that the first download fetches with the rest
+-- (the town centre of each civilization, the statue, the models under construction of each size),
+-- so that their models come from their bundles.
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'building-town-center-age1-civ01.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ03.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ04.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ05.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ06.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ07.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ08.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ09.unity3d', 1024, '', 1), (2, 'building-statue-age1.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-1x1.unity3d', 1024, '', 1), (2, 'building-under-construction-2x2.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-4x4.unity3d', 1024, '', 1);

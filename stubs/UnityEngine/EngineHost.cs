@@ -13,7 +13,8 @@
 //   EngineHost.QuitRequested     set by Application.Quit
 //   EngineHost.SetScreenSize(w, h)
 //   EngineHost.RegisterAsset(name, fill)   what an asset of that name holds (fill adds it; it is then no
-//                                blank placeholder), e.g. the "model" of a bundle its mesh and collider
+//                                blank placeholder), e.g. the "model" of a bundle its mesh and collider;
+//                                "bundle|name" for that asset of the bundles whose file names begin so
 //   EngineHost.Touch(position)   the screen point of a touch: Input.mousePosition from then on
 // Data folders: Application.persistentDataPath etc. lie under $GAME_DATA_DIR (default: <temp>/GameData).
 using System;

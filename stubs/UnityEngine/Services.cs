@@ -205,15 +205,18 @@ namespace UnityEngine
 			if (s_cache.TryGetValue(key, out o) && o) return o;
 			return s_cache[key] = Placeholder(path, type);
 		}
-		internal static Object Placeholder(string path, Type type)
+		// What the host laid out for an asset (EngineHost.RegisterAsset): for "bundle|name" where
+		// the bundle's file name begins with that bundle (the longest such), else for the name.
+		internal static Object Placeholder(string path, Type type, string bundle = "")
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			if (type == typeof(Object)) type = typeof(GameObject);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = new GameObject(name, true) { m_placeholder = true };
-				Action<GameObject> fill;
-				if (EngineHost.s_assets.TryGetValue(name, out fill)) { go.m_placeholder = false; fill(go); }
+				Action<GameObject> fill = EngineHost.s_assets.Where(p => p.Key == name || p.Key.EndsWith("|" + name) && bundle.StartsWith(p.Key.Substring(0, p.Key.Length - name.Length - 1)))
+					.OrderByDescending(p => p.Key.Length).Select(p => p.Value).FirstOrDefault();
+				if (fill != null) { go.m_placeholder = false; fill(go); }
 				return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
 			}
 			Object o = (Object)Activator.CreateInstance(type, true);
@@ -249,7 +252,7 @@ namespace UnityEngine
 			if (m_destroyed) return null;
 			Object o;
 			string key = type.FullName + ":" + name;
-			if (!m_loaded.TryGetValue(key, out o) || !o) m_loaded[key] = o = Resources.Placeholder(name, type);
+			if (!m_loaded.TryGetValue(key, out o) || !o) m_loaded[key] = o = Resources.Placeholder(name, type, this.name);
 			return o;
 		}
 		public Object[] LoadAll() { return m_loaded.Values.Where(o => o).ToArray(); }
