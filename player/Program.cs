@@ -6,6 +6,8 @@
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
 //   frames N    runs N frames of 1/30 s, paced to the clock
 //   screen      prints the open screens, the text of their labels and buttons, and their handlers
+//   pause       suspends the game as the device does when the player leaves it (focus lost, paused)
+//   resume      brings it back (unpaused, focused)
 //   quit
 // The engine's Debug log and each scene change are printed as they come. The game's data lies under
 // $GAME_DATA_DIR (default: <temp>/GameData); the server stand-in must be running.
@@ -27,6 +29,7 @@ namespace Player
 				if (words.Length == 0) continue;
 				else if (words[0] == "quit") break;
 				else if (words[0] == "screen") Scenes.Print(Console.Out);
+				else if (words[0] == "pause" || words[0] == "resume") Scenes.Suspend(words[0] == "pause");
 				else if (words[0] == "frames" && words.Length == 2 && int.TryParse(words[1], out n)) Scenes.Run(n);
 				else if (words[0] == "tap" && words.Length == 2) {
 					if (!Scenes.Tap(words[1])) Console.WriteLine("nothing to tap named " + words[1]);
@@ -34,7 +37,7 @@ namespace Player
 				else if (words[0] == "type" && words.Length == 2) {
 					if (!Scenes.Type(words[1])) Console.WriteLine("no input to type into");
 				}
-				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, quit");
+				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, pause, resume, quit");
 			}
 			Application.Quit();
 		}

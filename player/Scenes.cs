@@ -22,14 +22,14 @@ namespace Player
 		// degrees (MapCamera moves it along the rig's axes), looks 30 degrees down, and its animator
 		// plays the clouds' parting as the city shows; its ground, which the screen's centre and a
 		// dragged building are cast onto, lies on the Field layer under the city (40 x 40 tiles of
-		// 10); its A* object holds the path finder that the buildings and workers ask. A battle's
-		// controller sits under the UI root, as its UI controller (a child the engine makes for its
-		// field) belongs there.
+		// 10); its controller saves the city when the application pauses (ModelSave); its A* object
+		// holds the path finder that the buildings and workers ask. A battle's controller sits under
+		// the UI root, as its UI controller (a child the engine makes for its field) belongs there.
 		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground: BattleMapLoader", "World/Buildings:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch", "Directional light: Light" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "UI Root/OpeningTop (inactive): OpeningTop", "OpeningCtrl: OpeningCtrl; openingUI = UI Root/OpeningTop" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
-			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Camera Rig: Transform localEulerAngles=0,45,0", "Camera Rig/Main Camera: Camera Animator Transform localEulerAngles=30,0,0", "World/Ground @Field: BoxCollider center=200,-1,200 size=400,2,400", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch" } },
+			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl ModelSave", "Camera Rig: Transform localEulerAngles=0,45,0", "Camera Rig/Main Camera: Camera Animator Transform localEulerAngles=30,0,0", "World/Ground @Field: BoxCollider center=200,-1,200 size=400,2,400", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch" } },
 			{ "Battle", new[] { "UI Root/Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
 			{ "SyncBattle", new[] { "UI Root/Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
@@ -231,6 +231,14 @@ namespace Player
 				int wait = (int)((i + 1) * FrameTime * 1000 - clock.ElapsedMilliseconds);
 				if (wait > 0) Thread.Sleep(wait);
 			}
+		}
+
+		/// <summary>Suspends the application as the device does when the player leaves it (its focus lost, then paused), or brings it back (unpaused, then focused).</summary>
+		public static void Suspend(bool paused)
+		{
+			if (paused) EngineHost.Focus(false);
+			EngineHost.Pause(paused);
+			if (!paused) EngineHost.Focus(true);
 		}
 
 		static HashSet<UISceneNode> shown = new HashSet<UISceneNode>();

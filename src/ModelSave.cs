@@ -6,11 +6,7 @@ using UnityEngine;
 
 public class ModelSave : MonoBehaviour
 {
-    /// <summary>
-    /// Unity runs OnApplicationPause as a coroutine only with an IEnumerator return type, so with
-    /// IEnumerable this body is not waited on by Unity.
-    /// </summary>
-    IEnumerable OnApplicationPause(bool isPause)
+    IEnumerator OnApplicationPause(bool isPause)
     {
         if (isPause)
         {
