@@ -578,6 +578,9 @@ namespace UnityEngine
 			RunUpdates("Update");
 			RunInvokes();
 			RunCoroutines(false);
+			// Destruction waits until after the update loop (Update and the coroutines it resumes):
+			// what they destroyed gets no LateUpdate.
+			FlushDestroys();
 			RunUpdates("LateUpdate");
 			s_phase++;
 			RunCoroutines(true);
