@@ -239,6 +239,8 @@ namespace Home
 		/// </summary>
 		public void DisableAllGui()
 		{
+			// The building being put down keeps its guide: only the selection and its menu go.
+			SelectBuildingObject = null;
 			ReleaseBuliding();
 			CurrentStatus = Status.MoveBuilding;
 			HomeTopUI.ButtonAllDisable();
