@@ -15,7 +15,8 @@ using Xunit;
 /// goes on with the first run's download to the terms screen; Start does both, then makes an account and logs in
 /// as the name entry does (Model.CreateAccount), so that G and Model.Instance.D hold the player's
 /// services; PastTutorial saves the city tutorial as cleared and logs in again, as the next start
-/// after the tutorial. Stop ends the server and deletes dir.
+/// after the tutorial. Restart starts the game again on the same data folder and server (as after
+/// quitting it). Stop ends the server and deletes dir.
 /// </summary>
 static class LoginFixture
 {
@@ -75,6 +76,17 @@ static class LoginFixture
 		DataModelImplements.G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
 		Assert.True(RunUntil(() => done), "tutorial saved and logged in again");
 		Assert.True(DataModelImplements.G.playerService.IsTutorialClear);
+	}
+
+	public static void Restart()
+	{
+		Player.Scenes.Run(20);	// a button's click lock (static) lets go before the engine is reset
+		EngineHost.Reset();
+		DeviceInfo.Destroy();
+		UISceneManager.Destroy();
+		Jackpot.Network.Config.Clean();
+		Player.Scenes.Register();
+		EngineHost.LoadScene("Opening");
 	}
 
 	public static void Stop(GameServer.Server server, string dir)

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class CityWorldTests
+{
+	// A new player builds the statue in the city tutorial, touches it by name (its menu opens) and
+	// moves it, putting it down where it stood: a change in the city, which leaving the game (pause)
+	// saves, as the server applies the move. Started again on the same data, the header's menu
+	// button opens the menu.
+	[Fact]
+	public void PauseSavesAChangeAndTheMenuOpensAfterARestart()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "CityWorldTests-" + Guid.NewGuid().ToString("N"));
+		GameServer.Server server = null;
+		try {
+			server = LoginFixture.Start(dir);
+			Game.Instance.ChangeScene(SceneName.Home, true);
+			foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" }) {
+				Assert.True(LoginFixture.RunUntil(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "tutorial shown before " + tap);
+				Player.Scenes.Run(20);
+				Assert.True(Player.Scenes.Tap(tap), tap);
+			}
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is TutorialClearScreen), "tutorial cleared");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnClick"));
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UICommonDialog), "graphics described");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnButton0Click"));
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UIHomeScene), "city shown");
+			Assert.True(Player.Scenes.Tap(DataModelImplements.G.city.GetBuildingsByBuildingClassId(2).Single().Name));
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is HomeBuildMenuUI), "statue's menu shown");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnMoveClick"));
+			Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "statue picked up");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnYesButton"));
+			var log = new ConcurrentQueue<string>();
+			server.Log = log.Enqueue;
+			Player.Scenes.Suspend(true);
+			Assert.True(LoginFixture.RunUntil(() => log.Any(l => l.Contains("building_move applied"))), "the move saved");
+			Player.Scenes.Suspend(false);
+
+			LoginFixture.Restart();
+			LoginFixture.OpenMaster();
+			Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown again");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("menuButton"));
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is HomeMenuDialog), "menu shown");
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
+}
