@@ -92,11 +92,9 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildMenu/ResourceMenu: UIWidget HomeResourceBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/StoreHouseMenu: UIWidget HomeStoreHouseBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/MarketplaceMenu: UIWidget HomeMarketplaceBuildMenuParts",
-			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > NormalButtons0: UIButtonAOE",
-			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > NormalButtons1: UIButtonAOE",
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu: UIWidget HomeExpandBuildMenuParts",
-			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > NormalButtons0: UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByGold",
-			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > NormalButtons1: UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByMoney",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > goldButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByGold",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > moneyButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByMoney",
 			"Prefabs/Marketplace/MarketplaceScreen: UIPanel MarketplaceScreen",
 		};
 
@@ -104,12 +102,21 @@ namespace Player
 		// bundles whose names begin so ("asset > child @Layer (x y z): scripts" for a child on a
 		// layer of LayerConst, at a place): a building's model its mesh, the collider that a tap hits
 		// and the path collider (whose bounds the A* grid updates), over the building's tiles from
-		// its corner (a town centre 4 x 4, a statue 2 x 2, the models under construction as their
-		// names say); a unit's its mesh and animator; the map's object placement the two sides' bases.
+		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
+		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
+		// say); a unit's its mesh and animator; the map's object placement the two sides' bases.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
 			"building-statue|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-statue|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-mill|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-mill|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-lumber-camp|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-lumber-camp|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-mining-camp|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-mining-camp|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-gold-mine|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-gold-mine|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-storehouse|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-storehouse|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-marketplace|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-marketplace|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-expand-rock|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-expand-rock|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-expand-tree|model: MeshRenderer BoxCollider center=5,10,5 size=10,20,10", "building-expand-tree|model > path @PathCollision: BoxCollider center=5,10,5 size=10,20,10",
 			"building-under-construction-1x1.|model: MeshRenderer BoxCollider center=5,5,5 size=10,10,10", "building-under-construction-1x1.|model > path @PathCollision: BoxCollider center=5,5,5 size=10,10,10",
 			"building-under-construction-2x2.|model: MeshRenderer BoxCollider center=10,5,10 size=20,10,20", "building-under-construction-2x2.|model > path @PathCollision: BoxCollider center=10,5,10 size=20,10,20",
 			"building-under-construction-4x4.|model: MeshRenderer BoxCollider center=20,5,20 size=40,10,40", "building-under-construction-4x4.|model > path @PathCollision: BoxCollider center=20,5,20 size=40,10,40",
@@ -323,6 +330,28 @@ namespace Player
 					return true;
 				}
 			return false;
+		}
+
+		/// <summary>
+		/// Drags the building being placed or moved by x, y tiles of the city: a finger on the ground
+		/// under its middle (where it shows, so on the building) moves in steps of a frame to the
+		/// ground x, y tiles on, as EasyTouch reports a swipe.
+		/// </summary>
+		public static bool Drag(int x, int y)
+		{
+			GameObject moved = Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.ObjManager != null ? Home.HomeCtrl.Instance.ObjManager.GetMoveTargetObject() : null;
+			if (moved == null || Camera.main == null) return false;
+			Vector3 centre = moved.GetComponentsInChildren<Collider>().First().bounds.center;
+			Vector3 from = Camera.main.WorldToScreenPoint(new Vector3(centre.x, 0f, centre.z)), to = Camera.main.WorldToScreenPoint(new Vector3(centre.x + x * 10f, 0f, centre.z + y * 10f));
+			const int steps = 10;
+			for (int i = 0; i <= steps; i++) {
+				Vector2 at = Vector2.Lerp(from, to, i / (float)steps);
+				EngineHost.Touch(at);
+				EasyTouch.Raise(i == 0 ? EasyTouch.EventType.On_SwipeStart : EasyTouch.EventType.On_Swipe, new Gesture { position = at, startPosition = from });
+				Run(1);
+			}
+			EasyTouch.Raise(EasyTouch.EventType.On_SwipeEnd, new Gesture { position = to, startPosition = from });
+			return true;
 		}
 
 		/// <summary>

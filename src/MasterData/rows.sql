@@ -376,14 +376,14 @@ INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundl
 -- each resource (food, wood, stone, gold), a storehouse and a marketplace (2 x 2, common to every
 -- civilization, drawn in the civilization's style), and two expansion objects (a tree 1 x 1 and a
 -- rock 2 x 2) that lock the ground under them until cleared; sorted after the statue, which the
--- city tutorial builds as the list's first.
+-- city tutorial builds as the list's first (the marketplace beside it, the first of the others).
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
   (3, 'BUILDING_NAME_MILL', NULL, 1, 'mill', 2, 2, 1, 1, 3, 0, 2000000000, 10, '', ''),
   (4, 'BUILDING_NAME_LUMBER_CAMP', NULL, 1, 'lumber-camp', 2, 2, 1, 1, 4, 0, 2000000000, 11, '', ''),
   (5, 'BUILDING_NAME_MINING_CAMP', NULL, 1, 'mining-camp', 2, 2, 1, 1, 5, 0, 2000000000, 12, '', ''),
   (6, 'BUILDING_NAME_GOLD_MINE', NULL, 1, 'gold-mine', 2, 2, 1, 1, 6, 0, 2000000000, 13, '', ''),
   (7, 'BUILDING_NAME_STOREHOUSE', NULL, 1, 'storehouse', 2, 2, 1, 0, 7, 0, 2000000000, 2, '', ''),
-  (8, 'BUILDING_NAME_MARKETPLACE', NULL, 1, 'marketplace', 2, 2, 1, 0, 8, 0, 2000000000, 4, '', ''),
+  (8, 'BUILDING_NAME_MARKETPLACE', NULL, 1, 'marketplace', 2, 2, 1, 0, 1, 0, 2000000000, 4, '', ''),
   (9, 'BUILDING_NAME_EXPAND_TREE', NULL, 1, 'expand-tree', 1, 1, 0, 0, 9, 0, 2000000000, 60, '', ''),
   (10, 'BUILDING_NAME_EXPAND_ROCK', NULL, 1, 'expand-rock', 2, 2, 0, 0, 10, 0, 2000000000, 60, '', '');
 -- Levels 1-3 (cost food, wood, stone, gold; build and removal seconds): the town centre's second
