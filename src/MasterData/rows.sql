@@ -599,13 +599,13 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
   (20, 'BUILDING_NAME_BARRACKS', NULL, 1, 'barracks', 2, 2, 1, 0, 3, 0, 2000000000, 20, '', '');
 INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
-  (20, 1, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 100, 0, 0, 0, 30, 0, 100),
+  (20, 1, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 100, 0, 0, 0, 10, 0, 100),
   (20, 2, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 300, 100, 0, 0, 300, 0, 200);
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (20, 1, 2);
 INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (20, 1, 1, 0);
-INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (20, 1, 30), (20, 2, 60);
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (20, 1, 40), (20, 2, 80);
 INSERT INTO building_soldier_training_level_m (building_m_id, building_level, simultaneously_training_count, cost_resource_rate) VALUES
-  (20, 1, 10, 0), (20, 2, 20, 50000);
+  (20, 1, 30, 0), (20, 2, 60, 50000);
 INSERT INTO building_soldier_training_type_m (building_m_id, battle_soldier_m_id, cost_food, cost_wood, cost_stone, cost_gold, period_produce_sec) VALUES
   (20, 1, 30, 10, 0, 0, 10),
   (20, 20, 20, 30, 0, 0, 15);
