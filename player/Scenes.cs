@@ -36,7 +36,8 @@ namespace Player
 		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
 		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
 		// header's resource buttons show its labels and bars, in the order of their types; the
-		// civilization detail lists two effects (an effect row's values compare two labels); the Game's
+		// civilization detail, the age dialog and the age's announcement list two effects (an effect
+		// row's values compare two labels; the announcement's background fits a widget); the Game's
 		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts. A
 		// child "(complete)" holds only the scripts listed (the civilization list has no protocol
 		// holder: the screen sets its own protocol).
@@ -57,6 +58,11 @@ namespace Player
 			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
+			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls0: CivilizationEffectCtrl",
+			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls1: CivilizationEffectCtrl",
+			"Prefabs/Civilization/AgeAdvancedEffect > background/root: UIWidget",
+			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls0: CivilizationEffectCtrl",
+			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",

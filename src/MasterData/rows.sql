@@ -745,9 +745,9 @@ INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_t
   (20, 20, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', '', 2, 100, 0, 'item-enchant-small', 'item-enchant-small', 1),
   (21, 21, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', '', 2, 300, 0, 'item-enchant-large', 'item-enchant-large', 1);
 INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
-  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
-  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
-  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, NULL, NULL, 1, NULL, 'item-enchant-large', 1);
+  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, 0, NULL, 1, 0, 'item-enchant-small', 1),
+  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, 0, NULL, 1, 0, 'item-enchant-small', 1),
+  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, 0, NULL, 1, 0, 'item-enchant-large', 1);
 INSERT INTO merge_cost_enchant_m (hero_level, food, wood, stone, gold) VALUES
   (1, 50, 50, 0, 0), (2, 100, 100, 0, 0), (3, 150, 150, 0, 0), (4, 200, 200, 0, 0), (5, 250, 250, 0, 0);
 
@@ -761,8 +761,8 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('WEAPON_DESCRIPTION_20', 'Breaks buildings at close range.', '近くの建物を打ち壊します。', NULL, NULL),
   ('WEAPON_NAME_21', 'Mangonel', 'マンゴネル', NULL, NULL),
   ('WEAPON_DESCRIPTION_21', 'Hurls stones from afar.', '遠くから石を投げつけます。', NULL, NULL),
-  ('CIVILIZATION_EFFECT_20', 'Militia attack +{0}', '民兵の攻撃力+{0}', NULL, NULL),
-  ('CIVILIZATION_EFFECT_21', 'Spearman HP +{0}', '槍兵のHP+{0}', NULL, NULL),
+  ('CIVILIZATION_EFFECT_20', 'Militia attack', '民兵の攻撃力', NULL, NULL),
+  ('CIVILIZATION_EFFECT_21', 'Spearman HP', '槍兵のHP', NULL, NULL),
   ('TECHNOLOGY_NAME_20', 'Spearman', '槍兵', NULL, NULL),
   ('TECHNOLOGY_EFFECT_20', 'Barracks can train spearmen.', '兵舎で槍兵を訓練できるようになります。', NULL, NULL),
   ('TECHNOLOGY_NAME_21', 'Drill', '教練', NULL, NULL),
@@ -784,3 +784,27 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ITEM_DESCRIPTION_20', 'Gives a hero 100 exp when enchanted.', '強化すると武将に経験値100を与えます。', NULL, NULL),
   ('ITEM_NAME_21', 'War Manual', '兵法書', NULL, NULL),
   ('ITEM_DESCRIPTION_21', 'Gives a hero 300 exp when enchanted.', '強化すると武将に経験値300を与えます。', NULL, NULL);
+
+-- The words of the age and civilization screens ({0} the civilization, then the levels or the age).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'AGE_EVOLVE_CONFIRM_DETAIL_NAME'),
+  ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', 'CIVILIZATION_DETAIL_REQUIRED_LEVEL'),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'AGE_EVOLVE_DETAILES_SKILL_TEXT'),
+  ('AGE_EVOLVE_TITLE', 'AGE_EVOLVE_TITLE'),
+  ('AGE_EVOLVE_TEXT', 'AGE_EVOLVE_TEXT'),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', 'CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES'),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK', 'CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK'),
+  ('CIVILIZATION_SELECT_LIST_TITLE', 'CIVILIZATION_SELECT_LIST_TITLE');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'Advance the age of {0}', '{0}の時代を進めます', NULL, NULL),
+  ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', '{0} level {1} or higher (now {2})', '{0} Lv.{1}以上（現在Lv.{2}）', NULL, NULL),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect {0}', '効果{0}', NULL, NULL),
+  ('AGE_EVOLVE_TITLE', 'Age', '時代', NULL, NULL),
+  ('AGE_EVOLVE_TEXT', 'Your civilization has reached age {0}.', '文明が時代{0}に進みました。', NULL, NULL),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', '{0} must reach level {1} to advance its age.', '時代を進めるには{0}をLv.{1}にする必要があります。', NULL, NULL),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK', 'OK', 'OK', NULL, NULL),
+  ('CIVILIZATION_SELECT_LIST_TITLE', 'Civilizations', '文明一覧', NULL, NULL),
+  ('CIVILIZATION_DETAIL_AGE_EVO', 'Advance age', '時代進化', NULL, NULL),
+  ('CIVILIZATION_DETAIL_AGE_EVO_BOOST', 'Speed up', '時間短縮', NULL, NULL),
+  ('CIVILIZATION_DETAIL_CHANGE_CIVILIZATION', 'Change', '文明変更', NULL, NULL),
+  ('CIVILIZATION_DETAIL_STATUS', 'Status', 'ステータス', NULL, NULL);
