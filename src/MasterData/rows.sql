@@ -147,7 +147,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('GUIDE_OBJECTIVE_TUTORIAL_ID', 0),
   ('TECHNOLOGY_TUTORIAL_ID', 0),
   ('FIRST_BATTLE_TUTORIAL_ID', 1),
-  ('INITIAL_SOLDIER_ID', 1),
+  ('INITIAL_SOLDIER_ID', 21),
   ('INFORMATION_SUMMARY_LOAD_NUMBER', 0),
   ('SECRET_BOX_RARITY_SUPER_RARE', 0),
   ('SECRET_BOX_RARITY_RARE_PLUS', 0),
@@ -593,7 +593,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- three heroes to start with for each civilization, hero levels and caps, enchant items, and the
 -- costs of a merge.
 
--- The barracks (2 x 2, soldier training: militia): levels 1 and 2 (cost, build time, the
+-- The barracks (2 x 2, soldier training: militia and spearmen): levels 1 and 2 (cost, build time, the
 -- civilization exp its completion gives), two at player level 1; the soldiers it houses, how many
 -- it trains at once and the cost cut of its level; the soldiers it trains (cost of one, seconds).
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
@@ -607,8 +607,19 @@ INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) V
 INSERT INTO building_soldier_training_level_m (building_m_id, building_level, simultaneously_training_count, cost_resource_rate) VALUES
   (20, 1, 30, 0), (20, 2, 60, 50000);
 INSERT INTO building_soldier_training_type_m (building_m_id, battle_soldier_m_id, cost_food, cost_wood, cost_stone, cost_gold, period_produce_sec) VALUES
-  (20, 1, 30, 10, 0, 0, 10),
+  (20, 21, 30, 10, 0, 0, 10),
   (20, 20, 20, 30, 0, 0, 15);
+
+-- The army house (2 x 2, soldier housing), from whose menu the deck's soldiers are trained at once:
+-- levels 1 and 2, two at player level 1, and the soldiers each level houses.
+INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
+  (21, 'BUILDING_NAME_ARMY_HOUSE', NULL, 1, 'army-house', 2, 2, 1, 0, 4, 0, 2000000000, 1, '', '');
+INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
+  (21, 1, 'BUILDING_DESCRIPTION_ARMY_HOUSE', '', 0, 80, 20, 0, 0, 10, 0, 50),
+  (21, 2, 'BUILDING_DESCRIPTION_ARMY_HOUSE', '', 0, 300, 100, 0, 0, 120, 0, 100);
+INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (21, 1, 2);
+INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (21, 1, 1, 0);
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (21, 1, 20), (21, 2, 40);
 
 -- The spearman (technology 20 opens it), and both soldiers' look in each civilization (the
 -- civilizations past the second wear the first one's).
@@ -633,6 +644,30 @@ INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, gr
   (20, 7, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
   (20, 8, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
   (20, 9, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01');
+
+-- The city's militia (the first battle's militia needs no technology): technology 26, which the
+-- first age opens, gives it; every new player's heroes lead it.
+INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag) VALUES
+  (21, 10, 'SOLDIER_NAME_1', 'SOLDIER_DESCRIPTION_21', '', 26, 10, 1, 100, 10, 1, 1, 1000000, 1, 1000000, 1, 0);
+INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
+  (21, 1, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 2, 'unit-militia-civ02', 'unit-texture-militia-civ02', 1, 1, 'militia-civ02'),
+  (21, 3, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 4, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 5, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 6, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 7, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 8, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 9, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01');
+INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
+  (26, 'SOLDIER_NAME_1', 'TECHNOLOGY_EFFECT_26', 1, 1, 1, 1, NULL, 0, 0, 0, 1, '', 'technology-militia', 1, '', '', '');
+INSERT INTO technology_civilization_m (technology_m_id, civilization_m_id) VALUES
+  (26, 1), (26, 2), (26, 3), (26, 4), (26, 5), (26, 6), (26, 7), (26, 8), (26, 9);
+INSERT INTO technology_precondition_m (technology_m_id, pre_technology_m_id) VALUES (20, 26);
+INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES (1, 0, 1, 26, 15);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('SOLDIER_DESCRIPTION_21', 'Foot soldiers, quick to train.', '訓練の早い歩兵です。', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_26', 'Barracks can train militia.', '兵舎で民兵を訓練できます。', NULL, NULL);
 
 -- Siege weapons: a ram (technology 22) and a mangonel (technology 23, which the second age opens).
 INSERT INTO battle_weapon_siege_m (battle_weapon_siege_m_id, weapon_siege_type, weapon_siege_category, weapon_siege_group, level, technology_m_id, name, description, sort, base_battle_power, battle_cap, cost, hp, field_view, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec) VALUES
@@ -808,3 +843,69 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CIVILIZATION_DETAIL_AGE_EVO_BOOST', 'Speed up', '時間短縮', NULL, NULL),
   ('CIVILIZATION_DETAIL_CHANGE_CIVILIZATION', 'Change', '文明変更', NULL, NULL),
   ('CIVILIZATION_DETAIL_STATUS', 'Status', 'ステータス', NULL, NULL);
+
+-- The words of the barracks, the army house and soldier training ({0} the soldier, {1} how many).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CITY_LIST_MILITARY_UNIT_TITLE', 'CITY_LIST_MILITARY_UNIT_TITLE'),
+  ('CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER', 'CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER'),
+  ('CITY_LIST_BUTTON_STATUS_INFO', 'CITY_LIST_BUTTON_STATUS_INFO'),
+  ('CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE', 'CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE'),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE', 'CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE'),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT', 'CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK'),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES', 'CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES'),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK', 'CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK'),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES', 'CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES'),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK', 'CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK'),
+  ('CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER', 'CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER'),
+  ('CITY_BUILDING_MENU_REMAINING_TRAINING', 'CITY_BUILDING_MENU_REMAINING_TRAINING'),
+  ('CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER', 'CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK'),
+  ('CITY_DIALOG_BULK_TRAINING_START_DES', 'CITY_DIALOG_BULK_TRAINING_START_DES');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BUILDING_NAME_ARMY_HOUSE', 'Army House', '兵舎宿営地', NULL, NULL),
+  ('BUILDING_DESCRIPTION_ARMY_HOUSE', 'Houses soldiers; the deck''s soldiers are trained at once from here.', '兵士を駐屯させます。ここからデッキの兵士を一括訓練できます。', NULL, NULL),
+  ('CITY_LIST_MILITARY_UNIT_TITLE', 'Soldiers', '兵士一覧', NULL, NULL),
+  ('CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER', 'Soldiers kept', '保有兵数', NULL, NULL),
+  ('CITY_LIST_BUTTON_STATUS_INFO', 'Status', 'ステータス', NULL, NULL),
+  ('CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE', 'Train', '訓練', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE', 'How many to train?', '訓練する数', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT', 'Kept now', '保有数', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES', 'Train {1} {0}?', '{0}を{1}人訓練しますか？', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK', 'Train', '訓練する', NULL, NULL),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES', 'There is no room for more soldiers. Build or upgrade an army house.', '兵士を置く場所がありません。兵舎宿営地を建てるか強化してください。', NULL, NULL),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES', 'Soldiers in training cannot be dismissed.', '訓練中の兵士は解雇できません。', NULL, NULL),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER', 'Trains at once', '同時訓練数', NULL, NULL),
+  ('CITY_BUILDING_MENU_REMAINING_TRAINING', 'In training', '訓練中', NULL, NULL),
+  ('CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER', 'Soldiers housed', '駐屯数', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES', 'There is no room for the deck''s soldiers.', 'デッキの兵士を置く場所がありません。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES', 'No building can train the deck''s soldiers.', 'デッキの兵士を訓練できる建物がありません。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES', 'The storage cannot hold what the training costs.', '訓練費用が貯蔵量を超えています。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES', 'The buildings cannot train that many at once.', '建物で同時に訓練できる数を超えています。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES', 'The buildings are training other soldiers.', '建物が他の兵士を訓練中です。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES', 'Train the deck''s soldiers?', 'デッキの兵士を一括訓練しますか？', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK', 'Train', '訓練する', NULL, NULL),
+  ('CITY_DIALOG_BULK_TRAINING_START_DES', 'Training started.', '訓練を開始しました。', NULL, NULL);
