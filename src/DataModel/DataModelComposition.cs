@@ -64,7 +64,6 @@ namespace DataModel
 			G.battleRobService = new BattleRobService(response.rob_req);
 			G.dataLinkService = new DataLinkService(response.data_link);
 			G.chatService = new ChatService(response.chat_connection_info);
-			G.arenaBattleService.InitArenaInfo(response.arena_info);
 
 			G.friendService = new FriendService();
 			G.helpService = new HelpService();
@@ -75,6 +74,7 @@ namespace DataModel
 			G.navigationService = new NavigationService();
 			G.dominanceService = new DominanceService();
 			G.syncBattleService = new SyncBattleService();
+			G.arenaBattleService.InitArenaInfo(response.arena_info);
 		}
 
 		public ICity City { get { return G.city; } }

@@ -85,7 +85,7 @@ namespace GameServer
 				while (listener.IsListening) {
 					HttpListenerContext ctx;
 					try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
-					var _ = Task.Run(() => Handle(ctx));
+					var _ = ctx.Request.IsWebSocketRequest ? Relay(ctx) : Task.Run(() => Handle(ctx));
 				}
 			});
 		}

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using ChatServerStandIn;
 using Sisters;
 
 namespace GameServer
@@ -58,7 +57,7 @@ namespace GameServer
 		// The player's channels, or the chat server's maintenance.
 		ChatConnectionInfo ChatConnection(Player p, ErrorCode error)
 		{
-			if (ChatServer.InMaintenance) error = ErrorCode.CHAT_MAINTENANCE;
+			if (chatMaintenance) error = ErrorCode.CHAT_MAINTENANCE;
 			string[] channels = ChannelsOf(p);
 			return new ChatConnectionInfo((int)error, channels[0], channels[1]);
 		}
@@ -71,7 +70,7 @@ namespace GameServer
 			ErrorCode error = 0;
 			if (number < 1 || number > Constant("WORLD_CHAT_ROOM_NUMBER_LIMIT")) error = ErrorCode.CHAT_CHANNEL_NOT_FOUND;
 			else if (room > 0 && number != p.WorldChannel && players.Values.Count(o => o.Language == p.Language && o.WorldChannel == number) >= room) error = ErrorCode.CHAT_OVER_CHANNEL_CAPACITY;
-			else if (!ChatServer.InMaintenance) p.WorldChannel = number;
+			else if (!chatMaintenance) p.WorldChannel = number;
 			return new ChangeWorldChatResponse(ChatConnection(p, error)).Serialize();
 		}
 

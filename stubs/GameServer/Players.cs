@@ -130,7 +130,7 @@ namespace GameServer
 				loginNews.Where(n => n.display_start <= Now && Now < n.display_end).ToList(), 0, 0, 0, p.Achieved, new List<PersonObjectiveStatistic>(),
 				p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), interior,
 				new DeviceDataLinkState(HasLink(p.Id, DataLinkServiceType.game_center), HasLink(p.Id, DataLinkServiceType.google_play), p.ReportedAchievements.ToList()),
-				0, false, (int)type, battleId, false, null, ChatConnection(p, 0)).Serialize();
+				0, false, (int)type, battleId, false, ArenaInfoOf(p), ChatConnection(p, 0)).Serialize();
 		}
 
 		// The heroes the player has known stay known after they are sold.

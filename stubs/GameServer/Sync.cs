@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using ChatServerStandIn;
 using Sisters;
 
 namespace GameServer
@@ -349,11 +348,11 @@ namespace GameServer
 			return new Dictionary<string, object>();
 		}
 
-		static void ChatInfo(Player p)
+		void ChatInfo(Player p)
 		{
 			var info = new ChatUserInfo(1).Serialize();
 			if (p.Invitation != null) info["friend_battle_invitation"] = p.Invitation.Serialize();
-			ChatServer.SetUser(p.Id.ToString(), p.Name, MiniJSON.Json.Serialize(info));
+			SetChatUser(p.Id.ToString(), p.Name, MiniJSON.Json.Serialize(info));
 		}
 	}
 }

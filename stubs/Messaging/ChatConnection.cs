@@ -1,4 +1,5 @@
-// Stand-in of the chat (messaging) server: one user's connection to it (see ChatServer.cs).
+// Stand-in of the chat (messaging) server's client end: one user's connection to it (see
+// ChatServer.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,11 +9,13 @@ namespace ChatServerStandIn
 {
 	/// <summary>
 	/// One user's open connection: the requests it may make, and the events the server pushes to
-	/// it (talks by others, members added to its channels, user updates, errors, being closed).
-	/// Requests that fail throw ChatServerException.
+	/// it (talks by others, members added to its channels, user updates, errors, being closed),
+	/// raised on the connection's own thread. Requests that fail throw ChatServerException.
 	/// </summary>
 	public class ChatConnection
 	{
+		internal Loopback Link;
+
 		internal ChatConnection(string userId)
 		{
 			UserId = userId;
@@ -36,29 +39,7 @@ namespace ChatServerStandIn
 		/// </summary>
 		public List<ChannelState> LoadChannels(string[] channelIds)
 		{
-			var joined = new List<string>();
-			List<ChannelState> result;
-			lock (ChatServer.Sync) {
-				foreach (string id in channelIds) {
-					ChannelData channel;
-					if (!ChatServer.Channels.TryGetValue(id, out channel)) {
-						channel = new ChannelData();
-						ChatServer.Channels.Add(id, channel);
-					}
-					if (!channel.LastReadIds.ContainsKey(UserId)) {
-						channel.LastReadIds.Add(UserId, 0);
-						joined.Add(id);
-					}
-				}
-				result = LoadChannelUsers(channelIds);
-			}
-			User user = GetUsers(new[] { UserId })[0];
-			foreach (string id in joined) {
-				foreach (var other in Members(id)) {
-					other.RaiseChannelUsersAdded(id, new List<User> { user });
-				}
-			}
-			return result;
+			return States(ChatServer.Call(Link, "load_channels", "ids", channelIds));
 		}
 
 		/// <summary>
@@ -66,21 +47,12 @@ namespace ChatServerStandIn
 		/// </summary>
 		public List<ChannelState> LoadChannelUsers(string[] channelIds)
 		{
-			lock (ChatServer.Sync) {
-				return channelIds.Where(id => ChatServer.Channels.ContainsKey(id) && ChatServer.Channels[id].LastReadIds.ContainsKey(UserId))
-					.Select(id => new ChannelState {
-						Id = id,
-						LastReadId = ChatServer.Channels[id].LastReadIds[UserId],
-						UserIds = ChatServer.Channels[id].LastReadIds.Keys.ToList()
-					}).ToList();
-			}
+			return States(ChatServer.Call(Link, "channel_users", "ids", channelIds));
 		}
 
 		public List<User> GetUsers(string[] userIds)
 		{
-			lock (ChatServer.Sync) {
-				return userIds.Where(ChatServer.Users.ContainsKey).Select(id => ChatServer.Users[id]).ToList();
-			}
+			return ChatServer.Each(ChatServer.Call(Link, "users", "ids", userIds), "users", ChatServer.ToUser);
 		}
 
 		/// <summary>
@@ -88,10 +60,7 @@ namespace ChatServerStandIn
 		/// </summary>
 		public List<StoredTalk> LoadTalks(string channelId, int count)
 		{
-			lock (ChatServer.Sync) {
-				var talks = Joined(channelId).Talks;
-				return talks.Skip(Math.Max(0, talks.Count - count)).ToList();
-			}
+			return ChatServer.Each(ChatServer.Call(Link, "talks", "channel", channelId, "count", count), "talks", ChatServer.ToTalk);
 		}
 
 		/// <summary>
@@ -99,66 +68,46 @@ namespace ChatServerStandIn
 		/// </summary>
 		public StoredTalk Talk(string channelId, string body)
 		{
-			StoredTalk talk;
-			lock (ChatServer.Sync) {
-				talk = new StoredTalk {
-					Id = ChatServer.NextTalkId(),
-					ChannelId = channelId,
-					UserId = UserId,
-					Body = body,
-					CreatedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds()
-				};
-				Joined(channelId).Talks.Add(talk);
-			}
-			foreach (var other in Members(channelId)) {
-				other.RaiseTalksReceived(new List<StoredTalk> { talk });
-			}
-			return talk;
+			return ChatServer.ToTalk(ChatServer.Call(Link, "talk", "channel", channelId, "body", body)["talk"]);
 		}
 
 		public void MarkLastReadTalk(string channelId, long talkId)
 		{
-			lock (ChatServer.Sync) {
-				var channel = Joined(channelId);
-				channel.LastReadIds[UserId] = Math.Max(channel.LastReadIds[UserId], talkId);
-			}
+			ChatServer.Call(Link, "mark", "channel", channelId, "talk", talkId);
 		}
 
 		public void Close()
 		{
-			lock (ChatServer.Sync) {
-				ChatConnection current;
-				if (ChatServer.Connections.TryGetValue(UserId, out current) && current == this) {
-					ChatServer.Connections.Remove(UserId);
-				}
-			}
+			Link.Close();
 		}
 
-		internal void RaiseTalksReceived(List<StoredTalk> talks)
+		static List<ChannelState> States(Dictionary<string, object> reply)
 		{
-			if (TalksReceived != null) {
-				TalksReceived(talks);
-			}
+			return ChatServer.Each(reply, "channels", o => {
+				var c = (Dictionary<string, object>)o;
+				return new ChannelState { Id = (string)c["id"], LastReadId = (long)c["last_read"], UserIds = ((List<object>)c["users"]).Cast<string>().ToList() };
+			});
 		}
 
-		internal void RaiseChannelUsersAdded(string channelId, List<User> users)
+		// What the server pushes.
+		internal void Received(Dictionary<string, object> message)
 		{
-			if (ChannelUsersAdded != null) {
-				ChannelUsersAdded(channelId, users);
-			}
-		}
-
-		internal void RaiseUsersUpdated(List<User> users)
-		{
-			if (UsersUpdated != null) {
-				UsersUpdated(users);
-			}
-		}
-
-		internal void RaiseServerError(MessagingErrorKind kind, string message)
-		{
-			if (ServerError != null) {
-				ServerError(kind, message);
+			switch ((string)message["ev"]) {
+			case "talks":
+				if (TalksReceived != null) TalksReceived(ChatServer.Each(message, "talks", ChatServer.ToTalk));
+				break;
+			case "users_added":
+				if (ChannelUsersAdded != null) ChannelUsersAdded((string)message["channel"], ChatServer.Each(message, "users", ChatServer.ToUser));
+				break;
+			case "users_updated":
+				if (UsersUpdated != null) UsersUpdated(ChatServer.Each(message, "users", ChatServer.ToUser));
+				break;
+			case "error":
+				if (ServerError != null) ServerError((MessagingErrorKind)Convert.ToInt32(message["kind"]), (string)message["message"]);
+				break;
+			case "closed":
+				Link.Close();	// the link's end raises Closed
+				break;
 			}
 		}
 
@@ -166,29 +115,6 @@ namespace ChatServerStandIn
 		{
 			if (Closed != null) {
 				Closed();
-			}
-		}
-
-		private ChannelData Joined(string channelId)
-		{
-			ChannelData channel;
-			if (!ChatServer.Channels.TryGetValue(channelId, out channel)) {
-				throw new ChatServerException(MessagingErrorKind.InvalidChannelId, "No channel " + channelId + ".");
-			}
-			if (!channel.LastReadIds.ContainsKey(UserId)) {
-				throw new ChatServerException(MessagingErrorKind.NotJoinChannel, "Not a member of " + channelId + ".");
-			}
-			return channel;
-		}
-
-		/// <summary>
-		/// The other members of the channel that are connected.
-		/// </summary>
-		private List<ChatConnection> Members(string channelId)
-		{
-			lock (ChatServer.Sync) {
-				var members = ChatServer.Channels[channelId].LastReadIds.Keys;
-				return ChatServer.Connections.Values.Where(connection => connection != this && members.Contains(connection.UserId)).ToList();
 			}
 		}
 	}

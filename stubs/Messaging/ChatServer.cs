@@ -1,7 +1,8 @@
-// Stand-in of the chat (messaging) server, which is not on this machine. It runs inside the game's
-// process and keeps users, channels, members and talks in memory; Jackpot.Messaging.MessagingService
-// talks to it through ChatConnection. A channel the client asks for is created and the user joined
-// to it, standing in for the game server, which joins players to their world and alliance channels.
+// Stand-in of the chat (messaging) server's client end, which Jackpot.Messaging.MessagingService
+// talks to: the server is not on this machine, and its stand-in runs in the server stand-in's
+// process (stubs/GameServer/Chat.cs), reached over the loopback (stubs/Loopback) at /chat, so that
+// every device on one server shares its users, channels and talks. Requests that fail throw
+// ChatServerException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,38 +11,18 @@ using Jackpot.Messaging;
 namespace ChatServerStandIn
 {
 	/// <summary>
-	/// The server's state and its entry points: the maintenance check and the connection.
+	/// The server's entry points: the maintenance check and the connection.
 	/// </summary>
 	public static class ChatServer
 	{
-		internal static readonly object Sync = new object();
-		internal static readonly Dictionary<string, ChannelData> Channels = new Dictionary<string, ChannelData>();
-		internal static readonly Dictionary<string, User> Users = new Dictionary<string, User>();
-		internal static readonly Dictionary<string, ChatConnection> Connections = new Dictionary<string, ChatConnection>();
-		private static long lastTalkId;
-		private static bool inMaintenance;
-
-		/// <summary>
-		/// Set only by tests. Going into maintenance tells every connected client.
-		/// </summary>
-		public static bool InMaintenance {
-			get { return inMaintenance; }
-			set {
-				inMaintenance = value;
-				if (value) {
-					foreach (var connection in OpenConnections()) {
-						connection.RaiseServerError(MessagingErrorKind.Maintenance, "The chat server is under maintenance.");
-					}
-				}
-			}
-		}
-
 		public static bool IsMaintenance(string appCode)
 		{
-			if (string.IsNullOrEmpty(appCode)) {
-				throw new ChatServerException(MessagingErrorKind.InvalidAppId, "No app code.");
+			Loopback link = Open(null, null);
+			try {
+				return (bool)Call(link, "maintenance", "app", appCode)["maintenance"];
+			} finally {
+				link.Close();
 			}
-			return inMaintenance;
 		}
 
 		/// <summary>
@@ -49,61 +30,60 @@ namespace ChatServerStandIn
 		/// </summary>
 		public static ChatConnection Connect(string appCode, string userId, byte[] sessionKey)
 		{
-			if (IsMaintenance(appCode)) {
-				throw new ChatServerException(MessagingErrorKind.Maintenance, "The chat server is under maintenance.");
-			}
-			if (string.IsNullOrEmpty(userId) || sessionKey == null || sessionKey.Length == 0) {
-				throw new ChatServerException(MessagingErrorKind.AuthenticationError, "No user id or session key.");
-			}
-			ChatConnection old;
 			var connection = new ChatConnection(userId);
-			lock (Sync) {
-				Connections.TryGetValue(userId, out old);
-				Connections[userId] = connection;
-				if (!Users.ContainsKey(userId)) {
-					Users[userId] = new User(userId, string.Empty, string.Empty);
-				}
-			}
-			if (old != null) {
-				old.RaiseClosed();
+			Loopback link = Open(connection.Received, connection.RaiseClosed);
+			connection.Link = link;
+			try {
+				Call(link, "connect", "app", appCode, "user", userId, "key", sessionKey == null ? null : Convert.ToBase64String(sessionKey));
+			} catch (ChatServerException) {
+				link.Close();
+				throw;
 			}
 			return connection;
 		}
 
+		static Loopback Open(Action<Dictionary<string, object>> received, Action closed)
+		{
+			try {
+				return new Loopback("chat", received ?? (m => { }), closed ?? (() => { }));
+			} catch (Exception e) {
+				throw new ChatServerException(MessagingErrorKind.DisConnected, "No chat server: " + e.Message);
+			}
+		}
+
 		/// <summary>
-		/// Sets a user's name and info (as the game server would) and tells every connected client.
+		/// A request and its reply: op and the pairs of names and values that follow.
 		/// </summary>
-		public static void SetUser(string userId, string name, string info)
+		internal static Dictionary<string, object> Call(Loopback link, string op, params object[] pairs)
 		{
-			var user = new User(userId, name, info);
-			lock (Sync) {
-				Users[userId] = user;
+			var request = new Dictionary<string, object> { { "op", op } };
+			for (int i = 0; i < pairs.Length; i += 2) request[(string)pairs[i]] = pairs[i + 1];
+			Dictionary<string, object> reply = link.Call(request);
+			if (reply == null) {
+				throw new ChatServerException(MessagingErrorKind.DisConnected, "The chat server closed the connection.");
 			}
-			foreach (var connection in OpenConnections()) {
-				connection.RaiseUsersUpdated(new List<User> { user });
+			if (reply.ContainsKey("error")) {
+				throw new ChatServerException((MessagingErrorKind)Convert.ToInt32(reply["error"]), (string)reply["message"]);
 			}
+			return reply;
 		}
 
-		internal static long NextTalkId()
+		internal static User ToUser(object user)
 		{
-			return ++lastTalkId;
+			var u = (Dictionary<string, object>)user;
+			return new User((string)u["id"], (string)u["name"], (string)u["info"]);
 		}
 
-		internal static List<ChatConnection> OpenConnections()
+		internal static StoredTalk ToTalk(object talk)
 		{
-			lock (Sync) {
-				return Connections.Values.ToList();
-			}
+			var t = (Dictionary<string, object>)talk;
+			return new StoredTalk { Id = (long)t["id"], ChannelId = (string)t["channel"], UserId = (string)t["user"], Body = (string)t["body"], CreatedAt = (long)t["at"] };
 		}
-	}
 
-	/// <summary>
-	/// A channel on the server: members with the id of the last talk each read, and the talks.
-	/// </summary>
-	internal class ChannelData
-	{
-		public readonly Dictionary<string, long> LastReadIds = new Dictionary<string, long>();
-		public readonly List<StoredTalk> Talks = new List<StoredTalk>();
+		internal static List<T> Each<T>(Dictionary<string, object> reply, string key, Func<object, T> read)
+		{
+			return ((List<object>)reply[key]).Select(read).ToList();
+		}
 	}
 
 	/// <summary>

@@ -1,51 +1,57 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Chat;
-using Sisters;
 using ChatServerStandIn;
 using DataModelImplements;
-using UnityEngine;
+using Sisters;
 using Xunit;
 
-public class ChatTests
+/// <summary>
+/// The chat after the game's start and login, against the chat server's stand-in in the server
+/// stand-in's process; another device's user speaks the stand-in's own protocol.
+/// </summary>
+public class ChatTests : IDisposable
 {
-	// The game's chat (player 1) and another player (2) on the chat server stand-in share the
-	// world channel: what player 1 says reaches player 2, and player 2's reply reaches the
-	// game's talk list with its author.
-	[Fact]
-	public void TalkReachesTheOtherMemberOfTheChannel()
-	{
-		EngineHost.Reset();
-		DeviceInfo.Destroy();
-		ApiEndPoint.server = ApiEndPoint.Server.Localhost;
-		DeviceInfo.Instance.PersonId = 1;
-		DeviceInfo.Instance.Token = "token-1";
-		new GameObject("Game").AddComponent<Model>().InitConnection();
-		string channel = "world_" + new System.Random().Next(1, int.MaxValue);
-		G.chatService = new ChatService(new ChatConnectionInfo(0, channel, null));
+	readonly string dir = Path.Combine(Path.GetTempPath(), "ChatTests-" + Guid.NewGuid().ToString("N"));
+	GameServer.Server server;
 
-		var other = ChatServer.Connect(AppConfig.KmsAppCode, "2", new byte[] { 2 });
+	public void Dispose()
+	{
+		if (ChatManager.IsInstanceAlive) ChatManager.Instance.Terminate();
+		LoginFixture.Stop(server, dir);
+	}
+
+	// The game's chat and another user share the player's world channel: each says two things and
+	// the other reads them with their author.
+	[Fact]
+	public void TalksReachTheOtherMemberOfTheChannel()
+	{
+		server = LoginFixture.Start(dir);
+		string channel = G.chatService.KMSWorldChannelId;
+		var other = ChatServer.Connect(AppConfig.KmsAppCode, "other", new byte[] { 2 });
 		var heard = new List<StoredTalk>();
-		other.TalksReceived += talks => heard.AddRange(talks);
+		other.TalksReceived += talks => { lock (heard) heard.AddRange(talks); };
 		other.LoadChannels(new[] { channel });
 
 		string ready = null;
-		var chat = ChatManager.Instance;
+		ChatManager chat = ChatManager.Instance;
 		chat.OnChannelInitialized += id => ready = id;
 		chat.Initialize();
-		Assert.True(ApiServer.Run(() => ready != null));
+		Assert.True(LoginFixture.RunUntil(() => ready != null), "channel ready");
 		Assert.Equal(channel, ready);
 
 		chat.Talk(ChatType.world, "hello");
-		Assert.True(ApiServer.Run(() => heard.Count > 0));
-		Assert.Equal("1", heard[0].UserId);
-		Assert.Contains("hello", heard[0].Body);
+		chat.Talk(ChatType.world, "anyone?");
+		Assert.True(LoginFixture.RunUntil(() => { lock (heard) return heard.Count == 2; }), "the other heard both");
+		Assert.All(heard, t => Assert.Equal(G.playerService.ID.ToString(), t.UserId));
+		Assert.Contains("anyone?", heard[1].Body);
 
 		other.Talk(channel, "hi there");
-		Assert.True(ApiServer.Run(() => chat.GetTalkList(ChatType.world).Any(m => m.UserId == "2")));
-		Assert.Equal(new[] { "hello", "hi there" }, chat.GetTalkList(ChatType.world).Select(m => m.Message));
-		chat.Terminate();
+		other.Talk(channel, "me");
+		Assert.True(LoginFixture.RunUntil(() => chat.GetTalkList(ChatType.world).Count(m => m.UserId == "other") == 2), "the game heard both");
+		Assert.Equal(new[] { "hello", "anyone?", "hi there", "me" }, chat.GetTalkList(ChatType.world).Select(m => m.Message));
 		other.Close();
 	}
 }

@@ -8,8 +8,8 @@ namespace Jackpot.Messaging
 {
 	/// <summary>
 	/// The client of the messaging (chat) server: one connection for the user, the channels known
-	/// so far, and the events the server pushes. The server is the in-process stand-in
-	/// (stubs/Messaging), which answers whatever uri is given. Replies and pushed events reach
+	/// so far, and the events the server pushes. The server is the stand-in (stubs/Messaging) in the
+	/// server stand-in's process, which answers whatever uri is given. Replies and pushed events reach
 	/// callbacks and events from the main thread's Update, as they would from the network; events
 	/// of a connection closed in between are dropped.
 	/// </summary>

@@ -1,15 +1,19 @@
-// Stand-in for Photon Unity Networking (PUN classic): PhotonNetwork, with no server. Connecting,
-// lobbies and rooms are kept in this process; the answers arrive one frame later as PUN's
-// callbacks (OnConnectedToMaster, OnJoinedLobby, OnCreatedRoom, OnJoinedRoom, ...), sent by name to
-// the active MonoBehaviours while the message queue runs. Written from the calls in src/.
+// Stand-in for Photon Unity Networking (PUN classic): PhotonNetwork. Photon's cloud is not rebuilt:
+// its stand-in keeps the rooms in the server stand-in's process for every device (stubs/GameServer/
+// Photon.cs), reached over the loopback (stubs/Loopback) at /photon; its time is that server's
+// clock. The lobby is this client's own. Answers and what the server tells (players arriving and
+// leaving, properties, RPCs) come in order, as PUN's callbacks (OnConnectedToMaster, OnJoinedLobby,
+// OnCreatedRoom, OnJoinedRoom, OnPhotonPlayerConnected, ...) sent by name to the active
+// MonoBehaviours while the message queue runs, one frame later at the soonest. Written from the
+// calls in src/.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using ExitGames.Client.Photon;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 public static class PhotonNetwork
 {
@@ -34,9 +38,11 @@ public static class PhotonNetwork
 	public static PeerState connectionStateDetailed { get; private set; }
 	public static bool insideLobby { get; private set; }
 
-	static readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
-	static readonly Queue<Action> messages = new Queue<Action>();
+	static readonly ConcurrentQueue<Action> messages = new ConcurrentQueue<Action>();
 	static readonly Stopwatch clock = Stopwatch.StartNew();
+	static Loopback link;
+	static double serverTimeOffset;
+	static int ping;
 	static bool offline;
 	static int lastUsedViewSubId;
 	static PhotonHandler handler;
@@ -51,7 +57,8 @@ public static class PhotonNetwork
 	{
 		void Update()
 		{
-			while (PhotonNetwork.isMessageQueueRunning && messages.Count > 0) messages.Dequeue()();
+			Action message;
+			while (PhotonNetwork.isMessageQueueRunning && messages.TryDequeue(out message)) message();
 		}
 	}
 
@@ -136,24 +143,76 @@ public static class PhotonNetwork
 
 	public static PhotonPlayer[] otherPlayers { get { return room != null ? room.players.Where(p => p != player).ToArray() : new PhotonPlayer[0]; } }
 
-	public static double time { get { return clock.Elapsed.TotalSeconds; } }
+	// The server's clock, as fetched at the connection.
+	public static double time { get { return clock.Elapsed.TotalSeconds + serverTimeOffset; } }
 
-	// The room runs in this process, so there is no round trip.
-	public static int GetPing() { return 0; }
+	// The round trip of the connection's time fetch, in milliseconds.
+	public static int GetPing() { return ping; }
 
-	// The in-process clock is the server's clock; there is nothing to fetch.
+	// The server's time is fetched once, at the connection; the loopback does not drift.
 	public static void FetchServerTimestamp() { }
 
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
 		if (connected) return false;
 		connectionStateDetailed = PeerState.ConnectingToMasterserver;
+		Loopback opened = null;
+		opened = Open(message => messages.Enqueue(() => { if (link == opened) Received(message); }), () => messages.Enqueue(() => { if (link == opened) Lost(); }));
+		Dictionary<string, object> reply = opened == null ? null : Time(opened);
+		if (reply == null) {
+			if (opened != null) opened.Close();
+			connectionStateDetailed = PeerState.Disconnected;
+			enqueue("OnFailedToConnectToPhoton", default(DisconnectCause));
+			return true;
+		}
+		link = opened;
 		later(() => {
 			connectionStateDetailed = PeerState.ConnectedToMaster;
 			SendMonoMessage("OnConnectedToPhoton");
 			SendMonoMessage("OnConnectedToMaster");
 		});
 		return true;
+	}
+
+	static Loopback Open(Action<Dictionary<string, object>> received, Action closed)
+	{
+		try {
+			return new Loopback("photon", received, closed);
+		} catch (Exception e) {
+			UnityEngine.Debug.LogWarning("Photon: no server: " + e.Message);
+			return null;
+		}
+	}
+
+	static Dictionary<string, object> Time(Loopback opened)
+	{
+		var rtt = Stopwatch.StartNew();
+		Dictionary<string, object> reply = opened.Call(new Dictionary<string, object> { { "op", "time" } });
+		if (reply == null) return null;
+		ping = (int)rtt.ElapsedMilliseconds;
+		serverTimeOffset = Convert.ToDouble(reply["time"]) + rtt.Elapsed.TotalSeconds / 2 - clock.Elapsed.TotalSeconds;
+		return reply;
+	}
+
+	// A request to the server; its answer comes as a message.
+	internal static void Send(string op, params object[] pairs)
+	{
+		if (link == null) return;
+		var message = new Dictionary<string, object> { { "op", op } };
+		for (int i = 0; i < pairs.Length; i += 2) message[(string)pairs[i]] = pairs[i + 1];
+		link.Send(message);
+	}
+
+	// The connection dropped: the room is gone.
+	static void Lost()
+	{
+		link = null;
+		room = null;
+		player.ID = -1;
+		insideLobby = false;
+		connectionStateDetailed = PeerState.Disconnected;
+		SendMonoMessage("OnConnectionFail", default(DisconnectCause));
+		SendMonoMessage("OnDisconnectedFromPhoton");
 	}
 
 	public static bool Reconnect()
@@ -166,6 +225,8 @@ public static class PhotonNetwork
 		if (offline) { offlineMode = false; return; }
 		if (!connected) return;
 		if (room != null) leave();
+		if (link != null) link.Close();
+		link = null;
 		insideLobby = false;
 		connectionStateDetailed = PeerState.Disconnected;
 		enqueue("OnDisconnectedFromPhoton");
@@ -199,64 +260,55 @@ public static class PhotonNetwork
 
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
-		if (!connectedAndReady || room != null) return false;
+		if (!connectedAndReady || room != null || link == null) return false;
 		connectionStateDetailed = PeerState.Joining;
-		later(() => {
-			if (roomName != null && rooms.ContainsKey(roomName)) {
-				fail("OnPhotonCreateRoomFailed", ErrorCode.GameIdAlreadyExists, "A game with the name " + roomName + " already exists.");
-				return;
-			}
-			create(roomName, roomOptions, typedLobby);
-		});
+		Send("create", "room", roomName, "lobby", (typedLobby ?? lobby).Name, "options", Options(roomOptions), "player", Me());
 		return true;
 	}
 
 	public static bool JoinRoom(string roomName)
 	{
-		if (!connectedAndReady || room != null) return false;
+		if (!connectedAndReady || room != null || link == null) return false;
 		connectionStateDetailed = PeerState.Joining;
-		later(() => {
-			Room found;
-			if (!rooms.TryGetValue(roomName ?? string.Empty, out found)) fail("OnPhotonJoinRoomFailed", ErrorCode.GameDoesNotExist, "Game " + roomName + " does not exist.");
-			else if (!found.open) fail("OnPhotonJoinRoomFailed", ErrorCode.GameClosed, "Game " + roomName + " is closed.");
-			else if (found.maxPlayers > 0 && found.playerCount >= found.maxPlayers) fail("OnPhotonJoinRoomFailed", ErrorCode.GameFull, "Game " + roomName + " is full.");
-			else join(found);
-		});
+		Send("join", "room", roomName ?? string.Empty, "player", Me());
 		return true;
 	}
 
 	public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
-		if (!connectedAndReady || room != null) return false;
+		if (!connectedAndReady || room != null || link == null) return false;
 		connectionStateDetailed = PeerState.Joining;
-		later(() => {
-			Room found;
-			if (rooms.TryGetValue(roomName, out found)) join(found);
-			else create(roomName, roomOptions, typedLobby);
-		});
+		Send("join_or_create", "room", roomName, "lobby", (typedLobby ?? lobby).Name, "options", Options(roomOptions), "player", Me());
 		return true;
 	}
 
 	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers, MatchmakingMode matchingType, TypedLobby typedLobby, string sqlLobbyFilter, string[] expectedUsers)
 	{
-		if (!connectedAndReady || room != null) return false;
+		if (!connectedAndReady || room != null || link == null) return false;
 		connectionStateDetailed = PeerState.Joining;
-		var inLobby = typedLobby ?? lobby;
-		later(() => {
-			var found = rooms.Values.FirstOrDefault(r => r.visible && r.open && r.lobby.Name == inLobby.Name
-				&& (r.maxPlayers == 0 || r.playerCount < r.maxPlayers)
-				&& (expectedMaxPlayers == 0 || r.maxPlayers == expectedMaxPlayers)
-				&& (expectedCustomRoomProperties == null || expectedCustomRoomProperties.All(p => Equals(r.customProperties[p.Key], p.Value))));
-			if (found == null) fail("OnPhotonRandomJoinFailed", ErrorCode.NoRandomMatchFound, "No match found");
-			else join(found);
-		});
+		Send("join_random", "lobby", (typedLobby ?? lobby).Name, "max", (int)expectedMaxPlayers, "expected", PhotonPeer.Write(expectedCustomRoomProperties),
+			"filter", sqlLobbyFilter, "player", Me());
 		return true;
+	}
+
+	static Dictionary<string, object> Options(RoomOptions options)
+	{
+		options = options ?? new RoomOptions();
+		return new Dictionary<string, object> {
+			{ "visible", options.isVisible }, { "open", options.isOpen }, { "max", (int)options.maxPlayers }, { "properties", PhotonPeer.Write(options.customRoomProperties) }
+		};
+	}
+
+	static Dictionary<string, object> Me()
+	{
+		return new Dictionary<string, object> { { "name", player.name }, { "properties", PhotonPeer.Write(player.customProperties) } };
 	}
 
 	public static bool LeaveRoom()
 	{
 		if (room == null) return false;
 		connectionStateDetailed = PeerState.Leaving;
+		Send("leave");
 		leave();
 		later(() => {
 			connectionStateDetailed = PeerState.ConnectedToMaster;
@@ -270,6 +322,7 @@ public static class PhotonNetwork
 	{
 		if (room == null || !room.players.Contains(masterClientPlayer)) return false;
 		room.master = masterClientPlayer;
+		Send("master", "actor", masterClientPlayer.ID);
 		enqueue("OnMasterClientSwitched", masterClientPlayer);
 		return true;
 	}
@@ -281,6 +334,7 @@ public static class PhotonNetwork
 			foreach (var key in player.customProperties.Keys.OfType<string>()) customProperties[key] = null;
 		}
 		merge(player.customProperties, customProperties);
+		Send("player_properties", "properties", PhotonPeer.Write(customProperties));
 		if (room != null) enqueue("OnPhotonPlayerPropertiesChanged", new object[] { new object[] { player, customProperties } });
 	}
 
@@ -308,33 +362,87 @@ public static class PhotonNetwork
 		SendMonoMessage(callback, new object[] { new object[] { (short)code, message } });
 	}
 
-	static void create(string roomName, RoomOptions options, TypedLobby typedLobby)
-	{
-		if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
-		var created = new Room(roomName, options, typedLobby ?? lobby);
-		rooms[roomName] = created;
-		join(created);
-	}
-
-	static void join(Room target)
-	{
-		insideLobby = false;
-		room = target;
-		player.ID = ++target.lastActorNumber;
-		target.players.Add(player);
-		bool createdIt = target.master == null;
-		if (createdIt) target.master = player;
-		connectionStateDetailed = PeerState.Joined;
-		if (createdIt) SendMonoMessage("OnCreatedRoom");
-		SendMonoMessage("OnJoinedRoom");
-	}
-
 	static void leave()
 	{
-		room.players.Remove(player);
-		if (room.players.Count == 0) rooms.Remove(room.name);
-		else if (room.master == player) room.master = room.players[0];
 		room = null;
 		player.ID = -1;
+	}
+
+	static PhotonPlayer Remote(Dictionary<string, object> p)
+	{
+		var remote = new PhotonPlayer(false) { ID = Convert.ToInt32(p["id"]), name = (string)p["name"] };
+		merge(remote.customProperties, PhotonPeer.Read((Dictionary<string, object>)p["properties"]));
+		return remote;
+	}
+
+	static PhotonPlayer Actor(object id)
+	{
+		return room == null ? null : room.players.FirstOrDefault(p => p.ID == Convert.ToInt32(id));
+	}
+
+	// What the server answers and tells, in the order it came.
+	static void Received(Dictionary<string, object> m)
+	{
+		switch ((string)m["ev"]) {
+		case "failed":
+			fail((string)m["callback"], Convert.ToInt32(m["code"]), (string)m["message"]);
+			break;
+		case "joined":
+			insideLobby = false;
+			player.ID = Convert.ToInt32(m["actor"]);
+			room = new Room((string)m["room"], (bool)m["visible"], (bool)m["open"], Convert.ToInt32(m["max"]), PhotonPeer.Read((Dictionary<string, object>)m["properties"]));
+			foreach (Dictionary<string, object> p in (List<object>)m["players"]) room.players.Add(Convert.ToInt32(p["id"]) == player.ID ? player : Remote(p));
+			room.master = Actor(m["master"]);
+			connectionStateDetailed = PeerState.Joined;
+			if ((bool)m["created"]) SendMonoMessage("OnCreatedRoom");
+			SendMonoMessage("OnJoinedRoom");
+			break;
+		case "arrived": {
+			if (room == null) break;
+			PhotonPlayer arrived = Remote((Dictionary<string, object>)m["player"]);
+			room.players.Add(arrived);
+			SendMonoMessage("OnPhotonPlayerConnected", arrived);
+			break;
+		}
+		case "gone": {
+			PhotonPlayer gone = Actor(m["actor"]), master = room == null ? null : room.master;
+			if (gone == null) break;
+			room.players.Remove(gone);
+			room.master = Actor(m["master"]);
+			SendMonoMessage("OnPhotonPlayerDisconnected", gone);
+			if (room != null && room.master != master) SendMonoMessage("OnMasterClientSwitched", room.master);
+			break;
+		}
+		case "master":
+			if (room == null) break;
+			room.master = Actor(m["actor"]);
+			SendMonoMessage("OnMasterClientSwitched", room.master);
+			break;
+		case "room_properties": {
+			if (room == null) break;
+			Hashtable changes = PhotonPeer.Read((Dictionary<string, object>)m["properties"]);
+			merge(room.customProperties, changes);
+			SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", changes);
+			break;
+		}
+		case "player_properties": {
+			PhotonPlayer changed = Actor(m["actor"]);
+			if (changed == null) break;
+			Hashtable changes = PhotonPeer.Read((Dictionary<string, object>)m["properties"]);
+			merge(changed.customProperties, changes);
+			SendMonoMessage("OnPhotonPlayerPropertiesChanged", new object[] { new object[] { changed, changes } });
+			break;
+		}
+		case "rpc": {
+			PhotonView view;
+			int id = Convert.ToInt32(m["view"]);
+			if (!networkingPeer.photonViews.TryGetValue(id, out view) || view == null) {
+				UnityEngine.Debug.LogWarning("Photon: an RPC " + m["method"] + " for view " + id + ", which is not here");
+				break;
+			}
+			view.Invoke((string)m["method"], ((List<object>)m["args"]).Select(PhotonPeer.Read).ToArray(), Actor(m["sender"]) ?? new PhotonPlayer(false));
+			break;
+		}
+		}
 	}
 }

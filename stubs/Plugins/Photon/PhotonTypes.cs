@@ -1,5 +1,6 @@
 // Stand-in for Photon Unity Networking (PUN classic): the room, player, lobby and message types
-// and the callback interface, written from the calls in src/. Rooms live in this process.
+// and the callback interface, written from the calls in src/. Rooms live in Photon's cloud, which
+// the server stand-in stands in for (see PhotonNetwork); a Room is this client's copy of its own.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +9,7 @@ using UnityEngine;
 
 public enum PhotonTargets { All, Others, MasterClient }
 
-// Why a connection dropped; the in-process room never drops, so none is ever raised.
+// Why a connection dropped: the loopback gives no reason, so the default is all there is.
 public enum DisconnectCause { }
 
 public enum PeerState
@@ -44,33 +45,31 @@ public class RoomOptions
 
 public class Room
 {
+	bool isVisible, isOpen;
 	public string name { get; private set; }
-	public bool visible { get; set; }
-	public bool open { get; set; }
-	public int maxPlayers { get; set; }
+	public bool visible { get { return isVisible; } set { isVisible = value; PhotonNetwork.Send("room", "visible", isVisible, "open", isOpen); } }
+	public bool open { get { return isOpen; } set { isOpen = value; PhotonNetwork.Send("room", "visible", isVisible, "open", isOpen); } }
+	public int maxPlayers { get; private set; }
 	public Hashtable customProperties { get; private set; }
-	internal readonly TypedLobby lobby;
 	internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
 	internal PhotonPlayer master;
-	internal int lastActorNumber;
 
-	internal Room(string name, RoomOptions options, TypedLobby lobby)
+	internal Room(string name, bool visible, bool open, int maxPlayers, Hashtable properties)
 	{
 		this.name = name;
-		this.lobby = lobby ?? TypedLobby.Default;
-		options = options ?? new RoomOptions();
-		visible = options.isVisible;
-		open = options.isOpen;
-		maxPlayers = options.maxPlayers;
-		customProperties = new Hashtable();
-		if (options.customRoomProperties != null) PhotonNetwork.merge(customProperties, options.customRoomProperties);
+		isVisible = visible;
+		isOpen = open;
+		this.maxPlayers = maxPlayers;
+		customProperties = properties;
 	}
 
 	public int playerCount { get { return players.Count; } }
 
+	// The change is this client's at once; the others in the room are told.
 	public void SetCustomProperties(Hashtable propertiesToSet)
 	{
 		PhotonNetwork.merge(customProperties, propertiesToSet);
+		PhotonNetwork.Send("room_properties", "properties", ExitGames.Client.Photon.PhotonPeer.Write(propertiesToSet));
 		PhotonNetwork.enqueue("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
 	}
 }
