@@ -1,15 +1,21 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Battle.SyncBattle.Lobby;
 using BattleModel;
+using ChatServerStandIn;
 using DataModel;
 using DataModelImplements;
 using Sisters;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Real-time battles through the game's own services, after its start and login against the
-/// server stand-in: the player hosts a battle against another player on the shipped map.
+/// Real-time battles through the game's own services and lobbies, after its start and login
+/// against the server stand-in, on the shipped arena and map: the player hosts a battle against
+/// another player, whose device speaks the Photon and chat stand-ins' own protocol.
 /// </summary>
 public class SyncBattleTests : IDisposable
 {
@@ -23,11 +29,99 @@ public class SyncBattleTests : IDisposable
 	}
 
 	// The rival is the first account made on the device, the player a second one.
-	void Start(string rows)
+	void Start()
 	{
-		server = LoginFixture.Start(dir, "INSERT INTO sync_battle_map_m VALUES (1);\nINSERT INTO initial_heroes_m VALUES (1, 1, 1);\n" + rows);
+		server = LoginFixture.Start(dir, "INSERT INTO initial_heroes_m VALUES (1, 1, 1);");
 		rival = G.playerService.ID;
 		ServiceTests.NewAccount("Host");
+	}
+
+	/// <summary>The rival's device on Photon's stand-in: what it is told, in order.</summary>
+	sealed class RivalDevice : IDisposable
+	{
+		readonly Loopback link;
+		readonly ConcurrentQueue<Dictionary<string, object>> told = new ConcurrentQueue<Dictionary<string, object>>();
+
+		public RivalDevice()
+		{
+			link = new Loopback("photon", told.Enqueue, () => { });
+		}
+
+		public void Send(string op, params object[] pairs)
+		{
+			var message = new Dictionary<string, object> { { "op", op } };
+			for (int i = 0; i < pairs.Length; i += 2) message[(string)pairs[i]] = pairs[i + 1];
+			link.Send(message);
+		}
+
+		// The rival ready in the lobby: its person id and ready flag as the game's properties hold them.
+		public Dictionary<string, object> Me(int id)
+		{
+			return new Dictionary<string, object> { { "name", "Rival" }, { "properties", new Dictionary<string, object> {
+				{ "\"pid\"", new List<object> { "i", id } }, { "\"r\"", new List<object> { "h", 1 } }, { "\"s\"", new List<object> { "i", 0 } } } } };
+		}
+
+		// The first message told so far of that kind (an RPC of that method), those before it dropped.
+		public Dictionary<string, object> Take(string ev, string method = null)
+		{
+			Dictionary<string, object> m;
+			while (told.TryDequeue(out m))
+				if ((string)m["ev"] == ev && (method == null || (string)m["method"] == method)) return m;
+			return null;
+		}
+
+		// The next one, the game running meanwhile.
+		public Dictionary<string, object> Next(string ev, string method = null)
+		{
+			Dictionary<string, object> found = null;
+			Assert.True(LoginFixture.RunUntil(() => (found = Take(ev, method)) != null), "no " + ev + " " + method);
+			return found;
+		}
+
+		public void Dispose()
+		{
+			link.Close();
+		}
+	}
+
+	// The rival in the game's room: the game, its master, starts the battle on the server and tells
+	// the rival its id; the rival asks both sides for each other's info and, once the game has it,
+	// leaves. The battle's id.
+	long Meet(RivalDevice device, Dictionary<string, object> joined)
+	{
+		Assert.Equal(2, ((List<object>)joined["players"]).Count);
+		int view = Convert.ToInt32(((List<object>)((Dictionary<string, object>)joined["properties"])["\"vid\""])[1]);
+		long id = Convert.ToInt64(((List<object>)((List<object>)device.Next("rpc", "StartApiCall")["args"])[0])[1]);
+		device.Send("rpc", "view", view, "method", "GetRivalInfoCall", "target", "All", "args", new List<object>());
+		Assert.True(LoginFixture.RunUntil(() => G.syncBattleService.RivalPerson != null), "rival info");
+		Assert.Equal(rival, G.syncBattleService.RivalPerson.id);
+		device.Dispose();
+		Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().OfType<UICommonDialog>().Any()), "the rival's leaving told");
+		return id;
+	}
+
+	// Arena: the game finds no room near its points and opens one in the arena's lobby, which the
+	// rival's random join finds; they meet, and the rival's leaving after the match is the game's
+	// win: the class's points, on the arena info and in the ranking.
+	[Fact]
+	public void ArenaMatchFindsTheRival()
+	{
+		Start();
+		var device = new RivalDevice();
+		var screen = new GameObject("ArenaMatchLoading");
+		ArenaLobbyManager.Start(screen, system => { });
+		Dictionary<string, object> joined = null;
+		Assert.True(LoginFixture.RunUntil(() => {
+			device.Send("join_random", "lobby", G.syncBattleService.Config.prefix + "A", "max", 2, "expected", new Dictionary<string, object>(), "filter", null, "player", device.Me(rival));
+			Player.Scenes.Run(5);
+			return (joined = device.Take("joined")) != null;
+		}), "the rival found the game's room");
+		Meet(device, joined);
+		Assert.True(LoginFixture.RunUntil(() => ServiceTests.Await<bool>(done => G.arenaBattleService.RefreshArenaInfo(() => done(true)))
+			&& G.arenaBattleService.ArenaInfo.ArenaPoint > 0), "the win reported");
+		Assert.Equal(20, G.arenaBattleService.ArenaInfo.ArenaPoint);
+		ArenaRanking mine = Assert.Single(ServiceTests.Await<IList<ArenaRanking>>(done => G.arenaBattleService.GetArenaRanking(0, done)));
+		Assert.Equal(new[] { G.playerService.ID, 1, 20 }, new[] { mine.person.id, mine.rank, mine.score });
 	}
 
 	// The host's start and the rival's army, as the lobby gets them before the battle.
@@ -38,20 +132,23 @@ public class SyncBattleTests : IDisposable
 		return id;
 	}
 
-	// An arena battle moves the player's points by the class's fluctuation, on the result and on
-	// the arena info the server gives after; reaching the class's upper point opens a rank-up
-	// match; a draw moves nothing; a loss at 0 points in the lowest class stays at 0.
+	// An arena battle moves the player's points by the class's fluctuation (20 for a beginner), on
+	// the result and on the arena info the server gives after; reaching the class's upper point
+	// (100) opens a rank-up match; a draw moves nothing; a loss at 0 points in the lowest class
+	// stays at 0.
 	[Theory]
-	[InlineData(BattleFinishReason.WIN_BUILD, 20, 10, ArenaBattleType.normal)]
-	[InlineData(BattleFinishReason.WIN_BUILD, 10, 10, ArenaBattleType.rank_up)]
-	[InlineData(BattleFinishReason.DRAW, 20, 0, ArenaBattleType.normal)]
-	[InlineData(BattleFinishReason.LOSE_BUILD, 20, 0, ArenaBattleType.normal)]
-	public void ArenaBattleMovesThePoints(BattleFinishReason reason, int upper, int points, ArenaBattleType match)
+	[InlineData(BattleFinishReason.WIN_BUILD, 1, 20, ArenaBattleType.normal)]
+	[InlineData(BattleFinishReason.WIN_BUILD, 5, 100, ArenaBattleType.rank_up)]
+	[InlineData(BattleFinishReason.DRAW, 1, 0, ArenaBattleType.normal)]
+	[InlineData(BattleFinishReason.LOSE_BUILD, 1, 0, ArenaBattleType.normal)]
+	public void ArenaBattleMovesThePoints(BattleFinishReason reason, int battles, int points, ArenaBattleType match)
 	{
-		Start(string.Format("INSERT INTO arena_m VALUES (1, 1000000, 0);\nINSERT INTO arena_class_m VALUES (1, 1, 'B', 10, {0}, 3, 2, 3, 2, NULL), (1, 2, 'A', 20, 100, 3, 2, 3, 2, NULL);", upper));
-		ServiceTests.Await<bool>(done => G.arenaBattleService.RefreshArenaInfo(() => done(true)));
-		Host(BattleType.sync_arena, ArenaClassType.beginner);
-		ArenaBattleResult result = ServiceTests.Await<ArenaBattleResult>(done => G.arenaBattleService.ReportArenaBattleFinish(reason, (r, a) => done(a)));
+		Start();
+		ArenaBattleResult result = null;
+		for (int i = 0; i < battles; i++) {
+			Host(BattleType.sync_arena, ArenaClassType.beginner);
+			result = ServiceTests.Await<ArenaBattleResult>(done => G.arenaBattleService.ReportArenaBattleFinish(reason, (r, a) => done(a)));
+		}
 		Assert.Equal(points, result.point.after);
 		Assert.Equal(match != ArenaBattleType.normal, result.is_occur_class_change_match);
 		ServiceTests.Await<bool>(done => G.arenaBattleService.RefreshArenaInfo(() => done(true)));
@@ -61,6 +158,31 @@ public class SyncBattleTests : IDisposable
 		Assert.Equal(new[] { G.playerService.ID, 1, points }, new[] { mine.person.id, mine.rank, mine.score });
 	}
 
+	// Friend battle: the game opens its room and invites its alliance; the invitation reaches the
+	// rival's chat with the room's name and the message, the rival joins the room by that name and
+	// they meet; the rival's leaving is the game's win, listed in its friend battle results.
+	[Fact]
+	public void FriendBattleInvitationBringsTheRival()
+	{
+		Start();
+		var invitations = new ConcurrentQueue<string>();
+		ChatConnection chat = ChatServer.Connect(AppConfig.KmsAppCode, rival.ToString(), new byte[] { 1 });
+		chat.UsersUpdated += users => { foreach (var u in users) if (u.Info.Contains("friend_battle_invitation")) invitations.Enqueue(u.Info); };
+		var device = new RivalDevice();
+		FriendLobbyManager.Start(new GameObject("FriendBattleMatchingLoading"), new InvitationCard(G.playerService.ID, "come"), system => { });
+		string info = null;
+		Assert.True(LoginFixture.RunUntil(() => invitations.TryDequeue(out info)), "the invitation reached the rival's chat");
+		chat.Close();
+		var invitation = new FriendBattleInvitation((Dictionary<string, object>)((Dictionary<string, object>)MiniJSON.Json.Deserialize(info))["friend_battle_invitation"]);
+		Assert.Equal("come", invitation.msg);
+		device.Send("join", "room", G.syncBattleService.Config.prefix + "F" + invitation.room, "player", device.Me(rival));
+		Meet(device, device.Next("joined"));
+		Assert.True(LoginFixture.RunUntil(() => ServiceTests.Await<bool>(done => G.friendBattleService.RefreshFriendBattleResults(() => done(true)))
+			&& G.friendBattleService.ResultList.Count > 0), "the result listed");
+		ISyncBattleResult result = Assert.Single(G.friendBattleService.ResultList);
+		Assert.Equal(new[] { BattleFinishType.Win, BattleFinishType.Lose }, new[] { result.FirstPlayer.FinishType, result.SecondPlayer.FinishType });
+	}
+
 	// A friend battle reported is listed in the player's results against the rival: won, or lost
 	// by the player's disconnect.
 	[Theory]
@@ -68,7 +190,7 @@ public class SyncBattleTests : IDisposable
 	[InlineData(true, BattleFinishType.Lose, BattleFinishType.Win)]
 	public void FriendBattleResultIsListed(bool disconnect, BattleFinishType mine, BattleFinishType rivals)
 	{
-		Start(string.Empty);
+		Start();
 		Host(BattleType.sync_friend, ArenaClassType.beginner);
 		if (disconnect) ServiceTests.Await<bool>(done => G.friendBattleService.ReportFriendBattleFinishByMyDisconnect(() => done(true)));
 		else ServiceTests.Await<bool>(done => G.friendBattleService.ReportFriendBattleFinish(BattleFinishReason.WIN_SOLDIER, () => done(true)));
@@ -85,7 +207,7 @@ public class SyncBattleTests : IDisposable
 	[InlineData("come", "sent,failed,cancelled,sent")]
 	public void FriendBattleInvitation(string message, string outcomes)
 	{
-		Start(string.Empty);
+		Start();
 		var got = new List<string>();
 		foreach (string expected in outcomes.Split(',')) {
 			if (expected == "cancelled") {

@@ -85,7 +85,9 @@ public static class PhotonNetwork
 			if (behaviour == null) continue;
 			var method = behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
-			if (method != null) method.Invoke(behaviour, args);
+			if (method == null) continue;
+			// As the engine's SendMessage does, a callback that throws is logged and the others still run.
+			try { method.Invoke(behaviour, args); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 		}
 	}
 
@@ -311,9 +313,11 @@ public static class PhotonNetwork
 		Send("leave");
 		leave();
 		later(() => {
-			connectionStateDetailed = PeerState.ConnectedToMaster;
+			// A disconnection meanwhile leaves the client disconnected.
+			bool back = connectionStateDetailed == PeerState.Leaving;
+			if (back) connectionStateDetailed = PeerState.ConnectedToMaster;
 			SendMonoMessage("OnLeftRoom");
-			SendMonoMessage("OnConnectedToMaster");
+			if (back) SendMonoMessage("OnConnectedToMaster");
 		});
 		return true;
 	}
@@ -349,11 +353,10 @@ public static class PhotonNetwork
 		throw new Exception("AllocateViewID: all " + (MAX_VIEW_IDS - 1) + " view IDs of player " + owner + " are in use");
 	}
 
-	// Objects made with PhotonNetwork.Instantiate would be destroyed here; the code makes none,
-	// so only the view registry of the room is cleared.
+	// Objects made with PhotonNetwork.Instantiate would be destroyed here; the code makes none
+	// (its views are its own, with ids it allocates), so there is nothing to destroy.
 	public static void DestroyAll()
 	{
-		if (isMasterClient) networkingPeer.photonViews.Clear();
 	}
 
 	static void fail(string callback, int code, string message)
