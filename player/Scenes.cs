@@ -35,7 +35,8 @@ namespace Player
 		// whose field of that name it is): each screen's root holds its panel (the terms' text list
 		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
 		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
-		// header's resource buttons show its labels and bars, in the order of their types; the Game's
+		// header's resource buttons show its labels and bars, in the order of their types; the
+		// civilization detail lists two effects (an effect row's values compare two labels); the Game's
 		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts. A
 		// child "(complete)" holds only the scripts listed (the civilization list has no protocol
 		// holder: the screen sets its own protocol).
@@ -53,6 +54,8 @@ namespace Player
 			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
 			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
 			"Prefabs/Civilization/CiviDetail > background/root: UIWidget",
+			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",
+			"Prefabs/Civilization/CiviDetail > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
@@ -61,10 +64,10 @@ namespace Player
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
-			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons0: HeaderResourceButton type=Food labelValue=labelFood labelAoeValue=labelFood progressBar=progressFood",
-			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons1: HeaderResourceButton type=Wood labelValue=labelWood labelAoeValue=labelWood progressBar=progressWood",
-			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons2: HeaderResourceButton type=Stone labelValue=labelStone labelAoeValue=labelStone progressBar=progressStone",
-			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons0: HeaderResourceButton type=Food category=Item labelValue=labelFood labelAoeValue=labelFood progressBar=progressFood",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons1: HeaderResourceButton type=Wood category=Item labelValue=labelWood labelAoeValue=labelWood progressBar=progressWood",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons2: HeaderResourceButton type=Stone category=Item labelValue=labelStone labelAoeValue=labelStone progressBar=progressStone",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold category=Item labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
 			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
@@ -79,6 +82,17 @@ namespace Player
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons2: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",
 			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
+			"Prefabs/SceneHome/UI/ResourcePurchaseDialog: UIPanel ResourcePurchaseDialog",
+			"Prefabs/SceneHome/UI/BuildShortenResBuyDialog: UIPanel BuildShortenResBuyDialog",
+			"Prefabs/SceneHome/UI/BuildMenu/ResourceMenu: UIWidget HomeResourceBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/StoreHouseMenu: UIWidget HomeStoreHouseBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/MarketplaceMenu: UIWidget HomeMarketplaceBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > NormalButtons0: UIButtonAOE",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > NormalButtons1: UIButtonAOE",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu: UIWidget HomeExpandBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > NormalButtons0: UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByGold",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > NormalButtons1: UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByMoney",
+			"Prefabs/Marketplace/MarketplaceScreen: UIPanel MarketplaceScreen",
 		};
 
 		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"

@@ -31,7 +31,7 @@ public class SyncBattleTests : IDisposable
 	// The rival is the first account made on the device, the player a second one.
 	void Start()
 	{
-		server = LoginFixture.Start(dir, "INSERT INTO initial_heroes_m VALUES (1, 1, 1);");
+		server = LoginFixture.Start(dir);
 		rival = G.playerService.ID;
 		ServiceTests.NewAccount("Host");
 	}
