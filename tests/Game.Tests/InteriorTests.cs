@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The city commands that the client saves, as the server stand-in keeps them: a new player past
-/// the city tutorial (1000 of each resource, no gems).
+/// the city tutorial (1000 of each resource, 50 gems).
 /// </summary>
 public class InteriorTests : IDisposable
 {
