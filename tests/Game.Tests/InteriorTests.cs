@@ -23,20 +23,22 @@ public class InteriorTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// The statue (100 food, 50 wood, a minute to build) built, saved and moved: the next start
+	// The statue (100 food, 50 wood, a minute to build) built and moved, and 400 wood traded for
+	// food at two for one, of which the town centre's storage (1000) takes 100: the next start
 	// shows the city as it was left.
 	[Fact]
 	public void ARestartShowsTheCityAsItWasLeft()
 	{
 		int id = G.city.Build(2, 10, 10).BuildingId;
 		G.city.GetBuilding(id).Move(12, 10);
+		G.city.TradeResource(DataModel.ResourceType.WOOD, 400, DataModel.ResourceType.FOOD, 200);
 		bool done = false;
 		G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
 		Assert.True(LoginFixture.RunUntil(() => done), "saved and started again");
 		DataModel.IBuilding statue = G.city.GetBuilding(id);
 		Assert.Equal(new[] { 2, 12, 10 }, new[] { statue.BuildingClassId, statue.X, statue.Y });
 		Assert.Equal(Sisters.BuildingStatus.UNDER_CONSTRUCTION, statue.Status);
-		Assert.Equal(new DataModel.ResourceSet(900, 950, 1000, 1000), G.city.Resource);
+		Assert.Equal(new DataModel.ResourceSet(1000, 550, 1000, 1000), G.city.Resource);
 	}
 
 	// A build that the possession cannot pay (a client whose state went astray) is refused with the
