@@ -45,33 +45,33 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('COST_DECK_ENABLE_PAGE', 0),
   ('COST_PENALTY_COEFFICIENT_UNIQUE_SOLDIER', 0),
   ('MAX_DECK_ENABLE_PAGE', 0),
-  ('EXPLORE_BASE_RATE', 0),
-  ('EXPLORE_BE_FRIEND_AT_RATE', 0),
-  ('EXPLORE_AMOUNT_RATE', 0),
-  ('EXPLORED_AMOUNT_RATE', 0),
-  ('MAX_EXPLORE_AMOUNT', 0),
-  ('RESOURCE_CONTRIBUTION_WOOD_PROPORTION', 0),
-  ('RESOURCE_CONTRIBUTION_FOOD_PROPORTION', 0),
-  ('RESOURCE_CONTRIBUTION_GOLD_PROPORTION', 0),
-  ('RESOURCE_CONTRIBUTION_STONE_PROPORTION', 0),
-  ('RESOURCE_CONTRIBUTION_AMOUNT', 0),
-  ('RESOURCE_CONTRIBUTION_NEXT_AMOUNT', 0),
-  ('RESOURCE_CONTRIBUTION_PUSH_SECOND', 0),
+  ('EXPLORE_BASE_RATE', 1000000),
+  ('EXPLORE_BE_FRIEND_AT_RATE', 1000000),
+  ('EXPLORE_AMOUNT_RATE', 1),
+  ('EXPLORED_AMOUNT_RATE', 1),
+  ('MAX_EXPLORE_AMOUNT', 3),
+  ('RESOURCE_CONTRIBUTION_WOOD_PROPORTION', 10),
+  ('RESOURCE_CONTRIBUTION_FOOD_PROPORTION', 10),
+  ('RESOURCE_CONTRIBUTION_GOLD_PROPORTION', 10),
+  ('RESOURCE_CONTRIBUTION_STONE_PROPORTION', 10),
+  ('RESOURCE_CONTRIBUTION_AMOUNT', 10),
+  ('RESOURCE_CONTRIBUTION_NEXT_AMOUNT', 100),
+  ('RESOURCE_CONTRIBUTION_PUSH_SECOND', 1),
   ('MARKETPLACE_GIVING_MIN_LOT', 0),
   ('MAX_MESSAGE_NUMBER', 0),
-  ('MESSAGE_PER_PAGE', 0),
-  ('ALLIANCE_SCOUT_PER_PAGE', 0),
-  ('ALLIANCE_SCOUT_OPEN_INTERVAL', 0),
-  ('ALLIANCE_MEMBER_ASSIST_INTERVAL', 0),
-  ('ALLIANCE_MEMBER_ASSIST_RESOURCE', 0),
-  ('ALLIANCE_TRANSFER_LOCK_INTERVAL', 0),
-  ('ALLIANCE_NAME_CHANGE_INTERVAL', 0),
-  ('ALLIANCE_REVENGE_TIME_LIMIT', 0),
-  ('ALLIANCE_REVENGE_LIST_LIMIT', 0),
-  ('ALLIANCE_PERSON_REVENGE_LIMIT', 0),
-  ('ALLIANCE_SCOUT_MAX_NUMBER', 0),
-  ('ALLIANCE_MEMBER_LIST_ONLINE', 0),
-  ('COUNTRY_M_ID_DEFAULT', 0),
+  ('MESSAGE_PER_PAGE', 20),
+  ('ALLIANCE_SCOUT_PER_PAGE', 20),
+  ('ALLIANCE_SCOUT_OPEN_INTERVAL', 3600),
+  ('ALLIANCE_MEMBER_ASSIST_INTERVAL', 3600),
+  ('ALLIANCE_MEMBER_ASSIST_RESOURCE', 30),
+  ('ALLIANCE_TRANSFER_LOCK_INTERVAL', 60),
+  ('ALLIANCE_NAME_CHANGE_INTERVAL', 3600),
+  ('ALLIANCE_REVENGE_TIME_LIMIT', 86400),
+  ('ALLIANCE_REVENGE_LIST_LIMIT', 20),
+  ('ALLIANCE_PERSON_REVENGE_LIMIT', 3),
+  ('ALLIANCE_SCOUT_MAX_NUMBER', 50),
+  ('ALLIANCE_MEMBER_LIST_ONLINE', 600),
+  ('COUNTRY_M_ID_DEFAULT', 1),
   ('UNLOCK_BATTLE_SYNC_SCENARIO_NUMBER', 0),
   ('ARENA_RANKING_SCROLL_NUMBER', 0),
   ('BATTLE_ARENA_OUT_OF_PERIOD_EXTRA_TIME', 0),
@@ -360,3 +360,54 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
+
+-- Alliances (ids 60-79). The embassy (building_category 3), which every way into alliances needs:
+-- one a city, 3 x 3, built in ten seconds at no cost from the build list after the tutorial; its
+-- look is common to the civilizations.
+INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
+  (60, 'BUILDING_NAME_EMBASSY', NULL, 1, 'embassy', 3, 3, 1, 0, 60, 0, 2000000000, 3, '', '');
+INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
+  (60, 1, 'BUILDING_DESCRIPTION_EMBASSY', 'BUILDING_SHORT_DESCRIPTION_EMBASSY', 0, 0, 0, 0, 0, 10, 10, 0);
+INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (60, 1, 1);
+INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (60, 1, 1, 0);
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'building-embassy-age1.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-3x3.unity3d', 1024, '', 1);
+-- The default country of a new alliance (COUNTRY_M_ID_DEFAULT) and a second one to change to.
+INSERT INTO country_m (id, symbol_graphic) VALUES (1, 'icon-flag-001'), (2, 'icon-flag-002');
+-- Emblems an alliance owns from its levels (level 1: the first one it shows).
+INSERT INTO alliance_emblem_m (id, name, description, graphic, obtain_type, alliance_level) VALUES
+  (60, 'ALLIANCE_EMBLEM_NAME_60', 'ALLIANCE_EMBLEM_DESCRIPTION_60', 'alliance-emblem-001', 1, 1),
+  (61, 'ALLIANCE_EMBLEM_NAME_61', 'ALLIANCE_EMBLEM_DESCRIPTION_61', 'alliance-emblem-002', 1, 2);
+-- A lock of founding, leaving and expelling during a maintenance that is over (2015-01-01).
+INSERT INTO alliance_function_control_m (id, start, end, can_establish, can_leave, can_join, can_dissolve, can_kick, error_message_key) VALUES
+  (60, 1420070400, 1420074000, 0, 0, 1, 1, 0, 'ALLIANCE_FUNCTION_LOCK_MAINTENANCE');
+-- The activity log's texts ({0}: the member's name).
+INSERT INTO alliance_activity_m (activity_id, activity_message) VALUES
+  (1, 'ALLIANCE_ACTIVITY_MESSAGE'), (2, 'ALLIANCE_ACTIVITY_ASSIST_REQUEST'), (3, 'ALLIANCE_ACTIVITY_ASSIST_REPLY'), (4, 'ALLIANCE_ACTIVITY_JOIN'),
+  (5, 'ALLIANCE_ACTIVITY_LEVEL_UP'), (6, 'ALLIANCE_ACTIVITY_CONTRIBUTE'), (7, 'ALLIANCE_ACTIVITY_LEADER_TRANSFER'), (8, 'ALLIANCE_ACTIVITY_NAME_CHANGE'),
+  (9, 'ALLIANCE_ACTIVITY_EMBLEM_CHANGE'), (12, 'ALLIANCE_ACTIVITY_REVENGE_OCCURRENCE'), (13, 'ALLIANCE_ACTIVITY_REVENGE_SUCCESS'),
+  (14, 'ALLIANCE_ACTIVITY_COUNTRY_CHANGE'), (16, 'ALLIANCE_ACTIVITY_ESTABLISH'), (18, 'ALLIANCE_ACTIVITY_INVITE');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BUILDING_NAME_EMBASSY', 'Embassy', '大使館', NULL, NULL),
+  ('BUILDING_DESCRIPTION_EMBASSY', 'Found or join an alliance here.', '同盟を創設したり加入したりできます。', NULL, NULL),
+  ('BUILDING_SHORT_DESCRIPTION_EMBASSY', 'Alliances', '同盟', NULL, NULL),
+  ('ALLIANCE_EMBLEM_NAME_60', 'Shield', '盾', NULL, NULL),
+  ('ALLIANCE_EMBLEM_DESCRIPTION_60', 'The emblem of a new alliance.', '新しい同盟の紋章です。', NULL, NULL),
+  ('ALLIANCE_EMBLEM_NAME_61', 'Lion', '獅子', NULL, NULL),
+  ('ALLIANCE_EMBLEM_DESCRIPTION_61', 'Owned from alliance level 2.', '同盟レベル2で手に入ります。', NULL, NULL),
+  ('ALLIANCE_FUNCTION_LOCK_MAINTENANCE', 'This cannot be done during the maintenance.', 'メンテナンス中はできません。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_MESSAGE', '{0} wrote on the board.', '{0}が掲示板に書き込みました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_ASSIST_REQUEST', '{0} asked for resources.', '{0}が資源を要請しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_ASSIST_REPLY', '{0} sent resources.', '{0}が資源を送りました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_JOIN', '{0} joined the alliance.', '{0}が同盟に加入しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_LEVEL_UP', 'The alliance reached a new level.', '同盟のレベルが上がりました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_CONTRIBUTE', '{0} contributed resources.', '{0}が資源を寄付しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_LEADER_TRANSFER', '{0} is the new leader.', '{0}が新しい盟主になりました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_NAME_CHANGE', '{0} renamed the alliance.', '{0}が同盟名を変更しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_EMBLEM_CHANGE', '{0} changed the emblem.', '{0}が紋章を変更しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_REVENGE_OCCURRENCE', '{0} was defeated: revenge!', '{0}が敗北しました。復讐しましょう！', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_REVENGE_SUCCESS', '{0} took revenge.', '{0}が復讐を果たしました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_COUNTRY_CHANGE', '{0} changed the country.', '{0}が国を変更しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_ESTABLISH', '{0} founded the alliance.', '{0}が同盟を創設しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_INVITE', '{0} invited a player.', '{0}がプレイヤーを招待しました。', NULL, NULL);
