@@ -1,8 +1,8 @@
 // Stand-in for the game's API server: alliances, their members, join applications and invitations,
 // and an alliance's life (founding, settings, leadership, leaving, expelling, dissolving), each reply
 // computed from the request and the players' state; rules from the master data (alliance_level_m,
-// alliance_function_control_m, aoe_constant). The board, contributions and rankings: AllianceBoard.cs;
-// revenges: AllianceRevenge.cs.
+// alliance_function_control_m, alliance_emblem_m, aoe_constant). The board, contributions and
+// rankings: AllianceBoard.cs; revenges: AllianceRevenge.cs; the city's visitors: Visitors.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,8 +44,6 @@ namespace GameServer
 		{
 			api.Add("alliance/get_alliance_info", AllianceInfo);
 			api.Add("alliance/send_join_application", SendJoinApplication);
-			// The player's visitors, and the members of the player's alliance (none outside one).
-			api.Add("alliance/get_visitor_list", call => new GetVisitorListResponse(MembersOf(AllianceOf(call.Player.Id)), new PersonVisitorsInfo(call.Player.Visitors)).Serialize());
 			api.Add("alliance/establish_alliance", EstablishAlliance);
 			api.Add("alliance/alliance_configuration", AllianceConfiguration);
 			api.Add("alliance/get_alliance_join_application_list", call => new GetAllianceJoinApplicationListResponse(ApplicationsTo(MasteredBy(call.Player))).Serialize());
@@ -68,6 +66,7 @@ namespace GameServer
 			api.Add("alliance/get_other_alliance_member", call => new GetOtherAllianceMemberResponse(MembersOf(Target(call))).Serialize());
 			AllianceBoardPaths(api);
 			AllianceRevengePaths(api);
+			VisitorPaths(api);
 		}
 
 		/// <summary>An alliance that player masterId founds (for a test's own call); its id.</summary>
@@ -76,6 +75,7 @@ namespace GameServer
 			lock (gate) {
 				if (!players.ContainsKey(masterId) || AllianceOf(masterId) != null) throw new ArgumentException("no player outside any alliance: " + masterId);
 				var a = new Alliance { Id = ++lastAllianceId, Name = name, MasterId = masterId, AutoJoin = autoJoin, MaxMember = maxMember };
+				a.Emblem = Emblems(a).FirstOrDefault();
 				a.Members[masterId] = new Member { JoinedAt = Now };
 				alliances.Add(a);
 				return a.Id;
@@ -133,6 +133,14 @@ namespace GameServer
 			return level;
 		}
 
+		// The emblems of alliance_emblem_m that the alliance's level gives, the lowest level's first.
+		List<int> Emblems(Alliance a)
+		{
+			int level = LevelOf(a.Exp).level;
+			return Masters(conn => AllianceEmblemMaster.LoadAll(conn, string.Empty)).Where(e => e.obtain_type == AllianceEmblemObtainType.level && e.alliance_level <= level)
+				.OrderBy(e => e.alliance_level).ThenBy(e => e.id).Select(e => e.id).ToList();
+		}
+
 		// The player's alliance with its members (and, for its master, the applications to it);
 		// outside any alliance, the application the player has sent, if any.
 		Dictionary<string, object> AllianceInfo(Call call)
@@ -174,7 +182,7 @@ namespace GameServer
 		{
 			OtherAlliance o = OtherAlliance(a);
 			return new PrivateAlliance(a.Id, a.Name, o.level, a.MaxMember, o.master_person, a.Emblem, a.Country, a.Exp, a.Point, a.TotalPoint, a.Comment, a.AutoJoin,
-				a.NameChangedAt, new List<int>(), o.ranking, a.Members.Count, a.ScoutClosedAt, a.PlayStyle, a.Motivation, a.ScoutComment, a.IsScouting);
+				a.NameChangedAt, Emblems(a), o.ranking, a.Members.Count, a.ScoutClosedAt, a.PlayStyle, a.Motivation, a.ScoutComment, a.IsScouting);
 		}
 
 		List<AllianceMemberWithPersonInfo> MembersOf(Alliance a)
@@ -265,7 +273,8 @@ namespace GameServer
 			return new Dictionary<string, object>();
 		}
 
-		// A new alliance at the first level, its founder the master; the founder's applications end.
+		// A new alliance at the first level with its first emblem, its founder the master; the
+		// founder's applications end.
 		Dictionary<string, object> EstablishAlliance(Call call)
 		{
 			Player p = call.Player;
@@ -280,6 +289,7 @@ namespace GameServer
 				Comment = call.Form.TryGetValue("public_comment", out comment) ? comment : string.Empty,
 				ScoutComment = call.Form.TryGetValue("scout_comment", out comment) ? comment : string.Empty,
 			};
+			a.Emblem = Emblems(a).FirstOrDefault();
 			alliances.Add(a);
 			foreach (Alliance other in alliances) other.Applications.Remove(p.Id);
 			a.Members[p.Id] = new Member { JoinedAt = Now };

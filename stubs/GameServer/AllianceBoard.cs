@@ -78,14 +78,30 @@ namespace GameServer
 		// The board (or the activity log), newest first, from before the message_id sent; MESSAGE_PER_PAGE a page.
 		List<AllianceBbsWithPersonInfo> Page(Alliance a, bool board, Call call)
 		{
-			return Page(a, board, call.Form.ContainsKey("message_id") ? call.Int("message_id") : long.MaxValue);
+			return Page(a, board, call.Form.ContainsKey("message_id") ? call.Int("message_id") : long.MaxValue, call.Player.Language);
 		}
 
-		List<AllianceBbsWithPersonInfo> Page(Alliance a, bool board, long before)
+		// An entry of the activity log tells of it in the text of alliance_activity_m's dictionary
+		// key, in the reader's language, {0} the member's name.
+		List<AllianceBbsWithPersonInfo> Page(Alliance a, bool board, long before, LanguageCode language)
 		{
 			int size = Constant("MESSAGE_PER_PAGE");
 			IEnumerable<Post> posts = a.Posts.Where(p => p.OnBoard == board && p.Id < before).OrderByDescending(p => p.Id);
-			return (size > 0 ? posts.Take(size) : posts).Select(p => new AllianceBbsWithPersonInfo(p.Id, Other(players[p.PersonId]), p.Message, p.Activity, p.SentAt, p.UpdatedAt)).ToList();
+			Dictionary<AllianceActivity, string> texts = board ? null : ActivityTexts(language);
+			return (size > 0 ? posts.Take(size) : posts).Select(p => new AllianceBbsWithPersonInfo(p.Id, Other(players[p.PersonId]),
+				board ? p.Message : string.Format(texts.ContainsKey(p.Activity) ? texts[p.Activity] : p.Activity.ToString(), players[p.PersonId].Name), p.Activity, p.SentAt, p.UpdatedAt)).ToList();
+		}
+
+		Dictionary<AllianceActivity, string> ActivityTexts(LanguageCode language)
+		{
+			var dic = new Dictionary<string, string>();
+			foreach (KeyValuePair<string, string> text in Masters(conn => {
+				var texts = new List<KeyValuePair<string, string>>();
+				using (SqliteReader reader = conn.ExecuteQuery("SELECT dic_key, " + language + " FROM dic_m WHERE " + language + " IS NOT NULL"))
+					while (reader.Read()) texts.Add(new KeyValuePair<string, string>(reader.GetString(0), reader.GetString(1)));
+				return texts;
+			})) dic[text.Key] = text.Value;
+			return Masters(conn => AllianceActivityMaster.LoadAll(conn, string.Empty)).ToDictionary(m => m.activity_id, m => dic.ContainsKey(m.activity_message) ? dic[m.activity_message] : m.activity_message);
 		}
 
 		List<AllianceBbsAssistInfo> AssistsOf(Alliance a, List<AllianceBbsWithPersonInfo> page)
@@ -96,7 +112,7 @@ namespace GameServer
 
 		Dictionary<string, object> BoardReply(Alliance a, Func<List<AllianceBbsWithPersonInfo>, List<AllianceBbsAssistInfo>, Dictionary<string, object>> reply)
 		{
-			List<AllianceBbsWithPersonInfo> page = Page(a, true, long.MaxValue);
+			List<AllianceBbsWithPersonInfo> page = Page(a, true, long.MaxValue, LanguageCode.Undefined);
 			return reply(page, AssistsOf(a, page));
 		}
 

@@ -1,6 +1,6 @@
-// Stand-in for the game's API server: an alliance's revenges (a rival who beat a member, whom any
-// member may fight within ALLIANCE_REVENGE_TIME_LIMIT, one at a time, the loot going to the
-// winner), each reply computed from the request and the alliances' state (Alliance.cs).
+// Stand-in for the game's API server: an alliance's revenges (a rival whose async battle beat a
+// member, whom any member may fight within ALLIANCE_REVENGE_TIME_LIMIT, one at a time, the loot
+// going to the winner), each reply computed from the request and the alliances' state (Alliance.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,7 @@ namespace GameServer
 			public long Id, CreatedAt;
 			public int PersonId, RivalId;
 			public int? Challenger;
+			public readonly HashSet<int> Challengers = new HashSet<int>();
 			public RevengeStatus Status = RevengeStatus.available;
 			public ResourceSet Loot;
 		}
@@ -35,17 +36,14 @@ namespace GameServer
 			api.Add("alliance/revenge_finish", RevengeFinish);
 		}
 
-		/// <summary>Rival rivalId beat player personId, taking loot: a revenge for the player's alliance
-		/// (a test's own call, for what the battles do); its id.</summary>
-		public long AddRevenge(int personId, int rivalId, int food, int wood, int stone, int gold)
+		// A rival's win against a member of an alliance: a revenge for its alliance, the loot what
+		// the rival won.
+		void Avenge(Player member, Player rival, ResourceSet loot)
 		{
-			lock (gate) {
-				Alliance a = MemberOf(players[personId]);
-				var r = new Revenge { Id = ++lastRevengeId, CreatedAt = Now, PersonId = personId, RivalId = rivalId, Loot = new ResourceSet(food, wood, stone, gold) };
-				a.Revenges.Add(r);
-				Activity(a, personId, AllianceActivity.revenge_occurrence);
-				return r.Id;
-			}
+			Alliance a = AllianceOf(member.Id);
+			if (a == null) return;
+			a.Revenges.Add(new Revenge { Id = ++lastRevengeId, CreatedAt = Now, PersonId = member.Id, RivalId = rival.Id, Loot = loot });
+			Activity(a, member.Id, AllianceActivity.revenge_occurrence);
 		}
 
 		Revenge RevengeIn(Alliance a, Call call)
@@ -66,7 +64,8 @@ namespace GameServer
 				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), RivalPerson(o), r.Loot, r.Status);
 		}
 
-		// A member fights a revenge that no one else fights and no one has won, within its time, on a map of battle_map_m.
+		// A member fights a revenge that no one else fights and no one has won, within its time, on a
+		// map of battle_map_m; ALLIANCE_PERSON_REVENGE_LIMIT members at most fight one revenge.
 		Dictionary<string, object> RevengeStart(Call call)
 		{
 			Player p = call.Player;
@@ -74,10 +73,12 @@ namespace GameServer
 			int map = call.Int("map_id");
 			if (r.Status == RevengeStatus.win || (r.Status == RevengeStatus.in_battle && r.Challenger != p.Id)) throw new ApiError(ErrorCode.ALLIANCE_REVENGE_NOT_AVAILABLE, "revenge " + r.Id + " is " + r.Status);
 			if (r.CreatedAt + Constant("ALLIANCE_REVENGE_TIME_LIMIT") < Now) throw new ApiError(ErrorCode.ALLIANCE_REVENGE_TIME_OUT, "revenge " + r.Id + " made at " + r.CreatedAt);
+			if (!r.Challengers.Contains(p.Id) && r.Challengers.Count >= Constant("ALLIANCE_PERSON_REVENGE_LIMIT")) throw new ApiError(ErrorCode.ALLIANCE_REVENGE_NOT_AVAILABLE, "revenge " + r.Id + " fought by " + r.Challengers.Count);
 			if (!Masters(c => BattleMapMaster.LoadAll(c, string.Empty)).Any(m => m.id == map)) throw new ApiError(ErrorCode.INVALID_ARGS, "no map " + map);
 			List<int> used = UseItems(p, call["used_items"]);
 			r.Status = RevengeStatus.in_battle;
 			r.Challenger = p.Id;
+			r.Challengers.Add(p.Id);
 			return new AllianceRevengeStartResponse(++lastBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
 		}
 

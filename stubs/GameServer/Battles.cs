@@ -209,6 +209,7 @@ namespace GameServer
 				p.BattleWinCount++;
 				s.food += p.AsyncReward.food; s.wood += p.AsyncReward.wood; s.stone += p.AsyncReward.stone; s.gold += p.AsyncReward.gold;
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone;
+				if (p.AsyncRival != 0) Avenge(players[p.AsyncRival], p, p.AsyncReward);
 			}
 			int tier = RivalPerson(p).tier_class_m_id;
 			return new AsyncFinishResponse(result, new AsyncBattleResults(new Changes(tier, tier), new Changes(0, 0), new Changes(0, 0), p.BattleCount, p.BattleWinCount)).Serialize();

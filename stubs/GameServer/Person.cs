@@ -84,7 +84,7 @@ namespace GameServer
 		/// <summary>A visit of one player to another's city (a test's own call, for what that player does).</summary>
 		public void Visit(int from, int to)
 		{
-			lock (gate) players[to].Footprints[from] = Now;
+			lock (gate) Visited(players[to], players[from]);
 		}
 
 		Player PlayerOf(int id)
@@ -147,11 +147,12 @@ namespace GameServer
 			return type == SnsType.no_sns ? null : players.Values.FirstOrDefault(p => p.Sns == type && p.SnsId == id);
 		}
 
-		// Another player's city as it stands now; the visit leaves the visitor's footprint there.
+		// Another player's city as it stands now; the visit leaves the visitor's footprint there, and
+		// the visitor in it (Visitors.cs).
 		Dictionary<string, object> OtherCityData(Call call)
 		{
 			Player p = PlayerOf(call.Int("target_person_id"));
-			if (p != call.Player) p.Footprints[call.Player.Id] = Now;
+			Visited(p, call.Player);
 			long now = Now;
 			List<OtherBuildingData> buildings = p.Buildings.Where(b => b.removed_at == 0).Select(b => new OtherBuildingData(b.id, b.building_m_id, b.x, b.y,
 				b.built_at > now ? BuildingStatus.UNDER_CONSTRUCTION : b.raised_level_at > now ? BuildingStatus.RAISING_LEVEL : BuildingStatus.AVAILABLE,

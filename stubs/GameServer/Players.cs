@@ -25,7 +25,6 @@ namespace GameServer
 		public Dictionary<string, object> Setting = new Dictionary<string, object>();
 		public List<PersonReward> Rewards = new List<PersonReward>();
 		public List<Information> News = new List<Information>(), AllianceNews = new List<Information>();
-		public List<PersonVisitor> Visitors = new List<PersonVisitor>();
 	}
 
 	public sealed partial class Server
