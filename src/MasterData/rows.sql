@@ -362,12 +362,12 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
 
 -- Alliances (ids 60-79). The embassy (building_category 3), which every way into alliances needs:
--- one a city, 2 x 2, built in ten seconds at no cost from the build list after the tutorial; its
--- look is common to the civilizations.
+-- one a city, 2 x 2, built at once (no builder) for 100 wood from the build list after the
+-- tutorial; its look is common to the civilizations.
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
   (60, 'BUILDING_NAME_EMBASSY', NULL, 1, 'embassy', 2, 2, 1, 0, 60, 0, 2000000000, 3, '', '');
 INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
-  (60, 1, 'BUILDING_DESCRIPTION_EMBASSY', 'BUILDING_SHORT_DESCRIPTION_EMBASSY', 0, 0, 0, 0, 0, 10, 10, 0);
+  (60, 1, 'BUILDING_DESCRIPTION_EMBASSY', 'BUILDING_SHORT_DESCRIPTION_EMBASSY', 0, 100, 0, 0, 0, 0, 10, 0);
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (60, 1, 1);
 INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (60, 1, 1, 0);
 INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES

@@ -2,10 +2,10 @@
 // interior/get_other_city_data) and the treasure they look for (/alliance/treasure_request,
 // /alliance/receive_treasure), each reply computed from the request and the players' state. The
 // rules are those of the client's code and aoe_constant: at most min(MAX_EXPLORE_AMOUNT,
-// EXPLORE_AMOUNT_RATE x age) visitors explore at a time; one comes back with a treasure at
-// EXPLORE_BASE_RATE (a friend at EXPLORE_BE_FRIEND_AT_RATE, per million), else with social points
-// only (the success and failure dialogs); then the visitor leaves. What no master row holds is the
-// stand-in's own, here: how long an exploration takes and what it brings.
+// EXPLORE_AMOUNT_RATE x the civilization's age) visitors explore at a time; one comes back with a
+// treasure at EXPLORE_BASE_RATE (a friend at EXPLORE_BE_FRIEND_AT_RATE, per million), else with
+// social points only (the success and failure dialogs); then the visitor leaves. What no master row
+// holds is the stand-in's own, here: how long an exploration takes and what it brings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,7 @@ namespace GameServer
 
 	public sealed partial class Server
 	{
-		const int ExploreSeconds = 60, ExploreSocialPoints = 10, ExploreTreasure = 100;
+		const int ExploreSeconds = 10, ExploreSocialPoints = 10, ExploreTreasure = 100;
 		static readonly GameElementType[] exploreTreasures = { GameElementType.food, GameElementType.wood, GameElementType.stone, GameElementType.gold };
 
 		void VisitorPaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
@@ -56,9 +56,8 @@ namespace GameServer
 		Dictionary<string, object> TreasureRequest(Call call)
 		{
 			Player p = call.Player, visitor = VisitorOf(call);
-			int age = 1;	// the stand-in's civilizations stay at their first age (login)
 			if (p.Visitors[visitor.Id].HasValue) throw new ApiError(ErrorCode.INVALID_ARGS, visitor.Id + " explores already");
-			if (p.Visitors.Values.Count(v => v.HasValue) >= Math.Min(Constant("MAX_EXPLORE_AMOUNT"), Constant("EXPLORE_AMOUNT_RATE") * age))
+			if (p.Visitors.Values.Count(v => v.HasValue) >= Math.Min(Constant("MAX_EXPLORE_AMOUNT"), Constant("EXPLORE_AMOUNT_RATE") * Played(p, p.CivilizationId).age))
 				throw new ApiError(ErrorCode.INVALID_ARGS, "explorations at their limit");
 			p.Visitors[visitor.Id] = Now + ExploreSeconds;
 			return new TreasureRequestRequestResponse(VisitorsOf(p), new List<PersonLimitedObjectiveStatistic>()).Serialize();

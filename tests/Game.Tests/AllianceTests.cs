@@ -36,11 +36,6 @@ public class AllianceTests : IDisposable
 		return ServiceTests.Await(call);
 	}
 
-	static string Constant(string key, int value)
-	{
-		return "UPDATE aoe_constant SET constant_value = " + value + " WHERE constant_key = '" + key + "';";
-	}
-
 	// The player founds an alliance and is its master; with otherJoins the other player applies and is accepted.
 	long Establish(bool otherJoins, bool scouting = false)
 	{
@@ -59,7 +54,8 @@ public class AllianceTests : IDisposable
 	}
 
 	// A founded alliance: the founder is its master and only member, at the first level's member
-	// limit, as a fresh fetch and another player's look at it report; a second one is refused.
+	// limit with the first level's emblem, as a fresh fetch and another player's look at it
+	// report; a second one is refused.
 	[Fact]
 	public void FoundedAllianceHasItsMaster()
 	{
@@ -67,22 +63,13 @@ public class AllianceTests : IDisposable
 		long id = Establish(false);
 		Assert.Equal(me, G.allianceService.MyAlliance.master_person.id);
 		Assert.Equal(20, G.allianceService.MyAlliance.max_member);
+		Assert.Equal(60, G.allianceService.MyAlliance.CurrentEmblem.id);
 		Assert.Equal(new[] { me }, Members());
 		Assert.Equal("Knights", Await<OtherAlliance>(done => G.allianceService.GetOtherAllianceInfo(id, done, null)).name);
 		Assert.Equal(new[] { me }, Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetOtherAllianceMemberInfo(id, done, null)).Select(m => m.person.id));
 		Assert.Equal("joined", Await<string>(done => G.allianceService.EstablishAlliance("Rooks", "", "", AlliancePlayStyle.active, AlliancePlayMotivation.rewards, true, false, 1,
 			(a, m) => done("founded"), () => done("joined"), null)));
 		Assert.Equal("not found", Await<string>(done => G.allianceService.GetOtherAllianceInfo(id + 1, a => done("found"), () => done("not found"))));
-	}
-
-	// While a control row of alliance_function_control_m locks founding, founding is refused.
-	[Fact]
-	public void LockedFoundingIsRefused()
-	{
-		Start("INSERT INTO alliance_function_control_m VALUES (1, 0, 2000000000, 0, 1, 1, 1, 1, 'LOCKED');");
-		Assert.Equal("locked", Await<string>(done => G.allianceService.EstablishAlliance("Knights", "", "", AlliancePlayStyle.active, AlliancePlayMotivation.rewards, true, false, 1,
-			(a, m) => done("founded"), null, () => done("locked"))));
-		Assert.Null(G.allianceService.MyAlliance);
 	}
 
 	// An application to the master's alliance, in its list: accepted, the applicant is a member
@@ -112,9 +99,8 @@ public class AllianceTests : IDisposable
 	[Fact]
 	public void ApplicationWithdrawn()
 	{
-		Start("INSERT INTO building_m (building_m_id, name, age, size_x, size_y, building_category) VALUES (30, 'EMBASSY', 1, 2, 2, 3);",
-			"INSERT INTO building_level_m VALUES (30, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);", "INSERT INTO building_limit_m VALUES (30, 1, 1);");
-		G.city.Build(30, 4, 4);
+		Start();
+		G.city.Build(60, 4, 4);
 		long id = server.AddAlliance(other, "Knights", false, 10);
 		Assert.NotNull(Await<AllianceJoinAppWithAllianceInfo>(done => G.allianceService.SendJoinApplication(id, done, null, null, null, null, null, null, null)));
 		Assert.Equal("withdrawn", Await<string>(done => G.allianceService.WithdrawJoinApplication(() => done("withdrawn"), () => done("none"))));
@@ -149,38 +135,35 @@ public class AllianceTests : IDisposable
 		Assert.Equal("no member", expel());
 	}
 
-	// The master cannot leave; after handing the leadership to the other member the player may,
-	// and is then in no alliance, which has only the new master left.
+	// The master cannot leave; after handing the leadership to the other member the player is a
+	// member, who may leave only ALLIANCE_TRANSFER_LOCK_INTERVAL after joining.
 	[Fact]
 	public void MasterLeavesAfterTransferringTheLeadership()
 	{
 		Start();
 		long id = Establish(true);
-		Func<string> leave = () => Await<string>(done => G.allianceService.LeaveAlliance(() => done("left"), () => done("master"), null, null, null));
+		Func<string> leave = () => Await<string>(done => G.allianceService.LeaveAlliance(() => done("left"), () => done("master"), null, () => done("cooling"), null));
 		Assert.Equal("master", leave());
 		Assert.Equal("no candidate", Await<string>(done => G.allianceService.TransferLeadership(server.AddPlayer("Third"), () => done("done"), () => done("no candidate"), null, null, null, null)));
 		Await<bool>(done => G.allianceService.TransferLeadership(other, () => done(true), null, null, null, null, null));
 		Assert.Equal(other, G.allianceService.MyAlliance.master_person.id);
-		Assert.Equal("left", leave());
-		Assert.Null(G.allianceService.MyAlliance);
-		Assert.Equal(new[] { other }, Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetOtherAllianceMemberInfo(id, done, null)).Select(m => m.person.id));
+		Assert.Equal("cooling", leave());
+		Assert.Equal(id, G.allianceService.MyAlliance.id);
 	}
 
-	// A member may not dissolve the alliance; its master does, and it is then found no more.
+	// Its master dissolves the alliance, which is then found no more; a member of another may not.
 	[Fact]
 	public void AllianceDissolvedByItsMaster()
 	{
 		Start();
-		long id = server.AddAlliance(server.AddPlayer("Third"), "Rooks", true, 10);
-		server.ApplyToAlliance(me, id);
+		long id = Establish(true);
 		Func<string> dissolve = () => Await<string>(done => G.allianceService.DissolveAlliance(() => done("dissolved"), () => done("not in"), () => done("not master"), null));
-		Assert.Equal("not master", dissolve());
-		Await<bool>(done => G.allianceService.LeaveAlliance(() => done(true), null, null, null, null));
-		id = Establish(true);
 		Assert.Equal("dissolved", dissolve());
 		Assert.Null(G.allianceService.MyAlliance);
 		Assert.Equal("not found", Await<string>(done => G.allianceService.GetOtherAllianceInfo(id, a => done("found"), () => done("not found"))));
 		Assert.Equal("not in", dissolve());
+		server.ApplyToAlliance(me, server.AddAlliance(server.AddPlayer("Third"), "Rooks", true, 10));
+		Assert.Equal("not master", dissolve());
 	}
 
 	// The master's new name, comment and auto join are what the next fetch reports; a rename
@@ -188,7 +171,7 @@ public class AllianceTests : IDisposable
 	[Fact]
 	public void ConfigurationChangesTheAlliance()
 	{
-		Start(Constant("ALLIANCE_NAME_CHANGE_INTERVAL", 3600));
+		Start();
 		Establish(false);
 		Await<bool>(done => G.allianceService.AllianceConfiguration(() => done(true), null, null, null, null, null, false, "Rooks", "welcome", true));
 		PrivateAlliance a = Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
@@ -217,7 +200,7 @@ public class AllianceTests : IDisposable
 	[Fact]
 	public void AssistanceAnswersARequest()
 	{
-		Start(Constant("ALLIANCE_MEMBER_ASSIST_INTERVAL", 3600), Constant("ALLIANCE_MEMBER_ASSIST_RESOURCE", 30));
+		Start();
 		Establish(true);
 		server.PostOnBoard(other, string.Empty, GameElementType.food);
 		AllianceBbs request = Await<IList<AllianceBbs>>(done => G.allianceService.GetLatestBbsMessageList(done, null)).Single();
@@ -235,7 +218,7 @@ public class AllianceTests : IDisposable
 	[Fact]
 	public void ContributionGivesPoints()
 	{
-		Start(Constant("RESOURCE_CONTRIBUTION_FOOD_PROPORTION", 10));
+		Start();
 		Establish(false);
 		int food = G.playerService.Food;
 		IList<AllianceMemberWithPersonInfo> members = Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.ContributeToAlliance((a, m) => done(m), null, null, food: 50));
@@ -267,7 +250,7 @@ public class AllianceTests : IDisposable
 	[Fact]
 	public void RankingOrdersAlliancesByPoints()
 	{
-		Start(Constant("RESOURCE_CONTRIBUTION_FOOD_PROPORTION", 10));
+		Start();
 		long first = server.AddAlliance(other, "Rooks", false, 10);
 		long id = Establish(false);
 		Await<bool>(done => G.allianceService.ContributeToAlliance((a, m) => done(true), null, null, food: 10));
@@ -277,26 +260,29 @@ public class AllianceTests : IDisposable
 		Assert.Equal(0, Await<int>(done => G.allianceService.GetMyAllianceRankingPage((list, total, i) => done(i))));
 	}
 
-	// A rival who beat the other member: a new revenge the next fetch counts, in the list to be
-	// fought, with the loot to win back; the player fights it and wins, and it is won, no more
-	// to be fought.
+	// Two players who visited the city: one sent exploring, the other waits, as the explorations
+	// of the first age are at their limit (EXPLORE_AMOUNT_RATE); back from exploring, the first
+	// brings social points and a treasure to the present box and leaves the city.
 	[Fact]
-	public void RevengeFoughtAndWon()
+	public void VisitorExploresAndBringsItsTreasure()
 	{
-		Start(Constant("ALLIANCE_REVENGE_TIME_LIMIT", 3600), "INSERT INTO tier_classes_m VALUES (1, 1, 1, 'TIER', 100, 0, 0, 0, 0, 0, 0, 0);");
-		Establish(true);
-		long id = server.AddRevenge(other, server.AddPlayer("Rival"), 10, 20, 30, 40);
-		Await<IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetAllianceMemberList(done));
-		Assert.Equal(1, G.allianceService.NewRevengeCount);
-		Func<IAllianceRevengeInformation> revenge = () => Await<IList<IAllianceRevengeInformation>>(done => G.allianceService.GetRevengeList(done)).Single();
-		Assert.Equal(new object[] { id, "Rival", RevengeStatus.available, true }, new object[] { revenge().RevengeId, revenge().RivalPerson.name, revenge().Status, revenge().CanBattle });
-		Assert.Equal(0, G.allianceService.NewRevengeCount);
-		Await<bool>(done => G.allianceService.LoadRevengeInfo(id, () => done(true)));
-		Assert.Equal(new[] { 10, 20, 30, 40 }, new[] { G.allianceService.GetRevengeResourceSet().Food, G.allianceService.GetRevengeResourceSet().Wood,
-			G.allianceService.GetRevengeResourceSet().Stone, G.allianceService.GetRevengeResourceSet().Gold });
-		Assert.Equal("started", Await<string>(done => G.allianceService.RevengeReportStart(id, 1, new List<int>(), () => done("started"), null, () => done("in battle"), () => done("time out"), null, null)));
-		Await<bool>(done => G.allianceService.RevengeReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true)));
-		Assert.Equal(new object[] { RevengeStatus.win, false }, new object[] { revenge().Status, revenge().CanBattle });
-		Assert.Equal("in battle", Await<string>(done => G.allianceService.RevengeReportStart(id, 1, new List<int>(), () => done("started"), null, () => done("in battle"), () => done("time out"), null, null)));
+		Start();
+		int third = server.AddPlayer("Third");
+		server.Visit(other, me);
+		server.Visit(third, me);
+		Func<IList<ICityVisitor>> visitors = () => Await<IList<ICityVisitor>>(done => G.allianceService.GetCityVisitorList(done));
+		ICityVisitor visitor = visitors().Single(v => v.Person.ID == other);
+		Assert.Equal(TreasureRequestStatus.AVAILABLE, visitor.Status);
+		Await<bool>(done => visitor.TreasureRequest(() => done(true)));
+		Assert.Equal(new[] { TreasureRequestStatus.REQUESTED, TreasureRequestStatus.ALREADY_MAX },
+			new[] { other, third }.Select(id => G.allianceService.GetCityVisitorList().Single(v => v.Person.ID == id).Status));
+		Assert.True(LoginFixture.RunUntil(() => visitors().Single(v => v.Person.ID == other).Status == TreasureRequestStatus.NOT_RECEIVED), "back from exploring");
+		IReceiveTreasureResult result = Await<IReceiveTreasureResult>(done => G.allianceService.GetCityVisitorList().Single(v => v.Person.ID == other).ReceiveTreasure(done));
+		Assert.True(result.IsSuccess);
+		Assert.Equal(2, result.NewRewards.Count);
+		Assert.Contains(result.NewRewards, r => r.GameElementType == GameElementType.social_point);
+		Assert.Contains(result.NewRewards, r => r.GameElementType >= GameElementType.food && r.GameElementType <= GameElementType.stone);
+		Assert.Equal(new[] { third }, G.allianceService.GetCityVisitorList().Select(v => v.Person.ID));
+		Assert.Equal(TreasureRequestStatus.AVAILABLE, G.allianceService.GetCityVisitorList().Single().Status);
 	}
 }

@@ -60,9 +60,8 @@ public class ServiceTests : IDisposable
 	[InlineData(true, 1, "full")]
 	public void JoinApplicationToAnAlliance(bool autoJoin, int maxMember, string outcome)
 	{
-		Start("INSERT INTO building_m (building_m_id, name, age, size_x, size_y, building_category) VALUES (30, 'EMBASSY', 1, 2, 2, 3);",
-			"INSERT INTO building_level_m VALUES (30, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);", "INSERT INTO building_limit_m VALUES (30, 1, 1);");
-		G.city.Build(30, 4, 4);
+		Start();
+		G.city.Build(60, 4, 4);
 		long id = server.AddAlliance(server.AddPlayer("Leader"), "Knights", autoJoin, maxMember);
 		string result = Await<string>(done => G.allianceService.SendJoinApplication(id, a => done(a == null ? "joined" : "applied"),
 			null, null, null, () => done("full"), () => done("no embassy"), null, null));
