@@ -45,14 +45,14 @@ namespace GameServer
 			case "time":
 				return new Dictionary<string, object> { { "time", photonClock.Elapsed.TotalSeconds } };
 			case "create":
-				if (photonRooms.ContainsKey((string)m["room"])) PhotonFailed(actor, m, "OnPhotonCreateRoomFailed", ErrorCode.GameIdAlreadyExists, "A game with the name " + m["room"] + " already exists.");
+				if (photonRooms.ContainsKey((string)m["room"])) PhotonFailed(actor, "OnPhotonCreateRoomFailed", ErrorCode.GameIdAlreadyExists, "A game with the name " + m["room"] + " already exists.");
 				else PhotonCreate(actor, m);
 				break;
 			case "join": {
 				PhotonRoom room;
-				if (!photonRooms.TryGetValue((string)m["room"], out room)) PhotonFailed(actor, m, "OnPhotonJoinRoomFailed", ErrorCode.GameDoesNotExist, "Game " + m["room"] + " does not exist.");
-				else if (!room.Open) PhotonFailed(actor, m, "OnPhotonJoinRoomFailed", ErrorCode.GameClosed, "Game " + m["room"] + " is closed.");
-				else if (room.MaxPlayers > 0 && room.Players.Count >= room.MaxPlayers) PhotonFailed(actor, m, "OnPhotonJoinRoomFailed", ErrorCode.GameFull, "Game " + m["room"] + " is full.");
+				if (!photonRooms.TryGetValue((string)m["room"], out room)) PhotonFailed(actor, "OnPhotonJoinRoomFailed", ErrorCode.GameDoesNotExist, "Game " + m["room"] + " does not exist.");
+				else if (!room.Open) PhotonFailed(actor, "OnPhotonJoinRoomFailed", ErrorCode.GameClosed, "Game " + m["room"] + " is closed.");
+				else if (room.MaxPlayers > 0 && room.Players.Count >= room.MaxPlayers) PhotonFailed(actor, "OnPhotonJoinRoomFailed", ErrorCode.GameFull, "Game " + m["room"] + " is full.");
 				else PhotonJoin(actor, room, m, false);
 				break;
 			}
@@ -70,7 +70,7 @@ namespace GameServer
 					&& (r.MaxPlayers == 0 || r.Players.Count < r.MaxPlayers) && (max == 0 || r.MaxPlayers == max)
 					&& expected.All(p => r.Properties.ContainsKey(p.Key) && MiniJSON.Json.Serialize(r.Properties[p.Key]) == MiniJSON.Json.Serialize(p.Value))
 					&& (string.IsNullOrEmpty(filter) || Matches(r, filter)));
-				if (room == null) PhotonFailed(actor, m, "OnPhotonRandomJoinFailed", ErrorCode.NoRandomMatchFound, "No match found");
+				if (room == null) PhotonFailed(actor, "OnPhotonRandomJoinFailed", ErrorCode.NoRandomMatchFound, "No match found");
 				else PhotonJoin(actor, room, m, false);
 				break;
 			}
@@ -119,7 +119,7 @@ namespace GameServer
 			if (actor != null) PhotonLeave(actor);
 		}
 
-		static void PhotonFailed(PhotonActor actor, Dictionary<string, object> m, string callback, int code, string message)
+		static void PhotonFailed(PhotonActor actor, string callback, int code, string message)
 		{
 			actor.Session.Send(Session.Event("failed", "callback", callback, "code", code, "message", message));
 		}
