@@ -135,7 +135,7 @@ namespace GameServer
 				loginNews.Where(n => n.display_start <= Now && Now < n.display_end).ToList(), p.ExpandDestroyed[1], p.ExpandDestroyed[2], p.ExpandDestroyed[4],
 				p.Achieved, new List<PersonObjectiveStatistic>(), p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), InteriorOf(p),
 				new DeviceDataLinkState(HasLink(p.Id, DataLinkServiceType.game_center), HasLink(p.Id, DataLinkServiceType.google_play), p.ReportedAchievements.ToList()),
-				0, false, (int)type, battleId, ReviewNotice(p), null, ChatConnection(p, 0)).Serialize();
+				0, false, (int)type, battleId, ReviewNotice(p), ArenaInfoOf(p), ChatConnection(p, 0)).Serialize();
 		}
 
 		// The heroes the player has known stay known after they are sold.
