@@ -45,33 +45,33 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('COST_DECK_ENABLE_PAGE', 100),
   ('COST_PENALTY_COEFFICIENT_UNIQUE_SOLDIER', 0),
   ('MAX_DECK_ENABLE_PAGE', 3),
-  ('EXPLORE_BASE_RATE', 0),
-  ('EXPLORE_BE_FRIEND_AT_RATE', 0),
-  ('EXPLORE_AMOUNT_RATE', 0),
-  ('EXPLORED_AMOUNT_RATE', 0),
-  ('MAX_EXPLORE_AMOUNT', 0),
-  ('RESOURCE_CONTRIBUTION_WOOD_PROPORTION', 0),
-  ('RESOURCE_CONTRIBUTION_FOOD_PROPORTION', 0),
-  ('RESOURCE_CONTRIBUTION_GOLD_PROPORTION', 0),
-  ('RESOURCE_CONTRIBUTION_STONE_PROPORTION', 0),
-  ('RESOURCE_CONTRIBUTION_AMOUNT', 0),
-  ('RESOURCE_CONTRIBUTION_NEXT_AMOUNT', 0),
-  ('RESOURCE_CONTRIBUTION_PUSH_SECOND', 0),
+  ('EXPLORE_BASE_RATE', 1000000),
+  ('EXPLORE_BE_FRIEND_AT_RATE', 1000000),
+  ('EXPLORE_AMOUNT_RATE', 1),
+  ('EXPLORED_AMOUNT_RATE', 1),
+  ('MAX_EXPLORE_AMOUNT', 3),
+  ('RESOURCE_CONTRIBUTION_WOOD_PROPORTION', 10),
+  ('RESOURCE_CONTRIBUTION_FOOD_PROPORTION', 10),
+  ('RESOURCE_CONTRIBUTION_GOLD_PROPORTION', 10),
+  ('RESOURCE_CONTRIBUTION_STONE_PROPORTION', 10),
+  ('RESOURCE_CONTRIBUTION_AMOUNT', 10),
+  ('RESOURCE_CONTRIBUTION_NEXT_AMOUNT', 100),
+  ('RESOURCE_CONTRIBUTION_PUSH_SECOND', 1),
   ('MARKETPLACE_GIVING_MIN_LOT', 100),
   ('MAX_MESSAGE_NUMBER', 0),
-  ('MESSAGE_PER_PAGE', 0),
-  ('ALLIANCE_SCOUT_PER_PAGE', 0),
-  ('ALLIANCE_SCOUT_OPEN_INTERVAL', 0),
-  ('ALLIANCE_MEMBER_ASSIST_INTERVAL', 0),
-  ('ALLIANCE_MEMBER_ASSIST_RESOURCE', 0),
-  ('ALLIANCE_TRANSFER_LOCK_INTERVAL', 0),
-  ('ALLIANCE_NAME_CHANGE_INTERVAL', 0),
-  ('ALLIANCE_REVENGE_TIME_LIMIT', 0),
-  ('ALLIANCE_REVENGE_LIST_LIMIT', 0),
-  ('ALLIANCE_PERSON_REVENGE_LIMIT', 0),
-  ('ALLIANCE_SCOUT_MAX_NUMBER', 0),
-  ('ALLIANCE_MEMBER_LIST_ONLINE', 0),
-  ('COUNTRY_M_ID_DEFAULT', 0),
+  ('MESSAGE_PER_PAGE', 20),
+  ('ALLIANCE_SCOUT_PER_PAGE', 20),
+  ('ALLIANCE_SCOUT_OPEN_INTERVAL', 3600),
+  ('ALLIANCE_MEMBER_ASSIST_INTERVAL', 3600),
+  ('ALLIANCE_MEMBER_ASSIST_RESOURCE', 30),
+  ('ALLIANCE_TRANSFER_LOCK_INTERVAL', 60),
+  ('ALLIANCE_NAME_CHANGE_INTERVAL', 3600),
+  ('ALLIANCE_REVENGE_TIME_LIMIT', 86400),
+  ('ALLIANCE_REVENGE_LIST_LIMIT', 20),
+  ('ALLIANCE_PERSON_REVENGE_LIMIT', 3),
+  ('ALLIANCE_SCOUT_MAX_NUMBER', 50),
+  ('ALLIANCE_MEMBER_LIST_ONLINE', 600),
+  ('COUNTRY_M_ID_DEFAULT', 1),
   ('UNLOCK_BATTLE_SYNC_SCENARIO_NUMBER', 0),
   ('ARENA_RANKING_SCROLL_NUMBER', 0),
   ('BATTLE_ARENA_OUT_OF_PERIOD_EXTRA_TIME', 0),
@@ -132,10 +132,10 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('RESOURCE_VALUE_SEGM_F', 10000000),
   ('RESOURCE_VALUE_BASE_A', 1),
   ('RESOURCE_VALUE_BASE_B', 5),
-  ('RESOURCE_VALUE_BASE_C', 25),
-  ('RESOURCE_VALUE_BASE_D', 125),
-  ('RESOURCE_VALUE_BASE_E', 600),
-  ('RESOURCE_VALUE_BASE_F', 3000),
+  ('RESOURCE_VALUE_BASE_C', 30),
+  ('RESOURCE_VALUE_BASE_D', 200),
+  ('RESOURCE_VALUE_BASE_E', 1500),
+  ('RESOURCE_VALUE_BASE_F', 12000),
   ('TIPS_DISPLAY_TIME', 5),
   ('CIVILIZATION_DISPLAY_TIME', 5),
   ('HIGH_RARITY_HERO_LEVEL', 0),
@@ -361,6 +361,177 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
 
+-- Arena and sync battles (arena/sync): the arena (a master loses half the class's points on a
+-- loss; a day's suspension), its four classes (points won or lost per battle, the points that
+-- open a rank-up match of three battles won by two, a rank-down match of three lost by two) with
+-- their rewards (gold); the sync battles' map (the battle map 1); the daily rewards of sync
+-- battles (food after the first battle of the day, gold after the third), chosen by
+-- SYNC_BATTLE_DAILY_REWARD_ID.
+INSERT INTO arena_m (id, masters_lose_point_coefficient, play_suspend_days) VALUES (80, 500000, 1);
+INSERT INTO arena_class_m (arena_m_id, arena_class_type, name, fluctuation_point, upper_point, rank_up_battle_count, rank_up_win_count, rank_down_battle_count, rank_down_lose_count, arena_reward_pack_id) VALUES
+  (80, 1, 'ARENA_CLASS_BEGINNER', 20, 100, 3, 2, 3, 2, 80),
+  (80, 2, 'ARENA_CLASS_AMATEUR', 20, 200, 3, 2, 3, 2, 81),
+  (80, 3, 'ARENA_CLASS_PRO', 30, 300, 3, 2, 3, 2, 82),
+  (80, 4, 'ARENA_CLASS_MASTERS', 40, 1000, 3, 2, 3, 2, 83);
+INSERT INTO arena_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
+  (80, 1, 2, 0, 100), (81, 1, 2, 0, 200), (82, 1, 2, 0, 300), (83, 1, 2, 0, 500);
+INSERT INTO sync_battle_map_m (battle_map_id) VALUES (1);
+UPDATE aoe_parameter SET parameter_value = 80 WHERE parameter_key = 'SYNC_BATTLE_DAILY_REWARD_ID';
+INSERT INTO sync_daily_reward_m (sync_reward_id, daily_reward_type, daily_id, name, criterion, daily_reward_pack_id) VALUES
+  (80, 1, 80, 'SYNC_DAILY_REWARD_FIRST', 1, 80),
+  (80, 1, 81, 'SYNC_DAILY_REWARD_THIRD', 3, 81);
+INSERT INTO sync_daily_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
+  (80, 1, 1, 0, 100), (81, 1, 2, 0, 50);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('ARENA_CLASS_BEGINNER', 'Beginner', 'ビギナー', NULL, NULL),
+  ('ARENA_CLASS_AMATEUR', 'Amateur', 'アマチュア', NULL, NULL),
+  ('ARENA_CLASS_PRO', 'Pro', 'プロ', NULL, NULL),
+  ('ARENA_CLASS_MASTERS', 'Masters', 'マスターズ', NULL, NULL),
+  ('SYNC_DAILY_REWARD_FIRST', 'First battle of the day', '本日1回目の対戦', NULL, NULL),
+  ('SYNC_DAILY_REWARD_THIRD', 'Third battle of the day', '本日3回目の対戦', NULL, NULL),
+  ('CITY_ARENA_MATCH', 'Arena', 'アリーナ', NULL, NULL),
+  ('CITY_ARENA_MATCH_AGGREGATE', 'Arena: counting', 'アリーナ集計中', NULL, NULL),
+  ('CITY_ARENA_MATCH_PROMOTE', 'Arena: promotion match', 'アリーナ昇格戦', NULL, NULL),
+  ('CITY_ARENA_MATCH_DEMOTE', 'Arena: demotion match', 'アリーナ降格戦', NULL, NULL),
+  ('CITY_ERROR_ARENA_BEFORE_OPEN_DES', 'The arena opens as the campaign goes on.', 'キャンペーンを進めるとアリーナが開放されます。', NULL, NULL),
+  ('CITY_ERROR_ARENA_BEFORE_OPEN_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_ARENA_AGGREGATE_DES', 'The arena is counting its results. The next term starts in {0}.', 'アリーナ集計中です。次の開催まで{0}', NULL, NULL),
+  ('CITY_ERROR_ARENA_AGGREGATE_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_LOBBY_TITLE', 'Arena', 'アリーナ', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_DES', 'The arena is closed now.', '現在アリーナは開催していません。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_TIME_DES', 'The arena is open from {0} to {1}.', 'アリーナの開催時間は{0}～{1}です。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_TIME_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_DES', 'The arena term ends soon.', 'まもなくアリーナの開催期間が終了します。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_DES', 'The daily rewards are reset soon.', 'まもなくデイリー報酬がリセットされます。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_DES', 'Your storehouse is full. Fight anyway?', '倉庫がいっぱいです。対戦しますか？', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_YES', 'Yes', 'はい', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_NO', 'No', 'いいえ', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_DES', 'You left after the match was made: the battle is lost.', 'マッチング後に切断したため敗北となりました。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_DES', 'Your connection is too slow for a match.', '通信速度が遅いため対戦できません。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_DES', 'Matches cannot be played now.', '現在対戦できません。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_DES', 'Matches are out of their period.', '対戦の期間外です。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_DES', 'Your connection was lost.', '通信が切断されました。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_DES', 'Your rival''s connection was lost.', '相手との通信が切断されました。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_DES', 'No rival was found.', '対戦相手が見つかりませんでした。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_DES', 'The match could not go on.', '対戦を続けられませんでした。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_CHANNEL_TITLE', 'World chat {0}', 'ワールドチャット{0}', NULL, NULL),
+  ('CHAT_ALLIANCE_TITLE', 'Alliance chat', '同盟チャット', NULL, NULL),
+  ('CHAT_FRIEND_BATTLE_TITLE', 'Friend battles', 'フレンド対戦', NULL, NULL),
+  ('CHAT_CHANNEL_BLANK', 'No talks yet.', 'まだ発言がありません。', NULL, NULL),
+  ('CHAT_CHANNEL_CONNECTING', 'Connecting to the chat.', 'チャットに接続中です。', NULL, NULL),
+  ('CHAT_CHANNEL_DISCONNECTING', 'The chat is disconnected.', 'チャットから切断されました。', NULL, NULL),
+  ('CHAT_CHANNEL_MAINTENANCE', 'The chat is under maintenance.', 'チャットはメンテナンス中です。', NULL, NULL),
+  ('CHAT_WORLD_CAT_ROOM_CHANGE_DES', 'Choose a world chat room (1 to {0}).', 'ワールドチャットのルームを選んでください（1～{0}）。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_COMMENT_FAILURE', 'Your talk could not be sent.', '発言できませんでした。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_COMMENT_FAILURE_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING', 'You just said that.', '同じ発言は続けてできません。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ROOM_LIMIT', 'That room is full.', 'そのルームは満員です。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ROOM_LIMIT_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ROOM_NO_EXIST', 'That room does not exist.', 'そのルームは存在しません。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ROOM_NO_EXIST_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION', 'You are in no alliance.', '同盟に所属していません。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON', 'Your alliance has no other member to invite.', '同盟に招待できるメンバーがいません。', NULL, NULL),
+  ('CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_ENTRY_FIELD', 'A word to your alliance', '同盟へのひとこと', NULL, NULL),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_DES', 'Waiting for an alliance member to accept.', '同盟メンバーの参加を待っています。', NULL, NULL),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_OPP_DES', 'Joining the friend battle.', 'フレンド対戦に参加します。', NULL, NULL),
+  ('CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT', 'The invitation has ended.', '募集は終了しました。', NULL, NULL),
+  ('CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT_OK', 'OK', 'OK', NULL, NULL);
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CITY_ARENA_MATCH', 'CITY_ARENA_MATCH'), ('CITY_ARENA_MATCH_AGGREGATE', 'CITY_ARENA_MATCH_AGGREGATE'),
+  ('CITY_ARENA_MATCH_PROMOTE', 'CITY_ARENA_MATCH_PROMOTE'), ('CITY_ARENA_MATCH_DEMOTE', 'CITY_ARENA_MATCH_DEMOTE'),
+  ('CITY_ERROR_ARENA_BEFORE_OPEN_DES', 'CITY_ERROR_ARENA_BEFORE_OPEN_DES'), ('CITY_ERROR_ARENA_BEFORE_OPEN_OK', 'CITY_ERROR_ARENA_BEFORE_OPEN_OK'),
+  ('CITY_ERROR_ARENA_AGGREGATE_DES', 'CITY_ERROR_ARENA_AGGREGATE_DES'), ('CITY_ERROR_ARENA_AGGREGATE_OK', 'CITY_ERROR_ARENA_AGGREGATE_OK'),
+  ('ARENA_LOBBY_TITLE', 'ARENA_LOBBY_TITLE'),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_DES', 'ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_DES'), ('ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_OK', 'ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_OK'),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_TIME_DES', 'ARENA_ERROR_DIALOG_NOT_PLAY_TIME_DES'), ('ARENA_ERROR_DIALOG_NOT_PLAY_TIME_OK', 'ARENA_ERROR_DIALOG_NOT_PLAY_TIME_OK'),
+  ('ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_DES', 'ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_DES'), ('ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_OK', 'ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_OK'),
+  ('ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_DES', 'ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_DES'), ('ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_OK', 'ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_OK'),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_DES', 'ARENA_ERROR_DIALOG_STOREHOUSE_MAX_DES'), ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_YES', 'ARENA_ERROR_DIALOG_STOREHOUSE_MAX_YES'),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_NO', 'ARENA_ERROR_DIALOG_STOREHOUSE_MAX_NO'),
+  ('ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_DES', 'ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_DES'), ('ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_OK', 'ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_DES', 'BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_DES'), ('BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_OK', 'BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_DES', 'BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_DES'), ('BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_OK', 'BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_DES', 'BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_DES'), ('BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_OK', 'BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_DES', 'BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_DES'), ('BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_OK', 'BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_DES', 'BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_DES'), ('BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_OK', 'BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_DES', 'BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_DES'), ('BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_OK', 'BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_DES', 'BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_DES'), ('BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_OK', 'BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_OK'),
+  ('CHAT_CHANNEL_TITLE', 'CHAT_CHANNEL_TITLE'), ('CHAT_ALLIANCE_TITLE', 'CHAT_ALLIANCE_TITLE'), ('CHAT_FRIEND_BATTLE_TITLE', 'CHAT_FRIEND_BATTLE_TITLE'),
+  ('CHAT_CHANNEL_BLANK', 'CHAT_CHANNEL_BLANK'), ('CHAT_CHANNEL_CONNECTING', 'CHAT_CHANNEL_CONNECTING'),
+  ('CHAT_CHANNEL_DISCONNECTING', 'CHAT_CHANNEL_DISCONNECTING'), ('CHAT_CHANNEL_MAINTENANCE', 'CHAT_CHANNEL_MAINTENANCE'),
+  ('CHAT_WORLD_CAT_ROOM_CHANGE_DES', 'CHAT_WORLD_CAT_ROOM_CHANGE_DES'),
+  ('CHAT_ERROR_DIALOG_COMMENT_FAILURE', 'CHAT_ERROR_DIALOG_COMMENT_FAILURE'), ('CHAT_ERROR_DIALOG_COMMENT_FAILURE_OK', 'CHAT_ERROR_DIALOG_COMMENT_FAILURE_OK'),
+  ('CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING', 'CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING'), ('CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING_OK', 'CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING_OK'),
+  ('CHAT_ERROR_DIALOG_ROOM_LIMIT', 'CHAT_ERROR_DIALOG_ROOM_LIMIT'), ('CHAT_ERROR_DIALOG_ROOM_LIMIT_OK', 'CHAT_ERROR_DIALOG_ROOM_LIMIT_OK'),
+  ('CHAT_ERROR_DIALOG_ROOM_NO_EXIST', 'CHAT_ERROR_DIALOG_ROOM_NO_EXIST'), ('CHAT_ERROR_DIALOG_ROOM_NO_EXIST_OK', 'CHAT_ERROR_DIALOG_ROOM_NO_EXIST_OK'),
+  ('CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION', 'CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION'), ('CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION_OK', 'CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION_OK'),
+  ('CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON', 'CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON'), ('CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON_OK', 'CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON_OK'),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_ENTRY_FIELD', 'CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_ENTRY_FIELD'),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_DES', 'CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_DES'), ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_OPP_DES', 'CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_OPP_DES'),
+  ('CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT', 'CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT'), ('CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT_OK', 'CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT_OK');
+-- Alliances (ids 60-79). The embassy (building_category 3), which every way into alliances needs:
+-- one a city, 2 x 2, built at once (no builder) for 100 wood from the build list after the
+-- tutorial; its look is common to the civilizations.
+INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
+  (60, 'BUILDING_NAME_EMBASSY', NULL, 1, 'embassy', 2, 2, 1, 0, 60, 0, 2000000000, 3, '', '');
+INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
+  (60, 1, 'BUILDING_DESCRIPTION_EMBASSY', 'BUILDING_SHORT_DESCRIPTION_EMBASSY', 0, 100, 0, 0, 0, 0, 10, 0);
+INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (60, 1, 1);
+INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (60, 1, 1, 0);
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'building-embassy-age1.unity3d', 1024, '', 1);
+-- The default country of a new alliance (COUNTRY_M_ID_DEFAULT) and a second one to change to.
+INSERT INTO country_m (id, symbol_graphic) VALUES (1, 'icon-flag-001'), (2, 'icon-flag-002');
+-- Emblems an alliance owns from its levels (level 1: the first one it shows).
+INSERT INTO alliance_emblem_m (id, name, description, graphic, obtain_type, alliance_level) VALUES
+  (60, 'ALLIANCE_EMBLEM_NAME_60', 'ALLIANCE_EMBLEM_DESCRIPTION_60', 'alliance-emblem-001', 1, 1),
+  (61, 'ALLIANCE_EMBLEM_NAME_61', 'ALLIANCE_EMBLEM_DESCRIPTION_61', 'alliance-emblem-002', 1, 2);
+-- A lock of founding, leaving and expelling during a maintenance that is over (2015-01-01).
+INSERT INTO alliance_function_control_m (id, start, end, can_establish, can_leave, can_join, can_dissolve, can_kick, error_message_key) VALUES
+  (60, 1420070400, 1420074000, 0, 0, 1, 1, 0, 'ALLIANCE_FUNCTION_LOCK_MAINTENANCE');
+-- The activity log's texts ({0}: the member's name).
+INSERT INTO alliance_activity_m (activity_id, activity_message) VALUES
+  (1, 'ALLIANCE_ACTIVITY_MESSAGE'), (2, 'ALLIANCE_ACTIVITY_ASSIST_REQUEST'), (3, 'ALLIANCE_ACTIVITY_ASSIST_REPLY'), (4, 'ALLIANCE_ACTIVITY_JOIN'),
+  (5, 'ALLIANCE_ACTIVITY_LEVEL_UP'), (6, 'ALLIANCE_ACTIVITY_CONTRIBUTE'), (7, 'ALLIANCE_ACTIVITY_LEADER_TRANSFER'), (8, 'ALLIANCE_ACTIVITY_NAME_CHANGE'),
+  (9, 'ALLIANCE_ACTIVITY_EMBLEM_CHANGE'), (12, 'ALLIANCE_ACTIVITY_REVENGE_OCCURRENCE'), (13, 'ALLIANCE_ACTIVITY_REVENGE_SUCCESS'),
+  (14, 'ALLIANCE_ACTIVITY_COUNTRY_CHANGE'), (16, 'ALLIANCE_ACTIVITY_ESTABLISH'), (18, 'ALLIANCE_ACTIVITY_INVITE');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BUILDING_NAME_EMBASSY', 'Embassy', '大使館', NULL, NULL),
+  ('BUILDING_DESCRIPTION_EMBASSY', 'Found or join an alliance here.', '同盟を創設したり加入したりできます。', NULL, NULL),
+  ('BUILDING_SHORT_DESCRIPTION_EMBASSY', 'Alliances', '同盟', NULL, NULL),
+  ('ALLIANCE_EMBLEM_NAME_60', 'Shield', '盾', NULL, NULL),
+  ('ALLIANCE_EMBLEM_DESCRIPTION_60', 'The emblem of a new alliance.', '新しい同盟の紋章です。', NULL, NULL),
+  ('ALLIANCE_EMBLEM_NAME_61', 'Lion', '獅子', NULL, NULL),
+  ('ALLIANCE_EMBLEM_DESCRIPTION_61', 'Owned from alliance level 2.', '同盟レベル2で手に入ります。', NULL, NULL),
+  ('ALLIANCE_FUNCTION_LOCK_MAINTENANCE', 'This cannot be done during the maintenance.', 'メンテナンス中はできません。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_MESSAGE', '{0} wrote on the board.', '{0}が掲示板に書き込みました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_ASSIST_REQUEST', '{0} asked for resources.', '{0}が資源を要請しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_ASSIST_REPLY', '{0} sent resources.', '{0}が資源を送りました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_JOIN', '{0} joined the alliance.', '{0}が同盟に加入しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_LEVEL_UP', 'The alliance reached a new level.', '同盟のレベルが上がりました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_CONTRIBUTE', '{0} contributed resources.', '{0}が資源を寄付しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_LEADER_TRANSFER', '{0} is the new leader.', '{0}が新しい盟主になりました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_NAME_CHANGE', '{0} renamed the alliance.', '{0}が同盟名を変更しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_EMBLEM_CHANGE', '{0} changed the emblem.', '{0}が紋章を変更しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_REVENGE_OCCURRENCE', '{0} was defeated: revenge!', '{0}が敗北しました。復讐しましょう！', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_REVENGE_SUCCESS', '{0} took revenge.', '{0}が復讐を果たしました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_COUNTRY_CHANGE', '{0} changed the country.', '{0}が国を変更しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_ESTABLISH', '{0} founded the alliance.', '{0}が同盟を創設しました。', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_INVITE', '{0} invited a player.', '{0}がプレイヤーを招待しました。', NULL, NULL);
 -- The city (Home), its buildings beside the town centre and the statue: a production building of
 -- each resource (food, wood, stone, gold), a storehouse and a marketplace (2 x 2, common to every
 -- civilization, drawn in the civilization's style), and two expansion objects (a tree 1 x 1 and a
