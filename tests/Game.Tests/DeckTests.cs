@@ -30,7 +30,7 @@ public class DeckTests
 		Assert.True(LoginFixture.RunUntil(() => done), "deck saved");
 	}
 
-	// A new Briton's deck holds its three heroes (1, 20, 21), each with the first soldier; the
+	// A new Briton's deck holds its three heroes (1, 20, 21), each with the militia (INITIAL_SOLDIER_ID); the
 	// soldier set in a slot is saved through /deck/set, and the next login brings the deck back.
 	[Fact]
 	public void DeckChangeReachesDeckSet()
@@ -42,7 +42,7 @@ public class DeckTests
 			LoginFixture.PastTutorial();
 			IHero[] heroes = G.deckService.ActiveDeck.GetHeroes().Where(h => h != null).ToArray();
 			Assert.Equal(new[] { 1, 20, 21 }, heroes.Select(h => h.HeroMId));
-			Assert.All(G.deckService.ActiveDeck.GetTroops().Take(3), t => Assert.Equal(1, t.SoldierTypeId));
+			Assert.All(G.deckService.ActiveDeck.GetTroops().Take(3), t => Assert.Equal(21, t.SoldierTypeId));
 			G.deckService.SetSoldier(0, 1, 20);
 			Assert.True(G.deckService.IsChanged);
 			bool saved = false;
@@ -93,7 +93,7 @@ public class DeckTests
 	}
 
 	// A page is bought only below the most pages (MAX_DECK_ENABLE_PAGE 3) and with the gems it
-	// costs (COST_DECK_ENABLE_PAGE 100).
+	// costs (COST_DECK_ENABLE_PAGE 100); a new player holds 50, the test gives the rest.
 	[Theory]
 	[InlineData(99, 0, BuyDeckStatus.NOT_ENOUGH_MONEY)]
 	[InlineData(300, 2, BuyDeckStatus.MAX_DECK_OWNING)]
@@ -103,7 +103,7 @@ public class DeckTests
 		GameServer.Server server = null;
 		try {
 			server = LoginFixture.Start(dir);
-			server.Give(DeviceInfo.Instance.PersonId, money, ResourceSet.Empty);
+			server.Give(DeviceInfo.Instance.PersonId, money - 50, ResourceSet.Empty);
 			LoginFixture.PastTutorial();
 			for (int i = 0; i < bought; i++) {
 				Assert.Equal(BuyDeckStatus.OK, G.deckService.GetBuyDeckStatus());
