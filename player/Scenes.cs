@@ -105,6 +105,7 @@ namespace Player
 			"Prefabs/SceneHome/UI/NodeSpinner > plus10Button: UIButtonEvent onClick=NodeSpinner.Plus10",
 			"Prefabs/SceneHome/UI/NodeSpinner > minus10Button: UIButtonEvent onClick=NodeSpinner.Minus10",
 			"Prefabs/SceneHome/UI/ResourcePurchaseDialog: UIPanel ResourcePurchaseDialog",
+			"Prefabs/SceneHome/UI/ShorteningConfirmDialog: UIPanel ShorteningConfirmDialog",
 			"Prefabs/SceneHome/UI/BuildShortenResBuyDialog: UIPanel BuildShortenResBuyDialog",
 			"Prefabs/SceneHome/UI/BuildMenu/ResourceMenu: UIWidget HomeResourceBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/StoreHouseMenu: UIWidget HomeStoreHouseBuildMenuParts",
