@@ -5,7 +5,6 @@
 //               on an open screen (see `screen`)
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
 //   frames N    runs N frames of 1/30 s, paced to the clock
-//   drag X Y    drags the building being placed or moved by X, Y tiles of the city
 //   screen      prints the open screens, the text of their labels and buttons, and their handlers
 //   pause       suspends the game as the device does when the player leaves it (focus lost, paused)
 //   resume      brings it back (unpaused, focused)
@@ -26,8 +25,7 @@ namespace Player
 			string line;
 			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null) {
 				string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-				int n, m;
-				string[] xy;
+				int n;
 				if (words.Length == 0) continue;
 				else if (words[0] == "quit") break;
 				else if (words[0] == "screen") Scenes.Print(Console.Out);
@@ -36,13 +34,10 @@ namespace Player
 				else if (words[0] == "tap" && words.Length == 2) {
 					if (!Scenes.Tap(words[1])) Console.WriteLine("nothing to tap named " + words[1]);
 				}
-				else if (words[0] == "drag" && words.Length == 2 && (xy = words[1].Split(' ')).Length == 2 && int.TryParse(xy[0], out n) && int.TryParse(xy[1], out m)) {
-					if (!Scenes.Drag(n, m)) Console.WriteLine("no building to drag");
-				}
 				else if (words[0] == "type" && words.Length == 2) {
 					if (!Scenes.Type(words[1])) Console.WriteLine("no input to type into");
 				}
-				else Console.WriteLine("commands: tap NAME, type TEXT, drag X Y, frames N, screen, pause, resume, quit");
+				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, pause, resume, quit");
 			}
 			Application.Quit();
 		}

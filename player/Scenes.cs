@@ -437,28 +437,6 @@ namespace Player
 		}
 
 		/// <summary>
-		/// Drags the building being placed or moved by x, y tiles of the city: a finger on the ground
-		/// under its middle (where it shows, so on the building) moves in steps of a frame to the
-		/// ground x, y tiles on, as EasyTouch reports a swipe.
-		/// </summary>
-		public static bool Drag(int x, int y)
-		{
-			GameObject moved = Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.ObjManager != null ? Home.HomeCtrl.Instance.ObjManager.GetMoveTargetObject() : null;
-			if (moved == null || Camera.main == null) return false;
-			Vector3 centre = moved.GetComponentsInChildren<Collider>().First().bounds.center;
-			Vector3 from = Camera.main.WorldToScreenPoint(new Vector3(centre.x, 0f, centre.z)), to = Camera.main.WorldToScreenPoint(new Vector3(centre.x + x * 10f, 0f, centre.z + y * 10f));
-			const int steps = 10;
-			for (int i = 0; i <= steps; i++) {
-				Vector2 at = Vector2.Lerp(from, to, i / (float)steps);
-				EngineHost.Touch(at);
-				EasyTouch.Raise(i == 0 ? EasyTouch.EventType.On_SwipeStart : EasyTouch.EventType.On_Swipe, new Gesture { position = at, startPosition = from });
-				Run(1);
-			}
-			EasyTouch.Raise(EasyTouch.EventType.On_SwipeEnd, new Gesture { position = to, startPosition = from });
-			return true;
-		}
-
-		/// <summary>
 		/// Types text on the host's keyboard into the selected input of the open screens (else
 		/// selects their first input, as a tap on it would) and ends it with the keyboard's return.
 		/// </summary>

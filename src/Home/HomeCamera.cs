@@ -125,16 +125,6 @@ namespace Home
             this.AttachEasyTouchEvent();
         }
 
-        /// <summary>On disable event.</summary>
-        public override void OnDisable()
-        {
-            // The base takes this camera's swipe and touch handlers off EasyTouch; the others come
-            // off too, so that OnEnable puts them all on again (the camera of a city that a screen
-            // covers is disabled, then enabled: it took no swipe after that).
-            base.OnDisable();
-            this.DetachEasyTouchEvent();
-        }
-
         /// <summary>イベントの追加.</summary>
         public void AttachEasyTouchEvent()
         {
