@@ -430,18 +430,18 @@ namespace Home
 		#region ISleeper
 
 		/// <summary>
-		/// A full screen covers the city: its objects stop until WakeUp.
+		/// A full screen covers the city: its objects stop until WakeUp. The camera stays enabled:
+		/// disabled, its base would drop the home camera's swipe handlers, which its OnEnable does
+		/// not add again (a screen over the city does not take the city's touches anyway).
 		/// </summary>
 		public void Sleep()
 		{
 			if (ObjManager != null && ObjManager.IsInitComp) { ObjManager.Sleep(); }
-			if (CameraCtrl != null) { CameraCtrl.enabled = false; }
 		}
 
 		public void WakeUp()
 		{
 			if (ObjManager != null && ObjManager.IsInitComp) { ObjManager.WakeUp(); }
-			if (CameraCtrl != null) { CameraCtrl.enabled = true; }
 		}
 
 		#endregion
