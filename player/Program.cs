@@ -6,6 +6,7 @@
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
 //   frames N    runs N frames of 1/30 s, paced to the clock
 //   screen      prints the open screens, the text of their labels and buttons, and their handlers
+//   drag DX DY  drags the city's building being placed or moved by DX, DY tiles (a finger's swipe)
 //   pause       suspends the game as the device does when the player leaves it (focus lost, paused)
 //   resume      brings it back (unpaused, focused)
 //   quit
@@ -25,11 +26,15 @@ namespace Player
 			string line;
 			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null) {
 				string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-				int n;
+				int n, m;
+				string[] xy;
 				if (words.Length == 0) continue;
 				else if (words[0] == "quit") break;
 				else if (words[0] == "screen") Scenes.Print(Console.Out);
 				else if (words[0] == "pause" || words[0] == "resume") Scenes.Suspend(words[0] == "pause");
+				else if (words[0] == "drag" && words.Length == 2 && (xy = words[1].Split(' ')).Length == 2 && int.TryParse(xy[0], out n) && int.TryParse(xy[1], out m)) {
+					if (!Scenes.Drag(n, m)) Console.WriteLine("nothing being placed or moved to drag");
+				}
 				else if (words[0] == "frames" && words.Length == 2 && int.TryParse(words[1], out n)) Scenes.Run(n);
 				else if (words[0] == "tap" && words.Length == 2) {
 					if (!Scenes.Tap(words[1])) Console.WriteLine("nothing to tap named " + words[1]);
@@ -37,7 +42,7 @@ namespace Player
 				else if (words[0] == "type" && words.Length == 2) {
 					if (!Scenes.Type(words[1])) Console.WriteLine("no input to type into");
 				}
-				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, pause, resume, quit");
+				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, drag DX DY, pause, resume, quit");
 			}
 			Application.Quit();
 		}

@@ -296,20 +296,11 @@ namespace Player
 		{
 			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
 				?? GameObject.Find(name) ?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
-			if (go != null && !Under<UIRoot>(go.transform) && Camera.main != null) {
-				// An object of the world: a finger where it shows, on the first point of its colliders
-				// (centre, then near each corner) that no other object covers.
-				Collider[] own = go.GetComponentsInChildren<Collider>();
-				foreach (Bounds b in own.Select(c => c.bounds))
-					foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
-						Vector3 s = Camera.main.WorldToScreenPoint(p);
-						Ray ray = Camera.main.ScreenPointToRay(s);
-						RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
-						if (s.z <= 0f || hits.Length == 0 || !hits.All(h => own.Contains(h.collider))) continue;
-						EngineHost.Touch(s);
-						EasyTouch.Raise(EasyTouch.EventType.On_SimpleTap, new Gesture { position = s, startPosition = s });
-						return true;
-					}
+			Vector3? at = go != null && !Under<UIRoot>(go.transform) ? Shown(go) : null;
+			if (at != null) {
+				EngineHost.Touch(at.Value);
+				EasyTouch.Raise(EasyTouch.EventType.On_SimpleTap, new Gesture { position = at.Value, startPosition = at.Value });
+				return true;
 			}
 			if (go != null) {
 				UICamera.Click(go);
@@ -323,6 +314,42 @@ namespace Player
 					return true;
 				}
 			return false;
+		}
+
+		// Where an object of the world shows for a finger: the first point of its colliders (centre,
+		// then near each corner) that no other object covers (or, for the building being moved, which
+		// alone a finger picks then, that shows at all).
+		static Vector3? Shown(GameObject go, bool alone = false)
+		{
+			Collider[] own = go.GetComponentsInChildren<Collider>();
+			if (Camera.main == null) return null;
+			foreach (Bounds b in own.Select(c => c.bounds))
+				foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
+					Vector3 s = Camera.main.WorldToScreenPoint(p);
+					Ray ray = Camera.main.ScreenPointToRay(s);
+					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
+					if (s.z > 0f && hits.Any(h => own.Contains(h.collider)) && (alone || hits.All(h => own.Contains(h.collider)))) return s;
+				}
+			return null;
+		}
+
+		/// <summary>
+		/// Drags the city's building that is being placed or moved by dx, dy tiles, as a finger
+		/// does: pressed where it shows, slid to where that ground point lies dx, dy tiles on.
+		/// </summary>
+		public static bool Drag(int dx, int dy)
+		{
+			GameObject moving = Home.HomeCtrl.Instance != null ? Home.HomeCtrl.Instance.ObjManager.GetMoveTargetObject() : null;
+			Vector3? from = moving != null ? Shown(moving, true) : null;
+			if (from == null) return false;
+			Ray ray = Camera.main.ScreenPointToRay(from.Value);
+			Vector3 to = Camera.main.WorldToScreenPoint(ray.GetPoint(-ray.origin.y / ray.direction.y) + new Vector3(dx, 0f, dy) * Home.Util.TILE_LENGTH);
+			EngineHost.Touch(from.Value);
+			EasyTouch.Raise(EasyTouch.EventType.On_SwipeStart, new Gesture { position = from.Value, startPosition = from.Value });
+			EngineHost.Touch(to);
+			EasyTouch.Raise(EasyTouch.EventType.On_Swipe, new Gesture { position = to, startPosition = from.Value });
+			EasyTouch.Raise(EasyTouch.EventType.On_SwipeEnd, new Gesture { position = to, startPosition = from.Value });
+			return true;
 		}
 
 		/// <summary>

@@ -7,8 +7,9 @@ using Xunit;
 public class HomeTests
 {
 	// A returning player (past the tutorial, 1000 of each resource) opens the build list from the
-	// home top UI, picks the decoration (building_m 2, the list's first), places it where the game
-	// puts it and confirms: the city holds it, and the save carries it to the server's city.
+	// home top UI, picks the decoration (building_m 2, the list's first), which the game puts in the
+	// middle of the screen, over the town centre the city shows around: dragged six tiles on, off it,
+	// and confirmed, the city holds it, and the save carries it to the server's city.
 	[Fact]
 	public void ReturningPlayerBuildsFromTheHomeUI()
 	{
@@ -24,6 +25,7 @@ public class HomeTests
 			Player.Scenes.Run(20);	// the buttons' click lock lets go
 			Assert.True(Player.Scenes.Tap("OnExecuteClick"));
 			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Drag(0, 6));
 			Assert.True(Player.Scenes.Tap("OnYesButton"));
 			DataModel.IBuilding built = G.city.GetBuildingsByBuildingClassId(2).Single();
 			Assert.Equal(new DataModel.ResourceSet(900, 950, 1000, 1000), G.city.Resource);
