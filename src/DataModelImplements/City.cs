@@ -434,12 +434,16 @@ namespace DataModelImplements
 			return new ResultBuild(building.BuildingId);
 		}
 
+		/// <summary>
+		/// A new building at level 1 since now (its level raised at no later time, so that a build
+		/// that gems end is not taken for a level up).
+		/// </summary>
 		private Building PlaceBuilding(int buildingClassId, int x, int y, int period)
 		{
-			long ready = G.Clock.Now + period;
+			long now = G.Clock.Now, ready = now + period;
 			int civ = CurrentCivilizationId;
 			MaxBuildingId++;
-			Building building = new Building(new PersonBuilding(MaxBuildingId, buildingClassId, x, y, 1, ready, 0, ready, ready, 0, 0, civ, civ));
+			Building building = new Building(new PersonBuilding(MaxBuildingId, buildingClassId, x, y, 1, ready, 0, now, ready, 0, 0, civ, civ));
 			AddBuilding(building, null);
 			return building;
 		}

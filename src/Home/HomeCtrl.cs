@@ -131,6 +131,9 @@ namespace Home
 			{
 				ObjManager.InitWorker();
 				HomeTopUI.Show();
+				// The local notifications of the city's timers, which a returning player's buildings
+				// post and cancel (a new player's start after the city tutorial's clear screen).
+				LocalPushService.InitializeIfNeeded();
 				shownCivilizationLevel = Model.Instance.D.City.PlayerCivilization.CurrentCivilization.Level;
 				eventManager = gameObject.AddComponent<EventManager>();
 				eventManager.Initialize();

@@ -558,7 +558,8 @@ INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, si
   (9, 'BUILDING_NAME_EXPAND_TREE', NULL, 1, 'expand-tree', 1, 1, 0, 0, 9, 0, 2000000000, 60, '', ''),
   (10, 'BUILDING_NAME_EXPAND_ROCK', NULL, 1, 'expand-rock', 2, 2, 0, 0, 10, 0, 2000000000, 60, '', '');
 -- Levels 1-3 (cost food, wood, stone, gold; build and removal seconds): the town centre's second
--- level; a production building is paid in the other resources; the expansion objects' only level.
+-- level; a production building is paid in the other resources; the marketplace takes all the
+-- wood a new city holds; the expansion objects' only level.
 INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
   (1, 2, '', '', 400, 400, 100, 50, 0, 120, 0, 0),
   (3, 1, '', '', 0, 60, 0, 0, 0, 10, 10, 0), (3, 2, '', '', 0, 150, 20, 0, 0, 30, 10, 0), (3, 3, '', '', 0, 300, 60, 20, 0, 60, 10, 0),
@@ -566,7 +567,7 @@ INSERT INTO building_level_m (building_m_id, building_level, description, short_
   (5, 1, '', '', 50, 50, 0, 0, 0, 10, 10, 0), (5, 2, '', '', 120, 120, 0, 0, 0, 30, 10, 0), (5, 3, '', '', 250, 250, 0, 20, 0, 60, 10, 0),
   (6, 1, '', '', 80, 80, 0, 0, 0, 10, 10, 0), (6, 2, '', '', 150, 150, 40, 0, 0, 30, 10, 0), (6, 3, '', '', 300, 300, 100, 0, 0, 60, 10, 0),
   (7, 1, '', '', 100, 100, 0, 0, 0, 20, 10, 0), (7, 2, '', '', 200, 200, 50, 0, 0, 40, 10, 0), (7, 3, '', '', 400, 400, 100, 50, 0, 80, 10, 0),
-  (8, 1, '', '', 150, 150, 50, 0, 0, 20, 10, 0),
+  (8, 1, '', '', 200, 1000, 200, 0, 0, 20, 10, 0),
   (9, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0),
   (10, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES

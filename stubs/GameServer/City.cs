@@ -167,14 +167,15 @@ namespace GameServer
 		}
 
 		// A build: a known class on free tiles of the city, paid from what the player holds; the
-		// building stands when its build time has passed after the command.
+		// building stands when its build time has passed after the command, at its level since then
+		// (a build that gems end is no level up).
 		void Place(Player p, InteriorCommand c, int classId, int x, int y, long buildTime, Sisters.ResourceSet cost, int money)
 		{
 			BuildingMaster m = Masters(conn => BuildingMaster.LoadAll(conn, string.Empty)).FirstOrDefault(b => b.building_m_id == classId);
 			if (m == null) throw new ApiError(ErrorCode.INVALID_ARGS, "unknown building " + classId);
 			CheckRoom(p, c, m, x, y, null);
 			Settle(p, c, null, cost, money);
-			AddBuilding(p, m.building_m_id, x, y, c.executed_at + buildTime);
+			AddBuilding(p, m.building_m_id, x, y, c.executed_at + buildTime).raised_level_at = c.executed_at;
 		}
 
 		// The class's footprint at x, y inside the city and on no tile of another building that

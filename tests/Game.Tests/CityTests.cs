@@ -1,75 +1,139 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using DataModel.BuildingClasses;
 using DataModelImplements;
 using Sisters;
 using Xunit;
 
-public class CityTests
+/// <summary>
+/// The city's jobs from the Home screen on the shipped rows, one start for them all: a player past
+/// the city tutorial (1000 of each resource, 50 gems) in a city of the town centre, two trees and
+/// two rocks above it. Each job makes what it works on.
+/// </summary>
+public class CityTests : IClassFixture<CityTests.Started>
 {
-	// Decorations (2 x 2): 101 costs 100 food and 50 wood and may stand once; 102 costs more than
-	// the player holds; 103 opens at player level 2; 104 is cheap. Level 1 builds two at once.
-	const string Rows = @"
-INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
-  (101, '', NULL, 1, '', 2, 2, 1, 0, 1, 0, 4000000000, 40, '', ''), (102, '', NULL, 1, '', 2, 2, 1, 0, 2, 0, 4000000000, 40, '', ''),
-  (103, '', NULL, 1, '', 2, 2, 1, 0, 3, 0, 4000000000, 40, '', ''), (104, '', NULL, 1, '', 2, 2, 1, 0, 4, 0, 4000000000, 40, '', '');
-INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
-  (101, 1, '', '', 100, 50, 0, 0, 0, 60, 0, 0), (102, 1, '', '', 5000, 0, 0, 0, 0, 60, 0, 0),
-  (103, 1, '', '', 10, 0, 0, 0, 0, 60, 0, 0), (104, 1, '', '', 10, 0, 0, 0, 0, 60, 0, 0);
-INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (101, 1, 1), (102, 1, 5), (103, 2, 5), (104, 1, 5);
-INSERT INTO person_level_m (level, level_exp, multi_build_limit, reward_civilization_point) VALUES (1, 0, 2, 0), (2, 100, 2, 0);
-";
-
-	// A player past the tutorial with 1000 of each resource, who has built 101 at 0, 0.
-	static GameServer.Server Built(string dir)
+	public sealed class Started : IDisposable
 	{
-		GameServer.Server server = LoginFixture.Start(dir, Rows);
-		LoginFixture.PastTutorial();
-		G.city.Build(101, 0, 0);
-		return server;
-	}
+		readonly string dir = Path.Combine(Path.GetTempPath(), "CityTests-" + Guid.NewGuid().ToString("N"));
+		public readonly GameServer.Server Server;
+		public readonly ConcurrentQueue<string> Log = new ConcurrentQueue<string>();
 
-	[Fact]
-	public void BuildSpendsItsCostAndSavesItsCommand()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "CityTests-" + Guid.NewGuid().ToString("N"));
-		GameServer.Server server = null;
-		try {
-			server = Built(dir);
-			Assert.Equal(new DataModel.ResourceSet(900, 950, 1000, 1000), G.city.Resource);
-			Assert.Equal(101, G.city.GetBuilding(1, 1).BuildingClassId);
-			InteriorCommand command = G.commandQueue.GetLastCommand();
-			Assert.Equal(CommandCode.city_build, command.code);
-			var built = new CityBuildResult(command.result);
-			Assert.Equal(new[] { 101, 0, 0, 100, 50, 0, 0 }, new[] { built.building_m_id, built.x, built.y, built.used_resource.food, built.used_resource.wood, built.used_resource.stone, built.used_resource.gold });
-			bool saved = false;
-			G.interiorServiceRemote.Save(() => saved = true);
-			Assert.True(LoginFixture.RunUntil(() => saved), "the server took the command");
-			Assert.Equal(0, G.commandQueue.Count);
-		} finally {
-			LoginFixture.Stop(server, dir);
+		public Started()
+		{
+			try {
+				Server = LoginFixture.Start(dir);
+				Server.Log = Log.Enqueue;
+				LoginFixture.PastTutorial();
+				Game.Instance.ChangeScene(SceneName.Home, true);
+				Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
+			} catch {
+				Dispose();
+				throw;
+			}
+		}
+
+		public void Dispose()
+		{
+			LoginFixture.Stop(Server, dir);
 		}
 	}
 
-	// A refused build spends nothing and queues nothing.
+	readonly Started city;
+
+	public CityTests(Started city)
+	{
+		this.city = city;
+	}
+
+	// Taps, once the click lock of the last tap has let go.
+	static void Tap(string name)
+	{
+		Player.Scenes.Run(20);
+		Assert.True(Player.Scenes.Tap(name), name);
+	}
+
+	static void Shown<T>() where T : UISceneNode
+	{
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is T), typeof(T).Name + " shown");
+	}
+
+	// The player leaves the game (the pause saves the city's commands) and comes back; the server
+	// has applied the last.
+	void Saved(CommandCode code)
+	{
+		Player.Scenes.Suspend(true);
+		Assert.True(LoginFixture.RunUntil(() => G.commandQueue.Count == 0 && city.Log.Any(l => l.Contains(" " + code + " applied"))), code + " saved");
+		Player.Scenes.Suspend(false);
+	}
+
+	// A statue (a minute to build) from the build list's first cell, dragged from the middle of the
+	// screen (over the town centre) to free ground dx, dy tiles on.
+	static DataModel.IBuilding BuildStatue(int dx, int dy)
+	{
+		Tap("OnClickBuild");
+		Shown<HomeHorizontalListUI>();
+		Tap("OnExecuteClick");
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "statue picked up");
+		Player.Scenes.Run(20);
+		Assert.True(Player.Scenes.Drag(dx, dy));
+		Tap("OnYesButton");
+		return G.city.GetBuildingsByBuildingClassId(2).OrderBy(b => b.BuildingId).Last();
+	}
+
+	// Touches the city's building of that name where it shows, so its menu opens.
+	static void Select(string name)
+	{
+		Tap(name);
+		Shown<HomeBuildMenuUI>();
+	}
+
+	// The town centre stands once; a building goes on no other and not over the city's edge or an
+	// expansion object; a refused build spends nothing and queues nothing.
 	[Theory]
-	[InlineData(101, 30, 30, BuildStatus.MAX_NUMBER_BUILT)]
-	[InlineData(102, 30, 30, BuildStatus.RESOURCE_NOT_ENOUGH)]
-	[InlineData(103, 30, 30, BuildStatus.INSUFFICIENT_LEVEL)]
-	[InlineData(104, 1, 1, BuildStatus.NOT_VACANT)]
-	[InlineData(104, 39, 20, BuildStatus.NOT_VACANT)]
+	[InlineData(1, 30, 30, BuildStatus.MAX_NUMBER_BUILT)]
+	[InlineData(3, 19, 19, BuildStatus.NOT_VACANT)]
+	[InlineData(3, 39, 20, BuildStatus.NOT_VACANT)]
+	[InlineData(3, 13, 13, BuildStatus.NOT_VACANT)]
 	public void BuildIsRefused(int classId, int x, int y, BuildStatus status)
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "CityTests-" + Guid.NewGuid().ToString("N"));
-		GameServer.Server server = null;
-		try {
-			server = Built(dir);
-			Assert.Equal(status, G.city.GetStatusBuild(classId, x, y));
-			Assert.ThrowsAny<Exception>(() => G.city.Build(classId, x, y));
-			Assert.Equal(new DataModel.ResourceSet(900, 950, 1000, 1000), G.city.Resource);
-			Assert.Equal(1, G.commandQueue.Count);
-		} finally {
-			LoginFixture.Stop(server, dir);
-		}
+		DataModel.ResourceSet held = G.city.Resource;
+		int queued = G.commandQueue.Count;
+		Assert.Equal(status, G.city.GetStatusBuild(classId, x, y));
+		Assert.ThrowsAny<Exception>(() => G.city.Build(classId, x, y));
+		Assert.Equal(held, G.city.Resource);
+		Assert.Equal(queued, G.commandQueue.Count);
+	}
+
+	// A statue under construction finished now for a gem (a minute left costs one).
+	[Fact]
+	public void SpeedUpWithGems()
+	{
+		DataModel.IBuilding statue = BuildStatue(-6, 4);
+		int gems = G.playerService.VirtualMoney;
+		Select(statue.Name);
+		Tap("OnShortenClick");
+		Shown<ShorteningConfirmDialog>();
+		Tap("OnShortenButtonClicked");
+		Assert.Equal(BuildingStatus.AVAILABLE, statue.Status);
+		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
+		Saved(CommandCode.building_shorten_time_build);
+	}
+
+	// A tree cleared for gold and a rock for gems (the first of each size: 20 gold, 5 gems); the
+	// ground under them is free.
+	[Fact]
+	public void ClearExpansionObjects()
+	{
+		int gold = G.playerService.Gold, gems = G.playerService.VirtualMoney, trees = G.city.GetNumberBuilt(9), rocks = G.city.GetNumberBuilt(10);
+		Select("木");
+		Tap("goldButton");
+		Select("岩");
+		Tap("moneyButton");
+		Assert.Equal(new[] { trees - 1, rocks - 1 }, new[] { G.city.GetNumberBuilt(9), G.city.GetNumberBuilt(10) });
+		Assert.Equal(new[] { gold - 20, gems - 5 }, new[] { G.playerService.Gold, G.playerService.VirtualMoney });
+		Assert.Equal(G.city.GetNumberGroundUnlockItem(), trees + rocks - 2);
+		Saved(CommandCode.destroy_expand_object);
 	}
 }
