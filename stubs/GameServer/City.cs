@@ -317,7 +317,7 @@ namespace GameServer
 		Dictionary<string, object> NewRewardAndInfoCount(Call call)
 		{
 			Player p = call.Player;
-			return new GetLatestRewardAndInformationResponse(p.Rewards.Count(r => r.opened_at == null), p.News.Count(n => n.is_new), MaintenanceNotice(p), 0, 0).Serialize();
+			return new GetLatestRewardAndInformationResponse(p.Rewards.Count(r => r.opened_at == null), OperationNews(p).Count(n => n.is_new), MaintenanceNotice(p), 0, 0).Serialize();
 		}
 	}
 }

@@ -65,6 +65,8 @@ namespace GameServer
 			listener.Prefixes.Add(Url);
 			if (ApiEndPoint.StaticPath != Url) listener.Prefixes.Add(ApiEndPoint.StaticPath);
 			master = new MasterFile(folder);
+			string clock = Environment.GetEnvironmentVariable("GAME_SERVER_CLOCK");
+			clockOffset = string.IsNullOrEmpty(clock) ? 0 : DateTimeOffset.Parse(clock, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal).ToUnixTimeSeconds() - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			api = Handlers();
 			DeckPaths(api);
 			AlliancePaths(api);
@@ -76,6 +78,8 @@ namespace GameServer
 			BattlePaths(api);
 			ShopPaths(api);
 			ObjectivePaths(api);
+			LoginBonusPaths(api);
+			NewsPaths(api);
 			SyncPaths(api);
 		}
 
@@ -138,7 +142,7 @@ namespace GameServer
 					};
 					Log(string.Format("server: {0} {1} -> {2} {3}", req.HttpMethod, path, e.Code, e.Message));
 				}
-				reply["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				reply["timestamp"] = Now;
 				string text = MiniJSON.Json.Serialize(reply);
 				ctx.Response.Headers["X-AUTH-SIGNATURE"] = Hmac(text, APIConfig.responseCommonKey);
 				Send(ctx, Encoding.UTF8.GetBytes(text), "application/json; charset=utf-8");
@@ -212,6 +216,9 @@ namespace GameServer
 				return string.Concat(h.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
 		}
 
-		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+		// The server's clock: the time of day, or one that started at $GAME_SERVER_CLOCK (a date and
+		// time, UTC) when the server was made, as a server whose clock is set runs on from it.
+		static long clockOffset;
+		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + clockOffset; } }
 	}
 }

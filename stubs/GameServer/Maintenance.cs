@@ -5,7 +5,6 @@
 // minutes before (/battle/restricted_check, the sync battles' settings).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Sisters;
 
@@ -20,8 +19,7 @@ namespace GameServer
 		List<OperationMaintenanceNews> Maintenances()
 		{
 			if (maintenances == null) {
-				var news = MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "MasterData", "news.json"))) as Dictionary<string, object>;
-				maintenances = ((List<object>)news["maintenance"]).Cast<Dictionary<string, object>>()
+				maintenances = NewsFile("maintenance")
 					.Select(m => new OperationMaintenanceNews((long)m["id"], (long)m["start"], (long)m["end"], (string)m["description"], OperationMaintenanceNewsType.day_ago))
 					.OrderBy(m => m.start_time).ToList();
 			}

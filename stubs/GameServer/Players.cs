@@ -25,7 +25,7 @@ namespace GameServer
 		public int Level = 1, Exp, LoginDays;
 		public Dictionary<string, object> Setting = new Dictionary<string, object>();
 		public List<PersonReward> Rewards = new List<PersonReward>();
-		public List<Information> News = new List<Information>(), AllianceNews = new List<Information>();
+		public List<Information> AllianceNews = new List<Information>();
 	}
 
 	public sealed partial class Server
@@ -42,7 +42,6 @@ namespace GameServer
 				{ "account/create", Create },
 				{ "account/login", Login },
 				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
-				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count(n => n.is_new), call.Player.AllianceNews, call.Player.AllianceNews.Count(n => n.is_new)).Serialize() },
 				{ "interior/save", Save },
 				{ "interior/get_new_reward_and_info_count", NewRewardAndInfoCount },
 				{ "merge/enchant", MergeEnchant },
@@ -131,8 +130,8 @@ namespace GameServer
 			long battleId = type == BattleType.campaign ? p.CampaignBattleId : type == BattleType.@async ? p.AsyncBattleId : p.RobBattleId;
 			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), alliance, members, application,
 				DecksOf(p), p.Heroes, p.Items, p.ShopCounters, new List<PersonLimitedVirtualMoneyCounter>(),
-				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
-				loginNews.Where(n => n.display_start <= Now && Now < n.display_end).ToList(), p.ExpandDestroyed[1], p.ExpandDestroyed[2], p.ExpandDestroyed[4],
+				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), LoginBonusOf(p),
+				LoginNews(p), p.ExpandDestroyed[1], p.ExpandDestroyed[2], p.ExpandDestroyed[4],
 				p.Achieved, new List<PersonObjectiveStatistic>(), p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), InteriorOf(p),
 				new DeviceDataLinkState(HasLink(p.Id, DataLinkServiceType.game_center), HasLink(p.Id, DataLinkServiceType.google_play), p.ReportedAchievements.ToList()),
 				0, false, (int)type, battleId, ReviewNotice(p), ArenaInfoOf(p), ChatConnection(p, 0)).Serialize();

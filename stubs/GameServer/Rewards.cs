@@ -1,5 +1,7 @@
-// Stand-in for the game's API server: the present box's retrieval, each reply computed from the
-// request and the player's state. The server keeps possessions and items, so presents of those.
+// Stand-in for the game's API server: the present box's retrieval and the presents opened, each reply
+// computed from the request and the player's state. The server keeps possessions and items, so
+// presents of those; one takes only what the storage has room for (resources) or the caps allow
+// (DataModel.Constants), as the client's IsPossibleToClaime tells it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +9,12 @@ using Sisters;
 
 namespace GameServer
 {
+	sealed partial class Player
+	{
+		/// <summary>The presents opened, the latest last.</summary>
+		public readonly List<PersonReward> Opened = new List<PersonReward>();
+	}
+
 	public sealed partial class Server
 	{
 		long lastRewardId;
@@ -15,7 +23,7 @@ namespace GameServer
 		{
 			api.Add("reward/retrieve", Retrieve);
 			// The presents opened, the latest first.
-			api.Add("reward/opened_history", call => new RewardOpenedHistoryResponse(call.Player.Rewards.Where(r => r.opened_at != null).OrderByDescending(r => r.opened_at).ToList()).Serialize());
+			api.Add("reward/opened_history", call => new RewardOpenedHistoryResponse(Enumerable.Reverse(call.Player.Opened).ToList()).Serialize());
 		}
 
 		/// <summary>A present put in the player's box (a test's own call, for what play would bring); its id.</summary>
@@ -29,8 +37,9 @@ namespace GameServer
 			}
 		}
 
-		// The presents named (comma separated) that are in the box go to the possession or the
-		// items; those that are not come back as failed.
+		// The presents named (comma separated) that are in the box and have room go to the
+		// possession or the items, and from the box to the opened ones; the others come back as
+		// failed (one not in the box as an empty present), those with no room staying in the box.
 		Dictionary<string, object> Retrieve(Call call)
 		{
 			Player p = call.Player;
@@ -40,17 +49,34 @@ namespace GameServer
 				long id;
 				if (!long.TryParse(text, out id)) throw new ApiError(ErrorCode.INVALID_ARGS, "not a reward id: " + text);
 				PersonReward r = p.Rewards.FirstOrDefault(x => x.id == id);
-				if (r == null) {
-					failed.Add(new PersonReward(id, 0, 0, 0, 0, string.Empty, 0, null, null));
+				if (r == null || !HasRoom(p, r)) {
+					failed.Add(r ?? new PersonReward(id, 0, 0, 0, 0, string.Empty, 0, null, null));
 					continue;
 				}
 				Grant(p, r);
 				p.Rewards.Remove(r);
 				r.opened_at = Now;
+				p.Opened.Add(r);
 				retrieved.Add(r);
 			}
 			return new RewardRetrieveResponse(retrieved, failed, new List<PersonHero>(), new List<LimitBreakResult>(), p.Rewards, p.Rewards.Count, p.Possession,
 				p.Items, new List<int>(), new List<PersonBuildingItem>(), new List<PersonObjectiveStatistic>()).Serialize();
+		}
+
+		bool HasRoom(Player p, PersonReward r)
+		{
+			DataModel.ResourceSet room = CapacityAt(p, Now) - new DataModel.ResourceSet(p.Possession);
+			switch (r.game_element_type) {
+			case GameElementType.food: return room.Food >= r.amount;
+			case GameElementType.wood: return room.Wood >= r.amount;
+			case GameElementType.stone: return room.Stone >= r.amount;
+			case GameElementType.gold: return room.Gold >= r.amount;
+			case GameElementType.money: return DataModel.Constants.OWING_MONEY_CAP >= r.amount;
+			case GameElementType.social_point: return DataModel.Constants.OWING_SOCIAL_POINT_CAP >= r.amount;
+			case GameElementType.proof_point: return DataModel.Constants.OWING_PROOF_POINT_CAP >= r.amount;
+			case GameElementType.item: return DataModel.Constants.ITEM_COUNT_CAP >= p.Items.Where(i => i.item_m_id == r.element_m_id).Sum(i => i.amount) + r.amount;
+			default: return true;
+			}
 		}
 
 		void Grant(Player p, PersonReward r)

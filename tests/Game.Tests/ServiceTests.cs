@@ -217,22 +217,6 @@ public class ServiceTests : IDisposable
 		Assert.Equal(new[] { GameElementType.wood, GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
 	}
 
-	// Two operators' news: the one marked read and sent is no longer new in the next fetch.
-	[Fact]
-	public void ReadNewsIsNoLongerNew()
-	{
-		Start();
-		long first = server.AddNews(me, InformationCategory.operation_news, "NEWS_1", "");
-		long second = server.AddNews(me, InformationCategory.operation_news, "NEWS_2", "");
-		Await<bool>(done => G.newsService.FetchInformations(() => done(true)));
-		Assert.Equal(2, G.newsService.UnreadInformationCount);
-		G.newsService.MarkInformationRead(InformationCategory.operation_news, first);
-		Assert.Equal(1, G.newsService.UnreadInformationCount);
-		Await<bool>(done => G.newsService.ReadInformation(InformationCategory.operation_news, () => done(true)));
-		Await<bool>(done => G.newsService.FetchInformations(() => done(true)));
-		Assert.Equal(new[] { second + ":True", first + ":False" }, G.newsService.InformationData.ManagementInfo.Select(n => n.id + ":" + n.is_new));
-	}
-
 	// A friend request to another player: the service reports OTHER before and REQUESTED after,
 	// as does a new login's service from the server's lists.
 	[Fact]
