@@ -179,6 +179,19 @@ namespace Player
 			"Prefabs/Alliance/AllianceEstablishDialog > nameInput: UIInputAOE onSubmit=AllianceEstablishDialog.OnSubmitName",
 			"Prefabs/Alliance/AllianceEstablishDialog > commentInput: UIInputAOE onSubmit=AllianceEstablishDialog.OnSubmitComment",
 			"Prefabs/Alliance/AllianceEstablishDialog > establishButton: UIButtonEvent onClick=AllianceEstablishDialog.OnPosiClick UIButtonAOE buttonEvent=establishButton",
+			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests0/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests0: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Left",
+			"Prefabs/Startup/LoginBonus > chests1/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests1/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests1/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests1: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Center",
+			"Prefabs/Startup/LoginBonus > chests2/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests2/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests2/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests2: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Right",
+			"Prefabs/Startup/LoginBonus: UIPanel Startup.LoginBonus.View.LoginBonusScreen",
 		};
 
 		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"
@@ -221,7 +234,8 @@ namespace Player
 		// "field=value" after a script is what the prefab holds in that script's field: an enum's
 		// value, or the prefab's object of that name (a child of the script's object where there is
 		// none yet) with a component of the field's type; for an event list, "Script.Method" of the
-		// prefab that the event calls.
+		// prefab that the event calls (the script on the object or the nearest above it, else the
+		// prefab's first).
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
@@ -232,7 +246,9 @@ namespace Player
 					if (f.FieldType == typeof(List<EventDelegate>)) {
 						string[] call = set[1].Split('.');
 						Type owner = Script(call[0]);
-						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First(), call[1]));
+						Component target = null;
+						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
+						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;

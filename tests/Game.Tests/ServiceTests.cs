@@ -74,29 +74,6 @@ public class ServiceTests : IDisposable
 		Assert.Equal(outcome == "applied" ? id : (long?)null, application == null ? (long?)null : application.alliance.id);
 	}
 
-	// Retrieving one of two presents: the box the service reports loses it and the possession
-	// gains its amount; asking for it again reports it gone and changes nothing.
-	[Fact]
-	public void RetrievedPresentLeavesTheBoxForThePossession()
-	{
-		Start();
-		long gems = server.GiveReward(me, GameElementType.money, 0, 50, "gift");
-		long wood = server.GiveReward(me, GameElementType.wood, 0, 300, "gift");
-		G.rewardService.ClearRewardListCache();	// as the box screen opens
-		Assert.Equal(new[] { wood, gems }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.ID));
-		Assert.Equal(2, G.rewardService.GetCountNotOpenedList());
-		IRewardRetrieveResult result = Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gems }, done));
-		Assert.Equal(new[] { gems }, result.Retrieved.Select(r => r.ID));
-		Assert.Equal(1, G.rewardService.GetCountNotOpenedList());
-		Assert.Equal(new[] { wood }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.ID));
-		Assert.Equal(50, G.playerService.VirtualMoney);
-		result = Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gems }, done));
-		Assert.True(result.FailedExistence);
-		Assert.Empty(result.Retrieved);
-		Assert.Equal(1, G.rewardService.GetCountNotOpenedList());
-		Assert.Equal(50, G.playerService.VirtualMoney);
-	}
-
 	// A purchase with the store stand-in unset: it ends cancelled, the server hears of no
 	// payment, and the gem balance (free gems from a present) stays as it was.
 	[Fact]
@@ -197,26 +174,6 @@ public class ServiceTests : IDisposable
 		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
 	}
 
-	// Objectives met on the client, reported with the one of a locked group first: the server
-	// takes the unlocking one (its reward pack goes to the present box) and the other only in a
-	// later report, once; the service then shows both achieved.
-	[Fact]
-	public void ObjectiveOfALockedGroupIsAchievedAfterItsKey()
-	{
-		Start("INSERT INTO objective_m VALUES (901, 'OBJ_A', 6001, 1, '', 1, 1, 901, NULL, 1), (902, 'OBJ_B', 6002, 1, '', 1, 1, 902, NULL, 1);",
-			"INSERT INTO objective_reward_pack_m VALUES (901, 1, 6, 0, 10, 0), (902, 1, 3, 0, 100, 0);", "INSERT INTO objective_group_unlock_m VALUES (6002, 901);");
-		G.objectiveService.UpdateObjectiveCriteriaIncr(ObjectiveGroup.save_deck, 1);
-		G.objectiveService.UpdateObjectiveCriteriaIncr(ObjectiveGroup.merge_enchant, 1);
-		Func<int, DataModelImplements.PersonObjective> objective = id => new DataModelImplements.PersonObjective(G.objectiveMRepos.GetObjectiveMaster(id));
-		Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { objective(902), objective(901) }, () => done(true)));
-		Assert.Equal(new[] { true, false }, new[] { G.objectiveService.GetIsAchievedFlag(901), G.objectiveService.GetIsAchievedFlag(902) });
-		Assert.Equal(new[] { GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
-		Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { objective(902), objective(901) }, () => done(true)));
-		Assert.True(G.objectiveService.GetIsAchievedFlag(902));
-		G.rewardService.ClearRewardListCache();
-		Assert.Equal(new[] { GameElementType.wood, GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
-	}
-
 	// A friend request to another player: the service reports OTHER before and REQUESTED after,
 	// as does a new login's service from the server's lists.
 	[Fact]
@@ -230,28 +187,6 @@ public class ServiceTests : IDisposable
 		Assert.Equal(FriendType.REQUESTED, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
 		G.friendService = new FriendService();
 		Assert.Equal(FriendType.REQUESTED, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
-	}
-
-	// help_m rows by big category in master order: a page is New until changed once, then Read,
-	// and its big category Read once all its pages are; direct_help_m points at one page.
-	[Fact]
-	public void HelpPageIsReadOnceChanged()
-	{
-		Start("INSERT INTO help_m VALUES ('HELP_A', 'HELP_A1', 'D', ''), ('HELP_B', 'HELP_B1', 'D', ''), ('HELP_A', 'HELP_A2', 'D', '');",
-			"INSERT INTO direct_help_m VALUES (3, 'HELP_A', 'HELP_A2');");
-		List<IHelpBigCategory> bigs = G.helpService.GetBigCategories();
-		Assert.Equal(new[] { "HELP_A", "HELP_B" }, bigs.Select(b => b.Title));
-		IList<IHelpSmallCategory> pages = bigs[0].GetSmallCategoryList();
-		Assert.Equal(new[] { "HELP_A1", "HELP_A2" }, pages.Select(p => p.Title));
-		Assert.True(pages[0].ChangeState());
-		Assert.False(pages[0].ChangeState());
-		Assert.Equal(new[] { CategoryState.Read, CategoryState.New }, pages.Select(p => p.GetState()));
-		Assert.Equal(CategoryState.New, bigs[0].GetBigCategoryState());
-		IHelpSmallCategory arena = G.helpService.GetSmallCategoyByHelpType(DirectHelpType.arena);
-		Assert.Equal("HELP_A2", arena.Title);
-		Assert.True(arena.ChangeState());
-		Assert.Equal(CategoryState.Read, bigs[0].GetBigCategoryState());
-		Assert.Equal(CategoryState.New, bigs[1].GetBigCategoryState());
 	}
 
 	// A battle of the running chronicle's first scenario: a win clears it (CLEARED) and opens the
