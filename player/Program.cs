@@ -4,6 +4,7 @@
 //               the named object of the world (a building), or calls the click handler of that name
 //               on an open screen (see `screen`)
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
+//               (each \b in TEXT is the backspace key, which deletes the character before)
 //   frames N    runs N frames of 1/30 s, paced to the clock
 //   screen      prints the open screens, the text of their labels and buttons, and their handlers
 //   quit
@@ -32,7 +33,7 @@ namespace Player
 					if (!Scenes.Tap(words[1])) Console.WriteLine("nothing to tap named " + words[1]);
 				}
 				else if (words[0] == "type" && words.Length == 2) {
-					if (!Scenes.Type(words[1])) Console.WriteLine("no input to type into");
+					if (!Scenes.Type(words[1].Replace("\\b", "\b"))) Console.WriteLine("no input to type into");
 				}
 				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, quit");
 			}

@@ -170,6 +170,7 @@ namespace Player
 			"Prefabs/Alliance/CountryListCells: UIWidget CountryListCell",
 			"Prefabs/Alliance/AllianceEmblemCell: UIWidget AllianceEmblemCell",
 			"Prefabs/Profile/Profile: UIPanel Profile",
+			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Alliance/AllianceProfile: UIPanel AllianceProfileCtrl",
 			"Prefabs/Alliance/AllianceProfile > aoeNameInput: UIInputAOE onSubmit=AllianceProfileCtrl.OnAllianceNameSubmit",
 			"Prefabs/Alliance/AllianceActivityCell > ActivityContent: UILabel",

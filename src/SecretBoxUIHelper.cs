@@ -187,6 +187,8 @@ public static class SecretBoxUIHelper
 			{
 				// 表示中のプレイヤー情報を実行スタックの結果で上書きする。
 				UISceneManager.Instance.ResourcesUI.DirectRefreshLabels();
+				// 仲間登録時: a hero of high rarity may be offered for posting when the city shows again.
+				Model.Instance.D.SnsPostService.ShouldCapture(result.GainHero);
 
 				// テクスチャのアセットバンドル名
 				// scratchpadの書式にあわせて、アセット名|データ名の形式にする

@@ -21,14 +21,16 @@ namespace DataModelRemoteImplements
 		}
 
 		/// <summary>
-		/// Throws when the player is not bound to Facebook, and otherwise never invokes the
-		/// callback.
+		/// Throws when the player is not bound to Facebook; otherwise hands the callback the
+		/// friend list as JSON (uid, name, pic_square, is_app_user each). No network is reached, as
+		/// in Login, so the list is empty.
 		/// </summary>
 		public void GetFriends (Action<string> callback)
 		{
 			if (DataModelImplements.G.playerService.SnsType != Sisters.SnsType.facebook) {
 				throw new Exception ("no bound facebook with this user");
 			}
+			callback ("[]");
 		}
 
 		public void	Post (byte[] img, string content, Action callback)

@@ -63,6 +63,8 @@ public class BuildingManager : MonoBehaviour
 
 		//回収可能オブジェクトアイコン表示
 		SetActiveResourceIcon(true);
+
+		PromptPosting();
 	}
 
 	/// <summary>
@@ -99,6 +101,8 @@ public class BuildingManager : MonoBehaviour
 		foreach(BuildingObject buildingObject in buildingObjList) {
 			buildingObject.WakeUp();
 		}
+
+		PromptPosting();
 	}
 
 	public void ChangeLOD(int index) {
@@ -561,6 +565,16 @@ public class BuildingManager : MonoBehaviour
 		}
 	}
 
+
+	/// <summary>
+	/// A milestone captured meanwhile (a hero drawn, a level cleared, ...) is offered for posting,
+	/// with a capture of the city, when the city shows again.
+	/// </summary>
+	void PromptPosting() {
+		if(Model.Instance.D.SnsPostService.ShouldPromptPosting) {
+			StartCoroutine(ScreenCaptureSequence());
+		}
+	}
 
 	IEnumerator ScreenCaptureSequence() {
 		yield return new WaitForSeconds(2.2f);

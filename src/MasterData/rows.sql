@@ -916,9 +916,9 @@ INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_t
   (20, 20, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', '', 2, 100, 0, 'item-enchant-small', 'item-enchant-small', 1),
   (21, 21, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', '', 2, 300, 0, 'item-enchant-large', 'item-enchant-large', 1);
 INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
-  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
-  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
-  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, NULL, NULL, 1, NULL, 'item-enchant-large', 1);
+  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, 0, NULL, 1, 0, 'item-enchant-small', 1),
+  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, 0, NULL, 1, 0, 'item-enchant-small', 1),
+  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, 0, NULL, 1, 0, 'item-enchant-large', 1);
 INSERT INTO merge_cost_enchant_m (hero_level, food, wood, stone, gold) VALUES
   (1, 50, 50, 0, 0), (2, 100, 100, 0, 0), (3, 150, 150, 0, 0), (4, 200, 200, 0, 0), (5, 250, 250, 0, 0);
 
@@ -955,3 +955,58 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ITEM_DESCRIPTION_20', 'Gives a hero 100 exp when enchanted.', '強化すると武将に経験値100を与えます。', NULL, NULL),
   ('ITEM_NAME_21', 'War Manual', '兵法書', NULL, NULL),
   ('ITEM_DESCRIPTION_21', 'Gives a hero 300 exp when enchanted.', '強化すると武将に経験値300を与えます。', NULL, NULL);
+
+-- Shop, profile, friends and the secret box (issue 26; ids 100-119, items 1000-1199).
+-- Two titles a player may wear (grades 1 and 2).
+INSERT INTO person_title_m (id, name, grade, description) VALUES
+  (100, 'TITLE_NAME_100', 1, 'TITLE_DESCRIPTION_100'),
+  (101, 'TITLE_NAME_101', 2, 'TITLE_DESCRIPTION_101');
+-- The secret box's tickets: the gold ticket draws from the hero box's common heroes.
+INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_type, effect_value, effect_value2, graphic, thumbnail_graphic, atlas) VALUES
+  (1000, 100, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', '', 1, 0, 0, 'item-ticket-gold', 'item-ticket-gold', 1);
+-- The shop: in the item tab the ticket for 10 gems, a tenth of the storage's food and of its wood
+-- for the gems they cost; in the sale tab a starter pack (a ticket and 300 stone) for 15 gems, once;
+-- in the medal tab a ticket for 10 proof points.
+INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
+  (100, 2, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', 0, 2000000000, 10, 1000, 1, 10, 0, NULL, 1, 0, 'item-ticket-gold', 1),
+  (101, 2, 'SHOP_NAME_101', 'SHOP_DESCRIPTION_101', 0, 2000000000, 1, NULL, 1, 0, 0, NULL, 10, 0, 'item-food', 1),
+  (102, 2, 'SHOP_NAME_102', 'SHOP_DESCRIPTION_102', 0, 2000000000, 3, NULL, 1, 0, 0, NULL, 10, 0, 'item-wood', 1),
+  (103, 3, 'SHOP_NAME_103', 'SHOP_DESCRIPTION_103', 0, 2000000000, 40, 100, 1, 15, 1, 0, 1, 0, 'item-pack-starter', 1),
+  (104, 5, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', 0, 2000000000, 10, 1000, 4, 10, 0, NULL, 1, 0, 'item-ticket-gold', 1);
+INSERT INTO shop_pack_set_m (id, pack_id, game_element_type, element_m_id, amount) VALUES
+  (100, 100, 10, 1000, 1), (101, 100, 4, NULL, 300);
+-- Gems from the store (Google Play): 100 and 550 for the products of that name, on sale for good;
+-- gems are the managed virtual money of the money category.
+INSERT INTO managed_virtual_money_m (managed_virtual_money_m_id, virtual_money_category, relational_id) VALUES (100, 1, NULL);
+INSERT INTO google_product_m (product_id, managed_virtual_money_m_id, amount, name, graphic) VALUES
+  ('gem_100', 100, 100, 'SHOP_GEM_NAME_100', 'item-gem-1'),
+  ('gem_550', 100, 550, 'SHOP_GEM_NAME_550', 'item-gem-2');
+INSERT INTO google_sale_product_m (sale_product_id, product_id, purchase_limit, sale_start, sale_end) VALUES
+  (100, 'gem_100', 0, 0, 2000000000), (101, 'gem_550', 0, 0, 2000000000);
+-- Heroes of the secret box: a super rare of the Celts (rarity 5) and a common of the Britons, the
+-- first hero's skill, levels 1-5; a super rare reaches level 4, or 5 after a cap-up.
+INSERT INTO hero_m (hero_m_id, name, description, rarity, civilization_m_id, skill_m_id, graphic, hero_animation, horse_model_type, horse_texture_type, voice_se) VALUES
+  (100, 'HERO_NAME_100', '', 5, 2, 1, 'hero-001', 'hero', 1, 1, '100'),
+  (101, 'HERO_NAME_101', '', 1, 1, 1, 'hero-001', 'hero', 1, 1, '101');
+INSERT INTO hero_level_m (hero_m_id, level, level_exp, next_level_exp, max_number_of_soldier, sortie_time, soldier_category, soldier_type, bonus_parameter1, parameter1_rate, bonus_parameter2, parameter2_rate, bonus_parameter3, parameter3_rate) VALUES
+  (100, 1, 0, 100, 12, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL), (100, 2, 100, 250, 14, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (100, 3, 250, 450, 16, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL), (100, 4, 450, 700, 18, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (100, 5, 700, 1000, 20, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (101, 1, 0, 100, 10, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (101, 2, 100, 250, 12, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (101, 3, 250, 450, 14, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (101, 4, 450, 700, 16, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (101, 5, 700, 1000, 18, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL);
+INSERT INTO hero_level_cap_m (rarity, level_cap_up_count, level_cap) VALUES (5, 0, 4), (5, 1, 5);
+-- The secret boxes: the hero box (premium) draws its super rare for 10 gems, its common with the
+-- gold ticket; the friendship box draws the common for 100 social points.
+INSERT INTO secret_box_m (secret_box_m_id, secret_box_type, drop_group_m_id, name, sort, cost_amount, time_start, time_end, bonus_item_id, quantity, event_description, asset, initial_level) VALUES
+  (100, 1, 100, 'SECRET_BOX_NAME_100', 1, 10, 0, 2000000000, NULL, NULL, 'SECRET_BOX_DESCRIPTION_100', 'ui-background.unity3d|bg-window-gacha', 1),
+  (101, 2, 101, 'SECRET_BOX_NAME_101', 2, 100, 0, 2000000000, NULL, NULL, 'SECRET_BOX_DESCRIPTION_101', 'ui-background.unity3d|bg-window-gacha', 1);
+INSERT INTO secret_box_drop_group_m (drop_group_m_id, rarity, rate) VALUES (100, 5, 100), (101, 1, 100);
+INSERT INTO secret_box_drop_m (secret_box_m_id, hero_m_id, sort, weighting) VALUES
+  (100, 100, 1, 10), (100, 101, 2, 10), (101, 101, 1, 10);
+INSERT INTO secret_box_ticket_m (secret_box_m_id, item_m_id, drop_group_m_id, filter_group_m_id, initial_level) VALUES (100, 1000, 101, NULL, 1);
+-- A super rare hero drawn is always offered for sharing; the share texts.
+INSERT INTO aoe_constant (constant_key, constant_value) VALUES ('SNS_SHARE_SECRET_BOX_RATE', 1000000);
+INSERT INTO sns_share_word_m (id, share_type, share_default_word) VALUES
+  (100, 1, 'WORD_SNS_RECOMMEND_FIRST_LOGIN'), (101, 2, 'WORD_SNS_SHARE_CAMPAIGN'), (102, 3, 'WORD_SNS_SHARE_BATTLE_DIVISON_UP'),
+  (103, 4, 'WORD_SNS_SHARE_AGE_MAX'), (104, 5, 'WORD_SNS_SHARE_GACHA_HIGH_RARITY');

@@ -112,6 +112,7 @@ namespace GameServer
 			}
 			else Spend(p, b.Commodity.cost_type, b.Cost);
 			Deliver(p, b);
+			Log(string.Format("server: player {0} bought {1} x{2} for {3} {4}: {5}", p.Id, b.Commodity.id, b.Amount, b.Cost, b.Commodity.cost_type, Held(p)));
 			return new ShopBuyResponse(p.ShopCounters, new List<AllianceLimitedCommodityCounter>(), p.Possession, p.Items, p.Rewards, a == null ? null : PrivateAllianceOf(a),
 				new List<int>(), new List<PersonObjectiveStatistic>()).Serialize();
 		}
@@ -143,13 +144,25 @@ namespace GameServer
 				if (b.Counter != null) b.Counter.amount--;
 				Deliver(p, b);
 			}
+			Log(string.Format("server: player {0} bought {1} for {2} money: {3}", p.Id, string.Join(", ", purchases.Select(b => b.Commodity.id)), purchases.Sum(b => b.Cost), Held(p)));
 			return new ShopDirectBuyResponse(p.Possession, p.Items, p.Rewards).Serialize();
+		}
+
+		// What the player holds, for the log.
+		static string Held(Player p)
+		{
+			PersonPossession s = p.Possession;
+			return string.Format("money {0}, social points {1}, proof points {2}, food {3}, wood {4}, stone {5}, gold {6}, items {7}", s.money, s.social_point,
+				s.proof_point, s.food, s.wood, s.stone, s.gold, string.Join(" ", p.Items.Where(i => i.amount > 0).Select(i => i.item_m_id + "x" + i.amount)));
 		}
 
 		// A draw: the box on now, paid with its ticket, social points (a social point box) or gems (a
 		// premium or event box); a rarity drawn at the rates of its drop group, then one of the box's
-		// heroes of that rarity (that pass the ticket's filters) by weight. The hero joins at the
-		// box's (or ticket's) level, with the box's bonus item.
+		// heroes of that rarity (that pass the ticket's filters) by weight. A hero new to the player
+		// joins at the box's (or ticket's) level; one the player holds breaks its limit instead: its
+		// level cap goes a step up (hero_level_cap_m of its rarity), and at its last step the draw
+		// says so and gives nothing (no master table holds what it would give). The box's bonus item
+		// comes with either.
 		Dictionary<string, object> SecretBoxUse(Call call)
 		{
 			Player p = call.Player;
@@ -198,9 +211,21 @@ namespace GameServer
 				bonus = new SecretBoxBonus(box.bonus_item_id.Value, box.quantity.Value);
 				AddItem(p, bonus.item_id, bonus.quantity);
 			}
-			PersonHero hero = AddHero(p, drop.hero_m_id, level);
-			var result = new LimitBreakResult(LimitBreakResultType.add_hero, new Changes(0, 0), new Changes(0, 0), null, hero);
-			var merge = new HeroMergeResult(new HeroChanges(hero.id, level, level), new HeroChanges(hero.id, 0, 0), new List<BattleRewardItem>());
+			PersonHero hero = p.Heroes.FirstOrDefault(h => h.hero_m_id == drop.hero_m_id);
+			LimitBreakResult result;
+			if (hero == null) {
+				hero = AddHero(p, drop.hero_m_id, level);
+				result = new LimitBreakResult(LimitBreakResultType.add_hero, new Changes(0, 0), new Changes(0, 0), null, hero);
+			} else {
+				List<HeroLevelCapMaster> caps = Masters(conn => HeroLevelCapMaster.LoadAll(conn, string.Empty)).Where(c => c.rarity == heroes[hero.hero_m_id].rarity).ToList();
+				int count = hero.level_cap_up_count, cap = caps.Where(c => c.level_cap_up_count == count).Select(c => c.level_cap).FirstOrDefault();
+				HeroLevelCapMaster next = caps.FirstOrDefault(c => c.level_cap_up_count == count + 1);
+				if (next != null) hero.level_cap_up_count++;
+				result = new LimitBreakResult(next == null ? LimitBreakResultType.gain_rewards : LimitBreakResultType.limit_break,
+					new Changes(cap, next == null ? cap : next.level_cap), new Changes(count, hero.level_cap_up_count), null, hero);
+			}
+			var merge = new HeroMergeResult(new HeroChanges(hero.id, hero.level, hero.level), new HeroChanges(hero.id, 0, 0), new List<BattleRewardItem>());
+			Log(string.Format("server: player {0} drew hero {1} ({2}) from box {3} for {4}: {5}", p.Id, hero.hero_m_id, result.result_type, boxId, costType, Held(p)));
 			return new SecretBoxUseResponse(result, hero, bonus, s.social_point, s.money, new List<PersonObjectiveStatistic>(), merge).Serialize();
 		}
 
