@@ -20,17 +20,9 @@ public class PersonTests : IDisposable
 	GameServer.Server server;
 	int me, other;
 
-	// Two heroes of the Britons the player starts with.
-	const string Heroes = @"
-INSERT INTO hero_m (hero_m_id, name, description, rarity, civilization_m_id, skill_m_id, graphic, hero_animation, horse_model_type, horse_texture_type, voice_se) VALUES
-  (1, '', '', 1, 1, NULL, '', '', 0, 0, '1'), (2, '', '', 1, 1, NULL, '', '', 0, 0, '2');
-INSERT INTO initial_heroes_m (civilization_m_id, sort_id, hero_m_id) VALUES (1, 1, 1), (1, 2, 2);
-INSERT INTO hero_level_m (hero_m_id, level, level_exp, next_level_exp, max_number_of_soldier, sortie_time, soldier_category, soldier_type, bonus_parameter1, parameter1_rate, bonus_parameter2, parameter2_rate, bonus_parameter3, parameter3_rate) VALUES
-  (1, 1, 0, 100, 10, 0, 10, 10, 0, 0, 0, 0, 0, 0), (2, 1, 0, 100, 10, 0, 10, 10, 0, 0, 0, 0, 0, 0);";
-
-	void Start(string masterRows = null)
+	void Start()
 	{
-		server = LoginFixture.Start(dir, masterRows);
+		server = LoginFixture.Start(dir);
 		LoginFixture.PastTutorial();
 		me = G.playerService.ID;
 		other = server.AddPlayer("Other");
@@ -46,16 +38,16 @@ INSERT INTO hero_level_m (hero_m_id, level, level_exp, next_level_exp, max_numbe
 		return ServiceTests.Await<FriendType>(done => G.friendService.GetFriendType(personId, done));
 	}
 
-	// A new name and language reach the server: the next login reports them. The icon hero comes
-	// back in the player's profile from the server.
+	// A new name and language reach the server: the next login reports them. The icon hero (one
+	// of the Britons' first heroes) comes back in the player's profile from the server.
 	[Fact]
 	public void ProfileChangeReachesTheNextLogin()
 	{
-		Start(Heroes);
+		Start();
 		LanguageCode language = G.playerService.Language == LanguageCode.ja ? LanguageCode.en : LanguageCode.ja;
 		ServiceTests.Await<bool>(done => G.playerService.UpdateProfile("Renamed", null, () => done(true)));
 		ServiceTests.Await<bool>(done => G.playerService.UpdateLanguage(language, () => done(true)));
-		IHero hero = G.playerService.GetKnownHeroes().Single(h => h.levelMaster.hero_m_id == 2);
+		IHero hero = G.playerService.GetKnownHeroes().Single(h => h.levelMaster.hero_m_id == 20);
 		OtherPerson person = ServiceTests.Await<OtherPerson>(done => G.playerService.UpdateIconHero(hero, done));
 		Assert.Equal(hero.levelMaster.hero_m_id, person.icon_hero_m_id);
 		Assert.Equal("Renamed", person.name);

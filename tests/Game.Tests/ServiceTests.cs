@@ -97,104 +97,90 @@ public class ServiceTests : IDisposable
 		Assert.Equal(50, G.playerService.VirtualMoney);
 	}
 
-	// A purchase with the store stand-in unset: it ends cancelled, the server hears of no
-	// payment, and the gem balance (free gems from a present) stays as it was.
+	// A purchase of the shipped gem product with the store stand-in unset: it ends cancelled, the
+	// server hears of no payment, and the gem balance (a new player's free gems) stays as it was.
 	[Fact]
 	public void UnpaidPurchaseLeavesTheBalanceAsItWas()
 	{
-		Start("INSERT INTO managed_virtual_money_m VALUES (1, 1, NULL);");
-		long gift = server.GiveReward(me, GameElementType.money, 0, 100, "gift");
-		Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gift }, done));
+		Start();
 		IVirtualMoneyBalance before = Await<IVirtualMoneyBalance>(done => G.purchaseService.GetMoneyBalance(DisplayableVirtualMoneyCategory.Gem, done));
-		Assert.Equal(100, before.FreeVirtualMoney);
+		Assert.Equal(50, before.FreeVirtualMoney);
 		Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer = null;
 		Jackpot.Billing.PurchaseError error = Await<Jackpot.Billing.PurchaseError>(done =>
 			DefaultPurchaseCommand.Instance.Purchase(new Jackpot.Billing.Product("gem_100", "120", "120", "JPY"), () => done(null), done));
 		Assert.True(error != null && error.IsCancelled);
 		IVirtualMoneyBalance after = Await<IVirtualMoneyBalance>(done => G.purchaseService.GetMoneyBalance(DisplayableVirtualMoneyCategory.Gem, done));
-		Assert.Equal(new[] { 100, 100, 0 }, new[] { after.TotalVirtualMoney, after.FreeVirtualMoney, after.PurchasedVirtualMoney });
-		Assert.Equal(100, G.playerService.VirtualMoney);
+		Assert.Equal(new[] { 50, 50, 0 }, new[] { after.TotalVirtualMoney, after.FreeVirtualMoney, after.PurchasedVirtualMoney });
+		Assert.Equal(50, G.playerService.VirtualMoney);
 		lock (log) {
 			Assert.Contains(log, l => l.Contains("/google/pre_purchase -> ok"));
 			Assert.DoesNotContain(log, l => l.Contains("/google/purchase"));
 		}
 	}
 
-	// Gems from a present, as play would bring them.
-	void GiveGems(int amount)
-	{
-		long gift = server.GiveReward(me, GameElementType.money, 0, amount, "gift");
-		Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gift }, done));
-	}
-
-	// A shop item bought with gems: its price leaves the balance and the commodity's amount of
-	// the item comes in, on the client and (a new login) on the server; the buying log lists it.
+	// The shop's ticket (commodity 100, 10 gems) bought: its price leaves a new player's 50 gems
+	// and the ticket (item 1000) comes in, on the client and (a new login) on the server; the
+	// buying log lists it.
 	[Fact]
 	public void BoughtShopItemSpendsItsPrice()
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
-			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, 1, 30, 0, 0, 2, 0, '', 1);", now - 60, now + 3600));
-		GiveGems(100);
-		Assert.Equal(DataModel.ShopClasses.BuyStatus.OK, G.shopService.GetStatusBuy(900, 30, 1));
-		DataModel.ShopClasses.BuyResponse bought = Await<DataModel.ShopClasses.BuyResponse>(done => G.shopService.Buy(900, 30, 1, done, null, null, null, null, null, null, null, null));
+		Start();
+		Assert.Equal(DataModel.ShopClasses.BuyStatus.OK, G.shopService.GetStatusBuy(100, 10, 1));
+		DataModel.ShopClasses.BuyResponse bought = Await<DataModel.ShopClasses.BuyResponse>(done => G.shopService.Buy(100, 10, 1, done, null, null, null, null, null, null, null, null));
 		Assert.NotNull(bought);
-		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { 40, 1 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 		IList<IShopBuyingLog> logs = Await<IList<IShopBuyingLog>>(done => G.shopService.GetLogs(done));
-		Assert.Equal(new[] { "30 x1" }, logs.Select(l => l.Cost + " x" + l.BoughtAmount));
+		Assert.Equal(new[] { "10 x1" }, logs.Select(l => l.Cost + " x" + l.BoughtAmount));
 		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { 40, 1 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 	}
 
-	// Two purchases of one commodity: one limited to a single purchase sells once, then calls
-	// the limit's callback; one priced in proof points the player lacks calls its callback.
-	// Only what sold is paid and given.
+	// Two purchases of one commodity: the starter pack (commodity 103, 15 gems, a ticket and 300
+	// stone) sells once, then calls the limit's callback; the medal shop's ticket (commodity 104)
+	// priced in proof points, which a new player lacks, calls its callback. Only what sold is paid
+	// and given.
 	[Theory]
-	[InlineData(ShopCostType.money, 1, "bought limit", 70, 2)]
-	[InlineData(ShopCostType.proof_point, 0, "proof proof", 100, 0)]
-	public void ShopPurchaseBeyondItsMeans(ShopCostType costType, int limit, string outcomes, int gems, int items)
+	[InlineData(103, 15, "bought limit", 35, 1)]
+	[InlineData(104, 10, "proof proof", 50, 0)]
+	public void ShopPurchaseBeyondItsMeans(int commodity, int cost, string outcomes, int gems, int tickets)
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
-			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, {2}, 30, {3}, 0, 2, 0, '', 1);", now - 60, now + 3600, (int)costType, limit));
-		GiveGems(100);
-		Func<string> buy = () => Await<string>(done => G.shopService.Buy(900, 30, 1, r => done("bought"), null, null, null, null, null, null, () => done("limit"), () => done("proof")));
+		Start();
+		Func<string> buy = () => Await<string>(done => G.shopService.Buy(commodity, cost, 1, r => done("bought"), null, null, null, null, null, null, () => done("limit"), () => done("proof")));
 		Assert.Equal(outcomes, buy() + " " + buy());
-		Assert.Equal(new[] { gems, items }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { gems, tickets }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 	}
 
-	// Items bought straight from a list (as the boost screen does), the same item twice: each is
+	// Tickets bought straight from a list (as the boost screen does), the same item twice: each is
 	// charged at its shop price and both come in, on the client and (a new login) on the server.
 	[Fact]
 	public void DirectlyBoughtItemsAreEachCharged()
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
-			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, '', '', {0}, {1}, 10, 900, 1, 30, 0, 0, 1, 0, '', 1);", now - 60, now + 3600));
-		GiveGems(100);
-		IMyItem item = G.itemService.GetItemById(900);
+		Start();
+		IMyItem item = G.itemService.GetItemById(1000);
 		Assert.Equal("bought", Await<string>(done => G.itemService.BuyItem(new List<IMyItem> { item, item }, () => done("bought"), () => done("short"), () => done("period"), () => done("limit"))));
-		Assert.Equal(new[] { 40, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { 30, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 40, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { 30, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 	}
 
-	// A draw from a gem box: its cost leaves the balance and a hero of its drop list joins the
-	// player, on the client and (a new login) on the server.
+	// Two draws from the hero box (10 gems, its super rare hero 100): the first adds the hero,
+	// the second, of the hero held, breaks its limit (level cap 4 to 5) and adds none; both are
+	// paid, on the client and (a new login) on the server.
 	[Fact]
 	public void SecretBoxDrawSpendsItsCostForAHero()
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Start(string.Format("INSERT INTO secret_box_m VALUES (900, 1, 9, 'BOX', 1, 50, {0}, {1}, NULL, NULL, '', '', 1);", now - 60, now + 3600),
-			"INSERT INTO secret_box_drop_group_m VALUES (9, 1, 100);", "INSERT INTO secret_box_drop_m VALUES (900, 1, 1, 10);");
-		GiveGems(60);
+		Start();
 		int heroes = G.deckService.GetOwnHeroes().Count;
-		ISecretBox box = G.secretBoxService.GetActiveSecretBox(900);
-		SecretBoxResult result = Await<SecretBoxResult>(done => G.secretBoxService.SecretBoxUse(box, done, () => done(null)));
-		Assert.Equal(1, result.GainHero.HeroMId);
-		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+		Func<SecretBoxResult> draw = () => Await<SecretBoxResult>(done => G.secretBoxService.SecretBoxUse(G.secretBoxService.GetActiveSecretBox(100), done, () => done(null)));
+		SecretBoxResult first = draw();
+		Assert.Equal(100, first.GainHero.HeroMId);
+		Assert.Null(first.HeroLimitBreak);
+		SecretBoxResult second = draw();
+		Assert.Equal(new[] { 4, 5, 1 }, new[] { second.HeroLimitBreak.BeforeLevelCap, second.HeroLimitBreak.AfterLevelCap, second.HeroLimitBreak.AfterLevelCapBreakCount });
+		Assert.Equal(new[] { 30, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
 		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+		Assert.Equal(new[] { 30, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+		Assert.Equal(1, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount);
 	}
 
 	// Objectives met on the client, reported with the one of a locked group first: the server
