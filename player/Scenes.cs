@@ -188,6 +188,7 @@ namespace Player
 			"Prefabs/Alliance/AllianceEmblemCell: UIWidget AllianceEmblemCell",
 			"Prefabs/Profile/Profile: UIPanel Profile",
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
+			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Alliance/AllianceProfile: UIPanel AllianceProfileCtrl",
 			"Prefabs/Alliance/AllianceProfile > aoeNameInput: UIInputAOE onSubmit=AllianceProfileCtrl.OnAllianceNameSubmit",
 			"Prefabs/Alliance/AllianceActivityCell > ActivityContent: UILabel",
