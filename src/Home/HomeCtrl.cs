@@ -140,9 +140,19 @@ namespace Home
 			{
 				SoundManager.Instance.PlayBGM(string.Format("Play_BGM_NAISEI_AGE_{0}", OtherCity.Person.Age));
 			}
+			// The city shows as the clouds part over its town centre, where the camera is placed.
+			bool shown = false;
+			gameObject.AddComponent<CloudEffectCtrl>().Play((int)CloudEffectCtrl.Mode.ZoomOut, CameraCtrl.GetComponent<Animator>(), () => shown = true);
+			while (!shown) { yield return null; }
 			// One frame for the root screen and the top UI to settle before input is taken.
 			yield return null;
 			CurrentStatus = Status.Home;
+			// The home screen keeps the header's buttons off through its first show; then they are
+			// the player's, unless a tutorial holds them (its end gives them back).
+			HeaderUI header = UISceneManager.Instance.ResourcesUI;
+			if (!IsMyHome || header == null) { yield break; }
+			while (header.Status == BasicUIState.Showing) { yield return null; }
+			if (!TutorialUI.IsShow) { header.SetEnable(true); }
 		}
 
 		#region visiting
@@ -229,6 +239,8 @@ namespace Home
 		/// </summary>
 		public void DisableAllGui()
 		{
+			// The building being put down keeps its guide: only the selection and its menu go.
+			SelectBuildingObject = null;
 			ReleaseBuliding();
 			CurrentStatus = Status.MoveBuilding;
 			HomeTopUI.ButtonAllDisable();
@@ -418,18 +430,18 @@ namespace Home
 		#region ISleeper
 
 		/// <summary>
-		/// A full screen covers the city: its objects stop until WakeUp.
+		/// A full screen covers the city: its objects stop until WakeUp. The camera stays enabled:
+		/// disabled, its base would drop the home camera's swipe handlers, which its OnEnable does
+		/// not add again (a screen over the city does not take the city's touches anyway).
 		/// </summary>
 		public void Sleep()
 		{
 			if (ObjManager != null && ObjManager.IsInitComp) { ObjManager.Sleep(); }
-			if (CameraCtrl != null) { CameraCtrl.enabled = false; }
 		}
 
 		public void WakeUp()
 		{
 			if (ObjManager != null && ObjManager.IsInitComp) { ObjManager.WakeUp(); }
-			if (CameraCtrl != null) { CameraCtrl.enabled = true; }
 		}
 
 		#endregion

@@ -139,15 +139,15 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('TIPS_DISPLAY_TIME', 5),
   ('CIVILIZATION_DISPLAY_TIME', 5),
   ('HIGH_RARITY_HERO_LEVEL', 0),
-  ('TUTORIAL_FIRST_BUILD_POSITION_X', 0),
-  ('TUTORIAL_FIRST_BUILD_POSITION_Y', 0),
+  ('TUTORIAL_FIRST_BUILD_POSITION_X', 15),
+  ('TUTORIAL_FIRST_BUILD_POSITION_Y', 15),
   ('TUTORIAL_BATTLE_BUILDING_TIME_RATE', 0),
   ('TUTORIAL_CITY_BUILDING_TIME_RATE', 0),
   ('CITY_TUTORIAL_ID', 0),
   ('GUIDE_OBJECTIVE_TUTORIAL_ID', 0),
   ('TECHNOLOGY_TUTORIAL_ID', 0),
   ('FIRST_BATTLE_TUTORIAL_ID', 1),
-  ('INITIAL_SOLDIER_ID', 1),
+  ('INITIAL_SOLDIER_ID', 21),
   ('INFORMATION_SUMMARY_LOAD_NUMBER', 0),
   ('SECRET_BOX_RARITY_SUPER_RARE', 0),
   ('SECRET_BOX_RARITY_RARE_PLUS', 0),
@@ -361,6 +361,17 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
 
+-- City world: the bundles of the city's buildings that the first download fetches with the rest
+-- (the town centre of each civilization, the statue, the models under construction of each size),
+-- so that their models come from their bundles.
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'building-town-center-age1-civ01.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ03.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ04.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ05.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ06.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ07.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ08.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ09.unity3d', 1024, '', 1), (2, 'building-statue-age1.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-1x1.unity3d', 1024, '', 1), (2, 'building-under-construction-2x2.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-4x4.unity3d', 1024, '', 1);
 -- Arena and sync battles (arena/sync): the arena (a master loses half the class's points on a
 -- loss; a day's suspension), its four classes (points won or lost per battle, the points that
 -- open a rank-up match of three battles won by two, a rank-down match of three lost by two) with
@@ -764,22 +775,33 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- three heroes to start with for each civilization, hero levels and caps, enchant items, and the
 -- costs of a merge.
 
--- The barracks (2 x 2, soldier training: militia): levels 1 and 2 (cost, build time, the
+-- The barracks (2 x 2, soldier training: militia and spearmen): levels 1 and 2 (cost, build time, the
 -- civilization exp its completion gives), two at player level 1; the soldiers it houses, how many
 -- it trains at once and the cost cut of its level; the soldiers it trains (cost of one, seconds).
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
   (20, 'BUILDING_NAME_BARRACKS', NULL, 1, 'barracks', 2, 2, 1, 0, 3, 0, 2000000000, 20, '', '');
 INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
-  (20, 1, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 100, 0, 0, 0, 30, 0, 100),
+  (20, 1, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 100, 0, 0, 0, 5, 0, 100),
   (20, 2, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 300, 100, 0, 0, 300, 0, 200);
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (20, 1, 2);
 INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (20, 1, 1, 0);
-INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (20, 1, 30), (20, 2, 60);
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (20, 1, 40), (20, 2, 80);
 INSERT INTO building_soldier_training_level_m (building_m_id, building_level, simultaneously_training_count, cost_resource_rate) VALUES
-  (20, 1, 10, 0), (20, 2, 20, 50000);
+  (20, 1, 30, 0), (20, 2, 60, 50000);
 INSERT INTO building_soldier_training_type_m (building_m_id, battle_soldier_m_id, cost_food, cost_wood, cost_stone, cost_gold, period_produce_sec) VALUES
-  (20, 1, 30, 10, 0, 0, 10),
+  (20, 21, 30, 10, 0, 0, 10),
   (20, 20, 20, 30, 0, 0, 15);
+
+-- The army house (2 x 2, soldier housing), from whose menu the deck's soldiers are trained at once:
+-- levels 1 and 2, two at player level 1, and the soldiers each level houses.
+INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
+  (21, 'BUILDING_NAME_ARMY_HOUSE', NULL, 1, 'army-house', 2, 2, 1, 0, 4, 0, 2000000000, 1, '', '');
+INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
+  (21, 1, 'BUILDING_DESCRIPTION_ARMY_HOUSE', '', 0, 80, 20, 0, 0, 5, 0, 50),
+  (21, 2, 'BUILDING_DESCRIPTION_ARMY_HOUSE', '', 0, 300, 100, 0, 0, 120, 0, 100);
+INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (21, 1, 2);
+INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (21, 1, 1, 0);
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (21, 1, 20), (21, 2, 40);
 
 -- The spearman (technology 20 opens it), and both soldiers' look in each civilization (the
 -- civilizations past the second wear the first one's).
@@ -804,6 +826,30 @@ INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, gr
   (20, 7, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
   (20, 8, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
   (20, 9, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01');
+
+-- The city's militia (the first battle's militia needs no technology): technology 26, which the
+-- first age opens, gives it; every new player's heroes lead it.
+INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag) VALUES
+  (21, 10, 'SOLDIER_NAME_1', 'SOLDIER_DESCRIPTION_21', '', 26, 10, 1, 100, 10, 1, 1, 1000000, 1, 1000000, 1, 0);
+INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
+  (21, 1, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 2, 'unit-militia-civ02', 'unit-texture-militia-civ02', 1, 1, 'militia-civ02'),
+  (21, 3, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 4, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 5, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 6, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 7, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 8, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 9, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01');
+INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
+  (26, 'SOLDIER_NAME_1', 'TECHNOLOGY_EFFECT_26', 1, 1, 1, 1, NULL, 0, 0, 0, 1, '', 'technology-militia', 1, '', '', '');
+INSERT INTO technology_civilization_m (technology_m_id, civilization_m_id) VALUES
+  (26, 1), (26, 2), (26, 3), (26, 4), (26, 5), (26, 6), (26, 7), (26, 8), (26, 9);
+INSERT INTO technology_precondition_m (technology_m_id, pre_technology_m_id) VALUES (20, 26);
+INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES (1, 0, 1, 26, 15);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('SOLDIER_DESCRIPTION_21', 'Foot soldiers, quick to train.', '訓練の早い歩兵です。', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_26', 'Barracks can train militia.', '兵舎で民兵を訓練できます。', NULL, NULL);
 
 -- Siege weapons: a ram (technology 22) and a mangonel (technology 23, which the second age opens).
 INSERT INTO battle_weapon_siege_m (battle_weapon_siege_m_id, weapon_siege_type, weapon_siege_category, weapon_siege_group, level, technology_m_id, name, description, sort, base_battle_power, battle_cap, cost, hp, field_view, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec) VALUES
@@ -916,9 +962,9 @@ INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_t
   (20, 20, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', '', 2, 100, 0, 'item-enchant-small', 'item-enchant-small', 1),
   (21, 21, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', '', 2, 300, 0, 'item-enchant-large', 'item-enchant-large', 1);
 INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
-  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
-  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
-  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, NULL, NULL, 1, NULL, 'item-enchant-large', 1);
+  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, 0, NULL, 1, 0, 'item-enchant-small', 1),
+  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, 0, NULL, 1, 0, 'item-enchant-small', 1),
+  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, 0, NULL, 1, 0, 'item-enchant-large', 1);
 INSERT INTO merge_cost_enchant_m (hero_level, food, wood, stone, gold) VALUES
   (1, 50, 50, 0, 0), (2, 100, 100, 0, 0), (3, 150, 150, 0, 0), (4, 200, 200, 0, 0), (5, 250, 250, 0, 0);
 
@@ -932,8 +978,8 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('WEAPON_DESCRIPTION_20', 'Breaks buildings at close range.', '近くの建物を打ち壊します。', NULL, NULL),
   ('WEAPON_NAME_21', 'Mangonel', 'マンゴネル', NULL, NULL),
   ('WEAPON_DESCRIPTION_21', 'Hurls stones from afar.', '遠くから石を投げつけます。', NULL, NULL),
-  ('CIVILIZATION_EFFECT_20', 'Militia attack +{0}', '民兵の攻撃力+{0}', NULL, NULL),
-  ('CIVILIZATION_EFFECT_21', 'Spearman HP +{0}', '槍兵のHP+{0}', NULL, NULL),
+  ('CIVILIZATION_EFFECT_20', 'Militia attack', '民兵の攻撃力', NULL, NULL),
+  ('CIVILIZATION_EFFECT_21', 'Spearman HP', '槍兵のHP', NULL, NULL),
   ('TECHNOLOGY_NAME_20', 'Spearman', '槍兵', NULL, NULL),
   ('TECHNOLOGY_EFFECT_20', 'Barracks can train spearmen.', '兵舎で槍兵を訓練できるようになります。', NULL, NULL),
   ('TECHNOLOGY_NAME_21', 'Drill', '教練', NULL, NULL),
@@ -1320,3 +1366,432 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('HELP_INQUIRY_DIALOG_LIST_MEIL_7', 'We may give rewards to players for suggestions of improvements to the game that we find beneficial, and for bug reports we find to be valid. Please see "Feedback" in Help for more details.<br>Please be aware that you will not receive a direct reply regarding any matters reported through this feature.', '運営が有用だと判断したゲームに対する改善、発見したバグに対して、報酬を配ることがあります。詳しくはFAQの「ご意見・ご要望について」をご確認ください。<br>こちらの窓口からの問い合わせに関して、返信対応は行なわれませんのでご注意ください。', '玩家的意見反饋中，如果有對遊戲的改善意見，或發現遊戲中的系統故障，遊戲運營團隊可能將酌情給予一定的遊戲中報酬作為獎勵。詳細請參閱遊戲幫助中的「意見反饋」。<br>需要補充說明的是，玩家將不會收到來自運營團隊的直接回復。', '운영자가 유용하다고 판단한 게임에 대한 건의 사항, 버그 보고에 관하여 보상을 지급하는 경우가 있습니다. 자세한 내용은 도움말의 "의견 / 요청"을 참조하십시오. <br>이곳에서는 문의에 대해 답변을 하지 않으므로 양해해주시길 바랍니다.'),
   ('HELP_INQUIRY_DIALOG_LIST_MEIL_7_OK', 'OK', 'OK', '確定', 'OK'),
   ('HELP_INQUIRY_NOTICE_INSIDE_LIST_MEIL_7_DES', 'Suggestions<br>Please send us any suggestions that you think will improve the game. We also welcome any other thoughts you may have about the game.<br><br>Reporting a Bug<br>Let us know if you find any bug or issues with the game.  Please make sure to give as much detail as possible including your network connection (4G, LTE, Wi-Fi).', '[改善報告]<br>ゲーム内容に関する要望・改善提案があれば記載してください。<br>※プレイ中に気が付いたことなどでも大歓迎です<br><br>[発見したバグ]<br>発見したバグがあれば記載してください。<br>通信環境（4G、LTE、WiFi）、発生した場所、発生した事象の詳細を記載してください。', '「建議」<br>請填寫針對遊戲內容的意見和建議。<br>※我們也歡迎玩家提供遊戲中所產生的任何想法。<br><br>[故障發現]<br>請記錄您發現的遊戲故障。<br>請詳細記錄您的通信環境（4G、LTE、WiFi）、故障發生的場所、和具體的故障現象。', '[건의 사항]<br>게임 내용에 대한 요청, 개선안을 적어주십시오.<br>※플레이 중에 떠오른 아이디어 등도 대환영입니다.<br><br>[버그 보고]<br>발견한 버그에 대하여 적어주십시오.<br>접속 환경（4G, LTE, WiFi）, 발생 장소, 발생한 버그의 내용을 상세히 적어주십시오.');
+-- Shop, profile, friends and the secret box (issue 26; ids 100-119, items 1000-1199).
+-- Two titles a player may wear (grades 1 and 2).
+INSERT INTO person_title_m (id, name, grade, description) VALUES
+  (100, 'TITLE_NAME_100', 1, 'TITLE_DESCRIPTION_100'),
+  (101, 'TITLE_NAME_101', 2, 'TITLE_DESCRIPTION_101');
+-- The secret box's tickets: the gold ticket draws from the hero box's common heroes.
+INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_type, effect_value, effect_value2, graphic, thumbnail_graphic, atlas) VALUES
+  (1000, 100, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', '', 1, 0, 0, 'item-ticket-gold', 'item-ticket-gold', 1);
+-- The shop: in the item tab the ticket for 10 gems, a tenth of the storage's food and of its wood
+-- for the gems they cost; in the sale tab a starter pack (a ticket and 300 stone) for 15 gems, once;
+-- in the medal tab a ticket for 10 proof points.
+INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
+  (100, 2, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', 0, 2000000000, 10, 1000, 1, 10, 0, NULL, 1, 0, 'item-ticket-gold', 1),
+  (101, 2, 'SHOP_NAME_101', 'SHOP_DESCRIPTION_101', 0, 2000000000, 1, NULL, 1, 0, 0, NULL, 10, 0, 'item-food', 1),
+  (102, 2, 'SHOP_NAME_102', 'SHOP_DESCRIPTION_102', 0, 2000000000, 3, NULL, 1, 0, 0, NULL, 10, 0, 'item-wood', 1),
+  (103, 3, 'SHOP_NAME_103', 'SHOP_DESCRIPTION_103', 0, 2000000000, 40, 100, 1, 15, 1, 0, 1, 0, 'item-pack-starter', 1),
+  (104, 5, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', 0, 2000000000, 10, 1000, 4, 10, 0, NULL, 1, 0, 'item-ticket-gold', 1);
+INSERT INTO shop_pack_set_m (id, pack_id, game_element_type, element_m_id, amount) VALUES
+  (100, 100, 10, 1000, 1), (101, 100, 4, NULL, 300);
+-- Gems from the store (Google Play): 100 and 550 for the products of that name, on sale for good;
+-- gems are the managed virtual money of the money category.
+INSERT INTO managed_virtual_money_m (managed_virtual_money_m_id, virtual_money_category, relational_id) VALUES (100, 1, NULL);
+INSERT INTO google_product_m (product_id, managed_virtual_money_m_id, amount, name, graphic) VALUES
+  ('gem_100', 100, 100, 'SHOP_GEM_NAME_100', 'item-gem-1'),
+  ('gem_550', 100, 550, 'SHOP_GEM_NAME_550', 'item-gem-2');
+INSERT INTO google_sale_product_m (sale_product_id, product_id, purchase_limit, sale_start, sale_end) VALUES
+  (100, 'gem_100', 0, 0, 2000000000), (101, 'gem_550', 0, 0, 2000000000);
+-- Heroes of the secret box: a super rare of the Celts (rarity 5) and a common of the Britons, the
+-- first hero's skill, levels 1-5; a super rare reaches level 4, or 5 after a cap-up.
+INSERT INTO hero_m (hero_m_id, name, description, rarity, civilization_m_id, skill_m_id, graphic, hero_animation, horse_model_type, horse_texture_type, voice_se) VALUES
+  (100, 'HERO_NAME_100', '', 5, 2, 1, 'hero-001', 'hero', 1, 1, '100'),
+  (101, 'HERO_NAME_101', '', 1, 1, 1, 'hero-001', 'hero', 1, 1, '101');
+INSERT INTO hero_level_m (hero_m_id, level, level_exp, next_level_exp, max_number_of_soldier, sortie_time, soldier_category, soldier_type, bonus_parameter1, parameter1_rate, bonus_parameter2, parameter2_rate, bonus_parameter3, parameter3_rate) VALUES
+  (100, 1, 0, 100, 12, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL), (100, 2, 100, 250, 14, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (100, 3, 250, 450, 16, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL), (100, 4, 450, 700, 18, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (100, 5, 700, 1000, 20, 5, 20, 20, 0, NULL, 0, NULL, 0, NULL),
+  (101, 1, 0, 100, 10, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (101, 2, 100, 250, 12, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (101, 3, 250, 450, 14, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL), (101, 4, 450, 700, 16, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL),
+  (101, 5, 700, 1000, 18, 5, 10, 10, 0, NULL, 0, NULL, 0, NULL);
+INSERT INTO hero_level_cap_m (rarity, level_cap_up_count, level_cap) VALUES (5, 0, 4), (5, 1, 5);
+-- The secret boxes: the hero box (premium) draws its super rare for 10 gems, its common with the
+-- gold ticket; the friendship box draws the common for 100 social points.
+INSERT INTO secret_box_m (secret_box_m_id, secret_box_type, drop_group_m_id, name, sort, cost_amount, time_start, time_end, bonus_item_id, quantity, event_description, asset, initial_level) VALUES
+  (100, 1, 100, 'SECRET_BOX_NAME_100', 1, 10, 0, 2000000000, NULL, NULL, 'SECRET_BOX_DESCRIPTION_100', 'ui-background.unity3d|bg-window-gacha', 1),
+  (101, 2, 101, 'SECRET_BOX_NAME_101', 2, 100, 0, 2000000000, NULL, NULL, 'SECRET_BOX_DESCRIPTION_101', 'ui-background.unity3d|bg-window-gacha', 1);
+INSERT INTO secret_box_drop_group_m (drop_group_m_id, rarity, rate) VALUES (100, 5, 100), (101, 1, 100);
+INSERT INTO secret_box_drop_m (secret_box_m_id, hero_m_id, sort, weighting) VALUES
+  (100, 100, 1, 10), (100, 101, 2, 10), (101, 101, 1, 10);
+INSERT INTO secret_box_ticket_m (secret_box_m_id, item_m_id, drop_group_m_id, filter_group_m_id, initial_level) VALUES (100, 1000, 101, NULL, 1);
+-- A super rare hero drawn is always offered for sharing; the share texts.
+INSERT INTO aoe_constant (constant_key, constant_value) VALUES ('SNS_SHARE_SECRET_BOX_RATE', 1000000);
+INSERT INTO sns_share_word_m (id, share_type, share_default_word) VALUES
+  (100, 1, 'WORD_SNS_RECOMMEND_FIRST_LOGIN'), (101, 2, 'WORD_SNS_SHARE_CAMPAIGN'), (102, 3, 'WORD_SNS_SHARE_BATTLE_DIVISON_UP'),
+  (103, 4, 'WORD_SNS_SHARE_AGE_MAX'), (104, 5, 'WORD_SNS_SHARE_GACHA_HIGH_RARITY');
+-- The words of the age and civilization screens ({0} the civilization, then the levels or the age).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'AGE_EVOLVE_CONFIRM_DETAIL_NAME'),
+  ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', 'CIVILIZATION_DETAIL_REQUIRED_LEVEL'),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'AGE_EVOLVE_DETAILES_SKILL_TEXT'),
+  ('AGE_EVOLVE_TITLE', 'AGE_EVOLVE_TITLE'),
+  ('AGE_EVOLVE_TEXT', 'AGE_EVOLVE_TEXT'),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', 'CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES'),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK', 'CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK'),
+  ('CIVILIZATION_SELECT_LIST_TITLE', 'CIVILIZATION_SELECT_LIST_TITLE');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'Advance the age of {0}', '{0}の時代を進めます', NULL, NULL),
+  ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', '{0} level {1} or higher (now {2})', '{0} Lv.{1}以上（現在Lv.{2}）', NULL, NULL),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect {0}', '効果{0}', NULL, NULL),
+  ('AGE_EVOLVE_TITLE', 'Age', '時代', NULL, NULL),
+  ('AGE_EVOLVE_TEXT', 'Your civilization has reached age {0}.', '文明が時代{0}に進みました。', NULL, NULL),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', '{0} must reach level {1} to advance its age.', '時代を進めるには{0}をLv.{1}にする必要があります。', NULL, NULL),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK', 'OK', 'OK', NULL, NULL),
+  ('CIVILIZATION_SELECT_LIST_TITLE', 'Civilizations', '文明一覧', NULL, NULL),
+  ('CIVILIZATION_DETAIL_AGE_EVO', 'Advance age', '時代進化', NULL, NULL),
+  ('CIVILIZATION_DETAIL_AGE_EVO_BOOST', 'Speed up', '時間短縮', NULL, NULL),
+  ('CIVILIZATION_DETAIL_CHANGE_CIVILIZATION', 'Change', '文明変更', NULL, NULL),
+  ('CIVILIZATION_DETAIL_STATUS', 'Status', 'ステータス', NULL, NULL);
+
+-- The words of the barracks, the army house and soldier training ({0} the soldier, {1} how many).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CITY_LIST_MILITARY_UNIT_TITLE', 'CITY_LIST_MILITARY_UNIT_TITLE'),
+  ('CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER', 'CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER'),
+  ('CITY_LIST_BUTTON_STATUS_INFO', 'CITY_LIST_BUTTON_STATUS_INFO'),
+  ('CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE', 'CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE'),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE', 'CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE'),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT', 'CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK'),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES', 'CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES'),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK', 'CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK'),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES', 'CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES'),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK', 'CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK'),
+  ('CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER', 'CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER'),
+  ('CITY_BUILDING_MENU_REMAINING_TRAINING', 'CITY_BUILDING_MENU_REMAINING_TRAINING'),
+  ('CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER', 'CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK'),
+  ('CITY_DIALOG_BULK_TRAINING_START_DES', 'CITY_DIALOG_BULK_TRAINING_START_DES');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BUILDING_NAME_ARMY_HOUSE', 'Army House', '兵舎宿営地', NULL, NULL),
+  ('BUILDING_DESCRIPTION_ARMY_HOUSE', 'Houses soldiers; the deck''s soldiers are trained at once from here.', '兵士を駐屯させます。ここからデッキの兵士を一括訓練できます。', NULL, NULL),
+  ('CITY_LIST_MILITARY_UNIT_TITLE', 'Soldiers', '兵士一覧', NULL, NULL),
+  ('CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER', 'Soldiers kept', '保有兵数', NULL, NULL),
+  ('CITY_LIST_BUTTON_STATUS_INFO', 'Status', 'ステータス', NULL, NULL),
+  ('CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE', 'Train', '訓練', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE', 'How many to train?', '訓練する数', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT', 'Kept now', '保有数', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES', 'Train {1} {0}?', '{0}を{1}人訓練しますか？', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK', 'Train', '訓練する', NULL, NULL),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES', 'There is no room for more soldiers. Build or upgrade an army house.', '兵士を置く場所がありません。兵舎宿営地を建てるか強化してください。', NULL, NULL),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES', 'Soldiers in training cannot be dismissed.', '訓練中の兵士は解雇できません。', NULL, NULL),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER', 'Trains at once', '同時訓練数', NULL, NULL),
+  ('CITY_BUILDING_MENU_REMAINING_TRAINING', 'In training', '訓練中', NULL, NULL),
+  ('CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER', 'Soldiers housed', '駐屯数', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES', 'There is no room for the deck''s soldiers.', 'デッキの兵士を置く場所がありません。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES', 'No building can train the deck''s soldiers.', 'デッキの兵士を訓練できる建物がありません。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES', 'The storage cannot hold what the training costs.', '訓練費用が貯蔵量を超えています。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES', 'The buildings cannot train that many at once.', '建物で同時に訓練できる数を超えています。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES', 'The buildings are training other soldiers.', '建物が他の兵士を訓練中です。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES', 'Train the deck''s soldiers?', 'デッキの兵士を一括訓練しますか？', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK', 'Train', '訓練する', NULL, NULL),
+  ('CITY_DIALOG_BULK_TRAINING_START_DES', 'Training started.', '訓練を開始しました。', NULL, NULL);
+-- The words of the menu's profile, ID search, Facebook friends, shop and secret box screens, the
+-- review and share prompts, and of the rows above.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('PROFILE_MAIN_TITLE', 'PROFILE_MAIN_TITLE'),
+  ('PROFILE_AGE', 'PROFILE_AGE'),
+  ('PROFILE_TITLE_SELECT_MAIN_TITLE', 'PROFILE_TITLE_SELECT_MAIN_TITLE'),
+  ('PROFILE_AVATAR_MAIN_TITLE', 'PROFILE_AVATAR_MAIN_TITLE'),
+  ('TITLE_ERROR_LIST_BLANK', 'TITLE_ERROR_LIST_BLANK'),
+  ('INPUT_DIALOG_SHORTAGE_DES', 'INPUT_DIALOG_SHORTAGE_DES'),
+  ('INPUT_DIALOG_SHORTAGE_OK', 'INPUT_DIALOG_SHORTAGE_OK'),
+  ('INPUT_DIALOG_NGWORD_DES', 'INPUT_DIALOG_NGWORD_DES'),
+  ('INPUT_DIALOG_NGWORD_OK', 'INPUT_DIALOG_NGWORD_OK'),
+  ('INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS', 'INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS'),
+  ('INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS_OK', 'INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS_OK'),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_DES', 'PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_DES'),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_NO', 'PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_NO'),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_YES', 'PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_YES'),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_COMPLETE_DES', 'PROFILE_DIALOG_PLAYER_NAME_CHANGE_COMPLETE_DES'),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_ERROR_DES', 'PROFILE_DIALOG_PLAYER_NAME_CHANGE_ERROR_DES'),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_ERROR_OK', 'PROFILE_DIALOG_PLAYER_NAME_CHANGE_ERROR_OK'),
+  ('PLAYER_SEARCH_MAIN_TITLE', 'PLAYER_SEARCH_MAIN_TITLE'),
+  ('PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES', 'PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES'),
+  ('PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES_OK', 'PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES_OK'),
+  ('PLAYER_SEARCH_ID_COPY_COMPLETION', 'PLAYER_SEARCH_ID_COPY_COMPLETION'),
+  ('FRIEND_FACEBOOK_LIST_TITLE', 'FRIEND_FACEBOOK_LIST_TITLE'),
+  ('FRIEND_FACEBOOK_LIST_NO_LOGIN_DES', 'FRIEND_FACEBOOK_LIST_NO_LOGIN_DES'),
+  ('REVIEW_DIALOG_NOTIFICATION_DES', 'REVIEW_DIALOG_NOTIFICATION_DES'),
+  ('REVIEW_DIALOG_NOTIFICATION_DES_NO', 'REVIEW_DIALOG_NOTIFICATION_DES_NO'),
+  ('REVIEW_DIALOG_NOTIFICATION_DES_OK', 'REVIEW_DIALOG_NOTIFICATION_DES_OK'),
+  ('REVIEW_DIALOG_INQUIRY_DES', 'REVIEW_DIALOG_INQUIRY_DES'),
+  ('REVIEW_DIALOG_INQUIRY_DES_NO', 'REVIEW_DIALOG_INQUIRY_DES_NO'),
+  ('REVIEW_DIALOG_INQUIRY_DES_OK', 'REVIEW_DIALOG_INQUIRY_DES_OK'),
+  ('WORD_SNS_RECOMMEND_FIRST_LOGIN', 'WORD_SNS_RECOMMEND_FIRST_LOGIN'),
+  ('WORD_SNS_SHARE_CAMPAIGN', 'WORD_SNS_SHARE_CAMPAIGN'),
+  ('WORD_SNS_SHARE_BATTLE_DIVISON_UP', 'WORD_SNS_SHARE_BATTLE_DIVISON_UP'),
+  ('WORD_SNS_SHARE_AGE_MAX', 'WORD_SNS_SHARE_AGE_MAX'),
+  ('WORD_SNS_SHARE_GACHA_HIGH_RARITY', 'WORD_SNS_SHARE_GACHA_HIGH_RARITY'),
+  ('SHOP_MAIN_TITLE', 'SHOP_MAIN_TITLE'),
+  ('UI_SHOP_SUB_SALE', 'UI_SHOP_SUB_SALE'),
+  ('SHOP_ERROR_GEM_LIST_BLANK', 'SHOP_ERROR_GEM_LIST_BLANK'),
+  ('SHOP_ERROR_ITEM_LIST_BLANK', 'SHOP_ERROR_ITEM_LIST_BLANK'),
+  ('SHOP_BUY_BTN', 'SHOP_BUY_BTN'),
+  ('SHOP_EXCHANGE', 'SHOP_EXCHANGE'),
+  ('SHOP_ITEM_DETAIL', 'SHOP_ITEM_DETAIL'),
+  ('SHOP_PURCHASED', 'SHOP_PURCHASED'),
+  ('SHOP_ICON_PACK', 'SHOP_ICON_PACK'),
+  ('SHOP_ICON_SALE', 'SHOP_ICON_SALE'),
+  ('SHOP_ICON_STARTER', 'SHOP_ICON_STARTER'),
+  ('SHOP_DES_POSSESION_LIMIT', 'SHOP_DES_POSSESION_LIMIT'),
+  ('SHOP_BUY_START_TIME', 'SHOP_BUY_START_TIME'),
+  ('SHOP_DIALOG_BUY_CONFIRM_OK', 'SHOP_DIALOG_BUY_CONFIRM_OK'),
+  ('SHOP_DIALOG_BUY_CONFIRM_CANCEL', 'SHOP_DIALOG_BUY_CONFIRM_CANCEL'),
+  ('SHOP_DIALOG_BUY_CONFIRM_COST_GEM', 'SHOP_DIALOG_BUY_CONFIRM_COST_GEM'),
+  ('SHOP_DIALOG_BUY_CONFIRM_CURRENT_GEM', 'SHOP_DIALOG_BUY_CONFIRM_CURRENT_GEM'),
+  ('SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_EXCHANGE', 'SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_EXCHANGE'),
+  ('SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_CANCEL', 'SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_CANCEL'),
+  ('SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_COST_POINT', 'SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_COST_POINT'),
+  ('SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_CURRENT_POINT', 'SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_CURRENT_POINT'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY', 'SHOP_ERROR_DIALOG_CANT_BUY'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_OK', 'SHOP_ERROR_DIALOG_CANT_BUY_OK'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_FAILURE', 'SHOP_ERROR_DIALOG_CANT_BUY_FAILURE'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_FAILURE_OK', 'SHOP_ERROR_DIALOG_CANT_BUY_FAILURE_OK'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_MAINTENANCE', 'SHOP_ERROR_DIALOG_CANT_BUY_MAINTENANCE'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_MAINTENANCE_OK', 'SHOP_ERROR_DIALOG_CANT_BUY_MAINTENANCE_OK'),
+  ('SHOP_ERROR_DIALOG_COMMON_CANT_BUY_DES', 'SHOP_ERROR_DIALOG_COMMON_CANT_BUY_DES'),
+  ('SHOP_ERROR_DIALOG_COMMON_CANT_BUY_OK', 'SHOP_ERROR_DIALOG_COMMON_CANT_BUY_OK'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_PERIOD_DES', 'SHOP_ERROR_DIALOG_CANT_BUY_PERIOD_DES'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_PERIOD_DES_OK', 'SHOP_ERROR_DIALOG_CANT_BUY_PERIOD_DES_OK'),
+  ('SHOP_ERROR_DIALOG_EVENT_ENDED_RELOAD_DES', 'SHOP_ERROR_DIALOG_EVENT_ENDED_RELOAD_DES'),
+  ('SHOP_ERROR_DIALOG_EVENT_ENDED_RELOAD_OK', 'SHOP_ERROR_DIALOG_EVENT_ENDED_RELOAD_OK'),
+  ('SHOP_ERROR_BLANK_SHOP_LOG', 'SHOP_ERROR_BLANK_SHOP_LOG'),
+  ('SHOP_ERROR_BLANK_BUY_GEM_LOG', 'SHOP_ERROR_BLANK_BUY_GEM_LOG'),
+  ('SHOP_ERROR_BLANK_USE_GEM_LOG', 'SHOP_ERROR_BLANK_USE_GEM_LOG'),
+  ('SHOP_LOG_GEM', 'SHOP_LOG_GEM'),
+  ('SHOP_LOG_FREE', 'SHOP_LOG_FREE'),
+  ('SHOP_LOG_PAID', 'SHOP_LOG_PAID'),
+  ('SHOP_LOG_HELD', 'SHOP_LOG_HELD'),
+  ('SHOP_LOG_RECEIVED', 'SHOP_LOG_RECEIVED'),
+  ('SHOP_LOG_REMOVED', 'SHOP_LOG_REMOVED'),
+  ('SHOP_LOG_USE', 'SHOP_LOG_USE'),
+  ('BUY_HISTORY_SHOP_HISTORY_TITLE', 'BUY_HISTORY_SHOP_HISTORY_TITLE'),
+  ('BUY_HISTORY_GEM_HISTORY_TITLE', 'BUY_HISTORY_GEM_HISTORY_TITLE'),
+  ('BUY_HISTORY_POSSES_GEM', 'BUY_HISTORY_POSSES_GEM'),
+  ('BUY_HISTORY_FREE_GEM_AMOUNT', 'BUY_HISTORY_FREE_GEM_AMOUNT'),
+  ('BUY_HISTORY_DES_GEM_SPEND', 'BUY_HISTORY_DES_GEM_SPEND'),
+  ('BUY_HISTORY_PURCHASED_GEM_LIST_BLANK', 'BUY_HISTORY_PURCHASED_GEM_LIST_BLANK'),
+  ('COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_DES', 'COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_DES'),
+  ('COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_NO', 'COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_NO'),
+  ('COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_OK', 'COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_OK'),
+  ('GACHA_LIST_PREMIUM_GACHA', 'GACHA_LIST_PREMIUM_GACHA'),
+  ('GACHA_LIST_NOMAL_GACHA', 'GACHA_LIST_NOMAL_GACHA'),
+  ('GACHA_LIST_SPECIAL_GACHA', 'GACHA_LIST_SPECIAL_GACHA'),
+  ('GACHA_LIST_GEM_NUMBER', 'GACHA_LIST_GEM_NUMBER'),
+  ('GACHA_LIST_GACHA_POINT_NUMBER', 'GACHA_LIST_GACHA_POINT_NUMBER'),
+  ('GACHA_LIST_TICKET_NUMBER', 'GACHA_LIST_TICKET_NUMBER'),
+  ('GACHA_LIST_DIALOG_GEM_NUMBER', 'GACHA_LIST_DIALOG_GEM_NUMBER'),
+  ('GACHA_LIST_DIALOG_TICKET_NUMBER', 'GACHA_LIST_DIALOG_TICKET_NUMBER'),
+  ('GACHA_LIST_DIALOG_SELECT_GEM', 'GACHA_LIST_DIALOG_SELECT_GEM'),
+  ('GACHA_LIST_SELECT_TICKET_NOTHING', 'GACHA_LIST_SELECT_TICKET_NOTHING'),
+  ('GACHA_LIST_SELECT_TICKET_USEUP', 'GACHA_LIST_SELECT_TICKET_USEUP'),
+  ('GACHA_LIST_PICKUP_RATE', 'GACHA_LIST_PICKUP_RATE'),
+  ('UI_GACHA_LIST_SPECIAL_GACHA_START_END', 'UI_GACHA_LIST_SPECIAL_GACHA_START_END'),
+  ('GACHA_ERROR_SHORTAGE_SOCIAL_POINT_DES', 'GACHA_ERROR_SHORTAGE_SOCIAL_POINT_DES'),
+  ('GACHA_ERROR_SHORTAGE_SOCIAL_POINT_OK', 'GACHA_ERROR_SHORTAGE_SOCIAL_POINT_OK'),
+  ('GACHA_ERROR_CONTINUE_GACHA_SHORTAGE_TICKET_OK', 'GACHA_ERROR_CONTINUE_GACHA_SHORTAGE_TICKET_OK'),
+  ('GACHA_ERROR_DIALOG_SALE_EVENT_END_DES', 'GACHA_ERROR_DIALOG_SALE_EVENT_END_DES'),
+  ('GACHA_ERROR_DIALOG_SALE_EVENT_END_OK', 'GACHA_ERROR_DIALOG_SALE_EVENT_END_OK'),
+  ('GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_DES', 'GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_DES'),
+  ('GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_OK', 'GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_OK'),
+  ('GACHA_BONUS_ITEM_TEXT', 'GACHA_BONUS_ITEM_TEXT'),
+  ('TRANSCENDENCE_DES', 'TRANSCENDENCE_DES');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('PROFILE_MAIN_TITLE', 'Profile', 'プロフィール', NULL, NULL),
+  ('PROFILE_AGE', 'Age', '時代', NULL, NULL),
+  ('PROFILE_TITLE_SELECT_MAIN_TITLE', 'Titles', '称号選択', NULL, NULL),
+  ('PROFILE_AVATAR_MAIN_TITLE', 'Avatar', 'アバター選択', NULL, NULL),
+  ('TITLE_ERROR_LIST_BLANK', 'You have no titles yet.', '称号がありません。', NULL, NULL),
+  ('INPUT_DIALOG_SHORTAGE_DES', 'Please enter a name.', '名前を入力してください。', NULL, NULL),
+  ('INPUT_DIALOG_SHORTAGE_OK', 'OK', 'OK', NULL, NULL),
+  ('INPUT_DIALOG_NGWORD_DES', '"{0}" cannot be used.', '「{0}」は使用できません。', NULL, NULL),
+  ('INPUT_DIALOG_NGWORD_OK', 'OK', 'OK', NULL, NULL),
+  ('INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS', 'The name is too long; it was shortened.', '文字数が多すぎるため短くしました。', NULL, NULL),
+  ('INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS_OK', 'OK', 'OK', NULL, NULL),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_DES', 'Change your name to {0}?', '名前を{0}に変更しますか？', NULL, NULL),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_CONFIRM_YES', 'Change', '変更する', NULL, NULL),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_COMPLETE_DES', 'Your name is now {0}.', '名前を{0}に変更しました。', NULL, NULL),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_ERROR_DES', 'You can change your name again in {0}.', '名前はあと{0}で変更できます。', NULL, NULL),
+  ('PROFILE_DIALOG_PLAYER_NAME_CHANGE_ERROR_OK', 'OK', 'OK', NULL, NULL),
+  ('PLAYER_SEARCH_MAIN_TITLE', 'Player Search', 'ID検索', NULL, NULL),
+  ('PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES', 'No player has this ID.', 'このIDのプレイヤーはいません。', NULL, NULL),
+  ('PLAYER_SEARCH_ERROR_DIALOG_NO_ID_DES_OK', 'OK', 'OK', NULL, NULL),
+  ('PLAYER_SEARCH_ID_COPY_COMPLETION', 'Your ID was copied.', 'IDをコピーしました。', NULL, NULL),
+  ('FRIEND_FACEBOOK_LIST_TITLE', 'Facebook Friends', 'Facebookフレンド', NULL, NULL),
+  ('FRIEND_FACEBOOK_LIST_NO_LOGIN_DES', 'Log in to Facebook to see your friends.', 'Facebookにログインするとフレンドが表示されます。', NULL, NULL),
+  ('REVIEW_DIALOG_NOTIFICATION_DES', 'Enjoying the game? Please write a review.', 'ゲームを楽しんでいますか？レビューをお願いします。', NULL, NULL),
+  ('REVIEW_DIALOG_NOTIFICATION_DES_NO', 'Not now', 'あとで', NULL, NULL),
+  ('REVIEW_DIALOG_NOTIFICATION_DES_OK', 'Review', 'レビューする', NULL, NULL),
+  ('REVIEW_DIALOG_INQUIRY_DES', 'Would you tell us what to improve?', 'ご意見をお聞かせいただけますか？', NULL, NULL),
+  ('REVIEW_DIALOG_INQUIRY_DES_NO', 'No', 'いいえ', NULL, NULL),
+  ('REVIEW_DIALOG_INQUIRY_DES_OK', 'Send', '送る', NULL, NULL),
+  ('WORD_SNS_RECOMMEND_FIRST_LOGIN', '{0} started building the {1} empire!', '{0}が{1}の帝国を築き始めました！', NULL, NULL),
+  ('WORD_SNS_SHARE_CAMPAIGN', '{0} cleared {1}!', '{0}が{1}をクリアしました！', NULL, NULL),
+  ('WORD_SNS_SHARE_BATTLE_DIVISON_UP', '{0} was promoted to division {1}!', '{0}がディビジョン{1}に昇格しました！', NULL, NULL),
+  ('WORD_SNS_SHARE_AGE_MAX', '{0} brought the {1} to their last age!', '{0}が{1}を最後の時代に導きました！', NULL, NULL),
+  ('WORD_SNS_SHARE_GACHA_HIGH_RARITY', '{0} was joined by {1}!', '{0}のもとに{1}が仲間入りしました！', NULL, NULL),
+  ('SHOP_MAIN_TITLE', 'Shop', 'ショップ', NULL, NULL),
+  ('UI_SHOP_SUB_SALE', 'Sale', 'セール', NULL, NULL),
+  ('SHOP_ERROR_GEM_LIST_BLANK', 'No gems are on sale.', '販売中のジェムはありません。', NULL, NULL),
+  ('SHOP_ERROR_ITEM_LIST_BLANK', 'Nothing is on sale.', '販売中の商品はありません。', NULL, NULL),
+  ('SHOP_BUY_BTN', 'Buy', '購入', NULL, NULL),
+  ('SHOP_EXCHANGE', 'Exchange', '交換', NULL, NULL),
+  ('SHOP_ITEM_DETAIL', 'Details', '詳細', NULL, NULL),
+  ('SHOP_PURCHASED', 'Bought', '購入済み', NULL, NULL),
+  ('SHOP_ICON_PACK', 'Pack', 'パック', NULL, NULL),
+  ('SHOP_ICON_SALE', 'Sale', 'セール', NULL, NULL),
+  ('SHOP_ICON_STARTER', 'Starter', 'スターター', NULL, NULL),
+  ('SHOP_DES_POSSESION_LIMIT', 'Left: {0}', '残り{0}回', NULL, NULL),
+  ('SHOP_BUY_START_TIME', 'On sale from {0}', '{0}から販売', NULL, NULL),
+  ('SHOP_DIALOG_BUY_CONFIRM_OK', 'Buy', '購入する', NULL, NULL),
+  ('SHOP_DIALOG_BUY_CONFIRM_CANCEL', 'Cancel', 'キャンセル', NULL, NULL),
+  ('SHOP_DIALOG_BUY_CONFIRM_COST_GEM', 'Price', '価格', NULL, NULL),
+  ('SHOP_DIALOG_BUY_CONFIRM_CURRENT_GEM', 'Gems held', '所持ジェム', NULL, NULL),
+  ('SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_EXCHANGE', 'Exchange', '交換する', NULL, NULL),
+  ('SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_CANCEL', 'Cancel', 'キャンセル', NULL, NULL),
+  ('SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_COST_POINT', 'Points', '必要ポイント', NULL, NULL),
+  ('SHOP_DIALOG_EXCHANGE_POINT_CONFIRM_CURRENT_POINT', 'Points held', '所持ポイント', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY', 'The store cannot be reached.', 'ストアに接続できません。', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_FAILURE', 'A purchase is still in progress.', '購入処理中です。', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_FAILURE_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_MAINTENANCE', 'The store is under maintenance.', 'ストアはメンテナンス中です。', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_MAINTENANCE_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_COMMON_CANT_BUY_DES', 'This cannot be bought now.', '現在購入できません。', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_COMMON_CANT_BUY_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_PERIOD_DES', 'This is no longer on sale.', '販売期間が終了しました。', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_PERIOD_DES_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_EVENT_ENDED_RELOAD_DES', 'A sale has ended. The shop will reload.', 'セールが終了しました。ショップを更新します。', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_EVENT_ENDED_RELOAD_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_ERROR_BLANK_SHOP_LOG', 'You have bought nothing yet.', '購入履歴はありません。', NULL, NULL),
+  ('SHOP_ERROR_BLANK_BUY_GEM_LOG', 'You have bought no gems yet.', 'ジェムの購入履歴はありません。', NULL, NULL),
+  ('SHOP_ERROR_BLANK_USE_GEM_LOG', 'You have used no gems yet.', 'ジェムの使用履歴はありません。', NULL, NULL),
+  ('SHOP_LOG_GEM', 'Gems', 'ジェム', NULL, NULL),
+  ('SHOP_LOG_FREE', 'Free', '無償', NULL, NULL),
+  ('SHOP_LOG_PAID', 'Paid', '有償', NULL, NULL),
+  ('SHOP_LOG_HELD', 'Held', '所持', NULL, NULL),
+  ('SHOP_LOG_RECEIVED', 'Received', '受取', NULL, NULL),
+  ('SHOP_LOG_REMOVED', 'Expired', '失効', NULL, NULL),
+  ('SHOP_LOG_USE', 'Used', '使用', NULL, NULL),
+  ('BUY_HISTORY_SHOP_HISTORY_TITLE', 'Purchase History', '購入履歴', NULL, NULL),
+  ('BUY_HISTORY_GEM_HISTORY_TITLE', 'Gem History', 'ジェム履歴', NULL, NULL),
+  ('BUY_HISTORY_POSSES_GEM', 'Gems held', '所持ジェム', NULL, NULL),
+  ('BUY_HISTORY_FREE_GEM_AMOUNT', 'Free gems', '無償ジェム', NULL, NULL),
+  ('BUY_HISTORY_DES_GEM_SPEND', 'Gems used', '使用ジェム', NULL, NULL),
+  ('BUY_HISTORY_PURCHASED_GEM_LIST_BLANK', 'You have bought no gems yet.', 'ジェムの購入履歴はありません。', NULL, NULL),
+  ('COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_DES', 'You need {0} more gems. Buy gems?', 'ジェムが{0}個足りません。購入しますか？', NULL, NULL),
+  ('COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('COMMON_DIALOG_CONFIRM_LIGHT_BUY_GEM_OK', 'Buy', '購入する', NULL, NULL),
+  ('GACHA_LIST_PREMIUM_GACHA', 'Premium Box', 'プレミアムボックス', NULL, NULL),
+  ('GACHA_LIST_NOMAL_GACHA', 'Friendship Box', 'フレンドボックス', NULL, NULL),
+  ('GACHA_LIST_SPECIAL_GACHA', 'Event Box', 'イベントボックス', NULL, NULL),
+  ('GACHA_LIST_GEM_NUMBER', '{0} gems', '{0}ジェム', NULL, NULL),
+  ('GACHA_LIST_GACHA_POINT_NUMBER', '{0} points', '{0}ポイント', NULL, NULL),
+  ('GACHA_LIST_TICKET_NUMBER', '{0} tickets', '{0}枚', NULL, NULL),
+  ('GACHA_LIST_DIALOG_GEM_NUMBER', '{0} gems', '{0}ジェム', NULL, NULL),
+  ('GACHA_LIST_DIALOG_TICKET_NUMBER', '{0} held', '所持{0}枚', NULL, NULL),
+  ('GACHA_LIST_DIALOG_SELECT_GEM', 'Pay with gems', 'ジェムで回す', NULL, NULL),
+  ('GACHA_LIST_SELECT_TICKET_NOTHING', 'You have no tickets.', 'チケットがありません。', NULL, NULL),
+  ('GACHA_LIST_SELECT_TICKET_USEUP', 'You have used up your tickets.', 'チケットを使い切りました。', NULL, NULL),
+  ('GACHA_LIST_PICKUP_RATE', '{0} times the chance', '出現率{0}倍', NULL, NULL),
+  ('UI_GACHA_LIST_SPECIAL_GACHA_START_END', '{0} - {1}', '{0}～{1}', NULL, NULL),
+  ('GACHA_ERROR_SHORTAGE_SOCIAL_POINT_DES', 'You do not have enough friend points.', 'フレンドポイントが足りません。', NULL, NULL),
+  ('GACHA_ERROR_SHORTAGE_SOCIAL_POINT_OK', 'OK', 'OK', NULL, NULL),
+  ('GACHA_ERROR_CONTINUE_GACHA_SHORTAGE_TICKET_OK', 'OK', 'OK', NULL, NULL),
+  ('GACHA_ERROR_DIALOG_SALE_EVENT_END_DES', 'This box is no longer available.', 'このボックスは終了しました。', NULL, NULL),
+  ('GACHA_ERROR_DIALOG_SALE_EVENT_END_OK', 'OK', 'OK', NULL, NULL),
+  ('GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_DES', 'A box has ended. The list will reload.', 'ボックスが終了しました。更新します。', NULL, NULL),
+  ('GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_OK', 'OK', 'OK', NULL, NULL),
+  ('GACHA_BONUS_ITEM_TEXT', 'You got a bonus item!', 'ボーナスアイテムを獲得しました！', NULL, NULL),
+  ('TRANSCENDENCE_DES', '{0} broke its limit!', '{0}が限界突破しました！', NULL, NULL),
+  ('TITLE_NAME_100', 'Newcomer', '新参者', NULL, NULL),
+  ('TITLE_DESCRIPTION_100', 'A title for a new leader.', '新たな指導者の称号。', NULL, NULL),
+  ('TITLE_NAME_101', 'Good Friend', 'よき友', NULL, NULL),
+  ('TITLE_DESCRIPTION_101', 'A title for one who made a friend.', '友を得た者の称号。', NULL, NULL),
+  ('ITEM_NAME_1000', 'Gold Ticket', 'ゴールドチケット', NULL, NULL),
+  ('ITEM_DESCRIPTION_1000', 'Draws a common hero from the Premium Box.', 'プレミアムボックスで通常の武将を1回引けます。', NULL, NULL),
+  ('SHOP_NAME_101', 'Food', '食料', NULL, NULL),
+  ('SHOP_DESCRIPTION_101', 'A tenth of your storage in food.', '貯蔵量の1割の食料です。', NULL, NULL),
+  ('SHOP_NAME_102', 'Wood', '木材', NULL, NULL),
+  ('SHOP_DESCRIPTION_102', 'A tenth of your storage in wood.', '貯蔵量の1割の木材です。', NULL, NULL),
+  ('SHOP_NAME_103', 'Starter Pack', 'スターターパック', NULL, NULL),
+  ('SHOP_DESCRIPTION_103', 'A Gold Ticket and 300 stone, once.', 'ゴールドチケットと石材300。1回限り。', NULL, NULL),
+  ('SHOP_GEM_NAME_100', '100 Gems', 'ジェム100個', NULL, NULL),
+  ('SHOP_GEM_NAME_550', '550 Gems', 'ジェム550個', NULL, NULL),
+  ('HERO_NAME_100', 'Joan', 'ジャンヌ', NULL, NULL),
+  ('HERO_NAME_101', 'Edward', 'エドワード', NULL, NULL),
+  ('SECRET_BOX_NAME_100', 'Premium Box', 'プレミアムボックス', NULL, NULL),
+  ('SECRET_BOX_DESCRIPTION_100', 'A super rare hero for 10 gems.', '10ジェムで超レア武将。', NULL, NULL),
+  ('SECRET_BOX_NAME_101', 'Friendship Box', 'フレンドボックス', NULL, NULL),
+  ('SECRET_BOX_DESCRIPTION_101', 'A hero for 100 friend points.', '100フレンドポイントで武将。', NULL, NULL);
+
+-- The words of the soldier lists, the soldier detail and the weapon list.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_DES', 'CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_DES'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_NO', 'CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_NO'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_OK', 'CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_OK'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_DES', 'CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_DES'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_NO', 'CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_NO'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_OK', 'CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_OK'),
+  ('CITY_DIALOG_BUILDING_FINISH_CANCEL_PRODUCE_SOLDIER_DES', 'CITY_DIALOG_BUILDING_FINISH_CANCEL_PRODUCE_SOLDIER_DES'),
+  ('SOLDIER_DETAIL_MAIN_TITLE', 'SOLDIER_DETAIL_MAIN_TITLE'),
+  ('CITY_BUILDING_CONFIRM_WEAPON_TITLE', 'CITY_BUILDING_CONFIRM_WEAPON_TITLE'),
+  ('CITY_LIST_ARMS_NOT_PRODUCE', 'CITY_LIST_ARMS_NOT_PRODUCE'),
+  ('CITY_ERROR_WEAPON_LIST_BLANK', 'CITY_ERROR_WEAPON_LIST_BLANK'),
+  ('CITY_BUILDING_CONFIRM_TRAINING_POSSIBLE_MILITARY_UNIT_TITLE', 'CITY_BUILDING_CONFIRM_TRAINING_POSSIBLE_MILITARY_UNIT_TITLE'),
+  ('CITY_ERROR_SOLDIER_LIST_BLANK', 'CITY_ERROR_SOLDIER_LIST_BLANK'),
+  ('CITY_LIST_POOL_SOLDIER_TITLE', 'CITY_LIST_POOL_SOLDIER_TITLE'),
+  ('CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_PRODUCE_TITLE', 'CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_PRODUCE_TITLE'),
+  ('CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_POOL_SOLDIER_CURRENT', 'CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_POOL_SOLDIER_CURRENT'),
+  ('CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_REMOVE', 'CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_REMOVE'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_DES', 'CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_DES'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_NO', 'CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_NO'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_OK', 'CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_OK'),
+  ('CITY_DIALOG_BUILDING_FINISH_REMOVE_MILITARY_UNIT_DES', 'CITY_DIALOG_BUILDING_FINISH_REMOVE_MILITARY_UNIT_DES');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_DES', 'Stop training {0}? What they cost comes back.', '{0}の訓練を中止しますか？費用は戻ります。', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_OK', 'Stop', '中止する', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_DES', 'Stop training {0}? The storage cannot take back all they cost.', '{0}の訓練を中止しますか？貯蔵量を超える分の費用は戻りません。', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_CANCEL_PRODUCE_SOLDIER_RESOURCE_OK', 'Stop', '中止する', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_FINISH_CANCEL_PRODUCE_SOLDIER_DES', 'Training stopped.', '訓練を中止しました。', NULL, NULL),
+  ('SOLDIER_DETAIL_MAIN_TITLE', 'Soldier', '兵士詳細', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_WEAPON_TITLE', 'Siege weapons', '兵器一覧', NULL, NULL),
+  ('CITY_LIST_ARMS_NOT_PRODUCE', 'Weapons are built in battle.', '兵器は戦闘中に生産します。', NULL, NULL),
+  ('CITY_ERROR_WEAPON_LIST_BLANK', 'No weapon is unlocked yet. Unlock one in the technology tree.', '使える兵器がありません。技術ツリーで解放してください。', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_TRAINING_POSSIBLE_MILITARY_UNIT_TITLE', 'Soldiers you can train', '訓練できる兵士', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_LIST_BLANK', 'There are no soldiers.', '兵士がいません。', NULL, NULL),
+  ('CITY_LIST_POOL_SOLDIER_TITLE', 'Your soldiers', '保有兵士', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_PRODUCE_TITLE', 'How many to dismiss?', '解雇する数', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_POOL_SOLDIER_CURRENT', 'Kept now', '保有数', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_REMOVE', 'Dismiss', '解雇', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_DES', 'Dismiss {1} {0}?', '{0}を{1}人解雇しますか？', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_OK', 'Dismiss', '解雇する', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_FINISH_REMOVE_MILITARY_UNIT_DES', 'Soldiers dismissed.', '兵士を解雇しました。', NULL, NULL);
