@@ -17,10 +17,10 @@ public class AllianceTests : IDisposable
 	GameServer.Server server;
 	int me, other;
 
-	// The player past the city tutorial with 1000 of each resource, and another player.
-	void Start(params string[] masterRows)
+	// The player past the city tutorial (with a new player's resources), and another player.
+	void Start()
 	{
-		server = LoginFixture.Start(dir, string.Join("\n", masterRows));
+		server = LoginFixture.Start(dir);
 		LoginFixture.PastTutorial();
 		me = G.playerService.ID;
 		other = server.AddPlayer("Other");
