@@ -179,6 +179,8 @@ namespace Player
 			"Prefabs/Alliance/AllianceResourceRequest: UIPanel AllianceResourceRequestCtrl",
 			"Prefabs/Alliance/AllianceBbs > commentInput: UIInputAOE onSubmit=AllianceBbsCtrl.OnCommentSubmit onChange=AllianceBbsCtrl.OnCommentChange",
 			"Prefabs/Alliance/AllianceBbs > publicCommentInput: UIInputAOE onSubmit=AllianceBbsCtrl.OnPublicCommentSubmit",
+			"Prefabs/Alliance/AllianceRecruitSetting > autoJoinToggle: BoxCollider UIToggle",
+			"Prefabs/Alliance/AllianceRecruitSetting > recruitToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceRecruitSetting: UIPanel AllianceRecruitSetting",
 			"Prefabs/Alliance/AllianceRecruitSetting > commentInput: UIInput onSubmit=AllianceRecruitSetting.OnCommentSubmit",
 			"Prefabs/Alliance/CountryListDialog > scrollView: UIPanelMod UIScrollViewMod",

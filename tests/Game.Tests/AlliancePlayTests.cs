@@ -4,6 +4,7 @@ using System.Linq;
 using DataModel.BuildingClasses;
 using DataModelImplements;
 using Sisters;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -22,32 +23,35 @@ public class AlliancePlayTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// The account's city tutorial played to its end on the Home screen, then the embassy built
-	// where the city has room.
-	static void Home()
+	// The account on the Home screen with the embassy built where the city has room: past the city
+	// tutorial, as the next start after it, or with tutorial, after playing it to its end (as the
+	// README's first run).
+	static void Home(bool tutorial = false)
 	{
+		if (!tutorial) LoginFixture.PastTutorial();
 		Game.Instance.ChangeScene(SceneName.Home, true);
-		foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" }) {
+		foreach (string tap in tutorial ? new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" } : new string[0]) {
 			Assert.True(LoginFixture.RunUntil(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "tutorial shown before " + tap);
 			Tap(tap);
 		}
-		// The clear screen gives the city back; the first time on the device, after the word on
-		// the graphics quality.
-		Assert.True(LoginFixture.RunUntil(Shows<TutorialClearScreen>), "tutorial cleared");
-		Player.Scenes.Run(30);
-		Tap("OnClick", () => !Player.Scenes.Screens().Any(n => n is TutorialClearScreen));
-		Player.Scenes.Run(30);
-		if (Shows<UICommonDialog>()) Tap("OnButton0Click", Shows<UIHomeScene>);
+		if (tutorial) {
+			Assert.True(LoginFixture.RunUntil(Shows<TutorialClearScreen>), "tutorial cleared");
+			Player.Scenes.Run(30);
+			Tap("OnClick", () => !Player.Scenes.Screens().Any(n => n is TutorialClearScreen));
+		}
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
 		int at = Enumerable.Range(0, 1600).First(i => G.city.GetStatusBuild(60, i % 40, i / 40) == BuildStatus.AVAILABLE);
 		G.city.Build(60, at % 40, at / 40);
 	}
 
 	// A tap once the last one's click lock has let go; with done, frames until it holds.
+	static System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 	static void Tap(string name, Func<bool> done = null)
 	{
+		File.AppendAllText("/tmp/scratch/times.txt", clock.ElapsedMilliseconds + " " + name + "\n");
 		Player.Scenes.Run(20);
 		Assert.True(Player.Scenes.Tap(name), "nothing to tap named " + name);
-		Assert.True(LoginFixture.RunUntil(done ?? (() => true)), "after " + name);
+		Assert.True(LoginFixture.RunUntil(done ?? (() => true)), "after " + name + " " + string.Join(",", Player.Scenes.Screens().Select(x => x.GetType().Name + ":" + x.Status)));
 	}
 
 	static void Type(string input, string text)
@@ -62,7 +66,29 @@ public class AlliancePlayTests : IDisposable
 		return Player.Scenes.Screens().FirstOrDefault() is T;
 	}
 
-	// Job 30. The player founds an alliance from the menu: the founding waits for a name (the
+	// The player founds a recruiting alliance from the chat, its name typed; its profile shows.
+	static long Found(string name)
+	{
+		Tap("OnClickChatButton", Shows<ChatTop>);
+		Tap("establishAllianceButton", Shows<AllianceEstablishDialog>);
+		Type("nameInput", name);
+		Type("commentInput", "join us");
+		Tap("recruitToggle");
+		Tap("establishButton", Shows<UICommonDialog>);
+		Tap("OnButton1Click", Shows<AllianceProfileCtrl>);
+		return G.allianceService.MyAlliance.id;
+	}
+
+	// The row of a list that shows the player of that name, tapped where its handler is.
+	static void TapRow<T>(string player, string handler, Func<bool> done) where T : MonoBehaviour
+	{
+		Player.Scenes.Run(20);
+		T row = UnityEngine.Object.FindObjectsOfType<T>().First(c => c.GetComponentsInChildren<UILabel>().Any(l => l.text == player));
+		typeof(T).GetMethod(handler).Invoke(row, null);
+		Assert.True(LoginFixture.RunUntil(done), "after " + handler + " of " + player);
+	}
+
+	// Job 30. The player founds an alliance from the chat: the founding waits for a name (the
 	// button does nothing without one); founded, its profile shows. A second account on the device
 	// finds it on the search board by part of its name and applies, the application kept.
 	[Fact]
@@ -75,17 +101,12 @@ public class AlliancePlayTests : IDisposable
 		Tap("establishButton");
 		Player.Scenes.Run(30);
 		Assert.True(Shows<AllianceEstablishDialog>());
-		Type("nameInput", "Knights");
-		Type("commentInput", "join us");
-		Tap("recruitToggle");
-		Tap("establishButton", Shows<UICommonDialog>);
-		Tap("OnButton1Click", Shows<AllianceProfileCtrl>);
-		Assert.Equal(new object[] { "Knights", G.playerService.ID }, new object[] { G.allianceService.MyAlliance.name, G.allianceService.MyAlliance.master_person.id });
-		long id = G.allianceService.MyAlliance.id;
-		Assert.True(G.allianceService.MyAlliance.is_scouting);
+		UISceneManager.Instance.RemoveScreen();
+		long id = Found("Knights");
+		Assert.Equal(new object[] { "Knights", G.playerService.ID, true }, new object[] { G.allianceService.MyAlliance.name, G.allianceService.MyAlliance.master_person.id, G.allianceService.MyAlliance.is_scouting });
 
 		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Joiner", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
-		Home();
+		Home(true);
 		Tap("OnClickChatButton", Shows<ChatTop>);
 		Tap("searchAllianceButton", Shows<AllianceScoutBoardCtrl>);
 		Type("BGSearchBox", "nig");
@@ -93,5 +114,60 @@ public class AlliancePlayTests : IDisposable
 		Tap("joinRequest", Shows<UICommonDialog>);
 		Tap("OnButton2Click", () => G.allianceService.GetAllianceApplicationFromMe() != null);
 		Assert.Equal(id, G.allianceService.GetAllianceApplicationFromMe().alliance.id);
+	}
+
+	// A step that ends on a banner: the banner tapped away, then frames until done.
+	static void Banner(string name, Func<bool> done)
+	{
+		Tap(name, Shows<NotificationBanner>);
+		Tap("OnPanelClick", done);
+	}
+
+	// Job 31. The master runs the alliance: of two applicants one is accepted and one rejected
+	// from their profiles; the recruiting settings changed (auto join, the second country) and a
+	// longer name, which the server keeps, and a third player who applies is then a member at once;
+	// from the member list the third is expelled and the leadership handed to the first.
+	[Fact]
+	public void RunTheAlliance()
+	{
+		server = LoginFixture.Start(dir);
+		Home();
+		long id = Found("Knights");
+		int me = G.playerService.ID, a = server.AddPlayer("Archer"), b = server.AddPlayer("Bowman"), c = server.AddPlayer("Cleric");
+		server.ApplyToAlliance(a, id);
+		server.ApplyToAlliance(b, id);
+		Tap("OnMemberClick", Shows<AllyList>);
+		Tap("applicationsButton", Shows<Applicants>);
+		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceRequestApprove", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<Applicants>);
+		TapRow<AllyCell>("Bowman", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceRequestReject", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<Applicants>);
+		Tap("button", Shows<AllyList>);
+		Tap("button", Shows<AllianceProfileCtrl>);
+
+		Tap("OnRecuitSettingClick", Shows<AllianceRecruitSetting>);
+		Tap("autoJoinToggle");
+		Tap("OnFlagClick", Shows<CountryListDialog>);
+		Tap("OnClickFlag2");
+		Tap("OnClickClose", Shows<AllianceRecruitSetting>);
+		Tap("button", Shows<AllianceProfileCtrl>);
+		Tap("OnRenameClick");
+		Type("aoeNameInput", "Rooks");
+		Tap("OnButton1Click", () => G.allianceService.MyAlliance.name == "KnightsRooks");
+		server.ApplyToAlliance(c, id);
+
+		Tap("OnMemberClick", Shows<AllyList>);
+		TapRow<AllyCell>("Cleric", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceMemberDismiss", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<AllyList>);
+		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceLeaderTransfer", Shows<UICommonDialog>);
+		Tap("OnButton1Click", () => G.allianceService.MyAlliance.master_person.id == a);
+
+		PrivateAlliance kept = ServiceTests.Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
+		Assert.Equal(new object[] { "KnightsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
+		Assert.Equal(new[] { me, a }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id).OrderBy(x => x));
 	}
 }
