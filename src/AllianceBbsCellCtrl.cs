@@ -222,7 +222,7 @@ public class AllianceBbsCellCtrl : MonoBehaviour {
 						(bbsList) =>
 						{
 							UISceneManager.StopIndicator();
-							NotificationBanner.Show("ALLIANCE_DIALOG_COMPLETE_DELETE_COMMENT_DES", () =>
+							NotificationBanner.Show(DMUtility.GetDicMappedString("ALLIANCE_DIALOG_COMPLETE_DELETE_COMMENT_DES"), () =>
 							{
 								if (ReloadBbsList != null)
 								{

@@ -170,4 +170,62 @@ public class AlliancePlayTests : IDisposable
 		Assert.Equal(new object[] { "KnightsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
 		Assert.Equal(new[] { me, a }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id).OrderBy(x => x));
 	}
+
+	// Job 32. On the board the master reads another member's message and request for food, posts a
+	// message, answers the request (the food leaves the stock) and deletes the other's message;
+	// asks for wood (the request button does nothing until a resource is chosen; a second request
+	// waits). The activity log tells of the answer; food given to the alliance earns its points,
+	// with which the ranking lists it.
+	[Fact]
+	public void BoardLogContributionAndRanking()
+	{
+		server = LoginFixture.Start(dir);
+		Home();
+		long id = Found("Knights");
+		int other = server.AddPlayer("Other");
+		server.ApplyToAlliance(other, id);
+		ServiceTests.Await<AllianceMemberWithPersonInfo>(done => G.allianceService.AcceptJoinApplication(other, done, null, null, null, null, null));
+		server.PostOnBoard(other, "hello from the other");
+		server.PostOnBoard(other, string.Empty, GameElementType.food);
+		int food = G.playerService.Food;
+
+		Tap("OnBBSClick", Shows<AllianceBbsCtrl>);
+		Assert.Contains(Labels(), l => l == "hello from the other");
+		Tap("OnCommentButtonClick");
+		Assert.True(Player.Scenes.Type("hello all"));
+		TapRow<AllianceBbsCellCtrl>("Other", "OnResourceReplyClick", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<AllianceBbsCtrl>);
+		Assert.Equal(food - 30, G.playerService.Food);
+		TapRow<AllianceBbsCellCtrl>("hello from the other", "OnDeleteClick", Shows<UICommonDialog>);
+		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && !Labels().Contains("hello from the other"));
+		Tap("OnResourceRequestButtonClick", Shows<AllianceResourceRequestCtrl>);
+		Tap("RequestButton");
+		Assert.True(Shows<AllianceResourceRequestCtrl>());
+		Tap("woodButton");
+		Banner("RequestButton", Shows<AllianceBbsCtrl>);
+		Tap("OnResourceRequestButtonClick", Shows<UICommonDialog>);
+		Tap("OnButton0Click", Shows<AllianceBbsCtrl>);
+		Assert.Equal(new object[] { GameElementType.food, "hello all", GameElementType.wood }, ServiceTests.Await<System.Collections.Generic.IList<DataModel.AllianceBbs>>(done => G.allianceService.GetLatestBbsMessageList(done, null))
+			.Select(m => m.ResouceType.HasValue ? (object)m.ResouceType.Value : m.Message).OrderBy(m => m.ToString()));
+		Tap("button", Shows<AllianceProfileCtrl>);
+
+		Tap("OnActivityLogClick", Shows<AllianceActivityLogCtrl>);
+		Assert.Contains(Labels(), l => l == G.playerService.Name + "が資源を送りました。");
+		Tap("button", Shows<AllianceProfileCtrl>);
+		Tap("OnDonationClick", Shows<AllianceContributionCtrl>);
+		Tap("OnClickFoodPlus10");
+		Tap("OnClickFoodPlus10");
+		Tap("OnDonationClick", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<AllianceContributionCtrl>);
+		Assert.Equal(new[] { 20, food - 30 - 200 }, new[] { G.allianceService.MyAlliance.total_alliance_point, G.playerService.Food });
+		Tap("button", Shows<AllianceProfileCtrl>);
+		Tap("OnRankingClick", Shows<AllianceRankingCtrl>);
+		Assert.Contains(Labels(), l => l == "Knights");
+		Assert.Contains(Labels(), l => l == "20");
+	}
+
+	static string[] Labels()
+	{
+		return Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
+	}
 }
