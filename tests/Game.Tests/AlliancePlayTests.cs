@@ -224,6 +224,48 @@ public class AlliancePlayTests : IDisposable
 		Assert.Contains(Labels(), l => l == "20");
 	}
 
+	// A visitor walking in the city (not one that set out exploring) tapped as a finger on it
+	// picks it, until its dialog T opens.
+	static void TapVisitor<T>() where T : MonoBehaviour
+	{
+		Func<bool> open = () => UnityEngine.Object.FindObjectsOfType<T>().Any(d => d.gameObject.activeInHierarchy);
+		Assert.True(LoginFixture.RunUntil(() => {
+			foreach (global::Home.VisitorObject v in UnityEngine.Object.FindObjectsOfType<global::Home.VisitorObject>().Where(v => v.Ctrl != null && new[] { global::Home.VisitorCtrl.Mode.SearchStart,
+				global::Home.VisitorCtrl.Mode.SearchMove, global::Home.VisitorCtrl.Mode.Leave }.All(m => !v.Ctrl.IsMode((int)m))).Take(1)) v.OnSimpleTap();
+			Player.Scenes.Run(10);
+			return open();
+		}), "visitor's " + typeof(T).Name);
+		Player.Scenes.Run(20);
+	}
+
+	// Job 11. Two players visited the city: tapped, one is sent exploring; the other may not go
+	// while the first age's one exploration is out (the limit's word); after a restart the first is
+	// back and, tapped, brings its social points and treasure to the present box.
+	[Fact]
+	public void VisitorsExploreForTreasure()
+	{
+		server = LoginFixture.Start(dir);
+		int me = G.playerService.ID;
+		server.Visit(server.AddPlayer("Archer"), me);
+		server.Visit(server.AddPlayer("Bowman"), me);
+		Home();
+		TapVisitor<HomeVisitorFriendDialog>();
+		Tap("OnSearchButton", () => G.allianceService.GetCurrentVisitorExploreCount() == 1);
+		TapVisitor<HomeVisitorFriendDialog>();
+		Tap("OnSearchButton", Shows<UICommonDialog>);
+		Tap("OnButton0Click");
+		Assert.Equal(1, G.allianceService.GetCurrentVisitorExploreCount());
+		Player.Scenes.Run(300);
+
+		Game.Instance.ChangeScene(SceneName.Home, true);
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
+		int gifts = G.rewardService.GetCountNotOpenedList();
+		TapVisitor<HomeVisitorSuccessDialog>();
+		Tap("OnCloseButton");
+		Assert.Equal(gifts + 2, G.rewardService.GetCountNotOpenedList());
+		Assert.Equal(new[] { "Bowman" }, G.allianceService.GetCityVisitorList().Select(v => v.Person.Name));
+	}
+
 	static string[] Labels()
 	{
 		return Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
