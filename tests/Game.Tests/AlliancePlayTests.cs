@@ -144,15 +144,15 @@ public class AlliancePlayTests : IDisposable
 		TapRow<AllyCell>("Bowman", "OnCellClick", Shows<Profile>);
 		Tap("OnClickAllianceRequestReject", Shows<UICommonDialog>);
 		Banner("OnButton1Click", Shows<Applicants>);
-		Tap("button", Shows<AllyList>);
-		Tap("button", Shows<AllianceProfileCtrl>);
+		Tap("windowBack", Shows<AllyList>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
 
 		Tap("OnRecuitSettingClick", Shows<AllianceRecruitSetting>);
 		Tap("autoJoinToggle");
 		Tap("OnFlagClick", Shows<CountryListDialog>);
 		Tap("OnClickFlag2");
 		Tap("OnClickClose", Shows<AllianceRecruitSetting>);
-		Tap("button", Shows<AllianceProfileCtrl>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
 		Tap("OnRenameClick");
 		Type("aoeNameInput", "Rooks");
 		Tap("OnButton1Click", () => G.allianceService.MyAlliance.name == "KnightsRooks");
@@ -207,18 +207,18 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnButton0Click", Shows<AllianceBbsCtrl>);
 		Assert.Equal(new object[] { GameElementType.food, "hello all", GameElementType.wood }, ServiceTests.Await<System.Collections.Generic.IList<DataModel.AllianceBbs>>(done => G.allianceService.GetLatestBbsMessageList(done, null))
 			.Select(m => m.ResouceType.HasValue ? (object)m.ResouceType.Value : m.Message).OrderBy(m => m.ToString()));
-		Tap("button", Shows<AllianceProfileCtrl>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
 
 		Tap("OnActivityLogClick", Shows<AllianceActivityLogCtrl>);
 		Assert.Contains(Labels(), l => l == G.playerService.Name + "が資源を送りました。");
-		Tap("button", Shows<AllianceProfileCtrl>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
 		Tap("OnDonationClick", Shows<AllianceContributionCtrl>);
 		Tap("OnClickFoodPlus10");
 		Tap("OnClickFoodPlus10");
 		Tap("OnDonationClick", Shows<UICommonDialog>);
 		Banner("OnButton1Click", Shows<AllianceContributionCtrl>);
 		Assert.Equal(new[] { 20, food - 30 - 200 }, new[] { G.allianceService.MyAlliance.total_alliance_point, G.playerService.Food });
-		Tap("button", Shows<AllianceProfileCtrl>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
 		Tap("OnRankingClick", Shows<AllianceRankingCtrl>);
 		Assert.Contains(Labels(), l => l == "Knights");
 		Assert.Contains(Labels(), l => l == "20");
