@@ -1,0 +1,273 @@
+using System;
+using System.IO;
+using System.Linq;
+using DataModel.BuildingClasses;
+using DataModelImplements;
+using Sisters;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The alliance jobs as a player does them from the Home screen after the game's start: a new
+/// account plays the city tutorial to its end (as the README's first run), has an embassy and goes
+/// on through the alliance screens by taps and typing; other players are the server's own, acting
+/// through the server's paths as a second device would.
+/// </summary>
+public class AlliancePlayTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "AlliancePlayTests-" + Guid.NewGuid().ToString("N"));
+	GameServer.Server server;
+
+	public void Dispose()
+	{
+		LoginFixture.Stop(server, dir);
+	}
+
+	// The account on the Home screen with the embassy built where the city has room: past the city
+	// tutorial, as the next start after it, or with tutorial, after playing it to its end (as the
+	// README's first run).
+	static void Home(bool tutorial = false)
+	{
+		if (!tutorial) LoginFixture.PastTutorial();
+		Game.Instance.ChangeScene(SceneName.Home, true);
+		foreach (string tap in tutorial ? new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" } : new string[0]) {
+			Assert.True(LoginFixture.RunUntil(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "tutorial shown before " + tap);
+			Tap(tap);
+		}
+		if (tutorial) {
+			Assert.True(LoginFixture.RunUntil(Shows<TutorialClearScreen>), "tutorial cleared");
+			Player.Scenes.Run(30);
+			Tap("OnClick", () => !Player.Scenes.Screens().Any(n => n is TutorialClearScreen));
+		}
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
+		int at = Enumerable.Range(0, 1600).First(i => G.city.GetStatusBuild(60, i % 40, i / 40) == BuildStatus.AVAILABLE);
+		G.city.Build(60, at % 40, at / 40);
+	}
+
+	// A tap once the last one's click lock has let go; with done, frames until it holds.
+	static System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+	static void Tap(string name, Func<bool> done = null)
+	{
+		File.AppendAllText("/tmp/scratch/times.txt", clock.ElapsedMilliseconds + " " + name + "\n");
+		Player.Scenes.Run(20);
+		Assert.True(Player.Scenes.Tap(name), "nothing to tap named " + name);
+		Assert.True(LoginFixture.RunUntil(done ?? (() => true)), "after " + name + " " + string.Join(",", Player.Scenes.Screens().Select(x => x.GetType().Name + ":" + x.Status)));
+	}
+
+	static void Type(string input, string text)
+	{
+		Tap(input);
+		Assert.True(Player.Scenes.Type(text));
+		Player.Scenes.Run(10);
+	}
+
+	static bool Shows<T>()
+	{
+		return Player.Scenes.Screens().FirstOrDefault() is T;
+	}
+
+	// The player founds a recruiting alliance from the chat, its name typed; its profile shows.
+	static long Found(string name)
+	{
+		Tap("OnClickChatButton", Shows<ChatTop>);
+		Tap("establishAllianceButton", Shows<AllianceEstablishDialog>);
+		Type("nameInput", name);
+		Type("commentInput", "join us");
+		Tap("recruitToggle");
+		Tap("establishButton", Shows<UICommonDialog>);
+		Tap("OnButton1Click", Shows<AllianceProfileCtrl>);
+		return G.allianceService.MyAlliance.id;
+	}
+
+	// The row of a list that shows the player of that name, tapped where its handler is.
+	static void TapRow<T>(string player, string handler, Func<bool> done) where T : MonoBehaviour
+	{
+		Player.Scenes.Run(20);
+		T row = UnityEngine.Object.FindObjectsOfType<T>().First(c => c.GetComponentsInChildren<UILabel>().Any(l => l.text == player));
+		typeof(T).GetMethod(handler).Invoke(row, null);
+		Assert.True(LoginFixture.RunUntil(done), "after " + handler + " of " + player);
+	}
+
+	// Job 30. The player founds an alliance from the chat: the founding waits for a name (the
+	// button does nothing without one); founded, its profile shows. A second account on the device
+	// finds it on the search board by part of its name and applies, the application kept.
+	[Fact]
+	public void FoundFindAndApply()
+	{
+		server = LoginFixture.Start(dir);
+		Home();
+		Tap("OnClickChatButton", Shows<ChatTop>);
+		Tap("establishAllianceButton", Shows<AllianceEstablishDialog>);
+		Tap("establishButton");
+		Player.Scenes.Run(30);
+		Assert.True(Shows<AllianceEstablishDialog>());
+		UISceneManager.Instance.RemoveScreen();
+		long id = Found("Knights");
+		Assert.Equal(new object[] { "Knights", G.playerService.ID, true }, new object[] { G.allianceService.MyAlliance.name, G.allianceService.MyAlliance.master_person.id, G.allianceService.MyAlliance.is_scouting });
+
+		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Joiner", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
+		Home(true);
+		Tap("OnClickChatButton", Shows<ChatTop>);
+		Tap("searchAllianceButton", Shows<AllianceScoutBoardCtrl>);
+		Type("BGSearchBox", "nig");
+		Tap("OnOtherAllianceClick", Shows<OtherAllianceProfile>);
+		Tap("joinRequest", Shows<UICommonDialog>);
+		Tap("OnButton2Click", () => G.allianceService.GetAllianceApplicationFromMe() != null);
+		Assert.Equal(id, G.allianceService.GetAllianceApplicationFromMe().alliance.id);
+	}
+
+	// A step that ends on a banner: the banner tapped away, then frames until done.
+	static void Banner(string name, Func<bool> done)
+	{
+		Tap(name, Shows<NotificationBanner>);
+		Tap("OnPanelClick", done);
+	}
+
+	// Job 31. The master runs the alliance: of two applicants one is accepted and one rejected
+	// from their profiles; the recruiting settings changed (auto join, the second country) and a
+	// longer name, which the server keeps, and a third player who applies is then a member at once;
+	// from the member list the third is expelled and the leadership handed to the first.
+	[Fact]
+	public void RunTheAlliance()
+	{
+		server = LoginFixture.Start(dir);
+		Home();
+		long id = Found("Knights");
+		int me = G.playerService.ID, a = server.AddPlayer("Archer"), b = server.AddPlayer("Bowman"), c = server.AddPlayer("Cleric");
+		server.ApplyToAlliance(a, id);
+		server.ApplyToAlliance(b, id);
+		Tap("OnMemberClick", Shows<AllyList>);
+		Tap("applicationsButton", Shows<Applicants>);
+		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceRequestApprove", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<Applicants>);
+		TapRow<AllyCell>("Bowman", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceRequestReject", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<Applicants>);
+		Tap("windowBack", Shows<AllyList>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
+
+		Tap("OnRecuitSettingClick", Shows<AllianceRecruitSetting>);
+		Tap("autoJoinToggle");
+		Tap("OnFlagClick", Shows<CountryListDialog>);
+		Tap("OnClickFlag2");
+		Tap("OnClickClose", Shows<AllianceRecruitSetting>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
+		Tap("OnRenameClick");
+		Type("aoeNameInput", "Rooks");
+		Tap("OnButton1Click", () => G.allianceService.MyAlliance.name == "KnightsRooks");
+		server.ApplyToAlliance(c, id);
+
+		Tap("OnMemberClick", Shows<AllyList>);
+		TapRow<AllyCell>("Cleric", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceMemberDismiss", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<AllyList>);
+		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceLeaderTransfer", Shows<UICommonDialog>);
+		Tap("OnButton1Click", () => G.allianceService.MyAlliance.master_person.id == a);
+
+		PrivateAlliance kept = ServiceTests.Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
+		Assert.Equal(new object[] { "KnightsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
+		Assert.Equal(new[] { me, a }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id).OrderBy(x => x));
+	}
+
+	// Job 32. On the board the master reads another member's message and request for food, posts a
+	// message, answers the request (the food leaves the stock) and deletes the other's message;
+	// asks for wood (the request button does nothing until a resource is chosen; a second request
+	// waits). The activity log tells of the answer; food given to the alliance earns its points,
+	// with which the ranking lists it.
+	[Fact]
+	public void BoardLogContributionAndRanking()
+	{
+		server = LoginFixture.Start(dir);
+		Home();
+		long id = Found("Knights");
+		int other = server.AddPlayer("Other");
+		server.ApplyToAlliance(other, id);
+		ServiceTests.Await<AllianceMemberWithPersonInfo>(done => G.allianceService.AcceptJoinApplication(other, done, null, null, null, null, null));
+		server.PostOnBoard(other, "hello from the other");
+		server.PostOnBoard(other, string.Empty, GameElementType.food);
+		int food = G.playerService.Food;
+
+		Tap("OnBBSClick", Shows<AllianceBbsCtrl>);
+		Assert.Contains(Labels(), l => l == "hello from the other");
+		Tap("OnCommentButtonClick");
+		Assert.True(Player.Scenes.Type("hello all"));
+		TapRow<AllianceBbsCellCtrl>("Other", "OnResourceReplyClick", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<AllianceBbsCtrl>);
+		Assert.Equal(food - 30, G.playerService.Food);
+		TapRow<AllianceBbsCellCtrl>("hello from the other", "OnDeleteClick", Shows<UICommonDialog>);
+		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && !Labels().Contains("hello from the other"));
+		Tap("OnResourceRequestButtonClick", Shows<AllianceResourceRequestCtrl>);
+		Tap("RequestButton");
+		Assert.True(Shows<AllianceResourceRequestCtrl>());
+		Tap("woodButton");
+		Banner("RequestButton", Shows<AllianceBbsCtrl>);
+		Tap("OnResourceRequestButtonClick", Shows<UICommonDialog>);
+		Tap("OnButton0Click", Shows<AllianceBbsCtrl>);
+		Assert.Equal(new object[] { GameElementType.food, "hello all", GameElementType.wood }, ServiceTests.Await<System.Collections.Generic.IList<DataModel.AllianceBbs>>(done => G.allianceService.GetLatestBbsMessageList(done, null))
+			.Select(m => m.ResouceType.HasValue ? (object)m.ResouceType.Value : m.Message).OrderBy(m => m.ToString()));
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
+
+		Tap("OnActivityLogClick", Shows<AllianceActivityLogCtrl>);
+		Assert.Contains(Labels(), l => l == G.playerService.Name + "が資源を送りました。");
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
+		Tap("OnDonationClick", Shows<AllianceContributionCtrl>);
+		Tap("OnClickFoodPlus10");
+		Tap("OnClickFoodPlus10");
+		Tap("OnDonationClick", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<AllianceContributionCtrl>);
+		Assert.Equal(new[] { 20, food - 30 - 200 }, new[] { G.allianceService.MyAlliance.total_alliance_point, G.playerService.Food });
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
+		Tap("OnRankingClick", Shows<AllianceRankingCtrl>);
+		Assert.Contains(Labels(), l => l == "Knights");
+		Assert.Contains(Labels(), l => l == "20");
+	}
+
+	// A visitor walking in the city (not one that set out exploring) tapped as a finger on it
+	// picks it, until its dialog T opens.
+	static void TapVisitor<T>() where T : MonoBehaviour
+	{
+		Func<bool> open = () => UnityEngine.Object.FindObjectsOfType<T>().Any(d => d.gameObject.activeInHierarchy);
+		Assert.True(LoginFixture.RunUntil(() => {
+			foreach (global::Home.VisitorObject v in UnityEngine.Object.FindObjectsOfType<global::Home.VisitorObject>().Where(v => v.Ctrl != null && new[] { global::Home.VisitorCtrl.Mode.SearchStart,
+				global::Home.VisitorCtrl.Mode.SearchMove, global::Home.VisitorCtrl.Mode.Leave }.All(m => !v.Ctrl.IsMode((int)m))).Take(1)) v.OnSimpleTap();
+			Player.Scenes.Run(10);
+			return open();
+		}), "visitor's " + typeof(T).Name);
+		Player.Scenes.Run(20);
+	}
+
+	// Job 11. Two players visited the city: tapped, one is sent exploring; the other may not go
+	// while the first age's one exploration is out (the limit's word); after a restart the first is
+	// back and, tapped, brings its social points and treasure to the present box.
+	[Fact]
+	public void VisitorsExploreForTreasure()
+	{
+		server = LoginFixture.Start(dir);
+		int me = G.playerService.ID;
+		server.Visit(server.AddPlayer("Archer"), me);
+		server.Visit(server.AddPlayer("Bowman"), me);
+		Home();
+		TapVisitor<HomeVisitorFriendDialog>();
+		Tap("OnSearchButton", () => G.allianceService.GetCurrentVisitorExploreCount() == 1);
+		TapVisitor<HomeVisitorFriendDialog>();
+		Tap("OnSearchButton", Shows<UICommonDialog>);
+		Tap("OnButton0Click");
+		Assert.Equal(1, G.allianceService.GetCurrentVisitorExploreCount());
+		Player.Scenes.Run(300);
+
+		Game.Instance.ChangeScene(SceneName.Home, true);
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
+		int gifts = G.rewardService.GetCountNotOpenedList();
+		TapVisitor<HomeVisitorSuccessDialog>();
+		Tap("OnCloseButton");
+		Assert.Equal(gifts + 2, G.rewardService.GetCountNotOpenedList());
+		Assert.Equal(new[] { "Bowman" }, G.allianceService.GetCityVisitorList().Select(v => v.Person.Name));
+	}
+
+	static string[] Labels()
+	{
+		return Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
+	}
+}
