@@ -183,6 +183,8 @@ namespace Player
 			"Prefabs/Alliance/AllianceResourceRequest: UIPanel AllianceResourceRequestCtrl",
 			"Prefabs/Alliance/AllianceBbs > commentInput: UIInputAOE onSubmit=AllianceBbsCtrl.OnCommentSubmit onChange=AllianceBbsCtrl.OnCommentChange",
 			"Prefabs/Alliance/AllianceBbs > publicCommentInput: UIInputAOE onSubmit=AllianceBbsCtrl.OnPublicCommentSubmit",
+			"Prefabs/Alliance/AllianceRecruitSetting > autoJoinToggle: BoxCollider UIToggle",
+			"Prefabs/Alliance/AllianceRecruitSetting > recruitToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceRecruitSetting: UIPanel AllianceRecruitSetting",
 			"Prefabs/Alliance/AllianceRecruitSetting > commentInput: UIInput onSubmit=AllianceRecruitSetting.OnCommentSubmit",
 			"Prefabs/Alliance/CountryListDialog > scrollView: UIPanelMod UIScrollViewMod",
@@ -190,7 +192,19 @@ namespace Player
 			"Prefabs/Alliance/CountryListDialog: UIPanel CountryListDialog",
 			"Prefabs/Alliance/CountryListCells: UIWidget CountryListCell",
 			"Prefabs/Alliance/AllianceEmblemCell: UIWidget AllianceEmblemCell",
+			"Prefabs/Profile/Profile > Background/root: UIWidget",
 			"Prefabs/Profile/Profile: UIPanel Profile",
+			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
+			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
+			"Prefabs/SceneHome/UI/BuildMenu/EmbassyMenu: UIWidget HomeEmbassyBuildMenuParts",
+			"Prefabs/SceneHome/UI/WorkerHeadIcon: UIWidget WorkerHeadIcon",
+			"Prefabs/SceneHome/UI/HomeVisitorFriendDialog: UIWidget HomeVisitorFriendDialog",
+			"Prefabs/SceneHome/UI/HomeVisitorSuccessDialog: UIWidget HomeVisitorSuccessDialog",
+			"Prefabs/SceneHome/UI/HomeVisitorFailedDialog: UIWidget HomeVisitorFailedDialog",
+			"Prefabs/SceneHome/UI/HomeVisitorExploreBar: UIWidget HomeVisitorExploreBar",
+			"Prefabs/Chat/ChatTop: UIPanel ChatTop",
+			"Prefabs/Chat/ChatTop > searchAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceSearch UIButtonAOE buttonEvent=searchAllianceButton",
+			"Prefabs/Chat/ChatTop > establishAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceEstablish UIButtonAOE buttonEvent=establishAllianceButton",
 			"Prefabs/Alliance/AllianceProfile: UIPanel AllianceProfileCtrl",
 			"Prefabs/Alliance/AllianceProfile > aoeNameInput: UIInputAOE onSubmit=AllianceProfileCtrl.OnAllianceNameSubmit",
 			"Prefabs/Alliance/AllianceActivityCell > ActivityContent: UILabel",
@@ -199,7 +213,22 @@ namespace Player
 			"Prefabs/Alliance/AllianceEstablishDialog: UIPanel AllianceEstablishDialog",
 			"Prefabs/Alliance/AllianceEstablishDialog > nameInput: UIInputAOE onSubmit=AllianceEstablishDialog.OnSubmitName",
 			"Prefabs/Alliance/AllianceEstablishDialog > commentInput: UIInputAOE onSubmit=AllianceEstablishDialog.OnSubmitComment",
+			"Prefabs/Alliance/AllianceEstablishDialog > recruitToggle: BoxCollider UIToggle",
+			"Prefabs/Alliance/AllianceEstablishDialog > autoJoinToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > establishButton: UIButtonEvent onClick=AllianceEstablishDialog.OnPosiClick UIButtonAOE buttonEvent=establishButton",
+			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests0/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests0: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Left",
+			"Prefabs/Startup/LoginBonus > chests1/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests1/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests1/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests1: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Center",
+			"Prefabs/Startup/LoginBonus > chests2/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests2/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests2/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests2: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Right",
+			"Prefabs/Startup/LoginBonus: UIPanel Startup.LoginBonus.View.LoginBonusScreen",
 		};
 
 		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the
@@ -259,7 +288,8 @@ namespace Player
 		// value, a vector "x,y,z" (of a field or property: a collider's centre and size, a
 		// transform's localEulerAngles), or the prefab's object of that name (a child of the
 		// script's object where there is none yet) with a component of the field's type; for an
-		// event list, "Script.Method" of the prefab that the event calls.
+		// event list, "Script.Method" of the prefab that the event calls (the script on the object
+		// or the nearest above it, else the prefab's first).
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
@@ -276,7 +306,9 @@ namespace Player
 					if (f.FieldType == typeof(List<EventDelegate>)) {
 						string[] call = set[1].Split('.');
 						Type owner = Script(call[0]);
-						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First(), call[1]));
+						Component target = null;
+						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
+						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;
