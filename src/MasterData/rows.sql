@@ -835,7 +835,6 @@ INSERT INTO technology_m (technology_m_id, name, effect_description, target_cate
 INSERT INTO technology_civilization_m (technology_m_id, civilization_m_id) VALUES
   (26, 1), (26, 2), (26, 3), (26, 4), (26, 5), (26, 6), (26, 7), (26, 8), (26, 9);
 INSERT INTO technology_precondition_m (technology_m_id, pre_technology_m_id) VALUES (20, 26);
-INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES (1, 0, 1, 26, 15);
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('SOLDIER_DESCRIPTION_21', 'Foot soldiers, quick to train.', '訓練の早い歩兵です。', NULL, NULL),
   ('TECHNOLOGY_EFFECT_26', 'Barracks can train militia.', '兵舎で民兵を訓練できます。', NULL, NULL);
@@ -882,10 +881,10 @@ INSERT INTO civilization_effect_age_m (civilization_m_id, age, effect_id, effect
   (1, 1, 20, 100000, 1), (1, 2, 20, 150000, 1), (1, 3, 20, 200000, 1),
   (2, 1, 21, 100000, 1), (2, 2, 21, 150000, 1), (2, 3, 21, 200000, 1);
 
--- The technology tree (every civilization's): in Units the spearman (5 points), then a tenth off the
--- militia's training time (5), then a tenth off their cost (second age, 10); in Siege the ram (5)
--- and the mangonel, which the second age opens by itself; in Empire a tenth more food, likewise.
--- Each tree starts at a root tile (0, 0).
+-- The technology tree (every civilization's): in Units the militia (which the first age opens),
+-- the spearman (5 points), then a tenth off the militia's training time (5), then a tenth off their
+-- cost (second age, 10); in Siege the ram (5) and the mangonel, which the second age opens by
+-- itself; in Research a tenth more food, likewise. Each tree runs down from a root tile (0, 0).
 INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
   (20, 'TECHNOLOGY_NAME_20', 'TECHNOLOGY_EFFECT_20', 1, 1, 1, 0, NULL, 5, 0, 0, 1, '', 'technology-spearman', 1, '', '', ''),
   (21, 'TECHNOLOGY_NAME_21', 'TECHNOLOGY_EFFECT_21', 6, 1, 1, 0, NULL, 5, 10, 0.1, 0, '%', 'technology-militia-time', 1, '', '', ''),
@@ -905,9 +904,9 @@ INSERT INTO technology_interior_soldier_time_m (technology_m_id, soldier_categor
 INSERT INTO technology_interior_soldier_cost_m (technology_m_id, soldier_category, effect_rate) VALUES (24, 10, 100000);
 INSERT INTO technology_interior_production_m (technology_m_id, resource_type, effect_rate) VALUES (25, 1, 100000);
 INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES
-  (1, 0, 0, NULL, 17), (1, 1, 0, 20, 1), (1, 2, 0, 21, 1), (1, 3, 0, 24, 15),
-  (4, 0, 0, NULL, 17), (4, 1, 0, 22, 1), (4, 2, 0, 23, 15),
-  (6, 0, 0, NULL, 17), (6, 1, 0, 25, 15);
+  (1, 0, 0, NULL, 16), (1, 0, 1, 26, 2), (1, 0, 2, 20, 2), (1, 0, 3, 21, 2), (1, 0, 4, 24, 4),
+  (4, 0, 0, NULL, 16), (4, 0, 1, 22, 2), (4, 0, 2, 23, 4),
+  (5, 0, 0, NULL, 16), (5, 0, 1, 25, 4);
 
 -- Heroes: two more of the Britons and three of the Celts (rarity 1, the first hero's skill); each
 -- civilization starts with three (the civilizations past the second with the Britons' three).
