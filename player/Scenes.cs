@@ -37,10 +37,10 @@ namespace Player
 		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
 		// header's resource buttons show its labels and bars, in the order of their types; the
 		// civilization detail, the age dialog and the age's announcement list two effects (an effect
-		// row's values compare two labels; the announcement's background fits a widget); the Game's
-		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts. A
-		// child "(complete)" holds only the scripts listed (the civilization list has no protocol
-		// holder: the screen sets its own protocol).
+		// row's values compare two labels; the announcement's background fits a widget); a technology
+		// tree's cells click through their button; the Game's (which a scene's controller makes when
+		// no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts
+		// listed (the civilization list has no protocol holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -63,6 +63,9 @@ namespace Player
 			"Prefabs/Civilization/AgeAdvancedEffect > background/root: UIWidget",
 			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls1: CivilizationEffectCtrl",
+			"Prefabs/Technology/TechnologyTreeCellUpgrade: TechnologyTreeCellUpgrade UIButtonEvent onClick=TechnologyTreeCellUpgrade.OnCellClick",
+			"Prefabs/Technology/TechnologyTreeCellAutoUnlock: TechnologyTreeCellAutoUnlock UIButtonEvent onClick=TechnologyTreeCellAutoUnlock.OnCellClick",
+			"Prefabs/Technology/TechnologyTreeCellStrengthen: TechnologyTreeCellStrengthen UIButtonEvent onClick=TechnologyTreeCellStrengthen.OnCellClick",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",

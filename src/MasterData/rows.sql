@@ -1003,7 +1003,7 @@ INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'Advance the age of {0}', '{0}の時代を進めます', NULL, NULL),
   ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', '{0} level {1} or higher (now {2})', '{0} Lv.{1}以上（現在Lv.{2}）', NULL, NULL),
-  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect {0}', '効果{0}', NULL, NULL),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect', '効果', NULL, NULL),
   ('AGE_EVOLVE_TITLE', 'Age', '時代', NULL, NULL),
   ('AGE_EVOLVE_TEXT', 'Your civilization has reached age {0}.', '文明が時代{0}に進みました。', NULL, NULL),
   ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', '{0} must reach level {1} to advance its age.', '時代を進めるには{0}をLv.{1}にする必要があります。', NULL, NULL),
