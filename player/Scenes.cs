@@ -436,7 +436,8 @@ namespace Player
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
 		/// tapped where it shows on the screen); else calls the click handler of that name on an open
-		/// screen or bar (or on a part of one, a list's first cell for instance).
+		/// screen or bar (or on a part of one, a list's first cell for instance); else clicks what
+		/// shows that text on an open screen.
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -457,6 +458,14 @@ namespace Player
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == name);
 					if (m == null) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
+					return true;
+				}
+			// Else what shows that text (one cell of a list, one choice of a dialog): the nearest of
+			// its label and the label's parents that a click reaches.
+			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy);
+			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
+				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)) {
+					UICamera.Click(t.gameObject);
 					return true;
 				}
 			return false;
