@@ -107,6 +107,9 @@ namespace Player
 			"Prefabs/SceneHome/UI/NodeSpinner > minusButton: UIButtonEvent onClick=NodeSpinner.Minus1",
 			"Prefabs/SceneHome/UI/NodeSpinner > plus10Button: UIButtonEvent onClick=NodeSpinner.Plus10",
 			"Prefabs/SceneHome/UI/NodeSpinner > minus10Button: UIButtonEvent onClick=NodeSpinner.Minus10",
+			"Prefabs/SceneHome/UI/YesNoUI: YesNoUI",
+			"Prefabs/SceneHome/UI/YesNoUI > yesButton: UIButtonAOE UIButtonEvent onClick=YesNoUI.OnYesButton",
+			"Prefabs/SceneHome/UI/YesNoUI > noButton: UIButtonAOE UIButtonEvent onClick=YesNoUI.OnNoButton",
 			"Prefabs/SceneHome/UI/ResourcePurchaseDialog: UIPanel ResourcePurchaseDialog",
 			"Prefabs/SceneHome/UI/ShorteningConfirmDialog: UIPanel ShorteningConfirmDialog",
 			"Prefabs/SceneHome/UI/BuildShortenResBuyDialog: UIPanel BuildShortenResBuyDialog",
@@ -464,7 +467,7 @@ namespace Player
 			// its label and the label's parents that a click reaches.
 			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy);
 			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
-				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)) {
+				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)) {
 					UICamera.Click(t.gameObject);
 					return true;
 				}
@@ -473,16 +476,17 @@ namespace Player
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,
 		// then near each corner) that no other object covers (or, for the building being moved, which
-		// alone a finger picks then, that shows at all).
+		// alone a finger picks then, that shows at all). The colliders that a building is moved by
+		// count only then (a finger picks them only while a building is moved).
 		static Vector3? Shown(GameObject go, bool alone = false)
 		{
-			Collider[] own = go.GetComponentsInChildren<Collider>();
+			Collider[] own = go.GetComponentsInChildren<Collider>().Where(c => alone || c.gameObject.layer != LayerConst.BuildingMove).ToArray();
 			if (Camera.main == null) return null;
 			foreach (Bounds b in own.Select(c => c.bounds))
 				foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
 					Vector3 s = Camera.main.WorldToScreenPoint(p);
 					Ray ray = Camera.main.ScreenPointToRay(s);
-					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
+					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude && (alone || h.collider.gameObject.layer != LayerConst.BuildingMove)).ToArray();
 					if (s.z > 0f && hits.Any(h => own.Contains(h.collider)) && (alone || hits.All(h => own.Contains(h.collider)))) return s;
 				}
 			return null;

@@ -106,9 +106,11 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.Equal(queued, G.commandQueue.Count);
 	}
 
-	// A statue under construction finished now for a gem (a minute left costs one).
+	// A statue under construction finished now for a gem (a minute left costs one), moved (put
+	// down on the town centre it is refused; two tiles on it is taken) and demolished (once
+	// cancelled); the server keeps each.
 	[Fact]
-	public void SpeedUpWithGems()
+	public void SpeedUpMoveAndDemolish()
 	{
 		DataModel.IBuilding statue = BuildStatue(-6, 4);
 		int gems = G.playerService.VirtualMoney;
@@ -119,6 +121,32 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.Equal(BuildingStatus.AVAILABLE, statue.Status);
 		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
 		Saved(CommandCode.building_shorten_time_build);
+
+		int x = statue.X, y = statue.Y;
+		Select(statue.Name);
+		Tap("OnMoveClick");
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "statue picked up");
+		Player.Scenes.Run(20);
+		Assert.True(Player.Scenes.Drag(6, -4));
+		Tap("yesButton");
+		Assert.Equal(new[] { x, y }, new[] { statue.X, statue.Y });
+		Assert.True(Player.Scenes.Drag(-4, 2));
+		Tap("yesButton");
+		Assert.Equal(new[] { x + 2, y - 2 }, new[] { statue.X, statue.Y });
+		Saved(CommandCode.building_move);
+
+		Select(statue.Name);
+		Tap("OnDetailClick");
+		Shown<DetailDialog>();
+		Tap("OnDemolishClick");
+		Shown<UICommonDialog>();
+		Tap("OnButton0Click");
+		Assert.Equal(BuildingStatus.AVAILABLE, statue.Status);
+		Tap("OnDemolishClick");
+		Shown<UICommonDialog>();
+		Tap("OnButton2Click");
+		Assert.Equal(BuildingStatus.REMOVED, statue.Status);
+		Saved(CommandCode.building_remove);
 	}
 
 	// A tree cleared for gold and a rock for gems (the first of each size: 20 gold, 5 gems); the
