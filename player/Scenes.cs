@@ -79,6 +79,37 @@ namespace Player
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons2: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",
 			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/mainHeroItem: BattlePreparationMainHeroItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems0: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems1: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems2: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems3: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/battleInfo: BattlePreparationInfo",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/mainHeroItem: BattlePreparationMainHeroItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems0: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems1: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems2: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems3: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/battleInfo: BattlePreparationInfo",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems0: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems1: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems2: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems3: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems4: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems0: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems1: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems2: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems3: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems4: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels0/text: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels0: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels1/text: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels1: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition: BattlePreparationVictoryConditions",
+			"Prefabs/PreBattle/BattlePreparation > background/root: UIWidget",
+			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
+			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
+			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
 		};
 
 		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"
@@ -121,18 +152,27 @@ namespace Player
 		// "field=value" after a script is what the prefab holds in that script's field: an enum's
 		// value, or the prefab's object of that name (a child of the script's object where there is
 		// none yet) with a component of the field's type; for an event list, "Script.Method" of the
-		// prefab that the event calls.
+		// prefab that the event calls; for a list of objects, their names "a,b". "State>Function"
+		// after an Animator is a clip of its controller whose end calls Function (an animation event).
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
 			foreach (string script in scripts.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
-				string[] set = script.Split('=');
+				string[] set = script.Split('='), clip = script.Split('>');
+				if (clip.Length == 2) {
+					EngineHost.AddClip((Animator)last, clip[0], clip[1]);
+					continue;
+				}
 				if (set.Length == 2) {
 					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 					if (f.FieldType == typeof(List<EventDelegate>)) {
 						string[] call = set[1].Split('.');
 						Type owner = Script(call[0]);
 						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First(), call[1]));
+						continue;
+					}
+					if (f.FieldType == typeof(List<GameObject>)) {
+						f.SetValue(last, set[1].Split(',').Select(n => Tree(go.transform.root).FirstOrDefault(g => g.name == n) ?? go.transform.Find(n).gameObject).ToList());
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Animator and its controllers, clips and events. No animation data
 // exists: the animator keeps its parameters and the state it was told to play, whose normalized time
-// runs with Time (a state lasts one second), and moves nothing.
+// runs with Time (a state lasts one second), and moves nothing; the events of the clip named as the
+// state go to its object's scripts as that time passes them (EngineHost.AddClip lays clips out).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,10 +45,16 @@ namespace UnityEngine
 
 		void Advance()
 		{
-			float now = Time.time;
+			float now = Time.time, from = m_normalized;
 			if (m_last >= 0f && enabled && gameObject.activeInHierarchy) m_normalized += (now - m_last) * m_speed;
 			m_last = now;
+			AnimationClip clip = runtimeAnimatorController ? runtimeAnimatorController.m_clips.FirstOrDefault(c => c && StringToHash(c.name) == m_state) : null;
+			if (clip != null)
+				foreach (AnimationEvent e in clip.events)
+					if (e.time / clip.length > from && e.time / clip.length <= m_normalized)
+						gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
 		}
+		internal void Tick() { Advance(); }
 		public float speed { get { return m_speed; } set { Advance(); m_speed = value; } }
 		public void Update(float deltaTime) { Advance(); m_normalized += deltaTime * m_speed; }
 		public void Rebind() { m_params.Clear(); m_state = m_statePath = 0; m_normalized = 0f; m_last = -1f; }

@@ -104,6 +104,7 @@ namespace UnityEngine
 		[ThreadStatic] internal static GameObject s_constructingFor;
 		internal static readonly List<GameObject> s_objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
+		static readonly List<Animator> s_animators = new List<Animator>();
 		static readonly List<MonoBehaviour> s_startQueue = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
@@ -114,7 +115,11 @@ namespace UnityEngine
 		static int s_phase;
 
 		internal static void Register(GameObject go) { s_objects.Add(go); }
-		internal static void Track(Component c) { if (c is MonoBehaviour) s_behaviours.Add((MonoBehaviour)c); }
+		internal static void Track(Component c)
+		{
+			if (c is MonoBehaviour) s_behaviours.Add((MonoBehaviour)c);
+			else if (c is Animator) s_animators.Add((Animator)c);
+		}
 		internal static IEnumerable<GameObject> SceneObjects() { return s_objects.Where(g => !g.m_destroyed && g.InScene).ToList(); }
 
 		internal static void ResetAll()
@@ -127,7 +132,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in all)
 				if (mb.m_awoken) Call(mb, "OnDestroy");
 			foreach (GameObject g in s_objects) { g.m_destroyed = true; foreach (Component c in g.m_components) c.m_destroyed = true; }
-			s_objects.Clear(); s_behaviours.Clear(); s_startQueue.Clear(); s_coroutines.Clear(); s_destroyQueue.Clear(); s_invokes.Clear();
+			s_objects.Clear(); s_behaviours.Clear(); s_animators.Clear(); s_startQueue.Clear(); s_coroutines.Clear(); s_destroyQueue.Clear(); s_invokes.Clear();
 			s_phase = 0;
 			Time.Reset();
 		}
@@ -576,6 +581,8 @@ namespace UnityEngine
 			s_phase = Time.frameCount * 2;
 			RunStarts();
 			RunUpdates("Update");
+			s_animators.RemoveAll(a => a.m_destroyed);
+			foreach (Animator a in s_animators.ToArray()) a.Tick();
 			RunInvokes();
 			RunCoroutines(false);
 			RunUpdates("LateUpdate");

@@ -15,6 +15,8 @@
 //   EngineHost.RegisterAsset(name, fill)   what an asset of that name holds (fill adds it; it is then no
 //                                blank placeholder), e.g. the "model" of a bundle its mesh and collider
 //   EngineHost.Touch(position)   the screen point of a touch: Input.mousePosition from then on
+//   EngineHost.AddClip(animator, state, function)  the animator's controller holds a clip of that state
+//                                whose end calls function on the animator's object (an animation event)
 // Data folders: Application.persistentDataPath etc. lie under $GAME_DATA_DIR (default: <temp>/GameData).
 using System;
 using System.Collections.Generic;
@@ -59,6 +61,13 @@ namespace UnityEngine
 		public static void SetScreenSize(int width, int height) { Screen.s_width = width; Screen.s_height = height; }
 		public static void RegisterAsset(string name, Action<GameObject> fill) { s_assets[name] = fill; }
 		public static void Touch(Vector3 position) { Input.s_pointer = position; }
+		public static void AddClip(Animator animator, string state, string function)
+		{
+			var clip = new AnimationClip { name = state };
+			clip.AddEvent(new AnimationEvent { time = clip.length, functionName = function });
+			if (!animator.runtimeAnimatorController) animator.runtimeAnimatorController = new RuntimeAnimatorController();
+			animator.runtimeAnimatorController.m_clips = animator.runtimeAnimatorController.m_clips.Concat(new[] { clip }).ToArray();
+		}
 		/// <summary>The host laid out go with all that it holds: no blank placeholder any more (asking it for what it lacks finds nothing).</summary>
 		public static void Complete(GameObject go) { go.m_placeholder = false; }
 
