@@ -110,6 +110,22 @@ namespace Player
 			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels1: UILabel",
 			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition: BattlePreparationVictoryConditions",
 			"Prefabs/PreBattle/BattlePreparation > background/root: UIWidget",
+			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt001_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt002_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt002_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt003_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt003_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab (complete): UIPanel",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages0: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages1: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages2: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages3: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages4: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages5: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages6: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount: UIWidget Battle.UI.BattleUIConditionCount",
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
@@ -118,10 +134,12 @@ namespace Player
 		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"
 		// for a child on a layer of LayerConst, at a place): a building's model its mesh, the
 		// collider that a tap hits and the path collider (whose bounds the A* grid updates); a
-		// unit's its mesh and animator; the map's object placement the two sides' bases.
+		// unit's its mesh and animator; the map's object placement the two sides' bases (and the
+		// point where reinforcements come out).
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
 			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
+			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
 		public const float FrameTime = 1f / 30f;

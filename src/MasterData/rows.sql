@@ -364,6 +364,17 @@ INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2
 -- Battles (world map, campaign, async battles, raids, chronicle, dominance, items): ids 40-59
 -- (items 400-599). The campaign's scenarios and categories count from 1: a scenario opens when
 -- the one before it (id - 1) is cleared, the first when none is.
+-- Bundles of the world map (its background, smoke, base fog, ground and the category's fog), of
+-- battle map 40's objects and of the enemy's AI in campaign and async battles.
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'ui-bg-round-list.unity3d', 1024, '', 1),
+  (2, 'ui-bg-smoke.unity3d', 1024, '', 1),
+  (2, 'worldmap-area000.unity3d', 1024, '', 1),
+  (2, 'worldmap-ground040.unity3d', 1024, '', 1),
+  (2, 'worldmap-area040.unity3d', 1024, '', 1),
+  (2, 'battle-map-object040.unity3d', 1024, '', 1),
+  (2, 'ai-player-campaign.unity3d', 1024, '', 1),
+  (2, 'ai-player.unity3d', 1024, '', 1);
 -- The world map: one ground tile of 512 x 512, one category (its pin, fog and subject) with the
 -- places its rivals and treasures may stand, and its two scenarios on battle map 40.
 INSERT INTO world_map_graphic_m (id, type, map_x, map_y, graphic) VALUES (40, 1, 256, 256, 'worldmap-ground040');
@@ -379,26 +390,25 @@ INSERT INTO battle_map_m (id, map_data, description, weather, map_object, effect
   (40, 1, 'BATTLE_MAP_DESCRIPTION_40', 0, 40, 0, 180, 2, 320, 320),
   (41, 1, 'BATTLE_MAP_DESCRIPTION_41', 0, 40, 0, 180, 3, 320, 320);
 -- Each scenario at three difficulties: the enemy (the second civilization) with deck 40 (one hero
--- leading ten militia) and the garrison's technology; reinforcements of deck 40 at the first sally
--- point after 60 s; won by destroying the enemy garrison, lost when the time runs out or the
--- player's garrison falls.
+-- leading ten militia) and the garrison's technology, reinforcements of deck 40 at the first sally
+-- point after 20 s; won by holding out until the time runs out (30 s, 45 s, 60 s; the second
+-- scenario half as long again), lost when the player's garrison falls.
 INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_id, soldier_quantity, enemy_ai) VALUES
   (40, 0, 1, 1, 1, 10, NULL);
 INSERT INTO campaign_reinforcement_m (id, reinforcement_deck_id, reinforcement_point_id, hero_m_id, hero_level, soldier_id, soldier_quantity, reinforcement_type, reinforcement_time, reinforcement_ai, special_effect) VALUES
-  (40, 40, 1, 1, 1, 1, 5, 1, 60, 0, 0);
+  (40, 40, 1, 1, 1, 1, 5, 1, 20, 0, 0);
 INSERT INTO campaign_condition_m (id, title, description, target_type, target_id, target_quantity, action_type, ai_priority, ai_action_id) VALUES
-  (40, 'CAMPAIGN_CONDITION_TITLE_40', 'CAMPAIGN_CONDITION_DESCRIPTION_40', 101, 0, 1, 2, 0, 0),
-  (41, 'CAMPAIGN_CONDITION_TITLE_41', 'CAMPAIGN_CONDITION_DESCRIPTION_41', 0, 0, 1, 4, 0, 0),
-  (42, 'CAMPAIGN_CONDITION_TITLE_42', 'CAMPAIGN_CONDITION_DESCRIPTION_42', 1, 0, 1, 2, 0, 0);
+  (40, 'CAMPAIGN_CONDITION_TITLE_40', 'CAMPAIGN_CONDITION_DESCRIPTION_40', 0, 0, 1, 4, 0, 0),
+  (41, 'CAMPAIGN_CONDITION_TITLE_41', 'CAMPAIGN_CONDITION_DESCRIPTION_41', 1, 0, 1, 2, 0, 0);
 INSERT INTO campaign_win_condition_pack_m (win_condition_pack_id, condition_master_id, order_id) VALUES (40, 40, 1);
-INSERT INTO campaign_lose_condition_pack_m (lose_condition_pack_id, condition_master_id) VALUES (40, 41), (40, 42);
+INSERT INTO campaign_lose_condition_pack_m (lose_condition_pack_id, condition_master_id) VALUES (40, 41);
 INSERT INTO campaign_level_m (campaign_scenario_id, difficulty, player_level, win_condition_pack_id, lose_condition_pack_id, enemy_civ, enemy_age, enemy_technology_pack_id, enemy_deck_id, reinforcement_deck_id, time_limit_sec, enemy_un_revivable, fog_enable, battle_tutorial_id, enemy_ai, enemy_ai_setting, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value) VALUES
-  (1, 1, 1, 40, 40, 2, 1, 2, 40, 40, 180, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (1, 2, 1, 40, 40, 2, 1, 2, 40, 40, 150, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (1, 3, 1, 40, 40, 2, 1, 2, 40, 40, 120, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (2, 1, 1, 40, 40, 2, 1, 2, 40, 40, 180, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (2, 2, 1, 40, 40, 2, 1, 2, 40, 40, 150, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (2, 3, 1, 40, 40, 2, 1, 2, 40, 40, 120, 0, 0, NULL, 0, 0, 1, 1000000, 100);
+  (1, 1, 1, 40, 40, 2, 1, 2, 40, 40, 30, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (1, 2, 1, 40, 40, 2, 1, 2, 40, 40, 45, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (1, 3, 1, 40, 40, 2, 1, 2, 40, 40, 60, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 1, 1, 40, 40, 2, 1, 2, 40, 40, 45, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 2, 1, 40, 40, 2, 1, 2, 40, 40, 70, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 3, 1, 40, 40, 2, 1, 2, 40, 40, 90, 0, 0, NULL, 0, 0, 1, 1000000, 100);
 -- Rewards of a win: wood and food the first time a level is cleared, less food after.
 INSERT INTO campaign_reward_m (id, campaign_scenario_id, difficulty, is_first, game_element_type, element_m_id, amount, rate) VALUES
   (40, 1, 1, 1, 3, 0, 100, 1000000), (41, 1, 1, 1, 1, 0, 100, 1000000), (42, 1, 1, 0, 1, 0, 20, 1000000),
@@ -415,12 +425,10 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CAMPAIGN_SCENARIO_DESCRIPTION_2', 'Storm the hill fort.', '丘の砦を攻め落とせ。', NULL, NULL),
   ('BATTLE_MAP_DESCRIPTION_40', 'A river plain.', '川沿いの平原', NULL, NULL),
   ('BATTLE_MAP_DESCRIPTION_41', 'A river plain.', '川沿いの平原', NULL, NULL),
-  ('CAMPAIGN_CONDITION_TITLE_40', 'Destroy the enemy garrison', '敵の拠点を破壊', NULL, NULL),
-  ('CAMPAIGN_CONDITION_DESCRIPTION_40', 'Destroy the enemy garrison.', '敵の拠点を破壊する。', NULL, NULL),
-  ('CAMPAIGN_CONDITION_TITLE_41', 'Time runs out', '時間切れ', NULL, NULL),
-  ('CAMPAIGN_CONDITION_DESCRIPTION_41', 'The time limit runs out.', '制限時間が過ぎる。', NULL, NULL),
-  ('CAMPAIGN_CONDITION_TITLE_42', 'Your garrison falls', '自軍の拠点が陥落', NULL, NULL),
-  ('CAMPAIGN_CONDITION_DESCRIPTION_42', 'Your garrison is destroyed.', '自軍の拠点が破壊される。', NULL, NULL);
+  ('CAMPAIGN_CONDITION_TITLE_40', 'Hold out', '持ちこたえる', NULL, NULL),
+  ('CAMPAIGN_CONDITION_DESCRIPTION_40', 'Hold out until the time runs out.', '制限時間まで持ちこたえる。', NULL, NULL),
+  ('CAMPAIGN_CONDITION_TITLE_41', 'Your garrison falls', '自軍の拠点が陥落', NULL, NULL),
+  ('CAMPAIGN_CONDITION_DESCRIPTION_41', 'Your garrison is destroyed.', '自軍の拠点が破壊される。', NULL, NULL);
 -- Army, civilization and heroes (issue 22; ids 20-39): a training building, two soldiers and two
 -- siege weapons, three ages with their costs and effects, civilization levels, a technology tree,
 -- three heroes to start with for each civilization, hero levels and caps, enchant items, and the
@@ -617,3 +625,6 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ITEM_DESCRIPTION_20', 'Gives a hero 100 exp when enchanted.', '強化すると武将に経験値100を与えます。', NULL, NULL),
   ('ITEM_NAME_21', 'War Manual', '兵法書', NULL, NULL),
   ('ITEM_DESCRIPTION_21', 'Gives a hero 300 exp when enchanted.', '強化すると武将に経験値300を与えます。', NULL, NULL);
+-- A new city's town centre houses thirty soldiers, which the city tutorial's end fills with the
+-- first soldier (INITIAL_SOLDIER_ID): the three heroes of the first deck lead ten each.
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (1, 1, 30);

@@ -90,7 +90,7 @@ namespace GameServer
 			if (r.Status != RevengeStatus.in_battle || r.Challenger != p.Id) throw new ApiError(ErrorCode.ALLIANCE_REVENGE_NOT_AVAILABLE, "revenge " + r.Id + " is not the player's battle");
 			var reason = (BattleFinishReason)call.Int("finished_reason");
 			PersonPossession s = p.Possession;
-			BattleResultRewards result = Unchanged(s);
+			BattleResultRewards result = Unchanged(p);
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
 				r.Status = RevengeStatus.win;
 				s.food += r.Loot.food; s.wood += r.Loot.wood; s.stone += r.Loot.stone; s.gold += r.Loot.gold;

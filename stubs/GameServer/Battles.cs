@@ -145,7 +145,7 @@ namespace GameServer
 			p.CampaignBattleId = 0;
 			CampaignBattle b = p.CampaignOn;
 			PersonPossession s = p.Possession;
-			BattleResultRewards result = Unchanged(s);
+			BattleResultRewards result = Unchanged(p);
 			if (call["is_win"] == "1") {
 				CampaignDifficulty cleared;
 				bool first = !p.Campaign.TryGetValue(b.campaign_scenario_id, out cleared) || cleared < b.difficulty;
@@ -221,7 +221,7 @@ namespace GameServer
 			var reason = (BattleFinishReason)call.Int("finished_reason");
 			p.AsyncBattleId = 0;
 			PersonPossession s = p.Possession;
-			BattleResultRewards result = Unchanged(s);
+			BattleResultRewards result = Unchanged(p);
 			p.BattleCount++;
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
 				p.BattleWinCount++;
@@ -349,7 +349,7 @@ namespace GameServer
 			Player p = call.Player;
 			if (p.RobBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no intercept of the player");
 			var reason = (BattleFinishReason)call.Int("finished_reason");
-			BattleResultRewards result = Unchanged(p.Possession);
+			BattleResultRewards result = Unchanged(p);
 			BattleRobLootedResult looted = null;
 			p.Raids++;
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {

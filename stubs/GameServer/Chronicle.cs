@@ -65,7 +65,7 @@ namespace GameServer
 			p.ChronicleBattleId = 0;
 			ChronicleMaster c = RunningChronicle();
 			PersonPossession s = p.Possession;
-			BattleResultRewards result = Unchanged(s);
+			BattleResultRewards result = Unchanged(p);
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
 				bool first = p.ChronicleCleared.Add(p.ChronicleScenarioId);
 				foreach (ChronicleRewardMaster r in Masters(conn => new ChronicleMasterRepositorySqlite(conn).GetRewardMasterList(c.chronicle_id, p.ChronicleScenarioId, first)))
@@ -75,11 +75,15 @@ namespace GameServer
 			return new ChronicleScenarioFinishResponse(result, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList()).Serialize();
 		}
 
-		static BattleResultRewards Unchanged(PersonPossession s)
+		// A battle's result that changes nothing yet: the player's possession and each hero's level
+		// and exp as they are (the result screen shows every hero of the deck).
+		static BattleResultRewards Unchanged(Player p)
 		{
+			PersonPossession s = p.Possession;
 			Func<int, ChangesExt> ext = v => new ChangesExt(v, v, 0, 0, 0, 0);
 			Func<int, Changes> same = v => new Changes(v, v);
-			return new BattleResultRewards(same(1), ext(0), ext(1), ext(0), same(0), same(0), new List<HeroChanges>(), new List<HeroChanges>(),
+			return new BattleResultRewards(same(1), ext(0), ext(1), ext(0), same(0), same(0),
+				p.Heroes.Select(h => new HeroChanges(h.id, h.level, h.level)).ToList(), p.Heroes.Select(h => new HeroChanges(h.id, h.exp, h.exp)).ToList(),
 				ext(s.food), ext(s.gold), ext(s.wood), ext(s.stone), same(s.money), same(s.social_point), 0, same(0), same(0), new List<int>(),
 				new List<LimitBreakResult>(), new List<int>(), new List<BattleRewardItem>(), new List<PersonReward>(), new List<PersonResourceBonus>(),
 				0, 0, 0, 0, new List<PersonObjectiveStatistic>(), new List<BattleDecreaseSoldier>(), 0, 0, new List<int>(), new List<int>(), false);

@@ -252,7 +252,7 @@ namespace GameServer
 			}
 			p.DominanceAchieved.AddRange(achieved);
 
-			BattleResultRewards result = Unchanged(p.Possession);
+			BattleResultRewards result = Unchanged(p);
 			PersonPossession s0 = p.Possession;
 			result.food.after = s0.food; result.gold.after = s0.gold; result.wood.after = s0.wood; result.stone.after = s0.stone; result.money.after = s0.money;
 			Func<DominanceEvaluationAxis, IntEvaluate> num = x => new IntEvaluate(values.ContainsKey(x) ? values[x] : 0, coefficients.ContainsKey(x) ? coefficients[x] : 0, 0, 0);

@@ -94,14 +94,18 @@ namespace GameServer
 			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
 		}
 
-		// A new player's first heroes (those of its civilization), possession and city. No master
-		// table holds the possession: it is enough for the first buildings after the city tutorial
+		// A new player's first heroes (those of its civilization), possession, city and the
+		// technologies that the first age opens by itself (the garrison's, which every battle
+		// needs; the client opens those of the later ages as it reaches them). No master table
+		// holds the possession: it is enough for the first buildings after the city tutorial
 		// (whose own builds are free), and no gems.
 		void Begin(Player p)
 		{
 			p.Possession = new PersonPossession(0, 0, 1000, 1000, 1000, 1000, 0, 0, 0, 0);
 			p.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == p.CivilizationId).OrderBy(h => h.sort_id)
 				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, p.CreatedAt)).ToList();
+			foreach (TechnologyMaster t in Masters(c => TechnologyMaster.LoadAll(c, string.Empty)).Where(t => t.age_unlock && t.age == 1))
+				p.Technologies[t.technology_m_id] = new PersonUnlockedTechnology(t.technology_m_id, true);
 			FoundCity(p);
 		}
 

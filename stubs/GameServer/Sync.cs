@@ -225,7 +225,7 @@ namespace GameServer
 			p.DailyPlays++;
 			if (type == BattleType.sync_friend) return new FriendFinishBattleResponse(SyncConfig()).Serialize();
 			p.DailyArenaPlays++;
-			BattleResultRewards rewards = Unchanged(p.Possession);
+			BattleResultRewards rewards = Unchanged(p);
 			int points = p.ArenaPoints, rank = SummaryOf(p).arena_rank;
 			ArenaClassType before = p.ArenaClass;
 			bool inMatch = p.ArenaMatch != ArenaBattleType.normal;

@@ -28,6 +28,7 @@ public abstract class AbstractGoTween
 	float delayElapsed;
 	float lastTime = -1f;
 	int lastIteration = -1;
+	bool completeDue;
 
 	public void setOnCompleteHandler(Action<AbstractGoTween> handler) { onCompleteHandler = handler; }
 
@@ -45,11 +46,17 @@ public abstract class AbstractGoTween
 		if (state == GoTweenState.Running) state = GoTweenState.Paused;
 	}
 
+	// Puts the tween at its end at once; its completion handler is left to the next update, which
+	// finishes it off (a tween destroyed before then never calls it).
 	public void complete()
 	{
 		if (state == GoTweenState.Destroyed || state == GoTweenState.Complete) return;
 		if (iterations < 0) { state = GoTweenState.Complete; return; }
+		Action<AbstractGoTween> handler = onCompleteHandler;
+		onCompleteHandler = null;
 		seek(totalDuration);
+		onCompleteHandler = handler;
+		completeDue = state == GoTweenState.Complete && handler != null;
 	}
 
 	public void destroy()
@@ -66,6 +73,7 @@ public abstract class AbstractGoTween
 	public void goToAndPlay(float time, bool skipDelay = true)
 	{
 		if (state == GoTweenState.Destroyed) return;
+		completeDue = false;
 		delayElapsed = skipDelay ? delay : 0f;
 		if (parent == null) Go.addTween(this);
 		// A finished tween turns Running again in seek, which begins it anew.
@@ -81,6 +89,7 @@ public abstract class AbstractGoTween
 	// Advances a top-level tween by one frame; true once it is complete or destroyed.
 	internal bool update(float deltaTime)
 	{
+		if (completeDue && state == GoTweenState.Complete) { completeDue = false; onCompleteHandler(this); }
 		if (state != GoTweenState.Running) return state == GoTweenState.Complete || state == GoTweenState.Destroyed;
 		if (!targetAlive()) { state = GoTweenState.Destroyed; return true; }
 		deltaTime *= timeScale;
