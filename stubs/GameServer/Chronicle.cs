@@ -75,14 +75,16 @@ namespace GameServer
 			return new ChronicleScenarioFinishResponse(result, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList()).Serialize();
 		}
 
-		// A battle's result that changes nothing yet: the player's possession and each hero's level
-		// and exp as they are (the result screen shows every hero of the deck).
-		static BattleResultRewards Unchanged(Player p)
+		// A battle's result that changes nothing yet: the player's possession, alliance (level -1:
+		// none) and each hero's level and exp as they are (the result screen shows every hero of
+		// the deck).
+		BattleResultRewards Unchanged(Player p)
 		{
 			PersonPossession s = p.Possession;
+			Alliance a = AllianceOf(p.Id);
 			Func<int, ChangesExt> ext = v => new ChangesExt(v, v, 0, 0, 0, 0);
 			Func<int, Changes> same = v => new Changes(v, v);
-			return new BattleResultRewards(same(1), ext(0), ext(1), ext(0), same(0), same(0),
+			return new BattleResultRewards(same(1), ext(0), ext(1), ext(0), same(a == null ? -1 : LevelOf(a.Exp).level), same(a == null ? 0 : a.Exp),
 				p.Heroes.Select(h => new HeroChanges(h.id, h.level, h.level)).ToList(), p.Heroes.Select(h => new HeroChanges(h.id, h.exp, h.exp)).ToList(),
 				ext(s.food), ext(s.gold), ext(s.wood), ext(s.stone), same(s.money), same(s.social_point), 0, same(0), same(0), new List<int>(),
 				new List<LimitBreakResult>(), new List<int>(), new List<BattleRewardItem>(), new List<PersonReward>(), new List<PersonResourceBonus>(),
