@@ -76,9 +76,9 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('ARENA_RANKING_SCROLL_NUMBER', 0),
   ('BATTLE_ARENA_OUT_OF_PERIOD_EXTRA_TIME', 0),
   ('BATTLE_ARENA_END_SUMMARY_TIME', 0),
-  ('ASYNC_UNLOCK_SCENARIO_NUMBER', 0),
-  ('TIRE_GOLD_WIN_CONSECUTIVE_AMOUNT', 0),
-  ('ASYNC_CHANGE_BASE_COST', 0),
+  ('ASYNC_UNLOCK_SCENARIO_NUMBER', 1),
+  ('TIRE_GOLD_WIN_CONSECUTIVE_AMOUNT', 3),
+  ('ASYNC_CHANGE_BASE_COST', 10),
   ('BUILDING_APPEARANCE_CHANGE_RATE', 0),
   ('BATTLE_BUILDING_AMOUNT', 0),
   ('BATTLE_WEAPON_AMOUNT', 0),
@@ -101,16 +101,16 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BATTLE_WORKER_FIRST_INTERVAL', 0),
   ('BATTLE_BUILDING_HP_RATE', 0),
   ('BATTLE_WORKER_AMOUNT', 0),
-  ('BATTLE_ROB_START_TIER', 0),
-  ('BATTLE_ROB_LIMIT_DAY', 0),
-  ('BATTLE_ROB_INTERVAL_MIN', 0),
-  ('BATTLE_ROB_INTERVAL_MAX', 0),
-  ('BATTLE_ROB_REQUEST_POLLING_INTERVAL', 0),
-  ('BATTLE_REWARD_RESOURCE_RATE', 0),
-  ('BATTLE_REWARD_FOOD_RATE', 0),
-  ('BATTLE_REWARD_WOOD_RATE', 0),
-  ('BATTLE_REWARD_STONE_RATE', 0),
-  ('BATTLE_REWARD_GOLD_RATE', 0),
+  ('BATTLE_ROB_START_TIER', 40),
+  ('BATTLE_ROB_LIMIT_DAY', 3),
+  ('BATTLE_ROB_INTERVAL_MIN', 1),
+  ('BATTLE_ROB_INTERVAL_MAX', 10),
+  ('BATTLE_ROB_REQUEST_POLLING_INTERVAL', 30),
+  ('BATTLE_REWARD_RESOURCE_RATE', 50000000),
+  ('BATTLE_REWARD_FOOD_RATE', 1000000),
+  ('BATTLE_REWARD_WOOD_RATE', 1000000),
+  ('BATTLE_REWARD_STONE_RATE', 500000),
+  ('BATTLE_REWARD_GOLD_RATE', 500000),
   ('HERO_SELL_CALC_B', 1000000),
   ('HERO_SELL_CALC_C', 100000000),
   ('HERO_SELL_CALC_F', 2000000),
@@ -156,17 +156,17 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 0),
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 0),
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 0),
-  ('UNLOCK_CHRONICLE_SCENARIO_NUMBER', 0),
+  ('UNLOCK_CHRONICLE_SCENARIO_NUMBER', 1),
   ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 0),
   ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 0),
   ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 0),
-  ('CHRONICLE_BEFORE_END_MINUTES', 0),
-  ('UNLOCK_DOMINANCE_SCENARIO_NUMBER', 0),
-  ('DOMINANCE_END_WARNING_MINUTES', 0),
-  ('DOMINANCE_DAILY_REWARD_RESET_WARNING_MINUTES', 0),
-  ('DOMINANCE_RANKING_SCROLL_NUMBER', 0),
-  ('DOMINANCE_EVALUATION_BASE_POINT', 0),
-  ('DOMINANCE_LOSE_EVALUATION_RATE', 0),
+  ('CHRONICLE_BEFORE_END_MINUTES', 60),
+  ('UNLOCK_DOMINANCE_SCENARIO_NUMBER', 2),
+  ('DOMINANCE_END_WARNING_MINUTES', 60),
+  ('DOMINANCE_DAILY_REWARD_RESET_WARNING_MINUTES', 60),
+  ('DOMINANCE_RANKING_SCROLL_NUMBER', 20),
+  ('DOMINANCE_EVALUATION_BASE_POINT', 100),
+  ('DOMINANCE_LOSE_EVALUATION_RATE', 500000),
   ('TECHNOLOGY_RESET_GEM_VALUE', 50),
   ('BATTLE_EXP_BONUS_BEFORE_END_MINUTES', 0),
   ('EVENT_WIN_NO_CONSUME_BEFORE_END_MINUTES', 0),
@@ -385,30 +385,30 @@ INSERT INTO world_map_campaign_category_position_m (id, campaign_category_id, ty
 INSERT INTO world_map_campaign_scenario_m (campaign_scenario_id, campaign_category_id, subject, description, pin_x, pin_y, battle_map_m_id) VALUES
   (1, 1, 'CAMPAIGN_SCENARIO_SUBJECT_1', 'CAMPAIGN_SCENARIO_DESCRIPTION_1', 180, 200, 40),
   (2, 1, 'CAMPAIGN_SCENARIO_SUBJECT_2', 'CAMPAIGN_SCENARIO_DESCRIPTION_2', 330, 280, 40);
--- Battle map 40 (campaign) and 41 (async battles): the tutorial's ground, their own objects.
+-- Battle map 40 (campaign) and 41 (async battles, a minute): the tutorial's ground, their own objects.
 INSERT INTO battle_map_m (id, map_data, description, weather, map_object, effect, time_limit_sec, use_target, size_x, size_y) VALUES
   (40, 1, 'BATTLE_MAP_DESCRIPTION_40', 0, 40, 0, 180, 2, 320, 320),
-  (41, 1, 'BATTLE_MAP_DESCRIPTION_41', 0, 40, 0, 180, 3, 320, 320);
+  (41, 1, 'BATTLE_MAP_DESCRIPTION_41', 0, 40, 0, 60, 3, 320, 320);
 -- Each scenario at three difficulties: the enemy (the second civilization) with deck 40 (one hero
 -- leading ten militia) and the garrison's technology, reinforcements of deck 40 at the first sally
--- point after 20 s; won by holding out until the time runs out (30 s, 45 s, 60 s; the second
--- scenario half as long again), lost when the player's garrison falls.
+-- point after 5 s; won by holding out until the time runs out (10 s, 15 s, 20 s; the second
+-- scenario 5 s longer), lost when the player's garrison falls.
 INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_id, soldier_quantity, enemy_ai) VALUES
   (40, 0, 1, 1, 1, 10, NULL);
 INSERT INTO campaign_reinforcement_m (id, reinforcement_deck_id, reinforcement_point_id, hero_m_id, hero_level, soldier_id, soldier_quantity, reinforcement_type, reinforcement_time, reinforcement_ai, special_effect) VALUES
-  (40, 40, 1, 1, 1, 1, 5, 1, 20, 0, 0);
+  (40, 40, 1, 1, 1, 1, 5, 1, 5, 0, 0);
 INSERT INTO campaign_condition_m (id, title, description, target_type, target_id, target_quantity, action_type, ai_priority, ai_action_id) VALUES
   (40, 'CAMPAIGN_CONDITION_TITLE_40', 'CAMPAIGN_CONDITION_DESCRIPTION_40', 0, 0, 1, 4, 0, 0),
   (41, 'CAMPAIGN_CONDITION_TITLE_41', 'CAMPAIGN_CONDITION_DESCRIPTION_41', 1, 0, 1, 2, 0, 0);
 INSERT INTO campaign_win_condition_pack_m (win_condition_pack_id, condition_master_id, order_id) VALUES (40, 40, 1);
 INSERT INTO campaign_lose_condition_pack_m (lose_condition_pack_id, condition_master_id) VALUES (40, 41);
 INSERT INTO campaign_level_m (campaign_scenario_id, difficulty, player_level, win_condition_pack_id, lose_condition_pack_id, enemy_civ, enemy_age, enemy_technology_pack_id, enemy_deck_id, reinforcement_deck_id, time_limit_sec, enemy_un_revivable, fog_enable, battle_tutorial_id, enemy_ai, enemy_ai_setting, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value) VALUES
-  (1, 1, 1, 40, 40, 2, 1, 2, 40, 40, 30, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (1, 2, 1, 40, 40, 2, 1, 2, 40, 40, 45, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (1, 3, 1, 40, 40, 2, 1, 2, 40, 40, 60, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (2, 1, 1, 40, 40, 2, 1, 2, 40, 40, 45, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (2, 2, 1, 40, 40, 2, 1, 2, 40, 40, 70, 0, 0, NULL, 0, 0, 1, 1000000, 100),
-  (2, 3, 1, 40, 40, 2, 1, 2, 40, 40, 90, 0, 0, NULL, 0, 0, 1, 1000000, 100);
+  (1, 1, 1, 40, 40, 2, 1, 2, 40, 40, 10, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (1, 2, 1, 40, 40, 2, 1, 2, 40, 40, 15, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (1, 3, 1, 40, 40, 2, 1, 2, 40, 40, 20, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 1, 1, 40, 40, 2, 1, 2, 40, 40, 15, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 2, 1, 40, 40, 2, 1, 2, 40, 40, 20, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 3, 1, 40, 40, 2, 1, 2, 40, 40, 25, 0, 0, NULL, 0, 0, 1, 1000000, 100);
 -- Rewards of a win: wood and food the first time a level is cleared, less food after.
 INSERT INTO campaign_reward_m (id, campaign_scenario_id, difficulty, is_first, game_element_type, element_m_id, amount, rate) VALUES
   (40, 1, 1, 1, 3, 0, 100, 1000000), (41, 1, 1, 1, 1, 0, 100, 1000000), (42, 1, 1, 0, 1, 0, 20, 1000000),
@@ -628,3 +628,91 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- A new city's town centre houses thirty soldiers, which the city tutorial's end fills with the
 -- first soldier (INITIAL_SOLDIER_ID): the three heroes of the first deck lead ten each.
 INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (1, 1, 30);
+
+-- Async battles (battles, continued): the world map's first category shows two NPCs (the Celts,
+-- deck 41: one hero leading ten militia) until the player's first win, after it the other players;
+-- the honor classes (bronze, silver, gold: the points that promote and demote, the resource bonus
+-- of a win against an NPC); a raid intercepted brings its class's rewards; a campaign win leaves
+-- a treasure of these kinds (food, wood) on its category.
+INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_id, soldier_quantity, enemy_ai) VALUES
+  (41, 0, 22, 1, 1, 10, NULL);
+INSERT INTO battle_npc_m (battle_npc_id, campaign_category_id, name, level, title_m_id, civilization_m_id, civilization_age, civilization_level, icon_hero_m_id, tier_class_m_id, deck_pack_m_id, technology_pack_id) VALUES
+  (40, 1, 'BATTLE_NPC_NAME_40', 1, 0, 2, 1, 1, 22, 40, 41, 2),
+  (41, 1, 'BATTLE_NPC_NAME_41', 2, 0, 2, 1, 1, 23, 40, 41, 2);
+INSERT INTO tier_classes_m (id, tier_type, class_number, title, promotion_point, demotion_point, resources_bonus, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value, enemy_ai, enemy_ai_setting) VALUES
+  (40, 3, 1, 'TIER_TITLE_40', 100, 0, 10, 1, 1000000, 100, 0, 0),
+  (41, 2, 1, 'TIER_TITLE_41', 200, 100, 20, 1, 1000000, 100, 0, 0),
+  (42, 1, 1, 'TIER_TITLE_42', 300, 200, 30, 1, 1000000, 100, 0, 0);
+INSERT INTO battle_rob_reward_m (tier_class_m_id, game_element_type, element_m_id, amount) VALUES
+  (40, 2, 0, 50), (40, 10, 400, 1), (41, 2, 0, 80), (41, 10, 400, 1), (42, 2, 0, 120), (42, 10, 401, 1);
+INSERT INTO world_map_treasure_m (game_element_type) VALUES (1), (3);
+-- Boost items (chosen on the preparation screen): half again the resources of a win, a fifth more
+-- to the heroes' abilities, a fifth more dominance points. A first clear of the first scenario
+-- gives two of the first and one of the second.
+INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_type, effect_value, effect_value2, graphic, thumbnail_graphic, atlas) VALUES
+  (400, 400, 'ITEM_NAME_400', 'ITEM_DESCRIPTION_400', 'ITEM_USE_MESSAGE_400', 9, 1500000, 0, 'item-boost-resource', 'item-boost-resource', 1),
+  (401, 401, 'ITEM_NAME_401', 'ITEM_DESCRIPTION_401', 'ITEM_USE_MESSAGE_401', 11, 1200000, 0, 'item-boost-hero', 'item-boost-hero', 1),
+  (402, 402, 'ITEM_NAME_402', 'ITEM_DESCRIPTION_402', 'ITEM_USE_MESSAGE_402', 5, 1200000, 0, 'item-boost-score', 'item-boost-score', 1);
+INSERT INTO campaign_reward_m (id, campaign_scenario_id, difficulty, is_first, game_element_type, element_m_id, amount, rate) VALUES
+  (53, 1, 1, 1, 10, 400, 2, 1000000), (54, 1, 1, 1, 10, 401, 1, 1000000);
+-- The chronicle (from the first scenario cleared on, for a thousand days from 2026-01-01): two
+-- scenarios held on battle map 40 like the campaign's (10 s and 15 s), stone and gold the first
+-- time, less after.
+INSERT INTO chronicle_m (chronicle_id, term_display_start, term_display_end, title, button_graphic, background_graphic, term_start, term_end) VALUES
+  (40, 1767225600, 1853625600, 'CHRONICLE_TITLE_40', 'chronicle-button-40', 'chronicle-bg-40', 1767225600, 1853625600);
+INSERT INTO chronicle_scenario_m (chronicle_id, chronicle_scenario_id, time_limit_sec, subject, description, background_graphic, difficulty, map_id, win_condition_pack_id, lose_condition_pack_id, enemy_civ, enemy_age, enemy_technology_pack_id, enemy_deck_id, reinforcement_deck_id, fog_enable, enemy_ai, enemy_ai_setting, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value) VALUES
+  (40, 40, 10, 'CHRONICLE_SCENARIO_SUBJECT_40', 'CHRONICLE_SCENARIO_DESCRIPTION_40', 'chronicle-bg-40', 1, 40, 40, 40, 2, 1, 2, 40, 40, 0, 0, 0, 1, 1000000, 100),
+  (40, 41, 15, 'CHRONICLE_SCENARIO_SUBJECT_41', 'CHRONICLE_SCENARIO_DESCRIPTION_41', 'chronicle-bg-40', 2, 40, 40, 40, 2, 1, 2, 40, 40, 0, 0, 0, 1, 1000000, 100);
+INSERT INTO chronicle_reward_m (id, chronicle_id, chronicle_scenario_id, is_first, game_element_type, element_m_id, amount, rate) VALUES
+  (40, 40, 40, 1, 4, 0, 100, 1000000), (41, 40, 40, 0, 4, 0, 20, 1000000),
+  (42, 40, 41, 1, 2, 0, 100, 1000000), (43, 40, 41, 0, 2, 0, 20, 1000000);
+-- The dominance event (players against players, from the second scenario cleared on, for a
+-- thousand days from 2026-01-01) on battle map 41, its rivals' places on the world map; a battle's
+-- points: 100 times the coefficients of its axes (the heroes and civilization it counts, the clear
+-- time of a win); one division; the first of each ranking gets gold or a boost item; each day the
+-- first battle brings gold and the first win food.
+INSERT INTO dominance_m (dominance_id, dominance_type, title, start_effect_graphic, battle_bgm_start_event, battle_bgm_stop_event, event_easy_tutorial_id, term_display_start, term_event_start, term_event_end, term_display_end) VALUES
+  (40, 1, 'DOMINANCE_TITLE_40', 'dominance-start-40', '', '', 0, 1767225600, 1767225600, 1853625600, 1853625600);
+INSERT INTO dominance_battle_map_m (dominance_id, battle_map_id) VALUES (40, 41);
+INSERT INTO dominance_world_map_position_m (dominance_id, pin_x, pin_y) VALUES (40, 200, 420), (40, 420, 220);
+INSERT INTO dominance_evaluation_axis_m (dominance_id, evaluation_axis, is_only_win) VALUES (40, 1000, 0), (40, 800, 0), (40, 1, 1);
+INSERT INTO dominance_evaluate_hero_m (dominance_id, hero_m_id) VALUES (40, 1), (40, 20);
+INSERT INTO dominance_evaluate_civilization_m (dominance_id, civilization_m_id) VALUES (40, 1);
+INSERT INTO dominance_score_coefficient_m (dominance_id, evaluation_axis, coefficient) VALUES (40, 1000, 1500000), (40, 800, 1200000), (40, 1, 2000000);
+INSERT INTO dominance_tier_division_detail_m (dominance_id, division_id, name) VALUES (40, 40, 'DOMINANCE_DIVISION_40');
+INSERT INTO dominance_ranking_reward_m (dominance_id, division_id, award_type, rank_range_over, ranking_reward_pack_id) VALUES
+  (40, 40, 1, 1, 40), (40, 40, 2, 1, 41), (40, 40, 100, 1, 41);
+INSERT INTO dominance_ranking_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
+  (40, 1, 2, 0, 300), (41, 1, 10, 402, 1);
+WITH RECURSIVE days(day) AS (SELECT 1 UNION ALL SELECT day + 1 FROM days WHERE day < 1000)
+INSERT INTO dominance_daily_reward_m (dominance_id, day, daily_id, daily_reward_type, name, description, criterion, daily_reward_pack_id)
+  SELECT 40, day, 1, 1, 'DOMINANCE_DAILY_REWARD_NAME_40', 'DOMINANCE_DAILY_REWARD_DESCRIPTION_40', 1, 42 FROM days
+  UNION ALL SELECT 40, day, 2, 2, 'DOMINANCE_DAILY_REWARD_NAME_41', 'DOMINANCE_DAILY_REWARD_DESCRIPTION_41', 1, 43 FROM days;
+INSERT INTO dominance_daily_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
+  (42, 1, 2, 0, 40), (43, 1, 1, 0, 60);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BATTLE_NPC_NAME_40', 'Brennus', 'ブレンヌス', NULL, NULL),
+  ('BATTLE_NPC_NAME_41', 'Cassivellaunus', 'カッシウェラウヌス', NULL, NULL),
+  ('TIER_TITLE_40', 'Bronze', 'ブロンズ', NULL, NULL),
+  ('TIER_TITLE_41', 'Silver', 'シルバー', NULL, NULL),
+  ('TIER_TITLE_42', 'Gold', 'ゴールド', NULL, NULL),
+  ('ITEM_NAME_400', 'Plunder Banner', '略奪の旗', NULL, NULL),
+  ('ITEM_DESCRIPTION_400', 'A won battle brings half again its resources.', '勝利時の資源が1.5倍になります。', NULL, NULL),
+  ('ITEM_USE_MESSAGE_400', 'Resources x1.5', '資源1.5倍', NULL, NULL),
+  ('ITEM_NAME_401', 'War Horn', '戦の角笛', NULL, NULL),
+  ('ITEM_DESCRIPTION_401', 'Heroes fight a fifth harder in the battle.', '戦闘中、武将の能力が2割上がります。', NULL, NULL),
+  ('ITEM_USE_MESSAGE_401', 'Heroes +20%', '武将+20%', NULL, NULL),
+  ('ITEM_NAME_402', 'Laurel', '月桂冠', NULL, NULL),
+  ('ITEM_DESCRIPTION_402', 'A dominance battle brings a fifth more points.', '天下統一大戦の得点が2割増えます。', NULL, NULL),
+  ('ITEM_USE_MESSAGE_402', 'Points +20%', '得点+20%', NULL, NULL),
+  ('CHRONICLE_TITLE_40', 'Chronicle of the Isles', '島々の記', NULL, NULL),
+  ('CHRONICLE_SCENARIO_SUBJECT_40', 'The Landing', '上陸', NULL, NULL),
+  ('CHRONICLE_SCENARIO_DESCRIPTION_40', 'Hold the beach until the fleet is ashore.', '艦隊が上陸するまで浜を守れ。', NULL, NULL),
+  ('CHRONICLE_SCENARIO_SUBJECT_41', 'The Wall', '長城', NULL, NULL),
+  ('CHRONICLE_SCENARIO_DESCRIPTION_41', 'Hold the wall against the raiders.', '襲撃者から長城を守れ。', NULL, NULL),
+  ('DOMINANCE_TITLE_40', 'War of the Isles', '島々の大戦', NULL, NULL),
+  ('DOMINANCE_DIVISION_40', 'First Division', '第一部', NULL, NULL),
+  ('DOMINANCE_DAILY_REWARD_NAME_40', 'Fight a battle', '1回戦う', NULL, NULL),
+  ('DOMINANCE_DAILY_REWARD_DESCRIPTION_40', 'Fight one battle of the event today.', '今日、大戦で1回戦う。', NULL, NULL),
+  ('DOMINANCE_DAILY_REWARD_NAME_41', 'Win a battle', '1回勝つ', NULL, NULL),
+  ('DOMINANCE_DAILY_REWARD_DESCRIPTION_41', 'Win one battle of the event today.', '今日、大戦で1回勝つ。', NULL, NULL);

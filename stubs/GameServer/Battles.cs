@@ -1,10 +1,12 @@
 // Stand-in for the game's API server: the world map and its battles, each reply computed from the
 // request and the player's state: campaign battles by the levels of campaign_level_m and the
-// rewards of campaign_reward_m (the difficulty cleared of each scenario kept); async battles
-// against the other players (the world map's rivals) or battle_npc_m's NPCs, won for the battle
-// reward rates of aoe_constant; treasures on the map; raids on the player's city and their
-// intercepts (battle_rob_reward_m's rewards, or the raid's loot); the battle not finished, which a
-// login reports and restore_battle gives back or ends.
+// rewards of campaign_reward_m (the difficulty cleared of each scenario kept), a win leaving a
+// treasure of world_map_treasure_m's kinds on its category's places; async battles against the
+// other players (the world map's rivals) or battle_npc_m's NPCs, won for the battle reward rates of
+// aoe_constant, moving the honor points through tier_classes_m's classes; a boost item used for
+// resources multiplies those of a win; a rival's win against a player makes a raid on the
+// player's city, and its intercept brings battle_rob_reward_m's rewards, or the raid its loot; the
+// battle not finished, which a login reports and restore_battle gives back or ends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +20,8 @@ namespace GameServer
 		public readonly SortedDictionary<int, CampaignDifficulty> Campaign = new SortedDictionary<int, CampaignDifficulty>();
 		public long CampaignBattleId;
 		public CampaignBattle CampaignOn;
+		public List<int> CampaignItems;
+		public int TreasuresPlaced, RivalChanges, RobDay, RobsToday;
 		public bool CampaignEvent;
 		public long AsyncBattleId;
 		public int AsyncRival, AsyncNpc, AsyncMap, BattleCount, BattleWinCount;
@@ -73,15 +77,30 @@ namespace GameServer
 			return p.Campaign.Select(c => new CampaignStatus(c.Key, c.Value)).ToList();
 		}
 
-		// The player's campaign progress and possession.
+		// The gems of the player's next change of rivals: none in a bronze class, else the number
+		// of that change squared times ASYNC_CHANGE_BASE_COST.
+		int RivalChangeCost(Player p)
+		{
+			return TierOf(p).tier_type == TierType.bronze ? 0 : (p.RivalChanges + 1) * (p.RivalChanges + 1) * Constant("ASYNC_CHANGE_BASE_COST");
+		}
+
+		// The player's campaign progress and possession, and its rivals on the newest category: the
+		// other players, the list turned by one at each change of rivals (change_flag), paid for.
 		Dictionary<string, object> BattleWorldMap(Call call)
 		{
 			Player p = call.Player;
+			if (call["change_flag"] == "1") {
+				int cost = RivalChangeCost(p);
+				if (p.Possession.money < cost) throw new ApiError(ErrorCode.INVALID_ARGS, "gems short for a change of rivals");
+				p.Possession.money -= cost;
+				p.RivalChanges++;
+			}
 			int category = Masters(c => WorldMapCampaignScenarioMaster.LoadAll(c, string.Empty)).Where(m => m.campaign_scenario_id <= (p.Campaign.Count == 0 ? 0 : p.Campaign.Keys.Max()) + 1)
 				.Select(m => m.campaign_category_id).DefaultIfEmpty(0).Max();
 			List<OtherPerson> rivals = players.Values.Where(o => o != p).Select(o => RivalPerson(o)).ToList();
+			rivals = rivals.Skip(p.RivalChanges % Math.Max(1, rivals.Count)).Concat(rivals.Take(p.RivalChanges % Math.Max(1, rivals.Count))).ToList();
 			var worldRivals = category == 0 || rivals.Count == 0 ? new List<WorldMapRival>() : new List<WorldMapRival> { new WorldMapRival(category, rivals) };
-			Dictionary<string, object> reply = new WorldMapResponse(CampaignStatuses(p), worldRivals, 0, 0, p.Possession,
+			Dictionary<string, object> reply = new WorldMapResponse(CampaignStatuses(p), worldRivals, RivalChangeCost(p), 0, p.Possession,
 				p.Treasures, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList(), null, new List<DominanceRival>()).Serialize();
 			if (call["event_flag"] == "1") DominanceWorldMap(p, reply);
 			return reply;
@@ -131,12 +150,14 @@ namespace GameServer
 			List<int> used = UseItems(p, call["used_items"]);
 			p.CampaignBattleId = ++lastBattleId;
 			p.CampaignOn = new CampaignBattle(scenario, difficulty);
+			p.CampaignItems = used;
 			p.CampaignEvent = isEvent;
 			return new CampaignStartResponse(p.CampaignBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
 		}
 
 		// The player's battle ends; a win clears its level and brings the level's rewards: the
-		// first-clear rows the first time, the others after (resources at the event's rate).
+		// first-clear rows the first time, the others after (resources at the event's rate and the
+		// boost's), and leaves a treasure on the scenario's category.
 		Dictionary<string, object> CampaignFinish(Call call)
 		{
 			Player p = call.Player;
@@ -154,26 +175,52 @@ namespace GameServer
 				foreach (CampaignRewardMaster r in Masters(c => new CampaignMasterRepositorySqlite(c).GetCampaignRewardMasterList(b.campaign_scenario_id, b.difficulty, first))) {
 					bool resource = r.game_element_type >= GameElementType.food && r.game_element_type <= GameElementType.stone;
 					int amount = o != null && resource && !first ? (int)Math.Ceiling(r.amount * DataModel.Permillion.ToRate(o.parameter_value)) : r.amount;
-					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, amount, 0, string.Empty, Now, null, null));
+					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, resource ? (int)Math.Round(amount * ResourceBoost(p.CampaignItems)) : amount, 0, string.Empty, Now, null, null));
 				}
+				PlaceTreasure(p, Masters(c => new[] { new CampaignMasterRepositorySqlite(c).GetWorldMapCampaignScenarioMaster(b.campaign_scenario_id) })[0].campaign_category_id);
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
 			}
 			return new CampaignFinishResponse(result, CampaignStatuses(p)).Serialize();
 		}
 
-		// Async battles: every other player is a rival, of the first tier class (the stand-in keeps
-		// no honor points); the reward of a win is the battle reward rates of aoe_constant (of an
-		// NPC, plus the player's tier bonus, as the preparation screen shows it).
-		TierClassesMaster FirstTier()
+		// The rate of the resources of a win: that of the resource boost items used.
+		double ResourceBoost(List<int> used)
 		{
-			return Masters(c => TierClassesMaster.LoadAll(c, string.Empty)).OrderBy(t => t.id).FirstOrDefault();
+			List<ItemMaster> items = Masters(c => ItemMaster.LoadAll(c, string.Empty));
+			return used.Select(id => items.First(i => i.item_m_id == id)).Where(i => i.effect_type == ItemEffectType.battle_resource_rate_up)
+				.Aggregate(1.0, (rate, i) => rate * DataModel.Permillion.ToRate(i.effect_value));
+		}
+
+		// Async battles: every other player is a rival; the reward of a win is the battle reward
+		// rates of aoe_constant (of an NPC, plus the player's tier bonus, as the preparation screen
+		// shows it). A player's class is the last of tier_classes_m (by id) whose demotion point
+		// its honor points reach; a win brings the points of one of TIRE_GOLD_WIN_CONSECUTIVE_AMOUNT
+		// steps from the class's demotion to its promotion point, a loss takes them.
+		TierClassesMaster TierOf(Player p)
+		{
+			List<TierClassesMaster> tiers = Masters(c => TierClassesMaster.LoadAll(c, string.Empty)).OrderBy(t => t.id).ToList();
+			return tiers.LastOrDefault(t => t.demotion_point <= p.HonorPoints) ?? tiers.FirstOrDefault();
+		}
+
+		int TierIdOf(Player p)
+		{
+			TierClassesMaster tier = TierOf(p);
+			return tier == null ? 0 : tier.id;
+		}
+
+		Changes Honor(Player p, bool win)
+		{
+			int before = p.HonorPoints;
+			TierClassesMaster tier = TierOf(p);
+			int step = (tier.promotion_point - tier.demotion_point) / Constant("TIRE_GOLD_WIN_CONSECUTIVE_AMOUNT");
+			p.HonorPoints = Math.Max(0, p.HonorPoints + (win ? step : -step));
+			return new Changes(before, p.HonorPoints);
 		}
 
 		OtherPerson RivalPerson(Player o)
 		{
-			TierClassesMaster tier = FirstTier();
 			PersonCivilization civ = Played(o, o.CivilizationId);
-			return new OtherPerson(o.Id, o.Name, o.Level, 0, o.CivilizationId, civ.age, civ.level, o.LastLoginAt, SnsType.no_sns, o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), 0, tier == null ? 0 : tier.id);
+			return new OtherPerson(o.Id, o.Name, o.Level, 0, o.CivilizationId, civ.age, civ.level, o.LastLoginAt, SnsType.no_sns, o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), o.HonorPoints, TierIdOf(o));
 		}
 
 		Player Rival(Player p, int id)
@@ -205,31 +252,36 @@ namespace GameServer
 				if (!Masters(c => BattleNPCMaster.LoadAll(c, string.Empty)).Any(n => n.battle_npc_id == npc)) throw new ApiError(ErrorCode.INVALID_ARGS, "no npc " + npc);
 			} else Rival(p, rival);
 			if (!Masters(c => BattleMapMaster.LoadAll(c, string.Empty)).Any(m => m.id == map)) throw new ApiError(ErrorCode.INVALID_ARGS, "no map " + map);
-			TierClassesMaster tier = FirstTier();
-			p.AsyncReward = AsyncReward(npc != 0 && tier != null ? tier.resources_bonus : 0);
+			p.AsyncReward = AsyncReward(npc != 0 ? TierOf(p).resources_bonus : 0);
 			p.AsyncItems = UseItems(p, call["used_items"]);
 			p.AsyncBattleId = ++lastBattleId;
 			p.AsyncRival = rival; p.AsyncNpc = npc; p.AsyncMap = map;
 			return new AsyncStartResponse(p.AsyncBattleId, new List<BattleDecreaseSoldier>(), p.AsyncItems).Serialize();
 		}
 
-		// The player's async battle ends; a win brings its reward.
+		// The player's async battle ends; a win brings its reward (at the boost's rate), and one
+		// against another player is that player's defeat; either moves the honor points.
 		Dictionary<string, object> AsyncFinish(Call call)
 		{
 			Player p = call.Player;
 			if (p.AsyncBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no async battle of the player");
 			var reason = (BattleFinishReason)call.Int("finished_reason");
+			bool win = reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP;
 			p.AsyncBattleId = 0;
 			PersonPossession s = p.Possession;
 			BattleResultRewards result = Unchanged(p);
 			p.BattleCount++;
-			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
+			int tier = TierIdOf(p);
+			Changes honor = Honor(p, win);
+			if (win) {
 				p.BattleWinCount++;
-				s.food += p.AsyncReward.food; s.wood += p.AsyncReward.wood; s.stone += p.AsyncReward.stone; s.gold += p.AsyncReward.gold;
+				double boost = ResourceBoost(p.AsyncItems);
+				Func<int, int> boosted = v => (int)Math.Round(v * boost);
+				s.food += boosted(p.AsyncReward.food); s.wood += boosted(p.AsyncReward.wood); s.stone += boosted(p.AsyncReward.stone); s.gold += boosted(p.AsyncReward.gold);
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone;
+				if (p.AsyncRival != 0) Defeated(players[p.AsyncRival], p, p.AsyncReward);
 			}
-			int tier = RivalPerson(p).tier_class_m_id;
-			return new AsyncFinishResponse(result, new AsyncBattleResults(new Changes(tier, tier), new Changes(0, 0), new Changes(0, 0), p.BattleCount, p.BattleWinCount)).Serialize();
+			return new AsyncFinishResponse(result, new AsyncBattleResults(new Changes(tier, TierIdOf(p)), honor, new Changes(0, 0), p.BattleCount, p.BattleWinCount)).Serialize();
 		}
 
 		// The player's battle not finished (a campaign or an async one) named by its type and id.
@@ -260,15 +312,18 @@ namespace GameServer
 
 		long lastTreasureId;
 
-		/// <summary>A treasure of world_map_treasure_m's kinds put on a category of the player's world map (a test's own call, for what play would bring); its id.</summary>
-		public long PlaceTreasure(int personId, int categoryId, GameElementType type, int amount)
+		// A campaign win leaves a treasure on its category while a treasure place of
+		// world_map_campaign_category_position_m is free there: of world_map_treasure_m's kinds in
+		// turn, as much as a won async battle brings of that resource.
+		void PlaceTreasure(Player p, int category)
 		{
-			lock (gate) {
-				if (!Masters(c => WorldMapTreasureMaster.LoadAll(c, string.Empty)).Any(m => m.game_element_type == type)) throw new ArgumentException("no treasure of " + type);
-				var t = new PersonWorldMapTreasure(++lastTreasureId, personId, categoryId, type, amount);
-				players[personId].Treasures.Add(t);
-				return t.id;
-			}
+			List<WorldMapTreasureMaster> kinds = Masters(c => WorldMapTreasureMaster.LoadAll(c, string.Empty));
+			int places = Masters(c => new CampaignMasterRepositorySqlite(c).GetWorldMapCampaignCategoryPositionMasterList(category, WorldMapPositionType.treasure)).Count;
+			if (kinds.Count == 0 || p.Treasures.Count(t => t.campaign_category_id == category) >= places) return;
+			GameElementType type = kinds[p.TreasuresPlaced++ % kinds.Count].game_element_type;
+			ResourceSet r = AsyncReward(0);
+			int amount = type == GameElementType.food ? r.food : type == GameElementType.wood ? r.wood : type == GameElementType.stone ? r.stone : r.gold;
+			p.Treasures.Add(new PersonWorldMapTreasure(++lastTreasureId, p.Id, category, type, amount));
 		}
 
 		// A treasure on the player's map goes to the possession.
@@ -284,17 +339,20 @@ namespace GameServer
 
 		long lastRobId;
 
-		/// <summary>A raid of robber on the player's city, due in seconds unless the player intercepts it (a test's own call, for what play would bring); its id. The loot is the battle reward rates of aoe_constant.</summary>
-		public long Rob(int personId, int robber, int seconds)
+		// A rival's win against a player: a raid of the rival on the player's city, when the
+		// player's class is one that raids reach (from BATTLE_ROB_START_TIER), the player has won
+		// a battle itself, has no raid open and has had fewer than BATTLE_ROB_LIMIT_DAY today; it
+		// is due in BATTLE_ROB_INTERVAL_MAX minutes unless intercepted, its loot what the rival won.
+		void Defeated(Player p, Player rival, ResourceSet loot)
 		{
-			lock (gate) {
-				Player p = players[personId];
-				p.RobId = ++lastRobId;
-				p.Robber = robber;
-				p.RobDue = Now + seconds;
-				p.RobLoot = AsyncReward(0);
-				return p.RobId;
-			}
+			int today = TimeUtil.TotalDaysInAoeTime(Now);
+			if (p.RobDay != today) { p.RobDay = today; p.RobsToday = 0; }
+			if (TierIdOf(p) < Constant("BATTLE_ROB_START_TIER") || p.BattleWinCount == 0 || p.RobId != 0 || p.RobsToday >= Constant("BATTLE_ROB_LIMIT_DAY")) return;
+			p.RobsToday++;
+			p.RobId = ++lastRobId;
+			p.Robber = rival.Id;
+			p.RobDue = Now + Constant("BATTLE_ROB_INTERVAL_MAX") * 60;
+			p.RobLoot = loot;
 		}
 
 		// The player's raid while it is open; once it is due (not intercepted), its loot is taken
@@ -353,7 +411,7 @@ namespace GameServer
 			BattleRobLootedResult looted = null;
 			p.Raids++;
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
-				int tier = RivalPerson(p).tier_class_m_id;
+				int tier = TierIdOf(p);
 				foreach (BattleRobRewardMaster r in Masters(c => BattleRobRewardMaster.LoadAll(c, string.Empty)).Where(r => r.tier_class_m_id == tier))
 					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, r.amount, 0, string.Empty, Now, null, null));
 				p.RobId = 0; p.RobBattleId = 0;

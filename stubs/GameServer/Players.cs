@@ -140,12 +140,12 @@ namespace GameServer
 		}
 
 		// The heroes the player has known stay known after they are sold.
-		static PrivatePerson PersonOf(Player p)
+		PrivatePerson PersonOf(Player p)
 		{
 			p.KnownHeroes.UnionWith(p.Heroes.Select(h => h.hero_m_id));
 			return new PrivatePerson(p.Id, p.Name, p.Level, p.TitleId, p.LastLoginAt, p.RenamedAt, p.Sns, p.Exp, p.DeckPages, p.Language, new List<int>(),
-				p.KnownHeroes.ToList(), p.Icon, p.HonorPoints, 0,
-				p.Tutorial, 0, p.PushOn, p.PushToken ?? string.Empty, p.PushObjectId ?? string.Empty, p.CreatedAt);
+				p.KnownHeroes.ToList(), p.Icon, p.HonorPoints, TierIdOf(p),
+				p.Tutorial, p.RivalChanges, p.PushOn, p.PushToken ?? string.Empty, p.PushObjectId ?? string.Empty, p.CreatedAt);
 		}
 
 		// The queued city commands (Interior.cs): the next login starts after the last one saved.

@@ -124,11 +124,11 @@ namespace GameServer
 			return new FriendRequestWithPersonInfo(r.Id, Other(other), r.At, OtherAllianceOf(other));
 		}
 
-		static OtherPerson Other(Player p)
+		OtherPerson Other(Player p)
 		{
 			PersonCivilization civ = Played(p, p.CivilizationId);
 			return new OtherPerson(p.Id, p.Name, p.Level, p.TitleId, p.CivilizationId, civ.age, civ.level, p.LastLoginAt, p.Sns,
-				p.Icon, p.HonorPoints, 0);
+				p.Icon, p.HonorPoints, TierIdOf(p));
 		}
 	}
 }
