@@ -152,10 +152,12 @@ namespace Player
 		// for a child on a layer of LayerConst, at a place): a building's model its mesh, the
 		// collider that a tap hits and the path collider (whose bounds the A* grid updates); a
 		// unit's its mesh and animator; the map's object placement the two sides' bases (and the
-		// point where reinforcements come out).
+		// point where reinforcements come out); the AI of the player's auto mode its heroes' sortie,
+		// a hero's in attack mode (its first) the attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
 			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
+			"ai-player-auto: BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
@@ -187,8 +189,8 @@ namespace Player
 			return typeof(UIRoot).Assembly.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
 		}
 
-		// "field=value" after a script is what the prefab holds in that script's field: an enum's
-		// value, or the prefab's object of that name (a child of the script's object where there is
+		// "field=value" after a script is what the prefab holds in that script's field: a number's,
+		// a text's or an enum's value, or the prefab's object of that name (a child of the script's object where there is
 		// none yet) with a component of the field's type; for an event list, "Script.Method" of the
 		// prefab that the event calls; for a list of objects, their names "a,b". "State>Function"
 		// after an Animator is a clip of its controller whose end calls Function (an animation event).
@@ -211,6 +213,10 @@ namespace Player
 					}
 					if (f.FieldType == typeof(List<GameObject>)) {
 						f.SetValue(last, set[1].Split(',').Select(n => Tree(go.transform.root).FirstOrDefault(g => g.name == n) ?? go.transform.Find(n).gameObject).ToList());
+						continue;
+					}
+					if (f.FieldType == typeof(string) || f.FieldType.IsPrimitive) {
+						f.SetValue(last, Convert.ChangeType(set[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;

@@ -716,3 +716,5 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('DOMINANCE_DAILY_REWARD_DESCRIPTION_40', 'Fight one battle of the event today.', '今日、大戦で1回戦う。', NULL, NULL),
   ('DOMINANCE_DAILY_REWARD_NAME_41', 'Win a battle', '1回勝つ', NULL, NULL),
   ('DOMINANCE_DAILY_REWARD_DESCRIPTION_41', 'Win one battle of the event today.', '今日、大戦で1回勝つ。', NULL, NULL);
+-- The battle's auto mode from the first scenario cleared on.
+INSERT INTO aoe_constant (constant_key, constant_value) VALUES ('BATTLE_UNLOCK_AUTO_MODE_SCENARIO', 1);

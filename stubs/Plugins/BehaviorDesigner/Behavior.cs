@@ -2,6 +2,7 @@
 // the component that holds a task tree, and BehaviorManager, which ticks the enabled trees when
 // the battle calls Tick(), written from the calls in src/.
 using System.Collections.Generic;
+using System.Linq;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 
@@ -13,6 +14,32 @@ namespace BehaviorDesigner.Runtime
 		public int Group;
 		// The root of the task tree (a prefab would carry it; without assets the host sets it).
 		public Task RootTask;
+		// The tree as a prefab holds it: its tasks' class names, a composite's children in brackets
+		// ("Selector(A,B)"); each behavior builds its own tasks from it when it wakes.
+		public string tree;
+
+		protected virtual void Awake()
+		{
+			if (RootTask == null && !string.IsNullOrEmpty(tree)) {
+				int at = 0;
+				RootTask = Parse(tree, ref at);
+			}
+		}
+
+		static Task Parse(string text, ref int at)
+		{
+			int start = at;
+			while (at < text.Length && "(),".IndexOf(text[at]) < 0) at++;
+			string name = text.Substring(start, at - start);
+			System.Type type = System.AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+			if (type == null) throw new System.ArgumentException("no task " + name);
+			var task = (Task)System.Activator.CreateInstance(type);
+			if (at < text.Length && text[at] == '(') {
+				do { at++; ((ParentTask)task).children.Add(Parse(text, ref at)); } while (at < text.Length && text[at] == ',');
+				at++;
+			}
+			return task;
+		}
 
 		public void EnableBehavior() { BehaviorManager.instance.EnableBehavior(this); }
 
