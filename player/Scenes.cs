@@ -230,6 +230,10 @@ namespace Player
 			"Prefabs/Startup/LoginBonus > chests2/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
 			"Prefabs/Startup/LoginBonus > chests2: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Right",
 			"Prefabs/Startup/LoginBonus: UIPanel Startup.LoginBonus.View.LoginBonusScreen",
+			"Prefabs/Startup/LoginNewsDialog > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Startup/LoginNewsDialog > scrollView/listRoot (complete): UIJITContent",
+			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
+			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
 		};
 
 		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the

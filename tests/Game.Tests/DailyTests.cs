@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using DataModelImplements;
+using Xunit;
+
+/// <summary>
+/// The day's jobs on the server's clock set (GAME_SERVER_CLOCK) 25 seconds before a game day
+/// ends (05:00 UTC) in the week of the shipped maintenance of 16 January 2030, as play sets it.
+/// </summary>
+public class DailyTests
+{
+	// A tap once the screens stand still (no screen coming or going) and the one asked for is on top.
+	static void TapOn<T>(string name)
+	{
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current is T
+			&& UISceneManager.Instance.Current.Status == BasicUIState.Active), typeof(T).Name + " shown");
+		Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		Assert.True(Player.Scenes.Tap(name), name);
+	}
+
+	static string Screen()
+	{
+		var shown = new StringWriter();
+		Player.Scenes.Print(shown);
+		return shown.ToString();
+	}
+
+	// A player past the tutorial at home on the day the account was made (no login bonus yet): the
+	// maintenance of the next day is noticed, the login news lists the data file's two; when the
+	// day ends the game asks to restart, and the restart's login brings the next day's bonus (two
+	// days in a row), whose chest opened sends its box to the present box.
+	[Fact]
+	public void TheNextGameDayBringsItsLoginBonus()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "DailyTests-" + Guid.NewGuid().ToString("N"));
+		GameServer.Server server = null;
+		try {
+			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2030-01-15T04:59:35Z");
+			server = LoginFixture.Start(dir);
+			LoginFixture.PastTutorial();
+			Assert.Null(G.loginBonusService.fetchedBonus);
+			Game.Instance.ChangeScene(SceneName.Home, true);
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is MaintenanceDialog), "maintenance noticed");
+			Assert.Contains("label startUtcTimeLabel: 01/16/2030 04:00（UTC）", Screen());
+			TapOn<MaintenanceDialog>("OnClickOkButton");
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is LoginNewsDialog), "login news shown");
+			Player.Scenes.Run(10);
+			Assert.Contains("1月16日のメンテナンス", Screen());
+			Assert.Contains("製粉所を建てよう", Screen());
+			TapOn<LoginNewsDialog>("OnOkButtonClicked");
+			TapOn<UICommonDialog>("OnButton0Click");
+			Assert.Contains("日付が変わりました。ゲームを再起動します。", Screen());
+			TapOn<Joga>("OnClickScreen");
+			TapOn<Title>("OnClickStart");
+			TapOn<LoginNewsDialog>("OnOkButtonClicked");
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Startup.LoginBonus.View.LoginBonusScreen), "login bonus shown");
+			Assert.Contains("label consecutiveDays: 2", Screen());
+			TapOn<Startup.LoginBonus.View.LoginBonusScreen>("chests1");
+			TapOn<Startup.LoginBonus.View.LoginBonusScreen>("OnCloseButtonClicked");
+			G.rewardService.ClearRewardListCache();
+			DataModel.IRewardElement bonus = ServiceTests.Await<System.Collections.Generic.List<DataModel.IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Single();
+			Assert.Equal("ログインボーナス", bonus.Description);
+		} finally {
+			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
+			LoginFixture.Stop(server, dir);
+		}
+	}
+}
