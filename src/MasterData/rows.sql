@@ -547,18 +547,19 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- each resource (food, wood, stone, gold), a storehouse and a marketplace (2 x 2, common to every
 -- civilization, drawn in the civilization's style), and two expansion objects (a tree 1 x 1 and a
 -- rock 2 x 2) that lock the ground under them until cleared; sorted after the statue, which the
--- city tutorial builds as the list's first.
+-- city tutorial builds as the list's first (the marketplace beside it, the first of the others).
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
   (3, 'BUILDING_NAME_MILL', NULL, 1, 'mill', 2, 2, 1, 1, 3, 0, 2000000000, 10, '', ''),
   (4, 'BUILDING_NAME_LUMBER_CAMP', NULL, 1, 'lumber-camp', 2, 2, 1, 1, 4, 0, 2000000000, 11, '', ''),
   (5, 'BUILDING_NAME_MINING_CAMP', NULL, 1, 'mining-camp', 2, 2, 1, 1, 5, 0, 2000000000, 12, '', ''),
   (6, 'BUILDING_NAME_GOLD_MINE', NULL, 1, 'gold-mine', 2, 2, 1, 1, 6, 0, 2000000000, 13, '', ''),
   (7, 'BUILDING_NAME_STOREHOUSE', NULL, 1, 'storehouse', 2, 2, 1, 0, 7, 0, 2000000000, 2, '', ''),
-  (8, 'BUILDING_NAME_MARKETPLACE', NULL, 1, 'marketplace', 2, 2, 1, 0, 8, 0, 2000000000, 4, '', ''),
+  (8, 'BUILDING_NAME_MARKETPLACE', NULL, 1, 'marketplace', 2, 2, 1, 0, 1, 0, 2000000000, 4, '', ''),
   (9, 'BUILDING_NAME_EXPAND_TREE', NULL, 1, 'expand-tree', 1, 1, 0, 0, 9, 0, 2000000000, 60, '', ''),
   (10, 'BUILDING_NAME_EXPAND_ROCK', NULL, 1, 'expand-rock', 2, 2, 0, 0, 10, 0, 2000000000, 60, '', '');
 -- Levels 1-3 (cost food, wood, stone, gold; build and removal seconds): the town centre's second
--- level; a production building is paid in the other resources; the expansion objects' only level.
+-- level; a production building is paid in the other resources; the marketplace takes all the
+-- wood a new city holds; the expansion objects' only level.
 INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
   (1, 2, '', '', 400, 400, 100, 50, 0, 120, 0, 0),
   (3, 1, '', '', 0, 60, 0, 0, 0, 10, 10, 0), (3, 2, '', '', 0, 150, 20, 0, 0, 30, 10, 0), (3, 3, '', '', 0, 300, 60, 20, 0, 60, 10, 0),
@@ -566,7 +567,7 @@ INSERT INTO building_level_m (building_m_id, building_level, description, short_
   (5, 1, '', '', 50, 50, 0, 0, 0, 10, 10, 0), (5, 2, '', '', 120, 120, 0, 0, 0, 30, 10, 0), (5, 3, '', '', 250, 250, 0, 20, 0, 60, 10, 0),
   (6, 1, '', '', 80, 80, 0, 0, 0, 10, 10, 0), (6, 2, '', '', 150, 150, 40, 0, 0, 30, 10, 0), (6, 3, '', '', 300, 300, 100, 0, 0, 60, 10, 0),
   (7, 1, '', '', 100, 100, 0, 0, 0, 20, 10, 0), (7, 2, '', '', 200, 200, 50, 0, 0, 40, 10, 0), (7, 3, '', '', 400, 400, 100, 50, 0, 80, 10, 0),
-  (8, 1, '', '', 150, 150, 50, 0, 0, 20, 10, 0),
+  (8, 1, '', '', 200, 1000, 200, 0, 0, 20, 10, 0),
   (9, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0),
   (10, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES
@@ -846,7 +847,6 @@ INSERT INTO technology_m (technology_m_id, name, effect_description, target_cate
 INSERT INTO technology_civilization_m (technology_m_id, civilization_m_id) VALUES
   (26, 1), (26, 2), (26, 3), (26, 4), (26, 5), (26, 6), (26, 7), (26, 8), (26, 9);
 INSERT INTO technology_precondition_m (technology_m_id, pre_technology_m_id) VALUES (20, 26);
-INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES (1, 0, 1, 26, 15);
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('SOLDIER_DESCRIPTION_21', 'Foot soldiers, quick to train.', '訓練の早い歩兵です。', NULL, NULL),
   ('TECHNOLOGY_EFFECT_26', 'Barracks can train militia.', '兵舎で民兵を訓練できます。', NULL, NULL);
@@ -893,10 +893,10 @@ INSERT INTO civilization_effect_age_m (civilization_m_id, age, effect_id, effect
   (1, 1, 20, 100000, 1), (1, 2, 20, 150000, 1), (1, 3, 20, 200000, 1),
   (2, 1, 21, 100000, 1), (2, 2, 21, 150000, 1), (2, 3, 21, 200000, 1);
 
--- The technology tree (every civilization's): in Units the spearman (5 points), then a tenth off the
--- militia's training time (5), then a tenth off their cost (second age, 10); in Siege the ram (5)
--- and the mangonel, which the second age opens by itself; in Empire a tenth more food, likewise.
--- Each tree starts at a root tile (0, 0).
+-- The technology tree (every civilization's): in Units the militia (which the first age opens),
+-- the spearman (5 points), then a tenth off the militia's training time (5), then a tenth off their
+-- cost (second age, 10); in Siege the ram (5) and the mangonel, which the second age opens by
+-- itself; in Research a tenth more food, likewise. Each tree runs down from a root tile (0, 0).
 INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
   (20, 'TECHNOLOGY_NAME_20', 'TECHNOLOGY_EFFECT_20', 1, 1, 1, 0, NULL, 5, 0, 0, 1, '', 'technology-spearman', 1, '', '', ''),
   (21, 'TECHNOLOGY_NAME_21', 'TECHNOLOGY_EFFECT_21', 6, 1, 1, 0, NULL, 5, 10, 0.1, 0, '%', 'technology-militia-time', 1, '', '', ''),
@@ -916,9 +916,9 @@ INSERT INTO technology_interior_soldier_time_m (technology_m_id, soldier_categor
 INSERT INTO technology_interior_soldier_cost_m (technology_m_id, soldier_category, effect_rate) VALUES (24, 10, 100000);
 INSERT INTO technology_interior_production_m (technology_m_id, resource_type, effect_rate) VALUES (25, 1, 100000);
 INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES
-  (1, 0, 0, NULL, 17), (1, 1, 0, 20, 1), (1, 2, 0, 21, 1), (1, 3, 0, 24, 15),
-  (4, 0, 0, NULL, 17), (4, 1, 0, 22, 1), (4, 2, 0, 23, 15),
-  (6, 0, 0, NULL, 17), (6, 1, 0, 25, 15);
+  (1, 0, 0, NULL, 16), (1, 0, 1, 26, 2), (1, 0, 2, 20, 2), (1, 0, 3, 21, 2), (1, 0, 4, 24, 4),
+  (4, 0, 0, NULL, 16), (4, 0, 1, 22, 2), (4, 0, 2, 23, 4),
+  (5, 0, 0, NULL, 16), (5, 0, 1, 25, 4);
 
 -- Heroes: two more of the Britons and three of the Celts (rarity 1, the first hero's skill); each
 -- civilization starts with three (the civilizations past the second with the Britons' three).
@@ -1695,7 +1695,7 @@ INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'Advance the age of {0}', '{0}の時代を進めます', NULL, NULL),
   ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', '{0} level {1} or higher (now {2})', '{0} Lv.{1}以上（現在Lv.{2}）', NULL, NULL),
-  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect {0}', '効果{0}', NULL, NULL),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect', '効果', NULL, NULL),
   ('AGE_EVOLVE_TITLE', 'Age', '時代', NULL, NULL),
   ('AGE_EVOLVE_TEXT', 'Your civilization has reached age {0}.', '文明が時代{0}に進みました。', NULL, NULL),
   ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', '{0} must reach level {1} to advance its age.', '時代を進めるには{0}をLv.{1}にする必要があります。', NULL, NULL),
@@ -2057,3 +2057,167 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_NO', 'No', 'いいえ', NULL, NULL),
   ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_OK', 'Dismiss', '解雇する', NULL, NULL),
   ('CITY_DIALOG_BUILDING_FINISH_REMOVE_MILITARY_UNIT_DES', 'Soldiers dismissed.', '兵士を解雇しました。', NULL, NULL);
+
+-- The words of the technology tree, its dialogs and its reset ({0} a civilization or an age, {1} an age).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('COMMON_AGE', 'COMMON_AGE'),
+  ('TECHNOLOGY_TREE_HEADER_CIV_AGE', 'TECHNOLOGY_TREE_HEADER_CIV_AGE'),
+  ('TECHNOLOGY_TREE_CATEGORY_SOLDIER_UNLOCK', 'TECHNOLOGY_TREE_CATEGORY_SOLDIER_UNLOCK'),
+  ('TECHNOLOGY_TREE_CATEGORY_UNIPUE_SOLDIER_UNLOCK', 'TECHNOLOGY_TREE_CATEGORY_UNIPUE_SOLDIER_UNLOCK'),
+  ('TECHNOLOGY_TREE_CATEGORY_MILITARY_ESTABLISHMENTS', 'TECHNOLOGY_TREE_CATEGORY_MILITARY_ESTABLISHMENTS'),
+  ('TECHNOLOGY_TREE_CATEGORY_WEAPON', 'TECHNOLOGY_TREE_CATEGORY_WEAPON'),
+  ('TECHNOLOGY_TREE_CATEGORY_CITY', 'TECHNOLOGY_TREE_CATEGORY_CITY'),
+  ('TECHNOLOGY_TREE_DIALOG_AGE_TRIGGER', 'TECHNOLOGY_TREE_DIALOG_AGE_TRIGGER'),
+  ('TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE', 'TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE'),
+  ('TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE_1', 'TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE_1'),
+  ('TECHNOLOGY_TREE_DIALOG_CIV_AGE', 'TECHNOLOGY_TREE_DIALOG_CIV_AGE'),
+  ('TECHNOLOGY_TREE_DIALOG_COMPLETE_AGE_TEXT', 'TECHNOLOGY_TREE_DIALOG_COMPLETE_AGE_TEXT'),
+  ('TECHNOLOGY_TREE_DIALOG_UNLOCK_COMPLETE', 'TECHNOLOGY_TREE_DIALOG_UNLOCK_COMPLETE'),
+  ('TECHNOLOGY_UNLOCK_AGE_TEXT', 'TECHNOLOGY_UNLOCK_AGE_TEXT'),
+  ('AGE_EVOLVE_TECHNOLOGY_TEXT', 'AGE_EVOLVE_TECHNOLOGY_TEXT'),
+  ('TECHNOLOGY_TREE_RESET_COMPLETE', 'TECHNOLOGY_TREE_RESET_COMPLETE'),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_DES', 'TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_DES'),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_NO', 'TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_NO'),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_YES', 'TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_YES'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_COST_GEM', 'TECHNOLOGY_TREE_RESET_DIALOG_COST_GEM'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_GEM', 'TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_GEM'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_COST_ITEM', 'TECHNOLOGY_TREE_RESET_DIALOG_COST_ITEM'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_ITEM', 'TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_ITEM'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_GEM_TEXT', 'TECHNOLOGY_TREE_RESET_DIALOG_GEM_TEXT'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_ITEM_TEXT', 'TECHNOLOGY_TREE_RESET_DIALOG_ITEM_TEXT'),
+  ('TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR', 'TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR'),
+  ('TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR_OK', 'TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR_OK'),
+  ('UI_TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR', 'UI_TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR'),
+  ('TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR_OK', 'TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR_OK'),
+  ('UI_TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR', 'UI_TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR'),
+  ('TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR_OK', 'TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR_OK');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('COMMON_AGE', 'Age', '時代', NULL, NULL),
+  ('TECHNOLOGY_TREE_HEADER_CIV_AGE', '{0}, age {1}', '{0} 時代{1}', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_SOLDIER_UNLOCK', 'Units', '兵士', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_UNIPUE_SOLDIER_UNLOCK', 'Blacksmith', '鍛冶場', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_MILITARY_ESTABLISHMENTS', 'Fortifications', '防衛施設', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_WEAPON', 'Siege', '兵器', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_CITY', 'Research', '研究', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_AGE_TRIGGER', 'Opens by itself at age {0}.', '時代{0}で自動的に解放されます。', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE', 'Every civilization from age {0}', '全文明 時代{0}から', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE_1', 'Every civilization', '全文明', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_CIV_AGE', 'From age {0}', '時代{0}から', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_COMPLETE_AGE_TEXT', 'Opened at age {0}.', '時代{0}で解放されました。', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_UNLOCK_COMPLETE', 'Technology unlocked.', '技術を解放しました。', NULL, NULL),
+  ('TECHNOLOGY_UNLOCK_AGE_TEXT', 'Age {0}', '時代{0}で解放', NULL, NULL),
+  ('AGE_EVOLVE_TECHNOLOGY_TEXT', '{0} is now unlocked.', '{0}が解放されました。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_COMPLETE', 'The technologies were reset.', '技術をリセットしました。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_DES', 'Reset every technology bought with points? The points come back.', 'ポイントで解放した技術をすべてリセットしますか？ポイントは戻ります。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_NO', 'No', 'いいえ', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_YES', 'Reset', 'リセットする', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_COST_GEM', 'Gems used', '消費ジェム', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_GEM', 'Gems held', '所持ジェム', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_COST_ITEM', 'Items used', '消費アイテム', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_ITEM', 'Items held', '所持アイテム', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_GEM_TEXT', 'Reset the technologies for gems and get their points back.', 'ジェムを使って技術をリセットし、ポイントを取り戻します。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_ITEM_TEXT', 'Reset the technologies with an item and get their points back.', 'アイテムを使って技術をリセットし、ポイントを取り戻します。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR', 'No technology bought with points to reset.', 'リセットできる技術がありません。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR_OK', 'OK', 'OK', NULL, NULL),
+  ('UI_TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR', 'Technologies cannot be reset while the age advances.', '時代進化中は技術をリセットできません。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR_OK', 'OK', 'OK', NULL, NULL),
+  ('UI_TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR', 'Technologies cannot be reset while soldiers train.', '兵士の訓練中は技術をリセットできません。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR_OK', 'OK', 'OK', NULL, NULL);
+
+-- The words of the deck, the hero list and its sale, and enchanting ({0} a hero or a count, {1} a price).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('DECK_ORGANIZE_ARMY_MAIN_TITLE', 'DECK_ORGANIZE_ARMY_MAIN_TITLE'),
+  ('DECK_CHOICE_HEADLINE', 'DECK_CHOICE_HEADLINE'),
+  ('DECK_SELECT_HERO_MAIN_TITLE', 'DECK_SELECT_HERO_MAIN_TITLE'),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_DESCRIPTION', 'DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_DESCRIPTION'),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_NO', 'DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_NO'),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_OK', 'DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_OK'),
+  ('DECK_DIALOG_ADD_EXTRA_DECK_COMPLETED_DESCRIPTION', 'DECK_DIALOG_ADD_EXTRA_DECK_COMPLETED_DESCRIPTION'),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND', 'DECK_DIALOG_CONFIRM_RECOMMEND'),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND_NO', 'DECK_DIALOG_CONFIRM_RECOMMEND_NO'),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND_OK', 'DECK_DIALOG_CONFIRM_RECOMMEND_OK'),
+  ('DECK_DIALOG_RECOMMEND_DECK_COMPLETED_DESCRIPTION', 'DECK_DIALOG_RECOMMEND_DECK_COMPLETED_DESCRIPTION'),
+  ('DECK_DIALOG_DECK_NAME_CHANGED', 'DECK_DIALOG_DECK_NAME_CHANGED'),
+  ('DECK_DIALOG_ERROR_SELECT_LEADER_DESCRIPTION', 'DECK_DIALOG_ERROR_SELECT_LEADER_DESCRIPTION'),
+  ('DECK_DIALOG_ERROR_SELECT_LEADER_OK', 'DECK_DIALOG_ERROR_SELECT_LEADER_OK'),
+  ('HERO_LIST_MAIN_TITLE', 'HERO_LIST_MAIN_TITLE'),
+  ('HERO_LIST_SORT', 'HERO_LIST_SORT'),
+  ('HERO_LIST_ERROR_FILTER_BLANK', 'HERO_LIST_ERROR_FILTER_BLANK'),
+  ('HERO_LIST_CHANGE_SELL_MODE', 'HERO_LIST_CHANGE_SELL_MODE'),
+  ('HERO_LIST_SELL_MODE_TITLE', 'HERO_LIST_SELL_MODE_TITLE'),
+  ('HERO_LIST_SELL_MODE_CHANGE_HERO_LIST', 'HERO_LIST_SELL_MODE_CHANGE_HERO_LIST'),
+  ('HERO_LIST_SELL_MODE_SELL_OUT', 'HERO_LIST_SELL_MODE_SELL_OUT'),
+  ('HERO_LIST_SELL_PRICE_TOTAL', 'HERO_LIST_SELL_PRICE_TOTAL'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION_HIGH_RARE', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION_HIGH_RARE'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO_HIGH_RARE', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO_HIGH_RARE'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK_HIGH_RARE', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK_HIGH_RARE'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_COMPLETE_DESCRIPTION', 'HERO_LIST_DIALOG_CONFIRM_SELL_COMPLETE_DESCRIPTION'),
+  ('HERO_LIST_DIALOG_SELL_IN_DECK_DES', 'HERO_LIST_DIALOG_SELL_IN_DECK_DES'),
+  ('HERO_LIST_DIALOG_CANNOT_SELL_DESCRIPTION', 'HERO_LIST_DIALOG_CANNOT_SELL_DESCRIPTION'),
+  ('HERO_LIST_DIALOG_CANNOT_SELL_OK', 'HERO_LIST_DIALOG_CANNOT_SELL_OK'),
+  ('ENCHANT_ITEM_SELECT_TITLE', 'ENCHANT_ITEM_SELECT_TITLE'),
+  ('ENCHANT_ITEM_SELECT_HERO_LV_MAX', 'ENCHANT_ITEM_SELECT_HERO_LV_MAX'),
+  ('ENCHANT_DIALOG_HERO_LV_MAX_DES', 'ENCHANT_DIALOG_HERO_LV_MAX_DES'),
+  ('ENCHANT_DIALOG_HERO_LV_MAX_OK', 'ENCHANT_DIALOG_HERO_LV_MAX_OK'),
+  ('ENCHANT_HERO_LV_UP_TOUCH_SCREEN', 'ENCHANT_HERO_LV_UP_TOUCH_SCREEN'),
+  ('ENCHANT_SUCCESS_TAP_TO_SKIP', 'ENCHANT_SUCCESS_TAP_TO_SKIP'),
+  ('MERGE_DIALOG_BUY_ITEMS_DES', 'MERGE_DIALOG_BUY_ITEMS_DES'),
+  ('MERGE_DIALOG_BUY_ITEMS_NO', 'MERGE_DIALOG_BUY_ITEMS_NO'),
+  ('MERGE_DIALOG_BUY_ITEMS_OK', 'MERGE_DIALOG_BUY_ITEMS_OK'),
+  ('MERGE_DIALOG_CANT_BUY_ITEMS_DES', 'MERGE_DIALOG_CANT_BUY_ITEMS_DES'),
+  ('MERGE_DIALOG_CANT_BUY_ITEMS_OK', 'MERGE_DIALOG_CANT_BUY_ITEMS_OK'),
+  ('MERGE_SET_ERROR_REINFORCE_MAX', 'MERGE_SET_ERROR_REINFORCE_MAX'),
+  ('MERGE_SET_ERROR_REINFORCE_MAX_OK', 'MERGE_SET_ERROR_REINFORCE_MAX_OK'),
+  ('MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION', 'MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION'),
+  ('MERGE_ERROR_DIALOG_EVENT_ENDED_OK', 'MERGE_ERROR_DIALOG_EVENT_ENDED_OK');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('DECK_ORGANIZE_ARMY_MAIN_TITLE', 'Deck', 'デッキ編成', NULL, NULL),
+  ('DECK_CHOICE_HEADLINE', 'Choose a deck', 'デッキ選択', NULL, NULL),
+  ('DECK_SELECT_HERO_MAIN_TITLE', 'Heroes', '武将選択', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_DESCRIPTION', 'Open one more deck page for {0} gems?', 'ジェム{0}個でデッキページを追加しますか？', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_NO', 'No', 'いいえ', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_OK', 'Open', '追加する', NULL, NULL),
+  ('DECK_DIALOG_ADD_EXTRA_DECK_COMPLETED_DESCRIPTION', 'A deck page was added.', 'デッキページを追加しました。', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND', 'Fill the deck with the recommended heroes?', 'おすすめの武将でデッキを編成しますか？', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND_NO', 'No', 'いいえ', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND_OK', 'Fill', '編成する', NULL, NULL),
+  ('DECK_DIALOG_RECOMMEND_DECK_COMPLETED_DESCRIPTION', 'The recommended deck is set.', 'おすすめ編成にしました。', NULL, NULL),
+  ('DECK_DIALOG_DECK_NAME_CHANGED', 'The deck was renamed.', 'デッキ名を変更しました。', NULL, NULL),
+  ('DECK_DIALOG_ERROR_SELECT_LEADER_DESCRIPTION', 'A deck needs a leader.', 'デッキにはリーダーが必要です。', NULL, NULL),
+  ('DECK_DIALOG_ERROR_SELECT_LEADER_OK', 'OK', 'OK', NULL, NULL),
+  ('HERO_LIST_MAIN_TITLE', 'Heroes', '武将一覧', NULL, NULL),
+  ('HERO_LIST_SORT', 'Sort', '並び替え', NULL, NULL),
+  ('HERO_LIST_ERROR_FILTER_BLANK', 'No hero matches.', '該当する武将がいません。', NULL, NULL),
+  ('HERO_LIST_CHANGE_SELL_MODE', 'Sell', '売却', NULL, NULL),
+  ('HERO_LIST_SELL_MODE_TITLE', 'Sell heroes', '武将売却', NULL, NULL),
+  ('HERO_LIST_SELL_MODE_CHANGE_HERO_LIST', 'Back to the list', '一覧に戻る', NULL, NULL),
+  ('HERO_LIST_SELL_MODE_SELL_OUT', 'Sell', '売却する', NULL, NULL),
+  ('HERO_LIST_SELL_PRICE_TOTAL', 'Total: {0} social points', '合計 {0}ソーシャルポイント', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION', 'Sell {0} for {1} social points?', '{0}を{1}ソーシャルポイントで売却しますか？', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION_HIGH_RARE', 'Sell the rare hero {0} for {1} social points?', 'レアな武将{0}を{1}ソーシャルポイントで売却しますか？', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO', 'No', 'いいえ', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK', 'Sell', '売却する', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO_HIGH_RARE', 'No', 'いいえ', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK_HIGH_RARE', 'Sell', '売却する', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_COMPLETE_DESCRIPTION', 'Sold.', '売却しました。', NULL, NULL),
+  ('HERO_LIST_DIALOG_SELL_IN_DECK_DES', 'A hero in a deck cannot be sold.', 'デッキに編成中の武将は売却できません。', NULL, NULL),
+  ('HERO_LIST_DIALOG_CANNOT_SELL_DESCRIPTION', 'This hero cannot be sold.', 'この武将は売却できません。', NULL, NULL),
+  ('HERO_LIST_DIALOG_CANNOT_SELL_OK', 'OK', 'OK', NULL, NULL),
+  ('ENCHANT_ITEM_SELECT_TITLE', 'Enchant', '強化', NULL, NULL),
+  ('ENCHANT_ITEM_SELECT_HERO_LV_MAX', 'Max level', '最大レベル', NULL, NULL),
+  ('ENCHANT_DIALOG_HERO_LV_MAX_DES', 'This hero is at its highest level.', 'この武将はレベル上限です。', NULL, NULL),
+  ('ENCHANT_DIALOG_HERO_LV_MAX_OK', 'OK', 'OK', NULL, NULL),
+  ('ENCHANT_HERO_LV_UP_TOUCH_SCREEN', 'Tap the screen', '画面をタップ', NULL, NULL),
+  ('ENCHANT_SUCCESS_TAP_TO_SKIP', 'Tap to skip', 'タップでスキップ', NULL, NULL),
+  ('MERGE_DIALOG_BUY_ITEMS_DES', 'You have none of this item. Buy it in the shop?', 'このアイテムを持っていません。ショップで購入しますか？', NULL, NULL),
+  ('MERGE_DIALOG_BUY_ITEMS_NO', 'No', 'いいえ', NULL, NULL),
+  ('MERGE_DIALOG_BUY_ITEMS_OK', 'Shop', 'ショップへ', NULL, NULL),
+  ('MERGE_DIALOG_CANT_BUY_ITEMS_DES', 'You have none of this item.', 'このアイテムを持っていません。', NULL, NULL),
+  ('MERGE_DIALOG_CANT_BUY_ITEMS_OK', 'OK', 'OK', NULL, NULL),
+  ('MERGE_SET_ERROR_REINFORCE_MAX', 'No more items can be used at once.', 'これ以上アイテムを選べません。', NULL, NULL),
+  ('MERGE_SET_ERROR_REINFORCE_MAX_OK', 'OK', 'OK', NULL, NULL),
+  ('MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION', 'The enchant event has ended.', '強化イベントは終了しました。', NULL, NULL),
+  ('MERGE_ERROR_DIALOG_EVENT_ENDED_OK', 'OK', 'OK', NULL, NULL);
