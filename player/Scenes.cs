@@ -15,16 +15,21 @@ namespace Player
 	public static class Scenes
 	{
 		// "path: scripts" per object; a path "A/B" is child B of root A; "path (inactive)" is saved
-		// inactive; "scripts; field = path" sets a GameObject field of the scripts to that object.
-		// "Main Camera" is tagged MainCamera, as a new scene's camera is. The Opening holds no Game:
-		// its controller makes it from the prefab at its start, then shows the opening's UI. A
-		// battle's controller sits under the UI root, as its UI controller (a child the engine
-		// makes for its field) belongs there.
+		// inactive, "path @Layer" lies on that layer of LayerConst; "scripts; field = path" sets a
+		// GameObject field of the scripts to that object. "Main Camera" is tagged MainCamera, as a
+		// new scene's camera is. The Opening holds no Game: its controller makes it from the prefab
+		// at its start, then shows the opening's UI. The home's camera sits on a rig turned 45
+		// degrees (MapCamera moves it along the rig's axes), looks 30 degrees down, and its animator
+		// plays the clouds' parting as the city shows; its ground, which the screen's centre and a
+		// dragged building are cast onto, lies on the Field layer under the city (40 x 40 tiles of
+		// 10); its controller saves the city when the application pauses (ModelSave); its A* object
+		// holds the path finder that the buildings and workers ask. A battle's controller sits under
+		// the UI root, as its UI controller (a child the engine makes for its field) belongs there.
 		static readonly string[] battle = { "Main Camera: Camera Battle.BattleCamera", "AmbientEffectManager: AmbientEffectManager", "World/Objects:", "World/Ground: BattleMapLoader", "World/Buildings:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch", "Directional light: Light" };
 		static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
 			{ "Opening", new[] { "UI Root/OpeningTop (inactive): OpeningTop", "OpeningCtrl: OpeningCtrl; openingUI = UI Root/OpeningTop" } },
 			{ "Cleanup", new[] { "Ctrl (Cleanup): CleanupCtrl" } },
-			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl", "Main Camera: Camera", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath", "EasyTouch: EasyTouch" } },
+			{ "Home", new[] { "Ctrl (Home): Home.HomeCtrl ModelSave", "Camera Rig: Transform localEulerAngles=0,45,0", "Camera Rig/Main Camera: Camera Animator Transform localEulerAngles=30,0,0", "World/Ground @Field: BoxCollider center=200,-1,200 size=400,2,400", "World/Buildings:", "World/Expansion:", "World/Grid:", "World/Effect:", "World/Units:", "A*: AstarPath AOEPathFinder", "EasyTouch: EasyTouch" } },
 			{ "Battle", new[] { "UI Root/Ctrl (Battle): Battle.BattleCtrl" }.Concat(battle).ToArray() },
 			{ "SyncBattle", new[] { "UI Root/Ctrl (SyncBattle): Battle.SyncBattle.Core.SyncBattleCtrl" }.Concat(battle).ToArray() },
 			{ "RebootTrampoline", new[] { "RebootTrampoline: RebootController" } },
@@ -36,10 +41,11 @@ namespace Player
 		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
 		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
 		// header's resource buttons show its labels and bars, in the order of their types; the
-		// civilization detail lists two effects (an effect row's values compare two labels); the Game's
-		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts. A
-		// child "(complete)" holds only the scripts listed (the civilization list has no protocol
-		// holder: the screen sets its own protocol).
+		// civilization detail, the age dialog and the age's announcement list two effects (an effect
+		// row's values compare two labels; the announcement's background fits a widget); a technology
+		// tree's cells click through their button; the Game's (which a scene's controller makes when
+		// no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts
+		// listed (the civilization list has no protocol holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -57,6 +63,14 @@ namespace Player
 			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
+			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls0: CivilizationEffectCtrl",
+			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls1: CivilizationEffectCtrl",
+			"Prefabs/Civilization/AgeAdvancedEffect > background/root: UIWidget",
+			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls0: CivilizationEffectCtrl",
+			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls1: CivilizationEffectCtrl",
+			"Prefabs/Technology/TechnologyTreeCellUpgrade: TechnologyTreeCellUpgrade UIButtonEvent onClick=TechnologyTreeCellUpgrade.OnCellClick",
+			"Prefabs/Technology/TechnologyTreeCellAutoUnlock: TechnologyTreeCellAutoUnlock UIButtonEvent onClick=TechnologyTreeCellAutoUnlock.OnCellClick",
+			"Prefabs/Technology/TechnologyTreeCellStrengthen: TechnologyTreeCellStrengthen UIButtonEvent onClick=TechnologyTreeCellStrengthen.OnCellClick",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
@@ -64,16 +78,18 @@ namespace Player
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
-			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons0: HeaderResourceButton type=Food labelValue=labelFood labelAoeValue=labelFood progressBar=progressFood",
-			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons1: HeaderResourceButton type=Wood labelValue=labelWood labelAoeValue=labelWood progressBar=progressWood",
-			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons2: HeaderResourceButton type=Stone labelValue=labelStone labelAoeValue=labelStone progressBar=progressStone",
-			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons0: HeaderResourceButton type=Food category=Item labelValue=labelFood labelAoeValue=labelFood progressBar=progressFood",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons1: HeaderResourceButton type=Wood category=Item labelValue=labelWood labelAoeValue=labelWood progressBar=progressWood",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons2: HeaderResourceButton type=Stone category=Item labelValue=labelStone labelAoeValue=labelStone progressBar=progressStone",
+			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold category=Item labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
 			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/SoldierTrainMenu: UIWidget HomeSoldierTrainBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/ArmyHouseMenu: UIWidget HomeArmyHouseBuildMenuParts",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list: UIPanelMod UIScrollViewMod",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
@@ -82,6 +98,144 @@ namespace Player
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons2: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",
 			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
+			"Prefabs/SceneHome/UI/SoldierListItem > statusUpIcon: StatusUpIcon",
+			"Prefabs/SceneHome/UI/SoldierListItem: UIWidget SoldierListItem",
+			"Prefabs/SceneHome/UI/NodeSpinner > plusButton: UIButtonAOE",
+			"Prefabs/SceneHome/UI/NodeSpinner > minusButton: UIButtonAOE",
+			"Prefabs/SceneHome/UI/NodeSpinner: UIPanel NodeSpinner",
+			"Prefabs/SceneHome/UI/NodeSpinner > plusButton: UIButtonEvent onClick=NodeSpinner.Plus1",
+			"Prefabs/SceneHome/UI/NodeSpinner > minusButton: UIButtonEvent onClick=NodeSpinner.Minus1",
+			"Prefabs/SceneHome/UI/NodeSpinner > plus10Button: UIButtonEvent onClick=NodeSpinner.Plus10",
+			"Prefabs/SceneHome/UI/NodeSpinner > minus10Button: UIButtonEvent onClick=NodeSpinner.Minus10",
+			"Prefabs/SceneHome/UI/ResourcePurchaseDialog: UIPanel ResourcePurchaseDialog",
+			"Prefabs/SceneHome/UI/ShorteningConfirmDialog: UIPanel ShorteningConfirmDialog",
+			"Prefabs/SceneHome/UI/BuildShortenResBuyDialog: UIPanel BuildShortenResBuyDialog",
+			"Prefabs/SceneHome/UI/BuildMenu/ResourceMenu: UIWidget HomeResourceBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/StoreHouseMenu: UIWidget HomeStoreHouseBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/MarketplaceMenu: UIWidget HomeMarketplaceBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu: UIWidget HomeExpandBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > goldButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByGold",
+			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > moneyButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByMoney",
+			"Prefabs/Marketplace/MarketplaceScreen: UIPanel MarketplaceScreen",
+			"Prefabs/Alliance/AllyList > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/AllyList > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/AllyList: UIPanel AllyList",
+			"Prefabs/Alliance/AllyList > applicationsButton: UIButtonEvent onClick=AllyList.OnApplicantsTapped",
+			"Prefabs/Alliance/Applicants > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/Applicants > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/Applicants: UIPanel Applicants",
+			"Prefabs/Alliance/AllianceBbs > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/AllianceBbs > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/AllianceBbs: UIPanel AllianceBbsCtrl",
+			"Prefabs/Alliance/AllianceActivityLog > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/AllianceActivityLog > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/AllianceActivityLog: UIPanel AllianceActivityLogCtrl",
+			"Prefabs/Alliance/AllianceContribution > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/AllianceContribution > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/AllianceContribution: UIPanel AllianceContributionCtrl",
+			"Prefabs/Alliance/AllianceRanking > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/AllianceRanking > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/AllianceRanking: UIPanel AllianceRankingCtrl",
+			"Prefabs/Alliance/AllianceScoutBoard > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/AllianceScoutBoard > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/AllianceScoutBoard: UIPanel AllianceScoutBoardCtrl",
+			"Prefabs/Alliance/AllianceRevenge > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/AllianceRevenge > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/AllianceRevenge: UIPanel AllianceRevengeCtrl",
+			"Prefabs/Alliance/AllianceEmblemList > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/AllianceEmblemList > scrollView/scrollArea: UIJITContent",
+			"Prefabs/Alliance/AllianceEmblemList: UIPanel AllianceEmblemListCtrl",
+			"Prefabs/Alliance/AllianceScoutBoardCell > AllianceEmblem: UISprite",
+			"Prefabs/Alliance/AllianceScoutBoardCell > CountryFlagSprite: UISprite",
+			"Prefabs/Alliance/AllianceScoutBoardCell > LevelLabel: UILabel",
+			"Prefabs/Alliance/AllianceScoutBoardCell > AllianceName: UILabel",
+			"Prefabs/Alliance/AllianceScoutBoardCell > LeaderName: UILabel",
+			"Prefabs/Alliance/AllianceScoutBoardCell > MemberValueLabel: UILabel",
+			"Prefabs/Alliance/AllianceScoutBoardCell > AutoApprovalFlag: UILabel",
+			"Prefabs/Alliance/AllianceScoutBoardCell > AutoApprovalIcon: UISprite",
+			"Prefabs/Alliance/AllianceScoutBoardCell > PlayFrequencyLabel: UILabel",
+			"Prefabs/Alliance/AllianceScoutBoardCell > StanceLabel: UILabel",
+			"Prefabs/Alliance/AllianceScoutBoardCell > RecuitCommentLabel: UILabel",
+			"Prefabs/Alliance/AllianceScoutBoardCell: UIWidget AllianceScoutBoardCellCtrl",
+			"Prefabs/Alliance/AllianceScoutBoard > BGSearchBox: UIInputAOE onSubmit=AllianceScoutBoardCtrl.OnInputSearchSubmit",
+			"Prefabs/Alliance/OtherAlliance: UIPanel OtherAllianceProfile",
+			"Prefabs/Alliance/OtherAlliance > joinRequest: UIButtonEvent onClick=OtherAllianceProfile.OnJoinTapped",
+			"Prefabs/Alliance/AllianceRankingCell > You: UIWidget",
+			"Prefabs/Alliance/AllianceRankingCell > NameBackground: UIWidget",
+			"Prefabs/Alliance/AllianceRankingCell > AllianceEmblem: UISprite",
+			"Prefabs/Alliance/AllianceRankingCell > LevelLabel: UILabel",
+			"Prefabs/Alliance/AllianceRankingCell > CountryFlagSprite: UISprite",
+			"Prefabs/Alliance/AllianceRankingCell > AllianceName: UILabel",
+			"Prefabs/Alliance/AllianceRankingCell > LeaderNameLabel: UILabel",
+			"Prefabs/Alliance/AllianceRankingCell > MemberValueLabel: UILabel",
+			"Prefabs/Alliance/AllianceRankingCell > AlliancePointLabel: UILabel",
+			"Prefabs/Alliance/AllianceRankingCell > RankNumDecorated: UISprite",
+			"Prefabs/Alliance/AllianceRankingCell > RankNum: UILabel",
+			"Prefabs/Alliance/AllianceRankingCell > RankLabel: UILabel",
+			"Prefabs/Alliance/AllianceRankingCell: UISprite AllianceRankingCellCtrl",
+			"Prefabs/Alliance/AllianceResourceRequest > WoodAmountLabel: UILabel",
+			"Prefabs/Alliance/AllianceResourceRequest > FoodAmountLabel: UILabel",
+			"Prefabs/Alliance/AllianceResourceRequest > GoldAmountLabel: UILabel",
+			"Prefabs/Alliance/AllianceResourceRequest > StoneAmountLabel: UILabel",
+			"Prefabs/Alliance/AllianceResourceRequest > RequestButton: UIButtonEvent UIButtonAOE buttonEvent=RequestButton",
+			"Prefabs/Alliance/AllianceResourceRequest > CancelButton: UIButtonEvent UIButtonAOE buttonEvent=CancelButton",
+			"Prefabs/Alliance/AllianceResourceRequest > woodButton: UIButtonEvent UITab buttonEvent=woodButton",
+			"Prefabs/Alliance/AllianceResourceRequest > foodButton: UIButtonEvent UITab buttonEvent=foodButton",
+			"Prefabs/Alliance/AllianceResourceRequest > goldButton: UIButtonEvent UITab buttonEvent=goldButton",
+			"Prefabs/Alliance/AllianceResourceRequest > stoneButton: UIButtonEvent UITab buttonEvent=stoneButton",
+			"Prefabs/Alliance/AllianceResourceRequest: UIPanel AllianceResourceRequestCtrl",
+			"Prefabs/Alliance/AllianceBbs > commentInput: UIInputAOE onSubmit=AllianceBbsCtrl.OnCommentSubmit onChange=AllianceBbsCtrl.OnCommentChange",
+			"Prefabs/Alliance/AllianceBbs > publicCommentInput: UIInputAOE onSubmit=AllianceBbsCtrl.OnPublicCommentSubmit",
+			"Prefabs/Alliance/AllianceRecruitSetting > autoJoinToggle: BoxCollider UIToggle",
+			"Prefabs/Alliance/AllianceRecruitSetting > recruitToggle: BoxCollider UIToggle",
+			"Prefabs/Alliance/AllianceRecruitSetting: UIPanel AllianceRecruitSetting",
+			"Prefabs/Alliance/AllianceRecruitSetting > commentInput: UIInput onSubmit=AllianceRecruitSetting.OnCommentSubmit",
+			"Prefabs/Alliance/CountryListDialog > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Alliance/CountryListDialog > scrollView/contentView (complete): UIJITContent",
+			"Prefabs/Alliance/CountryListDialog: UIPanel CountryListDialog",
+			"Prefabs/Alliance/CountryListCells: UIWidget CountryListCell",
+			"Prefabs/Alliance/AllianceEmblemCell: UIWidget AllianceEmblemCell",
+			"Prefabs/Profile/Profile > Background/root: UIWidget",
+			"Prefabs/Profile/Profile: UIPanel Profile",
+			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
+			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
+			"Prefabs/SceneHome/UI/BuildMenu/EmbassyMenu: UIWidget HomeEmbassyBuildMenuParts",
+			"Prefabs/SceneHome/UI/WorkerHeadIcon: UIWidget WorkerHeadIcon",
+			"Prefabs/SceneHome/UI/HomeVisitorFriendDialog: UIWidget HomeVisitorFriendDialog",
+			"Prefabs/SceneHome/UI/HomeVisitorSuccessDialog: UIWidget HomeVisitorSuccessDialog",
+			"Prefabs/SceneHome/UI/HomeVisitorFailedDialog: UIWidget HomeVisitorFailedDialog",
+			"Prefabs/SceneHome/UI/HomeVisitorExploreBar: UIWidget HomeVisitorExploreBar",
+			"Prefabs/Chat/ChatTop: UIPanel ChatTop",
+			"Prefabs/Chat/ChatTop > searchAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceSearch UIButtonAOE buttonEvent=searchAllianceButton",
+			"Prefabs/Chat/ChatTop > establishAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceEstablish UIButtonAOE buttonEvent=establishAllianceButton",
+			"Prefabs/Alliance/AllianceProfile: UIPanel AllianceProfileCtrl",
+			"Prefabs/Alliance/AllianceProfile > aoeNameInput: UIInputAOE onSubmit=AllianceProfileCtrl.OnAllianceNameSubmit",
+			"Prefabs/Alliance/AllianceActivityCell > ActivityContent: UILabel",
+			"Prefabs/Alliance/AllianceActivityCell > TimeLabel: UILabel",
+			"Prefabs/Alliance/AllianceActivityCell: UIWidget AllianceActivityCellCtrl",
+			"Prefabs/Alliance/AllianceEstablishDialog: UIPanel AllianceEstablishDialog",
+			"Prefabs/Alliance/AllianceEstablishDialog > nameInput: UIInputAOE onSubmit=AllianceEstablishDialog.OnSubmitName",
+			"Prefabs/Alliance/AllianceEstablishDialog > commentInput: UIInputAOE onSubmit=AllianceEstablishDialog.OnSubmitComment",
+			"Prefabs/Alliance/AllianceEstablishDialog > recruitToggle: BoxCollider UIToggle",
+			"Prefabs/Alliance/AllianceEstablishDialog > autoJoinToggle: BoxCollider UIToggle",
+			"Prefabs/Alliance/AllianceEstablishDialog > establishButton: UIButtonEvent onClick=AllianceEstablishDialog.OnPosiClick UIButtonAOE buttonEvent=establishButton",
+			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests0/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests0: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Left",
+			"Prefabs/Startup/LoginBonus > chests1/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests1/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests1/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests1: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Center",
+			"Prefabs/Startup/LoginBonus > chests2/effect/tweenScales0: TweenScale",
+			"Prefabs/Startup/LoginBonus > chests2/effect: LoginBonusEffect",
+			"Prefabs/Startup/LoginBonus > chests2/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
+			"Prefabs/Startup/LoginBonus > chests2: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Right",
+			"Prefabs/Startup/LoginBonus: UIPanel Startup.LoginBonus.View.LoginBonusScreen",
+			"Prefabs/Startup/LoginNewsDialog > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Startup/LoginNewsDialog > scrollView/listRoot (complete): UIJITContent",
+			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
+			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI > tapButton: UIButtonEvent onClick=AsyncBattleTutorialUI.OnScreenTapped",
 			"Prefabs/WorldMap/WorldMapTreasure: UIWidget WorldMapTreasureCtrl UIButtonEvent onPress=WorldMapTreasureCtrl.OnTreasureClick",
@@ -146,19 +300,37 @@ namespace Player
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
+			"ai-player-auto: BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
+			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
-		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"
-		// for a child on a layer of LayerConst, at a place): a building's model its mesh, the
-		// collider that a tap hits and the path collider (whose bounds the A* grid updates); a
-		// unit's its mesh and animator; the map's object placement the two sides' bases (and the
+		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the
+		// bundles whose names begin so ("asset > child @Layer (x y z): scripts" for a child on a
+		// layer of LayerConst, at a place): a building's model its mesh, the collider that a tap hits
+		// and the path collider (whose bounds the A* grid updates), over the building's tiles from
+		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
+		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
+		// say); a unit's its mesh and animator; the map's object placement the two sides' bases (and the
 		// point where reinforcements come out); the AI of the player's auto mode its heroes' sortie,
 		// a hero's in attack mode (its first) the attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
-			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
 			"ai-player-auto: BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
+			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
+			"building-statue|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-statue|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-mill|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-mill|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-lumber-camp|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-lumber-camp|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-mining-camp|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-mining-camp|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-gold-mine|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-gold-mine|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-storehouse|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-storehouse|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-marketplace|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-marketplace|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-expand-rock|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-expand-rock|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-expand-tree|model: MeshRenderer BoxCollider center=5,10,5 size=10,20,10", "building-expand-tree|model > path @PathCollision: BoxCollider center=5,10,5 size=10,20,10",
+			"building-under-construction-1x1.|model: MeshRenderer BoxCollider center=5,5,5 size=10,10,10", "building-under-construction-1x1.|model > path @PathCollision: BoxCollider center=5,5,5 size=10,10,10",
+			"building-under-construction-2x2.|model: MeshRenderer BoxCollider center=10,5,10 size=20,10,20", "building-under-construction-2x2.|model > path @PathCollision: BoxCollider center=10,5,10 size=20,10,20",
+			"building-under-construction-4x4.|model: MeshRenderer BoxCollider center=20,5,20 size=40,10,40", "building-under-construction-4x4.|model > path @PathCollision: BoxCollider center=20,5,20 size=40,10,40",
+			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
 		};
 
 		public const float FrameTime = 1f / 30f;
@@ -190,10 +362,13 @@ namespace Player
 		}
 
 		// "field=value" after a script is what the prefab holds in that script's field: a number's,
-		// a text's or an enum's value, or the prefab's object of that name (a child of the script's object where there is
-		// none yet) with a component of the field's type; for an event list, "Script.Method" of the
-		// prefab that the event calls; for a list of objects, their names "a,b". "State>Function"
-		// after an Animator is a clip of its controller whose end calls Function (an animation event).
+		// a text's or an enum's value, a vector "x,y,z" (of a field or property: a collider's centre
+		// and size, a transform's localEulerAngles), or the prefab's object of that name (a child of
+		// the script's object where there is none yet) with a component of the field's type; for an
+		// event list, "Script.Method" of the prefab that the event calls (the script on the object
+		// or the nearest above it, else the prefab's first); for a list of objects, their names
+		// "a,b". "State>Function" after an Animator is a clip of its controller whose end calls
+		// Function (an animation event).
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
@@ -205,10 +380,18 @@ namespace Player
 				}
 				if (set.Length == 2) {
 					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (f == null || f.FieldType == typeof(Vector3)) {
+						float[] v = set[1].Split(',').Select(float.Parse).ToArray();
+						if (f != null) f.SetValue(last, new Vector3(v[0], v[1], v[2]));
+						else last.GetType().GetProperty(set[0]).SetValue(last, new Vector3(v[0], v[1], v[2]));
+						continue;
+					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
 						string[] call = set[1].Split('.');
 						Type owner = Script(call[0]);
-						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First(), call[1]));
+						Component target = null;
+						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
+						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
 						continue;
 					}
 					if (f.FieldType == typeof(List<GameObject>)) {
@@ -252,7 +435,8 @@ namespace Player
 			var links = new List<KeyValuePair<GameObject, string>>();
 			foreach (string line in objects) {
 				string[] parts = line.Split(':'), scripts = parts[1].Split(';');
-				string path = parts[0].Replace(" (inactive)", "");
+				string[] layer = parts[0].Replace(" (inactive)", "").Split(new[] { " @" }, StringSplitOptions.None);
+				string path = layer[0];
 				GameObject go = null;
 				foreach (string name in path.Split('/')) {
 					Transform t = go == null ? roots.Select(r => r.transform).FirstOrDefault(r => r.name == name) : go.transform.Find(name);
@@ -262,7 +446,8 @@ namespace Player
 					if (go == null) { child.SetActive(false); roots.Add(child); } else child.transform.SetParent(go.transform, false);
 					go = child;
 				}
-				if (path != parts[0]) go.SetActive(false);
+				if (parts[0].Contains(" (inactive)")) go.SetActive(false);
+				if (layer.Length > 1) go.layer = (int)typeof(LayerConst).GetField(layer[1]).GetValue(null);
 				AddScripts(go, scripts[0], scene);
 				if (scripts.Length > 1) links.Add(new KeyValuePair<GameObject, string>(go, scripts[1]));
 			}
@@ -294,6 +479,14 @@ namespace Player
 				int wait = (int)((i + 1) * FrameTime * 1000 - clock.ElapsedMilliseconds);
 				if (wait > 0) Thread.Sleep(wait);
 			}
+		}
+
+		/// <summary>Suspends the application as the device does when the player leaves it (its focus lost, then paused), or brings it back (unpaused, then focused).</summary>
+		public static void Suspend(bool paused)
+		{
+			if (paused) EngineHost.Focus(false);
+			EngineHost.Pause(paused);
+			if (!paused) EngineHost.Focus(true);
 		}
 
 		static HashSet<UISceneNode> shown = new HashSet<UISceneNode>();
@@ -328,29 +521,20 @@ namespace Player
 		}
 
 		/// <summary>
-		/// Clicks the named object of the open screens (or of the scene) as a finger would, so its
-		/// button or toggle acts (an object of the world is tapped where it shows on the screen);
-		/// else calls the click handler of that name on an open screen or bar (or on a part of one, a
-		/// list's first cell for instance).
+		/// Clicks the named object of the open screens (or of the scene, or the city's building of
+		/// that name) as a finger would, so its button or toggle acts (an object of the world is
+		/// tapped where it shows on the screen); else calls the click handler of that name on an open
+		/// screen or bar (or on a part of one, a list's first cell for instance).
 		/// </summary>
 		public static bool Tap(string name)
 		{
 			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
-				?? GameObject.Find(name);
-			if (go != null && !Under<UIRoot>(go.transform) && Camera.main != null) {
-				// An object of the world: a finger where it shows, on the first point of its colliders
-				// (centre, then near each corner) that no other object covers.
-				Collider[] own = go.GetComponentsInChildren<Collider>();
-				foreach (Bounds b in own.Select(c => c.bounds))
-					foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
-						Vector3 s = Camera.main.WorldToScreenPoint(p);
-						Ray ray = Camera.main.ScreenPointToRay(s);
-						RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
-						if (s.z <= 0f || hits.Length == 0 || !hits.All(h => own.Contains(h.collider))) continue;
-						EngineHost.Touch(s);
-						EasyTouch.Raise(EasyTouch.EventType.On_SimpleTap, new Gesture { position = s, startPosition = s });
-						return true;
-					}
+				?? GameObject.Find(name) ?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
+			Vector3? at = go != null && !Under<UIRoot>(go.transform) ? Shown(go) : null;
+			if (at != null) {
+				EngineHost.Touch(at.Value);
+				EasyTouch.Raise(EasyTouch.EventType.On_SimpleTap, new Gesture { position = at.Value, startPosition = at.Value });
+				return true;
 			}
 			if (go != null) {
 				UICamera.Click(go);
@@ -364,6 +548,42 @@ namespace Player
 					return true;
 				}
 			return false;
+		}
+
+		// Where an object of the world shows for a finger: the first point of its colliders (centre,
+		// then near each corner) that no other object covers (or, for the building being moved, which
+		// alone a finger picks then, that shows at all).
+		static Vector3? Shown(GameObject go, bool alone = false)
+		{
+			Collider[] own = go.GetComponentsInChildren<Collider>();
+			if (Camera.main == null) return null;
+			foreach (Bounds b in own.Select(c => c.bounds))
+				foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
+					Vector3 s = Camera.main.WorldToScreenPoint(p);
+					Ray ray = Camera.main.ScreenPointToRay(s);
+					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
+					if (s.z > 0f && hits.Any(h => own.Contains(h.collider)) && (alone || hits.All(h => own.Contains(h.collider)))) return s;
+				}
+			return null;
+		}
+
+		/// <summary>
+		/// Drags the city's building that is being placed or moved by dx, dy tiles, as a finger
+		/// does: pressed where it shows, slid to where that ground point lies dx, dy tiles on.
+		/// </summary>
+		public static bool Drag(int dx, int dy)
+		{
+			GameObject moving = Home.HomeCtrl.Instance != null ? Home.HomeCtrl.Instance.ObjManager.GetMoveTargetObject() : null;
+			Vector3? from = moving != null ? Shown(moving, true) : null;
+			if (from == null) return false;
+			Ray ray = Camera.main.ScreenPointToRay(from.Value);
+			Vector3 to = Camera.main.WorldToScreenPoint(ray.GetPoint(-ray.origin.y / ray.direction.y) + new Vector3(dx, 0f, dy) * Home.Util.TILE_LENGTH);
+			EngineHost.Touch(from.Value);
+			EasyTouch.Raise(EasyTouch.EventType.On_SwipeStart, new Gesture { position = from.Value, startPosition = from.Value });
+			EngineHost.Touch(to);
+			EasyTouch.Raise(EasyTouch.EventType.On_Swipe, new Gesture { position = to, startPosition = from.Value });
+			EasyTouch.Raise(EasyTouch.EventType.On_SwipeEnd, new Gesture { position = to, startPosition = from.Value });
+			return true;
 		}
 
 		/// <summary>
@@ -392,12 +612,19 @@ namespace Player
 			return false;
 		}
 
-		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers.</summary>
+		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers; the city's buildings by name.</summary>
 		public static void Print(System.IO.TextWriter w)
 		{
 			foreach (UISceneNode screen in Screens())
 				Print(w, screen.gameObject, "screen " + screen.Name + (screen == UISceneManager.Instance.Current ? " (current)" : ""));
 			foreach (GameObject bar in Bars()) Print(w, bar, "bar " + bar.name);
+			if (Buildings().Any()) w.WriteLine("world " + string.Join(", ", Buildings().Select(b => b.BuildData.Name)));
+		}
+
+		// The city's buildings (the objects that hold a building's data).
+		static IEnumerable<Home.BuildingObject> Buildings()
+		{
+			return Object.FindObjectsOfType<Home.BuildingObject>().Where(b => b.BuildData != null);
 		}
 
 		static void Print(System.IO.TextWriter w, GameObject node, string title)

@@ -25,8 +25,7 @@ namespace GameServer
 		public int Level = 1, Exp, LoginDays;
 		public Dictionary<string, object> Setting = new Dictionary<string, object>();
 		public List<PersonReward> Rewards = new List<PersonReward>();
-		public List<Information> News = new List<Information>(), AllianceNews = new List<Information>();
-		public List<PersonVisitor> Visitors = new List<PersonVisitor>();
+		public List<Information> AllianceNews = new List<Information>();
 	}
 
 	public sealed partial class Server
@@ -43,7 +42,6 @@ namespace GameServer
 				{ "account/create", Create },
 				{ "account/login", Login },
 				{ "reward/not_opened_list", call => new RewardNotOpenedListResponse(call.Player.Rewards, call.Player.Rewards.Count).Serialize() },
-				{ "information/get_all", call => new InformationGetAllResponse(call.Player.News, call.Player.News.Count(n => n.is_new), call.Player.AllianceNews, call.Player.AllianceNews.Count(n => n.is_new)).Serialize() },
 				{ "interior/save", Save },
 				{ "interior/get_new_reward_and_info_count", NewRewardAndInfoCount },
 				{ "merge/enchant", MergeEnchant },
@@ -94,14 +92,14 @@ namespace GameServer
 			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
 		}
 
-		// A new player's first heroes (those of its civilization), possession, city and the
-		// technologies that the first age opens by itself (the garrison's, which every battle
-		// needs; the client opens those of the later ages as it reaches them). No master table
-		// holds the possession: it is enough for the first buildings after the city tutorial
-		// (whose own builds are free), and no gems.
+		// A new player's first heroes (those of its civilization), possession, technologies and city.
+		// No master table holds the possession: it is enough for the first buildings after the city
+		// tutorial (whose own builds are free), and 50 gems for a few speed-ups. The technologies are
+		// those of the first age, which open by themselves as their age is reached (the client opens
+		// those of the next ages).
 		void Begin(Player p)
 		{
-			p.Possession = new PersonPossession(0, 0, 1000, 1000, 1000, 1000, 0, 0, 0, 0);
+			p.Possession = new PersonPossession(50, 0, 1000, 1000, 1000, 1000, 0, 0, 0, 0);
 			p.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == p.CivilizationId).OrderBy(h => h.sort_id)
 				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, p.CreatedAt)).ToList();
 			foreach (TechnologyMaster t in Masters(c => TechnologyMaster.LoadAll(c, string.Empty)).Where(t => t.age_unlock && t.age == 1))
@@ -132,11 +130,11 @@ namespace GameServer
 			long battleId = type == BattleType.campaign ? p.CampaignBattleId : type == BattleType.@async ? p.AsyncBattleId : p.RobBattleId;
 			return new AccountLoginResponse(new List<AllianceLimitedCommodityCounter>(), alliance, members, application,
 				DecksOf(p), p.Heroes, p.Items, p.ShopCounters, new List<PersonLimitedVirtualMoneyCounter>(),
-				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), new LoginBonusInitialInfo(0, null, 0, new List<GameElement>()),
-				loginNews.Where(n => n.display_start <= Now && Now < n.display_end).ToList(), p.ExpandDestroyed[1], p.ExpandDestroyed[2], p.ExpandDestroyed[4],
+				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), LoginBonusOf(p),
+				LoginNews(p), p.ExpandDestroyed[1], p.ExpandDestroyed[2], p.ExpandDestroyed[4],
 				p.Achieved, new List<PersonObjectiveStatistic>(), p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), InteriorOf(p),
 				new DeviceDataLinkState(HasLink(p.Id, DataLinkServiceType.game_center), HasLink(p.Id, DataLinkServiceType.google_play), p.ReportedAchievements.ToList()),
-				0, false, (int)type, battleId, ReviewNotice(p), null, ChatConnection(p, 0)).Serialize();
+				0, false, (int)type, battleId, ReviewNotice(p), ArenaInfoOf(p), ChatConnection(p, 0)).Serialize();
 		}
 
 		// The heroes the player has known stay known after they are sold.

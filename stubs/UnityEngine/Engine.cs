@@ -585,6 +585,9 @@ namespace UnityEngine
 			foreach (Animator a in s_animators.ToArray()) a.Tick();
 			RunInvokes();
 			RunCoroutines(false);
+			// Destruction waits until after the update loop (Update and the coroutines it resumes):
+			// what they destroyed gets no LateUpdate.
+			FlushDestroys();
 			RunUpdates("LateUpdate");
 			s_phase++;
 			RunCoroutines(true);

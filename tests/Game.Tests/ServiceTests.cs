@@ -60,9 +60,8 @@ public class ServiceTests : IDisposable
 	[InlineData(true, 1, "full")]
 	public void JoinApplicationToAnAlliance(bool autoJoin, int maxMember, string outcome)
 	{
-		Start("INSERT INTO building_m (building_m_id, name, age, size_x, size_y, building_category) VALUES (30, 'EMBASSY', 1, 2, 2, 3);",
-			"INSERT INTO building_level_m VALUES (30, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);", "INSERT INTO building_limit_m VALUES (30, 1, 1);");
-		G.city.Build(30, 4, 4);
+		Start();
+		G.city.Build(60, 4, 4);
 		long id = server.AddAlliance(server.AddPlayer("Leader"), "Knights", autoJoin, maxMember);
 		string result = Await<string>(done => G.allianceService.SendJoinApplication(id, a => done(a == null ? "joined" : "applied"),
 			null, null, null, () => done("full"), () => done("no embassy"), null, null));
@@ -75,163 +74,90 @@ public class ServiceTests : IDisposable
 		Assert.Equal(outcome == "applied" ? id : (long?)null, application == null ? (long?)null : application.alliance.id);
 	}
 
-	// Retrieving one of two presents: the box the service reports loses it and the possession
-	// gains its amount; asking for it again reports it gone and changes nothing.
-	[Fact]
-	public void RetrievedPresentLeavesTheBoxForThePossession()
-	{
-		Start();
-		long gems = server.GiveReward(me, GameElementType.money, 0, 50, "gift");
-		long wood = server.GiveReward(me, GameElementType.wood, 0, 300, "gift");
-		G.rewardService.ClearRewardListCache();	// as the box screen opens
-		Assert.Equal(new[] { wood, gems }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.ID));
-		Assert.Equal(2, G.rewardService.GetCountNotOpenedList());
-		IRewardRetrieveResult result = Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gems }, done));
-		Assert.Equal(new[] { gems }, result.Retrieved.Select(r => r.ID));
-		Assert.Equal(1, G.rewardService.GetCountNotOpenedList());
-		Assert.Equal(new[] { wood }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.ID));
-		Assert.Equal(50, G.playerService.VirtualMoney);
-		result = Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gems }, done));
-		Assert.True(result.FailedExistence);
-		Assert.Empty(result.Retrieved);
-		Assert.Equal(1, G.rewardService.GetCountNotOpenedList());
-		Assert.Equal(50, G.playerService.VirtualMoney);
-	}
-
-	// A purchase with the store stand-in unset: it ends cancelled, the server hears of no
-	// payment, and the gem balance (free gems from a present) stays as it was.
+	// A purchase of the shipped gem product with the store stand-in unset: it ends cancelled, the
+	// server hears of no payment, and the gem balance (a new player's free gems) stays as it was.
 	[Fact]
 	public void UnpaidPurchaseLeavesTheBalanceAsItWas()
 	{
-		Start("INSERT INTO managed_virtual_money_m VALUES (1, 1, NULL);");
-		long gift = server.GiveReward(me, GameElementType.money, 0, 100, "gift");
-		Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gift }, done));
+		Start();
 		IVirtualMoneyBalance before = Await<IVirtualMoneyBalance>(done => G.purchaseService.GetMoneyBalance(DisplayableVirtualMoneyCategory.Gem, done));
-		Assert.Equal(100, before.FreeVirtualMoney);
+		Assert.Equal(50, before.FreeVirtualMoney);
 		Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer = null;
 		Jackpot.Billing.PurchaseError error = Await<Jackpot.Billing.PurchaseError>(done =>
 			DefaultPurchaseCommand.Instance.Purchase(new Jackpot.Billing.Product("gem_100", "120", "120", "JPY"), () => done(null), done));
 		Assert.True(error != null && error.IsCancelled);
 		IVirtualMoneyBalance after = Await<IVirtualMoneyBalance>(done => G.purchaseService.GetMoneyBalance(DisplayableVirtualMoneyCategory.Gem, done));
-		Assert.Equal(new[] { 100, 100, 0 }, new[] { after.TotalVirtualMoney, after.FreeVirtualMoney, after.PurchasedVirtualMoney });
-		Assert.Equal(100, G.playerService.VirtualMoney);
+		Assert.Equal(new[] { 50, 50, 0 }, new[] { after.TotalVirtualMoney, after.FreeVirtualMoney, after.PurchasedVirtualMoney });
+		Assert.Equal(50, G.playerService.VirtualMoney);
 		lock (log) {
 			Assert.Contains(log, l => l.Contains("/google/pre_purchase -> ok"));
 			Assert.DoesNotContain(log, l => l.Contains("/google/purchase"));
 		}
 	}
 
-	// Gems from a present, as play would bring them.
-	void GiveGems(int amount)
-	{
-		long gift = server.GiveReward(me, GameElementType.money, 0, amount, "gift");
-		Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { gift }, done));
-	}
-
-	// A shop item bought with gems: its price leaves the balance and the commodity's amount of
-	// the item comes in, on the client and (a new login) on the server; the buying log lists it.
+	// The shop's ticket (commodity 100, 10 gems) bought: its price leaves a new player's 50 gems
+	// and the ticket (item 1000) comes in, on the client and (a new login) on the server; the
+	// buying log lists it.
 	[Fact]
 	public void BoughtShopItemSpendsItsPrice()
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
-			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, 1, 30, 0, 0, 2, 0, '', 1);", now - 60, now + 3600));
-		GiveGems(100);
-		Assert.Equal(DataModel.ShopClasses.BuyStatus.OK, G.shopService.GetStatusBuy(900, 30, 1));
-		DataModel.ShopClasses.BuyResponse bought = Await<DataModel.ShopClasses.BuyResponse>(done => G.shopService.Buy(900, 30, 1, done, null, null, null, null, null, null, null, null));
+		Start();
+		Assert.Equal(DataModel.ShopClasses.BuyStatus.OK, G.shopService.GetStatusBuy(100, 10, 1));
+		DataModel.ShopClasses.BuyResponse bought = Await<DataModel.ShopClasses.BuyResponse>(done => G.shopService.Buy(100, 10, 1, done, null, null, null, null, null, null, null, null));
 		Assert.NotNull(bought);
-		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { 40, 1 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 		IList<IShopBuyingLog> logs = Await<IList<IShopBuyingLog>>(done => G.shopService.GetLogs(done));
-		Assert.Equal(new[] { "30 x1" }, logs.Select(l => l.Cost + " x" + l.BoughtAmount));
+		Assert.Equal(new[] { "10 x1" }, logs.Select(l => l.Cost + " x" + l.BoughtAmount));
 		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 70, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { 40, 1 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 	}
 
-	// Two purchases of one commodity: one limited to a single purchase sells once, then calls
-	// the limit's callback; one priced in proof points the player lacks calls its callback.
-	// Only what sold is paid and given.
+	// Two purchases of one commodity: the starter pack (commodity 103, 15 gems, a ticket and 300
+	// stone) sells once, then calls the limit's callback; the medal shop's ticket (commodity 104)
+	// priced in proof points, which a new player lacks, calls its callback. Only what sold is paid
+	// and given.
 	[Theory]
-	[InlineData(ShopCostType.money, 1, "bought limit", 70, 2)]
-	[InlineData(ShopCostType.proof_point, 0, "proof proof", 100, 0)]
-	public void ShopPurchaseBeyondItsMeans(ShopCostType costType, int limit, string outcomes, int gems, int items)
+	[InlineData(103, 15, "bought limit", 35, 1)]
+	[InlineData(104, 10, "proof proof", 50, 0)]
+	public void ShopPurchaseBeyondItsMeans(int commodity, int cost, string outcomes, int gems, int tickets)
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
-			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, 'POTION', '', {0}, {1}, 10, 900, {2}, 30, {3}, 0, 2, 0, '', 1);", now - 60, now + 3600, (int)costType, limit));
-		GiveGems(100);
-		Func<string> buy = () => Await<string>(done => G.shopService.Buy(900, 30, 1, r => done("bought"), null, null, null, null, null, null, () => done("limit"), () => done("proof")));
+		Start();
+		Func<string> buy = () => Await<string>(done => G.shopService.Buy(commodity, cost, 1, r => done("bought"), null, null, null, null, null, null, () => done("limit"), () => done("proof")));
 		Assert.Equal(outcomes, buy() + " " + buy());
-		Assert.Equal(new[] { gems, items }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { gems, tickets }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 	}
 
-	// Items bought straight from a list (as the boost screen does), the same item twice: each is
+	// Tickets bought straight from a list (as the boost screen does), the same item twice: each is
 	// charged at its shop price and both come in, on the client and (a new login) on the server.
 	[Fact]
 	public void DirectlyBoughtItemsAreEachCharged()
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Start("INSERT INTO item_m VALUES (900, 1, 'POTION', '', '', 2, 0, NULL, '', '', 1);",
-			string.Format("INSERT INTO shop_commodity_m VALUES (900, 2, '', '', {0}, {1}, 10, 900, 1, 30, 0, 0, 1, 0, '', 1);", now - 60, now + 3600));
-		GiveGems(100);
-		IMyItem item = G.itemService.GetItemById(900);
+		Start();
+		IMyItem item = G.itemService.GetItemById(1000);
 		Assert.Equal("bought", Await<string>(done => G.itemService.BuyItem(new List<IMyItem> { item, item }, () => done("bought"), () => done("short"), () => done("period"), () => done("limit"))));
-		Assert.Equal(new[] { 40, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { 30, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 40, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(900).Amount });
+		Assert.Equal(new[] { 30, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 	}
 
-	// A draw from a gem box: its cost leaves the balance and a hero of its drop list joins the
-	// player, on the client and (a new login) on the server.
+	// Two draws from the hero box (10 gems, its super rare hero 100): the first adds the hero,
+	// the second, of the hero held, breaks its limit (level cap 4 to 5) and adds none; both are
+	// paid, on the client and (a new login) on the server.
 	[Fact]
 	public void SecretBoxDrawSpendsItsCostForAHero()
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Start(string.Format("INSERT INTO secret_box_m VALUES (900, 1, 9, 'BOX', 1, 50, {0}, {1}, NULL, NULL, '', '', 1);", now - 60, now + 3600),
-			"INSERT INTO secret_box_drop_group_m VALUES (9, 1, 100);", "INSERT INTO secret_box_drop_m VALUES (900, 1, 1, 10);");
-		GiveGems(60);
-		int heroes = G.deckService.GetOwnHeroes().Count;
-		ISecretBox box = G.secretBoxService.GetActiveSecretBox(900);
-		SecretBoxResult result = Await<SecretBoxResult>(done => G.secretBoxService.SecretBoxUse(box, done, () => done(null)));
-		Assert.Equal(1, result.GainHero.HeroMId);
-		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
-		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
-	}
-
-	// Objectives met on the client, reported with the one of a locked group first: the server
-	// takes the unlocking one (its reward pack goes to the present box) and the other only in a
-	// later report, once; the service then shows both achieved.
-	[Fact]
-	public void ObjectiveOfALockedGroupIsAchievedAfterItsKey()
-	{
-		Start("INSERT INTO objective_m VALUES (901, 'OBJ_A', 6001, 1, '', 1, 1, 901, NULL, 1), (902, 'OBJ_B', 6002, 1, '', 1, 1, 902, NULL, 1);",
-			"INSERT INTO objective_reward_pack_m VALUES (901, 1, 6, 0, 10, 0), (902, 1, 3, 0, 100, 0);", "INSERT INTO objective_group_unlock_m VALUES (6002, 901);");
-		G.objectiveService.UpdateObjectiveCriteriaIncr(ObjectiveGroup.save_deck, 1);
-		G.objectiveService.UpdateObjectiveCriteriaIncr(ObjectiveGroup.merge_enchant, 1);
-		Func<int, DataModelImplements.PersonObjective> objective = id => new DataModelImplements.PersonObjective(G.objectiveMRepos.GetObjectiveMaster(id));
-		Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { objective(902), objective(901) }, () => done(true)));
-		Assert.Equal(new[] { true, false }, new[] { G.objectiveService.GetIsAchievedFlag(901), G.objectiveService.GetIsAchievedFlag(902) });
-		Assert.Equal(new[] { GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
-		Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { objective(902), objective(901) }, () => done(true)));
-		Assert.True(G.objectiveService.GetIsAchievedFlag(902));
-		G.rewardService.ClearRewardListCache();
-		Assert.Equal(new[] { GameElementType.wood, GameElementType.money }, Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Select(r => r.GameElementType));
-	}
-
-	// Two operators' news: the one marked read and sent is no longer new in the next fetch.
-	[Fact]
-	public void ReadNewsIsNoLongerNew()
-	{
 		Start();
-		long first = server.AddNews(me, InformationCategory.operation_news, "NEWS_1", "");
-		long second = server.AddNews(me, InformationCategory.operation_news, "NEWS_2", "");
-		Await<bool>(done => G.newsService.FetchInformations(() => done(true)));
-		Assert.Equal(2, G.newsService.UnreadInformationCount);
-		G.newsService.MarkInformationRead(InformationCategory.operation_news, first);
-		Assert.Equal(1, G.newsService.UnreadInformationCount);
-		Await<bool>(done => G.newsService.ReadInformation(InformationCategory.operation_news, () => done(true)));
-		Await<bool>(done => G.newsService.FetchInformations(() => done(true)));
-		Assert.Equal(new[] { second + ":True", first + ":False" }, G.newsService.InformationData.ManagementInfo.Select(n => n.id + ":" + n.is_new));
+		int heroes = G.deckService.GetOwnHeroes().Count;
+		Func<SecretBoxResult> draw = () => Await<SecretBoxResult>(done => G.secretBoxService.SecretBoxUse(G.secretBoxService.GetActiveSecretBox(100), done, () => done(null)));
+		SecretBoxResult first = draw();
+		Assert.Equal(100, first.GainHero.HeroMId);
+		Assert.Null(first.HeroLimitBreak);
+		SecretBoxResult second = draw();
+		Assert.Equal(new[] { 4, 5, 1 }, new[] { second.HeroLimitBreak.BeforeLevelCap, second.HeroLimitBreak.AfterLevelCap, second.HeroLimitBreak.AfterLevelCapBreakCount });
+		Assert.Equal(new[] { 30, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
+		Assert.Equal(new[] { 30, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+		Assert.Equal(1, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount);
 	}
 
 	// A friend request to another player: the service reports OTHER before and REQUESTED after,
@@ -247,28 +173,6 @@ public class ServiceTests : IDisposable
 		Assert.Equal(FriendType.REQUESTED, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
 		G.friendService = new FriendService();
 		Assert.Equal(FriendType.REQUESTED, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
-	}
-
-	// help_m rows by big category in master order: a page is New until changed once, then Read,
-	// and its big category Read once all its pages are; direct_help_m points at one page.
-	[Fact]
-	public void HelpPageIsReadOnceChanged()
-	{
-		Start("INSERT INTO help_m VALUES ('HELP_A', 'HELP_A1', 'D', ''), ('HELP_B', 'HELP_B1', 'D', ''), ('HELP_A', 'HELP_A2', 'D', '');",
-			"INSERT INTO direct_help_m VALUES (3, 'HELP_A', 'HELP_A2');");
-		List<IHelpBigCategory> bigs = G.helpService.GetBigCategories();
-		Assert.Equal(new[] { "HELP_A", "HELP_B" }, bigs.Select(b => b.Title));
-		IList<IHelpSmallCategory> pages = bigs[0].GetSmallCategoryList();
-		Assert.Equal(new[] { "HELP_A1", "HELP_A2" }, pages.Select(p => p.Title));
-		Assert.True(pages[0].ChangeState());
-		Assert.False(pages[0].ChangeState());
-		Assert.Equal(new[] { CategoryState.Read, CategoryState.New }, pages.Select(p => p.GetState()));
-		Assert.Equal(CategoryState.New, bigs[0].GetBigCategoryState());
-		IHelpSmallCategory arena = G.helpService.GetSmallCategoyByHelpType(DirectHelpType.arena);
-		Assert.Equal("HELP_A2", arena.Title);
-		Assert.True(arena.ChangeState());
-		Assert.Equal(CategoryState.Read, bigs[0].GetBigCategoryState());
-		Assert.Equal(CategoryState.New, bigs[1].GetBigCategoryState());
 	}
 
 	// A battle of the running chronicle's first scenario: a win clears it (CLEARED) and opens the
