@@ -300,7 +300,7 @@ namespace Player
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
-			"ai-player-auto: BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
+			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
@@ -315,7 +315,7 @@ namespace Player
 		// a hero's in attack mode (its first) the attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
-			"ai-player-auto: BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
+			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
 			"building-statue|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-statue|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
