@@ -39,8 +39,10 @@ namespace Player
 		// The prefabs of the start ("prefab > child: scripts" for a child, laid out before the script
 		// whose field of that name it is): each screen's root holds its panel (the terms' text list
 		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
-		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
-		// header's resource buttons show its labels and bars, in the order of their types; the
+		// script; a manager's prefab holds the manager; the home's list scrolls three levels down, in
+		// a frame about as wide as the screen (the build list shows its cells side by side); the
+		// header's resource buttons show its labels and bars, in the order of their types (they open
+		// the shop's items); the placing yes and no buttons click through their button; the
 		// civilization detail, the age dialog and the age's announcement list two effects (an effect
 		// row's values compare two labels; the announcement's background fits a widget); a technology
 		// tree's cells click through their button; the Game's (which a scene's controller makes when
@@ -90,7 +92,7 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/SoldierTrainMenu: UIWidget HomeSoldierTrainBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/ArmyHouseMenu: UIWidget HomeArmyHouseBuildMenuParts",
-			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget mWidth=1200",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list: UIPanelMod UIScrollViewMod",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons0: UISprite",
@@ -527,8 +529,8 @@ namespace Player
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
 		/// tapped where it shows on the screen); else calls the click handler of that name on an open
-		/// screen or bar (or on a part of one, a list's first cell for instance); else clicks what
-		/// shows that text on an open screen.
+		/// screen or bar (or on a part of one, a list's first cell for instance, or with "HANDLER
+		/// TEXT" the part that shows that text).
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -544,19 +546,13 @@ namespace Player
 				UICamera.Click(go);
 				return true;
 			}
+			// "HANDLER TEXT": the handler of the part that shows that text (one cell of a list).
+			string[] handler = name.Split(new[] { ' ' }, 2);
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
-					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == name);
-					if (m == null) continue;
+					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
+					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1])) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
-					return true;
-				}
-			// Else what shows that text (one cell of a list, one choice of a dialog): the nearest of
-			// its label and the label's parents that a click reaches.
-			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy);
-			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
-				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)) {
-					UICamera.Click(t.gameObject);
 					return true;
 				}
 			return false;

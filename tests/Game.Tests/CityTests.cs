@@ -1,19 +1,31 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DataModel.BuildingClasses;
 using DataModelImplements;
 using Sisters;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 /// <summary>
-/// The city's jobs from the Home screen on the shipped rows, one start for them all: a player past
-/// the city tutorial (1000 of each resource, 50 gems) in a city of the town centre, two trees and
-/// two rocks above it. Each job makes what it works on.
+/// The city's jobs from the Home screen on the shipped rows, one start for them all, in the order
+/// written (a job goes on with the buildings of the ones before): a player past the city tutorial
+/// (1000 of each resource, 50 gems) in a city of the town centre, two trees and two rocks above it.
 /// </summary>
+[TestCaseOrderer("CityTests+InOrder", "Game.Tests")]
 public class CityTests : IClassFixture<CityTests.Started>
 {
+	public sealed class InOrder : ITestCaseOrderer
+	{
+		public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> cases) where T : ITestCase
+		{
+			return cases.OrderBy(c => c.TestMethod.Method.ToRuntimeMethod().MetadataToken);
+		}
+	}
+
 	public sealed class Started : IDisposable
 	{
 		readonly string dir = Path.Combine(Path.GetTempPath(), "CityTests-" + Guid.NewGuid().ToString("N"));
@@ -41,10 +53,12 @@ public class CityTests : IClassFixture<CityTests.Started>
 	}
 
 	readonly Started city;
+	readonly int logged;
 
 	public CityTests(Started city)
 	{
 		this.city = city;
+		logged = city.Log.Count;
 	}
 
 	// Taps, once the click lock of the last tap has let go.
@@ -60,26 +74,47 @@ public class CityTests : IClassFixture<CityTests.Started>
 	}
 
 	// The player leaves the game (the pause saves the city's commands) and comes back; the server
-	// has applied the last.
+	// has applied one of this job's.
 	void Saved(CommandCode code)
 	{
 		Player.Scenes.Suspend(true);
-		Assert.True(LoginFixture.RunUntil(() => G.commandQueue.Count == 0 && city.Log.Any(l => l.Contains(" " + code + " applied"))), code + " saved");
+		Assert.True(LoginFixture.RunUntil(() => G.commandQueue.Count == 0 && Applied(code)), code + " saved");
 		Player.Scenes.Suspend(false);
 	}
 
-	// A statue (a minute to build) from the build list's first cell, dragged from the middle of the
-	// screen (over the town centre) to free ground dx, dy tiles on.
+	bool Applied(CommandCode code)
+	{
+		return city.Log.Skip(logged).Any(l => l.Contains(" " + code + " applied"));
+	}
+
+	// The building picked up from the build list is put down dx, dy tiles from the middle of the
+	// screen (the town centre); the newest of its class.
+	static DataModel.IBuilding Placed(int classId, int dx, int dy)
+	{
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "picked up");
+		Player.Scenes.Run(20);
+		Assert.True(Player.Scenes.Drag(dx, dy));
+		Tap("yesButton");
+		return G.city.GetBuildingsByBuildingClassId(classId).OrderBy(b => b.BuildingId).Last();
+	}
+
+	// A statue (a minute to build) from the build list's first cell.
 	static DataModel.IBuilding BuildStatue(int dx, int dy)
 	{
 		Tap("OnClickBuild");
 		Shown<HomeHorizontalListUI>();
 		Tap("OnExecuteClick");
-		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "statue picked up");
-		Player.Scenes.Run(20);
-		Assert.True(Player.Scenes.Drag(dx, dy));
-		Tap("OnYesButton");
-		return G.city.GetBuildingsByBuildingClassId(2).OrderBy(b => b.BuildingId).Last();
+		return Placed(2, dx, dy);
+	}
+
+	// The building being built or raised finished now for gems from its menu.
+	static void SpeedUp(DataModel.IBuilding building)
+	{
+		Select(building.Name);
+		Tap("OnShortenClick");
+		Shown<ShorteningConfirmDialog>();
+		Tap("OnShortenButtonClicked");
+		Assert.Equal(BuildingStatus.AVAILABLE, building.Status);
 	}
 
 	// Touches the city's building of that name where it shows, so its menu opens.
@@ -114,11 +149,7 @@ public class CityTests : IClassFixture<CityTests.Started>
 	{
 		DataModel.IBuilding statue = BuildStatue(-6, 4);
 		int gems = G.playerService.VirtualMoney;
-		Select(statue.Name);
-		Tap("OnShortenClick");
-		Shown<ShorteningConfirmDialog>();
-		Tap("OnShortenButtonClicked");
-		Assert.Equal(BuildingStatus.AVAILABLE, statue.Status);
+		SpeedUp(statue);
 		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
 		Saved(CommandCode.building_shorten_time_build);
 
@@ -163,5 +194,31 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.Equal(new[] { gold - 20, gems - 5 }, new[] { G.playerService.Gold, G.playerService.VirtualMoney });
 		Assert.Equal(G.city.GetNumberGroundUnlockItem(), trees + rocks - 2);
 		Saved(CommandCode.destroy_expand_object);
+	}
+
+	// A mill (60 wood) and the marketplace (200 food, 1000 wood, 200 stone) from the build list: the
+	// mill leaves too little wood, so the marketplace's shortage dialog offers the rest (under 1000
+	// wood) for a gem; bought, it is built. The server keeps the builds and the purchase.
+	[Fact]
+	public void BuildTwoKindsBuyingTheRest()
+	{
+		int gems = G.playerService.VirtualMoney;
+		DataModel.ResourceSet held = G.city.Resource;
+		Tap("OnClickBuild");
+		Shown<HomeHorizontalListUI>();
+		Tap("OnExecuteClick 製粉所");
+		DataModel.IBuilding mill = Placed(3, 4, 4);
+		Assert.Equal(held - new DataModel.ResourceSet(0, 60, 0, 0), G.city.Resource);
+		Tap("OnClickBuild");
+		Shown<HomeHorizontalListUI>();
+		Tap("OnExecuteClick 市場");
+		Shown<ResourcePurchaseDialog>();
+		Tap("OnPurchaseButtonClicked");
+		DataModel.IBuilding market = Placed(8, 4, -6);
+		Assert.Equal(new[] { 3, 8 }, new[] { mill.BuildingClassId, market.BuildingClassId });
+		Assert.Equal(held - new DataModel.ResourceSet(200, held.Wood, 200, 0), G.city.Resource);
+		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
+		Saved(CommandCode.city_build);
+		Assert.True(Applied(CommandCode.buy_resource));
 	}
 }
