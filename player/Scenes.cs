@@ -42,7 +42,8 @@ namespace Player
 		// script; a manager's prefab holds the manager; the home's list scrolls three levels down, in
 		// a frame about as wide as the screen (the build list shows its cells side by side); the
 		// header's resource buttons show its labels and bars, in the order of their types (they open
-		// the shop's items); the placing yes and no buttons click through their button; the
+		// the shop's items); the placing yes and no buttons click through their button, as does a
+		// building detail's level up (the first of its level-up buttons); the
 		// civilization detail, the age dialog and the age's announcement list two effects (an effect
 		// row's values compare two labels; the announcement's background fits a widget); a technology
 		// tree's cells click through their button; the Game's (which a scene's controller makes when
@@ -121,6 +122,13 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu: UIWidget HomeExpandBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > goldButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByGold",
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > moneyButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByMoney",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail > LevelUpCheckButtons0: UIButtonAOE",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail: UIWidget HomeResourceDetailParts",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail > LevelUpCheckButtons0: UIButtonEvent onClick=HomeResourceDetailParts.OnLevelUpClick",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail > LevelUpCheckButtons0: UIButtonAOE",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail: UIWidget HomeStoreHouseDetailParts",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail > LevelUpCheckButtons0: UIButtonEvent onClick=HomeStoreHouseDetailParts.OnLevelUpClick",
+			"Prefabs/Marketplace/MarketplaceScreen > background/root: UIWidget",
 			"Prefabs/Marketplace/MarketplaceScreen: UIPanel MarketplaceScreen",
 			"Prefabs/Alliance/AllyList > scrollView: UIPanelMod UIScrollViewMod",
 			"Prefabs/Alliance/AllyList > scrollView/scrollArea: UIJITContent",

@@ -70,7 +70,8 @@ public class CityTests : IClassFixture<CityTests.Started>
 
 	static void Shown<T>() where T : UISceneNode
 	{
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is T), typeof(T).Name + " shown");
+		bool shown = LoginFixture.RunUntil(() => UISceneManager.Instance.Current is T);
+		Assert.True(shown, typeof(T).Name + " shown, not " + UISceneManager.Instance.Current);
 	}
 
 	// The player leaves the game (the pause saves the city's commands) and comes back; the server
@@ -115,11 +116,18 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Shown<ShorteningConfirmDialog>();
 		Tap("OnShortenButtonClicked");
 		Assert.Equal(BuildingStatus.AVAILABLE, building.Status);
+		Shown<UIHomeScene>();
 	}
 
-	// Touches the city's building of that name where it shows, so its menu opens.
+	// Touches the city's building of that name where it shows, once the city takes touches (an
+	// effect, such as an objective's, holds it a moment), so its menu opens. A building whose menu
+	// led to another screen stays selected without it and takes no touch: the town centre is
+	// touched first, which selects it instead.
 	static void Select(string name)
 	{
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CanReceiveInput()), "the city takes touches");
+		Home.BuildingObject selected = Home.HomeCtrl.Instance.SelectBuildingObject;
+		if (selected != null && selected.BuildData.Name == name && !(UISceneManager.Instance.Current is HomeBuildMenuUI)) Select("町の中心");
 		Tap(name);
 		Shown<HomeBuildMenuUI>();
 	}
@@ -220,5 +228,56 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
 		Saved(CommandCode.city_build);
 		Assert.True(Applied(CommandCode.buy_resource));
+	}
+
+	// The mill, built (ten seconds): a few seconds on, its menu collects its food; raised from the
+	// menu's detail (150 wood, 20 stone, half a minute; the wood bought for a gem), then finished
+	// for a gem: level 2. The server keeps each.
+	[Fact]
+	public void HarvestUpgradeAndSpeedUp()
+	{
+		DataModel.IBuilding mill = G.city.GetBuildingsByBuildingClassId(3).Single();
+		Assert.True(LoginFixture.RunUntil(() => mill.Status == BuildingStatus.AVAILABLE), "mill built");
+		Player.Scenes.Run(90);
+		int food = G.city.Resource.Food;
+		Select(mill.Name);
+		Tap("OnCollectClick");
+		Assert.True(G.city.Resource.Food > food, "food harvested");
+		int gems = G.playerService.VirtualMoney;
+		Tap("OnLevelUpClick");
+		Shown<DetailDialog>();
+		Tap("OnLevelUpClick");
+		Shown<ResourcePurchaseDialog>();
+		Tap("OnPurchaseButtonClicked");
+		Assert.True(LoginFixture.RunUntil(() => mill.Status == BuildingStatus.RAISING_LEVEL), "raising its level");
+		SpeedUp(mill);
+		Assert.Equal(2, mill.Level);
+		Assert.Equal(gems - 2, G.playerService.VirtualMoney);
+		Saved(CommandCode.building_shorten_time_raise_level);
+		Assert.True(Applied(CommandCode.building_harvest) && Applied(CommandCode.building_raise_level), "harvest and level up saved");
+	}
+
+	// The marketplace, built (twenty seconds): a trade of nothing is refused (a dialog says so);
+	// 200 food given for wood at two for one brings 100 wood. The server keeps the trade.
+	[Fact]
+	public void TradeAtTheMarketplace()
+	{
+		DataModel.IBuilding market = G.city.GetBuildingsByBuildingClassId(8).Single();
+		Assert.True(LoginFixture.RunUntil(() => market.Status == BuildingStatus.AVAILABLE), "marketplace built");
+		Select(market.Name);
+		Tap("OnTradeClick");
+		Shown<MarketplaceScreen>();
+		Tap("OnTradeButtonClick");
+		Shown<UICommonDialog>();
+		Tap("OnButton2Click");
+		Shown<MarketplaceScreen>();
+		DataModel.ResourceSet held = G.city.Resource;
+		Tap("OnGivingFoodButtonClick");
+		Tap("OnGivingPlusButtonClick");
+		Tap("OnGivingPlusButtonClick");
+		Tap("OnTakingWoodButtonClick");
+		Tap("OnTradeButtonClick");
+		Assert.Equal(held + new DataModel.ResourceSet(-200, 100, 0, 0), G.city.Resource);
+		Saved(CommandCode.trade_resource);
 	}
 }
