@@ -40,7 +40,8 @@ namespace Player
 		// whose field of that name it is): each screen's root holds its panel (the terms' text list
 		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
 		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
-		// header's resource buttons show its labels and bars, in the order of their types; the
+		// header's resource buttons show its labels and bars, in the order of their types; a civilization
+		// list's cell (two civilizations, top and bottom) clicks through its button; the
 		// civilization detail, the age dialog and the age's announcement list two effects (an effect
 		// row's values compare two labels; the announcement's background fits a widget); a technology
 		// tree's cells click through their button; the Game's (which a scene's controller makes when
@@ -58,6 +59,8 @@ namespace Player
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea/jitContent (complete): UIJITContent",
 			"Prefabs/Civilization/CivilizationSelectScreen > background/root: UIWidget",
 			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
+			"Prefabs/Civilization/CivilizationListCell > topCell: CivilizationCell UIButtonEvent onClick=CivilizationCell.OnCellClicked",
+			"Prefabs/Civilization/CivilizationListCell > bottomCell: CivilizationCell UIButtonEvent onClick=CivilizationCell.OnCellClicked",
 			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
 			"Prefabs/Civilization/CiviDetail > background/root: UIWidget",
 			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",

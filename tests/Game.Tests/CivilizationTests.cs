@@ -20,9 +20,11 @@ public class CivilizationTests
 		return server;
 	}
 
+	// A tap once the screens stand still (no screen coming or going).
 	static void Tap(string name)
 	{
-		Player.Scenes.Run(20);	// the buttons' click lock lets go
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
@@ -32,35 +34,55 @@ public class CivilizationTests
 		Assert.True(LoginFixture.RunUntil(shown), "after " + name);
 	}
 
-	// The header's civilization button: the age dialog asks 300 food and wood and a minute for age
-	// II, which starts at once (kept by the server); the button then speeds it up for a gem; the
-	// third age asks civilization level 2, so the dialog's OK shows why and nothing is spent. The
-	// next login brings the second age back.
+	// The civilization list's detail changes the civilization to the Celts for nothing and back to
+	// the Britons for 20 gems (the change dialog shows the cost within the wait); the header's
+	// civilization button then advances the age (300 food and wood, a minute, begun at once) and
+	// speeds it up for a gem; the third age asks civilization level 2, so the dialog's OK shows why
+	// and nothing is spent. The next login brings the Britons at the second age back.
 	[Fact]
-	public void AgeAdvancesFromTheHeader()
+	public void CivilizationChangesAndAdvancesItsAge()
 	{
 		string dir = NewDir();
 		GameServer.Server server = null;
 		try {
 			server = AtHome(dir);
+			ChangeTo("bottomCell", () => Current<UICommonDialog>());
+			TapUntil("OnButton1Click", () => G.playerCivilization.CurrentCivilization.CivilizationID == 2);
+			ChangeTo("topCell", () => Current<CivilizationChangeDialog>());
+			TapUntil("OnClickChange", () => Current<UICommonDialog>());
+			TapUntil("OnButton1Click", () => G.playerCivilization.CurrentCivilization.CivilizationID == 1);
+			Assert.Equal(30, G.playerService.VirtualMoney);
+
 			DataModel.ICivilization civ = G.playerCivilization.CurrentCivilization;
-			TapUntil("OnClickCiviButton", () => UISceneManager.Instance.Current is EvolveAgeDialog);
+			TapUntil("OnClickCiviButton", () => Current<EvolveAgeDialog>());
 			TapUntil("OnOkButtonClicked", () => civ.Age == 2);
 			Assert.Equal(new DataModel.ResourceSet(700, 700, 1000, 1000), G.city.Resource);
 			Assert.True(civ.RemainingTimeIncreaseAge > 0);
-			TapUntil("OnClickCiviButton", () => UISceneManager.Instance.Current is ShorteningConfirmDialog);
+			TapUntil("OnClickCiviButton", () => Current<ShorteningConfirmDialog>());
 			TapUntil("OnShortenButtonClicked", () => civ.RemainingTimeIncreaseAge == 0);
-			Assert.Equal(49, G.playerService.VirtualMoney);
-			TapUntil("OnClickCiviButton", () => UISceneManager.Instance.Current is EvolveAgeDialog);
-			TapUntil("OnOkButtonClicked", () => UISceneManager.Instance.Current is UICommonDialog);
+			Assert.Equal(29, G.playerService.VirtualMoney);
+			TapUntil("OnClickCiviButton", () => Current<EvolveAgeDialog>());
+			TapUntil("OnOkButtonClicked", () => Current<UICommonDialog>());
 			Assert.Equal(2, civ.Age);
 			bool done = false;
 			G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
 			Assert.True(LoginFixture.RunUntil(() => done), "saved and logged in again");
-			Assert.Equal(new[] { 2, 0 }, new[] { G.playerCivilization.CurrentCivilization.Age, (int)G.playerCivilization.CurrentCivilization.RemainingTimeIncreaseAge });
+			Assert.Equal(new[] { 1, 2, 0 }, new[] { G.playerCivilization.CurrentCivilization.CivilizationID, G.playerCivilization.CurrentCivilization.Age, (int)G.playerCivilization.CurrentCivilization.RemainingTimeIncreaseAge });
 			Assert.Equal(new DataModel.ResourceSet(700, 700, 1000, 1000), G.city.Resource);
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}
 	}
+
+	// The menu's civilization list, a civilization's cell, its detail's change button and what it
+	// opens first.
+	static void ChangeTo(string cell, Func<bool> opened)
+	{
+		TapUntil("menuButton", () => Current<HomeMenuDialog>());
+		TapUntil("OnCivilizationClick", () => Current<CivilizationSelectScreen>());
+		TapUntil(cell, () => Current<CivilizationDetail>());
+		TapUntil("OnChangeButtonClicked", opened);
+	}
+
+	static bool Current<T>() { return UISceneManager.Instance.Current is T; }
 }
