@@ -31,33 +31,30 @@ namespace Player
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot UIPanel", "UI Root/Camera: Camera UICamera" };
 
-		// The prefabs of the start ("prefab > child: scripts" for a child, laid out before the script
-		// whose field of that name it is): each screen's root holds its panel (the terms' text list
-		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
-		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
-		// header's resource buttons show its labels and bars, in the order of their types; the Game's
-		// (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its parts. A
-		// child "(complete)" holds only the scripts listed (the civilization list has no protocol
-		// holder: the screen sets its own protocol).
+		// The prefabs ("prefab > child: scripts" for a child, laid out before the script whose field
+		// of that name it is): each screen's root holds its panel (the terms' text list scrolls in it)
+		// and the screen's script, named here where its class is not named after the prefab (the sort
+		// dialog of one, two or three columns); a manager's prefab holds the manager; the home's list
+		// scrolls three levels down; the lists that sort and filter show an icon for each filter (the
+		// cells after the sort's own); the header's resource buttons show its labels and bars, in the
+		// order of their types; the Game's (which a scene's controller makes when no Game lives, see
+		// BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts listed (the
+		// civilization list has no protocol holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
 			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
-			"Prefabs/Startup/RegisterUI > background/root: UIWidget",
 			"Prefabs/Terms/TermsUI: UIPanelMod UIScrollViewMod TermsCtrl",
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea: UIPanelMod UIScrollViewMod",
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea/jitContent (complete): UIJITContent",
-			"Prefabs/Civilization/CivilizationSelectScreen > background/root: UIWidget",
 			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
 			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
-			"Prefabs/Civilization/CiviDetail > background/root: UIWidget",
 			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
-			"Prefabs/Common/UI/LoadingScreen > background/root: UIWidget",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
@@ -76,9 +73,27 @@ namespace Player
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons0: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons1: UISprite",
-			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons2: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",
 			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
+			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
+			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
+			"Prefabs/SecretBox/SecretBoxScreen > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/SecretBox/SecretBoxScreen > scrollView/eventList: UICenterOnChild",
+			"Prefabs/SecretBox/SecretBoxScreen: UIPanel SecretBoxScreen scrollViewPanel=scrollView",
+			"Prefabs/Friend/FacebookFriendBase > verticalListView/SampleDragLoadingItem: VerticalListDragLoadingItem",
+			"Prefabs/Deck/HeroListScreen > sortSelectedSprite0: UISprite",
+			"Prefabs/Deck/HeroListScreen > sortSelectedSprite1: UISprite",
+			"Prefabs/Technology/TechnologyScreen: UIPanel TechnologyTreeScreen",
+			"Prefabs/Friend/IdSearch: UIPanel IdSearchScreen",
+			"Prefabs/Option/PushNoticeSettingDialog: UIPanel PushNotificationSettingDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog1: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog2: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog3: UIPanel SortDialog",
 		};
 
 		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"
@@ -118,25 +133,31 @@ namespace Player
 			return typeof(UIRoot).Assembly.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
 		}
 
-		// "field=value" after a script is what the prefab holds in that script's field: an enum's
-		// value, or the prefab's object of that name (a child of the script's object where there is
-		// none yet) with a component of the field's type; for an event list, "Script.Method" of the
-		// prefab that the event calls.
+		// "field=value" after a script is what the prefab holds in that script's field (or in a field
+		// of the class it holds: "field.inner=value"): an enum's value, or the prefab's object of that
+		// name (a child of the script's object where there is none yet), with a component of the
+		// field's type where it holds one; for an event list, "Script.Method" of the prefab that the
+		// event calls.
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
 			foreach (string script in scripts.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
 				string[] set = script.Split('=');
 				if (set.Length == 2) {
-					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					object holder = last;
+					FieldInfo f = null;
+					foreach (string name in set[0].Split('.')) {
+						if (f != null) holder = f.GetValue(holder);
+						f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
 						string[] call = set[1].Split('.');
 						Type owner = Script(call[0]);
-						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First(), call[1]));
+						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First(), call[1]));
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;
-					f.SetValue(last, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
+					f.SetValue(holder, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : f.FieldType == typeof(GameObject) ? (object)held : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
 					continue;
 				}
 				Type type = Script(script);

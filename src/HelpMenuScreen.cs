@@ -34,7 +34,12 @@ public class HelpMenuScreen : UISceneNode
 	private void Setup()
 	{
 		buttonCloseOverride = OnBack;
-		ShowCategories(null);
+	}
+
+	protected override void OnShowing()
+	{
+		base.OnShowing();
+		ShowCategories(openedCategory);
 	}
 
 	private void ShowCategories(IHelpBigCategory category)
@@ -62,7 +67,7 @@ public class HelpMenuScreen : UISceneNode
 		}
 		jitContent.Empty();
 		jitContent.proto = new MenuProtocol(titles, actions, jitContent.gameObject);
-		jitContent.Populate(0, 0, 0);
+		if (titles.Count > 0) jitContent.Populate(0, 0, 0);
 	}
 
 	public void OnInquiryClicked()

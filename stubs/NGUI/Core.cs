@@ -493,7 +493,9 @@ public static class NGUITools
 			T comp = Existing<T>(t.gameObject);
 			if (comp != null) return comp;
 		}
-		return null;
+		// A blank prefab's list looks above it for a panel of a kind of its own (its scroll view's),
+		// which the prefab always holds: where none is laid out the blank part holds it itself.
+		return trans != null && typeof(T) != typeof(UIPanel) && typeof(UIPanel).IsAssignableFrom(typeof(T)) ? trans.GetComponentInParent<T>() : null;
 	}
 
 	public static GameObject GetRoot(GameObject go)

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>Base of widgets and panels: a rectangle with alpha and four anchors.</summary>
-[PlaceholderComponent(typeof(UIPanel))]
+[PlaceholderComponent(typeof(UIPanel), typeof(UIWidget))]
 public abstract class UIRect : MonoBehaviour
 {
 	/// <summary>One edge anchor: a point at relative (0..1) across the target plus absolute pixels.</summary>

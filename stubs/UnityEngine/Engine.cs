@@ -178,23 +178,29 @@ namespace UnityEngine
 		// What a missing prefab would have held: a fresh component of the asked type.
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)
 		{
-			type = Concrete(type) ?? PrefabComponent(go.name, type);
+			type = Concrete(type) ?? PrefabComponent(go, type);
 			return (object)type == null ? null : AddComponent(go, type, PlaceholderDepth);
 		}
 
 		// A blank prefab asked for an abstract component (a screen's base class) holds the concrete
-		// class named after the prefab ("CommonDialog" -> UICommonDialog), as the prefab would have.
-		static Type PrefabComponent(string name, Type type)
+		// class named after the prefab ("CommonDialog" -> UICommonDialog), as the prefab would have;
+		// else the class usual for the prefab's root, or for a part of it.
+		static Type PrefabComponent(GameObject go, Type type)
 		{
 			if (!type.IsAbstract || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
+			string name = go.name;
 			if (name.EndsWith("(Clone)")) name = name.Substring(0, name.Length - 7);
 			Type best = null;
 			foreach (Type t in type.Assembly.GetTypes())
 				if (!t.IsAbstract && type.IsAssignableFrom(t) && t.Name.EndsWith(name) && ((object)best == null || t.Name.Length < best.Name.Length))
 					best = t;
-			if ((object)best != null) return best;
+			return best ?? Usual(type, !go.m_prefab);
+		}
+
+		static Type Usual(Type type, bool part)
+		{
 			PlaceholderComponentAttribute usual = (PlaceholderComponentAttribute)Attribute.GetCustomAttribute(type, typeof(PlaceholderComponentAttribute));
-			return usual == null ? null : usual.Type;
+			return usual == null ? null : part && (object)usual.Part != null ? usual.Part : usual.Type;
 		}
 
 		static Type Concrete(Type type)
@@ -216,9 +222,9 @@ namespace UnityEngine
 			return s_only[type] = all.Count == 1 ? all[0] : null;
 		}
 
-		// Null serialized fields of engine-object types get blank stand-ins (children named after the field),
-		// a component field the component its class requires on the object, or the matching component
-		// of an ancestor, where there is one;
+		// Null serialized fields of engine-object types get blank stand-ins (children named after the field;
+		// an abstract component the class usual for a prefab's part), a component field the component its
+		// class requires on the object, or the matching component of an ancestor, where there is one;
 		// null serialized lists and arrays come empty (a list of objects holds the children field0, field1, ...
 		// that the host laid out), a null field of a plain serializable class holds a new
 		// one (the serializer always makes it), a struct's fields are filled in turn, as from a prefab. New objects are made only while depth
@@ -253,7 +259,7 @@ namespace UnityEngine
 					object v = null;
 					if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
 					{
-						Type ct = ft == typeof(GameObject) || ft == typeof(Transform) ? null : Concrete(ft);
+						Type ct = ft == typeof(GameObject) || ft == typeof(Transform) ? null : Concrete(ft) ?? Usual(ft, true);
 						if (ft != typeof(GameObject) && ft != typeof(Transform) && (object)ct == null) continue;
 						// A reference within the prefab: a component that this one requires on its object, or
 						// the matching component of an ancestor (on the object itself a widget would stand for

@@ -87,8 +87,9 @@ namespace UnityEngine
 		internal readonly List<Component> m_components = new List<Component>();
 		internal Transform m_transform;
 		internal bool m_activeSelf = true, m_dontDestroy, m_asset;
-		// A blank stand-in for a missing prefab: GetComponent<T>() and Find add what is asked for.
-		internal bool m_placeholder;
+		// A blank stand-in for a missing prefab: GetComponent<T>() and Find add what is asked for;
+		// m_prefab marks its root (the prefab or a copy of it), the rest are its blank parts.
+		internal bool m_placeholder, m_prefab;
 		string m_tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
@@ -380,6 +381,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(src.name, false);
 			go.m_activeSelf = src.m_activeSelf;
 			go.m_placeholder = src.m_placeholder;
+			go.m_prefab = src.m_prefab;
 			go.tag = src.tag; go.layer = src.layer; go.hideFlags = src.hideFlags;
 			Transform t = go.m_transform, s = src.m_transform;
 			if ((object)parent != null) { t.m_parent = parent; parent.m_children.Add(t); }

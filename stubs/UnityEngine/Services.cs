@@ -211,7 +211,7 @@ namespace UnityEngine
 			if (type == typeof(Object)) type = typeof(GameObject);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject go = new GameObject(name, true) { m_placeholder = true };
+				GameObject go = new GameObject(name, true) { m_placeholder = true, m_prefab = true };
 				Action<GameObject> fill;
 				if (EngineHost.s_assets.TryGetValue(name, out fill)) { go.m_placeholder = false; fill(go); }
 				return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
@@ -340,9 +340,14 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	// Not the engine's: names the concrete component a blank prefab holds where an abstract base class
-	// is asked for and no class is named after the prefab (e.g. a UI root's panel).
+	// is asked for and no class is named after the prefab (e.g. a screen root's panel), and the one a
+	// part of a blank prefab holds (e.g. a widget), where that differs.
 	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class PlaceholderComponentAttribute : Attribute { public readonly Type Type; public PlaceholderComponentAttribute(Type type) { Type = type; } }
+	public sealed class PlaceholderComponentAttribute : Attribute
+	{
+		public readonly Type Type, Part;
+		public PlaceholderComponentAttribute(Type type, Type part = null) { Type = type; Part = part; }
+	}
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
