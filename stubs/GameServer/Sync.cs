@@ -73,7 +73,9 @@ namespace GameServer
 				aes.GenerateIV();
 				byte[] plain = Encoding.UTF8.GetBytes(photonAppId);
 				byte[] pid = aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
-				return new SyncBattleConfig(Convert.ToBase64String(pid), Convert.ToBase64String(aes.IV), "local_", true, 0, 0, false, 0,
+				int seconds;
+				bool near = MaintenanceNear(out seconds);
+				return new SyncBattleConfig(Convert.ToBase64String(pid), Convert.ToBase64String(aes.IV), "local_", true, 0, 0, near, seconds,
 					1000, 30, 100, false, 5, 3, 10, 3);
 			}
 		}
@@ -191,11 +193,11 @@ namespace GameServer
 			var details = DecksOf(o).First(d => d.is_favorite).hero_list.Where(d => o.Heroes.Any(h => h.id == d.hero_id))
 				.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList();
 			return new SyncGetRivalInfoResponse(RivalPerson(o), ArenaInfoOf(o) ?? new Sisters.ArenaInfo(SyncConfig(), null, null), new BattleDeckDetails(details),
-				new BattleHeroes(heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(new List<int>()),
+				new BattleHeroes(heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
 				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>())).Serialize();
 		}
 
-		static List<PersonHero> DeckHeroes(Player o)
+		List<PersonHero> DeckHeroes(Player o)
 		{
 			return DecksOf(o).First(d => d.is_favorite).hero_list.Select(d => o.Heroes.FirstOrDefault(h => h.id == d.hero_id)).Where(h => h != null).ToList();
 		}
@@ -314,7 +316,8 @@ namespace GameServer
 				Player o = players[id];
 				bool? r, other;
 				bool won = b.Result.TryGetValue(id, out r) ? r == true : b.Result.TryGetValue(id == b.Host ? b.Guest : b.Host, out other) && other == false;
-				return new SyncBattleResultPersonInfo(won, new SyncBattlePerson(o.Id, o.Name, 1, o.CivilizationId, 1, 1, 0,
+				PersonCivilization civ = Played(o, o.CivilizationId);
+				return new SyncBattleResultPersonInfo(won, new SyncBattlePerson(o.Id, o.Name, o.Level, o.CivilizationId, civ.age, civ.level, o.TitleId,
 					o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), o.GrandMaster),
 					DeckHeroes(o).Select((h, i) => new SyncBattleDeckDetail(i, h.hero_m_id, h.level, 0, 0)).ToList());
 			};
@@ -330,7 +333,8 @@ namespace GameServer
 			string room = call["room_name"], message = call["invite_message"];
 			if (message.Trim().Length == 0 || message.Length > 100) throw new ApiError(ErrorCode.FRIEND_BATTLE_INVALID_INVITE_MESSAGE, "invite message of " + message.Length + " characters");
 			if (room.Length == 0 || p.Invitation != null) throw new ApiError(ErrorCode.FRIEND_BATTLE_INVITE_FAILED, "no room, or an invitation out");
-			p.Invitation = new FriendBattleInvitation(1, (CivilizationType)p.CivilizationId, 1, 1, p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), Now, room, message);
+			PersonCivilization civ = Played(p, p.CivilizationId);
+			p.Invitation = new FriendBattleInvitation(p.Level, (CivilizationType)p.CivilizationId, civ.level, civ.age, p.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), Now, room, message);
 			ChatInfo(p);
 			return new Dictionary<string, object>();
 		}
