@@ -194,6 +194,23 @@ namespace Player
 			"Prefabs/Common/UI/SortDialog/SortDialog1: UIPanel SortDialog",
 			"Prefabs/Common/UI/SortDialog/SortDialog2: UIPanel SortDialog",
 			"Prefabs/Common/UI/SortDialog/SortDialog3: UIPanel SortDialog",
+			"Prefabs/Option/OptionBase: UIPanel OptionBase",
+			"Prefabs/Option/OptionBase > bgmToggle: BoxCollider UIToggle onChange=OptionBase.OnBgmChange",
+			"Prefabs/Option/OptionBase > seToggle: BoxCollider UIToggle onChange=OptionBase.OnSeChange",
+			"Prefabs/Option/OptionBase > voiceToggle: BoxCollider UIToggle onChange=OptionBase.OnVoiceChange",
+			"Prefabs/Option/OptionBase > facebookToggle: BoxCollider UIToggle onChange=OptionBase.OnFacebookChange",
+			"Prefabs/Option/OptionBase > googlePlayToggle: BoxCollider UIToggle onChange=OptionBase.OnPlatformServiceChange",
+			"Prefabs/Option/OptionBase > googlePlayAchievementBtn: UIButtonEvent onClick=OptionBase.OnPlatformServiceAchievement",
+			"Prefabs/Chat/ChatTop: UIPanel ChatTop",
+			"Prefabs/Chat/ChatTop > talkInput: UIInputAOE onSubmit=ChatTop.OnTalkSubmit onChange=ChatTop.OnTalkInputChange",
+			"Prefabs/Chat/ChatTop > searchAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceSearch",
+			"Prefabs/Chat/ChatTop > establishAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceEstablish",
+			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
+			"Prefabs/Reward/RewardList: UIPanel RewardList",
+			"Prefabs/Reward/RewardList > receiveAllButton: UIButtonEvent onClick=RewardList.OnReceiveAllTapped",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm: UIPanel WorldMapRevivalChangeComfirm",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > okButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.OkButtonClick",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > cancelButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.CancelButtonClick",
 		};
 
 		// What the assets of the bundles hold, by asset name ("asset > child @Layer (x y z): scripts"
