@@ -37,10 +37,11 @@ namespace Player
 		// dialog of one, two or three columns); a manager's prefab holds the manager; the home's list
 		// scrolls three levels down; the lists that sort and filter show an icon for each filter (the
 		// cells after the sort's own); the header's resource buttons show its labels and bars, in the
-		// order of their types; the civilization detail lists two effects (an effect row's values
-		// compare two labels); the Game's (which a scene's controller makes when no Game lives, see
-		// BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts listed (the
-		// civilization list has no protocol holder: the screen sets its own protocol).
+		// order of their types; the civilization detail, the age dialog and the age's announcement
+		// list two effects (an effect row's values compare two labels); the Game's (which a scene's
+		// controller makes when no Game lives, see BaseCtrl) Game and its parts. A child "(complete)"
+		// holds only the scripts listed (the civilization list has no protocol holder: the screen sets
+		// its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -55,6 +56,10 @@ namespace Player
 			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
+			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls0: CivilizationEffectCtrl",
+			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls1: CivilizationEffectCtrl",
+			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls0: CivilizationEffectCtrl",
+			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
@@ -71,6 +76,8 @@ namespace Player
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/SoldierTrainMenu: UIWidget HomeSoldierTrainBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/ArmyHouseMenu: UIWidget HomeArmyHouseBuildMenuParts",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list: UIPanelMod UIScrollViewMod",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
@@ -78,6 +85,15 @@ namespace Player
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons1: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",
 			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
+			"Prefabs/SceneHome/UI/SoldierListItem > statusUpIcon: StatusUpIcon",
+			"Prefabs/SceneHome/UI/SoldierListItem: UIWidget SoldierListItem",
+			"Prefabs/SceneHome/UI/NodeSpinner > plusButton: UIButtonAOE",
+			"Prefabs/SceneHome/UI/NodeSpinner > minusButton: UIButtonAOE",
+			"Prefabs/SceneHome/UI/NodeSpinner: UIPanel NodeSpinner",
+			"Prefabs/SceneHome/UI/NodeSpinner > plusButton: UIButtonEvent onClick=NodeSpinner.Plus1",
+			"Prefabs/SceneHome/UI/NodeSpinner > minusButton: UIButtonEvent onClick=NodeSpinner.Minus1",
+			"Prefabs/SceneHome/UI/NodeSpinner > plus10Button: UIButtonEvent onClick=NodeSpinner.Plus10",
+			"Prefabs/SceneHome/UI/NodeSpinner > minus10Button: UIButtonEvent onClick=NodeSpinner.Minus10",
 			"Prefabs/SceneHome/UI/ResourcePurchaseDialog: UIPanel ResourcePurchaseDialog",
 			"Prefabs/SceneHome/UI/BuildShortenResBuyDialog: UIPanel BuildShortenResBuyDialog",
 			"Prefabs/SceneHome/UI/BuildMenu/ResourceMenu: UIWidget HomeResourceBuildMenuParts",

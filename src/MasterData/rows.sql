@@ -147,7 +147,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('GUIDE_OBJECTIVE_TUTORIAL_ID', 0),
   ('TECHNOLOGY_TUTORIAL_ID', 0),
   ('FIRST_BATTLE_TUTORIAL_ID', 1),
-  ('INITIAL_SOLDIER_ID', 1),
+  ('INITIAL_SOLDIER_ID', 21),
   ('INFORMATION_SUMMARY_LOAD_NUMBER', 0),
   ('SECRET_BOX_RARITY_SUPER_RARE', 0),
   ('SECRET_BOX_RARITY_RARE_PLUS', 0),
@@ -361,6 +361,128 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
 
+-- Arena and sync battles (arena/sync): the arena (a master loses half the class's points on a
+-- loss; a day's suspension), its four classes (points won or lost per battle, the points that
+-- open a rank-up match of three battles won by two, a rank-down match of three lost by two) with
+-- their rewards (gold); the sync battles' map (the battle map 1); the daily rewards of sync
+-- battles (food after the first battle of the day, gold after the third), chosen by
+-- SYNC_BATTLE_DAILY_REWARD_ID.
+INSERT INTO arena_m (id, masters_lose_point_coefficient, play_suspend_days) VALUES (80, 500000, 1);
+INSERT INTO arena_class_m (arena_m_id, arena_class_type, name, fluctuation_point, upper_point, rank_up_battle_count, rank_up_win_count, rank_down_battle_count, rank_down_lose_count, arena_reward_pack_id) VALUES
+  (80, 1, 'ARENA_CLASS_BEGINNER', 20, 100, 3, 2, 3, 2, 80),
+  (80, 2, 'ARENA_CLASS_AMATEUR', 20, 200, 3, 2, 3, 2, 81),
+  (80, 3, 'ARENA_CLASS_PRO', 30, 300, 3, 2, 3, 2, 82),
+  (80, 4, 'ARENA_CLASS_MASTERS', 40, 1000, 3, 2, 3, 2, 83);
+INSERT INTO arena_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
+  (80, 1, 2, 0, 100), (81, 1, 2, 0, 200), (82, 1, 2, 0, 300), (83, 1, 2, 0, 500);
+INSERT INTO sync_battle_map_m (battle_map_id) VALUES (1);
+UPDATE aoe_parameter SET parameter_value = 80 WHERE parameter_key = 'SYNC_BATTLE_DAILY_REWARD_ID';
+INSERT INTO sync_daily_reward_m (sync_reward_id, daily_reward_type, daily_id, name, criterion, daily_reward_pack_id) VALUES
+  (80, 1, 80, 'SYNC_DAILY_REWARD_FIRST', 1, 80),
+  (80, 1, 81, 'SYNC_DAILY_REWARD_THIRD', 3, 81);
+INSERT INTO sync_daily_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
+  (80, 1, 1, 0, 100), (81, 1, 2, 0, 50);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('ARENA_CLASS_BEGINNER', 'Beginner', 'ビギナー', NULL, NULL),
+  ('ARENA_CLASS_AMATEUR', 'Amateur', 'アマチュア', NULL, NULL),
+  ('ARENA_CLASS_PRO', 'Pro', 'プロ', NULL, NULL),
+  ('ARENA_CLASS_MASTERS', 'Masters', 'マスターズ', NULL, NULL),
+  ('SYNC_DAILY_REWARD_FIRST', 'First battle of the day', '本日1回目の対戦', NULL, NULL),
+  ('SYNC_DAILY_REWARD_THIRD', 'Third battle of the day', '本日3回目の対戦', NULL, NULL),
+  ('CITY_ARENA_MATCH', 'Arena', 'アリーナ', NULL, NULL),
+  ('CITY_ARENA_MATCH_AGGREGATE', 'Arena: counting', 'アリーナ集計中', NULL, NULL),
+  ('CITY_ARENA_MATCH_PROMOTE', 'Arena: promotion match', 'アリーナ昇格戦', NULL, NULL),
+  ('CITY_ARENA_MATCH_DEMOTE', 'Arena: demotion match', 'アリーナ降格戦', NULL, NULL),
+  ('CITY_ERROR_ARENA_BEFORE_OPEN_DES', 'The arena opens as the campaign goes on.', 'キャンペーンを進めるとアリーナが開放されます。', NULL, NULL),
+  ('CITY_ERROR_ARENA_BEFORE_OPEN_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_ARENA_AGGREGATE_DES', 'The arena is counting its results. The next term starts in {0}.', 'アリーナ集計中です。次の開催まで{0}', NULL, NULL),
+  ('CITY_ERROR_ARENA_AGGREGATE_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_LOBBY_TITLE', 'Arena', 'アリーナ', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_DES', 'The arena is closed now.', '現在アリーナは開催していません。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_TIME_DES', 'The arena is open from {0} to {1}.', 'アリーナの開催時間は{0}～{1}です。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_TIME_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_DES', 'The arena term ends soon.', 'まもなくアリーナの開催期間が終了します。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_DES', 'The daily rewards are reset soon.', 'まもなくデイリー報酬がリセットされます。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_OK', 'OK', 'OK', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_DES', 'Your storehouse is full. Fight anyway?', '倉庫がいっぱいです。対戦しますか？', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_YES', 'Yes', 'はい', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_NO', 'No', 'いいえ', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_DES', 'You left after the match was made: the battle is lost.', 'マッチング後に切断したため敗北となりました。', NULL, NULL),
+  ('ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_DES', 'Your connection is too slow for a match.', '通信速度が遅いため対戦できません。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_DES', 'Matches cannot be played now.', '現在対戦できません。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_DES', 'Matches are out of their period.', '対戦の期間外です。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_DES', 'Your connection was lost.', '通信が切断されました。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_DES', 'Your rival''s connection was lost.', '相手との通信が切断されました。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_DES', 'No rival was found.', '対戦相手が見つかりませんでした。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_OK', 'OK', 'OK', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_DES', 'The match could not go on.', '対戦を続けられませんでした。', NULL, NULL),
+  ('BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_CHANNEL_TITLE', 'World chat {0}', 'ワールドチャット{0}', NULL, NULL),
+  ('CHAT_ALLIANCE_TITLE', 'Alliance chat', '同盟チャット', NULL, NULL),
+  ('CHAT_FRIEND_BATTLE_TITLE', 'Friend battles', 'フレンド対戦', NULL, NULL),
+  ('CHAT_CHANNEL_BLANK', 'No talks yet.', 'まだ発言がありません。', NULL, NULL),
+  ('CHAT_CHANNEL_CONNECTING', 'Connecting to the chat.', 'チャットに接続中です。', NULL, NULL),
+  ('CHAT_CHANNEL_DISCONNECTING', 'The chat is disconnected.', 'チャットから切断されました。', NULL, NULL),
+  ('CHAT_CHANNEL_MAINTENANCE', 'The chat is under maintenance.', 'チャットはメンテナンス中です。', NULL, NULL),
+  ('CHAT_WORLD_CAT_ROOM_CHANGE_DES', 'Choose a world chat room (1 to {0}).', 'ワールドチャットのルームを選んでください（1～{0}）。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_COMMENT_FAILURE', 'Your talk could not be sent.', '発言できませんでした。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_COMMENT_FAILURE_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING', 'You just said that.', '同じ発言は続けてできません。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ROOM_LIMIT', 'That room is full.', 'そのルームは満員です。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ROOM_LIMIT_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ROOM_NO_EXIST', 'That room does not exist.', 'そのルームは存在しません。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ROOM_NO_EXIST_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION', 'You are in no alliance.', '同盟に所属していません。', NULL, NULL),
+  ('CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON', 'Your alliance has no other member to invite.', '同盟に招待できるメンバーがいません。', NULL, NULL),
+  ('CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_ENTRY_FIELD', 'A word to your alliance', '同盟へのひとこと', NULL, NULL),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_DES', 'Waiting for an alliance member to accept.', '同盟メンバーの参加を待っています。', NULL, NULL),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_OPP_DES', 'Joining the friend battle.', 'フレンド対戦に参加します。', NULL, NULL),
+  ('CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT', 'The invitation has ended.', '募集は終了しました。', NULL, NULL),
+  ('CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT_OK', 'OK', 'OK', NULL, NULL);
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CITY_ARENA_MATCH', 'CITY_ARENA_MATCH'), ('CITY_ARENA_MATCH_AGGREGATE', 'CITY_ARENA_MATCH_AGGREGATE'),
+  ('CITY_ARENA_MATCH_PROMOTE', 'CITY_ARENA_MATCH_PROMOTE'), ('CITY_ARENA_MATCH_DEMOTE', 'CITY_ARENA_MATCH_DEMOTE'),
+  ('CITY_ERROR_ARENA_BEFORE_OPEN_DES', 'CITY_ERROR_ARENA_BEFORE_OPEN_DES'), ('CITY_ERROR_ARENA_BEFORE_OPEN_OK', 'CITY_ERROR_ARENA_BEFORE_OPEN_OK'),
+  ('CITY_ERROR_ARENA_AGGREGATE_DES', 'CITY_ERROR_ARENA_AGGREGATE_DES'), ('CITY_ERROR_ARENA_AGGREGATE_OK', 'CITY_ERROR_ARENA_AGGREGATE_OK'),
+  ('ARENA_LOBBY_TITLE', 'ARENA_LOBBY_TITLE'),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_DES', 'ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_DES'), ('ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_OK', 'ARENA_ERROR_DIALOG_NOT_PLAY_SERVICE_OK'),
+  ('ARENA_ERROR_DIALOG_NOT_PLAY_TIME_DES', 'ARENA_ERROR_DIALOG_NOT_PLAY_TIME_DES'), ('ARENA_ERROR_DIALOG_NOT_PLAY_TIME_OK', 'ARENA_ERROR_DIALOG_NOT_PLAY_TIME_OK'),
+  ('ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_DES', 'ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_DES'), ('ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_OK', 'ARENA_ERROR_DIALOG_DATA_CHECK_ALERT_OK'),
+  ('ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_DES', 'ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_DES'), ('ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_OK', 'ARENA_ERROR_DIALOG_REWARD_RESET_ALERT_OK'),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_DES', 'ARENA_ERROR_DIALOG_STOREHOUSE_MAX_DES'), ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_YES', 'ARENA_ERROR_DIALOG_STOREHOUSE_MAX_YES'),
+  ('ARENA_ERROR_DIALOG_STOREHOUSE_MAX_NO', 'ARENA_ERROR_DIALOG_STOREHOUSE_MAX_NO'),
+  ('ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_DES', 'ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_DES'), ('ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_OK', 'ARENA_ERROR_DIALOG_BEFORE_BATTLE_DISCONNECT_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_DES', 'BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_DES'), ('BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_OK', 'BATTLE_SYNC_ERROR_DIALOG_DEPRECATION_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_DES', 'BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_DES'), ('BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_OK', 'BATTLE_SYNC_ERROR_DIALOG_ALL_DEPRECATION_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_DES', 'BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_DES'), ('BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_OK', 'BATTLE_SYNC_ERROR_DIALOG_OUT_OF_PERIOD_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_DES', 'BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_DES'), ('BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_OK', 'BATTLE_SYNC_ERROR_DIALOG_PLAYER_NETWORK_DISCONNECT_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_DES', 'BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_DES'), ('BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_OK', 'BATTLE_SYNC_ERROR_DIALOG_ENEMY_NETWORK_DISCONNECT_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_DES', 'BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_DES'), ('BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_OK', 'BATTLE_SYNC_ERROR_DIALOG_MATCHING_FAILURE_OK'),
+  ('BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_DES', 'BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_DES'), ('BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_OK', 'BATTLE_SYNC_ERROR_DIALOG_OTHERS_ERROR_OK'),
+  ('CHAT_CHANNEL_TITLE', 'CHAT_CHANNEL_TITLE'), ('CHAT_ALLIANCE_TITLE', 'CHAT_ALLIANCE_TITLE'), ('CHAT_FRIEND_BATTLE_TITLE', 'CHAT_FRIEND_BATTLE_TITLE'),
+  ('CHAT_CHANNEL_BLANK', 'CHAT_CHANNEL_BLANK'), ('CHAT_CHANNEL_CONNECTING', 'CHAT_CHANNEL_CONNECTING'),
+  ('CHAT_CHANNEL_DISCONNECTING', 'CHAT_CHANNEL_DISCONNECTING'), ('CHAT_CHANNEL_MAINTENANCE', 'CHAT_CHANNEL_MAINTENANCE'),
+  ('CHAT_WORLD_CAT_ROOM_CHANGE_DES', 'CHAT_WORLD_CAT_ROOM_CHANGE_DES'),
+  ('CHAT_ERROR_DIALOG_COMMENT_FAILURE', 'CHAT_ERROR_DIALOG_COMMENT_FAILURE'), ('CHAT_ERROR_DIALOG_COMMENT_FAILURE_OK', 'CHAT_ERROR_DIALOG_COMMENT_FAILURE_OK'),
+  ('CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING', 'CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING'), ('CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING_OK', 'CHAT_ERROR_DIALOG_CONSECUTIVE_PITCHING_OK'),
+  ('CHAT_ERROR_DIALOG_ROOM_LIMIT', 'CHAT_ERROR_DIALOG_ROOM_LIMIT'), ('CHAT_ERROR_DIALOG_ROOM_LIMIT_OK', 'CHAT_ERROR_DIALOG_ROOM_LIMIT_OK'),
+  ('CHAT_ERROR_DIALOG_ROOM_NO_EXIST', 'CHAT_ERROR_DIALOG_ROOM_NO_EXIST'), ('CHAT_ERROR_DIALOG_ROOM_NO_EXIST_OK', 'CHAT_ERROR_DIALOG_ROOM_NO_EXIST_OK'),
+  ('CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION', 'CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION'), ('CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION_OK', 'CHAT_ERROR_DIALOG_ALLIANCE_NOT_AFFILIATION_OK'),
+  ('CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON', 'CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON'), ('CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON_OK', 'CHAT_FRIEND_BATTLE_ERROR_DIALOG_ALLIANCE_ONE_PERSON_OK'),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_ENTRY_FIELD', 'CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_ENTRY_FIELD'),
+  ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_DES', 'CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_DES'), ('CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_OPP_DES', 'CHAT_ALLIANCE_DIALOG_FRIEND_BATTLE_REC_OPP_DES'),
+  ('CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT', 'CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT'), ('CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT_OK', 'CHAT_ALLIANCE_ERROR_DIALOG_FRIEND_BATTLE_PAR_WANTED_EXIT_OK');
 -- Alliances (ids 60-79). The embassy (building_category 3), which every way into alliances needs:
 -- one a city, 2 x 2, built at once (no builder) for 100 wood from the build list after the
 -- tutorial; its look is common to the civilizations.
@@ -642,22 +764,33 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- three heroes to start with for each civilization, hero levels and caps, enchant items, and the
 -- costs of a merge.
 
--- The barracks (2 x 2, soldier training: militia): levels 1 and 2 (cost, build time, the
+-- The barracks (2 x 2, soldier training: militia and spearmen): levels 1 and 2 (cost, build time, the
 -- civilization exp its completion gives), two at player level 1; the soldiers it houses, how many
 -- it trains at once and the cost cut of its level; the soldiers it trains (cost of one, seconds).
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
   (20, 'BUILDING_NAME_BARRACKS', NULL, 1, 'barracks', 2, 2, 1, 0, 3, 0, 2000000000, 20, '', '');
 INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
-  (20, 1, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 100, 0, 0, 0, 30, 0, 100),
+  (20, 1, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 100, 0, 0, 0, 10, 0, 100),
   (20, 2, 'BUILDING_DESCRIPTION_BARRACKS', '', 0, 300, 100, 0, 0, 300, 0, 200);
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (20, 1, 2);
 INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (20, 1, 1, 0);
-INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (20, 1, 30), (20, 2, 60);
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (20, 1, 40), (20, 2, 80);
 INSERT INTO building_soldier_training_level_m (building_m_id, building_level, simultaneously_training_count, cost_resource_rate) VALUES
-  (20, 1, 10, 0), (20, 2, 20, 50000);
+  (20, 1, 30, 0), (20, 2, 60, 50000);
 INSERT INTO building_soldier_training_type_m (building_m_id, battle_soldier_m_id, cost_food, cost_wood, cost_stone, cost_gold, period_produce_sec) VALUES
-  (20, 1, 30, 10, 0, 0, 10),
+  (20, 21, 30, 10, 0, 0, 10),
   (20, 20, 20, 30, 0, 0, 15);
+
+-- The army house (2 x 2, soldier housing), from whose menu the deck's soldiers are trained at once:
+-- levels 1 and 2, two at player level 1, and the soldiers each level houses.
+INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
+  (21, 'BUILDING_NAME_ARMY_HOUSE', NULL, 1, 'army-house', 2, 2, 1, 0, 4, 0, 2000000000, 1, '', '');
+INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
+  (21, 1, 'BUILDING_DESCRIPTION_ARMY_HOUSE', '', 0, 80, 20, 0, 0, 10, 0, 50),
+  (21, 2, 'BUILDING_DESCRIPTION_ARMY_HOUSE', '', 0, 300, 100, 0, 0, 120, 0, 100);
+INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (21, 1, 2);
+INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (21, 1, 1, 0);
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (21, 1, 20), (21, 2, 40);
 
 -- The spearman (technology 20 opens it), and both soldiers' look in each civilization (the
 -- civilizations past the second wear the first one's).
@@ -682,6 +815,30 @@ INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, gr
   (20, 7, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
   (20, 8, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01'),
   (20, 9, 'unit-spearman-civ01', 'unit-texture-spearman-civ01', 1, 1, 'spearman-civ01');
+
+-- The city's militia (the first battle's militia needs no technology): technology 26, which the
+-- first age opens, gives it; every new player's heroes lead it.
+INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag) VALUES
+  (21, 10, 'SOLDIER_NAME_1', 'SOLDIER_DESCRIPTION_21', '', 26, 10, 1, 100, 10, 1, 1, 1000000, 1, 1000000, 1, 0);
+INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
+  (21, 1, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 2, 'unit-militia-civ02', 'unit-texture-militia-civ02', 1, 1, 'militia-civ02'),
+  (21, 3, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 4, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 5, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 6, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 7, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 8, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
+  (21, 9, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01');
+INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
+  (26, 'SOLDIER_NAME_1', 'TECHNOLOGY_EFFECT_26', 1, 1, 1, 1, NULL, 0, 0, 0, 1, '', 'technology-militia', 1, '', '', '');
+INSERT INTO technology_civilization_m (technology_m_id, civilization_m_id) VALUES
+  (26, 1), (26, 2), (26, 3), (26, 4), (26, 5), (26, 6), (26, 7), (26, 8), (26, 9);
+INSERT INTO technology_precondition_m (technology_m_id, pre_technology_m_id) VALUES (20, 26);
+INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES (1, 0, 1, 26, 15);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('SOLDIER_DESCRIPTION_21', 'Foot soldiers, quick to train.', '訓練の早い歩兵です。', NULL, NULL),
+  ('TECHNOLOGY_EFFECT_26', 'Barracks can train militia.', '兵舎で民兵を訓練できます。', NULL, NULL);
 
 -- Siege weapons: a ram (technology 22) and a mangonel (technology 23, which the second age opens).
 INSERT INTO battle_weapon_siege_m (battle_weapon_siege_m_id, weapon_siege_type, weapon_siege_category, weapon_siege_group, level, technology_m_id, name, description, sort, base_battle_power, battle_cap, cost, hp, field_view, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec) VALUES
@@ -794,9 +951,9 @@ INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_t
   (20, 20, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', '', 2, 100, 0, 'item-enchant-small', 'item-enchant-small', 1),
   (21, 21, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', '', 2, 300, 0, 'item-enchant-large', 'item-enchant-large', 1);
 INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
-  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
-  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, NULL, NULL, 1, NULL, 'item-enchant-small', 1),
-  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, NULL, NULL, 1, NULL, 'item-enchant-large', 1);
+  (20, 2, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 1, 10, 0, NULL, 1, 0, 'item-enchant-small', 1),
+  (21, 4, 'ITEM_NAME_20', 'ITEM_DESCRIPTION_20', 0, 2000000000, 10, 20, 2, 50, 0, NULL, 1, 0, 'item-enchant-small', 1),
+  (22, 4, 'ITEM_NAME_21', 'ITEM_DESCRIPTION_21', 0, 2000000000, 10, 21, 2, 100, 0, NULL, 1, 0, 'item-enchant-large', 1);
 INSERT INTO merge_cost_enchant_m (hero_level, food, wood, stone, gold) VALUES
   (1, 50, 50, 0, 0), (2, 100, 100, 0, 0), (3, 150, 150, 0, 0), (4, 200, 200, 0, 0), (5, 250, 250, 0, 0);
 
@@ -810,8 +967,8 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('WEAPON_DESCRIPTION_20', 'Breaks buildings at close range.', '近くの建物を打ち壊します。', NULL, NULL),
   ('WEAPON_NAME_21', 'Mangonel', 'マンゴネル', NULL, NULL),
   ('WEAPON_DESCRIPTION_21', 'Hurls stones from afar.', '遠くから石を投げつけます。', NULL, NULL),
-  ('CIVILIZATION_EFFECT_20', 'Militia attack +{0}', '民兵の攻撃力+{0}', NULL, NULL),
-  ('CIVILIZATION_EFFECT_21', 'Spearman HP +{0}', '槍兵のHP+{0}', NULL, NULL),
+  ('CIVILIZATION_EFFECT_20', 'Militia attack', '民兵の攻撃力', NULL, NULL),
+  ('CIVILIZATION_EFFECT_21', 'Spearman HP', '槍兵のHP', NULL, NULL),
   ('TECHNOLOGY_NAME_20', 'Spearman', '槍兵', NULL, NULL),
   ('TECHNOLOGY_EFFECT_20', 'Barracks can train spearmen.', '兵舎で槍兵を訓練できるようになります。', NULL, NULL),
   ('TECHNOLOGY_NAME_21', 'Drill', '教練', NULL, NULL),
@@ -833,3 +990,93 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ITEM_DESCRIPTION_20', 'Gives a hero 100 exp when enchanted.', '強化すると武将に経験値100を与えます。', NULL, NULL),
   ('ITEM_NAME_21', 'War Manual', '兵法書', NULL, NULL),
   ('ITEM_DESCRIPTION_21', 'Gives a hero 300 exp when enchanted.', '強化すると武将に経験値300を与えます。', NULL, NULL);
+
+-- The words of the age and civilization screens ({0} the civilization, then the levels or the age).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'AGE_EVOLVE_CONFIRM_DETAIL_NAME'),
+  ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', 'CIVILIZATION_DETAIL_REQUIRED_LEVEL'),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'AGE_EVOLVE_DETAILES_SKILL_TEXT'),
+  ('AGE_EVOLVE_TITLE', 'AGE_EVOLVE_TITLE'),
+  ('AGE_EVOLVE_TEXT', 'AGE_EVOLVE_TEXT'),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', 'CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES'),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK', 'CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK'),
+  ('CIVILIZATION_SELECT_LIST_TITLE', 'CIVILIZATION_SELECT_LIST_TITLE');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'Advance the age of {0}', '{0}の時代を進めます', NULL, NULL),
+  ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', '{0} level {1} or higher (now {2})', '{0} Lv.{1}以上（現在Lv.{2}）', NULL, NULL),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect {0}', '効果{0}', NULL, NULL),
+  ('AGE_EVOLVE_TITLE', 'Age', '時代', NULL, NULL),
+  ('AGE_EVOLVE_TEXT', 'Your civilization has reached age {0}.', '文明が時代{0}に進みました。', NULL, NULL),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', '{0} must reach level {1} to advance its age.', '時代を進めるには{0}をLv.{1}にする必要があります。', NULL, NULL),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK', 'OK', 'OK', NULL, NULL),
+  ('CIVILIZATION_SELECT_LIST_TITLE', 'Civilizations', '文明一覧', NULL, NULL),
+  ('CIVILIZATION_DETAIL_AGE_EVO', 'Advance age', '時代進化', NULL, NULL),
+  ('CIVILIZATION_DETAIL_AGE_EVO_BOOST', 'Speed up', '時間短縮', NULL, NULL),
+  ('CIVILIZATION_DETAIL_CHANGE_CIVILIZATION', 'Change', '文明変更', NULL, NULL),
+  ('CIVILIZATION_DETAIL_STATUS', 'Status', 'ステータス', NULL, NULL);
+
+-- The words of the barracks, the army house and soldier training ({0} the soldier, {1} how many).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CITY_LIST_MILITARY_UNIT_TITLE', 'CITY_LIST_MILITARY_UNIT_TITLE'),
+  ('CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER', 'CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER'),
+  ('CITY_LIST_BUTTON_STATUS_INFO', 'CITY_LIST_BUTTON_STATUS_INFO'),
+  ('CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE', 'CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE'),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE', 'CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE'),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT', 'CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO'),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK', 'CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK'),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES', 'CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES'),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK', 'CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK'),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES', 'CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES'),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK', 'CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK'),
+  ('CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER', 'CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER'),
+  ('CITY_BUILDING_MENU_REMAINING_TRAINING', 'CITY_BUILDING_MENU_REMAINING_TRAINING'),
+  ('CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER', 'CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES'),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK', 'CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO'),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK', 'CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK'),
+  ('CITY_DIALOG_BULK_TRAINING_START_DES', 'CITY_DIALOG_BULK_TRAINING_START_DES');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BUILDING_NAME_ARMY_HOUSE', 'Army House', '兵舎宿営地', NULL, NULL),
+  ('BUILDING_DESCRIPTION_ARMY_HOUSE', 'Houses soldiers; the deck''s soldiers are trained at once from here.', '兵士を駐屯させます。ここからデッキの兵士を一括訓練できます。', NULL, NULL),
+  ('CITY_LIST_MILITARY_UNIT_TITLE', 'Soldiers', '兵士一覧', NULL, NULL),
+  ('CITY_LIST_POOL_SOLDIER_POOL_ONE_SOLDIER_NUMBER', 'Soldiers kept', '保有兵数', NULL, NULL),
+  ('CITY_LIST_BUTTON_STATUS_INFO', 'Status', 'ステータス', NULL, NULL),
+  ('CITY_BUILDING_DETAIL_MILITARY_UNIT_PRODUCE', 'Train', '訓練', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_PRODUCE_TITLE', 'How many to train?', '訓練する数', NULL, NULL),
+  ('CITY_BUILDING_CONFIRM_PRODUCE_MILITARY_UNIT_POOL_SOLDIER_CURRENT', 'Kept now', '保有数', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_DES', 'Train {1} {0}?', '{0}を{1}人訓練しますか？', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_BUILDING_CONFIRM_PRODUCE_SOLDIER_OK', 'Train', '訓練する', NULL, NULL),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_DES', 'There is no room for more soldiers. Build or upgrade an army house.', '兵士を置く場所がありません。兵舎宿営地を建てるか強化してください。', NULL, NULL),
+  ('CITY_ERROR_DIALOG_LIMIT_KEEP_SOLDIER_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_DES', 'Soldiers in training cannot be dismissed.', '訓練中の兵士は解雇できません。', NULL, NULL),
+  ('CITY_ERROR_DIALOG_NOT_DISMIS_TRAINING_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_BUILDING_MENU_SOLDIER_CONTENT_PRODUCE_SOLDIER_NUMBER', 'Trains at once', '同時訓練数', NULL, NULL),
+  ('CITY_BUILDING_MENU_REMAINING_TRAINING', 'In training', '訓練中', NULL, NULL),
+  ('CITY_BUILDING_MENU_ARMY_HOUSING_CONTENT_POOL_SOLDIER_NUMBER', 'Soldiers housed', '駐屯数', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_DES', 'There is no room for the deck''s soldiers.', 'デッキの兵士を置く場所がありません。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_CAPACITY_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_DES', 'No building can train the deck''s soldiers.', 'デッキの兵士を訓練できる建物がありません。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESERVE_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_DES', 'The storage cannot hold what the training costs.', '訓練費用が貯蔵量を超えています。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_RESOURCE_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_DES', 'The buildings cannot train that many at once.', '建物で同時に訓練できる数を超えています。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_CAPACITY_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_DES', 'The buildings are training other soldiers.', '建物が他の兵士を訓練中です。', NULL, NULL),
+  ('CITY_ERROR_SOLDIER_BULK_TRAINING_LIMIT_BUILD_NUMBER_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_DES', 'Train the deck''s soldiers?', 'デッキの兵士を一括訓練しますか？', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('CITY_DIALOG_SOLDIER_BULK_TRAINING_CONFIRM_OK', 'Train', '訓練する', NULL, NULL),
+  ('CITY_DIALOG_BULK_TRAINING_START_DES', 'Training started.', '訓練を開始しました。', NULL, NULL);
