@@ -34,7 +34,7 @@ namespace Player
 		// The prefabs ("prefab > child: scripts" for a child, laid out before the script whose field
 		// of that name it is): each screen's root holds its panel (the terms' text list scrolls in it)
 		// and the screen's script, named here where its class is not named after the prefab (the sort
-		// dialog of one, two or three columns); a manager's prefab holds the manager; the home's list
+		// dialog of one, two or three columns, each with its title); a manager's prefab holds the manager; the home's list
 		// scrolls three levels down; the lists that sort and filter show an icon for each filter (the
 		// cells after the sort's own); the header's resource buttons show its labels and bars, in the
 		// order of their types; the civilization detail, the age dialog and the age's announcement
@@ -197,19 +197,46 @@ namespace Player
 			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl",
 			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl",
 			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
+			"Prefabs/Deck/DeckScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
 			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
-			"Prefabs/SecretBox/SecretBoxScreen > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Deck/DeckScreen: UIPanel DeckScreen scrollViewSetPage=scrollView",
+			"Prefabs/Deck/DeckScreen > leftArrowButton: UIButtonEvent onClick=DeckScreen.LeftArrowButtonClick",
+			"Prefabs/Deck/DeckScreen > rightArrowButton: UIButtonEvent onClick=DeckScreen.RightArrowButtonClick",
+			"Prefabs/SecretBox/SecretBoxScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
 			"Prefabs/SecretBox/SecretBoxScreen > scrollView/eventList: UICenterOnChild",
-			"Prefabs/SecretBox/SecretBoxScreen: UIPanel SecretBoxScreen scrollViewPanel=scrollView",
+			"Prefabs/SecretBox/SecretBoxScreen: UIPanel SecretBoxScreen scrollViewPanel=scrollView scrollViewSetPage=scrollView",
+			"Prefabs/SecretBox/SecretBoxScreen > leftArrowButton: UIButtonEvent onClick=SecretBoxScreen.LeftArrowButtonClick",
+			"Prefabs/SecretBox/SecretBoxScreen > rightArrowButton: UIButtonEvent onClick=SecretBoxScreen.RightArrowButtonClick",
 			"Prefabs/Friend/FacebookFriendBase > verticalListView/SampleDragLoadingItem: VerticalListDragLoadingItem",
 			"Prefabs/Deck/HeroListScreen > sortSelectedSprite0: UISprite",
 			"Prefabs/Deck/HeroListScreen > sortSelectedSprite1: UISprite",
+			"Prefabs/Deck/HeroListScreen: UIPanel HeroListScreen",
+			"Prefabs/Deck/HeroListScreen > sortButton: UIButtonEvent onClick=HeroListScreen.SortButtonClick",
+			"Prefabs/Deck/HeroListScreen > btnArrowLeft: UIButtonEvent onClick=HeroListScreen.LeftArrowClick",
+			"Prefabs/Deck/HeroListScreen > btnArrowRight: UIButtonEvent onClick=HeroListScreen.RightArrowClick",
+			"Prefabs/Deck/HeroListScreen > leftButton: UIButtonEvent onClick=HeroListScreen.LeftButtonClick",
+			"Prefabs/Deck/HeroListScreen > rightButton: UIButtonEvent onClick=HeroListScreen.RightButtonClick",
+			"Prefabs/Deck/HeroListScreen > detailButton: UIButtonEvent onClick=HeroListScreen.StatusDetailClick",
+			"Prefabs/Deck/HeroListScreen > skillButtonIcon: UIButtonEvent onClick=HeroListScreen.StatusSkillClick",
 			"Prefabs/Technology/TechnologyScreen: UIPanel TechnologyTreeScreen",
 			"Prefabs/Friend/IdSearch: UIPanel IdSearchScreen",
 			"Prefabs/Option/PushNoticeSettingDialog: UIPanel PushNotificationSettingDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog1 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog1 > dialogColumns0: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog1: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns0: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > categoryLabel1: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns1: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog2: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns0: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel1: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns1: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel2: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns2: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog3: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortCell: UIWidget SortCell",
 			"Prefabs/Option/OptionBase: UIPanel OptionBase",
 			"Prefabs/Option/OptionBase > bgmToggle: BoxCollider UIToggle onChange=OptionBase.OnBgmChange",
 			"Prefabs/Option/OptionBase > seToggle: BoxCollider UIToggle onChange=OptionBase.OnSeChange",
@@ -218,6 +245,9 @@ namespace Player
 			"Prefabs/Option/OptionBase > googlePlayToggle: BoxCollider UIToggle onChange=OptionBase.OnPlatformServiceChange",
 			"Prefabs/Option/OptionBase > googlePlayAchievementBtn: UIButtonEvent onClick=OptionBase.OnPlatformServiceAchievement",
 			"Prefabs/Chat/ChatTop: UIPanel ChatTop",
+			"Prefabs/Chat/ChatTop > tab/worldChatTab: UITab onChange=ChatTab.OnWorldChatTabClicked",
+			"Prefabs/Chat/ChatTop > tab/allianceChatTab: UITab onChange=ChatTab.OnAllianceChatTabClicked",
+			"Prefabs/Chat/ChatTop > tab/friendBattleTab: UITab onChange=ChatTab.OnFriendBattleTabClicked",
 			"Prefabs/Chat/ChatTop > talkInput: UIInputAOE onSubmit=ChatTop.OnTalkSubmit onChange=ChatTop.OnTalkInputChange",
 			"Prefabs/Chat/ChatTop > searchAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceSearch",
 			"Prefabs/Chat/ChatTop > establishAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceEstablish",
@@ -270,7 +300,7 @@ namespace Player
 		// of the class it holds: "field.inner=value"): an enum's value, or the prefab's object of that
 		// name (a child of the script's object where there is none yet), with a component of the
 		// field's type where it holds one; for an event list, "Script.Method" of the prefab that the
-		// event calls.
+		// event calls; "field=" where the prefab holds none (the blank one made for it goes).
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
@@ -282,6 +312,11 @@ namespace Player
 					foreach (string name in set[0].Split('.')) {
 						if (f != null) holder = f.GetValue(holder);
 						f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					}
+					if (set[1].Length == 0) {
+						Object.DestroyImmediate(((Component)f.GetValue(holder)).gameObject);
+						f.SetValue(holder, null);
+						continue;
 					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
 						string[] call = set[1].Split('.');

@@ -21,16 +21,12 @@ namespace Chat
 		}
 
 		/// <summary>
-		/// A copy of the channel's entries; empty for an unknown channel.
+		/// The channel's entries: the list itself, which the chat screen's list keeps reading as
+		/// talks come in; empty for no channel.
 		/// </summary>
 		public List<ChatMessage> GetTalkList(string channelId)
 		{
-			List<ChatMessage> list;
-			if (channelId == null || !channels.TryGetValue(channelId, out list))
-			{
-				return new List<ChatMessage>();
-			}
-			return new List<ChatMessage>(list);
+			return channelId == null ? new List<ChatMessage>() : GetOrCreate(channelId);
 		}
 
 		/// <summary>

@@ -494,8 +494,14 @@ public static class NGUITools
 			if (comp != null) return comp;
 		}
 		// A blank prefab's list looks above it for a panel of a kind of its own (its scroll view's),
-		// which the prefab always holds: where none is laid out the blank part holds it itself.
-		return trans != null && typeof(T) != typeof(UIPanel) && typeof(UIPanel).IsAssignableFrom(typeof(T)) ? trans.GetComponentInParent<T>() : null;
+		// which the prefab always holds: where none is laid out, a blank part between the list and
+		// its parent holds it, and the list holds only its cells (its screen sets its protocol).
+		if (trans == null || trans.parent == null || typeof(T) == typeof(UIPanel) || !typeof(UIPanel).IsAssignableFrom(typeof(T))) return null;
+		Transform above = trans.parent.Find(trans.name + "Panel");
+		if (above == null) return null;
+		trans.SetParent(above, false);
+		EngineHost.Complete(trans.gameObject);
+		return above.GetComponent<T>();
 	}
 
 	public static GameObject GetRoot(GameObject go)
