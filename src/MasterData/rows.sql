@@ -1431,3 +1431,27 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_NO', 'No', 'いいえ', NULL, NULL),
   ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_OK', 'Dismiss', '解雇する', NULL, NULL),
   ('CITY_DIALOG_BUILDING_FINISH_REMOVE_MILITARY_UNIT_DES', 'Soldiers dismissed.', '兵士を解雇しました。', NULL, NULL);
+
+-- Account link and platform achievements (issue 28; ids 140-159).
+-- The platform's achievements: the Britons' empire built to its first and to its second age.
+INSERT INTO achievement_m (achievement_m_id, achievement_type, custom_value, incremental_value, google_play_id, game_center_id) VALUES
+  (140, 1, 1, 1, 'build_empire_1_age_1', 'build_empire_1_age_1'),
+  (141, 1, 1, 2, 'build_empire_1_age_2', 'build_empire_1_age_2');
+-- The words of the data link: the unlink's warning, another account found on linking, the reload
+-- after taking it over, and a sign-in that does not answer.
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT', 'Unlink the account from Google Play Games? Without the link, this player cannot be taken over on another device.', 'Google Play ゲームとの連携を解除しますか？連携していないと、このプレイヤーを他の端末に引き継げません。', NULL, NULL),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK', 'Unlink', '解除する', NULL, NULL),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_NO', 'Keep', '解除しない', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM', 'Play as the linked player on this device? This device''s own player will no longer be reachable.', 'この端末で連携済みのプレイヤーを遊びますか？この端末のプレイヤーは遊べなくなります。', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM_YES', 'Yes', 'はい', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM', 'Link this device''s player instead? The other player''s link will be removed.', 'この端末のプレイヤーを連携しますか？もう一方のプレイヤーの連携は解除されます。', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES', 'Yes', 'はい', NULL, NULL),
+  ('START_UP_GAME_RELOAD_CONFIRM', 'The player was taken over. The game starts again.', 'プレイヤーを引き継ぎました。ゲームを再起動します。', NULL, NULL),
+  ('START_UP_GAME_RELOAD_CONFIRM_OK', 'OK', 'OK', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES', 'Google Play Games did not answer. Start without the link, or try again?', 'Google Play ゲームから応答がありません。連携せずに始めますか？もう一度試しますか？', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL', 'Start', '始める', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_OK', 'Try again', 'もう一度', NULL, NULL),
+  ('DATA_LINK_FIRST_IOS_ERROR_DIALOG_ANDROID_DES', 'Google Play Games did not answer. Please try again later.', 'Google Play ゲームから応答がありません。しばらくしてからもう一度お試しください。', NULL, NULL);

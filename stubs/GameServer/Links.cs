@@ -2,8 +2,9 @@
 // WORLD_CHAT_ROOM_NUMBER_LIMIT channels of WORLD_CHAT_ROOM_PLAYER_LIMIT players, the alliance
 // channel, the chat server's maintenance) and the device data link: an account linked to a
 // service id with the passcode the player sets is taken up on another device (/account/transfer),
-// which gets a new common key; the old device's login is refused from then on. There is no
-// sign-in service: the server takes the service id and passcode as the client sends them.
+// which gets a new common key; the old device's login is refused from then on; an account made with
+// a service id starts linked to it. There is no sign-in service: the server takes the service id and
+// passcode as the client sends them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,6 +113,14 @@ namespace GameServer
 			DropLinks(p.Id, call.Int("service_type"));
 			dataLinks[key] = new DataLink { PersonId = p.Id, Passcode = call["passcode"] };
 			return new DataLinkResponse((LinkedPerson)null).Serialize();
+		}
+
+		// An account made on a device signed in to a service starts linked to its service id, unless
+		// another account is.
+		void CreateLink(Call call, Player p)
+		{
+			string key;
+			if (call.Form.ContainsKey("service_type") && LinkOf(call, out key) == null) dataLinks[key] = new DataLink { PersonId = p.Id, Passcode = call["passcode"] };
 		}
 
 		bool HasLink(int personId, DataLinkServiceType type)

@@ -88,6 +88,7 @@ namespace GameServer
 			};
 			Begin(player);
 			players[player.Id] = player;
+			CreateLink(call, player);
 			byte[] masked = Encoding.UTF8.GetBytes(player.CommonKey);
 			for (int i = 0; i < masked.Length; i++) masked[i] ^= mask[i % mask.Length];
 			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
