@@ -2063,8 +2063,8 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 INSERT INTO achievement_m (achievement_m_id, achievement_type, custom_value, incremental_value, google_play_id, game_center_id) VALUES
   (140, 1, 1, 1, 'build_empire_1_age_1', 'build_empire_1_age_1'),
   (141, 1, 1, 2, 'build_empire_1_age_2', 'build_empire_1_age_2');
--- The words of the data link: the unlink's warning, another account found on linking, the reload
--- after taking it over, and a sign-in that does not answer.
+-- The words of the data link: the unlink's warning, another account found on linking (the reload's
+-- OK after taking it over), and a sign-in that does not answer.
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
   ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT', 'TRANSFER_DATA_DIALOG_IMPORTANT_POINT'),
   ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK', 'TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK'),
@@ -2075,7 +2075,6 @@ INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
   ('DATA_LINK_OVERWRITE_DELETE_CONFIRM', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM'),
   ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO'),
   ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES'),
-  ('START_UP_GAME_RELOAD_CONFIRM', 'START_UP_GAME_RELOAD_CONFIRM'),
   ('START_UP_GAME_RELOAD_CONFIRM_OK', 'START_UP_GAME_RELOAD_CONFIRM_OK'),
   ('DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES', 'DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES'),
   ('DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL', 'DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL'),
@@ -2091,7 +2090,6 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('DATA_LINK_OVERWRITE_DELETE_CONFIRM', 'Link this device''s player instead? The other player''s link will be removed.', 'この端末のプレイヤーを連携しますか？もう一方のプレイヤーの連携は解除されます。', NULL, NULL),
   ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
   ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES', 'Yes', 'はい', NULL, NULL),
-  ('START_UP_GAME_RELOAD_CONFIRM', 'The player was taken over. The game starts again.', 'プレイヤーを引き継ぎました。ゲームを再起動します。', NULL, NULL),
   ('START_UP_GAME_RELOAD_CONFIRM_OK', 'OK', 'OK', NULL, NULL),
   ('DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES', 'Google Play Games did not answer. Start without the link, or try again?', 'Google Play ゲームから応答がありません。連携せずに始めますか？もう一度試しますか？', NULL, NULL),
   ('DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL', 'Start', '始める', NULL, NULL),
