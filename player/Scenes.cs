@@ -107,6 +107,9 @@ namespace Player
 			"Prefabs/SceneHome/UI/NodeSpinner > minusButton: UIButtonEvent onClick=NodeSpinner.Minus1",
 			"Prefabs/SceneHome/UI/NodeSpinner > plus10Button: UIButtonEvent onClick=NodeSpinner.Plus10",
 			"Prefabs/SceneHome/UI/NodeSpinner > minus10Button: UIButtonEvent onClick=NodeSpinner.Minus10",
+			"Prefabs/SceneHome/UI/YesNoUI: YesNoUI",
+			"Prefabs/SceneHome/UI/YesNoUI > yesButton: UIButtonAOE UIButtonEvent onClick=YesNoUI.OnYesButton",
+			"Prefabs/SceneHome/UI/YesNoUI > noButton: UIButtonAOE UIButtonEvent onClick=YesNoUI.OnNoButton",
 			"Prefabs/SceneHome/UI/ResourcePurchaseDialog: UIPanel ResourcePurchaseDialog",
 			"Prefabs/SceneHome/UI/ShorteningConfirmDialog: UIPanel ShorteningConfirmDialog",
 			"Prefabs/SceneHome/UI/BuildShortenResBuyDialog: UIPanel BuildShortenResBuyDialog",
@@ -236,6 +239,72 @@ namespace Player
 			"Prefabs/Startup/LoginNewsDialog > scrollView/listRoot (complete): UIJITContent",
 			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
 			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
+			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",
+			"Prefabs/WorldMap/AsyncBattleTutorialUI > tapButton: UIButtonEvent onClick=AsyncBattleTutorialUI.OnScreenTapped",
+			"Prefabs/WorldMap/WorldMapTreasure: UIWidget WorldMapTreasureCtrl UIButtonEvent onPress=WorldMapTreasureCtrl.OnTreasureClick",
+			"Prefabs/WorldMap/WorldMapOpponent: UIWidget WorldMapOpponentCtrl",
+			"Prefabs/WorldMap/WorldMapOpponent > pinButton: UIButtonEvent onClick=WorldMapOpponentCtrl.OnClickPin",
+			"Prefabs/WorldMap/WorldMapOpponent > FightTag: UIButtonEvent onClick=WorldMapOpponentCtrl.OnTapBattle",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/mainHeroItem: BattlePreparationMainHeroItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems0: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems1: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems2: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems3: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/battleInfo: BattlePreparationInfo",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/mainHeroItem: BattlePreparationMainHeroItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems0: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems1: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems2: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems3: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/battleInfo: BattlePreparationInfo",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems0: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems1: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems2: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems3: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems4: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems0: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems1: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems2: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems3: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems4: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels0/text: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels0: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels1/text: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels1: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition: BattlePreparationVictoryConditions",
+			"Prefabs/PreBattle/BattlePreparation > background/root: UIWidget",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/expPanel/playerExp: BattleResult.PlayerExpUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/expPanel/civilExp: BattleResult.CivilizationExpUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/expPanel/heroExp: BattleResult.HeroesExpUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/expPanel: BattleResult.ExpPanelUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/heroesPanel: BattleResult.HeroesPanelUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow: BattleResult.ExpResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > rewardResultWindow: BattleResult.RewardResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow/anim: BattleResult.HonorPointAnimator",
+			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow: BattleResult.TierResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > background/root: UIWidget",
+			"Prefabs/BattleResult/BattleResultScreen: UIPanel BattleResult.BattleResultScreen",
+			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt001_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt002_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt002_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt003_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt003_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab (complete): UIPanel",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages0: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages1: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages2: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages3: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages4: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages5: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages6: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount: UIWidget Battle.UI.BattleUIConditionCount",
+			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
+			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
+			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
+			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
+			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
 		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the
@@ -244,9 +313,13 @@ namespace Player
 		// and the path collider (whose bounds the A* grid updates), over the building's tiles from
 		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
 		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
-		// say); a unit's its mesh and animator; the map's object placement the two sides' bases.
+		// say); a unit's its mesh and animator; the map's object placement the two sides' bases (and the
+		// point where reinforcements come out); the AI of the player's auto mode its heroes' sortie,
+		// a hero's in attack mode (its first) the attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
+			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
+			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
 			"building-statue|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-statue|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
 			"building-mill|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-mill|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
@@ -291,17 +364,23 @@ namespace Player
 			return typeof(UIRoot).Assembly.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
 		}
 
-		// "field=value" after a script is what the prefab holds in that script's field: an enum's
-		// value, a vector "x,y,z" (of a field or property: a collider's centre and size, a
-		// transform's localEulerAngles), or the prefab's object of that name (a child of the
-		// script's object where there is none yet) with a component of the field's type; for an
+		// "field=value" after a script is what the prefab holds in that script's field: a number's,
+		// a text's or an enum's value, a vector "x,y,z" (of a field or property: a collider's centre
+		// and size, a transform's localEulerAngles), or the prefab's object of that name (a child of
+		// the script's object where there is none yet) with a component of the field's type; for an
 		// event list, "Script.Method" of the prefab that the event calls (the script on the object
-		// or the nearest above it, else the prefab's first).
+		// or the nearest above it, else the prefab's first); for a list of objects, their names
+		// "a,b". "State>Function" after an Animator is a clip of its controller whose end calls
+		// Function (an animation event).
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
 			foreach (string script in scripts.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
-				string[] set = script.Split('=');
+				string[] set = script.Split('='), clip = script.Split('>');
+				if (clip.Length == 2) {
+					EngineHost.AddClip((Animator)last, clip[0], clip[1]);
+					continue;
+				}
 				if (set.Length == 2) {
 					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 					if (f == null || f.FieldType == typeof(Vector3)) {
@@ -316,6 +395,14 @@ namespace Player
 						Component target = null;
 						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
 						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
+						continue;
+					}
+					if (f.FieldType == typeof(List<GameObject>)) {
+						f.SetValue(last, set[1].Split(',').Select(n => Tree(go.transform.root).FirstOrDefault(g => g.name == n) ?? go.transform.Find(n).gameObject).ToList());
+						continue;
+					}
+					if (f.FieldType == typeof(string) || f.FieldType.IsPrimitive) {
+						f.SetValue(last, Convert.ChangeType(set[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;
@@ -440,7 +527,8 @@ namespace Player
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
 		/// tapped where it shows on the screen); else calls the click handler of that name on an open
-		/// screen or bar (or on a part of one, a list's first cell for instance).
+		/// screen or bar (or on a part of one, a list's first cell for instance); else clicks what
+		/// shows that text on an open screen.
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -463,21 +551,30 @@ namespace Player
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}
+			// Else what shows that text (one cell of a list, one choice of a dialog): the nearest of
+			// its label and the label's parents that a click reaches.
+			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy);
+			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
+				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)) {
+					UICamera.Click(t.gameObject);
+					return true;
+				}
 			return false;
 		}
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,
 		// then near each corner) that no other object covers (or, for the building being moved, which
-		// alone a finger picks then, that shows at all).
+		// alone a finger picks then, that shows at all). The colliders that a building is moved by
+		// count only then (a finger picks them only while a building is moved).
 		static Vector3? Shown(GameObject go, bool alone = false)
 		{
-			Collider[] own = go.GetComponentsInChildren<Collider>();
+			Collider[] own = go.GetComponentsInChildren<Collider>().Where(c => alone || c.gameObject.layer != LayerConst.BuildingMove).ToArray();
 			if (Camera.main == null) return null;
 			foreach (Bounds b in own.Select(c => c.bounds))
 				foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
 					Vector3 s = Camera.main.WorldToScreenPoint(p);
 					Ray ray = Camera.main.ScreenPointToRay(s);
-					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
+					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude && (alone || h.collider.gameObject.layer != LayerConst.BuildingMove)).ToArray();
 					if (s.z > 0f && hits.Any(h => own.Contains(h.collider)) && (alone || hits.All(h => own.Contains(h.collider)))) return s;
 				}
 			return null;
