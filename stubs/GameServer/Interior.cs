@@ -58,6 +58,7 @@ namespace GameServer
 				Log(string.Format("server: player {0} command {1} {2} applied: {3}", p.Id, c.command_id, c.code, MiniJSON.Json.Serialize(c.result)));
 			}
 			p.SynchronizeCount = call.Int("synchronize_count");
+			KeepStatistics(p, call);
 		}
 
 		// Settings changed, then those removed (a key set and then removed is in both).

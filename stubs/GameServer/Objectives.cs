@@ -1,8 +1,9 @@
 // Stand-in for the game's API server: objectives (/objective/achieve_objectives), each reply computed
 // from the request, the master file (objective_m, objective_group_unlock_m, objective_reward_pack_m,
 // limited_objective_m and its terms) and the player's state. The objectives' statistics are counted
-// by the client from its city, so what the stand-in checks of a report is the master's order: a
-// known objective, once, its group unlocked, a limited one in its running term.
+// by the client from its city and kept as the saves send them (login gives them back), so what the
+// stand-in checks of a report is the master's order: a known objective, once, its group unlocked, a
+// limited one in its running term.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,8 @@ namespace GameServer
 	{
 		public readonly List<PersonAchievedObjective> Achieved = new List<PersonAchievedObjective>();
 		public readonly List<PersonAchievedLimitedObjective> AchievedLimited = new List<PersonAchievedLimitedObjective>();
+		public readonly Dictionary<ObjectiveGroup, PersonObjectiveStatistic> Statistics = new Dictionary<ObjectiveGroup, PersonObjectiveStatistic>();
+		public readonly List<PersonLimitedObjectiveStatistic> LimitedStatistics = new List<PersonLimitedObjectiveStatistic>();
 	}
 
 	public sealed partial class Server
@@ -23,6 +26,25 @@ namespace GameServer
 		void ObjectivePaths(Dictionary<string, Func<Call, Dictionary<string, object>>> api)
 		{
 			api.Add("objective/achieve_objectives", AchieveObjectives);
+		}
+
+		// The statistics a save sends (the totals by group; the limited ones by term and group, whose
+		// greatest total is kept beside).
+		static void KeepStatistics(Player p, Call call)
+		{
+			string totals, limited;
+			if (call.Form.TryGetValue("objective_statistic", out totals))
+				foreach (KeyValuePair<string, object> t in (Dictionary<string, object>)MiniJSON.Json.Deserialize(totals))
+					p.Statistics[(ObjectiveGroup)int.Parse(t.Key)] = new PersonObjectiveStatistic((ObjectiveGroup)int.Parse(t.Key), Convert.ToInt64(t.Value));
+			if (!call.Form.TryGetValue("limited_objective_statistic", out limited)) return;
+			foreach (Dictionary<string, object> t in ((List<object>)MiniJSON.Json.Deserialize(limited)).Cast<Dictionary<string, object>>()) {
+				var s = new PersonLimitedObjectiveStatistic(Convert.ToInt32(t["limited_objective_term_m_id"]), (LimitedObjectiveGroup)Convert.ToInt32(t["limited_objective_group"]),
+					Convert.ToInt64(t["term"]), Convert.ToInt64(t["total_value"]), Convert.ToInt64(t["total_value"]));
+				PersonLimitedObjectiveStatistic old = p.LimitedStatistics.FirstOrDefault(x => x.limited_objective_term_m_id == s.limited_objective_term_m_id && x.limited_objective_group == s.limited_objective_group && x.term == s.term);
+				if (old != null) s.max_value = Math.Max(old.max_value, s.total_value);
+				p.LimitedStatistics.Remove(old);
+				p.LimitedStatistics.Add(s);
+			}
 		}
 
 		// The objectives reported achieved (in the client's order, so one may unlock the next group)

@@ -132,7 +132,7 @@ namespace GameServer
 				DecksOf(p), p.Heroes, p.Items, p.ShopCounters, new List<PersonLimitedVirtualMoneyCounter>(),
 				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), LoginBonusOf(p),
 				LoginNews(p), p.ExpandDestroyed[1], p.ExpandDestroyed[2], p.ExpandDestroyed[4],
-				p.Achieved, new List<PersonObjectiveStatistic>(), p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), InteriorOf(p),
+				p.Achieved, p.Statistics.Values.ToList(), p.AchievedLimited, p.LimitedStatistics, InteriorOf(p),
 				new DeviceDataLinkState(HasLink(p.Id, DataLinkServiceType.game_center), HasLink(p.Id, DataLinkServiceType.google_play), p.ReportedAchievements.ToList()),
 				0, false, (int)type, battleId, ReviewNotice(p), ArenaInfoOf(p), ChatConnection(p, 0)).Serialize();
 		}
