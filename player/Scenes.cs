@@ -36,39 +36,37 @@ namespace Player
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot UIPanel", "UI Root/Camera: Camera UICamera" };
 
-		// The prefabs of the start ("prefab > child: scripts" for a child, laid out before the script
-		// whose field of that name it is): each screen's root holds its panel (the terms' text list
-		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
-		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
-		// header's resource buttons show its labels and bars, in the order of their types; a civilization
-		// list's cell (two civilizations, top and bottom) clicks through its button; the
-		// civilization detail, the age dialog and the age's announcement list two effects (an effect
-		// row's values compare two labels; the announcement's background fits a widget); a technology
-		// tree's cells click through their button; the Game's (which a scene's controller makes when
-		// no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts
-		// listed (the civilization list has no protocol holder: the screen sets its own protocol).
+		// The prefabs ("prefab > child: scripts" for a child, laid out before the script whose field
+		// of that name it is): each screen's root holds its panel (the terms' text list scrolls in it)
+		// and the screen's script, named here where its class is not named after the prefab (the sort
+		// dialog of one, two or three columns, each with its title); a manager's prefab holds the
+		// manager; the home's list scrolls three levels down; the lists that sort and filter show an
+		// icon for each filter (the cells after the sort's own); the header's resource buttons show
+		// its labels and bars, in the order of their types; a civilization list's cell (two
+		// civilizations, top and bottom) clicks through its button; the civilization detail, the age
+		// dialog and the age's announcement list two effects (an effect row's values compare two labels); a
+		// technology tree's cells click through their button; the Game's (which a scene's controller
+		// makes when no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only
+		// the scripts listed (the civilization list has no protocol holder: the screen sets its own
+		// protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
 			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
-			"Prefabs/Startup/RegisterUI > background/root: UIWidget",
 			"Prefabs/Terms/TermsUI: UIPanelMod UIScrollViewMod TermsCtrl",
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea: UIPanelMod UIScrollViewMod",
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea/jitContent (complete): UIJITContent",
-			"Prefabs/Civilization/CivilizationSelectScreen > background/root: UIWidget",
 			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
 			"Prefabs/Civilization/CivilizationListCell > topCell: CivilizationCell UIButtonEvent onClick=CivilizationCell.OnCellClicked",
 			"Prefabs/Civilization/CivilizationListCell > bottomCell: CivilizationCell UIButtonEvent onClick=CivilizationCell.OnCellClicked",
 			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
-			"Prefabs/Civilization/CiviDetail > background/root: UIWidget",
 			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
 			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls1: CivilizationEffectCtrl",
-			"Prefabs/Civilization/AgeAdvancedEffect > background/root: UIWidget",
 			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Technology/TechnologyTreeCellUpgrade: TechnologyTreeCellUpgrade UIButtonEvent onClick=TechnologyTreeCellUpgrade.OnCellClick",
@@ -77,7 +75,6 @@ namespace Player
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
-			"Prefabs/Common/UI/LoadingScreen > background/root: UIWidget",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
@@ -98,7 +95,6 @@ namespace Player
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons0: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons1: UISprite",
-			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons2: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",
 			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
 			"Prefabs/SceneHome/UI/SoldierListItem > statusUpIcon: StatusUpIcon",
@@ -110,6 +106,9 @@ namespace Player
 			"Prefabs/SceneHome/UI/NodeSpinner > minusButton: UIButtonEvent onClick=NodeSpinner.Minus1",
 			"Prefabs/SceneHome/UI/NodeSpinner > plus10Button: UIButtonEvent onClick=NodeSpinner.Plus10",
 			"Prefabs/SceneHome/UI/NodeSpinner > minus10Button: UIButtonEvent onClick=NodeSpinner.Minus10",
+			"Prefabs/SceneHome/UI/YesNoUI: YesNoUI",
+			"Prefabs/SceneHome/UI/YesNoUI > yesButton: UIButtonAOE UIButtonEvent onClick=YesNoUI.OnYesButton",
+			"Prefabs/SceneHome/UI/YesNoUI > noButton: UIButtonAOE UIButtonEvent onClick=YesNoUI.OnNoButton",
 			"Prefabs/SceneHome/UI/ResourcePurchaseDialog: UIPanel ResourcePurchaseDialog",
 			"Prefabs/SceneHome/UI/ShorteningConfirmDialog: UIPanel ShorteningConfirmDialog",
 			"Prefabs/SceneHome/UI/BuildShortenResBuyDialog: UIPanel BuildShortenResBuyDialog",
@@ -222,6 +221,75 @@ namespace Player
 			"Prefabs/Alliance/AllianceEstablishDialog > recruitToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > autoJoinToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > establishButton: UIButtonEvent onClick=AllianceEstablishDialog.OnPosiClick UIButtonAOE buttonEvent=establishButton",
+			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
+			"Prefabs/Deck/DeckScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
+			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
+			"Prefabs/Deck/DeckScreen: UIPanel DeckScreen scrollViewSetPage=scrollView",
+			"Prefabs/Deck/DeckScreen > leftArrowButton: UIButtonEvent onClick=DeckScreen.LeftArrowButtonClick",
+			"Prefabs/Deck/DeckScreen > rightArrowButton: UIButtonEvent onClick=DeckScreen.RightArrowButtonClick",
+			"Prefabs/SecretBox/SecretBoxScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
+			"Prefabs/SecretBox/SecretBoxScreen > scrollView/eventList: UICenterOnChild",
+			"Prefabs/SecretBox/SecretBoxScreen: UIPanel SecretBoxScreen scrollViewPanel=scrollView scrollViewSetPage=scrollView",
+			"Prefabs/SecretBox/SecretBoxScreen > leftArrowButton: UIButtonEvent onClick=SecretBoxScreen.LeftArrowButtonClick",
+			"Prefabs/SecretBox/SecretBoxScreen > rightArrowButton: UIButtonEvent onClick=SecretBoxScreen.RightArrowButtonClick",
+			"Prefabs/Friend/FacebookFriendBase > verticalListView/SampleDragLoadingItem: VerticalListDragLoadingItem",
+			"Prefabs/Deck/HeroListScreen > sortSelectedSprite0: UISprite",
+			"Prefabs/Deck/HeroListScreen > sortSelectedSprite1: UISprite",
+			"Prefabs/Deck/HeroListScreen: UIPanel HeroListScreen",
+			"Prefabs/Deck/HeroListScreen > sortButton: UIButtonEvent onClick=HeroListScreen.SortButtonClick",
+			"Prefabs/Deck/HeroListScreen > btnArrowLeft: UIButtonEvent onClick=HeroListScreen.LeftArrowClick",
+			"Prefabs/Deck/HeroListScreen > btnArrowRight: UIButtonEvent onClick=HeroListScreen.RightArrowClick",
+			"Prefabs/Deck/HeroListScreen > leftButton: UIButtonEvent onClick=HeroListScreen.LeftButtonClick",
+			"Prefabs/Deck/HeroListScreen > rightButton: UIButtonEvent onClick=HeroListScreen.RightButtonClick",
+			"Prefabs/Deck/HeroListScreen > detailButton: UIButtonEvent onClick=HeroListScreen.StatusDetailClick",
+			"Prefabs/Deck/HeroListScreen > skillButtonIcon: UIButtonEvent onClick=HeroListScreen.StatusSkillClick",
+			"Prefabs/Technology/TechnologyScreen: UIPanel TechnologyTreeScreen",
+			"Prefabs/Friend/IdSearch: UIPanel IdSearchScreen",
+			"Prefabs/Option/PushNoticeSettingDialog: UIPanel PushNotificationSettingDialog",
+			"Prefabs/Option/PushNoticeSettingDialog > cityGrowthToggle: BoxCollider UIToggle onChange=PushNotificationSettingDialog.OnChangeToggle",
+			"Prefabs/Option/PushNoticeSettingDialog > produceToggle: BoxCollider UIToggle onChange=PushNotificationSettingDialog.OnChangeToggle",
+			"Prefabs/Option/PushNoticeSettingDialog > okButton: UIButtonEvent onClick=PushNotificationSettingDialog.OKButtonClick",
+			"Prefabs/Common/UI/SortDialog/SortDialog1 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog1 > dialogColumns0: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog1: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns0: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > categoryLabel1: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns1: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog2: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns0: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel1: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns1: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel2: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns2: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog3: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortCell: UIWidget SortCell",
+			"Prefabs/Option/OptionBase: UIPanel OptionBase",
+			"Prefabs/Option/OptionBase > bgmToggle: BoxCollider UIToggle onChange=OptionBase.OnBgmChange",
+			"Prefabs/Option/OptionBase > seToggle: BoxCollider UIToggle onChange=OptionBase.OnSeChange",
+			"Prefabs/Option/OptionBase > voiceToggle: BoxCollider UIToggle onChange=OptionBase.OnVoiceChange",
+			"Prefabs/Option/OptionBase > facebookToggle: BoxCollider UIToggle onChange=OptionBase.OnFacebookChange",
+			"Prefabs/Option/OptionBase > googlePlayToggle: BoxCollider UIToggle onChange=OptionBase.OnPlatformServiceChange",
+			"Prefabs/Option/OptionBase > googlePlayAchievementBtn: UIButtonEvent onClick=OptionBase.OnPlatformServiceAchievement",
+			"Prefabs/Chat/ChatTop: UIPanel ChatTop",
+			"Prefabs/Chat/ChatTop > tab/worldChatTab: UITab onChange=ChatTab.OnWorldChatTabClicked",
+			"Prefabs/Chat/ChatTop > tab/allianceChatTab: UITab onChange=ChatTab.OnAllianceChatTabClicked",
+			"Prefabs/Chat/ChatTop > tab/friendBattleTab: UITab onChange=ChatTab.OnFriendBattleTabClicked",
+			"Prefabs/Chat/ChatTop > talkInput: UIInputAOE onSubmit=ChatTop.OnTalkSubmit onChange=ChatTop.OnTalkInputChange",
+			"Prefabs/Chat/ChatTop > searchAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceSearch",
+			"Prefabs/Chat/ChatTop > establishAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceEstablish",
+			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
+			"Prefabs/Reward/RewardList: UIPanel RewardList",
+			"Prefabs/Reward/RewardList > receiveAllButton: UIButtonEvent onClick=RewardList.OnReceiveAllTapped",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm: UIPanel WorldMapRevivalChangeComfirm",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > okButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.OkButtonClick",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > cancelButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.CancelButtonClick",
 			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale",
 			"Prefabs/Startup/LoginBonus > chests0/effect: LoginBonusEffect",
 			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
@@ -235,6 +303,76 @@ namespace Player
 			"Prefabs/Startup/LoginBonus > chests2/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
 			"Prefabs/Startup/LoginBonus > chests2: UISprite BoxCollider Startup.LoginBonus.View.LoginBonusChest type=Right",
 			"Prefabs/Startup/LoginBonus: UIPanel Startup.LoginBonus.View.LoginBonusScreen",
+			"Prefabs/Startup/LoginNewsDialog > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Startup/LoginNewsDialog > scrollView/listRoot (complete): UIJITContent",
+			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
+			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
+			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",
+			"Prefabs/WorldMap/AsyncBattleTutorialUI > tapButton: UIButtonEvent onClick=AsyncBattleTutorialUI.OnScreenTapped",
+			"Prefabs/WorldMap/WorldMapTreasure: UIWidget WorldMapTreasureCtrl UIButtonEvent onPress=WorldMapTreasureCtrl.OnTreasureClick",
+			"Prefabs/WorldMap/WorldMapOpponent: UIWidget WorldMapOpponentCtrl",
+			"Prefabs/WorldMap/WorldMapOpponent > pinButton: UIButtonEvent onClick=WorldMapOpponentCtrl.OnClickPin",
+			"Prefabs/WorldMap/WorldMapOpponent > FightTag: UIButtonEvent onClick=WorldMapOpponentCtrl.OnTapBattle",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/mainHeroItem: BattlePreparationMainHeroItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems0: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems1: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems2: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems3: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeck/battleInfo: BattlePreparationInfo",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/mainHeroItem: BattlePreparationMainHeroItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems0: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems1: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems2: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/deckItems3: BattlePreparationDeckItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeck/battleInfo: BattlePreparationInfo",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems0: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems1: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems2: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems3: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > playerDeckDetail/deckDetailItems4: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems0: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems1: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems2: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems3: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/deckDetailItems4: BattlePreparationDeckDetailItem",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels0/text: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels0: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels1/text: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition/conditionLabels1: UILabel",
+			"Prefabs/PreBattle/BattlePreparation > enemyDeckDetail/victoryCondition: BattlePreparationVictoryConditions",
+			"Prefabs/PreBattle/BattlePreparation > background/root: UIWidget",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/expPanel/playerExp: BattleResult.PlayerExpUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/expPanel/civilExp: BattleResult.CivilizationExpUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/expPanel/heroExp: BattleResult.HeroesExpUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/expPanel: BattleResult.ExpPanelUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow/heroesPanel: BattleResult.HeroesPanelUI",
+			"Prefabs/BattleResult/BattleResultScreen > expResultWindow: BattleResult.ExpResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > rewardResultWindow: BattleResult.RewardResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow/anim: BattleResult.HonorPointAnimator",
+			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow: BattleResult.TierResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > background/root: UIWidget",
+			"Prefabs/BattleResult/BattleResultScreen: UIPanel BattleResult.BattleResultScreen",
+			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt001_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt002_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt002_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt003_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt003_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab > text: UIWidget TweenAlpha",
+			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab (complete): UIPanel",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages0: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages1: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages2: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages3: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages4: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages5: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages6: UISprite",
+			"Prefabs/SceneBattle/UI/BattleUIConditionCount: UIWidget Battle.UI.BattleUIConditionCount",
+			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
+			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
+			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
+			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
+			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
 		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the
@@ -243,9 +381,13 @@ namespace Player
 		// and the path collider (whose bounds the A* grid updates), over the building's tiles from
 		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
 		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
-		// say); a unit's its mesh and animator; the map's object placement the two sides' bases.
+		// say); a unit's its mesh and animator; the map's object placement the two sides' bases (and the
+		// point where reinforcements come out); the AI of the player's auto mode its heroes' sortie,
+		// a hero's in attack mode (its first) the attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
+			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
+			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
 			"building-statue|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-statue|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
 			"building-mill|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-mill|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
@@ -290,23 +432,40 @@ namespace Player
 			return typeof(UIRoot).Assembly.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
 		}
 
-		// "field=value" after a script is what the prefab holds in that script's field: an enum's
-		// value, a vector "x,y,z" (of a field or property: a collider's centre and size, a
-		// transform's localEulerAngles), or the prefab's object of that name (a child of the
-		// script's object where there is none yet) with a component of the field's type; for an
-		// event list, "Script.Method" of the prefab that the event calls (the script on the object
-		// or the nearest above it, else the prefab's first).
+		// "field=value" after a script is what the prefab holds in that script's field (or in a field
+		// of the class it holds: "field.inner=value"): a number's, a text's or an enum's value, a
+		// vector "x,y,z" (of a field or property: a collider's centre and size, a transform's
+		// localEulerAngles), or the prefab's object of that name (a child of the script's object where
+		// there is none yet), with a component of the field's type where it holds one; for an event
+		// list, "Script.Method" of the prefab that the event calls (the script on the object or the
+		// nearest above it, else the prefab's first); for a list of objects, their names "a,b";
+		// "field=" where the prefab holds none (the blank one made for it goes). "State>Function"
+		// after an Animator is a clip of its controller whose end calls Function (an animation event).
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
 			foreach (string script in scripts.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
-				string[] set = script.Split('=');
+				string[] set = script.Split('='), clip = script.Split('>');
+				if (clip.Length == 2) {
+					EngineHost.AddClip((Animator)last, clip[0], clip[1]);
+					continue;
+				}
 				if (set.Length == 2) {
-					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					object holder = last;
+					FieldInfo f = null;
+					foreach (string name in set[0].Split('.')) {
+						if (f != null) holder = f.GetValue(holder);
+						f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					}
+					if (set[1].Length == 0) {
+						Object.DestroyImmediate(((Component)f.GetValue(holder)).gameObject);
+						f.SetValue(holder, null);
+						continue;
+					}
 					if (f == null || f.FieldType == typeof(Vector3)) {
 						float[] v = set[1].Split(',').Select(float.Parse).ToArray();
-						if (f != null) f.SetValue(last, new Vector3(v[0], v[1], v[2]));
-						else last.GetType().GetProperty(set[0]).SetValue(last, new Vector3(v[0], v[1], v[2]));
+						if (f != null) f.SetValue(holder, new Vector3(v[0], v[1], v[2]));
+						else holder.GetType().GetProperty(set[0]).SetValue(holder, new Vector3(v[0], v[1], v[2]));
 						continue;
 					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
@@ -314,11 +473,19 @@ namespace Player
 						Type owner = Script(call[0]);
 						Component target = null;
 						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
-						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
+						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
+						continue;
+					}
+					if (f.FieldType == typeof(List<GameObject>)) {
+						f.SetValue(holder, set[1].Split(',').Select(n => Tree(go.transform.root).FirstOrDefault(g => g.name == n) ?? go.transform.Find(n).gameObject).ToList());
+						continue;
+					}
+					if (f.FieldType == typeof(string) || f.FieldType.IsPrimitive) {
+						f.SetValue(holder, Convert.ChangeType(set[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;
-					f.SetValue(last, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
+					f.SetValue(holder, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : f.FieldType == typeof(GameObject) ? (object)held : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
 					continue;
 				}
 				Type type = Script(script);
@@ -439,7 +606,8 @@ namespace Player
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
 		/// tapped where it shows on the screen); else calls the click handler of that name on an open
-		/// screen or bar (or on a part of one, a list's first cell for instance).
+		/// screen or bar (or on a part of one, a list's first cell for instance); else clicks what
+		/// shows that text on an open screen.
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -462,21 +630,30 @@ namespace Player
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}
+			// Else what shows that text (one cell of a list, one choice of a dialog): the nearest of
+			// its label and the label's parents that a click reaches.
+			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy);
+			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
+				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)) {
+					UICamera.Click(t.gameObject);
+					return true;
+				}
 			return false;
 		}
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,
 		// then near each corner) that no other object covers (or, for the building being moved, which
-		// alone a finger picks then, that shows at all).
+		// alone a finger picks then, that shows at all). The colliders that a building is moved by
+		// count only then (a finger picks them only while a building is moved).
 		static Vector3? Shown(GameObject go, bool alone = false)
 		{
-			Collider[] own = go.GetComponentsInChildren<Collider>();
+			Collider[] own = go.GetComponentsInChildren<Collider>().Where(c => alone || c.gameObject.layer != LayerConst.BuildingMove).ToArray();
 			if (Camera.main == null) return null;
 			foreach (Bounds b in own.Select(c => c.bounds))
 				foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
 					Vector3 s = Camera.main.WorldToScreenPoint(p);
 					Ray ray = Camera.main.ScreenPointToRay(s);
-					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
+					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude && (alone || h.collider.gameObject.layer != LayerConst.BuildingMove)).ToArray();
 					if (s.z > 0f && hits.Any(h => own.Contains(h.collider)) && (alone || hits.All(h => own.Contains(h.collider)))) return s;
 				}
 			return null;

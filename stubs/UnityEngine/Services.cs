@@ -213,7 +213,7 @@ namespace UnityEngine
 			if (type == typeof(Object)) type = typeof(GameObject);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject go = new GameObject(name, true) { m_placeholder = true };
+				GameObject go = new GameObject(name, true) { m_placeholder = true, m_prefab = true };
 				Action<GameObject> fill = EngineHost.s_assets.Where(p => p.Key == name || p.Key.EndsWith("|" + name) && bundle.StartsWith(p.Key.Substring(0, p.Key.Length - name.Length - 1)))
 					.OrderByDescending(p => p.Key.Length).Select(p => p.Value).FirstOrDefault();
 				if (fill != null) { go.m_placeholder = false; fill(go); }
@@ -343,9 +343,14 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	// Not the engine's: names the concrete component a blank prefab holds where an abstract base class
-	// is asked for and no class is named after the prefab (e.g. a UI root's panel).
+	// is asked for and no class is named after the prefab (e.g. a screen root's panel), and the one a
+	// part of a blank prefab holds (e.g. a widget), where that differs.
 	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class PlaceholderComponentAttribute : Attribute { public readonly Type Type; public PlaceholderComponentAttribute(Type type) { Type = type; } }
+	public sealed class PlaceholderComponentAttribute : Attribute
+	{
+		public readonly Type Type, Part;
+		public PlaceholderComponentAttribute(Type type, Type part = null) { Type = type; Part = part; }
+	}
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
