@@ -44,11 +44,11 @@ namespace Player
 		// icon for each filter (the cells after the sort's own); the header's resource buttons show
 		// its labels and bars, in the order of their types; a civilization list's cell (two
 		// civilizations, top and bottom) clicks through its button; the civilization detail, the age
-		// dialog and the age's announcement list two effects (an effect row's values compare two labels); a
-		// technology tree's cells click through their button; the Game's (which a scene's controller
-		// makes when no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only
-		// the scripts listed (the civilization list has no protocol holder: the screen sets its own
-		// protocol).
+		// dialog and the age's announcement list two effects (an effect row's values compare two
+		// labels); a technology tree's cells click through their button; the Game's (which a scene's
+		// controller makes when no Game lives, see BaseCtrl) Game and its parts. A child "(complete)"
+		// holds only the scripts listed (the civilization list has no protocol holder: the screen sets
+		// its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
