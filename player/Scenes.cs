@@ -605,7 +605,8 @@ namespace Player
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
-		/// tapped where it shows on the screen); else calls the click handler of that name on an open
+		/// tapped where it shows on the screen, unless it is a button of a view of its own, a
+		/// technology tree's cell); else calls the click handler of that name on an open
 		/// screen or bar (or on a part of one, a list's first cell for instance); else clicks what
 		/// shows that text on an open screen.
 		/// </summary>
@@ -613,7 +614,7 @@ namespace Player
 		{
 			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
 				?? GameObject.Find(name) ?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
-			Vector3? at = go != null && !Under<UIRoot>(go.transform) ? Shown(go) : null;
+			Vector3? at = go != null && !Under<UIRoot>(go.transform) && go.GetComponents<UIButtonEvent>().Length == 0 ? Shown(go) : null;
 			if (at != null) {
 				EngineHost.Touch(at.Value);
 				EasyTouch.Raise(EasyTouch.EventType.On_SimpleTap, new Gesture { position = at.Value, startPosition = at.Value });

@@ -12,7 +12,7 @@ public class ArmyTests
 	static void Tap(string name)
 	{
 		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
@@ -26,6 +26,9 @@ public class ArmyTests
 	{
 		return G.city.GetProduceSoldierBuilding(G.city.GetBuildingsByBuildingClassId(20).Single().BuildingId);
 	}
+
+	// The Home scene (loaded again when a screen of its own goes back to it) is ready for touches.
+	static bool AtHome() { return Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home; }
 
 	static bool Current<T>() { return UISceneManager.Instance.Current is T; }
 
@@ -47,7 +50,7 @@ public class ArmyTests
 		G.city.Build(20, 2, 2);
 		G.city.Build(21, 6, 2);
 		Game.Instance.ChangeScene(SceneName.Home, true);
-		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
+		Assert.True(LoginFixture.RunUntil(AtHome), "home shown");
 		Assert.True(LoginFixture.RunUntil(() => G.city.GetBuildingsByBuildingClassId(21).All(b => b.Status == Sisters.BuildingStatus.AVAILABLE)), "built");
 		if (Current<UICommonDialog>()) Tap("OnButton0Click");
 		Touch(20);
@@ -101,5 +104,50 @@ public class ArmyTests
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}
+	}
+
+	// The second age (advanced from the header and sped up for a gem) opens the mangonel and the
+	// food technology by themselves; the technology tree (20 points from civilization level 2)
+	// unlocks the spearman (5) and, in Siege, the ram (5), each by two taps on its cell and the
+	// unseal dialog's button; the reset gives their 10 points back for 30 gems. The server keeps
+	// what the tree holds.
+	[Fact]
+	public void TechnologiesAreUnlockedAutoUnlockedAndReset()
+	{
+		string dir = NewDir();
+		GameServer.Server server = null;
+		try {
+			server = Built(dir);
+			TapUntil("OnClickCiviButton", Current<EvolveAgeDialog>);
+			TapUntil("OnOkButtonClicked", () => G.technologyTree.IsUnlockedTechnology(23) && G.technologyTree.IsUnlockedTechnology(25));
+			TapUntil("OnClickCiviButton", Current<ShorteningConfirmDialog>);
+			TapUntil("OnShortenButtonClicked", () => G.playerCivilization.CurrentCivilization.RemainingTimeIncreaseAge == 0);
+
+			TapUntil("OnClickTechnology", Current<TechnologyTreeScreen>);
+			Unlock("Skill (0, 2) STRAIGHT_VERTICAL", 20);
+			Tap("OnClickSiege");
+			Unlock("Skill (0, 1) STRAIGHT_VERTICAL", 22);
+			Assert.Equal(10, G.playerService.CivilizationPoint);
+			TapUntil("OnResetClick", Current<TechnologyResetDialog>);
+			Tap("OnResetButtonClick");
+			TapUntil("OnButton1Click", () => !G.technologyTree.IsUnlockedTechnology(20));
+			Assert.Equal(new[] { 20, 19 }, new[] { G.playerService.CivilizationPoint, G.playerService.VirtualMoney });
+
+			bool done = false;
+			G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
+			Assert.True(LoginFixture.RunUntil(() => done), "saved and logged in again");
+			Assert.Equal(new[] { 23, 25, 26 }, G.technologyTree.UnlockedTechnologies.Where(id => id >= 20).OrderBy(id => id));
+			Assert.Equal(new[] { 20, 19 }, new[] { G.playerService.CivilizationPoint, G.playerService.VirtualMoney });
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
+
+	// A technology unlocked from its cell: a tap shows it, a second its unseal dialog.
+	static void Unlock(string cell, int technologyId)
+	{
+		Tap(cell);
+		TapUntil(cell, Current<TechnologyUnsealedDialog>);
+		TapUntil("unlockButton", () => G.technologyTree.IsUnlockedTechnology(technologyId));
 	}
 }

@@ -24,7 +24,7 @@ public class CivilizationTests
 	static void Tap(string name)
 	{
 		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
