@@ -280,6 +280,7 @@ namespace GameServer
 				s.food += boosted(p.AsyncReward.food); s.wood += boosted(p.AsyncReward.wood); s.stone += boosted(p.AsyncReward.stone); s.gold += boosted(p.AsyncReward.gold);
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone;
 				if (p.AsyncRival != 0) Defeated(players[p.AsyncRival], p, p.AsyncReward);
+				if (p.AsyncRival != 0) Avenge(players[p.AsyncRival], p, p.AsyncReward);
 			}
 			return new AsyncFinishResponse(result, new AsyncBattleResults(new Changes(tier, TierIdOf(p)), honor, new Changes(0, 0), p.BattleCount, p.BattleWinCount)).Serialize();
 		}
