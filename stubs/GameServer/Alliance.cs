@@ -69,12 +69,12 @@ namespace GameServer
 			VisitorPaths(api);
 		}
 
-		/// <summary>An alliance that player masterId founds (for a test's own call); its id.</summary>
+		/// <summary>An alliance that player masterId founds in the default country (for a test's own call); its id.</summary>
 		public long AddAlliance(int masterId, string name, bool autoJoin, int maxMember)
 		{
 			lock (gate) {
 				if (!players.ContainsKey(masterId) || AllianceOf(masterId) != null) throw new ArgumentException("no player outside any alliance: " + masterId);
-				var a = new Alliance { Id = ++lastAllianceId, Name = name, MasterId = masterId, AutoJoin = autoJoin, MaxMember = maxMember };
+				var a = new Alliance { Id = ++lastAllianceId, Name = name, MasterId = masterId, AutoJoin = autoJoin, MaxMember = maxMember, Country = Constant("COUNTRY_M_ID_DEFAULT") };
 				a.Emblem = Emblems(a).FirstOrDefault();
 				a.Members[masterId] = new Member { JoinedAt = Now };
 				alliances.Add(a);

@@ -2,16 +2,17 @@ using System;
 using System.IO;
 using System.Linq;
 using DataModel.BuildingClasses;
+using DataModel;
 using DataModelImplements;
 using Sisters;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The alliance jobs as a player does them from the Home screen after the game's start: a new
-/// account plays the city tutorial to its end (as the README's first run), has an embassy and goes
-/// on through the alliance screens by taps and typing; other players are the server's own, acting
-/// through the server's paths as a second device would.
+/// The alliance jobs as a player does them from the Home screen after the game's start: the
+/// start's account (and another made on the device where a job needs one), past the city tutorial
+/// or playing it, with an embassy, goes on through the alliance screens by taps and typing; other
+/// players are the server's own, acting through the server's paths as a second device would.
 /// </summary>
 public class AlliancePlayTests : IDisposable
 {
@@ -23,12 +24,21 @@ public class AlliancePlayTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
+	// Another account made on the device, as the name entry makes it.
+	static void NewAccount(string name)
+	{
+		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount(name, CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
+	}
+
 	// The account on the Home screen with the embassy built where the city has room: past the city
 	// tutorial, as the next start after it, or with tutorial, after playing it to its end (as the
 	// README's first run).
 	static void Home(bool tutorial = false)
 	{
-		if (!tutorial) LoginFixture.PastTutorial();
+		if (!tutorial) {
+			LoginFixture.PastTutorial();
+			Embassy();
+		}
 		Game.Instance.ChangeScene(SceneName.Home, true);
 		foreach (string tap in tutorial ? new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" } : new string[0]) {
 			Assert.True(LoginFixture.RunUntil(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "tutorial shown before " + tap);
@@ -38,20 +48,22 @@ public class AlliancePlayTests : IDisposable
 			Assert.True(LoginFixture.RunUntil(Shows<TutorialClearScreen>), "tutorial cleared");
 			Player.Scenes.Run(30);
 			Tap("OnClick", () => !Player.Scenes.Screens().Any(n => n is TutorialClearScreen));
+			Embassy();
 		}
 		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
+	}
+
+	static void Embassy()
+	{
 		int at = Enumerable.Range(0, 1600).First(i => G.city.GetStatusBuild(60, i % 40, i / 40) == BuildStatus.AVAILABLE);
 		G.city.Build(60, at % 40, at / 40);
 	}
 
-	// A tap once the last one's click lock has let go; with done, frames until it holds.
-	static System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 	static void Tap(string name, Func<bool> done = null)
 	{
-		File.AppendAllText("/tmp/scratch/times.txt", clock.ElapsedMilliseconds + " " + name + "\n");
 		Player.Scenes.Run(20);
 		Assert.True(Player.Scenes.Tap(name), "nothing to tap named " + name);
-		Assert.True(LoginFixture.RunUntil(done ?? (() => true)), "after " + name + " " + string.Join(",", Player.Scenes.Screens().Select(x => x.GetType().Name + ":" + x.Status)));
+		Assert.True(LoginFixture.RunUntil(done ?? (() => true)), "after " + name);
 	}
 
 	static void Type(string input, string text)
@@ -105,7 +117,7 @@ public class AlliancePlayTests : IDisposable
 		long id = Found("Knights");
 		Assert.Equal(new object[] { "Knights", G.playerService.ID, true }, new object[] { G.allianceService.MyAlliance.name, G.allianceService.MyAlliance.master_person.id, G.allianceService.MyAlliance.is_scouting });
 
-		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Joiner", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
+		NewAccount("Joiner");
 		Home(true);
 		Tap("OnClickChatButton", Shows<ChatTop>);
 		Tap("searchAllianceButton", Shows<AllianceScoutBoardCtrl>);
@@ -132,7 +144,7 @@ public class AlliancePlayTests : IDisposable
 	{
 		server = LoginFixture.Start(dir);
 		Home();
-		long id = Found("Knights");
+		long id = Found("Bishops");
 		int me = G.playerService.ID, a = server.AddPlayer("Archer"), b = server.AddPlayer("Bowman"), c = server.AddPlayer("Cleric");
 		server.ApplyToAlliance(a, id);
 		server.ApplyToAlliance(b, id);
@@ -155,7 +167,7 @@ public class AlliancePlayTests : IDisposable
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
 		Tap("OnRenameClick");
 		Type("aoeNameInput", "Rooks");
-		Tap("OnButton1Click", () => G.allianceService.MyAlliance.name == "KnightsRooks");
+		Tap("OnButton1Click", () => G.allianceService.MyAlliance.name == "BishopsRooks");
 		server.ApplyToAlliance(c, id);
 
 		Tap("OnMemberClick", Shows<AllyList>);
@@ -167,7 +179,7 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnButton1Click", () => G.allianceService.MyAlliance.master_person.id == a);
 
 		PrivateAlliance kept = ServiceTests.Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
-		Assert.Equal(new object[] { "KnightsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
+		Assert.Equal(new object[] { "BishopsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
 		Assert.Equal(new[] { me, a }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id).OrderBy(x => x));
 	}
 
@@ -181,7 +193,7 @@ public class AlliancePlayTests : IDisposable
 	{
 		server = LoginFixture.Start(dir);
 		Home();
-		long id = Found("Knights");
+		long id = Found("Pawns");
 		int other = server.AddPlayer("Other");
 		server.ApplyToAlliance(other, id);
 		ServiceTests.Await<AllianceMemberWithPersonInfo>(done => G.allianceService.AcceptJoinApplication(other, done, null, null, null, null, null));
@@ -220,7 +232,7 @@ public class AlliancePlayTests : IDisposable
 		Assert.Equal(new[] { 20, food - 30 - 200 }, new[] { G.allianceService.MyAlliance.total_alliance_point, G.playerService.Food });
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
 		Tap("OnRankingClick", Shows<AllianceRankingCtrl>);
-		Assert.Contains(Labels(), l => l == "Knights");
+		Assert.Contains(Labels(), l => l == "Pawns");
 		Assert.Contains(Labels(), l => l == "20");
 	}
 
@@ -264,6 +276,41 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnCloseButton");
 		Assert.Equal(gifts + 2, G.rewardService.GetCountNotOpenedList());
 		Assert.Equal(new[] { "Bowman" }, G.allianceService.GetCityVisitorList().Select(v => v.Person.Name));
+	}
+
+	// Job 23. A rival (the device's first account) beats a member of an alliance in an async battle:
+	// a player who joins the alliance after opens its profile from the embassy, sees the revenge
+	// counted and on the revenge board, opens the rival's profile from it and fights the revenge
+	// (started and won as the preparation's start and the battle's end report them): the loot the
+	// rival won is the winner's, and the revenge is won, no more to be fought.
+	[Fact]
+	public void RevengeOfARivalsWin()
+	{
+		server = LoginFixture.Start(dir);
+		LoginFixture.PastTutorial();
+		int rival = G.playerService.ID, member = server.AddPlayer("Member");
+		long alliance = server.AddAlliance(member, "Keep", true, 20);
+		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(member, () => done(true)));
+		Sisters.ResourceSet loot = G.battleSrvc.RivalInfo.rival_args.async_resource_reward;
+		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(member, false, 40, new System.Collections.Generic.List<int>(), done, null, null)));
+		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+
+		NewAccount("Avenger");
+		server.ApplyToAlliance(G.playerService.ID, alliance);
+		Home();
+		global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60)[0].OnSimpleTap();
+		Tap("OnAllianceClick", Shows<AllianceProfileCtrl>);
+		Assert.Equal(1, G.allianceService.NewRevengeCount);
+		Tap("OnRevengeClick", Shows<AllianceRevengeCtrl>);
+		Assert.Contains(Labels(), l => l == "Tester");
+		Tap("OnRevengeClick", Shows<Profile>);
+		long id = ServiceTests.Await<System.Collections.Generic.IList<IAllianceRevengeInformation>>(done => G.allianceService.GetRevengeList(done)).Single().RevengeId;
+		int food = G.playerService.Food;
+		Assert.True(ServiceTests.Await<bool>(done => G.allianceService.RevengeReportStart(id, 40, new System.Collections.Generic.List<int>(), () => done(true), null, null, null, null, null)));
+		ServiceTests.Await<bool>(done => G.allianceService.RevengeReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true)));
+		IAllianceRevengeInformation won = ServiceTests.Await<System.Collections.Generic.IList<IAllianceRevengeInformation>>(done => G.allianceService.GetRevengeList(done)).Single();
+		Assert.Equal(new object[] { rival, RevengeStatus.win, false }, new object[] { won.RivalPerson.id, won.Status, won.CanBattle });
+		Assert.Equal(food + loot.food, ServiceTests.Await<bool>(done => Model.Instance.Login(() => done(true), false)) ? G.playerService.Food : -1);
 	}
 
 	static string[] Labels()
