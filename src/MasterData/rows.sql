@@ -992,10 +992,14 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ITEM_DESCRIPTION_21', 'Gives a hero 300 exp when enchanted.', '強化すると武将に経験値300を与えます。', NULL, NULL);
 
 -- Shop, profile, friends and the secret box (issue 26; ids 100-119, items 1000-1199).
--- Two titles a player may wear (grades 1 and 2).
+-- Two titles a player may wear (grades 1 and 2), won by the objectives of building a mill and an
+-- embassy (they come to the present box).
 INSERT INTO person_title_m (id, name, grade, description) VALUES
   (100, 'TITLE_NAME_100', 1, 'TITLE_DESCRIPTION_100'),
   (101, 'TITLE_NAME_101', 2, 'TITLE_DESCRIPTION_101');
+INSERT INTO objective_m (id, name, objective_group, group_sort_id, description, visible, criterion, reward_pack_id, title_id, visible_progress) VALUES
+  (100, 'OBJECTIVE_NAME_100', 1620, 1, 'OBJECTIVE_DESCRIPTION_100', 1, 1, NULL, 100, 1),
+  (101, 'OBJECTIVE_NAME_101', 1311, 1, 'OBJECTIVE_DESCRIPTION_101', 1, 1, NULL, 101, 1);
 -- The secret box's tickets: the gold ticket draws from the hero box's common heroes.
 INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_type, effect_value, effect_value2, graphic, thumbnail_graphic, atlas) VALUES
   (1000, 100, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', '', 1, 0, 0, 'item-ticket-gold', 'item-ticket-gold', 1);
@@ -1354,10 +1358,14 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_OK', 'OK', 'OK', NULL, NULL),
   ('GACHA_BONUS_ITEM_TEXT', 'You got a bonus item!', 'ボーナスアイテムを獲得しました！', NULL, NULL),
   ('TRANSCENDENCE_DES', '{0} broke its limit!', '{0}が限界突破しました！', NULL, NULL),
-  ('TITLE_NAME_100', 'Newcomer', '新参者', NULL, NULL),
-  ('TITLE_DESCRIPTION_100', 'A title for a new leader.', '新たな指導者の称号。', NULL, NULL),
-  ('TITLE_NAME_101', 'Good Friend', 'よき友', NULL, NULL),
-  ('TITLE_DESCRIPTION_101', 'A title for one who made a friend.', '友を得た者の称号。', NULL, NULL),
+  ('TITLE_NAME_100', 'Farmer', '農夫', NULL, NULL),
+  ('TITLE_DESCRIPTION_100', 'Built a mill.', '製粉所を建てた者。', NULL, NULL),
+  ('TITLE_NAME_101', 'Envoy', '使節', NULL, NULL),
+  ('TITLE_DESCRIPTION_101', 'Built an embassy.', '大使館を建てた者。', NULL, NULL),
+  ('OBJECTIVE_NAME_100', 'A Mill', '製粉所', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_100', 'Build a mill.', '製粉所を建てよう。', NULL, NULL),
+  ('OBJECTIVE_NAME_101', 'An Embassy', '大使館', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_101', 'Build an embassy.', '大使館を建てよう。', NULL, NULL),
   ('ITEM_NAME_1000', 'Gold Ticket', 'ゴールドチケット', NULL, NULL),
   ('ITEM_DESCRIPTION_1000', 'Draws a common hero from the Premium Box.', 'プレミアムボックスで通常の武将を1回引けます。', NULL, NULL),
   ('SHOP_NAME_101', 'Food', '食料', NULL, NULL),

@@ -118,6 +118,7 @@ namespace GameServer
 				p.Achieved.Add(a1);
 				achieved.Add(a1);
 				GiveRewardPack(p, packs, o.reward_pack_id, o.name);
+				GiveTitle(p, o.title_id, o.name);
 			}
 			List<LimitedObjectiveMaster> limited = Masters(conn => LimitedObjectiveMaster.LoadAll(conn, string.Empty));
 			List<LimitedObjectiveTermMaster> terms = Masters(conn => LimitedObjectiveTermMaster.LoadAll(conn, string.Empty));
@@ -134,8 +135,15 @@ namespace GameServer
 				p.AchievedLimited.Add(a1);
 				achievedLimited.Add(a1);
 				GiveRewardPack(p, packs, o.reward_pack_id, o.name);
+				GiveTitle(p, o.title_id, o.name);
 			}
 			return new AchieveObjectivesResponse(achieved, achievedLimited, p.Rewards).Serialize();
+		}
+
+		// An objective's title comes to the present box beside its reward pack.
+		void GiveTitle(Player p, int? titleId, string name)
+		{
+			if (titleId.HasValue) p.Rewards.Insert(0, new PersonReward(++lastRewardId, GameElementType.person_title, titleId.Value, 1, 0, name, Now, null, null));
 		}
 
 		void GiveRewardPack(Player p, List<ObjectiveRewardPackMaster> packs, int? packId, string title)

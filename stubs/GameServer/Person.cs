@@ -12,6 +12,8 @@ namespace GameServer
 	sealed partial class Player
 	{
 		public int TitleId, IconHeroId, HonorPoints;
+		/// <summary>The titles won (objectives' titles, retrieved from the present box).</summary>
+		public readonly List<int> Titles = new List<int>();
 		public SnsType Sns = SnsType.no_sns;
 		public string SnsId, SnsToken, PushToken, PushObjectId;
 		public bool PushOn;
@@ -100,7 +102,8 @@ namespace GameServer
 			return (T)Enum.ToObject(typeof(T), value);
 		}
 
-		// A new name (not blank) and/or title; the chat channel is the world's of the player's language.
+		// A new name (not blank) and/or title (one the player won); the chat channel is the world's of
+		// the player's language.
 		Dictionary<string, object> UpdateProfile(Call call)
 		{
 			string name;
@@ -109,7 +112,11 @@ namespace GameServer
 				call.Player.Name = name;
 				call.Player.RenamedAt = Now;
 			}
-			if (call.Form.ContainsKey("title_m_id")) call.Player.TitleId = call.Int("title_m_id");
+			if (call.Form.ContainsKey("title_m_id")) {
+				int title = call.Int("title_m_id");
+				if (!call.Player.Titles.Contains(title)) throw new ApiError(ErrorCode.INVALID_ARGS, "no title " + title);
+				call.Player.TitleId = title;
+			}
 			return new PersonUpdateProfileResponse(new ChatConnectionInfo(0, "world_" + call.Player.Language + "_1", null)).Serialize();
 		}
 

@@ -142,7 +142,7 @@ namespace GameServer
 		static PrivatePerson PersonOf(Player p)
 		{
 			p.KnownHeroes.UnionWith(p.Heroes.Select(h => h.hero_m_id));
-			return new PrivatePerson(p.Id, p.Name, p.Level, p.TitleId, p.LastLoginAt, p.RenamedAt, p.Sns, p.Exp, p.DeckPages, p.Language, new List<int>(),
+			return new PrivatePerson(p.Id, p.Name, p.Level, p.TitleId, p.LastLoginAt, p.RenamedAt, p.Sns, p.Exp, p.DeckPages, p.Language, p.Titles,
 				p.KnownHeroes.ToList(), p.Icon, p.HonorPoints, 0,
 				p.Tutorial, 0, p.PushOn, p.PushToken ?? string.Empty, p.PushObjectId ?? string.Empty, p.CreatedAt);
 		}

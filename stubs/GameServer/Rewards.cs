@@ -1,5 +1,5 @@
 // Stand-in for the game's API server: the present box's retrieval, each reply computed from the
-// request and the player's state. The server keeps possessions and items, so presents of those.
+// request and the player's state. The server keeps possessions, items and titles, so presents of those.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +50,7 @@ namespace GameServer
 				retrieved.Add(r);
 			}
 			return new RewardRetrieveResponse(retrieved, failed, new List<PersonHero>(), new List<LimitBreakResult>(), p.Rewards, p.Rewards.Count, p.Possession,
-				p.Items, new List<int>(), new List<PersonBuildingItem>(), new List<PersonObjectiveStatistic>()).Serialize();
+				p.Items, p.Titles, new List<PersonBuildingItem>(), new List<PersonObjectiveStatistic>()).Serialize();
 		}
 
 		void Grant(Player p, PersonReward r)
@@ -66,6 +66,7 @@ namespace GameServer
 			case GameElementType.civilization_point: s.obtained_civilization_point += r.amount; break;
 			case GameElementType.proof_point: s.proof_point += r.amount; break;
 			case GameElementType.item: AddItem(p, r.element_m_id, r.amount); break;
+			case GameElementType.person_title: if (!p.Titles.Contains(r.element_m_id)) p.Titles.Add(r.element_m_id); break;
 			}
 		}
 	}
