@@ -2,7 +2,7 @@
 // (Scenes.cs), loads Opening, and reads the host's touch screen from standard input:
 //   tap NAME    clicks the named object of the open screens (its button or toggle acts) or touches
 //               the named object of the world (a building), or calls the click handler of that name
-//               on an open screen (see `screen`)
+//               on an open screen (see `screen`); NAME#N is the Nth of that name (a list's Nth cell)
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
 //               (each \b in TEXT is the backspace key, which deletes the character before)
 //   frames N    runs N frames of 1/30 s, paced to the clock

@@ -189,6 +189,31 @@ namespace Player
 			"Prefabs/Profile/Profile: UIPanel Profile",
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
+			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
+			"Prefabs/Shop/ShopBase > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Shop/ShopBase > scrollView/cellList (complete): UIJITContent",
+			"Prefabs/Shop/ShopBase: UIPanel ShopBase cellList=cellList",
+			"Prefabs/Shop/ShopCell: UIWidget ShopCell",
+			"Prefabs/Shop/ShopBuyHistory > scrollWidget: UIPanelMod UIScrollViewMod",
+			"Prefabs/Shop/ShopBuyHistory > scrollWidget/cellList (complete): UIJITContent",
+			"Prefabs/Shop/ShopBuyHistory: UIPanel ShopBuyHistory cellList=cellList scrollWidget=scrollWidget",
+			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
+			"Prefabs/Shop/ShopVirtualMoneyHistory > scrollWidget: UIPanelMod UIScrollViewMod",
+			"Prefabs/Shop/ShopVirtualMoneyHistory > scrollWidget/cellList (complete): UIJITContent",
+			"Prefabs/Shop/ShopVirtualMoneyHistory: UIPanel ShopVirtualMoneyHistory cellList=cellList scrollWidget=scrollWidget",
+			"Prefabs/Profile/ProfileTitleList > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/Profile/ProfileTitleList > scrollView/jitContent (complete): UIJITContent",
+			"Prefabs/Profile/ProfileTitleList: UIPanel ProfileTitleList jitContent=jitContent",
+			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
+			"Prefabs/SecretBox/SecretBoxChangeTicketDialog > scrollView: UIPanelMod UIScrollViewMod",
+			"Prefabs/SecretBox/SecretBoxChangeTicketDialog > scrollView/content (complete): UIJITContent",
+			"Prefabs/SecretBox/SecretBoxChangeTicketDialog: UIPanel SecretBoxChangeTicketDialog content=content",
+			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",
+			"Prefabs/SceneHome/UI/SNSPostDialog: UIPanel SNSPostDialog",
+			"Prefabs/SceneHome/UI/SNSPostDialog > facebookButton: BoxCollider UIButtonEvent onClick=SNSPostDialog.OnFacebookTapped",
+			"Prefabs/SceneHome/UI/SNSPostDialog > closeButton: BoxCollider UIButtonEvent onClick=SNSPostDialog.OnCloseButtonTapped",
+			"Prefabs/HeroEnchant/HeroLimitBreakDialog: UIPanel HeroLimitBreakDialog",
+			"Prefabs/HeroEnchant/HeroLimitBreakDialog > touchArea: BoxCollider UIButtonEvent onClick=HeroLimitBreakDialog.OnTouchScreen",
 			"Prefabs/Alliance/AllianceProfile: UIPanel AllianceProfileCtrl",
 			"Prefabs/Alliance/AllianceProfile > aoeNameInput: UIInputAOE onSubmit=AllianceProfileCtrl.OnAllianceNameSubmit",
 			"Prefabs/Alliance/AllianceActivityCell > ActivityContent: UILabel",
@@ -366,12 +391,16 @@ namespace Player
 		/// Clicks the named object of the open screens (or of the scene) as a finger would, so its
 		/// button or toggle acts (an object of the world is tapped where it shows on the screen);
 		/// else calls the click handler of that name on an open screen or bar (or on a part of one, a
-		/// list's first cell for instance).
+		/// list's first cell for instance). "NAME#N" names the Nth of them (a list's Nth cell).
 		/// </summary>
 		public static bool Tap(string name)
 		{
-			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
-				?? GameObject.Find(name);
+			// "NAME#N": the Nth of the open objects or handlers of that name (a list's Nth cell).
+			int nth, at = name.LastIndexOf('#');
+			if (at < 1 || !int.TryParse(name.Substring(at + 1), out nth) || nth < 1) nth = 1;
+			else name = name.Substring(0, at);
+			GameObject go = Screens().SelectMany(n => Tree(n.transform)).Where(g => g.name == name && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault()
+				?? (nth == 1 ? GameObject.Find(name) : null);
 			if (go != null && !Under<UIRoot>(go.transform) && Camera.main != null) {
 				// An object of the world: a finger where it shows, on the first point of its colliders
 				// (centre, then near each corner) that no other object covers.
@@ -388,13 +417,14 @@ namespace Player
 					}
 			}
 			if (go != null) {
+				EngineHost.Touch(Input.mousePosition);
 				UICamera.Click(go);
 				return true;
 			}
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == name);
-					if (m == null) continue;
+					if (m == null || --nth > 0) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}

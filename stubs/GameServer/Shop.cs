@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sisters;
-using ResourceSet = DataModel.ResourceSet;
 
 namespace GameServer
 {
@@ -40,7 +39,7 @@ namespace GameServer
 			bool limited = c.buying_limit != 0;
 			bool ratio = c.cost_type == ShopCostType.money && !limited && c.game_element_type >= GameElementType.food && c.game_element_type <= GameElementType.stone;
 			if (ratio && resourceAmount < 1) throw new ApiError(ErrorCode.INVALID_ARGS, "no resource amount");
-			int price = ratio ? ResourceSet.BuyingCost(resourceAmount) : c.default_cost;
+			int price = ratio ? ResourceCost(resourceAmount) : c.default_cost;
 			ShopDiscountMaster discount = Masters(conn => ShopDiscountMaster.LoadAll(conn, string.Empty)).FirstOrDefault(d => d.shop_commodity_m_id == c.id && d.start <= now && now < d.end);
 			if (discount != null) price = ratio ? Math.Max(price * discount.cost / 100, 1) : discount.cost;
 			if (cost != price) throw new ApiError(ErrorCode.OUT_OF_PERIOD, "price of " + commodityId + " is " + price);
@@ -54,6 +53,19 @@ namespace GameServer
 				else if (reset) { counter.last_reset_date = (int)now; counter.amount = 0; }
 			}
 			return new Purchase { Commodity = c, Amount = amount, Cost = price * amount, Gives = (ratio ? resourceAmount : c.commodity_amount) * amount, Counter = counter };
+		}
+
+		// The gems an amount of a resource costs: along the lines between the points of aoe_constant's
+		// RESOURCE_VALUE_SEGM_A..F (amounts) and _BASE_A..F (gems), rounded half up.
+		int ResourceCost(int amount)
+		{
+			string[] k = { "A", "B", "C", "D", "E", "F" };
+			long[] seg = k.Select(c => (long)Constant("RESOURCE_VALUE_SEGM_" + c)).ToArray(), gems = k.Select(c => (long)Constant("RESOURCE_VALUE_BASE_" + c)).ToArray();
+			if (amount <= seg[0]) return amount <= 0 ? 0 : (int)gems[0];
+			int i = 1;
+			while (i < 5 && amount > seg[i]) i++;
+			long rise = (gems[i] - gems[i - 1]) * (amount - seg[i - 1]), run = seg[i] - seg[i - 1];
+			return (int)(gems[i - 1] + rise / run + (rise % run * 2 < run ? 0 : 1));
 		}
 
 		static void Spend(Player p, ShopCostType type, int cost)

@@ -58,14 +58,15 @@ namespace UnityEngine
 		public static void Focus(bool focused) { Engine.SendToAll("OnApplicationFocus", focused); }
 		public static void SetScreenSize(int width, int height) { Screen.s_width = width; Screen.s_height = height; }
 		public static void RegisterAsset(string name, Action<GameObject> fill) { s_assets[name] = fill; }
-		public static void Touch(Vector3 position) { Input.s_pointer = position; }
+		/// <summary>A finger touches the screen at position and lifts in the next frame (Input.GetMouseButtonUp).</summary>
+		public static void Touch(Vector3 position) { Input.s_pointer = position; Input.s_lifted = Time.frameCount + 1; }
 		/// <summary>The host laid out go with all that it holds: no blank placeholder any more (asking it for what it lacks finds nothing).</summary>
 		public static void Complete(GameObject go) { go.m_placeholder = false; }
 
 		public static void Reset()
 		{
 			Engine.ResetAll();
-			s_builders.Clear(); s_indices.Clear(); s_assets.Clear(); Input.s_pointer = Vector3.zero;
+			s_builders.Clear(); s_indices.Clear(); s_assets.Clear(); Input.s_pointer = Vector3.zero; Input.s_lifted = -1;
 			Application.s_level = ""; Application.s_levelIndex = 0; Application.s_pendingLevel = null;
 			Application.s_callback = null; Application.s_received = null;
 			PlayerPrefs.Drop();

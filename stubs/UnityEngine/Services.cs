@@ -276,15 +276,16 @@ namespace UnityEngine
 	}
 
 	// No input device: nothing is pressed and there are no touches; the pointer is where the host last
-	// touched (EngineHost.Touch).
+	// touched (EngineHost.Touch), and the finger lifts there in the next frame.
 	public static class Input
 	{
 		internal static Vector3 s_pointer;
+		internal static int s_lifted = -1;
 		public static Vector3 mousePosition { get { return s_pointer; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_lifted; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 	}
 
