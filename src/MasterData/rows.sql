@@ -76,9 +76,9 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('ARENA_RANKING_SCROLL_NUMBER', 0),
   ('BATTLE_ARENA_OUT_OF_PERIOD_EXTRA_TIME', 0),
   ('BATTLE_ARENA_END_SUMMARY_TIME', 0),
-  ('ASYNC_UNLOCK_SCENARIO_NUMBER', 0),
-  ('TIRE_GOLD_WIN_CONSECUTIVE_AMOUNT', 0),
-  ('ASYNC_CHANGE_BASE_COST', 0),
+  ('ASYNC_UNLOCK_SCENARIO_NUMBER', 1),
+  ('TIRE_GOLD_WIN_CONSECUTIVE_AMOUNT', 3),
+  ('ASYNC_CHANGE_BASE_COST', 10),
   ('BUILDING_APPEARANCE_CHANGE_RATE', 500000),
   ('BATTLE_BUILDING_AMOUNT', 0),
   ('BATTLE_WEAPON_AMOUNT', 0),
@@ -101,16 +101,16 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BATTLE_WORKER_FIRST_INTERVAL', 0),
   ('BATTLE_BUILDING_HP_RATE', 0),
   ('BATTLE_WORKER_AMOUNT', 0),
-  ('BATTLE_ROB_START_TIER', 0),
-  ('BATTLE_ROB_LIMIT_DAY', 0),
-  ('BATTLE_ROB_INTERVAL_MIN', 0),
-  ('BATTLE_ROB_INTERVAL_MAX', 0),
-  ('BATTLE_ROB_REQUEST_POLLING_INTERVAL', 0),
-  ('BATTLE_REWARD_RESOURCE_RATE', 0),
-  ('BATTLE_REWARD_FOOD_RATE', 0),
-  ('BATTLE_REWARD_WOOD_RATE', 0),
-  ('BATTLE_REWARD_STONE_RATE', 0),
-  ('BATTLE_REWARD_GOLD_RATE', 0),
+  ('BATTLE_ROB_START_TIER', 40),
+  ('BATTLE_ROB_LIMIT_DAY', 3),
+  ('BATTLE_ROB_INTERVAL_MIN', 1),
+  ('BATTLE_ROB_INTERVAL_MAX', 10),
+  ('BATTLE_ROB_REQUEST_POLLING_INTERVAL', 30),
+  ('BATTLE_REWARD_RESOURCE_RATE', 50000000),
+  ('BATTLE_REWARD_FOOD_RATE', 1000000),
+  ('BATTLE_REWARD_WOOD_RATE', 1000000),
+  ('BATTLE_REWARD_STONE_RATE', 500000),
+  ('BATTLE_REWARD_GOLD_RATE', 500000),
   ('HERO_SELL_CALC_B', 1000000),
   ('HERO_SELL_CALC_C', 100000000),
   ('HERO_SELL_CALC_F', 2000000),
@@ -139,8 +139,8 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('TIPS_DISPLAY_TIME', 5),
   ('CIVILIZATION_DISPLAY_TIME', 5),
   ('HIGH_RARITY_HERO_LEVEL', 0),
-  ('TUTORIAL_FIRST_BUILD_POSITION_X', 0),
-  ('TUTORIAL_FIRST_BUILD_POSITION_Y', 0),
+  ('TUTORIAL_FIRST_BUILD_POSITION_X', 15),
+  ('TUTORIAL_FIRST_BUILD_POSITION_Y', 15),
   ('TUTORIAL_BATTLE_BUILDING_TIME_RATE', 0),
   ('TUTORIAL_CITY_BUILDING_TIME_RATE', 0),
   ('CITY_TUTORIAL_ID', 0),
@@ -156,17 +156,17 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 0),
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 0),
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 0),
-  ('UNLOCK_CHRONICLE_SCENARIO_NUMBER', 0),
+  ('UNLOCK_CHRONICLE_SCENARIO_NUMBER', 1),
   ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 0),
   ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 0),
   ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 0),
-  ('CHRONICLE_BEFORE_END_MINUTES', 0),
-  ('UNLOCK_DOMINANCE_SCENARIO_NUMBER', 0),
-  ('DOMINANCE_END_WARNING_MINUTES', 0),
-  ('DOMINANCE_DAILY_REWARD_RESET_WARNING_MINUTES', 0),
-  ('DOMINANCE_RANKING_SCROLL_NUMBER', 0),
-  ('DOMINANCE_EVALUATION_BASE_POINT', 0),
-  ('DOMINANCE_LOSE_EVALUATION_RATE', 0),
+  ('CHRONICLE_BEFORE_END_MINUTES', 60),
+  ('UNLOCK_DOMINANCE_SCENARIO_NUMBER', 2),
+  ('DOMINANCE_END_WARNING_MINUTES', 60),
+  ('DOMINANCE_DAILY_REWARD_RESET_WARNING_MINUTES', 60),
+  ('DOMINANCE_RANKING_SCROLL_NUMBER', 20),
+  ('DOMINANCE_EVALUATION_BASE_POINT', 100),
+  ('DOMINANCE_LOSE_EVALUATION_RATE', 500000),
   ('TECHNOLOGY_RESET_GEM_VALUE', 50),
   ('BATTLE_EXP_BONUS_BEFORE_END_MINUTES', 0),
   ('EVENT_WIN_NO_CONSUME_BEFORE_END_MINUTES', 0),
@@ -361,6 +361,85 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).
 INSERT INTO alliance_level_m (level, max_member, need_exp) VALUES (1, 20, 0), (2, 25, 100);
 
+-- Battles (world map, campaign, async battles, raids, chronicle, dominance, items): ids 40-59
+-- (items 400-599). The campaign's scenarios and categories count from 1: a scenario opens when
+-- the one before it (id - 1) is cleared, the first when none is.
+-- Bundles of the world map (its background, smoke, base fog, ground and the category's fog), of
+-- battle map 40's objects and of the enemy's AI in campaign and async battles.
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'ui-bg-round-list.unity3d', 1024, '', 1),
+  (2, 'ui-bg-smoke.unity3d', 1024, '', 1),
+  (2, 'worldmap-area000.unity3d', 1024, '', 1),
+  (2, 'worldmap-ground040.unity3d', 1024, '', 1),
+  (2, 'worldmap-area040.unity3d', 1024, '', 1),
+  (2, 'battle-map-object040.unity3d', 1024, '', 1),
+  (2, 'ai-player-campaign.unity3d', 1024, '', 1),
+  (2, 'ai-player.unity3d', 1024, '', 1);
+-- The world map: one ground tile of 512 x 512, one category (its pin, fog and subject) with the
+-- places its rivals and treasures may stand, and its two scenarios on battle map 40.
+INSERT INTO world_map_graphic_m (id, type, map_x, map_y, graphic) VALUES (40, 1, 256, 256, 'worldmap-ground040');
+INSERT INTO world_map_campaign_category_m (campaign_category_id, category_subject, pin_x, pin_y, fog_asset_bundle) VALUES
+  (1, 'CAMPAIGN_CATEGORY_SUBJECT_1', 256, 256, 'worldmap-area040');
+INSERT INTO world_map_campaign_category_position_m (id, campaign_category_id, type, pin_x, pin_y) VALUES
+  (40, 1, 1, 140, 380), (41, 1, 1, 260, 420), (42, 1, 1, 380, 140), (43, 1, 2, 420, 400), (44, 1, 2, 100, 100);
+INSERT INTO world_map_campaign_scenario_m (campaign_scenario_id, campaign_category_id, subject, description, pin_x, pin_y, battle_map_m_id) VALUES
+  (1, 1, 'CAMPAIGN_SCENARIO_SUBJECT_1', 'CAMPAIGN_SCENARIO_DESCRIPTION_1', 180, 200, 40),
+  (2, 1, 'CAMPAIGN_SCENARIO_SUBJECT_2', 'CAMPAIGN_SCENARIO_DESCRIPTION_2', 330, 280, 40);
+-- Battle map 40 (campaign) and 41 (async battles, a minute): the tutorial's ground, their own objects.
+INSERT INTO battle_map_m (id, map_data, description, weather, map_object, effect, time_limit_sec, use_target, size_x, size_y) VALUES
+  (40, 1, 'BATTLE_MAP_DESCRIPTION_40', 0, 40, 0, 180, 2, 320, 320),
+  (41, 1, 'BATTLE_MAP_DESCRIPTION_41', 0, 40, 0, 60, 3, 320, 320);
+-- Each scenario at three difficulties: the enemy (the second civilization) with deck 40 (one hero
+-- leading ten militia) and the garrison's technology, reinforcements of deck 40 at the first sally
+-- point after 5 s; won by holding out until the time runs out (10 s, 15 s, 20 s; the second
+-- scenario 5 s longer), lost when the player's garrison falls.
+INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_id, soldier_quantity, enemy_ai) VALUES
+  (40, 0, 1, 1, 1, 10, NULL);
+INSERT INTO campaign_reinforcement_m (id, reinforcement_deck_id, reinforcement_point_id, hero_m_id, hero_level, soldier_id, soldier_quantity, reinforcement_type, reinforcement_time, reinforcement_ai, special_effect) VALUES
+  (40, 40, 1, 1, 1, 1, 5, 1, 5, 0, 0);
+INSERT INTO campaign_condition_m (id, title, description, target_type, target_id, target_quantity, action_type, ai_priority, ai_action_id) VALUES
+  (40, 'CAMPAIGN_CONDITION_TITLE_40', 'CAMPAIGN_CONDITION_DESCRIPTION_40', 0, 0, 1, 4, 0, 0),
+  (41, 'CAMPAIGN_CONDITION_TITLE_41', 'CAMPAIGN_CONDITION_DESCRIPTION_41', 1, 0, 1, 2, 0, 0);
+INSERT INTO campaign_win_condition_pack_m (win_condition_pack_id, condition_master_id, order_id) VALUES (40, 40, 1);
+INSERT INTO campaign_lose_condition_pack_m (lose_condition_pack_id, condition_master_id) VALUES (40, 41);
+INSERT INTO campaign_level_m (campaign_scenario_id, difficulty, player_level, win_condition_pack_id, lose_condition_pack_id, enemy_civ, enemy_age, enemy_technology_pack_id, enemy_deck_id, reinforcement_deck_id, time_limit_sec, enemy_un_revivable, fog_enable, battle_tutorial_id, enemy_ai, enemy_ai_setting, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value) VALUES
+  (1, 1, 1, 40, 40, 2, 1, 2, 40, 40, 10, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (1, 2, 1, 40, 40, 2, 1, 2, 40, 40, 15, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (1, 3, 1, 40, 40, 2, 1, 2, 40, 40, 20, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 1, 1, 40, 40, 2, 1, 2, 40, 40, 15, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 2, 1, 40, 40, 2, 1, 2, 40, 40, 20, 0, 0, NULL, 0, 0, 1, 1000000, 100),
+  (2, 3, 1, 40, 40, 2, 1, 2, 40, 40, 25, 0, 0, NULL, 0, 0, 1, 1000000, 100);
+-- Rewards of a win: wood and food the first time a level is cleared, less food after.
+INSERT INTO campaign_reward_m (id, campaign_scenario_id, difficulty, is_first, game_element_type, element_m_id, amount, rate) VALUES
+  (40, 1, 1, 1, 3, 0, 100, 1000000), (41, 1, 1, 1, 1, 0, 100, 1000000), (42, 1, 1, 0, 1, 0, 20, 1000000),
+  (43, 1, 2, 1, 3, 0, 150, 1000000), (44, 1, 2, 0, 1, 0, 30, 1000000),
+  (45, 1, 3, 1, 3, 0, 200, 1000000), (46, 1, 3, 0, 1, 0, 40, 1000000),
+  (47, 2, 1, 1, 3, 0, 120, 1000000), (48, 2, 1, 0, 1, 0, 20, 1000000),
+  (49, 2, 2, 1, 3, 0, 170, 1000000), (50, 2, 2, 0, 1, 0, 30, 1000000),
+  (51, 2, 3, 1, 3, 0, 220, 1000000), (52, 2, 3, 0, 1, 0, 40, 1000000);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('CAMPAIGN_CATEGORY_SUBJECT_1', 'The Borderlands', '辺境', NULL, NULL),
+  ('CAMPAIGN_SCENARIO_SUBJECT_1', 'The Ford', '浅瀬', NULL, NULL),
+  ('CAMPAIGN_SCENARIO_DESCRIPTION_1', 'Take the ford from the Celts.', 'ケルトから浅瀬を奪え。', NULL, NULL),
+  ('CAMPAIGN_SCENARIO_SUBJECT_2', 'The Hill Fort', '丘の砦', NULL, NULL),
+  ('CAMPAIGN_SCENARIO_DESCRIPTION_2', 'Storm the hill fort.', '丘の砦を攻め落とせ。', NULL, NULL),
+  ('BATTLE_MAP_DESCRIPTION_40', 'A river plain.', '川沿いの平原', NULL, NULL),
+  ('BATTLE_MAP_DESCRIPTION_41', 'A river plain.', '川沿いの平原', NULL, NULL),
+  ('CAMPAIGN_CONDITION_TITLE_40', 'Hold out', '持ちこたえる', NULL, NULL),
+  ('CAMPAIGN_CONDITION_DESCRIPTION_40', 'Hold out until the time runs out.', '制限時間まで持ちこたえる。', NULL, NULL),
+  ('CAMPAIGN_CONDITION_TITLE_41', 'Your garrison falls', '自軍の拠点が陥落', NULL, NULL),
+  ('CAMPAIGN_CONDITION_DESCRIPTION_41', 'Your garrison is destroyed.', '自軍の拠点が破壊される。', NULL, NULL);
+-- City world: the bundles of the city's buildings that the first download fetches with the rest
+-- (the town centre of each civilization, the statue, the models under construction of each size),
+-- so that their models come from their bundles.
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'building-town-center-age1-civ01.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ02.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ03.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ04.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ05.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ06.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ07.unity3d', 1024, '', 1), (2, 'building-town-center-age1-civ08.unity3d', 1024, '', 1),
+  (2, 'building-town-center-age1-civ09.unity3d', 1024, '', 1), (2, 'building-statue-age1.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-1x1.unity3d', 1024, '', 1), (2, 'building-under-construction-2x2.unity3d', 1024, '', 1),
+  (2, 'building-under-construction-4x4.unity3d', 1024, '', 1);
 -- Arena and sync battles (arena/sync): the arena (a master loses half the class's points on a
 -- loss; a day's suspension), its four classes (points won or lost per battle, the points that
 -- open a rank-up match of three battles won by two, a rank-down match of three lost by two) with
@@ -536,18 +615,19 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 -- each resource (food, wood, stone, gold), a storehouse and a marketplace (2 x 2, common to every
 -- civilization, drawn in the civilization's style), and two expansion objects (a tree 1 x 1 and a
 -- rock 2 x 2) that lock the ground under them until cleared; sorted after the statue, which the
--- city tutorial builds as the list's first.
+-- city tutorial builds as the list's first (the marketplace beside it, the first of the others).
 INSERT INTO building_m (building_m_id, name, civilization_m_id, age, graphic, size_x, size_y, destroy_enabled, storage_enabled, sort, release_start, release_end, building_category, select_se, ambient_se) VALUES
   (3, 'BUILDING_NAME_MILL', NULL, 1, 'mill', 2, 2, 1, 1, 3, 0, 2000000000, 10, '', ''),
   (4, 'BUILDING_NAME_LUMBER_CAMP', NULL, 1, 'lumber-camp', 2, 2, 1, 1, 4, 0, 2000000000, 11, '', ''),
   (5, 'BUILDING_NAME_MINING_CAMP', NULL, 1, 'mining-camp', 2, 2, 1, 1, 5, 0, 2000000000, 12, '', ''),
   (6, 'BUILDING_NAME_GOLD_MINE', NULL, 1, 'gold-mine', 2, 2, 1, 1, 6, 0, 2000000000, 13, '', ''),
   (7, 'BUILDING_NAME_STOREHOUSE', NULL, 1, 'storehouse', 2, 2, 1, 0, 7, 0, 2000000000, 2, '', ''),
-  (8, 'BUILDING_NAME_MARKETPLACE', NULL, 1, 'marketplace', 2, 2, 1, 0, 8, 0, 2000000000, 4, '', ''),
+  (8, 'BUILDING_NAME_MARKETPLACE', NULL, 1, 'marketplace', 2, 2, 1, 0, 1, 0, 2000000000, 4, '', ''),
   (9, 'BUILDING_NAME_EXPAND_TREE', NULL, 1, 'expand-tree', 1, 1, 0, 0, 9, 0, 2000000000, 60, '', ''),
   (10, 'BUILDING_NAME_EXPAND_ROCK', NULL, 1, 'expand-rock', 2, 2, 0, 0, 10, 0, 2000000000, 60, '', '');
 -- Levels 1-3 (cost food, wood, stone, gold; build and removal seconds): the town centre's second
--- level; a production building is paid in the other resources; the expansion objects' only level.
+-- level; a production building is paid in the other resources; the marketplace takes all the
+-- wood a new city holds; the expansion objects' only level.
 INSERT INTO building_level_m (building_m_id, building_level, description, short_description, cost_food, cost_wood, cost_stone, cost_gold, cost_money, period_build, period_remove, gain_civ_exp) VALUES
   (1, 2, '', '', 400, 400, 100, 50, 0, 120, 0, 0),
   (3, 1, '', '', 0, 60, 0, 0, 0, 10, 10, 0), (3, 2, '', '', 0, 150, 20, 0, 0, 30, 10, 0), (3, 3, '', '', 0, 300, 60, 20, 0, 60, 10, 0),
@@ -555,7 +635,7 @@ INSERT INTO building_level_m (building_m_id, building_level, description, short_
   (5, 1, '', '', 50, 50, 0, 0, 0, 10, 10, 0), (5, 2, '', '', 120, 120, 0, 0, 0, 30, 10, 0), (5, 3, '', '', 250, 250, 0, 20, 0, 60, 10, 0),
   (6, 1, '', '', 80, 80, 0, 0, 0, 10, 10, 0), (6, 2, '', '', 150, 150, 40, 0, 0, 30, 10, 0), (6, 3, '', '', 300, 300, 100, 0, 0, 60, 10, 0),
   (7, 1, '', '', 100, 100, 0, 0, 0, 20, 10, 0), (7, 2, '', '', 200, 200, 50, 0, 0, 40, 10, 0), (7, 3, '', '', 400, 400, 100, 50, 0, 80, 10, 0),
-  (8, 1, '', '', 150, 150, 50, 0, 0, 20, 10, 0),
+  (8, 1, '', '', 200, 1000, 200, 0, 0, 20, 10, 0),
   (9, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0),
   (10, 1, '', '', 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES
@@ -835,7 +915,6 @@ INSERT INTO technology_m (technology_m_id, name, effect_description, target_cate
 INSERT INTO technology_civilization_m (technology_m_id, civilization_m_id) VALUES
   (26, 1), (26, 2), (26, 3), (26, 4), (26, 5), (26, 6), (26, 7), (26, 8), (26, 9);
 INSERT INTO technology_precondition_m (technology_m_id, pre_technology_m_id) VALUES (20, 26);
-INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES (1, 0, 1, 26, 15);
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('SOLDIER_DESCRIPTION_21', 'Foot soldiers, quick to train.', '訓練の早い歩兵です。', NULL, NULL),
   ('TECHNOLOGY_EFFECT_26', 'Barracks can train militia.', '兵舎で民兵を訓練できます。', NULL, NULL);
@@ -882,10 +961,10 @@ INSERT INTO civilization_effect_age_m (civilization_m_id, age, effect_id, effect
   (1, 1, 20, 100000, 1), (1, 2, 20, 150000, 1), (1, 3, 20, 200000, 1),
   (2, 1, 21, 100000, 1), (2, 2, 21, 150000, 1), (2, 3, 21, 200000, 1);
 
--- The technology tree (every civilization's): in Units the spearman (5 points), then a tenth off the
--- militia's training time (5), then a tenth off their cost (second age, 10); in Siege the ram (5)
--- and the mangonel, which the second age opens by itself; in Empire a tenth more food, likewise.
--- Each tree starts at a root tile (0, 0).
+-- The technology tree (every civilization's): in Units the militia (which the first age opens),
+-- the spearman (5 points), then a tenth off the militia's training time (5), then a tenth off their
+-- cost (second age, 10); in Siege the ram (5) and the mangonel, which the second age opens by
+-- itself; in Research a tenth more food, likewise. Each tree runs down from a root tile (0, 0).
 INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
   (20, 'TECHNOLOGY_NAME_20', 'TECHNOLOGY_EFFECT_20', 1, 1, 1, 0, NULL, 5, 0, 0, 1, '', 'technology-spearman', 1, '', '', ''),
   (21, 'TECHNOLOGY_NAME_21', 'TECHNOLOGY_EFFECT_21', 6, 1, 1, 0, NULL, 5, 10, 0.1, 0, '%', 'technology-militia-time', 1, '', '', ''),
@@ -905,9 +984,9 @@ INSERT INTO technology_interior_soldier_time_m (technology_m_id, soldier_categor
 INSERT INTO technology_interior_soldier_cost_m (technology_m_id, soldier_category, effect_rate) VALUES (24, 10, 100000);
 INSERT INTO technology_interior_production_m (technology_m_id, resource_type, effect_rate) VALUES (25, 1, 100000);
 INSERT INTO technology_tile_mesh_m (category_id, x, y, technology_m_id, tile_type) VALUES
-  (1, 0, 0, NULL, 17), (1, 1, 0, 20, 1), (1, 2, 0, 21, 1), (1, 3, 0, 24, 15),
-  (4, 0, 0, NULL, 17), (4, 1, 0, 22, 1), (4, 2, 0, 23, 15),
-  (6, 0, 0, NULL, 17), (6, 1, 0, 25, 15);
+  (1, 0, 0, NULL, 16), (1, 0, 1, 26, 2), (1, 0, 2, 20, 2), (1, 0, 3, 21, 2), (1, 0, 4, 24, 4),
+  (4, 0, 0, NULL, 16), (4, 0, 1, 22, 2), (4, 0, 2, 23, 4),
+  (5, 0, 0, NULL, 16), (5, 0, 1, 25, 4);
 
 -- Heroes: two more of the Britons and three of the Celts (rarity 1, the first hero's skill); each
 -- civilization starts with three (the civilizations past the second with the Britons' three).
@@ -990,20 +1069,739 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ITEM_DESCRIPTION_20', 'Gives a hero 100 exp when enchanted.', '強化すると武将に経験値100を与えます。', NULL, NULL),
   ('ITEM_NAME_21', 'War Manual', '兵法書', NULL, NULL),
   ('ITEM_DESCRIPTION_21', 'Gives a hero 300 exp when enchanted.', '強化すると武将に経験値300を与えます。', NULL, NULL);
+-- A new city's town centre houses thirty soldiers, which the city tutorial's end fills with the
+-- first soldier (INITIAL_SOLDIER_ID): the three heroes of the first deck lead ten each.
+INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (1, 1, 30);
 
+-- Async battles (battles, continued): the world map's first category shows two NPCs (the Celts,
+-- deck 41: one hero leading ten militia) until the player's first win, after it the other players;
+-- the honor classes (bronze, silver, gold: the points that promote and demote, the resource bonus
+-- of a win against an NPC); a raid intercepted brings its class's rewards; a campaign win leaves
+-- a treasure of these kinds (food, wood) on its category.
+INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_id, soldier_quantity, enemy_ai) VALUES
+  (41, 0, 22, 1, 1, 10, NULL);
+INSERT INTO battle_npc_m (battle_npc_id, campaign_category_id, name, level, title_m_id, civilization_m_id, civilization_age, civilization_level, icon_hero_m_id, tier_class_m_id, deck_pack_m_id, technology_pack_id) VALUES
+  (40, 1, 'BATTLE_NPC_NAME_40', 1, 0, 2, 1, 1, 22, 40, 41, 2),
+  (41, 1, 'BATTLE_NPC_NAME_41', 2, 0, 2, 1, 1, 23, 40, 41, 2);
+INSERT INTO tier_classes_m (id, tier_type, class_number, title, promotion_point, demotion_point, resources_bonus, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value, enemy_ai, enemy_ai_setting) VALUES
+  (40, 3, 1, 'TIER_TITLE_40', 100, 0, 10, 1, 1000000, 100, 0, 0),
+  (41, 2, 1, 'TIER_TITLE_41', 200, 100, 20, 1, 1000000, 100, 0, 0),
+  (42, 1, 1, 'TIER_TITLE_42', 300, 200, 30, 1, 1000000, 100, 0, 0);
+INSERT INTO battle_rob_reward_m (tier_class_m_id, game_element_type, element_m_id, amount) VALUES
+  (40, 2, 0, 50), (40, 10, 400, 1), (41, 2, 0, 80), (41, 10, 400, 1), (42, 2, 0, 120), (42, 10, 401, 1);
+INSERT INTO world_map_treasure_m (game_element_type) VALUES (1), (3);
+-- Boost items (chosen on the preparation screen): half again the resources of a win, a fifth more
+-- to the heroes' abilities, a fifth more dominance points. A first clear of the first scenario
+-- gives two of the first and one of the second.
+INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_type, effect_value, effect_value2, graphic, thumbnail_graphic, atlas) VALUES
+  (400, 400, 'ITEM_NAME_400', 'ITEM_DESCRIPTION_400', 'ITEM_USE_MESSAGE_400', 9, 1500000, 0, 'item-boost-resource', 'item-boost-resource', 1),
+  (401, 401, 'ITEM_NAME_401', 'ITEM_DESCRIPTION_401', 'ITEM_USE_MESSAGE_401', 11, 1200000, 0, 'item-boost-hero', 'item-boost-hero', 1),
+  (402, 402, 'ITEM_NAME_402', 'ITEM_DESCRIPTION_402', 'ITEM_USE_MESSAGE_402', 5, 1200000, 0, 'item-boost-score', 'item-boost-score', 1);
+INSERT INTO campaign_reward_m (id, campaign_scenario_id, difficulty, is_first, game_element_type, element_m_id, amount, rate) VALUES
+  (53, 1, 1, 1, 10, 400, 2, 1000000), (54, 1, 1, 1, 10, 401, 1, 1000000);
+-- The chronicle (from the first scenario cleared on, for a thousand days from 2026-01-01): two
+-- scenarios held on battle map 40 like the campaign's (10 s and 15 s), stone and gold the first
+-- time, less after.
+INSERT INTO chronicle_m (chronicle_id, term_display_start, term_display_end, title, button_graphic, background_graphic, term_start, term_end) VALUES
+  (40, 1767225600, 1853625600, 'CHRONICLE_TITLE_40', 'chronicle-button-40', 'chronicle-bg-40', 1767225600, 1853625600);
+INSERT INTO chronicle_scenario_m (chronicle_id, chronicle_scenario_id, time_limit_sec, subject, description, background_graphic, difficulty, map_id, win_condition_pack_id, lose_condition_pack_id, enemy_civ, enemy_age, enemy_technology_pack_id, enemy_deck_id, reinforcement_deck_id, fog_enable, enemy_ai, enemy_ai_setting, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value) VALUES
+  (40, 40, 10, 'CHRONICLE_SCENARIO_SUBJECT_40', 'CHRONICLE_SCENARIO_DESCRIPTION_40', 'chronicle-bg-40', 1, 40, 40, 40, 2, 1, 2, 40, 40, 0, 0, 0, 1, 1000000, 100),
+  (40, 41, 15, 'CHRONICLE_SCENARIO_SUBJECT_41', 'CHRONICLE_SCENARIO_DESCRIPTION_41', 'chronicle-bg-40', 2, 40, 40, 40, 2, 1, 2, 40, 40, 0, 0, 0, 1, 1000000, 100);
+INSERT INTO chronicle_reward_m (id, chronicle_id, chronicle_scenario_id, is_first, game_element_type, element_m_id, amount, rate) VALUES
+  (40, 40, 40, 1, 4, 0, 100, 1000000), (41, 40, 40, 0, 4, 0, 20, 1000000),
+  (42, 40, 41, 1, 2, 0, 100, 1000000), (43, 40, 41, 0, 2, 0, 20, 1000000);
+-- The dominance event (players against players, from the second scenario cleared on, for a
+-- thousand days from 2026-01-01) on battle map 41, its rivals' places on the world map; a battle's
+-- points: 100 times the coefficients of its axes (the heroes and civilization it counts, the clear
+-- time of a win); one division; the first of each ranking gets gold or a boost item; each day the
+-- first battle brings gold and the first win food.
+INSERT INTO dominance_m (dominance_id, dominance_type, title, start_effect_graphic, battle_bgm_start_event, battle_bgm_stop_event, event_easy_tutorial_id, term_display_start, term_event_start, term_event_end, term_display_end) VALUES
+  (40, 1, 'DOMINANCE_TITLE_40', 'dominance-start-40', '', '', 0, 1767225600, 1767225600, 1853625600, 1853625600);
+INSERT INTO dominance_battle_map_m (dominance_id, battle_map_id) VALUES (40, 41);
+INSERT INTO dominance_world_map_position_m (dominance_id, pin_x, pin_y) VALUES (40, 200, 420), (40, 420, 220);
+INSERT INTO dominance_evaluation_axis_m (dominance_id, evaluation_axis, is_only_win) VALUES (40, 1000, 0), (40, 800, 0), (40, 1, 1);
+INSERT INTO dominance_evaluate_hero_m (dominance_id, hero_m_id) VALUES (40, 1), (40, 20);
+INSERT INTO dominance_evaluate_civilization_m (dominance_id, civilization_m_id) VALUES (40, 1);
+INSERT INTO dominance_score_coefficient_m (dominance_id, evaluation_axis, coefficient) VALUES (40, 1000, 1500000), (40, 800, 1200000), (40, 1, 2000000);
+INSERT INTO dominance_tier_division_detail_m (dominance_id, division_id, name) VALUES (40, 40, 'DOMINANCE_DIVISION_40');
+INSERT INTO dominance_ranking_reward_m (dominance_id, division_id, award_type, rank_range_over, ranking_reward_pack_id) VALUES
+  (40, 40, 1, 1, 40), (40, 40, 2, 1, 41), (40, 40, 100, 1, 41);
+INSERT INTO dominance_ranking_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
+  (40, 1, 2, 0, 300), (41, 1, 10, 402, 1);
+WITH RECURSIVE days(day) AS (SELECT 1 UNION ALL SELECT day + 1 FROM days WHERE day < 1000)
+INSERT INTO dominance_daily_reward_m (dominance_id, day, daily_id, daily_reward_type, name, description, criterion, daily_reward_pack_id)
+  SELECT 40, day, 1, 1, 'DOMINANCE_DAILY_REWARD_NAME_40', 'DOMINANCE_DAILY_REWARD_DESCRIPTION_40', 1, 42 FROM days
+  UNION ALL SELECT 40, day, 2, 2, 'DOMINANCE_DAILY_REWARD_NAME_41', 'DOMINANCE_DAILY_REWARD_DESCRIPTION_41', 1, 43 FROM days;
+INSERT INTO dominance_daily_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
+  (42, 1, 2, 0, 40), (43, 1, 1, 0, 60);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BATTLE_NPC_NAME_40', 'Brennus', 'ブレンヌス', NULL, NULL),
+  ('BATTLE_NPC_NAME_41', 'Cassivellaunus', 'カッシウェラウヌス', NULL, NULL),
+  ('TIER_TITLE_40', 'Bronze', 'ブロンズ', NULL, NULL),
+  ('TIER_TITLE_41', 'Silver', 'シルバー', NULL, NULL),
+  ('TIER_TITLE_42', 'Gold', 'ゴールド', NULL, NULL),
+  ('ITEM_NAME_400', 'Plunder Banner', '略奪の旗', NULL, NULL),
+  ('ITEM_DESCRIPTION_400', 'A won battle brings half again its resources.', '勝利時の資源が1.5倍になります。', NULL, NULL),
+  ('ITEM_USE_MESSAGE_400', 'Resources x1.5', '資源1.5倍', NULL, NULL),
+  ('ITEM_NAME_401', 'War Horn', '戦の角笛', NULL, NULL),
+  ('ITEM_DESCRIPTION_401', 'Heroes fight a fifth harder in the battle.', '戦闘中、武将の能力が2割上がります。', NULL, NULL),
+  ('ITEM_USE_MESSAGE_401', 'Heroes +20%', '武将+20%', NULL, NULL),
+  ('ITEM_NAME_402', 'Laurel', '月桂冠', NULL, NULL),
+  ('ITEM_DESCRIPTION_402', 'A dominance battle brings a fifth more points.', '天下統一大戦の得点が2割増えます。', NULL, NULL),
+  ('ITEM_USE_MESSAGE_402', 'Points +20%', '得点+20%', NULL, NULL),
+  ('CHRONICLE_TITLE_40', 'Chronicle of the Isles', '島々の記', NULL, NULL),
+  ('CHRONICLE_SCENARIO_SUBJECT_40', 'The Landing', '上陸', NULL, NULL),
+  ('CHRONICLE_SCENARIO_DESCRIPTION_40', 'Hold the beach until the fleet is ashore.', '艦隊が上陸するまで浜を守れ。', NULL, NULL),
+  ('CHRONICLE_SCENARIO_SUBJECT_41', 'The Wall', '長城', NULL, NULL),
+  ('CHRONICLE_SCENARIO_DESCRIPTION_41', 'Hold the wall against the raiders.', '襲撃者から長城を守れ。', NULL, NULL),
+  ('DOMINANCE_TITLE_40', 'War of the Isles', '島々の大戦', NULL, NULL),
+  ('DOMINANCE_DIVISION_40', 'First Division', '第一部', NULL, NULL),
+  ('DOMINANCE_DAILY_REWARD_NAME_40', 'Fight a battle', '1回戦う', NULL, NULL),
+  ('DOMINANCE_DAILY_REWARD_DESCRIPTION_40', 'Fight one battle of the event today.', '今日、大戦で1回戦う。', NULL, NULL),
+  ('DOMINANCE_DAILY_REWARD_NAME_41', 'Win a battle', '1回勝つ', NULL, NULL),
+  ('DOMINANCE_DAILY_REWARD_DESCRIPTION_41', 'Win one battle of the event today.', '今日、大戦で1回勝つ。', NULL, NULL);
+-- The battle's auto mode from the first scenario cleared on.
+INSERT INTO aoe_constant (constant_key, constant_value) VALUES ('BATTLE_UNLOCK_AUTO_MODE_SCENARIO', 1);
+
+-- Rewards, news, objectives and options (ids 120-139; objectives 1200-1399). The reasons of the
+-- present box's rewards: the login bonus and an objective's reward.
+INSERT INTO reward_reason_m (id, description) VALUES (120, 'REWARD_REASON_LOGIN_BONUS'), (121, 'REWARD_REASON_OBJECTIVE');
+-- Objectives, their rewards sent to the present box: the guide objective (a mill; its guide opens the
+-- build list and points at the mill), a second mill (food, which needs room in the storage), and an
+-- embassy (build_embassy), whose group the first mill unlocks. A daily objective of the running term
+-- (until 2033): harvest 100 resources a day.
+INSERT INTO objective_m (id, name, objective_group, group_sort_id, description, visible, criterion, reward_pack_id, title_id, visible_progress) VALUES
+  (1200, 'OBJECTIVE_NAME_1200', 1620, 1, 'OBJECTIVE_DESCRIPTION_1200', 1, 1, 1200, NULL, 1),
+  (1201, 'OBJECTIVE_NAME_1201', 1620, 2, 'OBJECTIVE_DESCRIPTION_1201', 1, 2, 1201, NULL, 1),
+  (1202, 'OBJECTIVE_NAME_1202', 1311, 1, 'OBJECTIVE_DESCRIPTION_1202', 1, 1, 1202, NULL, 1);
+INSERT INTO objective_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount, show_delay) VALUES
+  (1200, 1, 6, 0, 20, 0), (1201, 1, 1, 0, 100, 0), (1202, 1, 6, 0, 30, 0), (1203, 1, 6, 0, 10, 0);
+INSERT INTO objective_group_unlock_m (id, requires_objective_id) VALUES (1311, 1200);
+INSERT INTO objective_guide_m (objective_m_id, requires_objective_id) VALUES (1200, NULL);
+INSERT INTO objective_guide_sequence_m (objective_m_id, sequence_no, command, target_value) VALUES (1200, 1, 7, 2), (1200, 2, 5, 3);
+INSERT INTO limited_objective_term_m (id, start, end, is_daily) VALUES (120, 0, 2000000000, 1);
+INSERT INTO limited_objective_m (id, limited_objective_term_m_id, name, objective_group, group_sort_id, description, criterion, reward_pack_id, title_id, visible_progress) VALUES
+  (1200, 120, 'LIMITED_OBJECTIVE_NAME_1200', 1010, 1, 'LIMITED_OBJECTIVE_DESCRIPTION_1200', 100, 1203, NULL, 1);
+-- The easy tutorial that the objectives screen opens on its first visit (two pages, text only).
+INSERT INTO easy_tutorial_m (tutorial_category, page_number, asset_bundle, graphic, description) VALUES
+  (4, 1, '', '', 'EASY_TUTORIAL_OBJECTIVE_1'), (4, 2, '', '', 'EASY_TUTORIAL_OBJECTIVE_2');
+-- Help: two topics, their pages; the arena's and the technology reset's pages opened directly.
+INSERT INTO help_m (help_big_category, help_small_category, description, image) VALUES
+  ('HELP_BIG_CITY', 'HELP_SMALL_PRESENTS', 'HELP_DESCRIPTION_PRESENTS', ''),
+  ('HELP_BIG_CITY', 'HELP_SMALL_OBJECTIVES', 'HELP_DESCRIPTION_OBJECTIVES', ''),
+  ('HELP_BIG_CITY', 'HELP_SMALL_TECHNOLOGY_RESET', 'HELP_DESCRIPTION_TECHNOLOGY_RESET', ''),
+  ('HELP_BIG_BATTLE', 'HELP_SMALL_ARENA', 'HELP_DESCRIPTION_ARENA', '');
+INSERT INTO direct_help_m (help_type, help_big_category, help_small_category) VALUES
+  (3, 'HELP_BIG_BATTLE', 'HELP_SMALL_ARENA'), (4, 'HELP_BIG_CITY', 'HELP_SMALL_TECHNOLOGY_RESET');
+-- Texts of these screens and of the dialogs of errors and of the day's change (those the start shows
+-- from UIDicMappingBuildin before the master file is open, in its four languages).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('START_UP_RELOAD_DAILY_DES', 'START_UP_RELOAD_DAILY_DES'),
+  ('START_UP_RELOAD_DAILY_OK', 'START_UP_RELOAD_DAILY_OK'),
+  ('START_UP_SUSPEND_RESUME_DES', 'START_UP_SUSPEND_RESUME_DES'),
+  ('START_UP_SUSPEND_RESUME_OK', 'START_UP_SUSPEND_RESUME_OK'),
+  ('TUTORIAL_CLEAR_TITLE', 'TUTORIAL_CLEAR_TITLE'),
+  ('TUTORIAL_CLEAR_UNLOCKED', 'TUTORIAL_CLEAR_UNLOCKED'),
+  ('OPTION_NOTIFICATION_QUALITY_CHANGE', 'OPTION_NOTIFICATION_QUALITY_CHANGE'),
+  ('OPTION_NOTIFICATION_QUALITY_CHANGE_OK', 'OPTION_NOTIFICATION_QUALITY_CHANGE_OK'),
+  ('CITY_SUB_MENU_TITLE_MENU', 'CITY_SUB_MENU_TITLE_MENU'),
+  ('OPTION_MAIN_TITLE', 'OPTION_MAIN_TITLE'),
+  ('OBJECTIVE_MAIN_TITLE', 'OBJECTIVE_MAIN_TITLE'),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES', 'CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES'),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES_OK', 'CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES_OK'),
+  ('REWARD_LIST_MAIN_TITLE', 'REWARD_LIST_MAIN_TITLE'),
+  ('REWARD_DIALOG_BULK_RECEIPT_DES', 'REWARD_DIALOG_BULK_RECEIPT_DES'),
+  ('REWARD_DIALOG_BULK_RECEIPT_NO', 'REWARD_DIALOG_BULK_RECEIPT_NO'),
+  ('REWARD_DIALOG_BULK_RECEIPT_OK', 'REWARD_DIALOG_BULK_RECEIPT_OK'),
+  ('REWARD_DIALOG_EMPTY', 'REWARD_DIALOG_EMPTY'),
+  ('REWARD_ERROR_DIALOG_LIMIT_DES', 'REWARD_ERROR_DIALOG_LIMIT_DES'),
+  ('REWARD_ERROR_DIALOG_LIMIT_OK', 'REWARD_ERROR_DIALOG_LIMIT_OK'),
+  ('LOGIN_BONUS_MAIN_TITLE', 'LOGIN_BONUS_MAIN_TITLE'),
+  ('INFO_TITLE', 'INFO_TITLE'),
+  ('INFO_DETAILS_TITLE', 'INFO_DETAILS_TITLE'),
+  ('LOGIN_NEWS_BUTTON_MAP', 'LOGIN_NEWS_BUTTON_MAP'),
+  ('LOGIN_NEWS_BUTTON_GACHA', 'LOGIN_NEWS_BUTTON_GACHA'),
+  ('LOGIN_NEWS_BUTTON_ENCHANT', 'LOGIN_NEWS_BUTTON_ENCHANT'),
+  ('LOGIN_NEWS_BUTTON_SHOP', 'LOGIN_NEWS_BUTTON_SHOP'),
+  ('LOGIN_NEWS_BUTTON_CITY', 'LOGIN_NEWS_BUTTON_CITY'),
+  ('LOGIN_NEWS_BUTTON_URL', 'LOGIN_NEWS_BUTTON_URL'),
+  ('MAINTENANCE_TIME_EARLY_USER_LOCALE', 'MAINTENANCE_TIME_EARLY_USER_LOCALE'),
+  ('MAINTENANCE_TIME_EARLY_UTC', 'MAINTENANCE_TIME_EARLY_UTC'),
+  ('MAINTENANCE_TIME_UNDECIDED', 'MAINTENANCE_TIME_UNDECIDED'),
+  ('OBJECTIVE_DIALOG_EMPTY', 'OBJECTIVE_DIALOG_EMPTY'),
+  ('OBJECTIVE_DETAILS_MISSION_PROGRESS', 'OBJECTIVE_DETAILS_MISSION_PROGRESS'),
+  ('OBJECTIVE_ERROR_DIALOG_OUT_OF_PERIOD_DES', 'OBJECTIVE_ERROR_DIALOG_OUT_OF_PERIOD_DES'),
+  ('OBJECTIVE_ERROR_DIALOG_OUT_OF_PERIOD_OK', 'OBJECTIVE_ERROR_DIALOG_OUT_OF_PERIOD_OK'),
+  ('OBJECTIVE_LIST_DAILY_TITLE', 'OBJECTIVE_LIST_DAILY_TITLE'),
+  ('OBJECTIVE_LIST_EVENT_TITLE', 'OBJECTIVE_LIST_EVENT_TITLE'),
+  ('OBJECTIVE_LIST_GUIDE_TITLE', 'OBJECTIVE_LIST_GUIDE_TITLE'),
+  ('OBJECTIVE_LIST_NORMAL_TITLE', 'OBJECTIVE_LIST_NORMAL_TITLE'),
+  ('EASY_TUTORIAL_OBJECTIVE', 'EASY_TUTORIAL_OBJECTIVE'),
+  ('EASY_TUTORIAL_NEXT', 'EASY_TUTORIAL_NEXT'),
+  ('EASY_TUTORIAL_CLOSE', 'EASY_TUTORIAL_CLOSE'),
+  ('OPTION_LANGUAGE_SELECT_CONFIRM', 'OPTION_LANGUAGE_SELECT_CONFIRM'),
+  ('OPTION_LANGUAGE_SELECT_EN', 'OPTION_LANGUAGE_SELECT_EN'),
+  ('OPTION_LANGUAGE_SELECT_JP', 'OPTION_LANGUAGE_SELECT_JP'),
+  ('OPTION_LANGUAGE_SELECT_ZHT', 'OPTION_LANGUAGE_SELECT_ZHT'),
+  ('OPTION_LANGUAGE_SELECT_KO', 'OPTION_LANGUAGE_SELECT_KO'),
+  ('OPTION_LANGUAGE_SELECT_NO', 'OPTION_LANGUAGE_SELECT_NO'),
+  ('OPTION_LANGUAGE_SELECT_OK', 'OPTION_LANGUAGE_SELECT_OK'),
+  ('HELP_HELP_MAIN_TITLE', 'HELP_HELP_MAIN_TITLE'),
+  ('HELP_COPYRIGHT_MAIN_TITLE', 'HELP_COPYRIGHT_MAIN_TITLE'),
+  ('HELP_DIALOG_OFFICIAL_WEB_CONFIRM_DES', 'HELP_DIALOG_OFFICIAL_WEB_CONFIRM_DES'),
+  ('HELP_DIALOG_OFFICIAL_WEB_CONFIRM_NO', 'HELP_DIALOG_OFFICIAL_WEB_CONFIRM_NO'),
+  ('HELP_DIALOG_OFFICIAL_WEB_CONFIRM_OK', 'HELP_DIALOG_OFFICIAL_WEB_CONFIRM_OK'),
+  ('ERROR_DIALOG_ERROR_CODE', 'ERROR_DIALOG_ERROR_CODE'),
+  ('ERROR_DIALOG_DATA_DOWNLOAD_DES', 'ERROR_DIALOG_DATA_DOWNLOAD_DES'),
+  ('START_UP_CACHE', 'START_UP_CACHE'),
+  ('START_UP_CACHE_CONFIRM', 'START_UP_CACHE_CONFIRM'),
+  ('START_UP_CACHE_COMPLETE', 'START_UP_CACHE_COMPLETE'),
+  ('START_UP_CACHE_COMPLETE_OK', 'START_UP_CACHE_COMPLETE_OK'),
+  ('START_UP_CACHE_CONFIRM_OK', 'START_UP_CACHE_CONFIRM_OK'),
+  ('START_UP_CACHE_CONFIRM_NO', 'START_UP_CACHE_CONFIRM_NO'),
+  ('CUSTOMER_SUPPORT_MAIL_ADDRESS', 'CUSTOMER_SUPPORT_MAIL_ADDRESS'),
+  ('CUSTOMER_SUPPORT_MAIL_CAUTION', 'CUSTOMER_SUPPORT_MAIL_CAUTION'),
+  ('HELP_INQUIRY_NOTICE_DIALOG_DES', 'HELP_INQUIRY_NOTICE_DIALOG_DES'),
+  ('HELP_INQUIRY_NOTICE_DIALOG_OK', 'HELP_INQUIRY_NOTICE_DIALOG_OK'),
+  ('HELP_INQUIRY_NOTICE_DIALOG_NO', 'HELP_INQUIRY_NOTICE_DIALOG_NO'),
+  ('HELP_INQUIRY_MAIN_TITLE', 'HELP_INQUIRY_MAIN_TITLE'),
+  ('HELP_INQUIRY_TYPE_CHANGE_BTN', 'HELP_INQUIRY_TYPE_CHANGE_BTN'),
+  ('HELP_INQUIRY_TYPE_SELECT_DES', 'HELP_INQUIRY_TYPE_SELECT_DES'),
+  ('HELP_INQUIRY_TYPE_SELECT_OK', 'HELP_INQUIRY_TYPE_SELECT_OK'),
+  ('HELP_INQUIRY_TYPE_SELECT_NO', 'HELP_INQUIRY_TYPE_SELECT_NO'),
+  ('HELP_INQUIRY_LIST_MEIL_1', 'HELP_INQUIRY_LIST_MEIL_1'),
+  ('HELP_INQUIRY_LIST_MEIL_2', 'HELP_INQUIRY_LIST_MEIL_2'),
+  ('HELP_INQUIRY_LIST_MEIL_3', 'HELP_INQUIRY_LIST_MEIL_3'),
+  ('HELP_INQUIRY_LIST_MEIL_4', 'HELP_INQUIRY_LIST_MEIL_4'),
+  ('HELP_INQUIRY_LIST_MEIL_5', 'HELP_INQUIRY_LIST_MEIL_5'),
+  ('HELP_INQUIRY_NOTICE_INSIDE_DES', 'HELP_INQUIRY_NOTICE_INSIDE_DES'),
+  ('HELP_INQUIRY_NOTICE_OUTSIDE_DES', 'HELP_INQUIRY_NOTICE_OUTSIDE_DES'),
+  ('HELP_INQUIRY_SEND_BTN', 'HELP_INQUIRY_SEND_BTN'),
+  ('MAINTENANCE_BAN', 'MAINTENANCE_BAN'),
+  ('MAINTENANCE_MAIN_DESCRIPTION_LINK_BUTTON', 'MAINTENANCE_MAIN_DESCRIPTION_LINK_BUTTON'),
+  ('MAINTENANCE_NOTICE_TITLE', 'MAINTENANCE_NOTICE_TITLE'),
+  ('MAINTENANCE_TIME_USER_LOCALE', 'MAINTENANCE_TIME_USER_LOCALE'),
+  ('MAINTENANCE_TIME_UTC', 'MAINTENANCE_TIME_UTC'),
+  ('UPDATE_APPLE_LINK_APPSTORE', 'UPDATE_APPLE_LINK_APPSTORE'),
+  ('UPDATE_GOOGLE_LINK_GOOGLEPLAY', 'UPDATE_GOOGLE_LINK_GOOGLEPLAY'),
+  ('UPDATE_APPLE_HEADLINE', 'UPDATE_APPLE_HEADLINE'),
+  ('UPDATE_APPLE_DESCRIPTION', 'UPDATE_APPLE_DESCRIPTION'),
+  ('UPDATE_GOOGLE_HEADLINE', 'UPDATE_GOOGLE_HEADLINE'),
+  ('UPDATE_GOOGLE_DESCRIPTION', 'UPDATE_GOOGLE_DESCRIPTION'),
+  ('START_UP_MOVIE', 'START_UP_MOVIE'),
+  ('START_UP_MOVIE_CONFIRM', 'START_UP_MOVIE_CONFIRM'),
+  ('START_UP_MOVIE_OK', 'START_UP_MOVIE_OK'),
+  ('START_UP_MOVIE_CANCEL', 'START_UP_MOVIE_CANCEL'),
+  ('START_UP_GRAPHIC', 'START_UP_GRAPHIC'),
+  ('OPTION_GRAPHIC_TITLE', 'OPTION_GRAPHIC_TITLE'),
+  ('OPTION_GRAPHIC_DIALOG', 'OPTION_GRAPHIC_DIALOG'),
+  ('OPTION_GRAPHIC_OK', 'OPTION_GRAPHIC_OK'),
+  ('START_UP_NOT_DOWNLOAD', 'START_UP_NOT_DOWNLOAD'),
+  ('START_UP_NOT_DOWNLOAD_OK', 'START_UP_NOT_DOWNLOAD_OK'),
+  ('OPTION_GRAPHIC_TEXT', 'OPTION_GRAPHIC_TEXT'),
+  ('OPTION_HIGH_QUALITY', 'OPTION_HIGH_QUALITY'),
+  ('OPTION_HIGH_QUALITY_OK', 'OPTION_HIGH_QUALITY_OK'),
+  ('OPTION_HIGH_QUALITY_NO', 'OPTION_HIGH_QUALITY_NO'),
+  ('OPTION_LOW_QUALITY', 'OPTION_LOW_QUALITY'),
+  ('OPTION_LOW_QUALITY_OK', 'OPTION_LOW_QUALITY_OK'),
+  ('OPTION_LOW_QUALITY_NO', 'OPTION_LOW_QUALITY_NO'),
+  ('ERROR_DIALOG_INVALID_MASTERDATA_DES', 'ERROR_DIALOG_INVALID_MASTERDATA_DES'),
+  ('ERROR_DIALOG_INVALID_AUTH_COUNT_DES', 'ERROR_DIALOG_INVALID_AUTH_COUNT_DES'),
+  ('ERROR_DIALOG_INVALID_TOKEN_DES', 'ERROR_DIALOG_INVALID_TOKEN_DES'),
+  ('ERROR_DIALOG_BAD_REQUEST_DES', 'ERROR_DIALOG_BAD_REQUEST_DES'),
+  ('ERROR_DIALOG_TIME_OUT_DES', 'ERROR_DIALOG_TIME_OUT_DES'),
+  ('ERROR_DIALOG_CONNECT_DES', 'ERROR_DIALOG_CONNECT_DES'),
+  ('ERROR_DIALOG_CALCULATION_PROCESS_DES', 'ERROR_DIALOG_CALCULATION_PROCESS_DES'),
+  ('ERROR_UNKNOWN_RELOAD', 'ERROR_UNKNOWN_RELOAD'),
+  ('ERROR_UNKNOWN_RELOAD_RELOAD', 'ERROR_UNKNOWN_RELOAD_RELOAD'),
+  ('COMMON_BACK_KEY_TEXT', 'COMMON_BACK_KEY_TEXT'),
+  ('COMMON_BACK_KEY_TEXT_OK', 'COMMON_BACK_KEY_TEXT_OK'),
+  ('OPTION_GRAPHIC_SELECT_TITLE', 'OPTION_GRAPHIC_SELECT_TITLE'),
+  ('OPTION_GRAPHIC_HIGHQUALITY', 'OPTION_GRAPHIC_HIGHQUALITY'),
+  ('OPTION_GRAPHIC_NORMALQUALITY', 'OPTION_GRAPHIC_NORMALQUALITY'),
+  ('OPTION_GRAPHIC_LOWQUALITY', 'OPTION_GRAPHIC_LOWQUALITY'),
+  ('OPTION_GRAPHIC_RESTART_CONFIRM', 'OPTION_GRAPHIC_RESTART_CONFIRM'),
+  ('OPTION_GRAPHIC_SELECT_OK', 'OPTION_GRAPHIC_SELECT_OK'),
+  ('OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT', 'OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT'),
+  ('OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT', 'OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT'),
+  ('OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT', 'OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT'),
+  ('OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT_NO', 'OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT_NO'),
+  ('OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT_NO', 'OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT_NO'),
+  ('OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT_NO', 'OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT_NO'),
+  ('OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT_OK', 'OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT_OK'),
+  ('OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT_OK', 'OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT_OK'),
+  ('OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT_OK', 'OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT_OK'),
+  ('START_UP_GAME_RELOAD_CONFIRM', 'START_UP_GAME_RELOAD_CONFIRM'),
+  ('START_UP_GAME_RELOAD_OK', 'START_UP_GAME_RELOAD_OK'),
+  ('CUSTOMER_SUPPORT_SYNC_MAIL_ADDRESS', 'CUSTOMER_SUPPORT_SYNC_MAIL_ADDRESS'),
+  ('HELP_INQUIRY_LIST_MEIL_6', 'HELP_INQUIRY_LIST_MEIL_6'),
+  ('COMMON_CLOSE', 'COMMON_CLOSE'),
+  ('ERROR_DIALOG_ILLEGAL_ENV', 'ERROR_DIALOG_ILLEGAL_ENV'),
+  ('ERROR_DIALOG_EMULATOR_ENV', 'ERROR_DIALOG_EMULATOR_ENV'),
+  ('ERROR_DIALOG_OTHER_PROCESS_ATTACHED', 'ERROR_DIALOG_OTHER_PROCESS_ATTACHED'),
+  ('ERROR_DIALOG_ENV_DEVELOPER_MODE', 'ERROR_DIALOG_ENV_DEVELOPER_MODE'),
+  ('NETWORK_CONNECTION_FAIL_DES', 'NETWORK_CONNECTION_FAIL_DES'),
+  ('NETWORK_CONNECTION_FAIL_REBOOT', 'NETWORK_CONNECTION_FAIL_REBOOT'),
+  ('NETWORK_CONNECTION_FAIL_RESEND', 'NETWORK_CONNECTION_FAIL_RESEND'),
+  ('START_UP_JOGA_PLEASE_NOTE', 'START_UP_JOGA_PLEASE_NOTE'),
+  ('START_UP_JOGA_PLEASE_NOTE_DES', 'START_UP_JOGA_PLEASE_NOTE_DES'),
+  ('START_UP_JOGA_PARENTAL_CONSENT', 'START_UP_JOGA_PARENTAL_CONSENT'),
+  ('START_UP_JOGA_PARENTAL_CONSENT_DES', 'START_UP_JOGA_PARENTAL_CONSENT_DES'),
+  ('HELP_INQUIRY_DIALOG_LIST_MEIL_7', 'HELP_INQUIRY_DIALOG_LIST_MEIL_7'),
+  ('HELP_INQUIRY_DIALOG_LIST_MEIL_7_OK', 'HELP_INQUIRY_DIALOG_LIST_MEIL_7_OK'),
+  ('HELP_INQUIRY_NOTICE_INSIDE_LIST_MEIL_7_DES', 'HELP_INQUIRY_NOTICE_INSIDE_LIST_MEIL_7_DES');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('START_UP_RELOAD_DAILY_DES', 'A new day has begun. The game will restart.', '日付が変わりました。ゲームを再起動します。', NULL, NULL),
+  ('START_UP_RELOAD_DAILY_OK', 'OK', 'OK', NULL, NULL),
+  ('START_UP_SUSPEND_RESUME_DES', 'The game was left for a long time. It will restart.', '長時間操作がなかったため、ゲームを再起動します。', NULL, NULL),
+  ('START_UP_SUSPEND_RESUME_OK', 'OK', 'OK', NULL, NULL),
+  ('TUTORIAL_CLEAR_TITLE', 'Tutorial Complete', 'チュートリアル完了', NULL, NULL),
+  ('TUTORIAL_CLEAR_UNLOCKED', 'The city is yours. Rewards received: {0}', '街が解放されました。受け取った報酬：{0}', NULL, NULL),
+  ('OPTION_NOTIFICATION_QUALITY_CHANGE', 'You can change the graphics quality in Options.', 'グラフィックの品質はオプションで変更できます。', NULL, NULL),
+  ('OPTION_NOTIFICATION_QUALITY_CHANGE_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_SUB_MENU_TITLE_MENU', 'Menu', 'メニュー', NULL, NULL),
+  ('OPTION_MAIN_TITLE', 'Options', 'オプション', NULL, NULL),
+  ('OBJECTIVE_MAIN_TITLE', 'Objectives', '目標', NULL, NULL),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES', 'Your civilization has reached its last age.', 'これ以上時代を進めることはできません。', NULL, NULL),
+  ('CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES_OK', 'OK', 'OK', NULL, NULL),
+  ('REWARD_LIST_MAIN_TITLE', 'Presents', 'プレゼント', NULL, NULL),
+  ('REWARD_DIALOG_BULK_RECEIPT_DES', 'Receive all the presents?', 'すべてのプレゼントを受け取りますか？', NULL, NULL),
+  ('REWARD_DIALOG_BULK_RECEIPT_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('REWARD_DIALOG_BULK_RECEIPT_OK', 'Receive', '受け取る', NULL, NULL),
+  ('REWARD_DIALOG_EMPTY', 'There are no presents.', 'プレゼントはありません。', NULL, NULL),
+  ('REWARD_ERROR_DIALOG_LIMIT_DES', 'There is no room for this present. Make room and receive it again.', '空きが足りないため受け取れません。空きを作ってから受け取ってください。', NULL, NULL),
+  ('REWARD_ERROR_DIALOG_LIMIT_OK', 'OK', 'OK', NULL, NULL),
+  ('REWARD_REASON_LOGIN_BONUS', 'Login bonus', 'ログインボーナス', NULL, NULL),
+  ('REWARD_REASON_OBJECTIVE', 'Objective reward', '目標達成報酬', NULL, NULL),
+  ('LOGIN_BONUS_MAIN_TITLE', 'Login Bonus', 'ログインボーナス', NULL, NULL),
+  ('INFO_TITLE', 'News', 'お知らせ', NULL, NULL),
+  ('INFO_DETAILS_TITLE', 'News', 'お知らせ', NULL, NULL),
+  ('LOGIN_NEWS_BUTTON_MAP', 'To the map', 'マップへ', NULL, NULL),
+  ('LOGIN_NEWS_BUTTON_GACHA', 'To the summon', '召喚へ', NULL, NULL),
+  ('LOGIN_NEWS_BUTTON_ENCHANT', 'To the enchant', '強化へ', NULL, NULL),
+  ('LOGIN_NEWS_BUTTON_SHOP', 'To the shop', 'ショップへ', NULL, NULL),
+  ('LOGIN_NEWS_BUTTON_CITY', 'To the city', '街へ', NULL, NULL),
+  ('LOGIN_NEWS_BUTTON_URL', 'Open', '開く', NULL, NULL),
+  ('MAINTENANCE_TIME_EARLY_USER_LOCALE', '{0} (local time)', '{0}（端末時間）', NULL, NULL),
+  ('MAINTENANCE_TIME_EARLY_UTC', '{0} (UTC)', '{0}（UTC）', NULL, NULL),
+  ('MAINTENANCE_TIME_UNDECIDED', 'To be announced', '未定', NULL, NULL),
+  ('OBJECTIVE_DIALOG_EMPTY', 'There are no objectives.', '目標はありません。', NULL, NULL),
+  ('OBJECTIVE_DETAILS_MISSION_PROGRESS', '{0} / {1}', '{0} / {1}', NULL, NULL),
+  ('OBJECTIVE_ERROR_DIALOG_OUT_OF_PERIOD_DES', 'The term of this objective is over.', 'この目標の期間は終了しました。', NULL, NULL),
+  ('OBJECTIVE_ERROR_DIALOG_OUT_OF_PERIOD_OK', 'OK', 'OK', NULL, NULL),
+  ('OBJECTIVE_LIST_DAILY_TITLE', 'Daily', 'デイリー', NULL, NULL),
+  ('OBJECTIVE_LIST_EVENT_TITLE', 'Event', 'イベント', NULL, NULL),
+  ('OBJECTIVE_LIST_GUIDE_TITLE', 'Guide', 'ガイド', NULL, NULL),
+  ('OBJECTIVE_LIST_NORMAL_TITLE', 'Objectives', '目標', NULL, NULL),
+  ('OBJECTIVE_NAME_1200', 'Build a mill', '製粉所を建てよう', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_1200', 'Build a mill from the build list.', '建物リストから製粉所を建てよう。', NULL, NULL),
+  ('OBJECTIVE_NAME_1201', 'Build two mills', '製粉所を2つ建てよう', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_1201', 'Have two mills in your city.', '街に製粉所を2つ建てよう。', NULL, NULL),
+  ('OBJECTIVE_NAME_1202', 'Build an embassy', '大使館を建てよう', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_1202', 'Build an embassy to join alliances.', '大使館を建てて同盟に参加しよう。', NULL, NULL),
+  ('LIMITED_OBJECTIVE_NAME_1200', 'Harvest 100 resources today', '今日資源を100収穫しよう', NULL, NULL),
+  ('LIMITED_OBJECTIVE_DESCRIPTION_1200', 'Harvest 100 resources from your buildings today.', '今日、建物から資源を100収穫しよう。', NULL, NULL),
+  ('EASY_TUTORIAL_OBJECTIVE', 'Objectives', '目標', NULL, NULL),
+  ('EASY_TUTORIAL_NEXT', 'Next', '次へ', NULL, NULL),
+  ('EASY_TUTORIAL_CLOSE', 'Close', '閉じる', NULL, NULL),
+  ('EASY_TUTORIAL_OBJECTIVE_1', 'Objectives show what to do next. The guide objective points the way.', '目標は次にすることを教えてくれます。ガイド目標は手順を案内します。', NULL, NULL),
+  ('EASY_TUTORIAL_OBJECTIVE_2', 'An objective reached sends its reward to your present box.', '目標を達成すると報酬がプレゼントに届きます。', NULL, NULL),
+  ('OPTION_LANGUAGE_SELECT_CONFIRM', 'Change the language to {0}? The game will restart.', '言語を{0}に変更しますか？ゲームを再起動します。', NULL, NULL),
+  ('OPTION_LANGUAGE_SELECT_EN', 'English', 'English', NULL, NULL),
+  ('OPTION_LANGUAGE_SELECT_JP', '日本語', '日本語', NULL, NULL),
+  ('OPTION_LANGUAGE_SELECT_ZHT', '繁體中文', '繁體中文', NULL, NULL),
+  ('OPTION_LANGUAGE_SELECT_KO', '한국어', '한국어', NULL, NULL),
+  ('OPTION_LANGUAGE_SELECT_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('OPTION_LANGUAGE_SELECT_OK', 'OK', 'OK', NULL, NULL),
+  ('HELP_HELP_MAIN_TITLE', 'Help', 'ヘルプ', NULL, NULL),
+  ('HELP_COPYRIGHT_MAIN_TITLE', 'Copyright', '著作権表記', NULL, NULL),
+  ('HELP_DIALOG_OFFICIAL_WEB_CONFIRM_DES', 'Open the official site?', '公式サイトを開きますか？', NULL, NULL),
+  ('HELP_DIALOG_OFFICIAL_WEB_CONFIRM_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('HELP_DIALOG_OFFICIAL_WEB_CONFIRM_OK', 'OK', 'OK', NULL, NULL),
+  ('HELP_BIG_CITY', 'The city', '街', NULL, NULL),
+  ('HELP_SMALL_PRESENTS', 'Presents', 'プレゼント', NULL, NULL),
+  ('HELP_DESCRIPTION_PRESENTS', 'Rewards of objectives and login bonuses arrive in your present box. Resources need room in your storage.', '目標の報酬やログインボーナスはプレゼントに届きます。資源は倉庫に空きがないと受け取れません。', NULL, NULL),
+  ('HELP_SMALL_OBJECTIVES', 'Objectives', '目標', NULL, NULL),
+  ('HELP_DESCRIPTION_OBJECTIVES', 'Reach objectives for rewards. The guide objective on the city screen shows the way.', '目標を達成すると報酬がもらえます。街の画面のガイド目標が手順を案内します。', NULL, NULL),
+  ('HELP_SMALL_TECHNOLOGY_RESET', 'Resetting technologies', '技術のリセット', NULL, NULL),
+  ('HELP_DESCRIPTION_TECHNOLOGY_RESET', 'Resetting gives back the points spent on technologies.', 'リセットすると技術に使ったポイントが戻ります。', NULL, NULL),
+  ('HELP_BIG_BATTLE', 'Battles', 'バトル', NULL, NULL),
+  ('HELP_SMALL_ARENA', 'The arena', 'アリーナ', NULL, NULL),
+  ('HELP_DESCRIPTION_ARENA', 'Win arena battles to climb the classes.', 'アリーナで勝利してクラスを上げましょう。', NULL, NULL),
+  ('ERROR_DIALOG_ERROR_CODE', 'Error Code ', 'ERROR No.', 'ERROR No.', 'ERROR No.'),
+  ('ERROR_DIALOG_DATA_DOWNLOAD_DES', 'Partial download failed. Please try again with a better network connection.', '一部のダウンロードが失敗しました。通信環境のいい所で再度プレイして下さい。', '部份的資料下載失敗。請至訊號良好的環境中再次進行遊戲。', '다운로드에 실패했습니다. 전파가 잘 닿는 곳에서 다시 시도해 주십시오.'),
+  ('START_UP_CACHE', 'Clear Cache', 'キャッシュクリア', '清除暫存資料', '캐시 클리어'),
+  ('START_UP_CACHE_CONFIRM', 'Delete all downloaded data?<br>[c][ff0000]Game progress will not be lost.[-][/c]', 'ダウンロードしたデータをすべて削除しますか？<br>[c][ff0000]※プレイデータは削除されません。[-][/c]', '要刪除已下載的遊戲資料嗎？<br><br>※無法刪除玩家資料。', '다운로드한 데이터를 전부 삭제하시겠습니까?<br>[c][ff0000]※플레이 기록은 삭제되지 않습니다.[-][/c]'),
+  ('START_UP_CACHE_COMPLETE', 'All downloaded data deleted.<br>Returning to the title screen.', 'すべてのデータを削除しました。<br>タイトルに戻ります。', '已清除所有資料。即將回到標題畫面。', '모든 데이터를 삭제했습니다.<br>타이틀로 돌아갑니다.'),
+  ('START_UP_CACHE_COMPLETE_OK', 'OK', 'OK', '確定', 'OK'),
+  ('START_UP_CACHE_CONFIRM_OK', 'OK', 'OK', '確定', 'OK'),
+  ('START_UP_CACHE_CONFIRM_NO', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('CUSTOMER_SUPPORT_MAIL_ADDRESS', 'support-en@game-support.example', 'support-jp@game-support.example', 'support-zht@game-support.example', 'support-ko@game-support.example'),
+  ('CUSTOMER_SUPPORT_MAIL_CAUTION', '<br>Notes<br>Do not change or delete Titles or the system information listed below.<br>No support will be provided if deleted or modified.', '------------------------------------------------<br>注意<br>題名及び、以下に記載されているシステム情報は変更、削除を行わないで下さい。<br>削除、変更が行われた場合はサポートの対象外となります。', '<br>注意<br>題目及以下記載的系統情報，不要進行變更、刪除。<br>若進行了刪除、變更就無法成為客服對象。', '-------------------------------------<br>주의<br>제목 및 이하 기재된 시스템 정보는 변경 및 제거하지 않도록 해 주십시오.<br>제거나 변경이 이루어진 경우에는 지원 대상에서 제외됩니다.'),
+  ('HELP_INQUIRY_NOTICE_DIALOG_DES', 'When making an inquiry - <br>Please check the FAQ first. The answer to your question might already be there.', 'メールでお問い合わせの注意点<br>FAQを事前にご確認頂ければ、問題は解決する可能性があります。', '在您使用郵件詢問前，<br>事先確認FAQ有可能快速解決您的問題。', '메일 문의의 주의점<br>FAQ를 사전에 확인하시면 문제가 해결 될 가능성이 있습니다.'),
+  ('HELP_INQUIRY_NOTICE_DIALOG_OK', 'OK', 'OK', '確定', 'OK'),
+  ('HELP_INQUIRY_NOTICE_DIALOG_NO', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('HELP_INQUIRY_MAIN_TITLE', 'Support', 'お問い合わせ', '聯絡我們', '문의'),
+  ('HELP_INQUIRY_TYPE_CHANGE_BTN', 'Select', '変更', '變更', '변경'),
+  ('HELP_INQUIRY_TYPE_SELECT_DES', 'Please select your inquiry type.', 'お問い合わせの種類を選択してください。', '請選擇諮詢類型。', '문의하실 내용의 종류를 선택해 주세요.'),
+  ('HELP_INQUIRY_TYPE_SELECT_OK', 'OK', 'OK', '確定', 'OK'),
+  ('HELP_INQUIRY_TYPE_SELECT_NO', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('HELP_INQUIRY_LIST_MEIL_1', 'Reporting an issue', '不具合など', '故障回報', '버그'),
+  ('HELP_INQUIRY_LIST_MEIL_2', 'Regarding in-app purchases', '課金に関して', '付費問題', '과금에 대해서'),
+  ('HELP_INQUIRY_LIST_MEIL_3', 'Suggestions', 'ご意見、ご要望', '意見，要求', '의견 / 요청'),
+  ('HELP_INQUIRY_LIST_MEIL_4', 'Regarding account suspension', 'BANに関して', '關於BAN', 'BAN에 대해서'),
+  ('HELP_INQUIRY_LIST_MEIL_5', 'Others', 'その他', '其他', '그 외'),
+  ('HELP_INQUIRY_NOTICE_INSIDE_DES', 'Please give as much detail as possible.', '通信環境（3G、LTE、WiFi）、発生した場所、発生した事象の詳細を記載して下さい。<br>', '請詳細記載通信環境（3G、LTE、WiFi），發生場所，發生的詳細狀況。<br>', '통신 망(3G / LTE / WiFi)이나 발생 장소 발생 현상을 상세히 작성해 주세요.'),
+  ('HELP_INQUIRY_NOTICE_OUTSIDE_DES', 'NOTE - Your email software will open.', '［注意点］外部メーラーが起動します。', '注意事項<br>外部郵件程序啟動。', '[주의] 외부 메일 어플이 열립니다.'),
+  ('HELP_INQUIRY_SEND_BTN', 'Submit', 'メール', '寄出', '메일 송신'),
+  ('MAINTENANCE_BAN', 'Restricted Access', '利用制限中', '利用限制中', '이용 제한 중'),
+  ('MAINTENANCE_MAIN_DESCRIPTION_LINK_BUTTON', 'Official Site', 'Official Site', '官方網站', '공식사이트'),
+  ('MAINTENANCE_NOTICE_TITLE', 'Maintenance Notification', 'メンテナンス案内', '維護通知', '점검 안내'),
+  ('MAINTENANCE_TIME_USER_LOCALE', 'Expected to End: {0} Local Time', '終了予定時刻：{0} 端末時間', '完成預定時間：{0} 終端時間', '종료 예정 시각: {0} (현지 시각)'),
+  ('MAINTENANCE_TIME_UTC', 'Expected to End: {0} UTC', '終了予定時刻：{0} UTC', '完成預定時間：{0} UTC', '종료 예정 시각: {0} (UTC)'),
+  ('UPDATE_APPLE_LINK_APPSTORE', 'App Store', 'App Store', 'App Store', 'App Store'),
+  ('UPDATE_GOOGLE_LINK_GOOGLEPLAY', 'Google Play', 'Google Play', 'Google Play', 'Google Play'),
+  ('UPDATE_APPLE_HEADLINE', 'A new update is available.', '新しいバージョンがあります。', '有最新版本的遊戲軟體。', '새로운 업데이트가 있습니다.'),
+  ('UPDATE_APPLE_DESCRIPTION', 'Please update your game by downloading the latest version from the App Store.', 'App Storeから最新のバージョンをダウンロードして、アップデートしてください。', '請從App Store下載或更新至最新遊戲版本。', 'App Store에서 최신 버전으로 업데이트 해주세요.'),
+  ('UPDATE_GOOGLE_HEADLINE', 'A new update is available.', '新しいバージョンがあります。', '有最新版本的遊戲軟體。', '새로운 업데이트가 있습니다.'),
+  ('UPDATE_GOOGLE_DESCRIPTION', 'Please update your game by downloading the latest version from Google Play.', 'Google Playから最新のバージョンをダウンロードして、アップデートしてください。', '請從Google Play下載或更新至最新遊戲版本。', 'Google Play에서 최신 버전으로 업데이트 해주세요.'),
+  ('START_UP_MOVIE', 'Movie', 'Movie', 'Movie', '오프닝'),
+  ('START_UP_MOVIE_CONFIRM', 'Play the opening cinematic?', 'オープニングムービーを再生しますか？', '確定要再播放一次開頭影片嗎?', '오프닝 영상을 보시겠습니까?'),
+  ('START_UP_MOVIE_OK', 'OK', 'OK', '確定', 'OK'),
+  ('START_UP_MOVIE_CANCEL', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('START_UP_GRAPHIC', 'Graphics', 'グラフィック設定', '圖形設定', '그래픽 설정'),
+  ('OPTION_GRAPHIC_TITLE', 'Graphics', 'グラフィック設定', '圖形設定', '그래픽 설정'),
+  ('OPTION_GRAPHIC_DIALOG', 'Change the quality of the game graphics.<br>If the app seem sluggish, set this to OFF.', 'グラフィックを標準表示にします。<br>アプリケーションの動作が重くなる場合はこちらの設定をOFFにして下さい。', '將使用標準圖形模式。<br>如果app速度因此變慢的話，請使用OFF將此模式關閉。', '그래픽을 표준상태로 설정합니다.<br>게임이 정상적으로 동작하지 않을 경우에는 OFF로 해주세요.'),
+  ('OPTION_GRAPHIC_OK', 'OK', 'OK', '確定', 'OK'),
+  ('START_UP_NOT_DOWNLOAD', 'Not enough memory space to download the app.<br>Please free up more than 1GB of memory.', '容量が不足しているので、ダウンロードができません。<br>約1GB以上の容量を空けてから再度お試し下さい。', '空間容量不足無法，無法進行下載。<br>請空出1GB以上的容量後再嘗試下載。', '저장 공간이 부족하여 다운로드에 실패했습니다.<br>약 1GB 이상의 공간을 확보해 다시 시도해 주십시오.'),
+  ('START_UP_NOT_DOWNLOAD_OK', 'OK', 'OK', '確定', 'OK'),
+  ('OPTION_GRAPHIC_TEXT', 'Standard Mode', '標準表示モード', '標準圖形模式', '표준 표시 모드'),
+  ('OPTION_HIGH_QUALITY', 'Switching the game graphics to Standard Mode.<br>If the app seem sluggish, set the graphics to Light Mode.', '標準表示モードに切り替えます。<br>挙動が重いなどの問題がある場合は、軽量表示モードに再度変更を行って下さい。', '將切換到標準模式。<br>如果app速度因此變慢的話，請切換回簡單模式。', '표준 모드로 변경합니다.<br>게임이 정상적으로 움직이지 않을 때는 경량 모드로 다시 변경해 주세요.'),
+  ('OPTION_HIGH_QUALITY_OK', 'Reload', 'リロード', '重新載入', '리로드'),
+  ('OPTION_HIGH_QUALITY_NO', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('OPTION_LOW_QUALITY', 'Switching the game graphics to Light Mode.<br>You can switch back to Standard Mode at any time.', '軽量表示モードに切り替えます。<br>再び戻したい場合は、標準表示モードに再度変更を行って下さい。', '將切換到簡單模式。<br>如果想要回復到現在的模式，請再次切換回標準模式。', '경량 모드로 변경합니다.<br>표준 모드로는 언제든지 다시 변경할 수 있습니다.'),
+  ('OPTION_LOW_QUALITY_OK', 'Reload', 'リロード', '重新載入', '리로드'),
+  ('OPTION_LOW_QUALITY_NO', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('ERROR_DIALOG_INVALID_MASTERDATA_DES', 'Master data needs to be updated.', 'マスターデータの更新が必要です。', '須更新主遊戲數據。', '마스터 데이터 갱신이 필요합니다.'),
+  ('ERROR_DIALOG_INVALID_AUTH_COUNT_DES', 'Error', 'エラーが発生しました。', '發生異常。', '에러가 발생했습니다.'),
+  ('ERROR_DIALOG_INVALID_TOKEN_DES', 'Logged in from another device, or the connection is lost. Restarting the game.', '別の端末でログインされたか、または接続が切れました。再起動します。', '在其它的裝置中被登入或是連線中斷。將重新啟動遊戲。', '다른 단말에서 로그인하였거나, 토큰이 무효화 되었습니다. 재기동 해주십시오.'),
+  ('ERROR_DIALOG_BAD_REQUEST_DES', 'Unexpected error has occured. Please contact Customer Support.', '予期しないエラーが発生しました。カスタマーサポートまでお問い合わせ下さい。', '發生未知異常。請聯繫客服。', '예기치 못한 에러가 발생했습니다. 고객센터로 문의 부탁드립니다.'),
+  ('ERROR_DIALOG_TIME_OUT_DES', 'Connection timed out. Please try again with a better network connection.', '接続がタイムアウトしました。通信環境のいい所で再度プレイして下さい。', '連線時間超時。請至訊號良好的環境中再次進行遊戲。', '접속이 타임아웃되었습니다. 전파가 잘 닿는 곳에서 다시 시도해 주십시오.'),
+  ('ERROR_DIALOG_CONNECT_DES', 'Connection lost. Please try again with a better network connection.', '接続が切れました。通信環境のいい所で再度プレイして下さい。', '連線中斷。請至訊號良好的環境中再次進行遊戲。', '접속이 끊어졌습니다. 전파가 잘 닿는 곳에서 다시 시도해 주십시오.'),
+  ('ERROR_DIALOG_CALCULATION_PROCESS_DES', 'Error', 'エラーが発生しました。', '發生異常。', '에러가 발생했습니다.'),
+  ('ERROR_UNKNOWN_RELOAD', 'An error occurred. Please restart the game.', 'エラーが発生した為、再起動します。', '發生錯誤，即將重新啟動。', '에러가 발생하여, 재시작합니다.'),
+  ('ERROR_UNKNOWN_RELOAD_RELOAD', 'Reboot', '再起動', '重新啟動app', '재시작'),
+  ('COMMON_BACK_KEY_TEXT', 'The Back button can''t be used.', 'バックボタンは使用できません。', '無法使用返回鍵。', '백 버튼은 사용할 수 없습니다.'),
+  ('COMMON_BACK_KEY_TEXT_OK', 'OK', 'OK', '確定', 'OK'),
+  ('OPTION_GRAPHIC_SELECT_TITLE', 'Graphics', 'グラフィック設定', '圖形設定', '그래픽 설정'),
+  ('OPTION_GRAPHIC_HIGHQUALITY', '[c][6a5646]HIGH QUALITY[/c] - Highest graphical setting.<br>Adds shadows, mist, and better terrain<br>for city and battlefields.', '[c][6a5646][プレミアム][/c]　画質を優先する設定です。<br>都市やバトルの画面では影や霧が表示されます。<br>また、地形の画質がスタンダードより高くなります。', '[c][6a5646][高階][/c]　以畫質為優先的設定。<br>城市或戰鬥畫面會顯示陰影或霧氣。<br>地形的畫質高於標準設定。', '[c][6a5646][프리미엄][/c] 화질을 우선시하는 설정입니다.<br>도시 및 대전 화면에서 그림자와 안개가 표시됩니다.<br>또한, 스탠다드 설정보다 지형이 선명합니다.'),
+  ('OPTION_GRAPHIC_NORMALQUALITY', '[c][6a5646]STANDARD[/c] - Regular graphical setting.<br>No shadows or mist. True number of soldiers<br>are shown during battles.', '[c][6a5646][スタンダード][/c]　標準的な設定です。<br>都市やバトルの画面では影や霧が表示されません。<br>バトル中の兵士数は正確に表示されます。', '[c][6a5646][標準][/c]　標準設定。<br>城市或戰鬥畫面不會顯示陰影或霧氣。<br>戰鬥中顯示實際的士兵數量。', '[c][6a5646][스탠다드][/c] 표준 설정입니다.<br>도시 및 대전 화면에서 그림자와 안개가 표시되지 않습니다.<br>대전 중의 병사 수가 정확하게 표시됩니다.'),
+  ('OPTION_GRAPHIC_LOWQUALITY', '[c][6a5646]SIMPLE[/c] - Lightest graphical setting.<br>Less number of soldiers are<br>shown during battles (only graphically).', '[c][6a5646][シンプル][/c]　動作の軽さを優先する設定です。<br>バトル中の兵士が実際より少なく表示されます。<br>（変化するのは表示数のみで、実際の兵士数は他の設定と変わりません。）', '[c][6a5646][簡易][/c]　以動作順暢為優先的設定。<br>戰鬥中顯示的士兵數量少於實際人數。<br>（變化的只有顯示數字，實際的士兵人數與其他設定不受影響。）', '[c][6a5646][심플][/c] 앱의 동작 속도를 우선시하는 설정입니다.<br>대전 중의 병사가 실제 수보다 적게 표시됩니다.<br>(표시 숫자가 다를 뿐, 실제 병사 수는 다른 설정과 같습니다.)'),
+  ('OPTION_GRAPHIC_RESTART_CONFIRM', 'Game will restart after the change', '変更後に再起動されます', '變更後遊戲將重新啟動', '변경 후, 재시작합니다.'),
+  ('OPTION_GRAPHIC_SELECT_OK', 'OK', 'OK', '確定', 'OK'),
+  ('OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT', 'Changing the graphical setting to High Quality.<br>If the game seems to be sluggish, try the Standard or Simple setting.<br>Game will restart after the change.', 'グラフィック設定をプレミアムに切り替えます。<br>アプリケーションの動作が重い場合は、スタンダードかシンプルに変更してください。<br>変更後に再起動されます。', '顯示切換成高階設定。<br>應用程式動作不順暢時，建議您變更為標準或簡易設定。<br>變更後遊戲將重新啟動。', '그래픽 설정을 프리미엄으로 변경합니다.<br>앱의 속도가 느릴 경우, 그래픽 설정을 스탠다드나 심플로 변경해 주십시오.<br>변경 후, 재시작합니다.'),
+  ('OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT', 'Changing the graphical setting to Standard.<br>If the game seems to be sluggish, try the Simple setting.<br>Game will restart after the change.', 'グラフィック設定をスタンダードに切り替えます。<br>アプリケーションの動作が重い場合は、シンプルに変更してください。<br>変更後に再起動されます。', '顯示切換成標準設定。<br>應用程式動作不順暢時，建議您變更為簡易設定。<br>變更後遊戲將重新啟動。', '그래픽 설정을 스탠다드로 변경합니다.<br>앱의 속도가 느릴 경우, 설정을 심플로 변경해 주십시오.<br>변경 후, 재시작합니다.'),
+  ('OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT', 'Changing the graphical setting to Simple.<br>Game will restart after the change.', 'グラフィック設定をシンプルに切り替えます。<br>変更後に再起動されます。', '顯示切換成簡易設定。<br>變更後遊戲將重新啟動。', '그래픽 설정을 심플로 변경합니다.<br>변경 후, 재시작합니다.'),
+  ('OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT_NO', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT_NO', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT_NO', 'Cancel', 'キャンセル', '取消', '취소'),
+  ('OPTION_GRAPHIC_DIALOG_HIGHQUALITY_SELECT_OK', 'OK', 'OK', '確定', 'OK'),
+  ('OPTION_GRAPHIC_DIALOG_NORMALQUALITY_SELECT_OK', 'OK', 'OK', '確定', 'OK'),
+  ('OPTION_GRAPHIC_DIALOG_LOWQUALITY_SELECT_OK', 'OK', 'OK', '確定', 'OK'),
+  ('START_UP_GAME_RELOAD_CONFIRM', 'Game will restart.', 'ゲームを再起動します。', '即將重啟遊戲。', '게임을 재시작합니다.'),
+  ('START_UP_GAME_RELOAD_OK', 'OK', 'OK', '確定', 'OK'),
+  ('CUSTOMER_SUPPORT_SYNC_MAIL_ADDRESS', 'support-en@game-support.example', 'support-jp@game-support.example', 'support-zht@game-support.example', 'support-ko@game-support.example'),
+  ('HELP_INQUIRY_LIST_MEIL_6', 'Regarding Vanquish Battle', 'オンライン対戦に関して', '關於在線對戰', '실시간 대전에 대하여'),
+  ('COMMON_CLOSE', 'Close', '閉じる', '關閉', '닫기'),
+  ('ERROR_DIALOG_ILLEGAL_ENV', 'You cannot play in this environment', 'この環境では起動できません', '無法在此系統環境中啟動', '이 시스템에서는 플레이할 수 없습니다.'),
+  ('ERROR_DIALOG_EMULATOR_ENV', 'The game can''t be played on emulated environments. Please contact support if you are experiencing difficulties playing the game.', 'エミュレーターなどの環境ではプレイすることができません。お心当たりがない場合はユーザーサポートまでお問い合わせください。', '本遊戲無法在安卓模擬器等環境下運行。如果您對此問題沒有任何頭緒，請聯繫客服獲得更多幫助。', '에뮬레이터 등의 환경에서는 플레이할 수 없습니다. 정상적인 환경인 경우에는 고객센터로 문의 바랍니다.'),
+  ('ERROR_DIALOG_OTHER_PROCESS_ATTACHED', 'Illegal access detected. Please contact support if you are experiencing difficulties playing the game.', 'アプリへの不正なアクセスを検出しました。お心当たりがない場合はユーザーサポートまでお問い合わせください。', '遊戲監測到了異常訪問。如果您對此問題沒有任何頭緒，請聯繫客服獲得更多幫助。', '어플에 대한 부정한 액서스가 검출되었습니다. 정상적인 환경인 경우에는 고객센터로 문의 바랍니다.'),
+  ('ERROR_DIALOG_ENV_DEVELOPER_MODE', 'The game can''t be played with USB debugging enabled. Please turn off "USB debugging" and "Developer options" on your device first, then reboot the app. Please contact support if you are experiencing difficulties playing the game.', 'USBデバッグをONにした状態でアプリケーションを利用することはできません。USBデバッグの項目と開発者オプションの項目をOFFにし、アプリケーションを再起動してください。問題が解決しない場合は、ユーザーサポートへお問い合わせください。', '本遊戲無法在USB偵錯模式下運行。請嘗試將USB偵錯模式以及開發人員選項都關閉後，重新啟動遊戲。如果問題仍無法解決，請聯繫客服獲得更多幫助。', '개발자 옵션의 USB디버그를 켠 상태에서는 플레이 할 수 없습니다. 해당 항목을 끈 상태에서 플레이해주시길 바랍니다. 문제가 해결되지 않는 경우에는 고객센터로 문의 바랍니다.'),
+  ('NETWORK_CONNECTION_FAIL_DES', 'Connection lost.<br>Please Retry or Restart.', '通信が切断されました。<br>リトライもしくは再起動をお選びください。', '通訊連接中斷。<br>請嘗試重新連接或者直接重啟遊戲。', '접속이 끊어졌습니다.<br>재시도 또는 재기동을 선택해주세요.'),
+  ('NETWORK_CONNECTION_FAIL_REBOOT', 'Restart', '再起動', '重新啟動', '재시작'),
+  ('NETWORK_CONNECTION_FAIL_RESEND', 'Retry', 'リトライ', '重連', '재시도'),
+  ('START_UP_JOGA_PLEASE_NOTE', 'PLEASE NOTE', 'ご注意', '注意事項', '주의'),
+  ('START_UP_JOGA_PLEASE_NOTE_DES', 'This game is free to download and play.<br>There are optional in-app<br>purchases that can be made.', 'このアプリは最後まで無料で遊ぶことができますが、<br>一部有料のアイテムを買うこともできます。', '本遊戲為免費下載遊玩，<br>但也可以購買遊戲內的商品。', '이 게임은 끝까지 무료로 즐길 수 있지만, <br>일부 유료 아이템을 구입할 수도 있습니다.'),
+  ('START_UP_JOGA_PARENTAL_CONSENT', 'PARENTAL CONSENT', '未成年（20歳未満）の方へ', '青少年玩家朋友們', '미성년자 유저 분들께'),
+  ('START_UP_JOGA_PARENTAL_CONSENT_DES', 'If you are a minor,<br>you must have permission<br>from a parent or legal guardian<br>to make in-app purchases.', '有料のアイテムを買うときは、必ずお父さんやお母さんに<br>許可（おゆるし）をもらうか、一緒に買うようにしてください。', '如果想購買遊戲內的商品，<br>要先取得父母長輩的同意，<br>或是一起進行購買的操作喔。', '아직 미성년자인 유저 분들은<br>유료 아이템을 구입할 시, <br>반드시 부모님의 동의를 얻거나,<br>함께 구입해 주시길 바랍니다.'),
+  ('HELP_INQUIRY_DIALOG_LIST_MEIL_7', 'We may give rewards to players for suggestions of improvements to the game that we find beneficial, and for bug reports we find to be valid. Please see "Feedback" in Help for more details.<br>Please be aware that you will not receive a direct reply regarding any matters reported through this feature.', '運営が有用だと判断したゲームに対する改善、発見したバグに対して、報酬を配ることがあります。詳しくはFAQの「ご意見・ご要望について」をご確認ください。<br>こちらの窓口からの問い合わせに関して、返信対応は行なわれませんのでご注意ください。', '玩家的意見反饋中，如果有對遊戲的改善意見，或發現遊戲中的系統故障，遊戲運營團隊可能將酌情給予一定的遊戲中報酬作為獎勵。詳細請參閱遊戲幫助中的「意見反饋」。<br>需要補充說明的是，玩家將不會收到來自運營團隊的直接回復。', '운영자가 유용하다고 판단한 게임에 대한 건의 사항, 버그 보고에 관하여 보상을 지급하는 경우가 있습니다. 자세한 내용은 도움말의 "의견 / 요청"을 참조하십시오. <br>이곳에서는 문의에 대해 답변을 하지 않으므로 양해해주시길 바랍니다.'),
+  ('HELP_INQUIRY_DIALOG_LIST_MEIL_7_OK', 'OK', 'OK', '確定', 'OK'),
+  ('HELP_INQUIRY_NOTICE_INSIDE_LIST_MEIL_7_DES', 'Suggestions<br>Please send us any suggestions that you think will improve the game. We also welcome any other thoughts you may have about the game.<br><br>Reporting a Bug<br>Let us know if you find any bug or issues with the game.  Please make sure to give as much detail as possible including your network connection (4G, LTE, Wi-Fi).', '[改善報告]<br>ゲーム内容に関する要望・改善提案があれば記載してください。<br>※プレイ中に気が付いたことなどでも大歓迎です<br><br>[発見したバグ]<br>発見したバグがあれば記載してください。<br>通信環境（4G、LTE、WiFi）、発生した場所、発生した事象の詳細を記載してください。', '「建議」<br>請填寫針對遊戲內容的意見和建議。<br>※我們也歡迎玩家提供遊戲中所產生的任何想法。<br><br>[故障發現]<br>請記錄您發現的遊戲故障。<br>請詳細記錄您的通信環境（4G、LTE、WiFi）、故障發生的場所、和具體的故障現象。', '[건의 사항]<br>게임 내용에 대한 요청, 개선안을 적어주십시오.<br>※플레이 중에 떠오른 아이디어 등도 대환영입니다.<br><br>[버그 보고]<br>발견한 버그에 대하여 적어주십시오.<br>접속 환경（4G, LTE, WiFi）, 발생 장소, 발생한 버그의 내용을 상세히 적어주십시오.');
+-- The words of the alliance screens, their dialogs and the visitors' (each UI key names the
+-- dictionary entry of the same name; {0}: a name or a time).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('ALLIANCE_FOUND_ALLIANCE_MAIN_TITLE', 'ALLIANCE_FOUND_ALLIANCE_MAIN_TITLE'),
+  ('ALLIANCE_PROFILE_MAIN_TITLE', 'ALLIANCE_PROFILE_MAIN_TITLE'),
+  ('ALLIANCE_MEMBER_LIST_MAIN_TITLE', 'ALLIANCE_MEMBER_LIST_MAIN_TITLE'),
+  ('ALLIANCE_PENDING_LIST_MAIN_TITLE', 'ALLIANCE_PENDING_LIST_MAIN_TITLE'),
+  ('ALLIANCE_BOARD_MAIN_TITLE', 'ALLIANCE_BOARD_MAIN_TITLE'),
+  ('ALLIANCE_ACTIVITY_LOG_MAIN_TITLE', 'ALLIANCE_ACTIVITY_LOG_MAIN_TITLE'),
+  ('ALLIANCE_CONTRIBUTION_MAIN_TITLE', 'ALLIANCE_CONTRIBUTION_MAIN_TITLE'),
+  ('ALLIANCE_RANKING_MAIN_TITLE', 'ALLIANCE_RANKING_MAIN_TITLE'),
+  ('ALLIANCE_RECRUIT_SETTING_MAIN_TITLE', 'ALLIANCE_RECRUIT_SETTING_MAIN_TITLE'),
+  ('ALLIANCE_AVATER_SELECT_MAIN_TITLE', 'ALLIANCE_AVATER_SELECT_MAIN_TITLE'),
+  ('ALLIANCE_SEARCH_ALLIANCE_MAIN_TITLE', 'ALLIANCE_SEARCH_ALLIANCE_MAIN_TITLE'),
+  ('ALLIANCE_REVENGE_BOARD_TITLE', 'ALLIANCE_REVENGE_BOARD_TITLE'),
+  ('ALLIANCE_BBS_LEADER_COMMENT_TEXT', 'ALLIANCE_BBS_LEADER_COMMENT_TEXT'),
+  ('ALLIANCE_MEMBER_LIST_AGO', 'ALLIANCE_MEMBER_LIST_AGO'),
+  ('ALLIANCE_PENDING_LIST_AGO_APPLY', 'ALLIANCE_PENDING_LIST_AGO_APPLY'),
+  ('ALLIANCE_ERROR_BLANK_ALLIANCE_BOARD_DES', 'ALLIANCE_ERROR_BLANK_ALLIANCE_BOARD_DES'),
+  ('ALLIANCE_ERROR_BLANK_PENDING_LIST_DES', 'ALLIANCE_ERROR_BLANK_PENDING_LIST_DES'),
+  ('ALLIANCE_ERROR_BLANK_SERACH_ALLIANCE_BOARD_DES', 'ALLIANCE_ERROR_BLANK_SERACH_ALLIANCE_BOARD_DES'),
+  ('ALLIANCE_ERROR_BLANK_ALLIANCE_EMBLEM', 'ALLIANCE_ERROR_BLANK_ALLIANCE_EMBLEM'),
+  ('ALLIANCE_DIALOG_REVENGE_NO_USER', 'ALLIANCE_DIALOG_REVENGE_NO_USER'),
+  ('ALLIANCE_DIALOG_GUIDANCE_ALLIANCE_DES', 'ALLIANCE_DIALOG_GUIDANCE_ALLIANCE_DES'),
+  ('ALLIANCE_DIALOG_GUIDANCE_ALLIANCE_OK', 'ALLIANCE_DIALOG_GUIDANCE_ALLIANCE_OK'),
+  ('ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_DES', 'ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_DES'),
+  ('ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_CANCEL', 'ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_CANCEL'),
+  ('ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_SEARCH', 'ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_SEARCH'),
+  ('ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_FOUND', 'ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_FOUND'),
+  ('CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_SEARCH', 'CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_SEARCH'),
+  ('CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_SEARCH_OK', 'CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_SEARCH_OK'),
+  ('CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_ESTABLISH', 'CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_ESTABLISH'),
+  ('CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_ESTABLISH_OK', 'CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_ESTABLISH_OK'),
+  ('CITY_BUILDING_MENU_MAKE_ALLIANCE_BTN', 'CITY_BUILDING_MENU_MAKE_ALLIANCE_BTN'),
+  ('CITY_BUILDING_MENU_ALLIANCE_BTN', 'CITY_BUILDING_MENU_ALLIANCE_BTN'),
+  ('ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_DES', 'ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_NO', 'ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_OK', 'ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_OK'),
+  ('ALLIANCE_DIALOG_CONFIRM_APPLY_DES', 'ALLIANCE_DIALOG_CONFIRM_APPLY_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_APPLY_NO', 'ALLIANCE_DIALOG_CONFIRM_APPLY_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_APPLY_OK', 'ALLIANCE_DIALOG_CONFIRM_APPLY_OK'),
+  ('ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_DES', 'ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_NO', 'ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_OK', 'ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_APPLY_DES', 'ALLIANCE_DIALOG_COMPLETE_APPLY_DES'),
+  ('ALLIANCE_DIALOG_COMPLETE_APPROVE_AUTO_ADMISSION_DES', 'ALLIANCE_DIALOG_COMPLETE_APPROVE_AUTO_ADMISSION_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_WITHDRAW_DES', 'ALLIANCE_DIALOG_CONFIRM_WITHDRAW_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_WITHDRAW_NO', 'ALLIANCE_DIALOG_CONFIRM_WITHDRAW_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_WITHDRAW_OK', 'ALLIANCE_DIALOG_CONFIRM_WITHDRAW_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_WITHDRAW_DES', 'ALLIANCE_DIALOG_COMPLETE_WITHDRAW_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_APPROVE_DES', 'ALLIANCE_DIALOG_CONFIRM_APPROVE_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_APPROVE_NO', 'ALLIANCE_DIALOG_CONFIRM_APPROVE_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_APPROVE_OK', 'ALLIANCE_DIALOG_CONFIRM_APPROVE_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_DES', 'ALLIANCE_DIALOG_COMPLETE_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_REJECT_DES', 'ALLIANCE_DIALOG_CONFIRM_REJECT_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_REJECT_NO', 'ALLIANCE_DIALOG_CONFIRM_REJECT_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_REJECT_OK', 'ALLIANCE_DIALOG_CONFIRM_REJECT_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_REJECT_DES', 'ALLIANCE_DIALOG_COMPLETE_REJECT_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_DES', 'ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_NO', 'ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_OK', 'ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_DELETE_MEMBER_DES', 'ALLIANCE_DIALOG_COMPLETE_DELETE_MEMBER_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_DES', 'ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_NO', 'ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_OK', 'ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_LEADER_REQUEST_DES', 'ALLIANCE_DIALOG_COMPLETE_LEADER_REQUEST_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_RESIGN_DES', 'ALLIANCE_DIALOG_CONFIRM_RESIGN_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_RESIGN_NO', 'ALLIANCE_DIALOG_CONFIRM_RESIGN_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_RESIGN_OK', 'ALLIANCE_DIALOG_CONFIRM_RESIGN_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_RESIGN_DES', 'ALLIANCE_DIALOG_COMPLETE_RESIGN_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_BREAK_UP_DES', 'ALLIANCE_DIALOG_CONFIRM_BREAK_UP_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_BREAK_UP_NO', 'ALLIANCE_DIALOG_CONFIRM_BREAK_UP_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_BREAK_UP_OK', 'ALLIANCE_DIALOG_CONFIRM_BREAK_UP_OK'),
+  ('ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_DES', 'ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_NO', 'ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_OK', 'ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_BREAK_UP_DES', 'ALLIANCE_DIALOG_COMPLETE_BREAK_UP_DES'),
+  ('ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_DES', 'ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_DES'),
+  ('ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_NO', 'ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_NO'),
+  ('ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_OK', 'ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_CHANGE_ALLIANCE_NAME_DES', 'ALLIANCE_DIALOG_COMPLETE_CHANGE_ALLIANCE_NAME_DES'),
+  ('ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_DES', 'ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_DES'),
+  ('ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_OK', 'ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_OK'),
+  ('ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_DES', 'ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_NO', 'ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_OK', 'ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_CONTRIBUTE_DES', 'ALLIANCE_DIALOG_COMPLETE_CONTRIBUTE_DES'),
+  ('ALLIANCE_DIALOG_COMPLETE_RESOURCE_REQUEST_DES', 'ALLIANCE_DIALOG_COMPLETE_RESOURCE_REQUEST_DES'),
+  ('ALLIANCE_ERROR_DIALOG_RESOURCE_REQUEST_AGAIN_DES', 'ALLIANCE_ERROR_DIALOG_RESOURCE_REQUEST_AGAIN_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_DES', 'ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_NO', 'ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_OK', 'ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_SEND_RESOURCE_DES', 'ALLIANCE_DIALOG_COMPLETE_SEND_RESOURCE_DES'),
+  ('ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_DES', 'ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_DES'),
+  ('ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_OK', 'ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_OK'),
+  ('ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_DES', 'ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_DES'),
+  ('ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_OK', 'ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_OK'),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_DES', 'ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_DES'),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_NO', 'ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_NO'),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_OK', 'ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_OK'),
+  ('ALLIANCE_DIALOG_COMPLETE_DELETE_COMMENT_DES', 'ALLIANCE_DIALOG_COMPLETE_DELETE_COMMENT_DES'),
+  ('ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_DES', 'ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_DES'),
+  ('ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_NO', 'ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_NO'),
+  ('ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_OK', 'ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_OK'),
+  ('ALLIANCE_ERROR_DIALOG_TIME_LIMIT_SECESSION_DES', 'ALLIANCE_ERROR_DIALOG_TIME_LIMIT_SECESSION_DES'),
+  ('ALLIANCE_ERROR_DIALOG_TIME_LIMIT_SECESSION_OK', 'ALLIANCE_ERROR_DIALOG_TIME_LIMIT_SECESSION_OK'),
+  ('ALLIANCE_ERROR_DIALOG_APPLY_LEADER_TRANSFER_DES', 'ALLIANCE_ERROR_DIALOG_APPLY_LEADER_TRANSFER_DES'),
+  ('ALLIANCE_ERROR_DIALOG_APPLY_LEADER_TRANSFER_OK', 'ALLIANCE_ERROR_DIALOG_APPLY_LEADER_TRANSFER_OK'),
+  ('ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_DES', 'ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_DES'),
+  ('ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_OK', 'ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_OK'),
+  ('ALLIANCE_OTHER_ALLIANCE_PROFILE_RECRUIT_INDICATE', 'ALLIANCE_OTHER_ALLIANCE_PROFILE_RECRUIT_INDICATE'),
+  ('ALLIANCE_OTHER_ALLIANCE_PROFILE_DISPLAY_RECRUIT_ON', 'ALLIANCE_OTHER_ALLIANCE_PROFILE_DISPLAY_RECRUIT_ON'),
+  ('ALLIANCE_OTHER_ALLIANCE_PROFILE_DISPLAY_RECRUIT_OFF', 'ALLIANCE_OTHER_ALLIANCE_PROFILE_DISPLAY_RECRUIT_OFF'),
+  ('ALLIANCE_REVENGELIST_RANKING', 'ALLIANCE_REVENGELIST_RANKING'),
+  ('CITY_ERROR_DIALOG_LIMIT_QUEST_DES', 'CITY_ERROR_DIALOG_LIMIT_QUEST_DES'),
+  ('CITY_ERROR_DIALOG_LIMIT_QUEST_OK', 'CITY_ERROR_DIALOG_LIMIT_QUEST_OK'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_AUTO_ADMISSION_ON', 'SORT_ALLIANCE_SEARCH_ALLIANCE_AUTO_ADMISSION_ON'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_AUTO_ADMISSION_OFF', 'SORT_ALLIANCE_SEARCH_ALLIANCE_AUTO_ADMISSION_OFF'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_LOW', 'SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_LOW'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_MIDDLE', 'SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_MIDDLE'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_HIGH', 'SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_HIGH'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_SLOW_PLAY', 'SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_SLOW_PLAY'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_FRIENDLY', 'SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_FRIENDLY'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD', 'SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD'),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_HIGH_RANKER', 'SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_HIGH_RANKER'),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_LOW', 'SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_LOW'),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_MIDDLE', 'SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_MIDDLE'),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_HIGH', 'SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_HIGH'),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_SLOW_PLAY', 'SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_SLOW_PLAY'),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_FRIENDLY', 'SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_FRIENDLY'),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD', 'SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD'),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_HIGH_RANKER', 'SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_HIGH_RANKER');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('ALLIANCE_FOUND_ALLIANCE_MAIN_TITLE', 'Found an Alliance', '同盟創設', NULL, NULL),
+  ('ALLIANCE_PROFILE_MAIN_TITLE', 'Alliance', '同盟', NULL, NULL),
+  ('ALLIANCE_MEMBER_LIST_MAIN_TITLE', 'Members', 'メンバー', NULL, NULL),
+  ('ALLIANCE_PENDING_LIST_MAIN_TITLE', 'Applicants', '加入申請', NULL, NULL),
+  ('ALLIANCE_BOARD_MAIN_TITLE', 'Board', '掲示板', NULL, NULL),
+  ('ALLIANCE_ACTIVITY_LOG_MAIN_TITLE', 'Activity Log', '活動ログ', NULL, NULL),
+  ('ALLIANCE_CONTRIBUTION_MAIN_TITLE', 'Contribution', '寄付', NULL, NULL),
+  ('ALLIANCE_RANKING_MAIN_TITLE', 'Alliance Ranking', '同盟ランキング', NULL, NULL),
+  ('ALLIANCE_RECRUIT_SETTING_MAIN_TITLE', 'Recruiting', '募集設定', NULL, NULL),
+  ('ALLIANCE_AVATER_SELECT_MAIN_TITLE', 'Emblem', '紋章', NULL, NULL),
+  ('ALLIANCE_SEARCH_ALLIANCE_MAIN_TITLE', 'Find an Alliance', '同盟検索', NULL, NULL),
+  ('ALLIANCE_REVENGE_BOARD_TITLE', 'Revenge', '仕返し', NULL, NULL),
+  ('ALLIANCE_BBS_LEADER_COMMENT_TEXT', 'Welcome to our alliance.', '同盟へようこそ。', NULL, NULL),
+  ('ALLIANCE_MEMBER_LIST_AGO', '{0}', '{0}', NULL, NULL),
+  ('ALLIANCE_PENDING_LIST_AGO_APPLY', 'Applied {0}', '{0}に申請', NULL, NULL),
+  ('ALLIANCE_ERROR_BLANK_ALLIANCE_BOARD_DES', 'Nothing on the board yet.', '掲示板にはまだ何もありません。', NULL, NULL),
+  ('ALLIANCE_ERROR_BLANK_PENDING_LIST_DES', 'No applicants.', '加入申請はありません。', NULL, NULL),
+  ('ALLIANCE_ERROR_BLANK_SERACH_ALLIANCE_BOARD_DES', 'No alliance found.', '同盟が見つかりません。', NULL, NULL),
+  ('ALLIANCE_ERROR_BLANK_ALLIANCE_EMBLEM', 'No emblems.', '紋章がありません。', NULL, NULL),
+  ('ALLIANCE_DIALOG_REVENGE_NO_USER', 'No rival to take revenge on.', '仕返しの相手はいません。', NULL, NULL),
+  ('ALLIANCE_DIALOG_GUIDANCE_ALLIANCE_DES', 'Build an embassy to join an alliance.', '同盟に加入するには大使館を建てましょう。', NULL, NULL),
+  ('ALLIANCE_DIALOG_GUIDANCE_ALLIANCE_OK', 'OK', 'OK', NULL, NULL),
+  ('ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_DES', 'Find an alliance to join, or found your own.', '加入する同盟を探すか、同盟を創設しましょう。', NULL, NULL),
+  ('ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_CANCEL', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_SEARCH', 'Find', '探す', NULL, NULL),
+  ('ALLIANCE_DIALOG_GUIDANCE_BUILD_EMBASSY_FOUND', 'Found', '創設', NULL, NULL),
+  ('CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_SEARCH', 'Build an embassy to find an alliance.', '同盟を探すには大使館を建てましょう。', NULL, NULL),
+  ('CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_SEARCH_OK', 'OK', 'OK', NULL, NULL),
+  ('CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_ESTABLISH', 'Build an embassy to found an alliance.', '同盟を創設するには大使館を建てましょう。', NULL, NULL),
+  ('CHAT_DIALOG_ALLIANCE_NOT_AFFILIATION_ESTABLISH_OK', 'OK', 'OK', NULL, NULL),
+  ('CITY_BUILDING_MENU_MAKE_ALLIANCE_BTN', 'Found', '創設', NULL, NULL),
+  ('CITY_BUILDING_MENU_ALLIANCE_BTN', 'Alliance', '同盟', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_DES', 'Found this alliance?', 'この同盟を創設しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_OK', 'Found', '創設', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_APPLY_DES', 'Apply to this alliance?', 'この同盟に加入申請しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_APPLY_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_APPLY_OK', 'Apply', '申請', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_DES', 'Apply here instead of your earlier application?', '申請中の同盟をやめてこの同盟に申請しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_CHANGE_APPLY_OK', 'Apply', '申請', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_APPLY_DES', 'Application sent.', '加入申請しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_APPROVE_AUTO_ADMISSION_DES', 'You joined the alliance.', '同盟に加入しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_WITHDRAW_DES', 'Withdraw your application?', '加入申請を取り下げますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_WITHDRAW_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_WITHDRAW_OK', 'Withdraw', '取り下げる', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_WITHDRAW_DES', 'Application withdrawn.', '加入申請を取り下げました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_APPROVE_DES', 'Accept {0}?', '{0}の加入を承認しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_APPROVE_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_APPROVE_OK', 'Accept', '承認', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_DES', 'Accepted.', '承認しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_REJECT_DES', 'Reject {0}?', '{0}の加入を拒否しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_REJECT_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_REJECT_OK', 'Reject', '拒否', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_REJECT_DES', 'Rejected.', '拒否しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_DES', 'Expel {0}?', '{0}を除名しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_MEMBER_OK', 'Expel', '除名', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_DELETE_MEMBER_DES', 'Member expelled.', '除名しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_DES', 'Hand the leadership to {0}?', '{0}に盟主を譲りますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_LEADER_REQUEST_OK', 'Hand over', '譲る', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_LEADER_REQUEST_DES', 'The leadership was handed over.', '盟主を譲りました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_RESIGN_DES', 'Leave the alliance?', '同盟を脱退しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_RESIGN_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_RESIGN_OK', 'Leave', '脱退', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_RESIGN_DES', 'You left the alliance.', '同盟を脱退しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_BREAK_UP_DES', 'Dissolve the alliance?', '同盟を解散しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_BREAK_UP_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_BREAK_UP_OK', 'Dissolve', '解散', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_DES', 'It cannot be undone. Dissolve?', '元に戻せません。解散しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_AGAIN_BREAK_UP_OK', 'Dissolve', '解散', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_BREAK_UP_DES', 'The alliance was dissolved.', '同盟を解散しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_DES', 'Rename the alliance? The name can be changed again only after a while.', '同盟名を変更しますか？しばらくは再変更できません。', NULL, NULL),
+  ('ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_ALLIANCE_NAME_CHANGE_ATTENTION_OK', 'Rename', '変更', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_CHANGE_ALLIANCE_NAME_DES', 'The alliance was renamed.', '同盟名を変更しました。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_DES', 'The name can be changed again in {0}.', '同盟名はあと{0}で変更できます。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_OK', 'OK', 'OK', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_DES', 'Contribute these resources?', 'この資源を寄付しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_CONTRIBUTE_OK', 'Contribute', '寄付', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_CONTRIBUTE_DES', 'Thank you for your contribution.', '寄付しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_RESOURCE_REQUEST_DES', 'Request posted.', '資源を要請しました。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_RESOURCE_REQUEST_AGAIN_DES', 'You can ask again in {0}.', '次の要請まであと{0}です。', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_DES', 'Send resources to {0}?', '{0}に資源を送りますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_SEND_RESOURCE_OK', 'Send', '送る', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_SEND_RESOURCE_DES', 'Resources sent.', '資源を送りました。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_DES', 'You do not have enough resources.', '資源が足りません。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_OK', 'OK', 'OK', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_DES', 'Another member has already answered.', '他のメンバーがすでに送りました。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_ALLIANCE_BOARD_SENDED_RESOURCE_OK', 'OK', 'OK', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_DES', 'Delete this post?', 'この書き込みを削除しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_CONFIRM_DELETE_COMMENT_OK', 'Delete', '削除', NULL, NULL),
+  ('ALLIANCE_DIALOG_COMPLETE_DELETE_COMMENT_DES', 'Post deleted.', '削除しました。', NULL, NULL),
+  ('ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_DES', 'Delete this request?', 'この要請を削除しますか？', NULL, NULL),
+  ('ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_NO', 'Cancel', 'キャンセル', NULL, NULL),
+  ('ALLIANCE_DIALOG_DELETE_RESOURCE_REQUEST_OK', 'Delete', '削除', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_TIME_LIMIT_SECESSION_DES', 'You can leave in {0}.', 'あと{0}で脱退できます。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_TIME_LIMIT_SECESSION_OK', 'OK', 'OK', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_APPLY_LEADER_TRANSFER_DES', 'Hand over the leadership before applying elsewhere.', '他の同盟に申請する前に盟主を譲ってください。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_APPLY_LEADER_TRANSFER_OK', 'OK', 'OK', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_DES', 'The alliance no longer exists.', '同盟が見つかりません。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_OK', 'OK', 'OK', NULL, NULL),
+  ('ALLIANCE_OTHER_ALLIANCE_PROFILE_RECRUIT_INDICATE', 'Recruiting', '募集', NULL, NULL),
+  ('ALLIANCE_OTHER_ALLIANCE_PROFILE_DISPLAY_RECRUIT_ON', 'Open', '募集中', NULL, NULL),
+  ('ALLIANCE_OTHER_ALLIANCE_PROFILE_DISPLAY_RECRUIT_OFF', 'Closed', '募集停止中', NULL, NULL),
+  ('ALLIANCE_REVENGELIST_RANKING', 'Rank', '順位', NULL, NULL),
+  ('CITY_ERROR_DIALOG_LIMIT_QUEST_DES', 'No more visitors can explore now.', 'これ以上探索に出せません。', NULL, NULL),
+  ('CITY_ERROR_DIALOG_LIMIT_QUEST_OK', 'OK', 'OK', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_AUTO_ADMISSION_ON', 'Auto join', '自動承認', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_AUTO_ADMISSION_OFF', 'Approval', '承認制', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_LOW', 'Casual', 'のんびり', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_MIDDLE', 'Regular', 'ほどほど', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_STYLE_HIGH', 'Active', 'がっつり', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_SLOW_PLAY', 'Relaxed', 'まったり', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_FRIENDLY', 'Friendship', '交流', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD', 'Rewards', '報酬', NULL, NULL),
+  ('SORT_ALLIANCE_SEARCH_ALLIANCE_PLAY_MOTIVATION_HIGH_RANKER', 'Top ranks', '上位', NULL, NULL),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_LOW', 'Casual', 'のんびり', NULL, NULL),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_MIDDLE', 'Regular', 'ほどほど', NULL, NULL),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_HIGH', 'Active', 'がっつり', NULL, NULL),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_SLOW_PLAY', 'Relaxed', 'まったり', NULL, NULL),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_FRIENDLY', 'Friendship', '交流', NULL, NULL),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD', 'Rewards', '報酬', NULL, NULL),
+  ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_HIGH_RANKER', 'Top ranks', '上位', NULL, NULL);
 -- Shop, profile, friends and the secret box (issue 26; ids 100-119, items 1000-1199).
--- The bundles of the secret box's screen and draw (smoke, effects) and of a drawn hero's detail.
+-- The bundles of the secret box's draw (its effects) and of a drawn hero's detail.
 INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
-  (2, 'ui-bg-smoke.unity3d', 1024, '', 1), (2, 'effect-secretbox.unity3d', 1024, '', 1),
+  (2, 'effect-secretbox.unity3d', 1024, '', 1),
   (2, 'ui-bg-hero-shine.unity3d', 1024, '', 1), (2, 'ui-bg-footer-hero-detail.unity3d', 1024, '', 1);
--- Two titles a player may wear (grades 1 and 2), won by the objectives of building a mill and an
--- embassy (they come to the present box).
+-- Two titles a player may wear (grades 1 and 2), won by the objectives of raising a mill to level 2
+-- and of building a storehouse (they come to the present box).
 INSERT INTO person_title_m (id, name, grade, description) VALUES
   (100, 'TITLE_NAME_100', 1, 'TITLE_DESCRIPTION_100'),
   (101, 'TITLE_NAME_101', 2, 'TITLE_DESCRIPTION_101');
 INSERT INTO objective_m (id, name, objective_group, group_sort_id, description, visible, criterion, reward_pack_id, title_id, visible_progress) VALUES
-  (100, 'OBJECTIVE_NAME_100', 1620, 1, 'OBJECTIVE_DESCRIPTION_100', 1, 1, NULL, 100, 1),
-  (101, 'OBJECTIVE_NAME_101', 1311, 1, 'OBJECTIVE_DESCRIPTION_101', 1, 1, NULL, 101, 1);
+  (100, 'OBJECTIVE_NAME_100', 1411, 1, 'OBJECTIVE_DESCRIPTION_100', 1, 2, NULL, 100, 1),
+  (101, 'OBJECTIVE_NAME_101', 1421, 1, 'OBJECTIVE_DESCRIPTION_101', 1, 1, NULL, 101, 1);
 -- The secret box's tickets: the gold ticket draws from the hero box's common heroes.
 INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_type, effect_value, effect_value2, graphic, thumbnail_graphic, atlas) VALUES
   (1000, 100, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', '', 1, 0, 0, 'item-ticket-gold', 'item-ticket-gold', 1);
@@ -1066,7 +1864,7 @@ INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('AGE_EVOLVE_CONFIRM_DETAIL_NAME', 'Advance the age of {0}', '{0}の時代を進めます', NULL, NULL),
   ('CIVILIZATION_DETAIL_REQUIRED_LEVEL', '{0} level {1} or higher (now {2})', '{0} Lv.{1}以上（現在Lv.{2}）', NULL, NULL),
-  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect {0}', '効果{0}', NULL, NULL),
+  ('AGE_EVOLVE_DETAILES_SKILL_TEXT', 'Effect', '効果', NULL, NULL),
   ('AGE_EVOLVE_TITLE', 'Age', '時代', NULL, NULL),
   ('AGE_EVOLVE_TEXT', 'Your civilization has reached age {0}.', '文明が時代{0}に進みました。', NULL, NULL),
   ('CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES', '{0} must reach level {1} to advance its age.', '時代を進めるには{0}をLv.{1}にする必要があります。', NULL, NULL),
@@ -1362,14 +2160,14 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_OK', 'OK', 'OK', NULL, NULL),
   ('GACHA_BONUS_ITEM_TEXT', 'You got a bonus item!', 'ボーナスアイテムを獲得しました！', NULL, NULL),
   ('TRANSCENDENCE_DES', 'The hero broke its limit: its level cap rose.', '限界突破しました。レベル上限が上がりました。', NULL, NULL),
-  ('TITLE_NAME_100', 'Farmer', '農夫', NULL, NULL),
-  ('TITLE_DESCRIPTION_100', 'Built a mill.', '製粉所を建てた者。', NULL, NULL),
-  ('TITLE_NAME_101', 'Envoy', '使節', NULL, NULL),
-  ('TITLE_DESCRIPTION_101', 'Built an embassy.', '大使館を建てた者。', NULL, NULL),
-  ('OBJECTIVE_NAME_100', 'A Mill', '製粉所', NULL, NULL),
-  ('OBJECTIVE_DESCRIPTION_100', 'Build a mill.', '製粉所を建てよう。', NULL, NULL),
-  ('OBJECTIVE_NAME_101', 'An Embassy', '大使館', NULL, NULL),
-  ('OBJECTIVE_DESCRIPTION_101', 'Build an embassy.', '大使館を建てよう。', NULL, NULL),
+  ('TITLE_NAME_100', 'Miller', '粉屋', NULL, NULL),
+  ('TITLE_DESCRIPTION_100', 'Raised a mill to level 2.', '製粉所をレベル2にした者。', NULL, NULL),
+  ('TITLE_NAME_101', 'Keeper', '蔵番', NULL, NULL),
+  ('TITLE_DESCRIPTION_101', 'Built a storehouse.', '倉庫を建てた者。', NULL, NULL),
+  ('OBJECTIVE_NAME_100', 'A Better Mill', '製粉所の強化', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_100', 'Raise a mill to level 2.', '製粉所をレベル2にしよう。', NULL, NULL),
+  ('OBJECTIVE_NAME_101', 'A Storehouse', '倉庫', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_101', 'Build a storehouse.', '倉庫を建てよう。', NULL, NULL),
   ('ITEM_NAME_1000', 'Gold Ticket', 'ゴールドチケット', NULL, NULL),
   ('ITEM_DESCRIPTION_1000', 'Draws a common hero from the Premium Box.', 'プレミアムボックスで通常の武将を1回引けます。', NULL, NULL),
   ('SHOP_NAME_101', 'Food', '食料', NULL, NULL),
@@ -1493,3 +2291,221 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ERROR_DIALOG_PURCHASE_FAILURE_RELOAD', 'Retry', '再試行', NULL, NULL),
   ('ERROR_DIALOG_PURCHASE_MAINTENANCE', 'The store is under maintenance.', 'ストアはメンテナンス中です。', NULL, NULL),
   ('ERROR_DIALOG_PURCHASE_MAINTENANCE_OK', 'OK', 'OK', NULL, NULL);
+
+-- Account link and platform achievements (issue 28; ids 140-159).
+-- The platform's achievements: the Britons' empire built to its first and to its second age.
+INSERT INTO achievement_m (achievement_m_id, achievement_type, custom_value, incremental_value, google_play_id, game_center_id) VALUES
+  (140, 1, 1, 1, 'build_empire_1_age_1', 'build_empire_1_age_1'),
+  (141, 1, 1, 2, 'build_empire_1_age_2', 'build_empire_1_age_2');
+-- The words of the data link: the unlink's warning, another account found on linking (the reload's
+-- OK after taking it over), and a sign-in that does not answer.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT', 'TRANSFER_DATA_DIALOG_IMPORTANT_POINT'),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK', 'TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK'),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_NO', 'TRANSFER_DATA_DIALOG_IMPORTANT_POINT_NO'),
+  ('DATA_LINK_OVERWRITE_CONFIRM', 'DATA_LINK_OVERWRITE_CONFIRM'),
+  ('DATA_LINK_OVERWRITE_CONFIRM_NO', 'DATA_LINK_OVERWRITE_CONFIRM_NO'),
+  ('DATA_LINK_OVERWRITE_CONFIRM_YES', 'DATA_LINK_OVERWRITE_CONFIRM_YES'),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM'),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO'),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES'),
+  ('START_UP_GAME_RELOAD_CONFIRM_OK', 'START_UP_GAME_RELOAD_CONFIRM_OK'),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES', 'DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES'),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL', 'DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL'),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_OK', 'DATA_LINK_TUTORIAL_ERROR_DIALOG_OK'),
+  ('DATA_LINK_FIRST_IOS_ERROR_DIALOG_ANDROID_DES', 'DATA_LINK_FIRST_IOS_ERROR_DIALOG_ANDROID_DES');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT', 'Unlink the account from Google Play Games? Without the link, this player cannot be taken over on another device.', 'Google Play ゲームとの連携を解除しますか？連携していないと、このプレイヤーを他の端末に引き継げません。', NULL, NULL),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK', 'Unlink', '解除する', NULL, NULL),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_NO', 'Keep', '解除しない', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM', 'Play as the linked player on this device? This device''s own player will no longer be reachable.', 'この端末で連携済みのプレイヤーを遊びますか？この端末のプレイヤーは遊べなくなります。', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM_YES', 'Yes', 'はい', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM', 'Link this device''s player instead? The other player''s link will be removed.', 'この端末のプレイヤーを連携しますか？もう一方のプレイヤーの連携は解除されます。', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES', 'Yes', 'はい', NULL, NULL),
+  ('START_UP_GAME_RELOAD_CONFIRM_OK', 'OK', 'OK', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES', 'Google Play Games did not answer. Start without the link, or try again?', 'Google Play ゲームから応答がありません。連携せずに始めますか？もう一度試しますか？', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL', 'Start', '始める', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_OK', 'Try again', 'もう一度', NULL, NULL),
+  ('DATA_LINK_FIRST_IOS_ERROR_DIALOG_ANDROID_DES', 'Google Play Games did not answer. Please try again later.', 'Google Play ゲームから応答がありません。しばらくしてからもう一度お試しください。', NULL, NULL);
+-- The build list's filter (its sort dialog's choices).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('SEARCH_TITLE_BUILDING_CATEGORY', 'SEARCH_TITLE_BUILDING_CATEGORY'),
+  ('SEARCH_BUILDING_ALL', 'SEARCH_BUILDING_ALL'),
+  ('SEARCH_BUILDING_BUILDABLE', 'SEARCH_BUILDING_BUILDABLE'),
+  ('SEARCH_BUILDING_RESOURCE', 'SEARCH_BUILDING_RESOURCE'),
+  ('SEARCH_BUILDING_SOLDIER', 'SEARCH_BUILDING_SOLDIER'),
+  ('SEARCH_BUILDING_DECORATION', 'SEARCH_BUILDING_DECORATION'),
+  ('SEARCH_BUILDING_OTHER', 'SEARCH_BUILDING_OTHER');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('SEARCH_TITLE_BUILDING_CATEGORY', 'Category', 'カテゴリー', NULL, NULL),
+  ('SEARCH_BUILDING_ALL', 'All', 'すべて', NULL, NULL),
+  ('SEARCH_BUILDING_BUILDABLE', 'Buildable', '建設可能', NULL, NULL),
+  ('SEARCH_BUILDING_RESOURCE', 'Resources', '資源', NULL, NULL),
+  ('SEARCH_BUILDING_SOLDIER', 'Soldiers', '兵士', NULL, NULL),
+  ('SEARCH_BUILDING_DECORATION', 'Decorations', '装飾', NULL, NULL),
+  ('SEARCH_BUILDING_OTHER', 'Others', 'その他', NULL, NULL);
+-- The words of the technology tree, its dialogs and its reset ({0} a civilization or an age, {1} an age).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('COMMON_AGE', 'COMMON_AGE'),
+  ('TECHNOLOGY_TREE_HEADER_CIV_AGE', 'TECHNOLOGY_TREE_HEADER_CIV_AGE'),
+  ('TECHNOLOGY_TREE_CATEGORY_SOLDIER_UNLOCK', 'TECHNOLOGY_TREE_CATEGORY_SOLDIER_UNLOCK'),
+  ('TECHNOLOGY_TREE_CATEGORY_UNIPUE_SOLDIER_UNLOCK', 'TECHNOLOGY_TREE_CATEGORY_UNIPUE_SOLDIER_UNLOCK'),
+  ('TECHNOLOGY_TREE_CATEGORY_MILITARY_ESTABLISHMENTS', 'TECHNOLOGY_TREE_CATEGORY_MILITARY_ESTABLISHMENTS'),
+  ('TECHNOLOGY_TREE_CATEGORY_WEAPON', 'TECHNOLOGY_TREE_CATEGORY_WEAPON'),
+  ('TECHNOLOGY_TREE_CATEGORY_CITY', 'TECHNOLOGY_TREE_CATEGORY_CITY'),
+  ('TECHNOLOGY_TREE_DIALOG_AGE_TRIGGER', 'TECHNOLOGY_TREE_DIALOG_AGE_TRIGGER'),
+  ('TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE', 'TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE'),
+  ('TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE_1', 'TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE_1'),
+  ('TECHNOLOGY_TREE_DIALOG_CIV_AGE', 'TECHNOLOGY_TREE_DIALOG_CIV_AGE'),
+  ('TECHNOLOGY_TREE_DIALOG_COMPLETE_AGE_TEXT', 'TECHNOLOGY_TREE_DIALOG_COMPLETE_AGE_TEXT'),
+  ('TECHNOLOGY_TREE_DIALOG_UNLOCK_COMPLETE', 'TECHNOLOGY_TREE_DIALOG_UNLOCK_COMPLETE'),
+  ('TECHNOLOGY_UNLOCK_AGE_TEXT', 'TECHNOLOGY_UNLOCK_AGE_TEXT'),
+  ('AGE_EVOLVE_TECHNOLOGY_TEXT', 'AGE_EVOLVE_TECHNOLOGY_TEXT'),
+  ('TECHNOLOGY_TREE_RESET_COMPLETE', 'TECHNOLOGY_TREE_RESET_COMPLETE'),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_DES', 'TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_DES'),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_NO', 'TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_NO'),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_YES', 'TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_YES'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_COST_GEM', 'TECHNOLOGY_TREE_RESET_DIALOG_COST_GEM'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_GEM', 'TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_GEM'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_COST_ITEM', 'TECHNOLOGY_TREE_RESET_DIALOG_COST_ITEM'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_ITEM', 'TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_ITEM'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_GEM_TEXT', 'TECHNOLOGY_TREE_RESET_DIALOG_GEM_TEXT'),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_ITEM_TEXT', 'TECHNOLOGY_TREE_RESET_DIALOG_ITEM_TEXT'),
+  ('TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR', 'TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR'),
+  ('TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR_OK', 'TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR_OK'),
+  ('UI_TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR', 'UI_TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR'),
+  ('TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR_OK', 'TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR_OK'),
+  ('UI_TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR', 'UI_TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR'),
+  ('TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR_OK', 'TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR_OK');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('COMMON_AGE', 'Age', '時代', NULL, NULL),
+  ('TECHNOLOGY_TREE_HEADER_CIV_AGE', '{0}, age {1}', '{0} 時代{1}', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_SOLDIER_UNLOCK', 'Units', '兵士', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_UNIPUE_SOLDIER_UNLOCK', 'Blacksmith', '鍛冶場', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_MILITARY_ESTABLISHMENTS', 'Fortifications', '防衛施設', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_WEAPON', 'Siege', '兵器', NULL, NULL),
+  ('TECHNOLOGY_TREE_CATEGORY_CITY', 'Research', '研究', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_AGE_TRIGGER', 'Opens by itself at age {0}.', '時代{0}で自動的に解放されます。', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE', 'Every civilization from age {0}', '全文明 時代{0}から', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_ALL_CIV_AGE_1', 'Every civilization', '全文明', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_CIV_AGE', 'From age {0}', '時代{0}から', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_COMPLETE_AGE_TEXT', 'Opened at age {0}.', '時代{0}で解放されました。', NULL, NULL),
+  ('TECHNOLOGY_TREE_DIALOG_UNLOCK_COMPLETE', 'Technology unlocked.', '技術を解放しました。', NULL, NULL),
+  ('TECHNOLOGY_UNLOCK_AGE_TEXT', 'Age {0}', '時代{0}で解放', NULL, NULL),
+  ('AGE_EVOLVE_TECHNOLOGY_TEXT', '{0} is now unlocked.', '{0}が解放されました。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_COMPLETE', 'The technologies were reset.', '技術をリセットしました。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_DES', 'Reset every technology bought with points? The points come back.', 'ポイントで解放した技術をすべてリセットしますか？ポイントは戻ります。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_NO', 'No', 'いいえ', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_CONFIRM_AGAIN_YES', 'Reset', 'リセットする', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_COST_GEM', 'Gems used', '消費ジェム', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_GEM', 'Gems held', '所持ジェム', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_COST_ITEM', 'Items used', '消費アイテム', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_CURRENT_ITEM', 'Items held', '所持アイテム', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_GEM_TEXT', 'Reset the technologies for gems and get their points back.', 'ジェムを使って技術をリセットし、ポイントを取り戻します。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_DIALOG_ITEM_TEXT', 'Reset the technologies with an item and get their points back.', 'アイテムを使って技術をリセットし、ポイントを取り戻します。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR', 'No technology bought with points to reset.', 'リセットできる技術がありません。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_NO_TARGET_ERROR_OK', 'OK', 'OK', NULL, NULL),
+  ('UI_TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR', 'Technologies cannot be reset while the age advances.', '時代進化中は技術をリセットできません。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_AGE_EVOLVE_ERROR_OK', 'OK', 'OK', NULL, NULL),
+  ('UI_TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR', 'Technologies cannot be reset while soldiers train.', '兵士の訓練中は技術をリセットできません。', NULL, NULL),
+  ('TECHNOLOGY_TREE_RESET_PRODUCTION_ERROR_OK', 'OK', 'OK', NULL, NULL);
+
+-- The words of the deck, the hero list and its sale, and enchanting ({0} a hero or a count, {1} a price).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('DECK_ORGANIZE_ARMY_MAIN_TITLE', 'DECK_ORGANIZE_ARMY_MAIN_TITLE'),
+  ('DECK_CHOICE_HEADLINE', 'DECK_CHOICE_HEADLINE'),
+  ('DECK_SELECT_HERO_MAIN_TITLE', 'DECK_SELECT_HERO_MAIN_TITLE'),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_DESCRIPTION', 'DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_DESCRIPTION'),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_NO', 'DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_NO'),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_OK', 'DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_OK'),
+  ('DECK_DIALOG_ADD_EXTRA_DECK_COMPLETED_DESCRIPTION', 'DECK_DIALOG_ADD_EXTRA_DECK_COMPLETED_DESCRIPTION'),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND', 'DECK_DIALOG_CONFIRM_RECOMMEND'),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND_NO', 'DECK_DIALOG_CONFIRM_RECOMMEND_NO'),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND_OK', 'DECK_DIALOG_CONFIRM_RECOMMEND_OK'),
+  ('DECK_DIALOG_RECOMMEND_DECK_COMPLETED_DESCRIPTION', 'DECK_DIALOG_RECOMMEND_DECK_COMPLETED_DESCRIPTION'),
+  ('DECK_DIALOG_DECK_NAME_CHANGED', 'DECK_DIALOG_DECK_NAME_CHANGED'),
+  ('DECK_DIALOG_ERROR_SELECT_LEADER_DESCRIPTION', 'DECK_DIALOG_ERROR_SELECT_LEADER_DESCRIPTION'),
+  ('DECK_DIALOG_ERROR_SELECT_LEADER_OK', 'DECK_DIALOG_ERROR_SELECT_LEADER_OK'),
+  ('HERO_LIST_MAIN_TITLE', 'HERO_LIST_MAIN_TITLE'),
+  ('HERO_LIST_SORT', 'HERO_LIST_SORT'),
+  ('HERO_LIST_ERROR_FILTER_BLANK', 'HERO_LIST_ERROR_FILTER_BLANK'),
+  ('HERO_LIST_CHANGE_SELL_MODE', 'HERO_LIST_CHANGE_SELL_MODE'),
+  ('HERO_LIST_SELL_MODE_TITLE', 'HERO_LIST_SELL_MODE_TITLE'),
+  ('HERO_LIST_SELL_MODE_CHANGE_HERO_LIST', 'HERO_LIST_SELL_MODE_CHANGE_HERO_LIST'),
+  ('HERO_LIST_SELL_MODE_SELL_OUT', 'HERO_LIST_SELL_MODE_SELL_OUT'),
+  ('HERO_LIST_SELL_PRICE_TOTAL', 'HERO_LIST_SELL_PRICE_TOTAL'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION_HIGH_RARE', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION_HIGH_RARE'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO_HIGH_RARE', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO_HIGH_RARE'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK_HIGH_RARE', 'HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK_HIGH_RARE'),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_COMPLETE_DESCRIPTION', 'HERO_LIST_DIALOG_CONFIRM_SELL_COMPLETE_DESCRIPTION'),
+  ('HERO_LIST_DIALOG_SELL_IN_DECK_DES', 'HERO_LIST_DIALOG_SELL_IN_DECK_DES'),
+  ('HERO_LIST_DIALOG_CANNOT_SELL_DESCRIPTION', 'HERO_LIST_DIALOG_CANNOT_SELL_DESCRIPTION'),
+  ('HERO_LIST_DIALOG_CANNOT_SELL_OK', 'HERO_LIST_DIALOG_CANNOT_SELL_OK'),
+  ('ENCHANT_ITEM_SELECT_TITLE', 'ENCHANT_ITEM_SELECT_TITLE'),
+  ('ENCHANT_ITEM_SELECT_HERO_LV_MAX', 'ENCHANT_ITEM_SELECT_HERO_LV_MAX'),
+  ('ENCHANT_DIALOG_HERO_LV_MAX_DES', 'ENCHANT_DIALOG_HERO_LV_MAX_DES'),
+  ('ENCHANT_DIALOG_HERO_LV_MAX_OK', 'ENCHANT_DIALOG_HERO_LV_MAX_OK'),
+  ('ENCHANT_HERO_LV_UP_TOUCH_SCREEN', 'ENCHANT_HERO_LV_UP_TOUCH_SCREEN'),
+  ('ENCHANT_SUCCESS_TAP_TO_SKIP', 'ENCHANT_SUCCESS_TAP_TO_SKIP'),
+  ('MERGE_DIALOG_BUY_ITEMS_DES', 'MERGE_DIALOG_BUY_ITEMS_DES'),
+  ('MERGE_DIALOG_BUY_ITEMS_NO', 'MERGE_DIALOG_BUY_ITEMS_NO'),
+  ('MERGE_DIALOG_BUY_ITEMS_OK', 'MERGE_DIALOG_BUY_ITEMS_OK'),
+  ('MERGE_DIALOG_CANT_BUY_ITEMS_DES', 'MERGE_DIALOG_CANT_BUY_ITEMS_DES'),
+  ('MERGE_DIALOG_CANT_BUY_ITEMS_OK', 'MERGE_DIALOG_CANT_BUY_ITEMS_OK'),
+  ('MERGE_SET_ERROR_REINFORCE_MAX', 'MERGE_SET_ERROR_REINFORCE_MAX'),
+  ('MERGE_SET_ERROR_REINFORCE_MAX_OK', 'MERGE_SET_ERROR_REINFORCE_MAX_OK'),
+  ('MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION', 'MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION'),
+  ('MERGE_ERROR_DIALOG_EVENT_ENDED_OK', 'MERGE_ERROR_DIALOG_EVENT_ENDED_OK');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('DECK_ORGANIZE_ARMY_MAIN_TITLE', 'Deck', 'デッキ編成', NULL, NULL),
+  ('DECK_CHOICE_HEADLINE', 'Choose a deck', 'デッキ選択', NULL, NULL),
+  ('DECK_SELECT_HERO_MAIN_TITLE', 'Heroes', '武将選択', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_DESCRIPTION', 'Open one more deck page for {0} gems?', 'ジェム{0}個でデッキページを追加しますか？', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_NO', 'No', 'いいえ', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_ADD_EXTRA_DECK_OK', 'Open', '追加する', NULL, NULL),
+  ('DECK_DIALOG_ADD_EXTRA_DECK_COMPLETED_DESCRIPTION', 'A deck page was added.', 'デッキページを追加しました。', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND', 'Fill the deck with the recommended heroes?', 'おすすめの武将でデッキを編成しますか？', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND_NO', 'No', 'いいえ', NULL, NULL),
+  ('DECK_DIALOG_CONFIRM_RECOMMEND_OK', 'Fill', '編成する', NULL, NULL),
+  ('DECK_DIALOG_RECOMMEND_DECK_COMPLETED_DESCRIPTION', 'The recommended deck is set.', 'おすすめ編成にしました。', NULL, NULL),
+  ('DECK_DIALOG_DECK_NAME_CHANGED', 'The deck was renamed.', 'デッキ名を変更しました。', NULL, NULL),
+  ('DECK_DIALOG_ERROR_SELECT_LEADER_DESCRIPTION', 'A deck needs a leader.', 'デッキにはリーダーが必要です。', NULL, NULL),
+  ('DECK_DIALOG_ERROR_SELECT_LEADER_OK', 'OK', 'OK', NULL, NULL),
+  ('HERO_LIST_MAIN_TITLE', 'Heroes', '武将一覧', NULL, NULL),
+  ('HERO_LIST_SORT', 'Sort', '並び替え', NULL, NULL),
+  ('HERO_LIST_ERROR_FILTER_BLANK', 'No hero matches.', '該当する武将がいません。', NULL, NULL),
+  ('HERO_LIST_CHANGE_SELL_MODE', 'Sell', '売却', NULL, NULL),
+  ('HERO_LIST_SELL_MODE_TITLE', 'Sell heroes', '武将売却', NULL, NULL),
+  ('HERO_LIST_SELL_MODE_CHANGE_HERO_LIST', 'Back to the list', '一覧に戻る', NULL, NULL),
+  ('HERO_LIST_SELL_MODE_SELL_OUT', 'Sell', '売却する', NULL, NULL),
+  ('HERO_LIST_SELL_PRICE_TOTAL', 'Total: {0} social points', '合計 {0}ソーシャルポイント', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION', 'Sell {0} for {1} social points?', '{0}を{1}ソーシャルポイントで売却しますか？', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_DESCRIPTION_HIGH_RARE', 'Sell the rare hero {0} for {1} social points?', 'レアな武将{0}を{1}ソーシャルポイントで売却しますか？', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO', 'No', 'いいえ', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK', 'Sell', '売却する', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_NO_HIGH_RARE', 'No', 'いいえ', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_SINGLE_OK_HIGH_RARE', 'Sell', '売却する', NULL, NULL),
+  ('HERO_LIST_DIALOG_CONFIRM_SELL_COMPLETE_DESCRIPTION', 'Sold.', '売却しました。', NULL, NULL),
+  ('HERO_LIST_DIALOG_SELL_IN_DECK_DES', 'A hero in a deck cannot be sold.', 'デッキに編成中の武将は売却できません。', NULL, NULL),
+  ('HERO_LIST_DIALOG_CANNOT_SELL_DESCRIPTION', 'This hero cannot be sold.', 'この武将は売却できません。', NULL, NULL),
+  ('HERO_LIST_DIALOG_CANNOT_SELL_OK', 'OK', 'OK', NULL, NULL),
+  ('ENCHANT_ITEM_SELECT_TITLE', 'Enchant', '強化', NULL, NULL),
+  ('ENCHANT_ITEM_SELECT_HERO_LV_MAX', 'Max level', '最大レベル', NULL, NULL),
+  ('ENCHANT_DIALOG_HERO_LV_MAX_DES', 'This hero is at its highest level.', 'この武将はレベル上限です。', NULL, NULL),
+  ('ENCHANT_DIALOG_HERO_LV_MAX_OK', 'OK', 'OK', NULL, NULL),
+  ('ENCHANT_HERO_LV_UP_TOUCH_SCREEN', 'Tap the screen', '画面をタップ', NULL, NULL),
+  ('ENCHANT_SUCCESS_TAP_TO_SKIP', 'Tap to skip', 'タップでスキップ', NULL, NULL),
+  ('MERGE_DIALOG_BUY_ITEMS_DES', 'You have none of this item. Buy it in the shop?', 'このアイテムを持っていません。ショップで購入しますか？', NULL, NULL),
+  ('MERGE_DIALOG_BUY_ITEMS_NO', 'No', 'いいえ', NULL, NULL),
+  ('MERGE_DIALOG_BUY_ITEMS_OK', 'Shop', 'ショップへ', NULL, NULL),
+  ('MERGE_DIALOG_CANT_BUY_ITEMS_DES', 'You have none of this item.', 'このアイテムを持っていません。', NULL, NULL),
+  ('MERGE_DIALOG_CANT_BUY_ITEMS_OK', 'OK', 'OK', NULL, NULL),
+  ('MERGE_SET_ERROR_REINFORCE_MAX', 'No more items can be used at once.', 'これ以上アイテムを選べません。', NULL, NULL),
+  ('MERGE_SET_ERROR_REINFORCE_MAX_OK', 'OK', 'OK', NULL, NULL),
+  ('MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION', 'The enchant event has ended.', '強化イベントは終了しました。', NULL, NULL),
+  ('MERGE_ERROR_DIALOG_EVENT_ENDED_OK', 'OK', 'OK', NULL, NULL);
