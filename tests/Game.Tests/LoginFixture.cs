@@ -16,7 +16,8 @@ using Xunit;
 /// as the name entry does (Model.CreateAccount), so that G and Model.Instance.D hold the player's
 /// services; PastTutorial saves the city tutorial as cleared and logs in again, as the next start
 /// after the tutorial. Restart starts the game again on the same data folder and server (as after
-/// quitting it). Stop ends the server and deletes dir.
+/// quitting it; another device when GAME_DATA_DIR names another folder). Stop ends the server and
+/// deletes dir.
 /// </summary>
 static class LoginFixture
 {
@@ -27,6 +28,7 @@ static class LoginFixture
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
 		Jackpot.Network.Config.Clean();
+		SocialServiceManager.PlatformGameService = null;	// made anew by each launch
 		ApiEndPoint.IsCloudFrontAvailable = true;
 		var free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
@@ -85,6 +87,7 @@ static class LoginFixture
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
 		Jackpot.Network.Config.Clean();
+		SocialServiceManager.PlatformGameService = null;	// made anew by each launch
 		Player.Scenes.Register();
 		EngineHost.LoadScene("Opening");
 	}
