@@ -42,12 +42,13 @@ namespace Player
 		// dialog of one, two or three columns, each with its title); a manager's prefab holds the
 		// manager; the home's list scrolls three levels down; the lists that sort and filter show an
 		// icon for each filter (the cells after the sort's own); the header's resource buttons show
-		// its labels and bars, in the order of their types; the civilization detail, the age dialog
-		// and the age's announcement list two effects (an effect row's values compare two labels); a
-		// technology tree's cells click through their button; the Game's (which a scene's controller
-		// makes when no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only
-		// the scripts listed (the civilization list has no protocol holder: the screen sets its own
-		// protocol).
+		// its labels and bars, in the order of their types; a civilization list's cell (two
+		// civilizations, top and bottom) clicks through its button; the civilization detail, the age
+		// dialog and the age's announcement list two effects (an effect row's values compare two
+		// labels); a technology tree's cells click through their button; the Game's (which a scene's
+		// controller makes when no Game lives, see BaseCtrl) Game and its parts. A child "(complete)"
+		// holds only the scripts listed (the civilization list has no protocol holder: the screen sets
+		// its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -58,6 +59,8 @@ namespace Player
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea: UIPanelMod UIScrollViewMod",
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea/jitContent (complete): UIJITContent",
 			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
+			"Prefabs/Civilization/CivilizationListCell > topCell: CivilizationCell UIButtonEvent onClick=CivilizationCell.OnCellClicked",
+			"Prefabs/Civilization/CivilizationListCell > bottomCell: CivilizationCell UIButtonEvent onClick=CivilizationCell.OnCellClicked",
 			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
 			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail > effectCtrls1: CivilizationEffectCtrl",
