@@ -50,11 +50,13 @@ namespace GameServer
 			api.Add("alliance/accept_join_application", AcceptJoinApplication);
 			api.Add("alliance/reject_join_application", call => {
 				ApplicationOf(MasteredBy(call.Player), call.Int("applicant_id"), true);
+				Changed(call.Player, "rejected the application of player {0}", call["applicant_id"]);
 				return new Dictionary<string, object>();
 			});
 			api.Add("alliance/withdraw_join_application", call => {
 				Alliance a = alliances.FirstOrDefault(x => x.Applications.Remove(call.Player.Id));
 				if (a == null) throw new ApiError(ErrorCode.ALLIANCE_APPLICATION_NOT_FOUND, "no application");
+				Changed(call.Player, "withdrew the application to alliance {0}", a.Id);
 				return new Dictionary<string, object>();
 			});
 			api.Add("alliance/invite", Invite);
@@ -86,6 +88,12 @@ namespace GameServer
 		public void ApplyToAlliance(int personId, long allianceId)
 		{
 			lock (gate) Apply(players[personId], allianceId);
+		}
+
+		// The state a request changed, in the server's log.
+		void Changed(Player p, string what, params object[] args)
+		{
+			Log(string.Format("server: player {0} {1}", p.Id, string.Format(what, args)));
 		}
 
 		Alliance AllianceOf(int personId)
@@ -221,6 +229,7 @@ namespace GameServer
 				return null;
 			}
 			a.Applications[p.Id] = Now;
+			Changed(p, "applied to alliance {0}", a.Id);
 			return new AllianceJoinAppWithAllianceInfo(OtherAlliance(a), Now);
 		}
 
@@ -229,6 +238,7 @@ namespace GameServer
 			foreach (Alliance other in alliances) { other.Applications.Remove(id); other.Invited.Remove(id); }
 			a.Members[id] = new Member { JoinedAt = Now };
 			Activity(a, id, AllianceActivity.join);
+			Changed(players[id], "joined alliance {0} ({1} members)", a.Id, a.Members.Count);
 		}
 
 		// The application of applicantId to the master's alliance, taken off the list.
@@ -269,6 +279,7 @@ namespace GameServer
 			if (a.Invited.Add(to.Id)) {
 				to.AllianceNews.Insert(0, new Information(++lastNewsId, a.Name, call.Player.Name, InformationCategory.alliance, InformationType.alliance_invite, Now, true, a.Id));
 				Activity(a, call.Player.Id, AllianceActivity.invite);
+				Changed(call.Player, "invited player {0} to alliance {1}", to.Id, a.Id);
 			}
 			return new Dictionary<string, object>();
 		}
@@ -295,6 +306,7 @@ namespace GameServer
 			a.Members[p.Id] = new Member { JoinedAt = Now };
 			Activity(a, p.Id, AllianceActivity.establish);
 			if (call.Int("is_scouting") != 0) OpenScout(a);
+			Changed(p, "founded alliance {0} '{1}' (country {2}, emblem {3}, auto join {4}, recruiting {5})", a.Id, a.Name, a.Country, a.Emblem, a.AutoJoin, a.IsScouting);
 			return new EstablishAllianceResponse(PrivateAllianceOf(a), MembersOf(a), new ChatConnectionInfo(0, "world_" + p.Language + "_1", "alliance_" + a.Id),
 				new List<PersonObjectiveStatistic>()).Serialize();
 		}
@@ -317,6 +329,7 @@ namespace GameServer
 			if (f.ContainsKey("auto_join")) a.AutoJoin = call.Int("auto_join") != 0;
 			if (f.ContainsKey("alliance_emblem_m_id")) { a.Emblem = call.Int("alliance_emblem_m_id"); Activity(a, me, AllianceActivity.alliance_emblem_change); }
 			if (f.ContainsKey("country_m_id")) { a.Country = call.Int("country_m_id"); Activity(a, me, AllianceActivity.alliance_country_change); }
+			Changed(call.Player, "set alliance {0}: '{1}', comment '{2}', auto join {3}, emblem {4}, country {5}", a.Id, a.Name, a.Comment, a.AutoJoin, a.Emblem, a.Country);
 			return new Dictionary<string, object>();
 		}
 
@@ -330,6 +343,7 @@ namespace GameServer
 			if (!a.Members.Remove(target)) throw new ApiError(ErrorCode.ALLIANCE_MEMBER_EXPEL, target + " is no member");
 			leftAllianceAt[target] = Now;
 			Tell(players[target], a, InformationType.alliance_member_expel);
+			Changed(call.Player, "expelled player {0} from alliance {1}", target, a.Id);
 			return new Dictionary<string, object>();
 		}
 
@@ -341,6 +355,7 @@ namespace GameServer
 			if (target == a.MasterId || !a.Members.ContainsKey(target)) throw new ApiError(ErrorCode.NOT_MASTER_TRANSFER_CANDIDATE, target + " is no other member");
 			a.MasterId = target;
 			Activity(a, target, AllianceActivity.leader_transfer);
+			Changed(call.Player, "handed alliance {0} to player {1}", a.Id, target);
 			foreach (int id in a.Members.Keys) Tell(players[id], a, InformationType.alliance_leader_change);
 			return new TransferLeadershipResponse(Other(players[target])).Serialize();
 		}
@@ -355,6 +370,7 @@ namespace GameServer
 			if (Now < a.Members[me].JoinedAt + Constant("ALLIANCE_TRANSFER_LOCK_INTERVAL")) throw new ApiError(ErrorCode.ALLIANCE_TRANSFER_COOLING_DOWN, "joined at " + a.Members[me].JoinedAt);
 			a.Members.Remove(me);
 			leftAllianceAt[me] = Now;
+			Changed(call.Player, "left alliance {0}", a.Id);
 			foreach (int id in a.Members.Keys) Tell(players[id], a, InformationType.alliance_quit);
 			return new Dictionary<string, object>();
 		}
@@ -366,6 +382,7 @@ namespace GameServer
 			Unlocked(c => c.can_dissolve);
 			alliances.Remove(a);
 			foreach (int id in a.Members.Keys.Where(id => id != a.MasterId)) Tell(players[id], a, InformationType.alliance_disperse);
+			Changed(call.Player, "dissolved alliance {0}", a.Id);
 			return new Dictionary<string, object>();
 		}
 

@@ -72,6 +72,7 @@ namespace GameServer
 		{
 			var post = new Post { Id = ++lastPostId, PersonId = personId, Activity = activity, Message = message, SentAt = Now, UpdatedAt = Now };
 			a.Posts.Add(post);
+			Changed(players[personId], "in alliance {0}: {1} {2} '{3}'", a.Id, activity, post.Id, message);
 			return post;
 		}
 
@@ -156,6 +157,7 @@ namespace GameServer
 			Post post = BoardPost(a, call);
 			if (post.PersonId != call.Player.Id && a.MasterId != call.Player.Id) throw new ApiError(ErrorCode.NOT_MASTER_OF_ALLIANCE, "another member's post");
 			a.Posts.Remove(post);
+			Changed(call.Player, "deleted post {0} of alliance {1}", post.Id, a.Id);
 			return BoardReply(a, (m, s) => new DeleteBbsMessageResponse(m, s).Serialize());
 		}
 
@@ -176,6 +178,7 @@ namespace GameServer
 			a.Members[post.PersonId].Assisted++;
 			Activity(a, me, AllianceActivity.assist_reply);
 			players[post.PersonId].Rewards.Insert(0, new PersonReward(++lastRewardId, post.Resource.Value, 0, post.Amount ?? 0, 0, call.Player.Name, Now, null, null));
+			Changed(call.Player, "sent {0} {1} to player {2}'s present box", post.Amount, post.Resource, post.PersonId);
 			return BoardReply(a, (m, s) => new AssistAllianceMemberResponse(m, s, post.Id, new List<PersonObjectiveStatistic>()).Serialize());
 		}
 
@@ -198,6 +201,7 @@ namespace GameServer
 				a.MaxMember = Math.Max(a.MaxMember, LevelOf(a.Exp).max_member);
 				Activity(a, a.MasterId, AllianceActivity.level_up);
 			}
+			Changed(call.Player, "gave alliance {0} food {1}, wood {2}, stone {3}, gold {4}: {5} points (alliance exp {6}, level {7})", a.Id, food, wood, stone, gold, total, a.Exp, LevelOf(a.Exp).level);
 			return new ContributeToAllianceResponse(PrivateAllianceOf(a), MembersOf(a), new List<PersonObjectiveStatistic>()).Serialize();
 		}
 

@@ -43,6 +43,7 @@ namespace GameServer
 			Alliance a = AllianceOf(member.Id);
 			if (a == null) return;
 			a.Revenges.Add(new Revenge { Id = ++lastRevengeId, CreatedAt = Now, PersonId = member.Id, RivalId = rival.Id, Loot = loot });
+			Changed(member, "beaten by player {0}: revenge {1} for alliance {2}", rival.Id, lastRevengeId, a.Id);
 			Activity(a, member.Id, AllianceActivity.revenge_occurrence);
 		}
 
@@ -79,6 +80,7 @@ namespace GameServer
 			r.Status = RevengeStatus.in_battle;
 			r.Challenger = p.Id;
 			r.Challengers.Add(p.Id);
+			Changed(p, "fights revenge {0}", r.Id);
 			return new AllianceRevengeStartResponse(++lastBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
 		}
 
@@ -101,6 +103,7 @@ namespace GameServer
 				r.Status = RevengeStatus.available;
 				r.Challenger = null;
 			}
+			Changed(p, "ended revenge {0}: {1}", r.Id, r.Status);
 			return new AllianceRevengeFinishResponse(result).Serialize();
 		}
 	}

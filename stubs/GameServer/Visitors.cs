@@ -38,6 +38,7 @@ namespace GameServer
 			if (host == visitor) return;
 			host.Footprints[visitor.Id] = Now;
 			if (!host.Visitors.ContainsKey(visitor.Id)) host.Visitors[visitor.Id] = null;
+			Changed(visitor, "visited player {0}'s city ({1} visitors)", host.Id, host.Visitors.Count);
 		}
 
 		PersonVisitorsInfo VisitorsOf(Player p)
@@ -60,6 +61,7 @@ namespace GameServer
 			if (p.Visitors.Values.Count(v => v.HasValue) >= Math.Min(Constant("MAX_EXPLORE_AMOUNT"), Constant("EXPLORE_AMOUNT_RATE") * Played(p, p.CivilizationId).age))
 				throw new ApiError(ErrorCode.INVALID_ARGS, "explorations at their limit");
 			p.Visitors[visitor.Id] = Now + ExploreSeconds;
+			Changed(p, "sent visitor {0} exploring until {1}", visitor.Id, p.Visitors[visitor.Id]);
 			return new TreasureRequestRequestResponse(VisitorsOf(p), new List<PersonLimitedObjectiveStatistic>()).Serialize();
 		}
 
@@ -82,6 +84,7 @@ namespace GameServer
 			}
 			p.Rewards.InsertRange(0, rewards);
 			p.Visitors.Remove(visitor.Id);
+			Changed(p, "received visitor {0}'s finds: {1}", visitor.Id, string.Join(", ", rewards.Select(r => r.amount + " " + r.game_element_type)));
 			return new ReceiveTreasureRequestResponse(VisitorsOf(p), rewards, Other(visitor), found).Serialize();
 		}
 	}
