@@ -201,6 +201,16 @@ namespace Player
 			"Prefabs/Profile/Profile: UIPanel Profile",
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
+			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
+			"Prefabs/Shop/ShopCell: UIWidget ShopCell UIButtonEvent onClick=ShopCell.OnCellClick",
+			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
+			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
+			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",
+			"Prefabs/SceneHome/UI/SNSPostDialog: UIPanel SNSPostDialog",
+			"Prefabs/SceneHome/UI/SNSPostDialog > facebookButton: BoxCollider UIButtonEvent onClick=SNSPostDialog.OnFacebookTapped",
+			"Prefabs/SceneHome/UI/SNSPostDialog > closeButton: BoxCollider UIButtonEvent onClick=SNSPostDialog.OnCloseButtonTapped",
+			"Prefabs/HeroEnchant/HeroLimitBreakDialog: UIPanel HeroLimitBreakDialog",
+			"Prefabs/HeroEnchant/HeroLimitBreakDialog > touchArea: BoxCollider UIButtonEvent onClick=HeroLimitBreakDialog.OnTouchScreen",
 			"Prefabs/SceneHome/UI/BuildMenu/EmbassyMenu: UIWidget HomeEmbassyBuildMenuParts",
 			"Prefabs/SceneHome/UI/WorkerHeadIcon: UIWidget WorkerHeadIcon",
 			"Prefabs/SceneHome/UI/HomeVisitorFriendDialog: UIWidget HomeVisitorFriendDialog",
@@ -621,6 +631,7 @@ namespace Player
 				return true;
 			}
 			if (go != null) {
+				EngineHost.Touch(Input.mousePosition);
 				UICamera.Click(go);
 				return true;
 			}
