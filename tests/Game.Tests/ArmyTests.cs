@@ -63,7 +63,8 @@ public class ArmyTests
 	// list and the count spinner, and speeds it up for a gem; the army house trains the deck's
 	// soldiers at once (three heroes of 10: 30, whose 900 food and 300 wood the barracks takes),
 	// and asked again it finds no room for another set; the soldier detail stops that training
-	// and gives its cost back. The server keeps the soldier and the resources.
+	// and gives its cost back; the soldier list dismisses the militia. The server keeps the
+	// soldiers and the resources.
 	[Fact]
 	public void SoldiersAreTrainedStoppedAndSpedUp()
 	{
@@ -95,11 +96,15 @@ public class ArmyTests
 			Tap("OnClickDiscontinue");
 			TapUntil("OnButton1Click", () => Barracks().NumberNotReady == 0);
 			Assert.Equal(new DataModel.ResourceSet(970, 810, 980, 1000), G.city.Resource);
+			TapUntil("OnUnitListClick", Current<HomeHorizontalListUI>);
+			TapUntil("OnExecuteClick", Current<NodeSpinner>);
+			Tap("OnButtonClick");
+			TapUntil("OnButton1Click", () => G.city.GetSoldierCount(21) == 0);
 
 			bool done = false;
 			G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
 			Assert.True(LoginFixture.RunUntil(() => done), "saved and logged in again");
-			Assert.Equal(1, G.city.GetSoldierCount(21));
+			Assert.Equal(0, G.city.GetSoldierCount(21));
 			Assert.Equal(new DataModel.ResourceSet(970, 810, 980, 1000), G.city.Resource);
 		} finally {
 			LoginFixture.Stop(server, dir);
@@ -107,10 +112,10 @@ public class ArmyTests
 	}
 
 	// The second age (advanced from the header and sped up for a gem) opens the mangonel and the
-	// food technology by themselves; the technology tree (20 points from civilization level 2)
-	// unlocks the spearman (5) and, in Siege, the ram (5), each by two taps on its cell and the
-	// unseal dialog's button; the reset gives their 10 points back for 30 gems. The server keeps
-	// what the tree holds.
+	// food technology by themselves (the town centre's weapon list shows the mangonel); the
+	// technology tree (20 points from civilization level 2) unlocks the spearman (5) and, in
+	// Siege, the ram (5), each by two taps on its cell and the unseal dialog's button; the reset
+	// gives their 10 points back for 30 gems. The server keeps what the tree holds.
 	[Fact]
 	public void TechnologiesAreUnlockedAutoUnlockedAndReset()
 	{
@@ -122,6 +127,10 @@ public class ArmyTests
 			TapUntil("OnOkButtonClicked", () => G.technologyTree.IsUnlockedTechnology(23) && G.technologyTree.IsUnlockedTechnology(25));
 			TapUntil("OnClickCiviButton", Current<ShorteningConfirmDialog>);
 			TapUntil("OnShortenButtonClicked", () => G.playerCivilization.CurrentCivilization.RemainingTimeIncreaseAge == 0);
+			Touch(1);
+			TapUntil("OnDetailClick", Current<DetailDialog>);
+			TapUntil("OnWeaponClick", Current<HomeHorizontalListUI>);
+			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル")), "the mangonel listed");
 
 			TapUntil("OnClickTechnology", Current<TechnologyTreeScreen>);
 			Unlock("Skill (0, 2) STRAIGHT_VERTICAL", 20);
