@@ -719,13 +719,15 @@ namespace Player
 			return false;
 		}
 
-		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers; the city's buildings by name.</summary>
+		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers; the city's buildings by name, or the visited city's.</summary>
 		public static void Print(System.IO.TextWriter w)
 		{
 			foreach (UISceneNode screen in Screens())
 				Print(w, screen.gameObject, "screen " + screen.Name + (screen == UISceneManager.Instance.Current ? " (current)" : ""));
 			foreach (GameObject bar in Bars()) Print(w, bar, "bar " + bar.name);
 			if (Buildings().Any()) w.WriteLine("world " + string.Join(", ", Buildings().Select(b => b.BuildData.Name)));
+			Home.BuildingOtherObject[] visited = Object.FindObjectsOfType<Home.BuildingOtherObject>().Where(b => b.OtherBuildData != null).ToArray();
+			if (visited.Any()) w.WriteLine("visited city " + string.Join(", ", visited.Select(b => b.OtherBuildData.Name)));
 		}
 
 		// The city's buildings (the objects that hold a building's data).

@@ -61,10 +61,12 @@ public class CityTests : IClassFixture<CityTests.Started>
 		logged = city.Log.Count;
 	}
 
-	// Taps, once the click lock of the last tap has let go.
+	// Taps once the screens are still; a button's object (not a handler) once the click lock of
+	// the last tap (half a second) has let go.
 	static void Tap(string name)
 	{
-		Player.Scenes.Run(20);
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		if (!name.StartsWith("On")) Player.Scenes.Run(16);
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
@@ -212,6 +214,7 @@ public class CityTests : IClassFixture<CityTests.Started>
 	{
 		int gems = G.playerService.VirtualMoney;
 		DataModel.ResourceSet held = G.city.Resource;
+		Player.Scenes.Run(40);	// the camera, drawn to the rock, comes back to the town centre
 		Tap("OnClickBuild");
 		Shown<HomeHorizontalListUI>();
 		Tap("OnExecuteClick 製粉所");
@@ -228,6 +231,30 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
 		Saved(CommandCode.city_build);
 		Assert.True(Applied(CommandCode.buy_resource));
+	}
+
+	// The header's food button opens the shop's items: a tenth of the storage's food, its purchase
+	// cancelled, costs nothing; bought, it brings 100 food for a gem, which the server keeps.
+	[Fact]
+	public void BuyResourcesFromTheHeader()
+	{
+		int gems = G.playerService.VirtualMoney;
+		DataModel.ResourceSet held = G.city.Resource;
+		Tap("resourceButtons0");
+		Shown<ShopBase>();
+		Tap("OnCellClick 食料 +10%");
+		Shown<ShopPurchaseDialog>();
+		Tap("OnCancelClick");
+		Shown<ShopBase>();
+		Assert.Equal(held, G.city.Resource);
+		Tap("OnCellClick 食料 +10%");
+		Shown<ShopPurchaseDialog>();
+		Tap("OnBuyClick");
+		Assert.True(LoginFixture.RunUntil(() => G.playerService.VirtualMoney == gems - 1), "bought");
+		Assert.Equal(held + new DataModel.ResourceSet(100, 0, 0, 0), G.city.Resource);
+		Assert.Contains(city.Log.Skip(logged), l => l.Contains("bought 101 x1 for 1 money"));
+		Tap("OnButtonBackClicked");
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
 	}
 
 	// The mill, built (ten seconds): a few seconds on, its menu collects its food; raised from the
