@@ -237,6 +237,16 @@ namespace Player
 			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl",
 			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl",
 			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
+			"Prefabs/Deck/DeckPanel > deckMembers0/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers0/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers1/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers1/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers2/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers2/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers3/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers3/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers4/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers4/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
 			"Prefabs/Deck/DeckScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
 			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
 			"Prefabs/Deck/DeckScreen: UIPanel DeckScreen scrollViewSetPage=scrollView",
@@ -613,16 +623,16 @@ namespace Player
 		}
 
 		/// <summary>
-		/// Clicks the named object of the open screens (or of the scene, or the city's building of
-		/// that name) as a finger would, so its button or toggle acts (an object of the world is
-		/// tapped where it shows on the screen, unless it is a button of a view of its own, a
-		/// technology tree's cell); else calls the click handler of that name on an open
+		/// Clicks the named object (or "parent/name") of the open screens (or of the scene, or the
+		/// city's building of that name) as a finger would, so its button or toggle acts (an object
+		/// of the world is tapped where it shows on the screen, unless it is a button of a view of
+		/// its own, a technology tree's cell); else calls the click handler of that name on an open
 		/// screen or bar (or on a part of one, a list's first cell for instance); else clicks what
 		/// shows that text on an open screen.
 		/// </summary>
 		public static bool Tap(string name)
 		{
-			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
+			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => Named(g, name) && g.activeInHierarchy)
 				?? GameObject.Find(name) ?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
 			Vector3? at = go != null && !Under<UIRoot>(go.transform) && go.GetComponents<UIButtonEvent>().Length == 0 ? Shown(go) : null;
 			if (at != null) {
@@ -651,6 +661,17 @@ namespace Player
 					return true;
 				}
 			return false;
+		}
+
+		// An object of that name, or of that path ("parent/name", one deck member's hero button).
+		static bool Named(GameObject g, string path)
+		{
+			Transform t = g.transform;
+			foreach (string part in path.Split('/').Reverse()) {
+				if (t == null || t.name != part) return false;
+				t = t.parent;
+			}
+			return true;
 		}
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,

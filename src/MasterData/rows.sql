@@ -42,7 +42,7 @@ INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundl
 
 INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BUILDING_WONDER_COEFFICIENT_RATE', 0),
-  ('COST_DECK_ENABLE_PAGE', 100),
+  ('COST_DECK_ENABLE_PAGE', 50),
   ('COST_PENALTY_COEFFICIENT_UNIQUE_SOLDIER', 0),
   ('MAX_DECK_ENABLE_PAGE', 3),
   ('EXPLORE_BASE_RATE', 1000000),
