@@ -40,15 +40,17 @@ namespace Player
 		// of that name it is): each screen's root holds its panel (the terms' text list scrolls in it)
 		// and the screen's script, named here where its class is not named after the prefab (the sort
 		// dialog of one, two or three columns, each with its title); a manager's prefab holds the
-		// manager; the home's list scrolls three levels down; the lists that sort and filter show an
-		// icon for each filter (the cells after the sort's own); the header's resource buttons show
-		// its labels and bars, in the order of their types; a civilization list's cell (two
-		// civilizations, top and bottom) clicks through its button; the civilization detail, the age
-		// dialog and the age's announcement list two effects (an effect row's values compare two
-		// labels); a technology tree's cells click through their button; the Game's (which a scene's
-		// controller makes when no Game lives, see BaseCtrl) Game and its parts. A child "(complete)"
-		// holds only the scripts listed (the civilization list has no protocol holder: the screen sets
-		// its own protocol).
+		// manager; the home's list scrolls three levels down, in a frame about as wide as the screen
+		// (the build list shows its cells side by side); the lists that sort and filter show an icon
+		// for each filter (the cells after the sort's own); the header's resource buttons show its
+		// labels and bars, in the order of their types (they open the shop's items); the placing yes
+		// and no buttons click through their button, as does a building detail's level up (the first
+		// of its level-up buttons); a civilization list's cell (two civilizations, top and bottom)
+		// clicks through its button; the civilization detail, the age dialog and the age's
+		// announcement list two effects (an effect row's values compare two labels); a technology
+		// tree's cells click through their button; the Game's (which a scene's controller makes when
+		// no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts
+		// listed (the civilization list has no protocol holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -90,7 +92,7 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/SoldierTrainMenu: UIWidget HomeSoldierTrainBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/ArmyHouseMenu: UIWidget HomeArmyHouseBuildMenuParts",
-			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget mWidth=1200",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list: UIPanelMod UIScrollViewMod",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons0: UISprite",
@@ -118,6 +120,13 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu: UIWidget HomeExpandBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > goldButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByGold",
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > moneyButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByMoney",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail > LevelUpCheckButtons0: UIButtonAOE",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail: UIWidget HomeResourceDetailParts",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail > LevelUpCheckButtons0: UIButtonEvent onClick=HomeResourceDetailParts.OnLevelUpClick",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail > LevelUpCheckButtons0: UIButtonAOE",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail: UIWidget HomeStoreHouseDetailParts",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail > LevelUpCheckButtons0: UIButtonEvent onClick=HomeStoreHouseDetailParts.OnLevelUpClick",
+			"Prefabs/Marketplace/MarketplaceScreen > background/root: UIWidget",
 			"Prefabs/Marketplace/MarketplaceScreen: UIPanel MarketplaceScreen",
 			"Prefabs/Alliance/AllyList > scrollView: UIPanelMod UIScrollViewMod",
 			"Prefabs/Alliance/AllyList > scrollView/scrollArea: UIJITContent",
@@ -627,8 +636,8 @@ namespace Player
 		/// city's building of that name) as a finger would, so its button or toggle acts (an object
 		/// of the world is tapped where it shows on the screen, unless it is a button of a view of
 		/// its own, a technology tree's cell); else calls the click handler of that name on an open
-		/// screen or bar (or on a part of one, a list's first cell for instance); else clicks what
-		/// shows that text on an open screen.
+		/// screen or bar (or on a part of one, a list's first cell for instance, or with "HANDLER
+		/// TEXT" the part that shows that text).
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -645,19 +654,13 @@ namespace Player
 				UICamera.Click(go);
 				return true;
 			}
+			// "HANDLER TEXT": the handler of the part that shows that text (one cell of a list).
+			string[] handler = name.Split(new[] { ' ' }, 2);
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
-					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == name);
-					if (m == null) continue;
+					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
+					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1])) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
-					return true;
-				}
-			// Else what shows that text (one cell of a list, one choice of a dialog): the nearest of
-			// its label and the label's parents that a click reaches.
-			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy);
-			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
-				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)) {
-					UICamera.Click(t.gameObject);
 					return true;
 				}
 			return false;
