@@ -1,9 +1,8 @@
 // The start: a console program that plays the engine's part. It builds the scenes the game asks for
 // (Scenes.cs), loads Opening, and reads the host's touch screen from standard input:
-//   tap NAME    clicks the named object (or PARENT/NAME, one of several objects of that name) of
-//               the open screens (its button or toggle acts) or touches the named object of the
-//               world (a building), or calls the click handler of that name on an open screen (see
-//               `screen`)
+//   tap NAME    clicks the named object of the open screens (its button or toggle acts) or touches
+//               the named object of the world (a building), or calls the click handler of that name
+//               on an open screen (see `screen`)
 //   tap HANDLER TEXT  calls that click handler on the part (a list's cell) that shows TEXT
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
 //               (each \b in TEXT is the backspace key, which deletes the character before)

@@ -240,22 +240,12 @@ namespace Player
 			"Prefabs/Alliance/AllianceEstablishDialog > recruitToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > autoJoinToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > establishButton: UIButtonEvent onClick=AllianceEstablishDialog.OnPosiClick UIButtonAOE buttonEvent=establishButton",
-			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl",
-			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl",
-			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl",
-			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl",
-			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl heroButton=heroButton0 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton0 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl heroButton=heroButton1 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton1 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl heroButton=heroButton2 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton2 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl heroButton=heroButton3 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton3 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl heroButton=heroButton4 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton4 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
 			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
-			"Prefabs/Deck/DeckPanel > deckMembers0/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers0/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers1/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers1/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers2/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers2/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers3/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers3/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers4/heroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers4/emptyHeroButton: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
 			"Prefabs/Deck/DeckScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
 			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
 			"Prefabs/Deck/DeckScreen: UIPanel DeckScreen scrollViewSetPage=scrollView",
@@ -400,8 +390,6 @@ namespace Player
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
-			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
-			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
 		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the
@@ -411,10 +399,12 @@ namespace Player
 		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
 		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
 		// say); a unit's its mesh and animator; the map's object placement the two sides' bases (and the
-		// point where reinforcements come out); the AI of the player's auto mode its heroes' sortie,
+		// point where reinforcements come out), a garrison's model also its animator (which its
+		// collapse plays); the AI of the player's auto mode its heroes' sortie,
 		// a hero's in attack mode (its first) the attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
+			"building-garrison|model: MeshRenderer BoxCollider Animator", "building-garrison|model > path @PathCollision: BoxCollider",
 			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
@@ -432,6 +422,10 @@ namespace Player
 			"building-under-construction-4x4.|model: MeshRenderer BoxCollider center=20,5,20 size=40,10,40", "building-under-construction-4x4.|model > path @PathCollision: BoxCollider center=20,5,20 size=40,10,40",
 			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
 		};
+
+		// The animator controllers that the code loads ("path: State>Function"): a clip of each whose
+		// end calls Function on the animator's object (a building's collapse destroys it).
+		static readonly string[] controllers = { "Motions/Collapse/destroy-building-con: destroy>OnDestroyFromMotionEvent" };
 
 		public const float FrameTime = 1f / 30f;
 
@@ -451,6 +445,8 @@ namespace Player
 				if (parts[0].EndsWith(" (complete)")) EngineHost.Complete(go);
 				AddScripts(go, parts[1], parts[0]);
 			}
+			foreach (string[] line in controllers.Select(l => l.Split(':', '>')))
+				EngineHost.AddClip(Resources.Load<RuntimeAnimatorController>(line[0]), line[1].Trim(), line[2]);
 			foreach (IGrouping<string, string> asset in assets.GroupBy(l => l.Split(':', '>')[0].Trim()))
 				EngineHost.RegisterAsset(asset.Key, go => { foreach (string line in asset) Fill(go, line); });
 		}
@@ -632,16 +628,16 @@ namespace Player
 		}
 
 		/// <summary>
-		/// Clicks the named object (or "parent/name") of the open screens (or of the scene, or the
-		/// city's building of that name) as a finger would, so its button or toggle acts (an object
-		/// of the world is tapped where it shows on the screen, unless it is a button of a view of
-		/// its own, a technology tree's cell); else calls the click handler of that name on an open
-		/// screen or bar (or on a part of one, a list's first cell for instance, or with "HANDLER
-		/// TEXT" the part that shows that text).
+		/// Clicks the named object of the open screens (or of the scene, or the city's building of
+		/// that name) as a finger would, so its button or toggle acts (an object of the world is
+		/// tapped where it shows on the screen, unless it is a button of a view of its own, a
+		/// technology tree's cell); else calls the click handler of that name on an open screen or
+		/// bar (or on a part of one, a list's first cell for instance, or with "HANDLER TEXT" the
+		/// part that shows that text).
 		/// </summary>
 		public static bool Tap(string name)
 		{
-			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => Named(g, name) && g.activeInHierarchy)
+			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
 				?? GameObject.Find(name) ?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
 			Vector3? at = go != null && !Under<UIRoot>(go.transform) && go.GetComponents<UIButtonEvent>().Length == 0 ? Shown(go) : null;
 			if (at != null) {
@@ -664,17 +660,6 @@ namespace Player
 					return true;
 				}
 			return false;
-		}
-
-		// An object of that name, or of that path ("parent/name", one deck member's hero button).
-		static bool Named(GameObject g, string path)
-		{
-			Transform t = g.transform;
-			foreach (string part in path.Split('/').Reverse()) {
-				if (t == null || t.name != part) return false;
-				t = t.parent;
-			}
-			return true;
 		}
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,

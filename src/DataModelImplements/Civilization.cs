@@ -186,16 +186,12 @@ namespace DataModelImplements
 
         public bool IsUnlocked { get { return !IsLocked; } }
 
-        /// <summary>
-        /// A change that costs nothing (none since the cooldown, or before the tutorial is cleared);
-        /// the detail screen shows a charged one's cost first.
-        /// </summary>
         public bool CanChange
         {
             get
             {
                 ChangeCivilizationStatus status = G.playerCivilization.GetChangeCivilizationStatus(CivilizationID);
-                return status == ChangeCivilizationStatus.AVAILABLE || status == ChangeCivilizationStatus.NOT_INITIALIZED;
+                return status == ChangeCivilizationStatus.AVAILABLE || status == ChangeCivilizationStatus.CHARGED;
             }
         }
 

@@ -35,7 +35,8 @@ public class CivilizationTests
 	}
 
 	// The civilization list's detail changes the civilization to the Celts for nothing and back to
-	// the Britons for 20 gems (the change dialog shows the cost within the wait); the header's
+	// the Britons for 20 gems (a change within the wait is charged: the list tells the time until a
+	// free one, the detail's change asks as before); the header's
 	// civilization button then advances the age (300 food and wood, a minute, begun at once) and
 	// speeds it up for a gem; the third age asks civilization level 2, so the dialog's OK shows why
 	// and nothing is spent. The next login brings the Britons at the second age back.
@@ -48,8 +49,7 @@ public class CivilizationTests
 			server = AtHome(dir);
 			ChangeTo("bottomCell", () => Current<UICommonDialog>());
 			TapUntil("OnButton1Click", () => G.playerCivilization.CurrentCivilization.CivilizationID == 2);
-			ChangeTo("topCell", () => Current<CivilizationChangeDialog>());
-			TapUntil("OnClickChange", () => Current<UICommonDialog>());
+			ChangeTo("topCell", () => Current<UICommonDialog>());
 			TapUntil("OnButton1Click", () => G.playerCivilization.CurrentCivilization.CivilizationID == 1);
 			Assert.Equal(30, G.playerService.VirtualMoney);
 

@@ -93,10 +93,10 @@ public class DeckTests
 	}
 
 	// A page is bought only below the most pages (MAX_DECK_ENABLE_PAGE 3) and with the gems it
-	// costs (COST_DECK_ENABLE_PAGE 100); a new player holds 50, the test gives the rest.
+	// costs (COST_DECK_ENABLE_PAGE 50); a new player holds 50, the test takes or gives the rest.
 	[Theory]
-	[InlineData(99, 0, BuyDeckStatus.NOT_ENOUGH_MONEY)]
-	[InlineData(300, 2, BuyDeckStatus.MAX_DECK_OWNING)]
+	[InlineData(49, 0, BuyDeckStatus.NOT_ENOUGH_MONEY)]
+	[InlineData(100, 2, BuyDeckStatus.MAX_DECK_OWNING)]
 	public void DeckPageIsBoughtWithinTheLimit(int money, int bought, BuyDeckStatus status)
 	{
 		string dir = NewDir();
@@ -114,7 +114,7 @@ public class DeckTests
 			Assert.Equal(status, G.deckService.GetBuyDeckStatus());
 			Assert.ThrowsAny<Exception>(() => G.deckService.BuyDeck(null));
 			Login();
-			Assert.Equal(new[] { 1 + bought, 1 + bought, money - 100 * bought }, new[] { G.deckService.DeckEnablePage, G.deckService.GetDecks().Length, G.playerService.VirtualMoney });
+			Assert.Equal(new[] { 1 + bought, 1 + bought, money - 50 * bought }, new[] { G.deckService.DeckEnablePage, G.deckService.GetDecks().Length, G.playerService.VirtualMoney });
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}
