@@ -300,8 +300,6 @@ namespace Player
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
-			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
-			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
 		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the
@@ -311,10 +309,12 @@ namespace Player
 		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
 		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
 		// say); a unit's its mesh and animator; the map's object placement the two sides' bases (and the
-		// point where reinforcements come out); the AI of the player's auto mode its heroes' sortie,
+		// point where reinforcements come out), a garrison's model also its animator (which its
+		// collapse plays); the AI of the player's auto mode its heroes' sortie,
 		// a hero's in attack mode (its first) the attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
+			"building-garrison|model: MeshRenderer BoxCollider Animator", "building-garrison|model > path @PathCollision: BoxCollider",
 			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
@@ -332,6 +332,10 @@ namespace Player
 			"building-under-construction-4x4.|model: MeshRenderer BoxCollider center=20,5,20 size=40,10,40", "building-under-construction-4x4.|model > path @PathCollision: BoxCollider center=20,5,20 size=40,10,40",
 			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
 		};
+
+		// The animator controllers that the code loads ("path: State>Function"): a clip of each whose
+		// end calls Function on the animator's object (a building's collapse destroys it).
+		static readonly string[] controllers = { "Motions/Collapse/destroy-building-con: destroy>OnDestroyFromMotionEvent" };
 
 		public const float FrameTime = 1f / 30f;
 
@@ -351,6 +355,8 @@ namespace Player
 				if (parts[0].EndsWith(" (complete)")) EngineHost.Complete(go);
 				AddScripts(go, parts[1], parts[0]);
 			}
+			foreach (string[] line in controllers.Select(l => l.Split(':', '>')))
+				EngineHost.AddClip(Resources.Load<RuntimeAnimatorController>(line[0]), line[1].Trim(), line[2]);
 			foreach (IGrouping<string, string> asset in assets.GroupBy(l => l.Split(':', '>')[0].Trim()))
 				EngineHost.RegisterAsset(asset.Key, go => { foreach (string line in asset) Fill(go, line); });
 		}

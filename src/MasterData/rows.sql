@@ -85,10 +85,10 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BATTLE_RESOURCE_AMOUNT', 0),
   ('BATTLE_RESOURCE_FIRST_AMOUNT', 0),
   ('BATTLE_RESOURCE_SET_INTERVAL', 0),
-  ('BATTLE_RESOURCE_START_VALUE', 0),
+  ('BATTLE_RESOURCE_START_VALUE', 100),
   ('BATTLE_RESOURCE_GET_LIMIT', 200),
-  ('BATTLE_RESOURCE_GET_BASE', 0),
-  ('BATTLE_RESOURCE_GET_BASE_ADD_INTERVAL', 0),
+  ('BATTLE_RESOURCE_GET_BASE', 1),
+  ('BATTLE_RESOURCE_GET_BASE_ADD_INTERVAL', 1000000),
   ('BATTLE_RESOURCE_GET_WAIT_TIME', 0),
   ('BATTLE_RECOVERY_BR_RATE', 0),
   ('BATTLE_RECOVERY_WEAPON_BR_RATE', 0),
@@ -1081,8 +1081,8 @@ INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) V
 INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_id, soldier_quantity, enemy_ai) VALUES
   (41, 0, 22, 1, 1, 10, NULL);
 INSERT INTO battle_npc_m (battle_npc_id, campaign_category_id, name, level, title_m_id, civilization_m_id, civilization_age, civilization_level, icon_hero_m_id, tier_class_m_id, deck_pack_m_id, technology_pack_id) VALUES
-  (40, 1, 'BATTLE_NPC_NAME_40', 1, 0, 2, 1, 1, 22, 40, 41, 2),
-  (41, 1, 'BATTLE_NPC_NAME_41', 2, 0, 2, 1, 1, 23, 40, 41, 2);
+  (40, 1, 'BATTLE_NPC_NAME_40', 1, 100, 2, 1, 1, 22, 40, 41, 2),
+  (41, 1, 'BATTLE_NPC_NAME_41', 2, 100, 2, 1, 1, 23, 40, 41, 2);
 INSERT INTO tier_classes_m (id, tier_type, class_number, title, promotion_point, demotion_point, resources_bonus, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value, enemy_ai, enemy_ai_setting) VALUES
   (40, 3, 1, 'TIER_TITLE_40', 100, 0, 10, 1, 1000000, 100, 0, 0),
   (41, 2, 1, 'TIER_TITLE_41', 200, 100, 20, 1, 1000000, 100, 0, 0),

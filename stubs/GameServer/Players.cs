@@ -92,7 +92,8 @@ namespace GameServer
 			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
 		}
 
-		// A new player's first heroes (those of its civilization), possession, technologies and city.
+		// A new player's first heroes (those of its civilization), title (the first of
+		// person_title_m, which the battles' preparation shows), possession, technologies and city.
 		// No master table holds the possession: it is enough for the first buildings after the city
 		// tutorial (whose own builds are free), and 50 gems for a few speed-ups. The technologies are
 		// those of the first age, which open by themselves as their age is reached (the client opens
@@ -102,6 +103,7 @@ namespace GameServer
 			p.Possession = new PersonPossession(50, 0, 1000, 1000, 1000, 1000, 0, 0, 0, 0);
 			p.Heroes = master.InitialHeroes.Where(h => h.civilization_m_id == p.CivilizationId).OrderBy(h => h.sort_id)
 				.Select((h, i) => new PersonHero(i + 1, 0, 0, 1, h.hero_m_id, p.CreatedAt)).ToList();
+			p.TitleId = Masters(c => PersonTitleMaster.LoadAll(c, string.Empty)).Select(t => t.id).DefaultIfEmpty(0).Min();
 			foreach (TechnologyMaster t in Masters(c => TechnologyMaster.LoadAll(c, string.Empty)).Where(t => t.age_unlock && t.age == 1))
 				p.Technologies[t.technology_m_id] = new PersonUnlockedTechnology(t.technology_m_id, true);
 			FoundCity(p);

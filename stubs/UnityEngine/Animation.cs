@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Animator and its controllers, clips and events. No animation data
 // exists: the animator keeps its parameters and the state it was told to play, whose normalized time
 // runs with Time (a state lasts one second), and moves nothing; the events of the clip named as the
-// state go to its object's scripts as that time passes them (EngineHost.AddClip lays clips out).
+// state (before any, the controller's first clip) go to its object's scripts as that time passes
+// them (EngineHost.AddClip lays clips out).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +29,13 @@ namespace UnityEngine
 		readonly Dictionary<int, object> m_params = new Dictionary<int, object>();
 		int m_state, m_statePath;
 		float m_normalized, m_last = -1f, m_speed = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController;
+		RuntimeAnimatorController m_controller;
+		// A new controller starts over from its default state (its first clip).
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get { return m_controller; }
+			set { m_controller = value; m_state = m_statePath = 0; m_normalized = 0f; m_last = -1f; }
+		}
 		public Avatar avatar;
 
 		public static int StringToHash(string name)
@@ -48,7 +55,7 @@ namespace UnityEngine
 			float now = Time.time, from = m_normalized;
 			if (m_last >= 0f && enabled && gameObject.activeInHierarchy) m_normalized += (now - m_last) * m_speed;
 			m_last = now;
-			AnimationClip clip = runtimeAnimatorController ? runtimeAnimatorController.m_clips.FirstOrDefault(c => c && StringToHash(c.name) == m_state) : null;
+			AnimationClip clip = !m_controller ? null : m_state == 0 ? m_controller.m_clips.FirstOrDefault() : m_controller.m_clips.FirstOrDefault(c => c && StringToHash(c.name) == m_state);
 			if (clip != null)
 				foreach (AnimationEvent e in clip.events)
 					if (e.time / clip.length > from && e.time / clip.length <= m_normalized)

@@ -16,8 +16,9 @@
 //                                blank placeholder), e.g. the "model" of a bundle its mesh and collider;
 //                                "bundle|name" for that asset of the bundles whose file names begin so
 //   EngineHost.Touch(position)   the screen point of a touch: Input.mousePosition from then on
-//   EngineHost.AddClip(animator, state, function)  the animator's controller holds a clip of that state
-//                                whose end calls function on the animator's object (an animation event)
+//   EngineHost.AddClip(animator or controller, state, function)  the (animator's) controller holds a
+//                                clip of that state whose end calls function on the animator's object
+//                                (an animation event)
 // Data folders: Application.persistentDataPath etc. lie under $GAME_DATA_DIR (default: <temp>/GameData).
 using System;
 using System.Collections.Generic;
@@ -64,10 +65,14 @@ namespace UnityEngine
 		public static void Touch(Vector3 position) { Input.s_pointer = position; }
 		public static void AddClip(Animator animator, string state, string function)
 		{
+			if (!animator.runtimeAnimatorController) animator.runtimeAnimatorController = new RuntimeAnimatorController();
+			AddClip(animator.runtimeAnimatorController, state, function);
+		}
+		public static void AddClip(RuntimeAnimatorController controller, string state, string function)
+		{
 			var clip = new AnimationClip { name = state };
 			clip.AddEvent(new AnimationEvent { time = clip.length, functionName = function });
-			if (!animator.runtimeAnimatorController) animator.runtimeAnimatorController = new RuntimeAnimatorController();
-			animator.runtimeAnimatorController.m_clips = animator.runtimeAnimatorController.m_clips.Concat(new[] { clip }).ToArray();
+			controller.m_clips = controller.m_clips.Concat(new[] { clip }).ToArray();
 		}
 		/// <summary>The host laid out go with all that it holds: no blank placeholder any more (asking it for what it lacks finds nothing).</summary>
 		public static void Complete(GameObject go) { go.m_placeholder = false; }
