@@ -36,13 +36,18 @@ namespace Player
 		};
 		static readonly string[] uiRoot = { "UI Root: UIRoot UIPanel", "UI Root/Camera: Camera UICamera" };
 
-		// The prefabs of the start ("prefab > child: scripts" for a child, laid out before the script
-		// whose field of that name it is): each screen's root holds its panel (the terms' text list
-		// scrolls in it; the loading and name screens' backgrounds fit a widget) and the screen's
-		// script; a manager's prefab holds the manager; the home's list scrolls three levels down; the
-		// header's resource buttons show its labels and bars, in the order of their types; the
-		// civilization detail, the age dialog and the age's announcement list two effects (an effect
-		// row's values compare two labels; the announcement's background fits a widget); a technology
+		// The prefabs ("prefab > child: scripts" for a child, laid out before the script whose field
+		// of that name it is): each screen's root holds its panel (the terms' text list scrolls in it)
+		// and the screen's script, named here where its class is not named after the prefab (the sort
+		// dialog of one, two or three columns, each with its title); a manager's prefab holds the
+		// manager; the home's list scrolls three levels down, in a frame about as wide as the screen
+		// (the build list shows its cells side by side); the lists that sort and filter show an icon
+		// for each filter (the cells after the sort's own); the header's resource buttons show its
+		// labels and bars, in the order of their types (they open the shop's items); the placing yes
+		// and no buttons click through their button, as does a building detail's level up (the first
+		// of its level-up buttons); a civilization list's cell (two civilizations, top and bottom)
+		// clicks through its button; the civilization detail, the age dialog and the age's
+		// announcement list two effects (an effect row's values compare two labels); a technology
 		// tree's cells click through their button; the Game's (which a scene's controller makes when
 		// no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts
 		// listed (the civilization list has no protocol holder: the screen sets its own protocol).
@@ -52,20 +57,18 @@ namespace Player
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
 			"Prefabs/Startup/RegisterUI: UIPanel RegisterUI",
-			"Prefabs/Startup/RegisterUI > background/root: UIWidget",
 			"Prefabs/Terms/TermsUI: UIPanelMod UIScrollViewMod TermsCtrl",
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea: UIPanelMod UIScrollViewMod",
 			"Prefabs/Civilization/CivilizationSelectScreen > scrollArea/jitContent (complete): UIJITContent",
-			"Prefabs/Civilization/CivilizationSelectScreen > background/root: UIWidget",
 			"Prefabs/Civilization/CivilizationSelectScreen: UIPanel CivilizationSelectScreen jitContent=jitContent",
+			"Prefabs/Civilization/CivilizationListCell > topCell: CivilizationCell UIButtonEvent onClick=CivilizationCell.OnCellClicked",
+			"Prefabs/Civilization/CivilizationListCell > bottomCell: CivilizationCell UIButtonEvent onClick=CivilizationCell.OnCellClicked",
 			"Prefabs/Civilization/CivilizationListCell: UIWidget CivilizationListCell cellWidget=CivilizationListCell",
-			"Prefabs/Civilization/CiviDetail > background/root: UIWidget",
 			"Prefabs/Civilization/CiviDetail > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Civilization/CiviDetail: UIPanel CivilizationDetail",
 			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls1: CivilizationEffectCtrl",
-			"Prefabs/Civilization/AgeAdvancedEffect > background/root: UIWidget",
 			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls0: CivilizationEffectCtrl",
 			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls1: CivilizationEffectCtrl",
 			"Prefabs/Technology/TechnologyTreeCellUpgrade: TechnologyTreeCellUpgrade UIButtonEvent onClick=TechnologyTreeCellUpgrade.OnCellClick",
@@ -74,7 +77,6 @@ namespace Player
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
-			"Prefabs/Common/UI/LoadingScreen > background/root: UIWidget",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",
 			"Prefabs/Help/InquiryScreen: UIPanel InquiryScreen",
 			"Prefabs/Option/GraphicsQualitySettingDialog: UIPanel GraphicsQualitySettingDialog",
@@ -90,12 +92,11 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/SoldierTrainMenu: UIWidget HomeSoldierTrainBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/ArmyHouseMenu: UIWidget HomeArmyHouseBuildMenuParts",
-			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget mWidth=1200",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list: UIPanelMod UIScrollViewMod",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons0: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons1: UISprite",
-			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons2: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",
 			"Prefabs/SceneHome/UI/BuildingListCell: UIWidget BuildingListCell",
 			"Prefabs/SceneHome/UI/SoldierListItem > statusUpIcon: StatusUpIcon",
@@ -107,6 +108,9 @@ namespace Player
 			"Prefabs/SceneHome/UI/NodeSpinner > minusButton: UIButtonEvent onClick=NodeSpinner.Minus1",
 			"Prefabs/SceneHome/UI/NodeSpinner > plus10Button: UIButtonEvent onClick=NodeSpinner.Plus10",
 			"Prefabs/SceneHome/UI/NodeSpinner > minus10Button: UIButtonEvent onClick=NodeSpinner.Minus10",
+			"Prefabs/SceneHome/UI/YesNoUI: YesNoUI",
+			"Prefabs/SceneHome/UI/YesNoUI > yesButton: UIButtonAOE UIButtonEvent onClick=YesNoUI.OnYesButton",
+			"Prefabs/SceneHome/UI/YesNoUI > noButton: UIButtonAOE UIButtonEvent onClick=YesNoUI.OnNoButton",
 			"Prefabs/SceneHome/UI/ResourcePurchaseDialog: UIPanel ResourcePurchaseDialog",
 			"Prefabs/SceneHome/UI/ShorteningConfirmDialog: UIPanel ShorteningConfirmDialog",
 			"Prefabs/SceneHome/UI/BuildShortenResBuyDialog: UIPanel BuildShortenResBuyDialog",
@@ -116,6 +120,13 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu: UIWidget HomeExpandBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > goldButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByGold",
 			"Prefabs/SceneHome/UI/BuildMenu/ExpandMenu > moneyButton: UIButtonAOE UIButtonEvent onClick=HomeExpandBuildMenuParts.ExecuteDemolishByMoney",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail > LevelUpCheckButtons0: UIButtonAOE",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail: UIWidget HomeResourceDetailParts",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/ResourceDetail > LevelUpCheckButtons0: UIButtonEvent onClick=HomeResourceDetailParts.OnLevelUpClick",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail > LevelUpCheckButtons0: UIButtonAOE",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail: UIWidget HomeStoreHouseDetailParts",
+			"Prefabs/SceneHome/UI/DetailDialog/Building/StoreHouseDetail > LevelUpCheckButtons0: UIButtonEvent onClick=HomeStoreHouseDetailParts.OnLevelUpClick",
+			"Prefabs/Marketplace/MarketplaceScreen > background/root: UIWidget",
 			"Prefabs/Marketplace/MarketplaceScreen: UIPanel MarketplaceScreen",
 			"Prefabs/Alliance/AllyList > scrollView: UIPanelMod UIScrollViewMod",
 			"Prefabs/Alliance/AllyList > scrollView/scrollArea: UIJITContent",
@@ -199,6 +210,16 @@ namespace Player
 			"Prefabs/Profile/Profile: UIPanel Profile",
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
+			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
+			"Prefabs/Shop/ShopCell: UIWidget ShopCell UIButtonEvent onClick=ShopCell.OnCellClick",
+			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
+			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
+			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",
+			"Prefabs/SceneHome/UI/SNSPostDialog: UIPanel SNSPostDialog",
+			"Prefabs/SceneHome/UI/SNSPostDialog > facebookButton: BoxCollider UIButtonEvent onClick=SNSPostDialog.OnFacebookTapped",
+			"Prefabs/SceneHome/UI/SNSPostDialog > closeButton: BoxCollider UIButtonEvent onClick=SNSPostDialog.OnCloseButtonTapped",
+			"Prefabs/HeroEnchant/HeroLimitBreakDialog: UIPanel HeroLimitBreakDialog",
+			"Prefabs/HeroEnchant/HeroLimitBreakDialog > touchArea: BoxCollider UIButtonEvent onClick=HeroLimitBreakDialog.OnTouchScreen",
 			"Prefabs/SceneHome/UI/BuildMenu/EmbassyMenu: UIWidget HomeEmbassyBuildMenuParts",
 			"Prefabs/SceneHome/UI/WorkerHeadIcon: UIWidget WorkerHeadIcon",
 			"Prefabs/SceneHome/UI/HomeVisitorFriendDialog: UIWidget HomeVisitorFriendDialog",
@@ -219,6 +240,75 @@ namespace Player
 			"Prefabs/Alliance/AllianceEstablishDialog > recruitToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > autoJoinToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > establishButton: UIButtonEvent onClick=AllianceEstablishDialog.OnPosiClick UIButtonAOE buttonEvent=establishButton",
+			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
+			"Prefabs/Deck/DeckScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
+			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
+			"Prefabs/Deck/DeckScreen: UIPanel DeckScreen scrollViewSetPage=scrollView",
+			"Prefabs/Deck/DeckScreen > leftArrowButton: UIButtonEvent onClick=DeckScreen.LeftArrowButtonClick",
+			"Prefabs/Deck/DeckScreen > rightArrowButton: UIButtonEvent onClick=DeckScreen.RightArrowButtonClick",
+			"Prefabs/SecretBox/SecretBoxScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
+			"Prefabs/SecretBox/SecretBoxScreen > scrollView/eventList: UICenterOnChild",
+			"Prefabs/SecretBox/SecretBoxScreen: UIPanel SecretBoxScreen scrollViewPanel=scrollView scrollViewSetPage=scrollView",
+			"Prefabs/SecretBox/SecretBoxScreen > leftArrowButton: UIButtonEvent onClick=SecretBoxScreen.LeftArrowButtonClick",
+			"Prefabs/SecretBox/SecretBoxScreen > rightArrowButton: UIButtonEvent onClick=SecretBoxScreen.RightArrowButtonClick",
+			"Prefabs/Friend/FacebookFriendBase > verticalListView/SampleDragLoadingItem: VerticalListDragLoadingItem",
+			"Prefabs/Deck/HeroListScreen > sortSelectedSprite0: UISprite",
+			"Prefabs/Deck/HeroListScreen > sortSelectedSprite1: UISprite",
+			"Prefabs/Deck/HeroListScreen: UIPanel HeroListScreen",
+			"Prefabs/Deck/HeroListScreen > sortButton: UIButtonEvent onClick=HeroListScreen.SortButtonClick",
+			"Prefabs/Deck/HeroListScreen > btnArrowLeft: UIButtonEvent onClick=HeroListScreen.LeftArrowClick",
+			"Prefabs/Deck/HeroListScreen > btnArrowRight: UIButtonEvent onClick=HeroListScreen.RightArrowClick",
+			"Prefabs/Deck/HeroListScreen > leftButton: UIButtonEvent onClick=HeroListScreen.LeftButtonClick",
+			"Prefabs/Deck/HeroListScreen > rightButton: UIButtonEvent onClick=HeroListScreen.RightButtonClick",
+			"Prefabs/Deck/HeroListScreen > detailButton: UIButtonEvent onClick=HeroListScreen.StatusDetailClick",
+			"Prefabs/Deck/HeroListScreen > skillButtonIcon: UIButtonEvent onClick=HeroListScreen.StatusSkillClick",
+			"Prefabs/Technology/TechnologyScreen: UIPanel TechnologyTreeScreen",
+			"Prefabs/Friend/IdSearch: UIPanel IdSearchScreen",
+			"Prefabs/Option/PushNoticeSettingDialog: UIPanel PushNotificationSettingDialog",
+			"Prefabs/Option/PushNoticeSettingDialog > cityGrowthToggle: BoxCollider UIToggle onChange=PushNotificationSettingDialog.OnChangeToggle",
+			"Prefabs/Option/PushNoticeSettingDialog > produceToggle: BoxCollider UIToggle onChange=PushNotificationSettingDialog.OnChangeToggle",
+			"Prefabs/Option/PushNoticeSettingDialog > okButton: UIButtonEvent onClick=PushNotificationSettingDialog.OKButtonClick",
+			"Prefabs/Common/UI/SortDialog/SortDialog1 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog1 > dialogColumns0: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog1: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns0: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > categoryLabel1: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns1: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog2: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns0: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel1: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns1: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel2: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns2: UIJITContent",
+			"Prefabs/Common/UI/SortDialog/SortDialog3: UIPanel SortDialog",
+			"Prefabs/Common/UI/SortDialog/SortCell: UIWidget SortCell",
+			"Prefabs/Option/OptionBase: UIPanel OptionBase",
+			"Prefabs/Option/OptionBase > bgmToggle: BoxCollider UIToggle onChange=OptionBase.OnBgmChange",
+			"Prefabs/Option/OptionBase > seToggle: BoxCollider UIToggle onChange=OptionBase.OnSeChange",
+			"Prefabs/Option/OptionBase > voiceToggle: BoxCollider UIToggle onChange=OptionBase.OnVoiceChange",
+			"Prefabs/Option/OptionBase > facebookToggle: BoxCollider UIToggle onChange=OptionBase.OnFacebookChange",
+			"Prefabs/Option/OptionBase > googlePlayToggle: BoxCollider UIToggle onChange=OptionBase.OnPlatformServiceChange",
+			"Prefabs/Option/OptionBase > googlePlayAchievementBtn: UIButtonEvent onClick=OptionBase.OnPlatformServiceAchievement",
+			"Prefabs/Chat/ChatTop: UIPanel ChatTop",
+			"Prefabs/Chat/ChatTop > tab/worldChatTab: UITab onChange=ChatTab.OnWorldChatTabClicked",
+			"Prefabs/Chat/ChatTop > tab/allianceChatTab: UITab onChange=ChatTab.OnAllianceChatTabClicked",
+			"Prefabs/Chat/ChatTop > tab/friendBattleTab: UITab onChange=ChatTab.OnFriendBattleTabClicked",
+			"Prefabs/Chat/ChatTop > talkInput: UIInputAOE onSubmit=ChatTop.OnTalkSubmit onChange=ChatTop.OnTalkInputChange",
+			"Prefabs/Chat/ChatTop > searchAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceSearch",
+			"Prefabs/Chat/ChatTop > establishAllianceButton: UIButtonEvent onClick=ChatTop.OnAllianceEstablish",
+			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
+			"Prefabs/Reward/RewardList: UIPanel RewardList",
+			"Prefabs/Reward/RewardList > receiveAllButton: UIButtonEvent onClick=RewardList.OnReceiveAllTapped",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm: UIPanel WorldMapRevivalChangeComfirm",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > okButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.OkButtonClick",
+			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > cancelButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.CancelButtonClick",
 			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale",
 			"Prefabs/Startup/LoginBonus > chests0/effect: LoginBonusEffect",
 			"Prefabs/Startup/LoginBonus > chests0/effect/tweenScales0: TweenScale onFinished=LoginBonusEffect.OnEffectFinished",
@@ -367,14 +457,15 @@ namespace Player
 			return typeof(UIRoot).Assembly.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
 		}
 
-		// "field=value" after a script is what the prefab holds in that script's field: a number's,
-		// a text's or an enum's value, a vector "x,y,z" (of a field or property: a collider's centre
-		// and size, a transform's localEulerAngles), or the prefab's object of that name (a child of
-		// the script's object where there is none yet) with a component of the field's type; for an
-		// event list, "Script.Method" of the prefab that the event calls (the script on the object
-		// or the nearest above it, else the prefab's first); for a list of objects, their names
-		// "a,b". "State>Function" after an Animator is a clip of its controller whose end calls
-		// Function (an animation event).
+		// "field=value" after a script is what the prefab holds in that script's field (or in a field
+		// of the class it holds: "field.inner=value"): a number's, a text's or an enum's value, a
+		// vector "x,y,z" (of a field or property: a collider's centre and size, a transform's
+		// localEulerAngles), or the prefab's object of that name (a child of the script's object where
+		// there is none yet), with a component of the field's type where it holds one; for an event
+		// list, "Script.Method" of the prefab that the event calls (the script on the object or the
+		// nearest above it, else the prefab's first); for a list of objects, their names "a,b";
+		// "field=" where the prefab holds none (the blank one made for it goes). "State>Function"
+		// after an Animator is a clip of its controller whose end calls Function (an animation event).
 		static void AddScripts(GameObject go, string scripts, string where)
 		{
 			Component last = null;
@@ -385,11 +476,21 @@ namespace Player
 					continue;
 				}
 				if (set.Length == 2) {
-					FieldInfo f = last.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					object holder = last;
+					FieldInfo f = null;
+					foreach (string name in set[0].Split('.')) {
+						if (f != null) holder = f.GetValue(holder);
+						f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					}
+					if (set[1].Length == 0) {
+						Object.DestroyImmediate(((Component)f.GetValue(holder)).gameObject);
+						f.SetValue(holder, null);
+						continue;
+					}
 					if (f == null || f.FieldType == typeof(Vector3)) {
 						float[] v = set[1].Split(',').Select(float.Parse).ToArray();
-						if (f != null) f.SetValue(last, new Vector3(v[0], v[1], v[2]));
-						else last.GetType().GetProperty(set[0]).SetValue(last, new Vector3(v[0], v[1], v[2]));
+						if (f != null) f.SetValue(holder, new Vector3(v[0], v[1], v[2]));
+						else holder.GetType().GetProperty(set[0]).SetValue(holder, new Vector3(v[0], v[1], v[2]));
 						continue;
 					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
@@ -397,19 +498,19 @@ namespace Player
 						Type owner = Script(call[0]);
 						Component target = null;
 						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
-						((List<EventDelegate>)f.GetValue(last)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
+						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
 						continue;
 					}
 					if (f.FieldType == typeof(List<GameObject>)) {
-						f.SetValue(last, set[1].Split(',').Select(n => Tree(go.transform.root).FirstOrDefault(g => g.name == n) ?? go.transform.Find(n).gameObject).ToList());
+						f.SetValue(holder, set[1].Split(',').Select(n => Tree(go.transform.root).FirstOrDefault(g => g.name == n) ?? go.transform.Find(n).gameObject).ToList());
 						continue;
 					}
 					if (f.FieldType == typeof(string) || f.FieldType.IsPrimitive) {
-						f.SetValue(last, Convert.ChangeType(set[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+						f.SetValue(holder, Convert.ChangeType(set[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;
-					f.SetValue(last, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
+					f.SetValue(holder, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : f.FieldType == typeof(GameObject) ? (object)held : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
 					continue;
 				}
 				Type type = Script(script);
@@ -529,27 +630,32 @@ namespace Player
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
-		/// tapped where it shows on the screen); else calls the click handler of that name on an open
-		/// screen or bar (or on a part of one, a list's first cell for instance).
+		/// tapped where it shows on the screen, unless it is a button of a view of its own, a
+		/// technology tree's cell); else calls the click handler of that name on an open screen or
+		/// bar (or on a part of one, a list's first cell for instance, or with "HANDLER TEXT" the
+		/// part that shows that text).
 		/// </summary>
 		public static bool Tap(string name)
 		{
 			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
 				?? GameObject.Find(name) ?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
-			Vector3? at = go != null && !Under<UIRoot>(go.transform) ? Shown(go) : null;
+			Vector3? at = go != null && !Under<UIRoot>(go.transform) && go.GetComponents<UIButtonEvent>().Length == 0 ? Shown(go) : null;
 			if (at != null) {
 				EngineHost.Touch(at.Value);
 				EasyTouch.Raise(EasyTouch.EventType.On_SimpleTap, new Gesture { position = at.Value, startPosition = at.Value });
 				return true;
 			}
 			if (go != null) {
+				EngineHost.Touch(Input.mousePosition);
 				UICamera.Click(go);
 				return true;
 			}
+			// "HANDLER TEXT": the handler of the part that shows that text (one cell of a list).
+			string[] handler = name.Split(new[] { ' ' }, 2);
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
-					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == name);
-					if (m == null) continue;
+					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
+					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1])) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}
@@ -558,16 +664,17 @@ namespace Player
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,
 		// then near each corner) that no other object covers (or, for the building being moved, which
-		// alone a finger picks then, that shows at all).
+		// alone a finger picks then, that shows at all). The colliders that a building is moved by
+		// count only then (a finger picks them only while a building is moved).
 		static Vector3? Shown(GameObject go, bool alone = false)
 		{
-			Collider[] own = go.GetComponentsInChildren<Collider>();
+			Collider[] own = go.GetComponentsInChildren<Collider>().Where(c => alone || c.gameObject.layer != LayerConst.BuildingMove).ToArray();
 			if (Camera.main == null) return null;
 			foreach (Bounds b in own.Select(c => c.bounds))
 				foreach (Vector3 p in new[] { b.center }.Concat(Enumerable.Range(0, 8).Select(i => b.center + 0.9f * Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))))) {
 					Vector3 s = Camera.main.WorldToScreenPoint(p);
 					Ray ray = Camera.main.ScreenPointToRay(s);
-					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude).ToArray();
+					RaycastHit[] hits = Physics.RaycastAll(ray).Where(h => h.distance <= (p - ray.origin).magnitude && (alone || h.collider.gameObject.layer != LayerConst.BuildingMove)).ToArray();
 					if (s.z > 0f && hits.Any(h => own.Contains(h.collider)) && (alone || hits.All(h => own.Contains(h.collider)))) return s;
 				}
 			return null;

@@ -149,10 +149,10 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('FIRST_BATTLE_TUTORIAL_ID', 1),
   ('INITIAL_SOLDIER_ID', 21),
   ('INFORMATION_SUMMARY_LOAD_NUMBER', 0),
-  ('SECRET_BOX_RARITY_SUPER_RARE', 0),
-  ('SECRET_BOX_RARITY_RARE_PLUS', 0),
-  ('SECRET_BOX_RARITY_RARE', 0),
-  ('SECRET_BOX_ANIMATION_HEROS_DEFAULT_NUM', 0),
+  ('SECRET_BOX_RARITY_SUPER_RARE', 5),
+  ('SECRET_BOX_RARITY_RARE_PLUS', 4),
+  ('SECRET_BOX_RARITY_RARE', 3),
+  ('SECRET_BOX_ANIMATION_HEROS_DEFAULT_NUM', 3),
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 0),
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 0),
   ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 0),
@@ -167,7 +167,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('DOMINANCE_RANKING_SCROLL_NUMBER', 20),
   ('DOMINANCE_EVALUATION_BASE_POINT', 100),
   ('DOMINANCE_LOSE_EVALUATION_RATE', 500000),
-  ('TECHNOLOGY_RESET_GEM_VALUE', 50),
+  ('TECHNOLOGY_RESET_GEM_VALUE', 30),
   ('BATTLE_EXP_BONUS_BEFORE_END_MINUTES', 0),
   ('EVENT_WIN_NO_CONSUME_BEFORE_END_MINUTES', 0),
   ('USER_REVIEW_RECOMMEND_DAY', 3),
@@ -1790,10 +1790,18 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD', 'Rewards', '報酬', NULL, NULL),
   ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_HIGH_RANKER', 'Top ranks', '上位', NULL, NULL);
 -- Shop, profile, friends and the secret box (issue 26; ids 100-119, items 1000-1199).
--- Two titles a player may wear (grades 1 and 2).
+-- The bundles of the secret box's draw (its effects) and of a drawn hero's detail.
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'effect-secretbox.unity3d', 1024, '', 1),
+  (2, 'ui-bg-hero-shine.unity3d', 1024, '', 1), (2, 'ui-bg-footer-hero-detail.unity3d', 1024, '', 1);
+-- Two titles a player may wear (grades 1 and 2), won by the objectives of raising a mill to level 2
+-- and of building a storehouse (they come to the present box).
 INSERT INTO person_title_m (id, name, grade, description) VALUES
   (100, 'TITLE_NAME_100', 1, 'TITLE_DESCRIPTION_100'),
   (101, 'TITLE_NAME_101', 2, 'TITLE_DESCRIPTION_101');
+INSERT INTO objective_m (id, name, objective_group, group_sort_id, description, visible, criterion, reward_pack_id, title_id, visible_progress) VALUES
+  (100, 'OBJECTIVE_NAME_100', 1411, 1, 'OBJECTIVE_DESCRIPTION_100', 1, 2, NULL, 100, 1),
+  (101, 'OBJECTIVE_NAME_101', 1421, 1, 'OBJECTIVE_DESCRIPTION_101', 1, 1, NULL, 101, 1);
 -- The secret box's tickets: the gold ticket draws from the hero box's common heroes.
 INSERT INTO item_m (item_m_id, sort_id, name, description, use_message, effect_type, effect_value, effect_value2, graphic, thumbnail_graphic, atlas) VALUES
   (1000, 100, 'ITEM_NAME_1000', 'ITEM_DESCRIPTION_1000', '', 1, 0, 0, 'item-ticket-gold', 'item-ticket-gold', 1);
@@ -2133,12 +2141,12 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('GACHA_LIST_PREMIUM_GACHA', 'Premium Box', 'プレミアムボックス', NULL, NULL),
   ('GACHA_LIST_NOMAL_GACHA', 'Friendship Box', 'フレンドボックス', NULL, NULL),
   ('GACHA_LIST_SPECIAL_GACHA', 'Event Box', 'イベントボックス', NULL, NULL),
-  ('GACHA_LIST_GEM_NUMBER', '{0} gems', '{0}ジェム', NULL, NULL),
-  ('GACHA_LIST_GACHA_POINT_NUMBER', '{0} points', '{0}ポイント', NULL, NULL),
-  ('GACHA_LIST_TICKET_NUMBER', '{0} tickets', '{0}枚', NULL, NULL),
+  ('GACHA_LIST_GEM_NUMBER', 'Gems held', '所持ジェム', NULL, NULL),
+  ('GACHA_LIST_GACHA_POINT_NUMBER', 'Friend points held', '所持フレンドポイント', NULL, NULL),
+  ('GACHA_LIST_TICKET_NUMBER', 'Tickets held', '所持チケット', NULL, NULL),
   ('GACHA_LIST_DIALOG_GEM_NUMBER', '{0} gems', '{0}ジェム', NULL, NULL),
-  ('GACHA_LIST_DIALOG_TICKET_NUMBER', '{0} held', '所持{0}枚', NULL, NULL),
-  ('GACHA_LIST_DIALOG_SELECT_GEM', 'Pay with gems', 'ジェムで回す', NULL, NULL),
+  ('GACHA_LIST_DIALOG_TICKET_NUMBER', '{0} ({1} held)', '{0}（所持{1}枚）', NULL, NULL),
+  ('GACHA_LIST_DIALOG_SELECT_GEM', 'Draw the {1} for {0} gems.', '{0}ジェムで{1}を回します。', NULL, NULL),
   ('GACHA_LIST_SELECT_TICKET_NOTHING', 'You have no tickets.', 'チケットがありません。', NULL, NULL),
   ('GACHA_LIST_SELECT_TICKET_USEUP', 'You have used up your tickets.', 'チケットを使い切りました。', NULL, NULL),
   ('GACHA_LIST_PICKUP_RATE', '{0} times the chance', '出現率{0}倍', NULL, NULL),
@@ -2151,11 +2159,15 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_DES', 'A box has ended. The list will reload.', 'ボックスが終了しました。更新します。', NULL, NULL),
   ('GACHA_ERROR_DIALOG_SALE_EVENT_END_RELOAD_OK', 'OK', 'OK', NULL, NULL),
   ('GACHA_BONUS_ITEM_TEXT', 'You got a bonus item!', 'ボーナスアイテムを獲得しました！', NULL, NULL),
-  ('TRANSCENDENCE_DES', '{0} broke its limit!', '{0}が限界突破しました！', NULL, NULL),
-  ('TITLE_NAME_100', 'Newcomer', '新参者', NULL, NULL),
-  ('TITLE_DESCRIPTION_100', 'A title for a new leader.', '新たな指導者の称号。', NULL, NULL),
-  ('TITLE_NAME_101', 'Good Friend', 'よき友', NULL, NULL),
-  ('TITLE_DESCRIPTION_101', 'A title for one who made a friend.', '友を得た者の称号。', NULL, NULL),
+  ('TRANSCENDENCE_DES', 'The hero broke its limit: its level cap rose.', '限界突破しました。レベル上限が上がりました。', NULL, NULL),
+  ('TITLE_NAME_100', 'Miller', '粉屋', NULL, NULL),
+  ('TITLE_DESCRIPTION_100', 'Raised a mill to level 2.', '製粉所をレベル2にした者。', NULL, NULL),
+  ('TITLE_NAME_101', 'Keeper', '蔵番', NULL, NULL),
+  ('TITLE_DESCRIPTION_101', 'Built a storehouse.', '倉庫を建てた者。', NULL, NULL),
+  ('OBJECTIVE_NAME_100', 'A Better Mill', '製粉所の強化', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_100', 'Raise a mill to level 2.', '製粉所をレベル2にしよう。', NULL, NULL),
+  ('OBJECTIVE_NAME_101', 'A Storehouse', '倉庫', NULL, NULL),
+  ('OBJECTIVE_DESCRIPTION_101', 'Build a storehouse.', '倉庫を建てよう。', NULL, NULL),
   ('ITEM_NAME_1000', 'Gold Ticket', 'ゴールドチケット', NULL, NULL),
   ('ITEM_DESCRIPTION_1000', 'Draws a common hero from the Premium Box.', 'プレミアムボックスで通常の武将を1回引けます。', NULL, NULL),
   ('SHOP_NAME_101', 'Food', '食料', NULL, NULL),
@@ -2218,7 +2230,122 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_NO', 'No', 'いいえ', NULL, NULL),
   ('CITY_DIALOG_BUILDING_CONFIRM_REMOVE_MILITARY_UNIT_OK', 'Dismiss', '解雇する', NULL, NULL),
   ('CITY_DIALOG_BUILDING_FINISH_REMOVE_MILITARY_UNIT_DES', 'Soldiers dismissed.', '兵士を解雇しました。', NULL, NULL);
+-- The words of the shop's shortages, purchases and store answers.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('SHOP_ERROR_SHORTAGE_GEM_DES', 'SHOP_ERROR_SHORTAGE_GEM_DES'),
+  ('SHOP_ERROR_SHORTAGE_ALLIANCE_POINT_DES', 'SHOP_ERROR_SHORTAGE_ALLIANCE_POINT_DES'),
+  ('SHOP_ERROR_SHORTAGE_ALLIANCE_POINT_OK', 'SHOP_ERROR_SHORTAGE_ALLIANCE_POINT_OK'),
+  ('SHOP_ERROR_DIALOG_HERO_TESTAMENT_CANT_BUY_DES', 'SHOP_ERROR_DIALOG_HERO_TESTAMENT_CANT_BUY_DES'),
+  ('SHOP_ERROR_DIALOG_HERO_TESTAMENT_CANT_BUY_DES_NO', 'SHOP_ERROR_DIALOG_HERO_TESTAMENT_CANT_BUY_DES_NO'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_LIMIT_ITEM_DES', 'SHOP_ERROR_DIALOG_CANT_BUY_LIMIT_ITEM_DES'),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_LIMIT_ITEM_OK', 'SHOP_ERROR_DIALOG_CANT_BUY_LIMIT_ITEM_OK'),
+  ('SHOP_DIALOG_COMPLETE_BUY_ITEM_DES', 'SHOP_DIALOG_COMPLETE_BUY_ITEM_DES'),
+  ('SHOP_DIALOG_COMPLETE_BUY_SALE_DES', 'SHOP_DIALOG_COMPLETE_BUY_SALE_DES'),
+  ('SHOP_DIALOG_COMPLETE_BUY_GEM_DES', 'SHOP_DIALOG_COMPLETE_BUY_GEM_DES'),
+  ('SHOP_DIALOG_COMPLETE_EXCHANGE_DES', 'SHOP_DIALOG_COMPLETE_EXCHANGE_DES'),
+  ('SHOP_DIALOG_CONFIRM_IS_ADULT_DES', 'SHOP_DIALOG_CONFIRM_IS_ADULT_DES'),
+  ('SHOP_DIALOG_CONFIRM_IS_ADULT_YES', 'SHOP_DIALOG_CONFIRM_IS_ADULT_YES'),
+  ('SHOP_DIALOG_CONFIRM_IS_ADULT_NO', 'SHOP_DIALOG_CONFIRM_IS_ADULT_NO'),
+  ('SHOP_DIALOG_CONFIRM_IS_PERMITTED_DES', 'SHOP_DIALOG_CONFIRM_IS_PERMITTED_DES'),
+  ('SHOP_DIALOG_CONFIRM_IS_PERMITTED_YES', 'SHOP_DIALOG_CONFIRM_IS_PERMITTED_YES'),
+  ('SHOP_DIALOG_CONFIRM_IS_PERMITTED_NO', 'SHOP_DIALOG_CONFIRM_IS_PERMITTED_NO'),
+  ('ERROR_DIALOG_PURCHASE_PERMITTION_REQUIRED', 'ERROR_DIALOG_PURCHASE_PERMITTION_REQUIRED'),
+  ('ERROR_DIALOG_PURCHASE_PERMITTION_REQUIRED_OK', 'ERROR_DIALOG_PURCHASE_PERMITTION_REQUIRED_OK'),
+  ('SHOP_PURCHASE_CANCEL', 'SHOP_PURCHASE_CANCEL'),
+  ('SHOP_PURCHASE_CANCEL_OK', 'SHOP_PURCHASE_CANCEL_OK'),
+  ('SHOP_PURCHASE_NOT_SUPPORTED', 'SHOP_PURCHASE_NOT_SUPPORTED'),
+  ('SHOP_PURCHASE_NOT_SUPPORTED_OK', 'SHOP_PURCHASE_NOT_SUPPORTED_OK'),
+  ('SHOP_PURCHASE_WAITING_FOR_PERMISSION', 'SHOP_PURCHASE_WAITING_FOR_PERMISSION'),
+  ('SHOP_PURCHASE_WAITING_FOR_PERMISSION_OK', 'SHOP_PURCHASE_WAITING_FOR_PERMISSION_OK'),
+  ('ERROR_DIALOG_PURCHASE_FAILURE', 'ERROR_DIALOG_PURCHASE_FAILURE'),
+  ('ERROR_DIALOG_PURCHASE_FAILURE_RELOAD', 'ERROR_DIALOG_PURCHASE_FAILURE_RELOAD'),
+  ('ERROR_DIALOG_PURCHASE_MAINTENANCE', 'ERROR_DIALOG_PURCHASE_MAINTENANCE'),
+  ('ERROR_DIALOG_PURCHASE_MAINTENANCE_OK', 'ERROR_DIALOG_PURCHASE_MAINTENANCE_OK');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('SHOP_ERROR_SHORTAGE_GEM_DES', 'You need {0} more gems.', 'ジェムが{0}個足りません。', NULL, NULL),
+  ('SHOP_ERROR_SHORTAGE_ALLIANCE_POINT_DES', 'You do not have enough points.', 'ポイントが足りません。', NULL, NULL),
+  ('SHOP_ERROR_SHORTAGE_ALLIANCE_POINT_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_HERO_TESTAMENT_CANT_BUY_DES', 'You do not have enough medals.', '勲章が足りません。', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_HERO_TESTAMENT_CANT_BUY_DES_NO', 'OK', 'OK', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_LIMIT_ITEM_DES', 'You have bought as many as you may.', '購入上限に達しています。', NULL, NULL),
+  ('SHOP_ERROR_DIALOG_CANT_BUY_LIMIT_ITEM_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_DIALOG_COMPLETE_BUY_ITEM_DES', 'Bought.', '購入しました。', NULL, NULL),
+  ('SHOP_DIALOG_COMPLETE_BUY_SALE_DES', 'Bought.', '購入しました。', NULL, NULL),
+  ('SHOP_DIALOG_COMPLETE_BUY_GEM_DES', 'Gems bought.', 'ジェムを購入しました。', NULL, NULL),
+  ('SHOP_DIALOG_COMPLETE_EXCHANGE_DES', 'Exchanged.', '交換しました。', NULL, NULL),
+  ('SHOP_DIALOG_CONFIRM_IS_ADULT_DES', 'Are you under 20?', '20歳未満ですか？', NULL, NULL),
+  ('SHOP_DIALOG_CONFIRM_IS_ADULT_YES', 'Yes', 'はい', NULL, NULL),
+  ('SHOP_DIALOG_CONFIRM_IS_ADULT_NO', 'No', 'いいえ', NULL, NULL),
+  ('SHOP_DIALOG_CONFIRM_IS_PERMITTED_DES', 'Do you have your guardian''s permission?', '保護者の同意を得ていますか？', NULL, NULL),
+  ('SHOP_DIALOG_CONFIRM_IS_PERMITTED_YES', 'Yes', 'はい', NULL, NULL),
+  ('SHOP_DIALOG_CONFIRM_IS_PERMITTED_NO', 'No', 'いいえ', NULL, NULL),
+  ('ERROR_DIALOG_PURCHASE_PERMITTION_REQUIRED', 'A guardian''s permission is needed to buy.', '購入には保護者の同意が必要です。', NULL, NULL),
+  ('ERROR_DIALOG_PURCHASE_PERMITTION_REQUIRED_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_PURCHASE_CANCEL', 'The purchase was cancelled.', '購入をキャンセルしました。', NULL, NULL),
+  ('SHOP_PURCHASE_CANCEL_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_PURCHASE_NOT_SUPPORTED', 'Purchases are not supported on this device.', 'この端末では購入できません。', NULL, NULL),
+  ('SHOP_PURCHASE_NOT_SUPPORTED_OK', 'OK', 'OK', NULL, NULL),
+  ('SHOP_PURCHASE_WAITING_FOR_PERMISSION', 'The purchase waits for permission.', '購入は承認待ちです。', NULL, NULL),
+  ('SHOP_PURCHASE_WAITING_FOR_PERMISSION_OK', 'OK', 'OK', NULL, NULL),
+  ('ERROR_DIALOG_PURCHASE_FAILURE', 'The purchase failed.', '購入に失敗しました。', NULL, NULL),
+  ('ERROR_DIALOG_PURCHASE_FAILURE_RELOAD', 'Retry', '再試行', NULL, NULL),
+  ('ERROR_DIALOG_PURCHASE_MAINTENANCE', 'The store is under maintenance.', 'ストアはメンテナンス中です。', NULL, NULL),
+  ('ERROR_DIALOG_PURCHASE_MAINTENANCE_OK', 'OK', 'OK', NULL, NULL);
 
+-- Account link and platform achievements (issue 28; ids 140-159).
+-- The platform's achievements: the Britons' empire built to its first and to its second age.
+INSERT INTO achievement_m (achievement_m_id, achievement_type, custom_value, incremental_value, google_play_id, game_center_id) VALUES
+  (140, 1, 1, 1, 'build_empire_1_age_1', 'build_empire_1_age_1'),
+  (141, 1, 1, 2, 'build_empire_1_age_2', 'build_empire_1_age_2');
+-- The words of the data link: the unlink's warning, another account found on linking (the reload's
+-- OK after taking it over), and a sign-in that does not answer.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT', 'TRANSFER_DATA_DIALOG_IMPORTANT_POINT'),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK', 'TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK'),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_NO', 'TRANSFER_DATA_DIALOG_IMPORTANT_POINT_NO'),
+  ('DATA_LINK_OVERWRITE_CONFIRM', 'DATA_LINK_OVERWRITE_CONFIRM'),
+  ('DATA_LINK_OVERWRITE_CONFIRM_NO', 'DATA_LINK_OVERWRITE_CONFIRM_NO'),
+  ('DATA_LINK_OVERWRITE_CONFIRM_YES', 'DATA_LINK_OVERWRITE_CONFIRM_YES'),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM'),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO'),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES', 'DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES'),
+  ('START_UP_GAME_RELOAD_CONFIRM_OK', 'START_UP_GAME_RELOAD_CONFIRM_OK'),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES', 'DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES'),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL', 'DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL'),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_OK', 'DATA_LINK_TUTORIAL_ERROR_DIALOG_OK'),
+  ('DATA_LINK_FIRST_IOS_ERROR_DIALOG_ANDROID_DES', 'DATA_LINK_FIRST_IOS_ERROR_DIALOG_ANDROID_DES');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT', 'Unlink the account from Google Play Games? Without the link, this player cannot be taken over on another device.', 'Google Play ゲームとの連携を解除しますか？連携していないと、このプレイヤーを他の端末に引き継げません。', NULL, NULL),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_OK', 'Unlink', '解除する', NULL, NULL),
+  ('TRANSFER_DATA_DIALOG_IMPORTANT_POINT_NO', 'Keep', '解除しない', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM', 'Play as the linked player on this device? This device''s own player will no longer be reachable.', 'この端末で連携済みのプレイヤーを遊びますか？この端末のプレイヤーは遊べなくなります。', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_CONFIRM_YES', 'Yes', 'はい', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM', 'Link this device''s player instead? The other player''s link will be removed.', 'この端末のプレイヤーを連携しますか？もう一方のプレイヤーの連携は解除されます。', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('DATA_LINK_OVERWRITE_DELETE_CONFIRM_YES', 'Yes', 'はい', NULL, NULL),
+  ('START_UP_GAME_RELOAD_CONFIRM_OK', 'OK', 'OK', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_ANDROID_DES', 'Google Play Games did not answer. Start without the link, or try again?', 'Google Play ゲームから応答がありません。連携せずに始めますか？もう一度試しますか？', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_CANCEL', 'Start', '始める', NULL, NULL),
+  ('DATA_LINK_TUTORIAL_ERROR_DIALOG_OK', 'Try again', 'もう一度', NULL, NULL),
+  ('DATA_LINK_FIRST_IOS_ERROR_DIALOG_ANDROID_DES', 'Google Play Games did not answer. Please try again later.', 'Google Play ゲームから応答がありません。しばらくしてからもう一度お試しください。', NULL, NULL);
+-- The build list's filter (its sort dialog's choices).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('SEARCH_TITLE_BUILDING_CATEGORY', 'SEARCH_TITLE_BUILDING_CATEGORY'),
+  ('SEARCH_BUILDING_ALL', 'SEARCH_BUILDING_ALL'),
+  ('SEARCH_BUILDING_BUILDABLE', 'SEARCH_BUILDING_BUILDABLE'),
+  ('SEARCH_BUILDING_RESOURCE', 'SEARCH_BUILDING_RESOURCE'),
+  ('SEARCH_BUILDING_SOLDIER', 'SEARCH_BUILDING_SOLDIER'),
+  ('SEARCH_BUILDING_DECORATION', 'SEARCH_BUILDING_DECORATION'),
+  ('SEARCH_BUILDING_OTHER', 'SEARCH_BUILDING_OTHER');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('SEARCH_TITLE_BUILDING_CATEGORY', 'Category', 'カテゴリー', NULL, NULL),
+  ('SEARCH_BUILDING_ALL', 'All', 'すべて', NULL, NULL),
+  ('SEARCH_BUILDING_BUILDABLE', 'Buildable', '建設可能', NULL, NULL),
+  ('SEARCH_BUILDING_RESOURCE', 'Resources', '資源', NULL, NULL),
+  ('SEARCH_BUILDING_SOLDIER', 'Soldiers', '兵士', NULL, NULL),
+  ('SEARCH_BUILDING_DECORATION', 'Decorations', '装飾', NULL, NULL),
+  ('SEARCH_BUILDING_OTHER', 'Others', 'その他', NULL, NULL);
 -- The words of the technology tree, its dialogs and its reset ({0} a civilization or an age, {1} an age).
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
   ('COMMON_AGE', 'COMMON_AGE'),
@@ -2382,3 +2509,73 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('MERGE_SET_ERROR_REINFORCE_MAX_OK', 'OK', 'OK', NULL, NULL),
   ('MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION', 'The enchant event has ended.', '強化イベントは終了しました。', NULL, NULL),
   ('MERGE_ERROR_DIALOG_EVENT_ENDED_OK', 'OK', 'OK', NULL, NULL);
+
+-- The words of a civilization change ({0} the civilization).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CIVILIZATION_DIALOG_CHANGE_CONFIRM', 'CIVILIZATION_DIALOG_CHANGE_CONFIRM'),
+  ('CIVILIZATION_DIALOG_CHANGE_CONFIRM_NO', 'CIVILIZATION_DIALOG_CHANGE_CONFIRM_NO'),
+  ('CIVILIZATION_DIALOG_CHANGE_CONFIRM_YES', 'CIVILIZATION_DIALOG_CHANGE_CONFIRM_YES'),
+  ('CIVILIZATION_SELECT_CHANGE_DES', 'CIVILIZATION_SELECT_CHANGE_DES'),
+  ('CIVILIZATION_SELECT_CHANGE_DES_OK', 'CIVILIZATION_SELECT_CHANGE_DES_OK'),
+  ('CIVILIZATION_EXPAND_CHANGE_CONFIRM', 'CIVILIZATION_EXPAND_CHANGE_CONFIRM');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('CIVILIZATION_DIALOG_CHANGE_CONFIRM', 'Change the civilization to {0}?', '文明を{0}に変更しますか？', NULL, NULL),
+  ('CIVILIZATION_DIALOG_CHANGE_CONFIRM_NO', 'No', 'いいえ', NULL, NULL),
+  ('CIVILIZATION_DIALOG_CHANGE_CONFIRM_YES', 'Change', '変更する', NULL, NULL),
+  ('CIVILIZATION_SELECT_CHANGE_DES', 'The civilization cannot be changed while its age advances.', '時代進化中は文明を変更できません。', NULL, NULL),
+  ('CIVILIZATION_SELECT_CHANGE_DES_OK', 'OK', 'OK', NULL, NULL),
+  ('CIVILIZATION_EXPAND_CHANGE_CONFIRM', 'The civilization can be changed again for free after:', '次に無料で文明を変更できるまで', NULL, NULL);
+
+-- The words of the soldier, weapon and hero lists' sorting and filters.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('SORT_ID', 'SORT_ID'),
+  ('SORT_HEALTH', 'SORT_HEALTH'),
+  ('SORT_ATTACK', 'SORT_ATTACK'),
+  ('SORT_MELEE_RESISTANCE', 'SORT_MELEE_RESISTANCE'),
+  ('SORT_RANGED_RESISTANCE', 'SORT_RANGED_RESISTANCE'),
+  ('SORT_MOBILITY', 'SORT_MOBILITY'),
+  ('SORT_ATTACK_RANGE', 'SORT_ATTACK_RANGE'),
+  ('SORT_ATTACK_SPEED', 'SORT_ATTACK_SPEED'),
+  ('SORT_TITLE_SOLDIER_STATUS', 'SORT_TITLE_SOLDIER_STATUS'),
+  ('SORT_TITLE_ARMS_STATUS', 'SORT_TITLE_ARMS_STATUS'),
+  ('SEARCH_TITLE_SOLDIER_CATEGORY', 'SEARCH_TITLE_SOLDIER_CATEGORY'),
+  ('SEARCH_SOLDIER_ALL', 'SEARCH_SOLDIER_ALL'),
+  ('SEARCH_SOLDIER_SWORDSMAN', 'SEARCH_SOLDIER_SWORDSMAN'),
+  ('SEARCH_SOLDIER_SPEARMAN', 'SEARCH_SOLDIER_SPEARMAN'),
+  ('SEARCH_SOLDIER_CAVALRY', 'SEARCH_SOLDIER_CAVALRY'),
+  ('SEARCH_SOLDIER_ARCHER', 'SEARCH_SOLDIER_ARCHER'),
+  ('SEARCH_SOLDIER_UNIQUE_UNIT', 'SEARCH_SOLDIER_UNIQUE_UNIT'),
+  ('CITY_LIST_BUTTON_FILTER', 'CITY_LIST_BUTTON_FILTER'),
+  ('SORT_HERO_NEW', 'SORT_HERO_NEW'),
+  ('SORT_LV_UP', 'SORT_LV_UP'),
+  ('SORT_RARITY_UP', 'SORT_RARITY_UP'),
+  ('SORT_SOLDIER_NUMBER_UP', 'SORT_SOLDIER_NUMBER_UP'),
+  ('SORT_TITLE_HERO_STATUS', 'SORT_TITLE_HERO_STATUS'),
+  ('SORT_TITLE_SKILL', 'SORT_TITLE_SKILL'),
+  ('SORT_TITLE_SPECIALTY_SOLDIER', 'SORT_TITLE_SPECIALTY_SOLDIER');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('SORT_ID', 'Newest', '取得順', NULL, NULL),
+  ('SORT_HEALTH', 'HP', 'HP', NULL, NULL),
+  ('SORT_ATTACK', 'Attack', '攻撃力', NULL, NULL),
+  ('SORT_MELEE_RESISTANCE', 'Melee defence', '近接防御', NULL, NULL),
+  ('SORT_RANGED_RESISTANCE', 'Ranged defence', '遠隔防御', NULL, NULL),
+  ('SORT_MOBILITY', 'Speed', '移動速度', NULL, NULL),
+  ('SORT_ATTACK_RANGE', 'Range', '射程', NULL, NULL),
+  ('SORT_ATTACK_SPEED', 'Attack speed', '攻撃速度', NULL, NULL),
+  ('SORT_TITLE_SOLDIER_STATUS', 'Sort soldiers by', '兵士の並び替え', NULL, NULL),
+  ('SORT_TITLE_ARMS_STATUS', 'Sort weapons by', '兵器の並び替え', NULL, NULL),
+  ('SEARCH_TITLE_SOLDIER_CATEGORY', 'Soldier kind', '兵種', NULL, NULL),
+  ('SEARCH_SOLDIER_ALL', 'All', 'すべて', NULL, NULL),
+  ('SEARCH_SOLDIER_SWORDSMAN', 'Swordsmen', '剣兵', NULL, NULL),
+  ('SEARCH_SOLDIER_SPEARMAN', 'Spearmen', '槍兵', NULL, NULL),
+  ('SEARCH_SOLDIER_CAVALRY', 'Cavalry', '騎兵', NULL, NULL),
+  ('SEARCH_SOLDIER_ARCHER', 'Archers', '弓兵', NULL, NULL),
+  ('SEARCH_SOLDIER_UNIQUE_UNIT', 'Unique units', '固有兵', NULL, NULL),
+  ('CITY_LIST_BUTTON_FILTER', 'Filter', '絞り込み', NULL, NULL),
+  ('SORT_HERO_NEW', 'Newest', '取得順', NULL, NULL),
+  ('SORT_LV_UP', 'Level', 'レベル', NULL, NULL),
+  ('SORT_RARITY_UP', 'Rarity', 'レアリティ', NULL, NULL),
+  ('SORT_SOLDIER_NUMBER_UP', 'Soldiers led', '率いる兵数', NULL, NULL),
+  ('SORT_TITLE_HERO_STATUS', 'Sort heroes by', '武将の並び替え', NULL, NULL),
+  ('SORT_TITLE_SKILL', 'Skill', 'スキル', NULL, NULL),
+  ('SORT_TITLE_SPECIALTY_SOLDIER', 'Soldier kind', '得意兵種', NULL, NULL);

@@ -87,6 +87,7 @@ namespace GameServer
 			};
 			Begin(player);
 			players[player.Id] = player;
+			CreateLink(call, player);
 			byte[] masked = Encoding.UTF8.GetBytes(player.CommonKey);
 			for (int i = 0; i < masked.Length; i++) masked[i] ^= mask[i % mask.Length];
 			return new AccountCreateResponse(player.Id, Convert.ToBase64String(masked)).Serialize();
@@ -134,7 +135,7 @@ namespace GameServer
 				DecksOf(p), p.Heroes, p.Items, p.ShopCounters, new List<PersonLimitedVirtualMoneyCounter>(),
 				PersonOf(p), p.Token, master.Hash, new AsyncOffensiveBattleCount(p.BattleCount, p.BattleWinCount), LoginBonusOf(p),
 				LoginNews(p), p.ExpandDestroyed[1], p.ExpandDestroyed[2], p.ExpandDestroyed[4],
-				p.Achieved, new List<PersonObjectiveStatistic>(), p.AchievedLimited, new List<PersonLimitedObjectiveStatistic>(), InteriorOf(p),
+				p.Achieved, p.Statistics.Values.ToList(), p.AchievedLimited, p.LimitedStatistics, InteriorOf(p),
 				new DeviceDataLinkState(HasLink(p.Id, DataLinkServiceType.game_center), HasLink(p.Id, DataLinkServiceType.google_play), p.ReportedAchievements.ToList()),
 				0, false, (int)type, battleId, ReviewNotice(p), ArenaInfoOf(p), ChatConnection(p, 0)).Serialize();
 		}
@@ -143,7 +144,7 @@ namespace GameServer
 		PrivatePerson PersonOf(Player p)
 		{
 			p.KnownHeroes.UnionWith(p.Heroes.Select(h => h.hero_m_id));
-			return new PrivatePerson(p.Id, p.Name, p.Level, p.TitleId, p.LastLoginAt, p.RenamedAt, p.Sns, p.Exp, p.DeckPages, p.Language, new List<int>(),
+			return new PrivatePerson(p.Id, p.Name, p.Level, p.TitleId, p.LastLoginAt, p.RenamedAt, p.Sns, p.Exp, p.DeckPages, p.Language, p.Titles,
 				p.KnownHeroes.ToList(), p.Icon, p.HonorPoints, TierIdOf(p),
 				p.Tutorial, p.RivalChanges, p.PushOn, p.PushToken ?? string.Empty, p.PushObjectId ?? string.Empty, p.CreatedAt);
 		}
