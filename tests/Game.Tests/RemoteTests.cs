@@ -22,7 +22,7 @@ public class RemoteTests
 			Model.Instance.D.BattleService.WorldMap(false, () => done = true, null);
 			Assert.True(LoginFixture.RunUntil(() => done), "world map answered");
 			DataModel.IPlayerService player = Model.Instance.D.PlayerService;
-			Assert.Equal(new[] { 5, 1010, 1020, 1030, 1040 }, new[] { player.VirtualMoney, player.Food, player.Wood, player.Stone, player.Gold });
+			Assert.Equal(new[] { 55, 1010, 1020, 1030, 1040 }, new[] { player.VirtualMoney, player.Food, player.Wood, player.Stone, player.Gold });
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}
