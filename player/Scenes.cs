@@ -37,7 +37,8 @@ namespace Player
 		static readonly string[] uiRoot = { "UI Root: UIRoot UIPanel", "UI Root/Camera: Camera UICamera" };
 
 		// The prefabs ("prefab > child: scripts" for a child, laid out before the script whose field
-		// of that name it is): each screen's root holds its panel (the terms' text list scrolls in it)
+		// of that name it is; "prefab > child/field: scripts" for the object a child's script made
+		// for its field): each screen's root holds its panel (the terms' text list scrolls in it)
 		// and the screen's script, named here where its class is not named after the prefab (the sort
 		// dialog of one, two or three columns, each with its title); a manager's prefab holds the
 		// manager; the home's list scrolls three levels down, in a frame about as wide as the screen
@@ -48,9 +49,10 @@ namespace Player
 		// of its level-up buttons); a civilization list's cell (two civilizations, top and bottom)
 		// clicks through its button; the civilization detail, the age dialog and the age's
 		// announcement list two effects (an effect row's values compare two labels); a technology
-		// tree's cells click through their button; the Game's (which a scene's controller makes when
-		// no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts
-		// listed (the civilization list has no protocol holder: the screen sets its own protocol).
+		// tree's cells click through their button; a deck member's hero buttons call its own handler;
+		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
+		// parts. A child "(complete)" holds only the scripts listed (the civilization list has no
+		// protocol holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -240,11 +242,21 @@ namespace Player
 			"Prefabs/Alliance/AllianceEstablishDialog > recruitToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > autoJoinToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > establishButton: UIButtonEvent onClick=AllianceEstablishDialog.OnPosiClick UIButtonAOE buttonEvent=establishButton",
-			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl heroButton=heroButton0 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton0 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl heroButton=heroButton1 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton1 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl heroButton=heroButton2 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton2 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl heroButton=heroButton3 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton3 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
-			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl heroButton=heroButton4 heroButton.onClick=DeckMemberCtrl.OnHeroClick emptyHeroButton=emptyHeroButton4 emptyHeroButton.onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl heroButton=heroButton0 emptyHeroButton=emptyHeroButton0",
+			"Prefabs/Deck/DeckPanel > deckMembers0/heroButton0: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers0/emptyHeroButton0: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl heroButton=heroButton1 emptyHeroButton=emptyHeroButton1",
+			"Prefabs/Deck/DeckPanel > deckMembers1/heroButton1: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers1/emptyHeroButton1: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl heroButton=heroButton2 emptyHeroButton=emptyHeroButton2",
+			"Prefabs/Deck/DeckPanel > deckMembers2/heroButton2: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers2/emptyHeroButton2: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl heroButton=heroButton3 emptyHeroButton=emptyHeroButton3",
+			"Prefabs/Deck/DeckPanel > deckMembers3/heroButton3: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers3/emptyHeroButton3: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl heroButton=heroButton4 emptyHeroButton=emptyHeroButton4",
+			"Prefabs/Deck/DeckPanel > deckMembers4/heroButton4: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers4/emptyHeroButton4: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
 			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
 			"Prefabs/Deck/DeckScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
 			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
@@ -524,8 +536,9 @@ namespace Player
 			string[] parts = line.Split(':'), path = parts[0].Split('>');
 			if (path.Length > 1) {
 				string[] words = path[1].Split(new[] { ' ', '(', ')' }, StringSplitOptions.RemoveEmptyEntries);
-				var child = new GameObject(words[0]);
-				child.transform.SetParent(go.transform, false);
+				Transform made = words[0].Contains("/") ? go.transform.Find(words[0]) : null;	// a script's field's object, by its path
+				GameObject child = made != null ? made.gameObject : new GameObject(words[0]);
+				child.transform.SetParent(made != null ? made.parent : go.transform, false);
 				foreach (string layer in words.Where(w => w.StartsWith("@")))
 					child.layer = (int)typeof(LayerConst).GetField(layer.Substring(1)).GetValue(null);
 				float[] at = words.Skip(1).Where(w => !w.StartsWith("@")).Select(float.Parse).ToArray();

@@ -34,6 +34,7 @@ namespace GameServer
 		{
 			api.Add("deck/set", call => {
 				call.Player.Decks = CheckDecks(call);
+				Changed(call.Player, "decks set: {0}", string.Join("; ", call.Player.Decks.Select(d => d.id + " (page " + d.page_id + "): heroes " + string.Join(",", d.hero_list.Select(x => x.hero_id + "x" + x.soldier_id)))));
 				return new DeckSetResponse(call.Player.Decks, new List<PersonObjectiveStatistic>()).Serialize();
 			});
 			api.Add("deck/buy_enable_page", BuyEnablePage);
@@ -78,6 +79,7 @@ namespace GameServer
 			p.Possession.money -= cost;
 			p.DeckPages++;
 			decks.Add(new PersonBattleDeck(decks.Max(d => d.id) + 1, string.Empty, p.DeckPages, false, new List<PersonBattleDeckDetail>()));
+			Changed(p, "deck page {0} bought for {1} gems, {2} left", p.DeckPages, cost, p.Possession.money);
 			return new DeckBuyEnablePageResponse(PersonOf(p), p.Possession, decks).Serialize();
 		}
 
@@ -106,6 +108,7 @@ namespace GameServer
 			}
 			p.Heroes.RemoveAll(h => ids.Contains(h.id));
 			p.Possession.social_point = (int)Math.Min(int.MaxValue, p.Possession.social_point + price);
+			Changed(p, "heroes {0} sold for {1} social points, {2} held; heroes left {3}", string.Join(",", ids), price, p.Possession.social_point, string.Join(",", p.Heroes.Select(h => h.id)));
 			return new HeroSellResponse(p.Possession).Serialize();
 		}
 	}

@@ -102,6 +102,7 @@ namespace GameServer
 
 			foreach (int id in ids) AddItem(p, id, -1);
 			p.Possession.food = left.Food; p.Possession.wood = left.Wood; p.Possession.stone = left.Stone; p.Possession.gold = left.Gold;
+			Changed(p, "hero {0} enchanted with items {1} ({2}): level {3}, exp {4}; food {5}, wood {6} left", hero.id, string.Join(",", ids), grade, hero.level, hero.exp, left.Food, left.Wood);
 			return new MergeEnchantResponse(grade, hero, p.Possession, expChanges, new Changes(levelBefore, hero.level), new List<PersonObjectiveStatistic>()).Serialize();
 		}
 	}
