@@ -6,7 +6,8 @@
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
 //               (each \b in TEXT is the backspace key, which deletes the character before)
 //   frames N    runs N frames of 1/30 s, paced to the clock
-//   screen      prints the open screens, the text of their labels and buttons, and their handlers
+//   screen      prints the open screens, the text of their labels and buttons, their toggles (on or
+//               off) and their handlers
 //   drag DX DY  drags the city's building being placed or moved by DX, DY tiles (a finger's swipe)
 //   pause       suspends the game as the device does when the player leaves it (focus lost, paused)
 //   resume      brings it back (unpaused, focused)

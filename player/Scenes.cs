@@ -304,6 +304,9 @@ namespace Player
 			"Prefabs/Startup/LoginNewsDialog > scrollView/listRoot (complete): UIJITContent",
 			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
 			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
+			"Prefabs/Help/HelpDetail: UIPanel HelpDetailScreen",
+			"Prefabs/Reward/RewardReceiptDialog: UIPanel RewardReceiptDialog",
+			"Prefabs/Reward/RewardReceiptDialog > closeButton: UIButtonEvent onClick=RewardReceiptDialog.OnCloseButtonTap",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI > tapButton: UIButtonEvent onClick=AsyncBattleTutorialUI.OnScreenTapped",
 			"Prefabs/WorldMap/WorldMapTreasure: UIWidget WorldMapTreasureCtrl UIButtonEvent onPress=WorldMapTreasureCtrl.OnTreasureClick",
@@ -701,7 +704,7 @@ namespace Player
 			return false;
 		}
 
-		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers; the city's buildings by name.</summary>
+		/// <summary>Each open screen and bar: its labels and buttons with their text, its toggles, and its click handlers; the city's buildings by name.</summary>
 		public static void Print(System.IO.TextWriter w)
 		{
 			foreach (UISceneNode screen in Screens())
@@ -726,6 +729,7 @@ namespace Player
 				UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
 				w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
 			}
+			foreach (UIToggle toggle in node.GetComponentsInChildren<UIToggle>()) w.WriteLine("  toggle " + toggle.name + ": " + (toggle.value ? "on" : "off"));
 			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
 			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
 		}

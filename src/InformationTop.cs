@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The notices screen: news (the login news), notices from the management and notices of the
-/// alliance, one tab each; a cell opens its detail and is marked read.
+/// alliance, one tab each; a cell opens its detail and is marked read, which the server hears of
+/// as the screen gives way.
 /// </summary>
 public class InformationTop : UISceneNode
 {
@@ -88,6 +89,18 @@ public class InformationTop : UISceneNode
 	{
 		UISceneManager.Instance.AddScreen("Prefabs/Information/InformationDetail", new TransitionFade(), CategoryEnum.Information,
 			go => go.GetComponent<InformationDetail>().Setup(news, null));
+	}
+
+	/// <summary>
+	/// The notices read on the tab shown are sent as the screen gives way.
+	/// </summary>
+	protected override void OnHiding()
+	{
+		base.OnHiding();
+		if (tab != InformationTab.Type.News && Model.Instance.D.NewsService.InformationData != null)
+		{
+			Model.Instance.D.NewsService.ReadInformation(tab == InformationTab.Type.Alliance ? InformationCategory.alliance : InformationCategory.operation_news, null);
+		}
 	}
 
 	private void OnDisable()

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DataModelImplements;
+using Xunit;
+
+/// <summary>
+/// A player past the tutorial at home (one start for the class, on the shipped rows): the jobs of
+/// the home screen and its menu, each as a user does it, each ending at home.
+/// </summary>
+public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
+{
+	public sealed class AtHome : IDisposable
+	{
+		readonly string dir = Path.Combine(Path.GetTempPath(), "HomeJobsTests-" + Guid.NewGuid().ToString("N"));
+		public readonly GameServer.Server Server;
+
+		public AtHome()
+		{
+			Server = LoginFixture.Start(dir);
+			LoginFixture.PastTutorial();
+			Game.Instance.ChangeScene(SceneName.Home, true);
+			AtHomeAgain();
+		}
+
+		public void Dispose()
+		{
+			LoginFixture.Stop(Server, dir);
+		}
+	}
+
+	// The home screen idle (the first visit's graphics notice closed).
+	static void AtHomeAgain()
+	{
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home
+			&& UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && (UISceneManager.Instance.Current is UIHomeScene || UISceneManager.Instance.Current is UICommonDialog)), "home shown");
+		if (UISceneManager.Instance.Current is UICommonDialog) Tap("OnButton0Click");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UIHomeScene && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle), "home idle");
+	}
+
+	// A tap once the screens stand still (no screen coming or going).
+	static void Tap(string name)
+	{
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		Assert.True(Player.Scenes.Tap(name), name);
+	}
+
+	static void Shows<T>()
+	{
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is T && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle), typeof(T).Name + " shown");
+	}
+
+	// The presents the current screen lists as received (each one's reason).
+	static int Received()
+	{
+		return Screen().Split(new[] { "\nscreen " }, StringSplitOptions.None)[0].Split('\n').Count(l => l == "  label description: 目標達成報酬");
+	}
+
+	static string Screen()
+	{
+		var shown = new StringWriter();
+		Player.Scenes.Print(shown);
+		return shown.ToString();
+	}
+
+	// The guide objective (a mill) shown on the home screen guides to the build list; two mills built
+	// (through the city, as the list's later cells are out of the player's reach) reach the guide
+	// objective and the second mill's, each cleared with its effect, and open the embassy's group.
+	// The objectives screen's first visit shows its easy tutorial (two pages). The present box holds
+	// their rewards, the newest first: the food one is refused while the storage is full (its
+	// warning), received once a statue took 100 food; then all (the gems); the history lists both,
+	// as it does after a restart.
+	[Fact]
+	public void ObjectiveRewardsAreReceivedFromThePresentBox()
+	{
+		Assert.Contains("label labelTitle: 製粉所を建てよう", Screen());
+		Tap("OnGuidObjectiveClick");
+		Assert.Contains("bar GuideObjectiveUI", Screen());
+		Tap("OnClickBuild");
+		Shows<HomeHorizontalListUI>();
+		Tap("windowBack");
+		AtHomeAgain();
+		G.city.Build(3, 2, 6);
+		G.city.Build(3, 6, 6);
+		for (int i = 0; i < 2; i++) {
+			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("bar obj002_prefab")), "objective cleared");
+			Tap("OnClick");
+		}
+		Assert.True(G.objectiveService.GetIsAchievedFlag(1200) && G.objectiveService.GetIsAchievedFlag(1201));
+		Tap("OnClickObjectiveIcon");
+		Shows<EasyTutorialUI>();
+		Assert.Contains("label pageNo: - 1 / 2 -", Screen());
+		Tap("OnClickNext");
+		Tap("OnClickNext");
+		Shows<ObjectiveList>();
+		Assert.Contains("label nameLabel: 今日資源を100収穫しよう", Screen());
+		Tap("OnUnachievedTabClick");
+		Assert.Contains("label nameLabel: 大使館を建てよう", Screen());
+		Tap("OnAchievedTabClick");
+		Assert.Contains("label nameLabel: 製粉所を2つ建てよう", Screen());
+		Tap("windowBack");
+		AtHomeAgain();
+		Tap("OnClickRewardButton");
+		Shows<RewardList>();
+		Assert.Contains("label countLabel: 2", Screen());
+		Tap("RewardCell");
+		Shows<UICommonDialog>();
+		Assert.Contains("空きが足りないため受け取れません。", Screen());
+		Tap("OnButton0Click");
+		Shows<RewardList>();
+		G.city.Build(2, 10, 10);
+		Tap("RewardCell");
+		Shows<RewardReceiptDialog>();
+		Tap("closeButton");
+		Shows<RewardList>();
+		Assert.Contains("label countLabel: 1", Screen());
+		Tap("receiveAllButton");
+		Shows<UICommonDialog>();
+		Tap("OnButton1Click");
+		Shows<RewardReceiptDialog>();
+		Tap("closeButton");
+		Shows<RewardList>();
+		Assert.Equal(new[] { 70, 1000 }, new[] { G.playerService.VirtualMoney, G.city.Resource.Food });
+		Tap("OnReceiveTabClick");
+		Assert.True(LoginFixture.RunUntil(() => Received() == 2), "two received");
+		Restart();
+		Tap("OnClickRewardButton");
+		Shows<RewardList>();
+		Tap("OnReceiveTabClick");
+		Assert.True(LoginFixture.RunUntil(() => Received() == 2), "two received");
+		Tap("windowBack");
+		AtHomeAgain();
+	}
+
+	// The game started again on the same data folder and server, through its title, to home.
+	static void Restart()
+	{
+		LoginFixture.Restart();
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance != null && UISceneManager.Instance.Current is Joga), "splash shown");
+		Tap("OnClickScreen");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Title), "title shown");
+		Tap("OnClickStart");
+		AtHomeAgain();
+	}
+}
