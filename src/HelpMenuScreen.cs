@@ -67,7 +67,7 @@ public class HelpMenuScreen : UISceneNode
 		}
 		jitContent.Empty();
 		jitContent.proto = new MenuProtocol(titles, actions, jitContent.gameObject);
-		if (titles.Count > 0) jitContent.Populate(0, 0, 0);
+		jitContent.Populate(0, 0, 0);
 	}
 
 	public void OnInquiryClicked()

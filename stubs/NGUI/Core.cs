@@ -192,15 +192,13 @@ public class EventDelegate
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
-		for (int i = 0; i < list.Count; )
+		// Those the list held as it began: what one runs may change the list (a pooled cell's click
+		// set anew), which counts from the next call.
+		foreach (EventDelegate d in list.ToArray())
 		{
-			EventDelegate d = list[i];
-			if (d == null) { ++i; continue; }
+			if (d == null) continue;
 			d.Execute();
-			if (i >= list.Count) break;
-			if (list[i] != d) continue;
-			if (d.oneShot) { list.RemoveAt(i); continue; }
-			++i;
+			if (d.oneShot) list.Remove(d);
 		}
 	}
 

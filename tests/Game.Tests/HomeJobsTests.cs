@@ -134,6 +134,136 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		AtHomeAgain();
 	}
 
+	// The news screen lists the data file's two news given out by now, the latest first; one read
+	// (its detail) is sent as read as the screen is left, so the list fetched on the next visit
+	// holds it read and the other still new.
+	[Fact]
+	public void NewsReadIsKeptRead()
+	{
+		Tap("OnClickInfoButton");
+		Shows<InformationTop>();
+		Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed");
+		Assert.Equal(new[] { 121L, 120L }, G.newsService.InformationData.ManagementInfo.Select(n => n.id));
+		Tap("OnClickCell");
+		Shows<InformationDetail>();
+		Assert.Contains("label infoDescription: 始めた翌日から、毎日最初のログインで宝箱を開けられます。", Screen());
+		Tap("windowBack");
+		Shows<InformationTop>();
+		Tap("windowBack");
+		AtHomeAgain();
+		Tap("OnClickInfoButton");
+		Shows<InformationTop>();
+		Assert.True(LoginFixture.RunUntil(() => G.newsService.InformationData != null), "news fetched again");
+		Assert.Equal(new[] { false, true }, G.newsService.InformationData.ManagementInfo.Select(n => n.is_new));
+		Tap("windowBack");
+		AtHomeAgain();
+	}
+
+	// The options from the menu: music and sound effects off, the Facebook link on, the city's
+	// growth notice switched; the language kept as it was (its dialog's OK with no other chosen);
+	// the simple graphics, which restart the game: the settings come back as they were left (the Facebook link's as the option service holds
+	// it: the screen sets no toggle from it).
+	[Fact]
+	public void OptionsAreKeptOverTheRestart()
+	{
+		Tap("menuButton");
+		Shows<HomeMenuDialog>();
+		Tap("OnOptionClick");
+		Shows<OptionBase>();
+		Assert.Contains("toggle bgmToggle: on", Screen());
+		foreach (string toggle in new[] { "bgmToggle", "seToggle", "facebookToggle" }) Tap(toggle);
+		Tap("OnPushNotificationClick");
+		Shows<PushNotificationSettingDialog>();
+		bool growth = DeviceInfo.Instance.CanNotificationCityGrowth;
+		Tap("cityGrowthToggle");
+		Tap("okButton");
+		Shows<OptionBase>();
+		Tap("OnChangeLanguageClick");
+		Shows<LanguageSelectDialog>();
+		Tap("OnOKButtonClick");
+		Shows<OptionBase>();
+		Tap("OnGraphicsQualitySettingClick");
+		Shows<GraphicsQualitySettingDialog>();
+		Tap("OnSimpleModeClick");
+		Tap("OnOKButtonClick");
+		Shows<UICommonDialog>();
+		Tap("OnButton1Click");
+		Shows<UICommonDialog>();
+		Assert.Contains("ゲームを再起動します。", Screen());
+		Tap("OnButton0Click");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Joga), "restarted");
+		Tap("OnClickScreen");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Title), "title shown");
+		Tap("OnClickStart");
+		AtHomeAgain();
+		Tap("menuButton");
+		Shows<HomeMenuDialog>();
+		Tap("OnOptionClick");
+		Shows<OptionBase>();
+		Assert.Contains("toggle bgmToggle: off\n  toggle seToggle: off\n  toggle voiceToggle: on", Screen());
+		Assert.True(Model.Instance.D.OptionService.CanConnectFacebook);
+		Assert.Equal(GraphicsQualityController.GraphicsQuality.Simple, DeviceInfo.Instance.GraphicsQualityMode);
+		Tap("OnPushNotificationClick");
+		Shows<PushNotificationSettingDialog>();
+		Assert.Contains("toggle cityGrowthToggle: " + (growth ? "off" : "on"), Screen());
+		Tap("okButton");
+		Shows<OptionBase>();
+		Tap("windowBack");
+		AtHomeAgain();
+	}
+
+	// Help from the menu: its two topics, a topic's pages and a page's text; the terms of use; an
+	// inquiry whose notice is first cancelled (no mail), then accepted: the mail application opens
+	// on the support address with the inquiry's kind as the subject.
+	[Fact]
+	public void HelpPagesTermsAndInquiry()
+	{
+		var opened = new List<string>();
+		UnityEngine.Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("OpenURL: ")) opened.Add(text.Substring(9)); };
+		UnityEngine.Application.logMessageReceived += log;
+		try {
+			Tap("menuButton");
+			Shows<HomeMenuDialog>();
+			Tap("OnHelpClick");
+			Shows<HelpMenuScreen>();
+			Assert.Contains("label HelpMenuCell: 街\n  label HelpMenuCell: バトル", Screen());
+			Tap("HelpMenuCell");
+			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label HelpMenuCell: 技術のリセット")), "the city's pages");
+			Tap("HelpMenuCell");
+			Shows<HelpDetailScreen>();
+			Assert.Contains("label descriptionLabel: ", Screen());
+			Tap("windowBack");
+			Shows<HelpMenuScreen>();
+			Tap("OnTermsClicked");
+			Shows<TermsCtrl>();
+			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("利用規約 / ゲームを始めるには本規約に同意してください。")), "the terms' text");
+			Tap("windowBack");
+			Shows<HelpMenuScreen>();
+			Tap("OnInquiryClicked");
+			Shows<InquiryScreen>();
+			Tap("OnSendClicked");
+			Shows<UICommonDialog>();
+			Tap("OnButton0Click");
+			Shows<InquiryScreen>();
+			Assert.Empty(opened);
+			Tap("OnSendClicked");
+			Shows<UICommonDialog>();
+			Tap("OnButton1Click");
+			Shows<InquiryScreen>();
+			Assert.StartsWith("mailto:support-jp@game-support.example?subject=", opened.Single());
+			Tap("windowBack");
+			Shows<HelpMenuScreen>();
+			Tap("windowBack");
+			Shows<HelpMenuScreen>();
+			Tap("windowBack");
+			Shows<HomeMenuDialog>();
+			Tap("windowBack");
+			AtHomeAgain();
+		} finally {
+			UnityEngine.Application.logMessageReceived -= log;
+		}
+	}
+
 	// The game started again on the same data folder and server, through its title, to home.
 	static void Restart()
 	{

@@ -77,4 +77,28 @@ public class MasterDataTests
 		conn.Close();
 		Assert.Equal(text, DMUtility.GetDicMappedString(key));
 	}
+	// The dialogs of errors, of the inquiry and of the day's change, and the titles of the menu,
+	// options and objectives: once the shipped master file is open (the start's built-in texts
+	// gone), each shows its text (a built-in one the same), not its key.
+	[Fact]
+	public void ShippedMasterHoldsTheDialogsTexts()
+	{
+		UnityEngine.EngineHost.Reset();
+		var builtIn = new DataStorageImplements.UIDicMappingBuildin();
+		string dir = Path.Combine(Path.GetTempPath(), "MasterDataTests-" + Guid.NewGuid().ToString("N"));
+		new GameServer.Server(dir).Dispose();
+		var conn = new SqliteConnection(Path.Combine(dir, "client.db"));
+		conn.Open();
+		conn.ExecuteNonQuery("PRAGMA key=\"" + APIConfig.masterDBKey + "\"");
+		SqliteMasterLoader.Preload(conn, LanguageCode.ja);
+		conn.Close();
+		Directory.Delete(dir, true);
+		string[] keys = { "START_UP_RELOAD_DAILY_DES", "START_UP_RELOAD_DAILY_OK", "TUTORIAL_CLEAR_UNLOCKED", "OPTION_NOTIFICATION_QUALITY_CHANGE",
+			"CITY_SUB_MENU_TITLE_MENU", "OPTION_MAIN_TITLE", "OBJECTIVE_MAIN_TITLE", "CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES" };
+		string[] builtInKeys = { "ERROR_DIALOG_ERROR_CODE", "ERROR_DIALOG_DATA_DOWNLOAD_DES", "ERROR_DIALOG_INVALID_MASTERDATA_DES", "ERROR_DIALOG_INVALID_AUTH_COUNT_DES",
+			"ERROR_DIALOG_INVALID_TOKEN_DES", "ERROR_DIALOG_BAD_REQUEST_DES", "ERROR_DIALOG_TIME_OUT_DES", "ERROR_DIALOG_CONNECT_DES", "ERROR_DIALOG_CALCULATION_PROCESS_DES",
+			"ERROR_UNKNOWN_RELOAD", "NETWORK_CONNECTION_FAIL_DES", "HELP_INQUIRY_MAIN_TITLE", "HELP_INQUIRY_NOTICE_DIALOG_DES", "HELP_INQUIRY_LIST_MEIL_1", "CUSTOMER_SUPPORT_MAIL_ADDRESS" };
+		Assert.Empty(keys.Concat(builtInKeys).Where(k => DMUtility.GetDicMappedString(k) == k));
+		Assert.Empty(builtInKeys.Where(k => DMUtility.GetDicMappedString(k) != builtIn.Get(k)));
+	}
 }
