@@ -1,19 +1,31 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DataModel.BuildingClasses;
 using DataModelImplements;
 using Sisters;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 /// <summary>
-/// The city's jobs from the Home screen on the shipped rows, one start for them all: a player past
-/// the city tutorial (1000 of each resource, 50 gems) in a city of the town centre, two trees and
-/// two rocks above it. Each job makes what it works on.
+/// The city's jobs from the Home screen on the shipped rows, one start for them all, in the order
+/// written (a job goes on with the buildings of the ones before): a player past the city tutorial
+/// (1000 of each resource, 50 gems) in a city of the town centre, two trees and two rocks above it.
 /// </summary>
+[TestCaseOrderer("CityTests+InOrder", "Game.Tests")]
 public class CityTests : IClassFixture<CityTests.Started>
 {
+	public sealed class InOrder : ITestCaseOrderer
+	{
+		public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> cases) where T : ITestCase
+		{
+			return cases.OrderBy(c => c.TestMethod.Method.ToRuntimeMethod().MetadataToken);
+		}
+	}
+
 	public sealed class Started : IDisposable
 	{
 		readonly string dir = Path.Combine(Path.GetTempPath(), "CityTests-" + Guid.NewGuid().ToString("N"));
@@ -41,10 +53,12 @@ public class CityTests : IClassFixture<CityTests.Started>
 	}
 
 	readonly Started city;
+	readonly int logged;
 
 	public CityTests(Started city)
 	{
 		this.city = city;
+		logged = city.Log.Count;
 	}
 
 	// Taps, once the click lock of the last tap has let go.
@@ -56,35 +70,64 @@ public class CityTests : IClassFixture<CityTests.Started>
 
 	static void Shown<T>() where T : UISceneNode
 	{
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is T), typeof(T).Name + " shown");
+		bool shown = LoginFixture.RunUntil(() => UISceneManager.Instance.Current is T);
+		Assert.True(shown, typeof(T).Name + " shown, not " + UISceneManager.Instance.Current);
 	}
 
 	// The player leaves the game (the pause saves the city's commands) and comes back; the server
-	// has applied the last.
+	// has applied one of this job's.
 	void Saved(CommandCode code)
 	{
 		Player.Scenes.Suspend(true);
-		Assert.True(LoginFixture.RunUntil(() => G.commandQueue.Count == 0 && city.Log.Any(l => l.Contains(" " + code + " applied"))), code + " saved");
+		Assert.True(LoginFixture.RunUntil(() => G.commandQueue.Count == 0 && Applied(code)), code + " saved");
 		Player.Scenes.Suspend(false);
 	}
 
-	// A statue (a minute to build) from the build list's first cell, dragged from the middle of the
-	// screen (over the town centre) to free ground dx, dy tiles on.
+	bool Applied(CommandCode code)
+	{
+		return city.Log.Skip(logged).Any(l => l.Contains(" " + code + " applied"));
+	}
+
+	// The building picked up from the build list is put down dx, dy tiles from the middle of the
+	// screen (the town centre); the newest of its class.
+	static DataModel.IBuilding Placed(int classId, int dx, int dy)
+	{
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "picked up");
+		Player.Scenes.Run(20);
+		Assert.True(Player.Scenes.Drag(dx, dy));
+		Tap("yesButton");
+		return G.city.GetBuildingsByBuildingClassId(classId).OrderBy(b => b.BuildingId).Last();
+	}
+
+	// A statue (a minute to build) from the build list's first cell.
 	static DataModel.IBuilding BuildStatue(int dx, int dy)
 	{
 		Tap("OnClickBuild");
 		Shown<HomeHorizontalListUI>();
 		Tap("OnExecuteClick");
-		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "statue picked up");
-		Player.Scenes.Run(20);
-		Assert.True(Player.Scenes.Drag(dx, dy));
-		Tap("OnYesButton");
-		return G.city.GetBuildingsByBuildingClassId(2).OrderBy(b => b.BuildingId).Last();
+		return Placed(2, dx, dy);
 	}
 
-	// Touches the city's building of that name where it shows, so its menu opens.
+	// The building being built or raised finished now for gems from its menu.
+	static void SpeedUp(DataModel.IBuilding building)
+	{
+		Select(building.Name);
+		Tap("OnShortenClick");
+		Shown<ShorteningConfirmDialog>();
+		Tap("OnShortenButtonClicked");
+		Assert.Equal(BuildingStatus.AVAILABLE, building.Status);
+		Shown<UIHomeScene>();
+	}
+
+	// Touches the city's building of that name where it shows, once the city takes touches (an
+	// effect, such as an objective's, holds it a moment), so its menu opens. A building whose menu
+	// led to another screen stays selected without it and takes no touch: the town centre is
+	// touched first, which selects it instead.
 	static void Select(string name)
 	{
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CanReceiveInput()), "the city takes touches");
+		Home.BuildingObject selected = Home.HomeCtrl.Instance.SelectBuildingObject;
+		if (selected != null && selected.BuildData.Name == name && !(UISceneManager.Instance.Current is HomeBuildMenuUI)) Select("町の中心");
 		Tap(name);
 		Shown<HomeBuildMenuUI>();
 	}
@@ -114,11 +157,7 @@ public class CityTests : IClassFixture<CityTests.Started>
 	{
 		DataModel.IBuilding statue = BuildStatue(-6, 4);
 		int gems = G.playerService.VirtualMoney;
-		Select(statue.Name);
-		Tap("OnShortenClick");
-		Shown<ShorteningConfirmDialog>();
-		Tap("OnShortenButtonClicked");
-		Assert.Equal(BuildingStatus.AVAILABLE, statue.Status);
+		SpeedUp(statue);
 		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
 		Saved(CommandCode.building_shorten_time_build);
 
@@ -163,5 +202,82 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.Equal(new[] { gold - 20, gems - 5 }, new[] { G.playerService.Gold, G.playerService.VirtualMoney });
 		Assert.Equal(G.city.GetNumberGroundUnlockItem(), trees + rocks - 2);
 		Saved(CommandCode.destroy_expand_object);
+	}
+
+	// A mill (60 wood) and the marketplace (200 food, 1000 wood, 200 stone) from the build list: the
+	// mill leaves too little wood, so the marketplace's shortage dialog offers the rest (under 1000
+	// wood) for a gem; bought, it is built. The server keeps the builds and the purchase.
+	[Fact]
+	public void BuildTwoKindsBuyingTheRest()
+	{
+		int gems = G.playerService.VirtualMoney;
+		DataModel.ResourceSet held = G.city.Resource;
+		Tap("OnClickBuild");
+		Shown<HomeHorizontalListUI>();
+		Tap("OnExecuteClick 製粉所");
+		DataModel.IBuilding mill = Placed(3, 4, 4);
+		Assert.Equal(held - new DataModel.ResourceSet(0, 60, 0, 0), G.city.Resource);
+		Tap("OnClickBuild");
+		Shown<HomeHorizontalListUI>();
+		Tap("OnExecuteClick 市場");
+		Shown<ResourcePurchaseDialog>();
+		Tap("OnPurchaseButtonClicked");
+		DataModel.IBuilding market = Placed(8, 4, -6);
+		Assert.Equal(new[] { 3, 8 }, new[] { mill.BuildingClassId, market.BuildingClassId });
+		Assert.Equal(held - new DataModel.ResourceSet(200, held.Wood, 200, 0), G.city.Resource);
+		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
+		Saved(CommandCode.city_build);
+		Assert.True(Applied(CommandCode.buy_resource));
+	}
+
+	// The mill, built (ten seconds): a few seconds on, its menu collects its food; raised from the
+	// menu's detail (150 wood, 20 stone, half a minute; the wood bought for a gem), then finished
+	// for a gem: level 2. The server keeps each.
+	[Fact]
+	public void HarvestUpgradeAndSpeedUp()
+	{
+		DataModel.IBuilding mill = G.city.GetBuildingsByBuildingClassId(3).Single();
+		Assert.True(LoginFixture.RunUntil(() => mill.Status == BuildingStatus.AVAILABLE), "mill built");
+		Player.Scenes.Run(90);
+		int food = G.city.Resource.Food;
+		Select(mill.Name);
+		Tap("OnCollectClick");
+		Assert.True(G.city.Resource.Food > food, "food harvested");
+		int gems = G.playerService.VirtualMoney;
+		Tap("OnLevelUpClick");
+		Shown<DetailDialog>();
+		Tap("OnLevelUpClick");
+		Shown<ResourcePurchaseDialog>();
+		Tap("OnPurchaseButtonClicked");
+		Assert.True(LoginFixture.RunUntil(() => mill.Status == BuildingStatus.RAISING_LEVEL), "raising its level");
+		SpeedUp(mill);
+		Assert.Equal(2, mill.Level);
+		Assert.Equal(gems - 2, G.playerService.VirtualMoney);
+		Saved(CommandCode.building_shorten_time_raise_level);
+		Assert.True(Applied(CommandCode.building_harvest) && Applied(CommandCode.building_raise_level), "harvest and level up saved");
+	}
+
+	// The marketplace, built (twenty seconds): a trade of nothing is refused (a dialog says so);
+	// 200 food given for wood at two for one brings 100 wood. The server keeps the trade.
+	[Fact]
+	public void TradeAtTheMarketplace()
+	{
+		DataModel.IBuilding market = G.city.GetBuildingsByBuildingClassId(8).Single();
+		Assert.True(LoginFixture.RunUntil(() => market.Status == BuildingStatus.AVAILABLE), "marketplace built");
+		Select(market.Name);
+		Tap("OnTradeClick");
+		Shown<MarketplaceScreen>();
+		Tap("OnTradeButtonClick");
+		Shown<UICommonDialog>();
+		Tap("OnButton2Click");
+		Shown<MarketplaceScreen>();
+		DataModel.ResourceSet held = G.city.Resource;
+		Tap("OnGivingFoodButtonClick");
+		Tap("OnGivingPlusButtonClick");
+		Tap("OnGivingPlusButtonClick");
+		Tap("OnTakingWoodButtonClick");
+		Tap("OnTradeButtonClick");
+		Assert.Equal(held + new DataModel.ResourceSet(-200, 100, 0, 0), G.city.Resource);
+		Saved(CommandCode.trade_resource);
 	}
 }
