@@ -5,7 +5,7 @@ using DataModelImplements;
 using Xunit;
 
 /// <summary>
-/// The day's jobs on the server's clock set (GAME_SERVER_CLOCK) 25 seconds before a game day
+/// The day's jobs on the server's clock set (GAME_SERVER_CLOCK) 15 seconds before a game day
 /// ends (05:00 UTC) in the week of the shipped maintenance of 16 January 2030, as play sets it.
 /// </summary>
 public class DailyTests
@@ -15,7 +15,7 @@ public class DailyTests
 	{
 		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current is T
 			&& UISceneManager.Instance.Current.Status == BasicUIState.Active), typeof(T).Name + " shown");
-		Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
@@ -36,7 +36,7 @@ public class DailyTests
 		string dir = Path.Combine(Path.GetTempPath(), "DailyTests-" + Guid.NewGuid().ToString("N"));
 		GameServer.Server server = null;
 		try {
-			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2030-01-15T04:59:35Z");
+			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2030-01-15T04:59:45Z");
 			server = LoginFixture.Start(dir);
 			LoginFixture.PastTutorial();
 			Assert.Null(G.loginBonusService.fetchedBonus);

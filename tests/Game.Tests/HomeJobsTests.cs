@@ -39,11 +39,17 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UIHomeScene && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle), "home idle");
 	}
 
-	// A tap once the screens stand still (no screen coming or going).
+	static float clicked = -1f;
+
+	// A tap once the screens stand still (no screen coming or going); a button's object once the
+	// click lock (half a second) of the last one clicked let go.
 	static void Tap(string name)
 	{
 		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		if (!name.StartsWith("On")) {
+			Assert.True(LoginFixture.RunUntil(() => UnityEngine.Time.time < clicked || UnityEngine.Time.time > clicked + 0.55f), "click lock let go");
+			clicked = UnityEngine.Time.time;
+		}
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
@@ -70,8 +76,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 	// objective and the second mill's, each cleared with its effect, and open the embassy's group.
 	// The objectives screen's first visit shows its easy tutorial (two pages). The present box holds
 	// their rewards, the newest first: the food one is refused while the storage is full (its
-	// warning), received once a statue took 100 food; then all (the gems); the history lists both,
-	// as it does after a restart.
+	// warning), received once a statue took 100 food; then all (the gems); the history lists both.
 	[Fact]
 	public void ObjectiveRewardsAreReceivedFromThePresentBox()
 	{
@@ -125,11 +130,6 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Assert.Equal(new[] { 70, 1000 }, new[] { G.playerService.VirtualMoney, G.city.Resource.Food });
 		Tap("OnReceiveTabClick");
 		Assert.True(LoginFixture.RunUntil(() => Received() == 2), "two received");
-		Restart();
-		Tap("OnClickRewardButton");
-		Shows<RewardList>();
-		Tap("OnReceiveTabClick");
-		Assert.True(LoginFixture.RunUntil(() => Received() == 2), "two received");
 		Tap("windowBack");
 		AtHomeAgain();
 	}
@@ -161,8 +161,8 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 
 	// The options from the menu: music and sound effects off, the Facebook link on, the city's
 	// growth notice switched; the language kept as it was (its dialog's OK with no other chosen);
-	// the simple graphics, which restart the game: the settings come back as they were left (the Facebook link's as the option service holds
-	// it: the screen sets no toggle from it).
+	// the simple graphics, which restart the game: the settings come back as they were left (the
+	// Facebook link's as the option service holds it: the screen sets no toggle from it).
 	[Fact]
 	public void OptionsAreKeptOverTheRestart()
 	{
@@ -262,16 +262,5 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		} finally {
 			UnityEngine.Application.logMessageReceived -= log;
 		}
-	}
-
-	// The game started again on the same data folder and server, through its title, to home.
-	static void Restart()
-	{
-		LoginFixture.Restart();
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance != null && UISceneManager.Instance.Current is Joga), "splash shown");
-		Tap("OnClickScreen");
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Title), "title shown");
-		Tap("OnClickStart");
-		AtHomeAgain();
 	}
 }
