@@ -25,6 +25,7 @@ static class LoginFixture
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "client"));
 		EngineHost.Reset();
+		typeof(Game).GetProperty("IsOpenedRebootDialog").SetValue(null, false);	// a reboot dialog an earlier test left open (its chat stops at once) is gone in a new process
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
 		Jackpot.Network.Config.Clean();
