@@ -187,7 +187,7 @@ public static class SecretBoxUIHelper
 			{
 				// 表示中のプレイヤー情報を実行スタックの結果で上書きする。
 				UISceneManager.Instance.ResourcesUI.DirectRefreshLabels();
-				// 仲間登録時: a hero of high rarity may be offered for posting when the city shows again.
+				// A hero of high rarity drawn may be captured for posting.
 				Model.Instance.D.SnsPostService.ShouldCapture(result.GainHero);
 
 				// テクスチャのアセットバンドル名

@@ -63,8 +63,6 @@ public class BuildingManager : MonoBehaviour
 
 		//回収可能オブジェクトアイコン表示
 		SetActiveResourceIcon(true);
-
-		PromptPosting();
 	}
 
 	/// <summary>
@@ -102,7 +100,10 @@ public class BuildingManager : MonoBehaviour
 			buildingObject.WakeUp();
 		}
 
-		PromptPosting();
+		// A milestone captured while a screen covered the city is offered for posting with a capture of it.
+		if(Model.Instance.D.SnsPostService.ShouldPromptPosting) {
+			StartCoroutine(ScreenCaptureSequence());
+		}
 	}
 
 	public void ChangeLOD(int index) {
@@ -565,16 +566,6 @@ public class BuildingManager : MonoBehaviour
 		}
 	}
 
-
-	/// <summary>
-	/// A milestone captured meanwhile (a hero drawn, a level cleared, ...) is offered for posting,
-	/// with a capture of the city, when the city shows again.
-	/// </summary>
-	void PromptPosting() {
-		if(Model.Instance.D.SnsPostService.ShouldPromptPosting) {
-			StartCoroutine(ScreenCaptureSequence());
-		}
-	}
 
 	IEnumerator ScreenCaptureSequence() {
 		yield return new WaitForSeconds(2.2f);
