@@ -211,7 +211,7 @@ namespace Player
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
-			"Prefabs/Shop/ShopCell: UIWidget ShopCell UIButtonEvent onClick=ShopCell.OnCellClick",
+			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick",
 			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
 			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
 			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",

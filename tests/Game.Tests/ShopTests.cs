@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DataModelImplements;
+using Xunit;
+
+/// <summary>
+/// The jobs of the Home screen's menu on the shipped rows, through the player's start and taps, in
+/// one play from a new player's city (1000 of each resource, 50 gems, three heroes): the profile,
+/// friends, the shop, gems from the store and the secret box.
+/// </summary>
+public class ShopTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "ShopTests-" + Guid.NewGuid().ToString("N"));
+	readonly List<string> log = new List<string>();
+	GameServer.Server server;
+
+	public void Dispose()
+	{
+		LoginFixture.Stop(server, dir);
+	}
+
+	// A player past the city tutorial, at home; setup (the city's or another service's part) may
+	// run before the Home scene loads.
+	void AtHome(Action setup = null)
+	{
+		server = LoginFixture.Start(dir);
+		LoginFixture.PastTutorial();
+		server.Log = line => { lock (log) log.Add(line); };
+		if (setup != null) setup();
+		Game.Instance.ChangeScene(SceneName.Home, true);
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
+		Player.Scenes.Run(30);
+		if (Current<UICommonDialog>()) Tap("OnButton0Click");
+	}
+
+	// A tap once the screens stand still (no screen coming or going).
+	static void Tap(string name)
+	{
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		Assert.True(Player.Scenes.Tap(name), name);
+	}
+
+	static void TapUntil(string name, Func<bool> shown)
+	{
+		Tap(name);
+		bool ok = LoginFixture.RunUntil(shown); if (!ok) Player.Scenes.Print(Console.Out);
+		Assert.True(ok, "after " + name);
+	}
+
+	static bool Current<T>() { return UISceneManager.Instance.Current is T; }
+
+	// A purchase done: gems paid (the price, where given), and the banner that tells of it gone.
+	static Func<bool> Bought(int gems, int price = 0)
+	{
+		return () => (price > 0 ? G.playerService.VirtualMoney == gems - price : G.playerService.VirtualMoney < gems) && !Player.Scenes.Screens().Any(s => s is NotificationBanner);
+	}
+
+	// The texts of the current screen's labels of that name.
+	static string[] Labels(string name)
+	{
+		return UISceneManager.Instance.Current.GetComponentsInChildren<UILabel>().Where(l => l.name == name).Select(l => l.text).ToArray();
+	}
+
+	// The draw's animation, tapped until it ends (a first tap skips it to its end) on what shows next.
+	static void Reveal(string movie, Func<bool> shown)
+	{
+		for (int i = 0; i < 3 && Current<SecretBoxMovie>(); i++) {
+			Tap(movie);
+			for (int f = 0; f < 30 && !shown(); f++) Player.Scenes.Run(1);
+		}
+		Assert.True(LoginFixture.RunUntil(shown), "after " + movie);
+	}
+
+	static void Menu(string item, Func<bool> shown)
+	{
+		TapUntil("menuButton", Current<HomeMenuDialog>);
+		TapUntil(item, shown);
+	}
+
+	// A building built at once (sped up with a gem) and the objective it meets reported achieved, as
+	// the city reports it (the guide's objective, a mill, before any other).
+	static void Achieve(int buildingClassId, int objectiveId)
+	{
+		G.city.Build(buildingClassId, 4 * buildingClassId - 2, 2);
+		((Building)G.city.GetBuildingsByBuildingClassId(buildingClassId).Single()).ShortenTime();
+		Assert.True(LoginFixture.RunUntil(() => G.city.GetBuildingsByBuildingClassId(buildingClassId).Single().Status == Sisters.BuildingStatus.AVAILABLE), "built");
+		G.objectiveService.UpdateStatisticForInteriror();
+		ServiceTests.Await<bool>(done => G.objectiveService.AchieveObjectives(new List<PersonObjective> { new PersonObjective(G.objectiveMRepos.GetObjectiveMaster(objectiveId)) }, () => done(true)));
+	}
+
+	// A second account's profile, as one of its own (the first account, still on the server, is
+	// found by its ID): an empty name refused, a new one taken; the title won by a storehouse (its
+	// present retrieved) and the second hero of the avatar list worn. An ID of nobody is refused;
+	// the Facebook list links the account to the SNS and lists its friends (none: the SNS is not
+	// on this machine). The shop's sale tab's starter pack (15 gems: a ticket and 300 stone,
+	// once), the item tab's ticket (10 gems) and a tenth of the storage's food; the medal shop's
+	// ticket wants proof points the player lacks; the purchase history lists the three. Gems from
+	// the store, which no test call set, are cancelled: no payment reaches the server. The secret
+	// box's friendship box wants friend points the player lacks; the hero box, paid with gems
+	// instead of a ticket, gives its super rare hero, and again breaks its limit; a ticket gives
+	// the box's common hero; back in the city, the super rare hero is offered for sharing. A new
+	// login finds all of it.
+	[Fact]
+	public void ProfileFriendsShopGemsAndSecretBox()
+	{
+		AtHome(() => {
+			ServiceTests.NewAccount("Second");
+			Achieve(3, 1200);
+			Achieve(7, 101);
+		});
+		Assert.True(G.objectiveService.GetIsAchievedFlag(101));
+		List<DataModel.IRewardElement> presents = ServiceTests.Await<List<DataModel.IRewardElement>>(done => G.rewardService.GetNotOpenedList(done));
+		ServiceTests.Await<DataModel.IRewardRetrieveResult>(done => G.rewardService.Retrieve(presents.Select(r => r.ID).ToList(), done));
+
+		Menu("OnProfileClick", Current<Profile>);
+		TapUntil("OnClickEditName", () => UISceneManager.Instance.Current.GetComponentsInChildren<UIInput>().Any(i => i.isSelected));
+		Assert.True(Player.Scenes.Type("\b\b\b\b\b\b"));
+		Assert.True(LoginFixture.RunUntil(Current<UICommonDialog>), "empty name refused");
+		Assert.Equal(new[] { "名前を入力してください。" }, Labels("textArea"));
+		Tap("OnButton0Click");
+		TapUntil("OnClickEditName", () => UISceneManager.Instance.Current.GetComponentsInChildren<UIInput>().Any(i => i.isSelected));
+		Assert.True(Player.Scenes.Type("\b\b\b\b\b\bKnight"));
+		Assert.True(LoginFixture.RunUntil(Current<UICommonDialog>), "rename asked");
+		TapUntil("OnButton1Click", () => G.playerService.Name == "Knight");
+		TapUntil("OnClickEditTitle", () => Current<ProfileTitleList>() && Labels("nameLabel").Length > 0);
+		Assert.Equal(new[] { "蔵番" }, Labels("nameLabel"));
+		TapUntil("OnCellClick", () => G.playerService.TitleID == 101 && Current<Profile>());
+		Assert.Contains("蔵番", Labels("nameLabel"));
+		int icon = G.playerService.IconHeroMID;
+		TapUntil("OnClickAvatar", () => Current<HeroListScreen>() && Labels("rotateCountLabel").SequenceEqual(new[] { "- 1 / 3 -" }));
+		TapUntil("btnArrowRight", () => Labels("rotateCountLabel").SequenceEqual(new[] { "- 2 / 3 -" }));
+		TapUntil("OnHeroSelectClick", () => Current<Profile>() && G.playerService.IconHeroMID != icon);
+		icon = G.playerService.IconHeroMID;
+		TapUntil("windowBack", () => UISceneManager.Instance.Current is UIHomeScene);
+
+		Menu("OnIdSearchClick", Current<IdSearchScreen>);
+		Assert.True(Player.Scenes.Type("1"));
+		TapUntil("OnIdSearchClick", Current<Profile>);
+		Assert.Equal(new[] { "Tester" }, Labels("NameLabel"));
+		TapUntil("windowBack", Current<IdSearchScreen>);
+		Assert.True(Player.Scenes.Type("\b99"));
+		TapUntil("OnIdSearchClick", Current<UICommonDialog>);
+		Assert.Equal(new[] { "このIDのプレイヤーはいません。" }, Labels("textArea"));
+		Tap("OnButton0Click");
+		TapUntil("windowBack", () => UISceneManager.Instance.Current is UIHomeScene);
+		Menu("OnFacebookClick", Current<FacebookFriendBase>);
+		TapUntil("OnLoginClicked", () => G.playerService.SnsType == Sisters.SnsType.facebook);
+		Assert.Empty(ServiceTests.Await<IList<DataModel.SnsFriend>>(done => G.friendService.GetSnsFriendList(done)));
+		TapUntil("windowBack", () => UISceneManager.Instance.Current is UIHomeScene);
+
+		DataModel.ResourceSet before = G.city.Resource;
+		int gems = G.playerService.VirtualMoney, tickets = G.itemService.GetItemById(1000).Amount;
+		Menu("OnShopClick", Current<ShopBase>);
+		TapUntil("OnCellClick", Current<ShopPurchaseDialog>);
+		TapUntil("OnBuyClick", Bought(gems, 15));
+		Tap("OnItemClick");
+		TapUntil("OnCellClick ゴールドチケット x 1", Current<ShopPurchaseDialog>);
+		TapUntil("OnBuyClick", Bought(gems - 15, 10));
+		TapUntil("OnCellClick 食料 +10%", Current<ShopPurchaseDialog>);
+		TapUntil("OnBuyClick", Bought(gems - 25));
+		gems = G.playerService.VirtualMoney;
+		Tap("OnProofPointClick");
+		TapUntil("OnCellClick", Current<ShopPurchaseDialog>);
+		TapUntil("OnBuyClick", Current<UICommonDialog>);
+		Assert.Equal(new[] { "勲章が足りません。" }, Labels("textArea"));
+		Tap("OnButton0Click");
+		TapUntil("OnShopLogClick", () => Current<ShopBuyHistory>() && Labels("itemNameLabel").Length == 3);
+		Assert.Equal(new[] { "食料", "ゴールドチケット", "スターターパック" }, Labels("itemNameLabel"));
+		TapUntil("windowBack", Current<ShopBase>);
+		Assert.Null(Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer);
+		Tap("OnGemClick");
+		TapUntil("OnCellClick", Current<UICommonDialog>);
+		Assert.StartsWith("購入をキャンセルしました。", Labels("textArea").Single());
+		Tap("OnButton0Click");
+		Assert.Equal(new[] { gems, tickets + 2, 300 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount, G.city.Resource.Stone - before.Stone });
+		Assert.True(G.city.Resource.Food > before.Food);
+		TapUntil("windowBack", () => UISceneManager.Instance.Current is UIHomeScene);
+
+		int heroes = G.deckService.GetOwnHeroes().Count;
+		Menu("OnSecretBoxClick", Current<SecretBoxScreen>);
+		TapUntil("OnButtonClick", Current<UICommonDialog>);
+		Assert.Equal(new[] { "フレンドポイントが足りません。" }, Labels("textArea"));
+		Tap("OnButton0Click");
+		Tap("OnTabClick");
+		TapUntil("OnPressChangeTicketButton", Current<SecretBoxChangeTicketDialog>);
+		Tap("OnClick " + gems + "ジェム");
+		TapUntil("OnClickOK", Current<SecretBoxScreen>);
+		TapUntil("OnButtonClick", Current<SecretBoxMovie>);
+		Reveal("Gacha_Money_SR(Clone)", Current<HeroDetailScreen>);
+		Assert.Equal(new[] { gems - 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
+		TapUntil("OnSecretBoxClick", Current<SecretBoxMovie>);
+		Reveal("Gacha_Money_SR(Clone)", Current<HeroLimitBreakDialog>);
+		Assert.Equal(new[] { "4", "5" }, Labels("beforeLevelCapLabel").Concat(Labels("afterLevelCapLabel")));
+		TapUntil("touchArea", Current<HeroDetailScreen>);
+		TapUntil("windowBack", Current<SecretBoxScreen>);
+		TapUntil("OnPressChangeTicketButton", Current<SecretBoxChangeTicketDialog>);
+		Tap("OnClick ゴールドチケット（所持" + (tickets + 2) + "枚）");
+		TapUntil("OnClickOK", Current<SecretBoxScreen>);
+		TapUntil("OnButtonClick", Current<SecretBoxMovie>);
+		Reveal("Gacha_Money_R(Clone)", Current<HeroDetailScreen>);
+		Assert.Equal(new[] { gems - 20, heroes + 2, tickets + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount });
+		TapUntil("windowBack", Current<SecretBoxScreen>);
+		TapUntil("windowBack", () => Current<SNSPostDialog>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
+		Assert.Equal(new[] { "Knightのもとにジャンヌが仲間入りしました！" }, Labels("topLabel"));
+		TapUntil("closeButton", () => UISceneManager.Instance.Current is UIHomeScene);
+
+		Assert.True(ServiceTests.Await<bool>(done => Model.Instance.Login(() => done(true), false)));
+		Assert.Equal(new object[] { "Knight", 101, icon, Sisters.SnsType.facebook }, new object[] { G.playerService.Name, G.playerService.TitleID, G.playerService.IconHeroMID, G.playerService.SnsType });
+		Assert.Equal(new[] { gems - 20, heroes + 2, tickets + 1, 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount });
+		lock (log) {
+			Assert.Equal(3, log.Count(l => l.Contains(" bought ")));
+			Assert.Equal(3, log.Count(l => l.Contains(" drew hero ")));
+			Assert.Contains(log, l => l.Contains("/google/pre_purchase -> ok"));
+			Assert.DoesNotContain(log, l => l.Contains("/google/purchase"));
+		}
+	}
+}
