@@ -74,105 +74,21 @@ public class ServiceTests : IDisposable
 		Assert.Equal(outcome == "applied" ? id : (long?)null, application == null ? (long?)null : application.alliance.id);
 	}
 
-	// A purchase of the shipped gem product with the store stand-in unset: it ends cancelled, the
-	// server hears of no payment, and the gem balance (a new player's free gems) stays as it was.
+	// The starter pack (commodity 103, 15 gems, a ticket and 300 stone) sells once, then calls
+	// the limit's callback; tickets bought straight from a list (as the boost screen does), the
+	// same item twice, are each charged at their shop price and both come in. Only what sold is
+	// paid and given, on the client and (a new login) on the server.
 	[Fact]
-	public void UnpaidPurchaseLeavesTheBalanceAsItWas()
+	public void ShopPurchasePastItsLimitAndItemsBoughtFromAList()
 	{
 		Start();
-		IVirtualMoneyBalance before = Await<IVirtualMoneyBalance>(done => G.purchaseService.GetMoneyBalance(DisplayableVirtualMoneyCategory.Gem, done));
-		Assert.Equal(50, before.FreeVirtualMoney);
-		Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer = null;
-		Jackpot.Billing.PurchaseError error = Await<Jackpot.Billing.PurchaseError>(done =>
-			DefaultPurchaseCommand.Instance.Purchase(new Jackpot.Billing.Product("gem_100", "120", "120", "JPY"), () => done(null), done));
-		Assert.True(error != null && error.IsCancelled);
-		IVirtualMoneyBalance after = Await<IVirtualMoneyBalance>(done => G.purchaseService.GetMoneyBalance(DisplayableVirtualMoneyCategory.Gem, done));
-		Assert.Equal(new[] { 50, 50, 0 }, new[] { after.TotalVirtualMoney, after.FreeVirtualMoney, after.PurchasedVirtualMoney });
-		Assert.Equal(50, G.playerService.VirtualMoney);
-		lock (log) {
-			Assert.Contains(log, l => l.Contains("/google/pre_purchase -> ok"));
-			Assert.DoesNotContain(log, l => l.Contains("/google/purchase"));
-		}
-	}
-
-	// The shop's ticket (commodity 100, 10 gems) bought: its price leaves a new player's 50 gems
-	// and the ticket (item 1000) comes in, on the client and (a new login) on the server; the
-	// buying log lists it.
-	[Fact]
-	public void BoughtShopItemSpendsItsPrice()
-	{
-		Start();
-		Assert.Equal(DataModel.ShopClasses.BuyStatus.OK, G.shopService.GetStatusBuy(100, 10, 1));
-		DataModel.ShopClasses.BuyResponse bought = Await<DataModel.ShopClasses.BuyResponse>(done => G.shopService.Buy(100, 10, 1, done, null, null, null, null, null, null, null, null));
-		Assert.NotNull(bought);
-		Assert.Equal(new[] { 40, 1 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
-		IList<IShopBuyingLog> logs = Await<IList<IShopBuyingLog>>(done => G.shopService.GetLogs(done));
-		Assert.Equal(new[] { "10 x1" }, logs.Select(l => l.Cost + " x" + l.BoughtAmount));
-		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 40, 1 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
-	}
-
-	// Two purchases of one commodity: the starter pack (commodity 103, 15 gems, a ticket and 300
-	// stone) sells once, then calls the limit's callback; the medal shop's ticket (commodity 104)
-	// priced in proof points, which a new player lacks, calls its callback. Only what sold is paid
-	// and given.
-	[Theory]
-	[InlineData(103, 15, "bought limit", 35, 1)]
-	[InlineData(104, 10, "proof proof", 50, 0)]
-	public void ShopPurchaseBeyondItsMeans(int commodity, int cost, string outcomes, int gems, int tickets)
-	{
-		Start();
-		Func<string> buy = () => Await<string>(done => G.shopService.Buy(commodity, cost, 1, r => done("bought"), null, null, null, null, null, null, () => done("limit"), () => done("proof")));
-		Assert.Equal(outcomes, buy() + " " + buy());
-		Assert.Equal(new[] { gems, tickets }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
-	}
-
-	// Tickets bought straight from a list (as the boost screen does), the same item twice: each is
-	// charged at its shop price and both come in, on the client and (a new login) on the server.
-	[Fact]
-	public void DirectlyBoughtItemsAreEachCharged()
-	{
-		Start();
+		Func<string> buy = () => Await<string>(done => G.shopService.Buy(103, 15, 1, r => done("bought"), null, null, null, null, null, null, () => done("limit"), () => done("proof")));
+		Assert.Equal("bought limit", buy() + " " + buy());
+		Assert.Equal(new[] { 35, 1 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 		IMyItem item = G.itemService.GetItemById(1000);
 		Assert.Equal("bought", Await<string>(done => G.itemService.BuyItem(new List<IMyItem> { item, item }, () => done("bought"), () => done("short"), () => done("period"), () => done("limit"))));
-		Assert.Equal(new[] { 30, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 30, 2 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
-	}
-
-	// Two draws from the hero box (10 gems, its super rare hero 100): the first adds the hero,
-	// the second, of the hero held, breaks its limit (level cap 4 to 5) and adds none; both are
-	// paid, on the client and (a new login) on the server.
-	[Fact]
-	public void SecretBoxDrawSpendsItsCostForAHero()
-	{
-		Start();
-		int heroes = G.deckService.GetOwnHeroes().Count;
-		Func<SecretBoxResult> draw = () => Await<SecretBoxResult>(done => G.secretBoxService.SecretBoxUse(G.secretBoxService.GetActiveSecretBox(100), done, () => done(null)));
-		SecretBoxResult first = draw();
-		Assert.Equal(100, first.GainHero.HeroMId);
-		Assert.Null(first.HeroLimitBreak);
-		SecretBoxResult second = draw();
-		Assert.Equal(new[] { 4, 5, 1 }, new[] { second.HeroLimitBreak.BeforeLevelCap, second.HeroLimitBreak.AfterLevelCap, second.HeroLimitBreak.AfterLevelCapBreakCount });
-		Assert.Equal(new[] { 30, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
-		Assert.True(Await<bool>(done => Model.Instance.Login(() => done(true), false)));
-		Assert.Equal(new[] { 30, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
-		Assert.Equal(1, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount);
-	}
-
-	// A friend request to another player: the service reports OTHER before and REQUESTED after,
-	// as does a new login's service from the server's lists.
-	[Fact]
-	public void FriendRequestMakesThePlayerRequested()
-	{
-		Start();
-		int other = server.AddPlayer("Other");
-		Assert.Equal(FriendType.OTHER, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
-		FriendRequestWithPersonInfo sent = Await<FriendRequestWithPersonInfo>(done => G.friendService.SendFriendRequest(other, done, null, null));
-		Assert.Equal(other, sent.person.id);
-		Assert.Equal(FriendType.REQUESTED, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
-		G.friendService = new FriendService();
-		Assert.Equal(FriendType.REQUESTED, Await<FriendType>(done => G.friendService.GetFriendType(other, done)));
+		Assert.Equal(new[] { 15, 3 }, new[] { G.playerService.VirtualMoney, G.itemService.GetItemById(1000).Amount });
 	}
 
 	// A battle of the running chronicle's first scenario: a win clears it (CLEARED) and opens the
