@@ -2579,3 +2579,14 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('SORT_TITLE_HERO_STATUS', 'Sort heroes by', '武将の並び替え', NULL, NULL),
   ('SORT_TITLE_SKILL', 'Skill', 'スキル', NULL, NULL),
   ('SORT_TITLE_SPECIALTY_SOLDIER', 'Soldier kind', '得意兵種', NULL, NULL);
+-- Shop (issue 26): the time a sale has left, on the shop's cells.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TIME_RELATIVE_DISPLAY_REMAINING_S', 'TIME_RELATIVE_DISPLAY_REMAINING_S'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_M', 'TIME_RELATIVE_DISPLAY_REMAINING_M'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_H', 'TIME_RELATIVE_DISPLAY_REMAINING_H'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_D', 'TIME_RELATIVE_DISPLAY_REMAINING_D');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TIME_RELATIVE_DISPLAY_REMAINING_S', '{0} s left', '残り{0}秒', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_M', '{0} min left', '残り{0}分', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_H', '{0} h left', '残り{0}時間', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_D', '{0} days left', '残り{0}日', NULL, NULL);
