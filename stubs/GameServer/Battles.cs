@@ -267,6 +267,7 @@ namespace GameServer
 			if (p.AsyncBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no async battle of the player");
 			var reason = (BattleFinishReason)call.Int("finished_reason");
 			bool win = reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP;
+			Log(string.Format("server: player {0} async battle against {1} {2}: {3}", p.Id, p.AsyncRival != 0 ? "player" : "npc", p.AsyncRival != 0 ? p.AsyncRival : p.AsyncNpc, win ? "won" : "lost"));
 			p.AsyncBattleId = 0;
 			PersonPossession s = p.Possession;
 			BattleResultRewards result = Unchanged(p);
