@@ -42,7 +42,7 @@ INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundl
 
 INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BUILDING_WONDER_COEFFICIENT_RATE', 0),
-  ('COST_DECK_ENABLE_PAGE', 100),
+  ('COST_DECK_ENABLE_PAGE', 50),
   ('COST_PENALTY_COEFFICIENT_UNIQUE_SOLDIER', 0),
   ('MAX_DECK_ENABLE_PAGE', 3),
   ('EXPLORE_BASE_RATE', 1000000),
@@ -2509,6 +2509,47 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('MERGE_SET_ERROR_REINFORCE_MAX_OK', 'OK', 'OK', NULL, NULL),
   ('MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION', 'The enchant event has ended.', '強化イベントは終了しました。', NULL, NULL),
   ('MERGE_ERROR_DIALOG_EVENT_ENDED_OK', 'OK', 'OK', NULL, NULL);
+-- Rewards, news, objectives and options: the times told relative to now (news, objectives,
+-- presents) and the names of resources and gems (a present, a login bonus's box).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TIME_RELATIVE_DISPLAY_BEFORE_S', 'TIME_RELATIVE_DISPLAY_BEFORE_S'),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_M', 'TIME_RELATIVE_DISPLAY_BEFORE_M'),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_H', 'TIME_RELATIVE_DISPLAY_BEFORE_H'),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_D', 'TIME_RELATIVE_DISPLAY_BEFORE_D'),
+  ('TIME_RELATIVE_DISPLAY_99D_AGO', 'TIME_RELATIVE_DISPLAY_99D_AGO'),
+  ('TIME_RELATIVE_DISPLAY_AFTER_S', 'TIME_RELATIVE_DISPLAY_AFTER_S'),
+  ('TIME_RELATIVE_DISPLAY_AFTER_M', 'TIME_RELATIVE_DISPLAY_AFTER_M'),
+  ('TIME_RELATIVE_DISPLAY_AFTER_H', 'TIME_RELATIVE_DISPLAY_AFTER_H'),
+  ('TIME_RELATIVE_DISPLAY_AFTER_D', 'TIME_RELATIVE_DISPLAY_AFTER_D'),
+  ('TIME_RELATIVE_DISPLAY_99D_LATER', 'TIME_RELATIVE_DISPLAY_99D_LATER'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_S', 'TIME_RELATIVE_DISPLAY_REMAINING_S'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_M', 'TIME_RELATIVE_DISPLAY_REMAINING_M'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_H', 'TIME_RELATIVE_DISPLAY_REMAINING_H'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_D', 'TIME_RELATIVE_DISPLAY_REMAINING_D');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TIME_RELATIVE_DISPLAY_BEFORE_S', '{0} seconds ago', '{0}秒前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_M', '{0} minutes ago', '{0}分前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_H', '{0} hours ago', '{0}時間前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_D', '{0} days ago', '{0}日前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_99D_AGO', 'Over 99 days ago', '99日以上前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_AFTER_S', 'In {0} seconds', '{0}秒後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_AFTER_M', 'In {0} minutes', '{0}分後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_AFTER_H', 'In {0} hours', '{0}時間後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_AFTER_D', 'In {0} days', '{0}日後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_99D_LATER', 'In over 99 days', '99日以上後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_S', '{0} seconds left', '残り{0}秒', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_M', '{0} minutes left', '残り{0}分', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_H', '{0} hours left', '残り{0}時間', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_D', '{0} days left', '残り{0}日', NULL, NULL),
+  ('DIC_TERM_FOOD', 'Food', '食料', NULL, NULL),
+  ('DIC_TERM_WOOD', 'Wood', '木材', NULL, NULL),
+  ('DIC_TERM_STONE', 'Stone', '石材', NULL, NULL),
+  ('DIC_TERM_GOLD', 'Gold', '金', NULL, NULL),
+  ('DIC_TERM_GEM', 'Gems', 'ジェム', NULL, NULL),
+  ('DIC_TERM_SOCIAL_POINTS', 'Social points', 'ソーシャルポイント', NULL, NULL),
+  ('DIC_TERM_PROOF_POINTS', 'Medals', '勲章', NULL, NULL),
+  ('DIC_TERM_ALLIANCE_POINTS', 'Alliance points', '同盟ポイント', NULL, NULL),
+  ('DIC_TERM_TECHNOLOGY_POINT', 'Technology points', '技術ポイント', NULL, NULL);
 
 -- The words of a civilization change ({0} the civilization).
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
@@ -2590,3 +2631,22 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('TIME_RELATIVE_DISPLAY_REMAINING_M', '{0} min left', '残り{0}分', NULL, NULL),
   ('TIME_RELATIVE_DISPLAY_REMAINING_H', '{0} h left', '残り{0}時間', NULL, NULL),
   ('TIME_RELATIVE_DISPLAY_REMAINING_D', '{0} days left', '残り{0}日', NULL, NULL);
+
+-- The hero list's skill filters (names are dictionary keys): every hero (the first, which a
+-- player starts with), the heroes raising their battalion's attack (the first hero's skill), and
+-- those of a skill no hero has yet (an empty list).
+INSERT INTO hero_list_skill_filtering_m (id, name, graphic, sort) VALUES
+  (1, 'SKILL_FILTER_ALL', '', 1),
+  (20, 'SKILL_FILTER_ATTACK_UP', '', 2),
+  (21, 'SKILL_FILTER_HEAL', '', 3);
+INSERT INTO hero_list_skill_filtering_setting_m (hero_list_skill_filtering_m_id, skill_m_id) VALUES
+  (1, 1),
+  (20, 1);
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('SKILL_FILTER_ALL', 'SKILL_FILTER_ALL'),
+  ('SKILL_FILTER_ATTACK_UP', 'SKILL_FILTER_ATTACK_UP'),
+  ('SKILL_FILTER_HEAL', 'SKILL_FILTER_HEAL');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('SKILL_FILTER_ALL', 'All', 'すべて', NULL, NULL),
+  ('SKILL_FILTER_ATTACK_UP', 'Attack up', '攻撃力上昇', NULL, NULL),
+  ('SKILL_FILTER_HEAL', 'Healing', '回復', NULL, NULL);
