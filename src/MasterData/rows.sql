@@ -2620,33 +2620,3 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('SORT_TITLE_HERO_STATUS', 'Sort heroes by', '武将の並び替え', NULL, NULL),
   ('SORT_TITLE_SKILL', 'Skill', 'スキル', NULL, NULL),
   ('SORT_TITLE_SPECIALTY_SOLDIER', 'Soldier kind', '得意兵種', NULL, NULL);
--- Shop (issue 26): the time a sale has left, on the shop's cells.
-INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
-  ('TIME_RELATIVE_DISPLAY_REMAINING_S', 'TIME_RELATIVE_DISPLAY_REMAINING_S'),
-  ('TIME_RELATIVE_DISPLAY_REMAINING_M', 'TIME_RELATIVE_DISPLAY_REMAINING_M'),
-  ('TIME_RELATIVE_DISPLAY_REMAINING_H', 'TIME_RELATIVE_DISPLAY_REMAINING_H'),
-  ('TIME_RELATIVE_DISPLAY_REMAINING_D', 'TIME_RELATIVE_DISPLAY_REMAINING_D');
-INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
-  ('TIME_RELATIVE_DISPLAY_REMAINING_S', '{0} s left', '残り{0}秒', NULL, NULL),
-  ('TIME_RELATIVE_DISPLAY_REMAINING_M', '{0} min left', '残り{0}分', NULL, NULL),
-  ('TIME_RELATIVE_DISPLAY_REMAINING_H', '{0} h left', '残り{0}時間', NULL, NULL),
-  ('TIME_RELATIVE_DISPLAY_REMAINING_D', '{0} days left', '残り{0}日', NULL, NULL);
-
--- The hero list's skill filters (names are dictionary keys): every hero (the first, which a
--- player starts with), the heroes raising their battalion's attack (the first hero's skill), and
--- those of a skill no hero has yet (an empty list).
-INSERT INTO hero_list_skill_filtering_m (id, name, graphic, sort) VALUES
-  (1, 'SKILL_FILTER_ALL', '', 1),
-  (20, 'SKILL_FILTER_ATTACK_UP', '', 2),
-  (21, 'SKILL_FILTER_HEAL', '', 3);
-INSERT INTO hero_list_skill_filtering_setting_m (hero_list_skill_filtering_m_id, skill_m_id) VALUES
-  (1, 1),
-  (20, 1);
-INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
-  ('SKILL_FILTER_ALL', 'SKILL_FILTER_ALL'),
-  ('SKILL_FILTER_ATTACK_UP', 'SKILL_FILTER_ATTACK_UP'),
-  ('SKILL_FILTER_HEAL', 'SKILL_FILTER_HEAL');
-INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
-  ('SKILL_FILTER_ALL', 'All', 'すべて', NULL, NULL),
-  ('SKILL_FILTER_ATTACK_UP', 'Attack up', '攻撃力上昇', NULL, NULL),
-  ('SKILL_FILTER_HEAL', 'Healing', '回復', NULL, NULL);
