@@ -307,4 +307,27 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.Equal(held + new DataModel.ResourceSet(-200, 100, 0, 0), G.city.Resource);
 		Saved(CommandCode.trade_resource);
 	}
+
+	// A second player, made on the same server, finds the first by its ID (the menu's ID search)
+	// and visits its city from the profile: the city shows the first one's mill and marketplace,
+	// and the server counts the visit.
+	[Fact]
+	public void VisitAnotherPlayersCity()
+	{
+		int first = G.playerService.ID;
+		ServiceTests.NewAccount("Visitor");
+		Game.Instance.ChangeScene(SceneName.Home, true);
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
+		Tap("menuButton");
+		Shown<HomeMenuDialog>();
+		Tap("OnIdSearchClick");
+		Shown<IdSearchScreen>();
+		Assert.True(Player.Scenes.Type(first.ToString()));
+		Tap("OnIdSearchClick");
+		Shown<Profile>();
+		Tap("OnClickCity");
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && !Home.HomeCtrl.Instance.IsMyHome && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "the city visited");
+		Assert.True(LoginFixture.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Home.BuildingOtherObject>().Count(b => b.OtherBuildData != null && (b.OtherBuildData.BuildingClassId == 3 || b.OtherBuildData.BuildingClassId == 8)) == 2), "its mill and marketplace");
+		Assert.Contains(city.Log.Skip(logged), l => l.Contains("visited player " + first + "'s city"));
+	}
 }
