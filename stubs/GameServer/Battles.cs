@@ -219,8 +219,7 @@ namespace GameServer
 
 		OtherPerson RivalPerson(Player o)
 		{
-			PersonCivilization civ = Played(o, o.CivilizationId);
-			return new OtherPerson(o.Id, o.Name, o.Level, 0, o.CivilizationId, civ.age, civ.level, o.LastLoginAt, SnsType.no_sns, o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), o.HonorPoints, TierIdOf(o));
+			return Other(o);
 		}
 
 		Player Rival(Player p, int id)
