@@ -30,23 +30,39 @@ public class ShopTests : IDisposable
 		server.Log = line => { lock (log) log.Add(line); };
 		if (setup != null) setup();
 		Game.Instance.ChangeScene(SceneName.Home, true);
-		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
-		Player.Scenes.Run(30);
+		Assert.True(Until(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
+		Run(30);
 		if (Current<UICommonDialog>()) Tap("OnButton0Click");
+	}
+
+	// Frames run as fast as they come (the engine's clock advances a frame's time each).
+	static void Run(int frames)
+	{
+		for (int i = 0; i < frames; i++) UnityEngine.EngineHost.Frame(Player.Scenes.FrameTime);
+	}
+
+	static bool Until(Func<bool> done)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done()) {
+			if (clock.Elapsed > TimeSpan.FromSeconds(60)) return false;
+			Run(1);
+		}
+		return true;
 	}
 
 	// A tap once the screens stand still (no screen coming or going).
 	static void Tap(string name)
 	{
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		Assert.True(Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		if (!name.StartsWith("On")) Run(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
 	static void TapUntil(string name, Func<bool> shown)
 	{
 		Tap(name);
-		bool ok = LoginFixture.RunUntil(shown); if (!ok) Player.Scenes.Print(Console.Out);
+		bool ok = Until(shown); if (!ok) Player.Scenes.Print(Console.Out);
 		Assert.True(ok, "after " + name);
 	}
 
@@ -69,9 +85,9 @@ public class ShopTests : IDisposable
 	{
 		for (int i = 0; i < 3 && Current<SecretBoxMovie>(); i++) {
 			Tap(movie);
-			for (int f = 0; f < 30 && !shown(); f++) Player.Scenes.Run(1);
+			for (int f = 0; f < 30 && !shown(); f++) Run(1);
 		}
-		Assert.True(LoginFixture.RunUntil(shown), "after " + movie);
+		Assert.True(Until(shown), "after " + movie);
 	}
 
 	static void Menu(string item, Func<bool> shown)
@@ -86,7 +102,7 @@ public class ShopTests : IDisposable
 	{
 		G.city.Build(buildingClassId, 4 * buildingClassId - 2, 2);
 		((Building)G.city.GetBuildingsByBuildingClassId(buildingClassId).Single()).ShortenTime();
-		Assert.True(LoginFixture.RunUntil(() => G.city.GetBuildingsByBuildingClassId(buildingClassId).Single().Status == Sisters.BuildingStatus.AVAILABLE), "built");
+		Assert.True(Until(() => G.city.GetBuildingsByBuildingClassId(buildingClassId).Single().Status == Sisters.BuildingStatus.AVAILABLE), "built");
 		G.objectiveService.UpdateStatisticForInteriror();
 		ServiceTests.Await<bool>(done => G.objectiveService.AchieveObjectives(new List<PersonObjective> { new PersonObjective(G.objectiveMRepos.GetObjectiveMaster(objectiveId)) }, () => done(true)));
 	}
@@ -118,12 +134,12 @@ public class ShopTests : IDisposable
 		Menu("OnProfileClick", Current<Profile>);
 		TapUntil("OnClickEditName", () => UISceneManager.Instance.Current.GetComponentsInChildren<UIInput>().Any(i => i.isSelected));
 		Assert.True(Player.Scenes.Type("\b\b\b\b\b\b"));
-		Assert.True(LoginFixture.RunUntil(Current<UICommonDialog>), "empty name refused");
+		Assert.True(Until(Current<UICommonDialog>), "empty name refused");
 		Assert.Equal(new[] { "名前を入力してください。" }, Labels("textArea"));
 		Tap("OnButton0Click");
 		TapUntil("OnClickEditName", () => UISceneManager.Instance.Current.GetComponentsInChildren<UIInput>().Any(i => i.isSelected));
 		Assert.True(Player.Scenes.Type("\b\b\b\b\b\bKnight"));
-		Assert.True(LoginFixture.RunUntil(Current<UICommonDialog>), "rename asked");
+		Assert.True(Until(Current<UICommonDialog>), "rename asked");
 		TapUntil("OnButton1Click", () => G.playerService.Name == "Knight");
 		TapUntil("OnClickEditTitle", () => Current<ProfileTitleList>() && Labels("nameLabel").Length > 0);
 		Assert.Equal(new[] { "蔵番" }, Labels("nameLabel"));
