@@ -139,7 +139,11 @@ public class Title : UISceneNode
 
 		public void Process()
 		{
-			Model.Instance.Login(() => done = true, true);
+			Model.Instance.Login(() =>
+			{
+				Chat.ChatManager.Instance.Initialize();
+				done = true;
+			}, true);
 		}
 	}
 

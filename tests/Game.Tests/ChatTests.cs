@@ -24,7 +24,7 @@ public class ChatTests : IDisposable
 	}
 
 	// The game's chat and another user share the player's world channel: each says two things and
-	// the other reads them with their author.
+	// the other reads them with their author; the next start reads them again.
 	[Fact]
 	public void TalksReachTheOtherMemberOfTheChannel()
 	{
@@ -51,7 +51,13 @@ public class ChatTests : IDisposable
 		other.Talk(channel, "hi there");
 		other.Talk(channel, "me");
 		Assert.True(LoginFixture.RunUntil(() => chat.GetTalkList(ChatType.world).Count(m => m.UserId == "other") == 2), "the game heard both");
-		Assert.Equal(new[] { "hello", "anyone?", "hi there", "me" }, chat.GetTalkList(ChatType.world).Select(m => m.Message));
+		string[] said = { "hello", "anyone?", "hi there", "me" };
+		Assert.Equal(said, chat.GetTalkList(ChatType.world).Select(m => m.Message));
 		other.Close();
+
+		// At the next start the title's login starts the chat again, which loads the talks kept.
+		LoginFixture.Restart();
+		LoginFixture.OpenMaster();
+		Assert.True(LoginFixture.RunUntil(() => ChatManager.IsInstanceAlive && ChatManager.Instance.GetTalkList(ChatType.world).Select(m => m.Message).SequenceEqual(said)), "the talks kept");
 	}
 }
