@@ -4,6 +4,7 @@
 //               the named object of the world (a building), or calls the click handler of that name
 //               on an open screen (see `screen`)
 //   tap HANDLER TEXT  calls that click handler on the part (a list's cell) that shows TEXT
+//   tap TEXT    else clicks what shows TEXT on an open screen (a list's cell, a dialog's choice)
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return
 //               (each \b in TEXT is the backspace key, which deletes the character before)
 //   frames N    runs N frames of 1/30 s, paced to the clock

@@ -274,18 +274,24 @@ namespace Player
 			"Prefabs/Option/PushNoticeSettingDialog > produceToggle: BoxCollider UIToggle onChange=PushNotificationSettingDialog.OnChangeToggle",
 			"Prefabs/Option/PushNoticeSettingDialog > okButton: UIButtonEvent onClick=PushNotificationSettingDialog.OKButtonClick",
 			"Prefabs/Common/UI/SortDialog/SortDialog1 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog1 > dialogColumns0Panel: UIPanelMod baseClipRegion=0,0,300,620 UIScrollViewMod movement=Vertical",
 			"Prefabs/Common/UI/SortDialog/SortDialog1 > dialogColumns0: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog1: UIPanel SortDialog",
 			"Prefabs/Common/UI/SortDialog/SortDialog2 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns0Panel: UIPanelMod baseClipRegion=0,0,300,620 UIScrollViewMod movement=Vertical",
 			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns0: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog2 > categoryLabel1: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns1Panel: UIPanelMod baseClipRegion=0,0,300,620 UIScrollViewMod movement=Vertical",
 			"Prefabs/Common/UI/SortDialog/SortDialog2 > dialogColumns1: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog2: UIPanel SortDialog",
 			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel0: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns0Panel: UIPanelMod baseClipRegion=0,0,300,620 UIScrollViewMod movement=Vertical",
 			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns0: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel1: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns1Panel: UIPanelMod baseClipRegion=0,0,300,620 UIScrollViewMod movement=Vertical",
 			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns1: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog3 > categoryLabel2: UILabel",
+			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns2Panel: UIPanelMod baseClipRegion=0,0,300,620 UIScrollViewMod movement=Vertical",
 			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns2: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog3: UIPanel SortDialog",
 			"Prefabs/Common/UI/SortDialog/SortCell: UIWidget SortCell",
@@ -483,8 +489,9 @@ namespace Player
 					}
 					if (f == null || f.FieldType == typeof(Vector3)) {
 						float[] v = set[1].Split(',').Select(float.Parse).ToArray();
-						if (f != null) f.SetValue(holder, new Vector3(v[0], v[1], v[2]));
-						else holder.GetType().GetProperty(set[0]).SetValue(holder, new Vector3(v[0], v[1], v[2]));
+						object vector = v.Length == 4 ? (object)new Vector4(v[0], v[1], v[2], v[3]) : new Vector3(v[0], v[1], v[2]);
+						if (f != null) f.SetValue(holder, vector);
+						else holder.GetType().GetProperty(set[0]).SetValue(holder, vector);
 						continue;
 					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
@@ -627,7 +634,7 @@ namespace Player
 		/// tapped where it shows on the screen, unless it is a button of a view of its own, a
 		/// technology tree's cell); else calls the click handler of that name on an open screen or
 		/// bar (or on a part of one, a list's first cell for instance, or with "HANDLER TEXT" the
-		/// part that shows that text).
+		/// part that shows that text); else clicks what shows that text on an open screen.
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -651,6 +658,14 @@ namespace Player
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
 					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1])) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
+					return true;
+				}
+			// Else what shows that text (one cell of a list, one choice of a dialog): the nearest of
+			// its label and the label's parents that a click reaches.
+			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy);
+			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
+				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)) {
+					UICamera.Click(t.gameObject);
 					return true;
 				}
 			return false;
