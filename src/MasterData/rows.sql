@@ -2579,3 +2579,15 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('SORT_TITLE_HERO_STATUS', 'Sort heroes by', '武将の並び替え', NULL, NULL),
   ('SORT_TITLE_SKILL', 'Skill', 'スキル', NULL, NULL),
   ('SORT_TITLE_SPECIALTY_SOLDIER', 'Soldier kind', '得意兵種', NULL, NULL);
+-- Alliances (issue 24, ids 60-79): the words of another alliance's profile reopened after an
+-- application and of an application made before the cool-down after leaving has run out.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_INDICATE', 'ALLIANCE_SEARCH_ALLIANCE_RECRUIT_INDICATE'), ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_ON', 'ALLIANCE_SEARCH_ALLIANCE_RECRUIT_ON'),
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_OFF', 'ALLIANCE_SEARCH_ALLIANCE_RECRUIT_OFF'),
+  ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES', 'ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES'), ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK', 'ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_INDICATE', 'Recruiting', '募集', NULL, NULL),
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_ON', 'Open', '募集中', NULL, NULL),
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_OFF', 'Closed', '募集停止中', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES', 'You left an alliance a short while ago: apply again a little later.', '同盟を抜けたばかりです。しばらくしてから申請してください。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK', 'OK', 'OK', NULL, NULL);
