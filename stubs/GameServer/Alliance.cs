@@ -71,7 +71,7 @@ namespace GameServer
 			VisitorPaths(api);
 		}
 
-		/// <summary>An alliance that player masterId founds in the default country (for a test's own call); its id.</summary>
+		/// <summary>An alliance that player masterId founds, recruiting, in the default country (for a test's own call); its id.</summary>
 		public long AddAlliance(int masterId, string name, bool autoJoin, int maxMember)
 		{
 			lock (gate) {
@@ -80,6 +80,7 @@ namespace GameServer
 				a.Emblem = Emblems(a).FirstOrDefault();
 				a.Members[masterId] = new Member { JoinedAt = Now };
 				alliances.Add(a);
+				OpenScout(a);
 				return a.Id;
 			}
 		}
