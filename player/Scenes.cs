@@ -37,7 +37,8 @@ namespace Player
 		static readonly string[] uiRoot = { "UI Root: UIRoot UIPanel", "UI Root/Camera: Camera UICamera" };
 
 		// The prefabs ("prefab > child: scripts" for a child, laid out before the script whose field
-		// of that name it is): each screen's root holds its panel (the terms' text list scrolls in it)
+		// of that name it is; "prefab > child/field: scripts" for the object a child's script made
+		// for its field): each screen's root holds its panel (the terms' text list scrolls in it)
 		// and the screen's script, named here where its class is not named after the prefab (the sort
 		// dialog of one, two or three columns, each with its title); a manager's prefab holds the
 		// manager; the home's list scrolls three levels down, in a frame about as wide as the screen
@@ -48,9 +49,10 @@ namespace Player
 		// of its level-up buttons); a civilization list's cell (two civilizations, top and bottom)
 		// clicks through its button; the civilization detail, the age dialog and the age's
 		// announcement list two effects (an effect row's values compare two labels); a technology
-		// tree's cells click through their button; the Game's (which a scene's controller makes when
-		// no Game lives, see BaseCtrl) Game and its parts. A child "(complete)" holds only the scripts
-		// listed (the civilization list has no protocol holder: the screen sets its own protocol).
+		// tree's cells click through their button; a deck member's hero buttons call its own handler;
+		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
+		// parts. A child "(complete)" holds only the scripts listed (the civilization list has no
+		// protocol holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -211,7 +213,7 @@ namespace Player
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
-			"Prefabs/Shop/ShopCell: UIWidget ShopCell UIButtonEvent onClick=ShopCell.OnCellClick",
+			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick",
 			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
 			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
 			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",
@@ -240,11 +242,21 @@ namespace Player
 			"Prefabs/Alliance/AllianceEstablishDialog > recruitToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > autoJoinToggle: BoxCollider UIToggle",
 			"Prefabs/Alliance/AllianceEstablishDialog > establishButton: UIButtonEvent onClick=AllianceEstablishDialog.OnPosiClick UIButtonAOE buttonEvent=establishButton",
-			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl",
-			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl",
-			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl",
-			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl",
-			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl",
+			"Prefabs/Deck/DeckPanel > deckMembers0: DeckMemberCtrl heroButton=heroButton0 emptyHeroButton=emptyHeroButton0",
+			"Prefabs/Deck/DeckPanel > deckMembers0/heroButton0: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers0/emptyHeroButton0: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers1: DeckMemberCtrl heroButton=heroButton1 emptyHeroButton=emptyHeroButton1",
+			"Prefabs/Deck/DeckPanel > deckMembers1/heroButton1: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers1/emptyHeroButton1: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers2: DeckMemberCtrl heroButton=heroButton2 emptyHeroButton=emptyHeroButton2",
+			"Prefabs/Deck/DeckPanel > deckMembers2/heroButton2: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers2/emptyHeroButton2: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers3: DeckMemberCtrl heroButton=heroButton3 emptyHeroButton=emptyHeroButton3",
+			"Prefabs/Deck/DeckPanel > deckMembers3/heroButton3: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers3/emptyHeroButton3: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers4: DeckMemberCtrl heroButton=heroButton4 emptyHeroButton=emptyHeroButton4",
+			"Prefabs/Deck/DeckPanel > deckMembers4/heroButton4: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
+			"Prefabs/Deck/DeckPanel > deckMembers4/emptyHeroButton4: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
 			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
 			"Prefabs/Deck/DeckScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
 			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
@@ -332,6 +344,9 @@ namespace Player
 			"Prefabs/Startup/LoginNewsDialog > scrollView/listRoot (complete): UIJITContent",
 			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
 			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
+			"Prefabs/Help/HelpDetail: UIPanel HelpDetailScreen",
+			"Prefabs/Reward/RewardReceiptDialog: UIPanel RewardReceiptDialog",
+			"Prefabs/Reward/RewardReceiptDialog > closeButton: UIButtonEvent onClick=RewardReceiptDialog.OnCloseButtonTap",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI > tapButton: UIButtonEvent onClick=AsyncBattleTutorialUI.OnScreenTapped",
 			"Prefabs/WorldMap/WorldMapTreasure: UIWidget WorldMapTreasureCtrl UIButtonEvent onPress=WorldMapTreasureCtrl.OnTreasureClick",
@@ -396,8 +411,6 @@ namespace Player
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
-			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
-			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 		};
 
 		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the
@@ -407,10 +420,12 @@ namespace Player
 		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
 		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
 		// say); a unit's its mesh and animator; the map's object placement the two sides' bases (and the
-		// point where reinforcements come out); the AI of the player's auto mode its heroes' sortie,
+		// point where reinforcements come out), a garrison's model also its animator (which its
+		// collapse plays); the AI of the player's auto mode its heroes' sortie,
 		// a hero's in attack mode (its first) the attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
+			"building-garrison|model: MeshRenderer BoxCollider Animator", "building-garrison|model > path @PathCollision: BoxCollider",
 			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
@@ -428,6 +443,10 @@ namespace Player
 			"building-under-construction-4x4.|model: MeshRenderer BoxCollider center=20,5,20 size=40,10,40", "building-under-construction-4x4.|model > path @PathCollision: BoxCollider center=20,5,20 size=40,10,40",
 			"battle-map-object001 > player_home_base (40 0 40):", "battle-map-object001 > enemy_home_base (240 0 240):",
 		};
+
+		// The animator controllers that the code loads ("path: State>Function"): a clip of each whose
+		// end calls Function on the animator's object (a building's collapse destroys it).
+		static readonly string[] controllers = { "Motions/Collapse/destroy-building-con: destroy>OnDestroyFromMotionEvent" };
 
 		public const float FrameTime = 1f / 30f;
 
@@ -447,6 +466,8 @@ namespace Player
 				if (parts[0].EndsWith(" (complete)")) EngineHost.Complete(go);
 				AddScripts(go, parts[1], parts[0]);
 			}
+			foreach (string[] line in controllers.Select(l => l.Split(':', '>')))
+				EngineHost.AddClip(Resources.Load<RuntimeAnimatorController>(line[0]), line[1].Trim(), line[2]);
 			foreach (IGrouping<string, string> asset in assets.GroupBy(l => l.Split(':', '>')[0].Trim()))
 				EngineHost.RegisterAsset(asset.Key, go => { foreach (string line in asset) Fill(go, line); });
 		}
@@ -525,8 +546,9 @@ namespace Player
 			string[] parts = line.Split(':'), path = parts[0].Split('>');
 			if (path.Length > 1) {
 				string[] words = path[1].Split(new[] { ' ', '(', ')' }, StringSplitOptions.RemoveEmptyEntries);
-				var child = new GameObject(words[0]);
-				child.transform.SetParent(go.transform, false);
+				Transform made = words[0].Contains("/") ? go.transform.Find(words[0]) : null;	// a script's field's object, by its path
+				GameObject child = made != null ? made.gameObject : new GameObject(words[0]);
+				child.transform.SetParent(made != null ? made.parent : go.transform, false);
 				foreach (string layer in words.Where(w => w.StartsWith("@")))
 					child.layer = (int)typeof(LayerConst).GetField(layer.Substring(1)).GetValue(null);
 				float[] at = words.Skip(1).Where(w => !w.StartsWith("@")).Select(float.Parse).ToArray();
@@ -734,13 +756,15 @@ namespace Player
 			return false;
 		}
 
-		/// <summary>Each open screen and bar: its labels and buttons with their text, and its click handlers; the city's buildings by name.</summary>
+		/// <summary>Each open screen and bar: its labels and buttons with their text, its toggles, and its click handlers; the city's buildings by name, or the visited city's.</summary>
 		public static void Print(System.IO.TextWriter w)
 		{
 			foreach (UISceneNode screen in Screens())
 				Print(w, screen.gameObject, "screen " + screen.Name + (screen == UISceneManager.Instance.Current ? " (current)" : ""));
 			foreach (GameObject bar in Bars()) Print(w, bar, "bar " + bar.name);
 			if (Buildings().Any()) w.WriteLine("world " + string.Join(", ", Buildings().Select(b => b.BuildData.Name)));
+			Home.BuildingOtherObject[] visited = Object.FindObjectsOfType<Home.BuildingOtherObject>().Where(b => b.OtherBuildData != null).ToArray();
+			if (visited.Any()) w.WriteLine("visited city " + string.Join(", ", visited.Select(b => b.OtherBuildData.Name)));
 		}
 
 		// The city's buildings (the objects that hold a building's data).
@@ -759,6 +783,7 @@ namespace Player
 				UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
 				w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
 			}
+			foreach (UIToggle toggle in node.GetComponentsInChildren<UIToggle>()) w.WriteLine("  toggle " + toggle.name + ": " + (toggle.value ? "on" : "off"));
 			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
 			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
 		}

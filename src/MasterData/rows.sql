@@ -42,7 +42,7 @@ INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundl
 
 INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BUILDING_WONDER_COEFFICIENT_RATE', 0),
-  ('COST_DECK_ENABLE_PAGE', 100),
+  ('COST_DECK_ENABLE_PAGE', 50),
   ('COST_PENALTY_COEFFICIENT_UNIQUE_SOLDIER', 0),
   ('MAX_DECK_ENABLE_PAGE', 3),
   ('EXPLORE_BASE_RATE', 1000000),
@@ -85,10 +85,10 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BATTLE_RESOURCE_AMOUNT', 0),
   ('BATTLE_RESOURCE_FIRST_AMOUNT', 0),
   ('BATTLE_RESOURCE_SET_INTERVAL', 0),
-  ('BATTLE_RESOURCE_START_VALUE', 0),
+  ('BATTLE_RESOURCE_START_VALUE', 100),
   ('BATTLE_RESOURCE_GET_LIMIT', 200),
-  ('BATTLE_RESOURCE_GET_BASE', 0),
-  ('BATTLE_RESOURCE_GET_BASE_ADD_INTERVAL', 0),
+  ('BATTLE_RESOURCE_GET_BASE', 1),
+  ('BATTLE_RESOURCE_GET_BASE_ADD_INTERVAL', 1000000),
   ('BATTLE_RESOURCE_GET_WAIT_TIME', 0),
   ('BATTLE_RECOVERY_BR_RATE', 0),
   ('BATTLE_RECOVERY_WEAPON_BR_RATE', 0),
@@ -1081,8 +1081,8 @@ INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) V
 INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_id, soldier_quantity, enemy_ai) VALUES
   (41, 0, 22, 1, 1, 10, NULL);
 INSERT INTO battle_npc_m (battle_npc_id, campaign_category_id, name, level, title_m_id, civilization_m_id, civilization_age, civilization_level, icon_hero_m_id, tier_class_m_id, deck_pack_m_id, technology_pack_id) VALUES
-  (40, 1, 'BATTLE_NPC_NAME_40', 1, 0, 2, 1, 1, 22, 40, 41, 2),
-  (41, 1, 'BATTLE_NPC_NAME_41', 2, 0, 2, 1, 1, 23, 40, 41, 2);
+  (40, 1, 'BATTLE_NPC_NAME_40', 1, 100, 2, 1, 1, 22, 40, 41, 2),
+  (41, 1, 'BATTLE_NPC_NAME_41', 2, 100, 2, 1, 1, 23, 40, 41, 2);
 INSERT INTO tier_classes_m (id, tier_type, class_number, title, promotion_point, demotion_point, resources_bonus, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value, enemy_ai, enemy_ai_setting) VALUES
   (40, 3, 1, 'TIER_TITLE_40', 100, 0, 10, 1, 1000000, 100, 0, 0),
   (41, 2, 1, 'TIER_TITLE_41', 200, 100, 20, 1, 1000000, 100, 0, 0),
@@ -2509,6 +2509,47 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('MERGE_SET_ERROR_REINFORCE_MAX_OK', 'OK', 'OK', NULL, NULL),
   ('MERGE_ERROR_DIALOG_EVENT_ENDED_DESCRIPTION', 'The enchant event has ended.', '強化イベントは終了しました。', NULL, NULL),
   ('MERGE_ERROR_DIALOG_EVENT_ENDED_OK', 'OK', 'OK', NULL, NULL);
+-- Rewards, news, objectives and options: the times told relative to now (news, objectives,
+-- presents) and the names of resources and gems (a present, a login bonus's box).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TIME_RELATIVE_DISPLAY_BEFORE_S', 'TIME_RELATIVE_DISPLAY_BEFORE_S'),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_M', 'TIME_RELATIVE_DISPLAY_BEFORE_M'),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_H', 'TIME_RELATIVE_DISPLAY_BEFORE_H'),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_D', 'TIME_RELATIVE_DISPLAY_BEFORE_D'),
+  ('TIME_RELATIVE_DISPLAY_99D_AGO', 'TIME_RELATIVE_DISPLAY_99D_AGO'),
+  ('TIME_RELATIVE_DISPLAY_AFTER_S', 'TIME_RELATIVE_DISPLAY_AFTER_S'),
+  ('TIME_RELATIVE_DISPLAY_AFTER_M', 'TIME_RELATIVE_DISPLAY_AFTER_M'),
+  ('TIME_RELATIVE_DISPLAY_AFTER_H', 'TIME_RELATIVE_DISPLAY_AFTER_H'),
+  ('TIME_RELATIVE_DISPLAY_AFTER_D', 'TIME_RELATIVE_DISPLAY_AFTER_D'),
+  ('TIME_RELATIVE_DISPLAY_99D_LATER', 'TIME_RELATIVE_DISPLAY_99D_LATER'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_S', 'TIME_RELATIVE_DISPLAY_REMAINING_S'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_M', 'TIME_RELATIVE_DISPLAY_REMAINING_M'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_H', 'TIME_RELATIVE_DISPLAY_REMAINING_H'),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_D', 'TIME_RELATIVE_DISPLAY_REMAINING_D');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TIME_RELATIVE_DISPLAY_BEFORE_S', '{0} seconds ago', '{0}秒前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_M', '{0} minutes ago', '{0}分前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_H', '{0} hours ago', '{0}時間前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_BEFORE_D', '{0} days ago', '{0}日前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_99D_AGO', 'Over 99 days ago', '99日以上前', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_AFTER_S', 'In {0} seconds', '{0}秒後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_AFTER_M', 'In {0} minutes', '{0}分後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_AFTER_H', 'In {0} hours', '{0}時間後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_AFTER_D', 'In {0} days', '{0}日後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_99D_LATER', 'In over 99 days', '99日以上後', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_S', '{0} seconds left', '残り{0}秒', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_M', '{0} minutes left', '残り{0}分', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_H', '{0} hours left', '残り{0}時間', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_REMAINING_D', '{0} days left', '残り{0}日', NULL, NULL),
+  ('DIC_TERM_FOOD', 'Food', '食料', NULL, NULL),
+  ('DIC_TERM_WOOD', 'Wood', '木材', NULL, NULL),
+  ('DIC_TERM_STONE', 'Stone', '石材', NULL, NULL),
+  ('DIC_TERM_GOLD', 'Gold', '金', NULL, NULL),
+  ('DIC_TERM_GEM', 'Gems', 'ジェム', NULL, NULL),
+  ('DIC_TERM_SOCIAL_POINTS', 'Social points', 'ソーシャルポイント', NULL, NULL),
+  ('DIC_TERM_PROOF_POINTS', 'Medals', '勲章', NULL, NULL),
+  ('DIC_TERM_ALLIANCE_POINTS', 'Alliance points', '同盟ポイント', NULL, NULL),
+  ('DIC_TERM_TECHNOLOGY_POINT', 'Technology points', '技術ポイント', NULL, NULL);
 
 -- The words of a civilization change ({0} the civilization).
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES

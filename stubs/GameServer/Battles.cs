@@ -219,8 +219,7 @@ namespace GameServer
 
 		OtherPerson RivalPerson(Player o)
 		{
-			PersonCivilization civ = Played(o, o.CivilizationId);
-			return new OtherPerson(o.Id, o.Name, o.Level, 0, o.CivilizationId, civ.age, civ.level, o.LastLoginAt, SnsType.no_sns, o.Heroes.Select(h => h.hero_m_id).FirstOrDefault(), o.HonorPoints, TierIdOf(o));
+			return Other(o);
 		}
 
 		Player Rival(Player p, int id)
@@ -267,6 +266,7 @@ namespace GameServer
 			if (p.AsyncBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no async battle of the player");
 			var reason = (BattleFinishReason)call.Int("finished_reason");
 			bool win = reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP;
+			Log(string.Format("server: player {0} async battle against {1} {2}: {3}", p.Id, p.AsyncRival != 0 ? "player" : "npc", p.AsyncRival != 0 ? p.AsyncRival : p.AsyncNpc, win ? "won" : "lost"));
 			p.AsyncBattleId = 0;
 			PersonPossession s = p.Possession;
 			BattleResultRewards result = Unchanged(p);
