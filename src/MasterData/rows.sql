@@ -2657,3 +2657,15 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CAMPAIGN_BATTLE_DATA_CHECK_CONDITION_CHECK_TOUCH_SCREEN', 'Tap the screen', '画面をタップ', NULL, NULL),
   ('BATTLE_AI_AUTO_ON', 'Auto ON', 'オートON', NULL, NULL),
   ('BATTLE_AI_AUTO_OFF', 'Auto OFF', 'オートOFF', NULL, NULL);
+-- Alliances (issue 24, ids 60-79): the words of another alliance's profile reopened after an
+-- application and of an application made before the cool-down after leaving has run out.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_INDICATE', 'ALLIANCE_SEARCH_ALLIANCE_RECRUIT_INDICATE'), ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_ON', 'ALLIANCE_SEARCH_ALLIANCE_RECRUIT_ON'),
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_OFF', 'ALLIANCE_SEARCH_ALLIANCE_RECRUIT_OFF'),
+  ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES', 'ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES'), ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK', 'ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_INDICATE', 'Recruiting', '募集', NULL, NULL),
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_ON', 'Open', '募集中', NULL, NULL),
+  ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_OFF', 'Closed', '募集停止中', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES', 'You left an alliance a short while ago: apply again a little later.', '同盟を抜けたばかりです。しばらくしてから申請してください。', NULL, NULL),
+  ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK', 'OK', 'OK', NULL, NULL);
