@@ -220,6 +220,17 @@ namespace Player
 			"Prefabs/SceneHome/UI/SNSPostDialog: UIPanel SNSPostDialog",
 			"Prefabs/SceneHome/UI/SNSPostDialog > facebookButton: BoxCollider UIButtonEvent onClick=SNSPostDialog.OnFacebookTapped",
 			"Prefabs/SceneHome/UI/SNSPostDialog > closeButton: BoxCollider UIButtonEvent onClick=SNSPostDialog.OnCloseButtonTapped",
+			"Prefabs/HeroEnchant/HeroEnchantView: UIPanel HeroEnchantViewCtrl",
+			"Prefabs/HeroEnchant/HeroEnchantView > costWood: UILabel", "Prefabs/HeroEnchant/HeroEnchantView > costFood: UILabel",
+			"Prefabs/HeroEnchant/HeroEnchantView > costGold: UILabel", "Prefabs/HeroEnchant/HeroEnchantView > costStone: UILabel",
+			"Prefabs/HeroEnchant/HeroEnchantView > goEnchantButton: UIButtonAOE UIButtonEvent onClick=HeroEnchantViewCtrl.OnConfirmEhcant",
+			"Prefabs/HeroEnchant/HeroEnchantView: HeroEnchantViewCtrl resourcesCost=costWood,costFood,costGold,costStone goEnchantButton=goEnchantButton",
+			"Prefabs/HeroEnchant/HeroEnchantItem: UIWidget HeroEnchantItemCtrl BoxCollider UIButtonEvent onClick=HeroEnchantItemCtrl.OnCellClick",
+			"Prefabs/HeroEnchant/HeroEnchantConfirm: UIPanel HeroEnchantConfirm",
+			"Prefabs/HeroEnchant/HeroEnchantConfirm > okButton: UIButtonEvent onClick=HeroEnchantConfirm.OnConfirm",
+			"Prefabs/HeroEnchant/HeroEnchantConfirm > cancelButton: UIButtonEvent onClick=HeroEnchantConfirm.OnCancel",
+			"Prefabs/HeroEnchant/SpentCell: UIWidget HeroSpentCell",
+			"Prefabs/HeroEnchant/SpentResourceCell: UIWidget HeroSpentCell",
 			"Prefabs/HeroEnchant/HeroLimitBreakDialog: UIPanel HeroLimitBreakDialog",
 			"Prefabs/HeroEnchant/HeroLimitBreakDialog > touchArea: BoxCollider UIButtonEvent onClick=HeroLimitBreakDialog.OnTouchScreen",
 			"Prefabs/SceneHome/UI/BuildMenu/EmbassyMenu: UIWidget HomeEmbassyBuildMenuParts",
@@ -478,7 +489,7 @@ namespace Player
 		// localEulerAngles), or the prefab's object of that name (a child of the script's object where
 		// there is none yet), with a component of the field's type where it holds one; for an event
 		// list, "Script.Method" of the prefab that the event calls (the script on the object or the
-		// nearest above it, else the prefab's first); for a list of objects, their names "a,b";
+		// nearest above it, else the prefab's first); for a list of objects (or of their scripts), their names "a,b";
 		// "field=" where the prefab holds none (the blank one made for it goes). "State>Function"
 		// after an Animator is a clip of its controller whose end calls Function (an animation event).
 		static void AddScripts(GameObject go, string scripts, string where)
@@ -516,8 +527,12 @@ namespace Player
 						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
 						continue;
 					}
-					if (f.FieldType == typeof(List<GameObject>)) {
-						f.SetValue(holder, set[1].Split(',').Select(n => Tree(go.transform.root).FirstOrDefault(g => g.name == n) ?? go.transform.Find(n).gameObject).ToList());
+					if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
+						Type item = f.FieldType.GetGenericArguments()[0];
+						var list = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+						foreach (GameObject g in set[1].Split(',').Select(n => Tree(go.transform.root).FirstOrDefault(g => g.name == n) ?? go.transform.Find(n).gameObject))
+							list.Add(item == typeof(GameObject) ? (object)g : g.GetComponent(item));
+						f.SetValue(holder, list);
 						continue;
 					}
 					if (f.FieldType == typeof(string) || f.FieldType.IsPrimitive) {
