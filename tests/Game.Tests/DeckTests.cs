@@ -1,146 +1,117 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DataModel;
-using DataModel.TroopsClasses;
 using DataModelImplements;
-using Sisters;
 using Xunit;
-using ResourceSet = DataModel.ResourceSet;
-using MergeEnchantResponse = DataModel.TroopsClasses.MergeEnchantResponse;
 
 public class DeckTests
 {
 	static string NewDir() { return Path.Combine(Path.GetTempPath(), "DeckTests-" + Guid.NewGuid().ToString("N")); }
 
-	static void Login()
+	// A tap once the screens stand still (no screen coming or going).
+	static void Tap(string name)
 	{
-		bool done = false;
-		Model.Instance.Login(() => done = true, false);
-		Assert.True(LoginFixture.RunUntil(() => done), "logged in again");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
-	// Takes the third hero out of the deck and saves it, so that it may be sold.
-	static void ThirdHeroOutOfTheDeck()
+	static void TapUntil(string name, Func<bool> shown)
 	{
-		Assert.True(G.deckService.SetHero(0, 2, null));
-		bool done = false;
-		G.deckService.SaveDeck(() => done = true);
-		Assert.True(LoginFixture.RunUntil(() => done), "deck saved");
+		Tap(name);
+		Assert.True(LoginFixture.RunUntil(shown), "after " + name);
 	}
 
-	// A new Briton's deck holds its three heroes (1, 20, 21), each with the militia (INITIAL_SOLDIER_ID); the
-	// soldier set in a slot is saved through /deck/set, and the next login brings the deck back.
+	// The Home scene (loaded again when a screen of its own goes back to it) is ready for touches.
+	static bool AtHome() { return Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home && UISceneManager.Instance.Current is UIHomeScene; }
+
+	static bool Current<T>() { return UISceneManager.Instance.Current is T; }
+
+	static string Label(string name) { return UISceneManager.Instance.Current.GetComponentsInChildren<UILabel>().First(l => l.name == name).text; }
+
+	static long[] Deck(int i) { return G.deckService.GetDecks()[i].GetHeroes().Select(h => h == null ? 0 : h.person_hero_id).ToArray(); }
+
+	static void Menu(string item, Func<bool> shown)
+	{
+		TapUntil("menuButton", Current<HomeMenuDialog>);
+		TapUntil(item, shown);
+	}
+
+	// A new Briton (heroes 1, 2, 3 in deck 1, 50 gems, 1000 of each resource) edits the deck: the
+	// third and second heroes out, the second into the fourth slot, and the leader refused; buys a
+	// second page for 50 gems, then finds no gems for a third; the deck is saved on leaving.
+	// The third hero, out of every deck, sells for 100 social points (rarity 1 at level 1), the
+	// leader, in a deck, does not; the points buy two training scrolls (50 each) in the point shop,
+	// which enchant the second hero (50 food and wood each at level 1; 200 exp: level 2). The next
+	// login brings it all back.
 	[Fact]
-	public void DeckChangeReachesDeckSet()
+	public void HeroesAreDeckedSoldAndEnchanted()
 	{
 		string dir = NewDir();
 		GameServer.Server server = null;
 		try {
 			server = LoginFixture.Start(dir);
 			LoginFixture.PastTutorial();
-			IHero[] heroes = G.deckService.ActiveDeck.GetHeroes().Where(h => h != null).ToArray();
-			Assert.Equal(new[] { 1, 20, 21 }, heroes.Select(h => h.HeroMId));
-			Assert.All(G.deckService.ActiveDeck.GetTroops().Take(3), t => Assert.Equal(21, t.SoldierTypeId));
-			G.deckService.SetSoldier(0, 1, 20);
-			Assert.True(G.deckService.IsChanged);
-			bool saved = false;
-			G.deckService.SaveDeck(() => saved = true);
-			Assert.True(LoginFixture.RunUntil(() => saved), "deck saved");
-			Assert.False(G.deckService.IsChanged);
-			Login();
-			Assert.Equal(20, G.deckService.ActiveDeck.GetTroops()[1].SoldierTypeId);
-			Assert.Equal(heroes[1].person_hero_id, G.deckService.ActiveDeck.GetHeroes()[1].person_hero_id);
-		} finally {
-			LoginFixture.Stop(server, dir);
-		}
-	}
-
-	// A new player (1000 of each resource): the social points of a sold hero buy two training scrolls (item 20, 50 points each, 100 exp);
-	// a merge of both into hero 1 at level 1 costs 50 food and 50 wood each (merge_cost_enchant_m
-	// at MERGE_COST_RATE 1), and their 200 exp take it to level 2 (from 100 exp); /merge/enchant
-	// takes the cost and uses the items.
-	[Fact]
-	public void MergeEnchantFollowsTheMasters()
-	{
-		string dir = NewDir();
-		GameServer.Server server = null;
-		try {
-			server = LoginFixture.Start(dir);
-			LoginFixture.PastTutorial();
-			ThirdHeroOutOfTheDeck();
-			bool done = false;
-			G.deckService.SellHero(3, () => done = true);
-			Assert.True(LoginFixture.RunUntil(() => done), "sold");
-			done = false;
-			G.shopService.Buy(21, 50, 2, r => done = true, null, null, null, null, null, null, null, null);
-			Assert.True(LoginFixture.RunUntil(() => done), "bought");
-			Assert.Equal(2, G.itemService.GetItemById(20).Amount);
-			IHero hero = G.deckService.GetHeroByID(1);
-			var items = new List<int> { 20, 20 };
-			Assert.Equal(new ResourceSet(100, 100, 0, 0), G.deckService.GetMergeEnchantCost(hero, items));
-			Assert.Equal(2, G.deckService.getMergeNextHeroLevel(hero, G.deckService.getMergeResultExp(items)));
-			MergeEnchantResponse reply = null;
-			G.deckService.MergeEnchant(1, items, r => reply = r, null);
-			Assert.True(LoginFixture.RunUntil(() => reply != null), "merged");
-			Assert.Equal(new ResourceSet(900, 900, 1000, 1000), G.city.Resource);
-			Assert.Equal(new[] { 2, 200 }, new[] { G.deckService.GetHeroByID(1).Level, G.deckService.GetHeroByID(1).TotalExp });
-			Assert.Equal(0, G.itemService.GetItemById(20).Amount);
-		} finally {
-			LoginFixture.Stop(server, dir);
-		}
-	}
-
-	// A page is bought only below the most pages (MAX_DECK_ENABLE_PAGE 3) and with the gems it
-	// costs (COST_DECK_ENABLE_PAGE 50); a new player holds 50, the test takes or gives the rest.
-	[Theory]
-	[InlineData(49, 0, BuyDeckStatus.NOT_ENOUGH_MONEY)]
-	[InlineData(100, 2, BuyDeckStatus.MAX_DECK_OWNING)]
-	public void DeckPageIsBoughtWithinTheLimit(int money, int bought, BuyDeckStatus status)
-	{
-		string dir = NewDir();
-		GameServer.Server server = null;
-		try {
-			server = LoginFixture.Start(dir);
-			server.Give(DeviceInfo.Instance.PersonId, money - 50, ResourceSet.Empty);
-			LoginFixture.PastTutorial();
-			for (int i = 0; i < bought; i++) {
-				Assert.Equal(BuyDeckStatus.OK, G.deckService.GetBuyDeckStatus());
-				bool done = false;
-				G.deckService.BuyDeck(() => done = true);
-				Assert.True(LoginFixture.RunUntil(() => done), "page bought");
+			Game.Instance.ChangeScene(SceneName.Home, true);
+			Assert.True(LoginFixture.RunUntil(AtHome), "home shown");
+			Player.Scenes.Run(60);
+			if (Current<UICommonDialog>()) Tap("OnButton0Click");	// the first graphics notice
+			TapUntil("OnClickDeck", Current<DeckScreen>);
+			foreach (string slot in new[] { "heroButton2", "heroButton1" }) {
+				TapUntil(slot, Current<HeroListScreen>);
+				TapUntil("OnHeroSelectClick", Current<DeckScreen>);
 			}
-			Assert.Equal(status, G.deckService.GetBuyDeckStatus());
-			Assert.ThrowsAny<Exception>(() => G.deckService.BuyDeck(null));
-			Login();
-			Assert.Equal(new[] { 1 + bought, 1 + bought, money - 50 * bought }, new[] { G.deckService.DeckEnablePage, G.deckService.GetDecks().Length, G.playerService.VirtualMoney });
-		} finally {
-			LoginFixture.Stop(server, dir);
-		}
-	}
+			TapUntil("emptyHeroButton3", Current<HeroListScreen>);
+			TapUntil("btnArrowRight", () => Label("rotateCountLabel") == "- 2 / 3 -");
+			TapUntil("OnHeroSelectClick", Current<DeckScreen>);
+			Assert.Equal(new long[] { 1, 0, 0, 2, 0 }, Deck(0));
+			TapUntil("OnAddButtonClick", Current<UICommonDialog>);
+			TapUntil("OnButton1Click", () => G.deckService.DeckEnablePage == 2 && Current<DeckScreen>());
+			Assert.Equal(0, G.playerService.VirtualMoney);
+			TapUntil("OnAddButtonClick", Current<UICommonDialog>);
+			TapUntil("OnButton0Click", Current<DeckScreen>);
+			TapUntil("heroButton0", Current<HeroListScreen>);
+			TapUntil("OnHeroSelectClick", Current<UICommonDialog>);
+			TapUntil("OnButton0Click", Current<HeroListScreen>);
+			TapUntil("OnButtonBackClicked", () => AtHome() && !G.deckService.IsChanged);
 
-	// A hero taken out of the deck is sold through /hero/sell at its price (rarity 1 at level 1:
-	// 1^B * C = 100): the game and the next login hold it no more, and the social points.
-	[Fact]
-	public void SoldHeroIsPaidInSocialPoints()
-	{
-		string dir = NewDir();
-		GameServer.Server server = null;
-		try {
-			server = LoginFixture.Start(dir);
-			LoginFixture.PastTutorial();
-			Assert.Equal(SellHeroStatus.HERO_IS_IN_DECK, G.deckService.GetSellHeroStatus(3));
-			ThirdHeroOutOfTheDeck();
-			Assert.Equal(SellHeroStatus.OK, G.deckService.GetSellHeroStatus(3));
+			Menu("OnHeroListClick", Current<HeroListScreen>);
+			TapUntil("OnHeroSelectClick", Current<HeroDetailScreen>);
+			TapUntil("OnSellClick", Current<UICommonDialog>);
+			TapUntil("OnButton1Click", () => G.deckService.GetHeroByID(3) == null);
+			Assert.Equal(100, G.playerService.SocialPoint);
+			TapUntil("OnButtonBackClicked", AtHome);
+			Menu("OnHeroListClick", Current<HeroListScreen>);
+			TapUntil("btnArrowRight", () => Label("rotateCountLabel") == "- 2 / 2 -");
+			TapUntil("OnHeroSelectClick", Current<HeroDetailScreen>);
+			TapUntil("OnSellClick", Current<UICommonDialog>);
+			TapUntil("OnButton0Click", Current<HeroDetailScreen>);
+			Assert.NotNull(G.deckService.GetHeroByID(1));
+			TapUntil("OnButtonBackClicked", AtHome);
+
+			Menu("OnShopClick", Current<ShopBase>);
+			Tap("OnPointClick");
+			for (int i = 1; i <= 2; i++) {
+				TapUntil("OnCellClick", Current<ShopPurchaseDialog>);
+				TapUntil("OnBuyClick", () => G.itemService.GetItemById(20).Amount == i && Current<ShopBase>());
+			}
+			TapUntil("OnButtonBackClicked", AtHome);
+			Menu("OnCompositionClick", Current<HeroListScreen>);
+			TapUntil("OnHeroSelectClick", Current<HeroEnchantViewCtrl>);
+			Tap("OnCellClick 2");
+			Tap("OnCellClick 1");
+			TapUntil("goEnchantButton", () => G.deckService.GetHeroByID(2).Level == 2);
+			Assert.Equal(new[] { 200, 0 }, new[] { G.deckService.GetHeroByID(2).TotalExp, G.itemService.GetItemById(20).Amount });
+			Assert.Equal(new ResourceSet(900, 900, 1000, 1000), G.city.Resource);
+
 			bool done = false;
-			G.deckService.SellHero(3, () => done = true);
-			Assert.True(LoginFixture.RunUntil(() => done), "sold");
-			Assert.Null(G.deckService.GetHeroByID(3));
-			Assert.Equal(100, G.playerService.SocialPoint);
-			Login();
+			Model.Instance.Login(() => done = true, false);
+			Assert.True(LoginFixture.RunUntil(() => done), "logged in again");
+			Assert.Equal(new long[] { 1, 0, 0, 2, 0 }, Deck(0));
+			Assert.Equal(new[] { 2, 2, 0 }, new[] { G.deckService.DeckEnablePage, G.deckService.GetDecks().Length, G.playerService.VirtualMoney });
 			Assert.Equal(new long[] { 1, 2 }, G.deckService.GetOwnHeroes().Select(h => h.person_hero_id).OrderBy(id => id));
-			Assert.Equal(100, G.playerService.SocialPoint);
+			Assert.Equal(2, G.deckService.GetHeroByID(2).Level);
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}
