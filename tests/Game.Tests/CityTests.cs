@@ -329,5 +329,7 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && !Home.HomeCtrl.Instance.IsMyHome && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "the city visited");
 		Assert.True(LoginFixture.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Home.BuildingOtherObject>().Count(b => b.OtherBuildData != null && (b.OtherBuildData.BuildingClassId == 3 || b.OtherBuildData.BuildingClassId == 8)) == 2), "its mill and marketplace");
 		Assert.Contains(city.Log.Skip(logged), l => l.Contains("visited player " + first + "'s city"));
+		Tap("OnButtonBackClicked");
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.IsMyHome && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "back in the own city");
 	}
 }
