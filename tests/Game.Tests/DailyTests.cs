@@ -5,7 +5,7 @@ using DataModelImplements;
 using Xunit;
 
 /// <summary>
-/// The day's jobs on the server's clock set (GAME_SERVER_CLOCK) 15 seconds before a game day
+/// The day's jobs on the server's clock set (GAME_SERVER_CLOCK) 30 seconds before a game day
 /// ends (05:00 UTC) in the week of the shipped maintenance of 16 January 2030, as play sets it.
 /// </summary>
 public class DailyTests
@@ -36,7 +36,7 @@ public class DailyTests
 		string dir = Path.Combine(Path.GetTempPath(), "DailyTests-" + Guid.NewGuid().ToString("N"));
 		GameServer.Server server = null;
 		try {
-			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2030-01-15T04:59:45Z");
+			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2030-01-15T04:59:30Z");
 			server = LoginFixture.Start(dir);
 			LoginFixture.PastTutorial();
 			Assert.Null(G.loginBonusService.fetchedBonus);
