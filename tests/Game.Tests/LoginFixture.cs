@@ -102,6 +102,12 @@ static class LoginFixture
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
 
+	/// <summary>Runs frames as fast as they come (the engine's clock advances a frame's time each).</summary>
+	public static void RunUnpaced(int frames)
+	{
+		for (int i = 0; i < frames; i++) EngineHost.Frame(Player.Scenes.FrameTime);
+	}
+
 	/// <summary>Runs frames until done (false after a minute).</summary>
 	public static bool RunUntil(Func<bool> done)
 	{

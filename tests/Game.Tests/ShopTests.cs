@@ -31,14 +31,8 @@ public class ShopTests : IDisposable
 		if (setup != null) setup();
 		Game.Instance.ChangeScene(SceneName.Home, true);
 		Assert.True(Until(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
-		Run(30);
+		LoginFixture.RunUnpaced(30);
 		if (Current<UICommonDialog>()) Tap("OnButton0Click");
-	}
-
-	// Frames run as fast as they come (the engine's clock advances a frame's time each).
-	static void Run(int frames)
-	{
-		for (int i = 0; i < frames; i++) UnityEngine.EngineHost.Frame(Player.Scenes.FrameTime);
 	}
 
 	static bool Until(Func<bool> done)
@@ -46,7 +40,7 @@ public class ShopTests : IDisposable
 		var clock = System.Diagnostics.Stopwatch.StartNew();
 		while (!done()) {
 			if (clock.Elapsed > TimeSpan.FromSeconds(60)) return false;
-			Run(1);
+			LoginFixture.RunUnpaced(1);
 		}
 		return true;
 	}
@@ -55,7 +49,7 @@ public class ShopTests : IDisposable
 	static void Tap(string name)
 	{
 		Assert.True(Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) Run(16);	// a button's click lock (half a second) lets go
+		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
@@ -85,7 +79,7 @@ public class ShopTests : IDisposable
 	{
 		for (int i = 0; i < 3 && Current<SecretBoxMovie>(); i++) {
 			Tap(movie);
-			for (int f = 0; f < 30 && !shown(); f++) Run(1);
+			for (int f = 0; f < 30 && !shown(); f++) LoginFixture.RunUnpaced(1);
 		}
 		Assert.True(Until(shown), "after " + movie);
 	}

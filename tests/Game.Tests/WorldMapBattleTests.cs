@@ -23,17 +23,12 @@ static class WorldMapPlay
 		Game.Instance.ChangeScene(SceneName.Home, true);
 		foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" }) {
 			Until(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled, "the city tutorial before " + tap);
-			Run(20);
+			LoginFixture.RunUnpaced(20);
 			Tap(tap);
 		}
 		Until(() => Model.Instance.TutorialModel.Progress == TutorialModel.ProgressEnum.Finished, "the tutorial's end");
 		TapShown("OnClick");
 		return server;
-	}
-
-	public static void Run(int frames)
-	{
-		for (int i = 0; i < frames; i++) EngineHost.Frame(Player.Scenes.FrameTime);
 	}
 
 	public static void Until(Func<bool> done, string what)
@@ -45,7 +40,7 @@ static class WorldMapPlay
 				Player.Scenes.Print(screens);
 				Assert.True(false, what + " (" + Current.GetType().Name + (Battle.BattleBaseCtrl.Instance != null ? " " + Battle.BattleBaseCtrl.Instance.CurrentStatus : "") + ")\n" + screens);
 			}
-			Run(1);
+			LoginFixture.RunUnpaced(1);
 		}
 	}
 
@@ -57,7 +52,7 @@ static class WorldMapPlay
 	// Taps name once it shows, after the click lock of the last tap lets go.
 	public static void TapShown(string name)
 	{
-		Run(20);
+		LoginFixture.RunUnpaced(20);
 		Until(() => Player.Scenes.Tap(name), name + " shown");
 	}
 
@@ -65,7 +60,7 @@ static class WorldMapPlay
 	public static void TapUntil(string name, Func<bool> done, string what)
 	{
 		for (int i = 0; i < 120 && !done(); i++) {
-			Run(30);
+			LoginFixture.RunUnpaced(30);
 			Player.Scenes.Tap(name);
 		}
 		Until(done, what);
