@@ -335,6 +335,7 @@ namespace Player
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Reward/RewardList: UIPanel RewardList",
 			"Prefabs/Reward/RewardList > receiveAllButton: UIButtonEvent onClick=RewardList.OnReceiveAllTapped",
+			"Prefabs/Ranking/HonorRankingUI: UIPanel HonorRankingUI",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm: UIPanel WorldMapRevivalChangeComfirm",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > okButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.OkButtonClick",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > cancelButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.CancelButtonClick",

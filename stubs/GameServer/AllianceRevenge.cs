@@ -60,7 +60,7 @@ namespace GameServer
 		{
 			Player o = players[r.RivalId];
 			return new AllianceRevenge(r.Id, r.CreatedAt, r.PersonId, r.RivalId, r.Challenger,
-				new BattleDeckDetails(DecksOf(o)[0].hero_list.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList()),
+				DeckDetailsOf(o),
 				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
 				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), RivalPerson(o), r.Loot, r.Status);
 		}

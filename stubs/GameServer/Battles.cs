@@ -77,8 +77,8 @@ namespace GameServer
 			return p.Campaign.Select(c => new CampaignStatus(c.Key, c.Value)).ToList();
 		}
 
-		// The gems of the player's next change of rivals: none in a bronze class, else the number
-		// of that change squared times ASYNC_CHANGE_BASE_COST.
+		// The price of the player's next change of rivals, in each of the four resources: none in a
+		// bronze class, else the number of that change squared times ASYNC_CHANGE_BASE_COST.
 		int RivalChangeCost(Player p)
 		{
 			return TierOf(p).tier_type == TierType.bronze ? 0 : (p.RivalChanges + 1) * (p.RivalChanges + 1) * Constant("ASYNC_CHANGE_BASE_COST");
@@ -91,9 +91,11 @@ namespace GameServer
 			Player p = call.Player;
 			if (call["change_flag"] == "1") {
 				int cost = RivalChangeCost(p);
-				if (p.Possession.money < cost) throw new ApiError(ErrorCode.INVALID_ARGS, "gems short for a change of rivals");
-				p.Possession.money -= cost;
+				PersonPossession s = p.Possession;
+				if (Math.Min(Math.Min(s.food, s.wood), Math.Min(s.stone, s.gold)) < cost) throw new ApiError(ErrorCode.INVALID_ARGS, "resources short for a change of rivals");
+				s.food -= cost; s.wood -= cost; s.stone -= cost; s.gold -= cost;
 				p.RivalChanges++;
+				Changed(p, "rivals changed ({0}) for {1} of each resource", p.RivalChanges, cost);
 			}
 			int category = Masters(c => WorldMapCampaignScenarioMaster.LoadAll(c, string.Empty)).Where(m => m.campaign_scenario_id <= (p.Campaign.Count == 0 ? 0 : p.Campaign.Keys.Max()) + 1)
 				.Select(m => m.campaign_category_id).DefaultIfEmpty(0).Max();
@@ -354,6 +356,7 @@ namespace GameServer
 			p.Robber = rival.Id;
 			p.RobDue = Now + Constant("BATTLE_ROB_INTERVAL_MAX") * 60;
 			p.RobLoot = loot;
+			Changed(p, "beaten by player {0}: raid {1} due in {2} s, its loot {3} food, {4} wood, {5} stone, {6} gold", rival.Id, p.RobId, p.RobDue - Now, loot.food, loot.wood, loot.stone, loot.gold);
 		}
 
 		// The player's raid while it is open; once it is due (not intercepted), its loot is taken
@@ -363,9 +366,15 @@ namespace GameServer
 			if (p.RobId != 0 && p.RobBattleId == 0 && p.RobDue <= Now) Loot(p);
 			if (p.RobId == 0) return null;
 			Player o = players[p.Robber];
-			return new BattleRobInformation(p.RobId, RivalPerson(o), new BattleDeckDetails(DecksOf(o)[0].hero_list.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList()),
+			return new BattleRobInformation(p.RobId, RivalPerson(o), DeckDetailsOf(o),
 				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
 				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), new BattleRobLootFullSet(p.RobLoot), (int)Math.Max(0, p.RobDue - Now));
+		}
+
+		// The heroes of the player's first deck and their soldiers (its empty places left out).
+		BattleDeckDetails DeckDetailsOf(Player o)
+		{
+			return new BattleDeckDetails(DecksOf(o)[0].hero_list.Where(d => d.hero_id != 0).Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList());
 		}
 
 		// The raid's loot leaves the possession (as much as there is); the raid ends.
@@ -419,6 +428,7 @@ namespace GameServer
 				PersonPossession s = p.Possession;
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
 			} else looted = Loot(p);
+			Changed(p, "intercept {0}: {1}, {2} food, {3} wood, {4} stone, {5} gold, {6} gems", looted == null ? "won" : "lost", reason, p.Possession.food, p.Possession.wood, p.Possession.stone, p.Possession.gold, p.Possession.money);
 			return new BattleRobFinishResponse(looted, result).Serialize();
 		}
 	}

@@ -85,6 +85,7 @@ static class LoginFixture
 	{
 		Player.Scenes.Run(20);	// a button's click lock (static) lets go before the engine is reset
 		EngineHost.Reset();
+		typeof(DeviceInfo.Uuid).GetField("hasCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);	// a new process reads the device's id from its data folder
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
 		Jackpot.Network.Config.Clean();

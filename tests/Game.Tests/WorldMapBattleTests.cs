@@ -20,6 +20,13 @@ static class WorldMapPlay
 	public static GameServer.Server Start(string dir)
 	{
 		GameServer.Server server = LoginFixture.Start(dir);
+		Tutorial();
+		return server;
+	}
+
+	// The city tutorial of the account just made, tapped to its end.
+	public static void Tutorial()
+	{
 		Game.Instance.ChangeScene(SceneName.Home, true);
 		foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" }) {
 			Until(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled, "the city tutorial before " + tap);
@@ -28,7 +35,6 @@ static class WorldMapPlay
 		}
 		Until(() => Model.Instance.TutorialModel.Progress == TutorialModel.ProgressEnum.Finished, "the tutorial's end");
 		TapShown("OnClick");
-		return server;
 	}
 
 	public static void Until(Func<bool> done, string what)
@@ -90,8 +96,9 @@ static class WorldMapPlay
 
 	// From the preparation screen to the result's way back to the world map: the start (the
 	// warning that the rewards overflow the storage answered with "battle"), the conditions
-	// tapped away, the auto mode on (or not), the battle's frames, the result's windows.
-	public static void Fight(bool auto)
+	// tapped away, the auto mode on (or not), the battle's frames, the result's windows (which
+	// lead to the city after an intercept, or where chosen).
+	public static void Fight(bool auto, bool city = false)
 	{
 		Until(() => Current is BattlePreparationScreen, "the preparation screen");
 		Battle.BattleBaseCtrl before = Battle.BattleBaseCtrl.Instance;
@@ -102,9 +109,11 @@ static class WorldMapPlay
 		TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		if (auto) Tap("OnClickAutoButton");
 		Until(() => Current is BattleResult.BattleResultScreen, "the result");
-		TapUntil("button", () => Current is UICommonDialog, "the result's windows");
-		Tap("OnButton1Click");
-		MapShown();
+		TapUntil("button", () => Current is UICommonDialog || Current is UIHomeScene, "the result's windows");
+		if (Current is UIHomeScene) return;
+		Tap(city ? "OnButton0Click" : "OnButton1Click");
+		if (city) Until(() => Current is UIHomeScene, "the city");
+		else MapShown();
 	}
 
 	// The first scenario's difficulty from the world map's list (its cell opens it).

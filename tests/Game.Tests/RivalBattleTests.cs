@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using DataModel;
+using DataModelImplements;
+using Sisters;
+using Xunit;
+
+/// <summary>
+/// Async battles between two players of one server, each on a device of its own (a data folder of
+/// its own, the game started again on it): a rival's win against the player makes a raid on the
+/// player's city, which the player intercepts from Home; the winner's honor ranking. The server's
+/// clock stands after the dominance event of the shipped rows, as a player-against-player event
+/// holds back the skirmishes while it runs (BattlePreparationScreen.CheckDominanceOpenState).
+/// </summary>
+public class RivalBattleTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "RivalBattleTests-" + Guid.NewGuid().ToString("N"));
+	GameServer.Server server;
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
+		LoginFixture.Stop(server, dir);
+	}
+
+	// The game started again on the device of that data folder.
+	void Device(string folder)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, folder));
+		LoginFixture.Restart();
+		LoginFixture.OpenMaster();
+	}
+
+	// Job 36: the honor ranking, tapped in the menu before the player's first async win, is not
+	// open yet. The player ("Tester", through the city tutorial) plays the campaign's first
+	// scenario and wins the async battles' tutorial (an NPC). A player of another device makes its
+	// account and beats "Tester" in an async battle (as its preparation and its battle's end
+	// report it). Job 22: the first device, started again, shows the raid of that win on Home;
+	// its intercept, fought and won, brings battle_rob_reward_m's rewards of the player's class
+	// and ends the raid. Job 21: the world map's rivals, changed once (free in the bronze class),
+	// are the other players: the first, fought and won, moves the honor points up; job 36: the
+	// menu's honor ranking lists both players.
+	[Fact]
+	public void RaidInterceptRivalsWinAndHonorRanking()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
+		server = WorldMapPlay.Start(dir);
+		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the graphics' word");
+		WorldMapPlay.TapShown("OnButton0Click");
+		WorldMapPlay.TapShown("menuButton");
+		WorldMapPlay.TapShown("OnRankingClick");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the ranking not open yet");
+		WorldMapPlay.Tap("OnButton0Click");
+		WorldMapPlay.TapShown("menuButton");
+		WorldMapPlay.WorldMap();
+		WorldMapPlay.Campaign(CampaignDifficulty.easy);
+		WorldMapPlay.Fight(false);
+		WorldMapPlay.Rival();
+		WorldMapPlay.Fight(true);
+		int tester = G.playerService.ID;
+		var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+		Action<string> print = server.Log;
+		server.Log = l => { print(l); log.Enqueue(l); };
+		WorldMapPlay.TapShown("OnReflushClick");
+		WorldMapPlay.TapShown("okButton");
+		WorldMapPlay.Until(() => log.Any(l => l.EndsWith("rivals changed (1) for 0 of each resource")), "the rivals changed");
+
+		Device("keeper");
+		LoginFixture.ToTerms();
+		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Keeper", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
+		LoginFixture.PastTutorial();
+		int keeper = G.playerService.ID;
+		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
+		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
+		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+
+		Device("client");
+		WorldMapPlay.Until(() => G.battleRobService.CanBattleRob(), "the raid on Home");
+		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
+		WorldMapPlay.TapShown("OnClickBattleRob");
+		WorldMapPlay.Fight(true);
+		Assert.False(G.battleRobService.HasBattleRob());
+		Assert.Equal(new[] { gold + 50, boosts + 1 }, new[] { G.playerService.Gold, G.itemService.GetItemById(400).Amount });
+
+		WorldMapPlay.WorldMap();
+		int honor = G.playerService.HonorPoints;
+		WorldMapPlay.TapShown("pinButton");
+		WorldMapPlay.TapShown("FightTag");
+		WorldMapPlay.Fight(true, true);
+		Assert.Equal(2, G.battleSrvc.BattleWinCount);
+		Assert.True(G.playerService.HonorPoints > honor);
+		Assert.Contains(log, l => l.EndsWith("async battle against player " + keeper + ": won"));
+		WorldMapPlay.Until(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home, "the city's start");
+		WorldMapPlay.TapShown("menuButton");
+		WorldMapPlay.TapShown("OnRankingClick");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is HonorRankingUI, "the honor ranking");
+		DataModel.HonorRanksResponse ranks = ServiceTests.Await<DataModel.HonorRanksResponse>(done => G.tireServices.GetHonorRanks(0, HonorRankingUI.fetchSizeOneReq, done));
+		Assert.Equal(new[] { "Tester", "Keeper" }, ranks.honor_ranks.Select(r => r.Person.Name));
+		Assert.True(ranks.honor_ranks[0].Points > ranks.honor_ranks[1].Points);
+	}
+}
