@@ -54,6 +54,14 @@ public class SyncBattleTests : IDisposable
 			link.Send(message);
 		}
 
+		// A request that the server has handled on return: what it told meanwhile is queued.
+		public void Call(string op, params object[] pairs)
+		{
+			var message = new Dictionary<string, object> { { "op", op } };
+			for (int i = 0; i < pairs.Length; i += 2) message[(string)pairs[i]] = pairs[i + 1];
+			Assert.NotNull(link.Call(message));
+		}
+
 		// The rival ready in the lobby: its person id and ready flag as the game's properties hold them.
 		public Dictionary<string, object> Me(int id)
 		{
@@ -86,11 +94,14 @@ public class SyncBattleTests : IDisposable
 
 	// The rival in the game's room: the game, its master, starts the battle on the server and tells
 	// the rival its id; the rival asks both sides for each other's info and, once the game has it,
-	// leaves. The battle's id.
+	// leaves. The room's view id, which RPCs go to, is in the room as joined, or (a room found
+	// before its maker set it, as the game's own lobby allows for) told after. The battle's id.
 	long Meet(RivalDevice device, Dictionary<string, object> joined)
 	{
 		Assert.Equal(2, ((List<object>)joined["players"]).Count);
-		int view = Convert.ToInt32(((List<object>)((Dictionary<string, object>)joined["properties"])["\"vid\""])[1]);
+		var properties = (Dictionary<string, object>)joined["properties"];
+		while (!properties.ContainsKey("\"vid\"")) properties = (Dictionary<string, object>)device.Next("room_properties")["properties"];
+		int view = Convert.ToInt32(((List<object>)properties["\"vid\""])[1]);
 		long id = Convert.ToInt64(((List<object>)((List<object>)device.Next("rpc", "StartApiCall")["args"])[0])[1]);
 		device.Send("rpc", "view", view, "method", "GetRivalInfoCall", "target", "All", "args", new List<object>());
 		Assert.True(LoginFixture.RunUntil(() => G.syncBattleService.RivalPerson != null), "rival info");
@@ -101,7 +112,8 @@ public class SyncBattleTests : IDisposable
 	}
 
 	// Arena: the game finds no room near its points and opens one in the arena's lobby, which the
-	// rival's random join finds; they meet, and the rival's leaving after the match is the game's
+	// rival's random join finds (one join at a time: another sent before the last is answered
+	// would take the rival out of the room it found); they meet, and the rival's leaving after the match is the game's
 	// win: the class's points, on the arena info and in the ranking.
 	[Fact]
 	public void ArenaMatchFindsTheRival()
@@ -112,7 +124,7 @@ public class SyncBattleTests : IDisposable
 		ArenaLobbyManager.Start(screen, system => { });
 		Dictionary<string, object> joined = null;
 		Assert.True(LoginFixture.RunUntil(() => {
-			device.Send("join_random", "lobby", G.syncBattleService.Config.prefix + "A", "max", 2, "expected", new Dictionary<string, object>(), "filter", null, "player", device.Me(rival));
+			device.Call("join_random", "lobby", G.syncBattleService.Config.prefix + "A", "max", 2, "expected", new Dictionary<string, object>(), "filter", null, "player", device.Me(rival));
 			Player.Scenes.Run(5);
 			return (joined = device.Take("joined")) != null;
 		}), "the rival found the game's room");
