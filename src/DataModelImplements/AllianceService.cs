@@ -139,6 +139,7 @@ namespace DataModelImplements
                 myJoinApplication = res.alliance == null ? res.my_join_application : null;
                 joinApplications = res.join_application_list ?? new List<AllianceJoinAppWithPersonInfo>();
                 NewRevengeCount = res.alliance_new_revenge_count;
+                G.chatService.KMSAllianceChannelId = res.alliance_channel_id;
                 UpdateObjectives(res.objective_statistics);
                 done();
             }, Errors(ErrorCode.NOT_IN_ALLIANCE, (Action)(() => { LeftAlliance(); done(); })));

@@ -60,6 +60,7 @@ namespace GameServer
 					if (!chatChannels.TryGetValue(id, out channel)) chatChannels.Add(id, channel = new ChatChannel());
 					if (channel.LastReadIds.ContainsKey(user)) continue;
 					channel.LastReadIds.Add(user, 0);
+					Log("server: chat user " + user + " joins channel " + id);
 					foreach (Session other in ChatMembers(id, link)) other.Send(Session.Event("users_added", "channel", id, "users", new List<object> { chatUsers[user] }));
 				}
 				return ChannelStates(user, ids);
@@ -78,6 +79,7 @@ namespace GameServer
 					{ "id", ++lastTalkId }, { "channel", id }, { "user", user }, { "body", (string)m["body"] }, { "at", Now }
 				};
 				Joined(user, id).Talks.Add(talk);
+				Log("server: chat user " + user + " talks in channel " + id + ": " + m["body"]);
 				foreach (Session other in ChatMembers(id, link)) other.Send(Session.Event("talks", "talks", new List<object> { talk }));
 				return new Dictionary<string, object> { { "talk", talk } };
 			}
