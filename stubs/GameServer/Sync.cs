@@ -222,6 +222,7 @@ namespace GameServer
 			b.FinishedAt = Now;
 			if (p.DailyDay != (int)(Now / 86400)) { p.DailyDay = (int)(Now / 86400); p.DailyPlays = p.DailyArenaPlays = 0; p.DailyAchieved.Clear(); }
 			p.DailyPlays++;
+			Log(string.Format("server: player {0} {1} battle {2} against {3}: {4}", p.Id, type, b.Id, b.Host == p.Id ? b.Guest : b.Host, won == null ? "draw" : won == true ? "won" : "lost"));
 			if (type == BattleType.sync_friend) return new FriendFinishBattleResponse(SyncConfig()).Serialize();
 			p.DailyArenaPlays++;
 			BattleResultRewards rewards = Unchanged(p);
@@ -231,6 +232,7 @@ namespace GameServer
 			ArenaMatchStep(p, won, Arena());
 			var result = new ArenaBattleResult(p.ArenaPoints - points, new Changes(points, p.ArenaPoints), new Changes(rank, SummaryOf(p).arena_rank),
 				!inMatch && p.ArenaMatch != ArenaBattleType.normal, p.ArenaClass > before, p.ArenaClass < before, SummaryOf(p), DailyReward(p, rewards));
+			Log(string.Format("server: player {0} arena points {1} -> {2} ({3}), rank {4}, daily rewards of the day: {5}", p.Id, points, p.ArenaPoints, p.ArenaClass, SummaryOf(p).arena_rank, string.Join(", ", p.DailyAchieved)));
 			return new ArenaFinishBattleResponse(rewards, result).Serialize();
 		}
 

@@ -55,6 +55,26 @@ public class ChatTests : IDisposable
 		Assert.Equal(said, chat.GetTalkList(ChatType.world).Select(m => m.Message));
 		other.Close();
 
+		// The player joins another's alliance: the alliance info, fetched again as the chat screen
+		// does on opening, gives the chat its alliance channel, where the two members hear each other.
+		int member = server.AddPlayer("Member");
+		server.ApplyToAlliance(G.playerService.ID, server.AddAlliance(member, "Keep", true, 20));
+		G.allianceService.ClearAllianceCache();
+		string world = ready;
+		G.allianceService.GetAllianceInfo((alliance, members) => chat.RefreshChannel(ChatType.alliance));
+		Assert.True(LoginFixture.RunUntil(() => ready != world), "alliance channel initialized");
+		Assert.NotEmpty(chat.GetChatChannelId(ChatType.alliance));
+		Assert.Equal(chat.GetChatChannelId(ChatType.alliance), ready);
+		var mate = ChatServer.Connect(AppConfig.KmsAppCode, member.ToString(), new byte[] { 3 });
+		var mateHeard = new List<StoredTalk>();
+		mate.TalksReceived += talks => { lock (mateHeard) mateHeard.AddRange(talks); };
+		mate.LoadChannels(new[] { ready });
+		chat.Talk(ChatType.alliance, "to arms");
+		Assert.True(LoginFixture.RunUntil(() => { lock (mateHeard) return mateHeard.Count == 1; }), "the member heard it");
+		mate.Talk(ready, "coming");
+		Assert.True(LoginFixture.RunUntil(() => chat.GetTalkList(ChatType.alliance).Any(m => m.Message == "coming")), "the game heard the member");
+		mate.Close();
+
 		// At the next start the title's login starts the chat again, which loads the talks kept.
 		LoginFixture.Restart();
 		LoginFixture.OpenMaster();
