@@ -214,6 +214,7 @@ namespace Player
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
 			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick",
+			"Prefabs/Common/UI/BoostItem/BoostItemIcon: UIWidget BoostItemContentCell BoxCollider UIButtonEvent onClick=BoostItemContentCell.OnSelected",
 			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
 			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
 			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",

@@ -120,14 +120,15 @@ namespace GameServer
 			return used;
 		}
 
-		// The battle items of the JSON list, each one the player holds.
-		static List<int> HeldItems(Player p, string json)
+		// The battle items of the JSON list, each one the player holds (logged).
+		List<int> HeldItems(Player p, string json)
 		{
 			var list = MiniJSON.Json.Deserialize(json) as List<object>;
 			if (list == null) throw new ApiError(ErrorCode.INVALID_ARGS, "used_items is no list");
 			List<int> used = list.Select(Convert.ToInt32).ToList();
 			if (used.GroupBy(id => id).Any(g => p.Items.Where(x => x.item_m_id == g.Key).Sum(x => x.amount) < g.Count()))
 				throw new ApiError(ErrorCode.INVALID_ARGS, "items short: " + json);
+			if (used.Count > 0) Log(string.Format("server: player {0} battle items used: {1}", p.Id, string.Join(", ", used)));
 			return used;
 		}
 

@@ -15,6 +15,7 @@ namespace GameServer
 		public readonly HashSet<int> ChronicleCleared = new HashSet<int>();
 		public long ChronicleBattleId;
 		public int ChronicleScenarioId;
+		public List<int> ChronicleItems;
 	}
 
 	public sealed partial class Server
@@ -50,12 +51,13 @@ namespace GameServer
 			if (i > 0 && !p.ChronicleCleared.Contains(order[i - 1])) throw new ApiError(ErrorCode.INVALID_ARGS, "scenario " + scenarioId + " is locked");
 			p.ChronicleBattleId = ++lastBattleId;
 			p.ChronicleScenarioId = scenarioId;
+			p.ChronicleItems = used;
 			foreach (int id in used) AddItem(p, id, -1);
 			return new ChronicleScenarioStartResponse(p.ChronicleBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
 		}
 
 		// The player's battle ends; a win clears its scenario and brings its rewards: the first-clear
-		// rows the first time, the others after. The reply lists every scenario the player has cleared.
+		// rows the first time, the others after (resources at the boost's rate). The reply lists every scenario the player has cleared.
 		Dictionary<string, object> ChronicleFinish(Call call)
 		{
 			Player p = call.Player;
@@ -68,8 +70,10 @@ namespace GameServer
 			BattleResultRewards result = Unchanged(p);
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
 				bool first = p.ChronicleCleared.Add(p.ChronicleScenarioId);
-				foreach (ChronicleRewardMaster r in Masters(conn => new ChronicleMasterRepositorySqlite(conn).GetRewardMasterList(c.chronicle_id, p.ChronicleScenarioId, first)))
-					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, r.amount, 0, string.Empty, Now, null, null));
+				foreach (ChronicleRewardMaster r in Masters(conn => new ChronicleMasterRepositorySqlite(conn).GetRewardMasterList(c.chronicle_id, p.ChronicleScenarioId, first))) {
+					bool resource = r.game_element_type >= GameElementType.food && r.game_element_type <= GameElementType.stone;
+					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, resource ? (int)Math.Round(r.amount * ResourceBoost(p.ChronicleItems)) : r.amount, 0, string.Empty, Now, null, null));
+				}
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
 			}
 			return new ChronicleScenarioFinishResponse(result, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList()).Serialize();

@@ -146,7 +146,11 @@ public class WorldMapBattleTests : IDisposable
 	// treasure on its category (food, as much as an async win brings), which a tap takes. The
 	// normal difficulty, locked before, opens; the hard one stays locked.
 	// Job 21: then the first rival's pin (an NPC of battle_npc_m: the other players are none),
-	// won with the auto mode: the win counted, the async battles' tutorial over.
+	// won with the auto mode: the win counted, the async battles' tutorial over (the chronicle
+	// refused before it).
+	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
+	// chosen on the preparation screen (the dominance's refused outside its event): the resources'
+	// makes its first-clear stone half again (150); both are used up.
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -165,10 +169,36 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.Until(() => G.playerService.Food == food + 150, "the treasure's food");
 
 		Assert.True(G.battleSrvc.IsAsyncBattleTutorial);
+		Dialog("OnButtonClick");
 		WorldMapPlay.Rival();
 		WorldMapPlay.Fight(true);
 		Assert.Equal(1, G.battleSrvc.BattleWinCount);
 		Assert.False(G.battleSrvc.IsAsyncBattleTutorial);
+
+		int stone = G.playerService.Stone;
+		WorldMapPlay.TapShown("OnButtonClick");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is ChronicleScenarioListScreen, "the chronicle's scenarios");
+		Dialog("OnCellClick 長城");
+		WorldMapPlay.TapShown("OnCellClick 上陸");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is ChronicleScenarioDetailScreen, "the chronicle's scenario");
+		WorldMapPlay.TapShown("OnButtonClick");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the preparation screen");
+		WorldMapPlay.TapShown("OnClickBoostItemSelect");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is BoostItemSelectScreen, "the boost items");
+		Dialog("0");
+		foreach (string tap in new[] { "x 2", "x 1", "OnSelectedClickOK" }) WorldMapPlay.TapShown(tap);
+		WorldMapPlay.Fight(false);
+		Assert.Equal(new[] { CampaignLevelStatus.CLEARED, CampaignLevelStatus.NOT_CLEARED }, G.chronicleService.Chronicle.Scenarios.Select(s => s.Status));
+		Assert.Equal(new[] { stone + 150, 1, 0 }, new[] { G.playerService.Stone, G.itemService.GetItemById(400).Amount, G.itemService.GetItemById(401).Amount });
+	}
+
+	// A tap that a dialog refuses (a chronicle before the async battles' tutorial ends, a locked
+	// scenario, an event's boost item outside its event): its OK closes it.
+	static void Dialog(string tap)
+	{
+		WorldMapPlay.TapShown(tap);
+		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the dialog of " + tap);
+		WorldMapPlay.Tap("OnButton0Click");
 	}
 
 	static void ICampaignLevelCheck(int scenario, CampaignLevelStatus easy, CampaignLevelStatus normal)
