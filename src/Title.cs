@@ -127,6 +127,12 @@ public class Title : UISceneNode
 	{
 		UISceneManager.Instance.ProcessLoadingIndicatorCommand(new LoginCommand(), () =>
 		{
+			// A battle that the game left unfinished is offered back (BattleRestartCtrl) before the city.
+			if (Model.Instance.D.BattleService.IsExistRestartBattle())
+			{
+				Model.Instance.D.BattleService.CallRestoreBattle(restored => BattleRestartCtrl.ShowConfirmDialog());
+				return;
+			}
 			Game.Instance.ChangeScene(SceneName.Home, true);
 		});
 	}

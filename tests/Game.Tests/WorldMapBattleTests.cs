@@ -93,12 +93,22 @@ static class WorldMapPlay
 	// tapped away, the auto mode on (or not), the battle's frames, the result's windows.
 	public static void Fight(bool auto)
 	{
+		Start();
+		Finish(auto);
+	}
+
+	public static void Start()
+	{
 		Until(() => Current is BattlePreparationScreen, "the preparation screen");
 		Battle.BattleBaseCtrl before = Battle.BattleBaseCtrl.Instance;
 		Func<bool> started = () => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != before;
 		TapUntil("OnClickStart", () => Current is UICommonDialog || started(), "the battle");
 		if (Current is UICommonDialog) Tap("OnButton2Click");
 		Until(started, "the battle scene");
+	}
+
+	public static void Finish(bool auto)
+	{
 		TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		if (auto) Tap("OnClickAutoButton");
 		Until(() => Current is BattleResult.BattleResultScreen, "the result");
@@ -151,6 +161,8 @@ public class WorldMapBattleTests : IDisposable
 	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
 	// chosen on the preparation screen (the dominance's refused outside its event): the resources'
 	// makes its first-clear stone half again (150); both are used up.
+	// Job 28: a replay of the first scenario cut off by a restart: the next start offers it back
+	// (get_restore_battle) and it is fought to its end (its food after the first clear, 20).
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -190,6 +202,19 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.Fight(false);
 		Assert.Equal(new[] { CampaignLevelStatus.CLEARED, CampaignLevelStatus.NOT_CLEARED }, G.chronicleService.Chronicle.Scenarios.Select(s => s.Status));
 		Assert.Equal(new[] { stone + 150, 1, 0 }, new[] { G.playerService.Stone, G.itemService.GetItemById(400).Amount, G.itemService.GetItemById(401).Amount });
+
+		food = G.playerService.Food;
+		WorldMapPlay.Campaign(CampaignDifficulty.easy);
+		WorldMapPlay.Start();
+		Battle.BattleBaseCtrl cut = Battle.BattleBaseCtrl.Instance;
+		LoginFixture.Restart();
+		LoginFixture.OpenMaster();
+		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the battle offered back");
+		Assert.Equal(BattleType.campaign, G.battleSrvc.IncompleteBattleType);
+		WorldMapPlay.Tap("OnButton0Click");
+		WorldMapPlay.Until(() => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != cut, "the battle again");
+		WorldMapPlay.Finish(false);
+		Assert.Equal(food + 20, G.playerService.Food);
 	}
 
 	// A tap that a dialog refuses (a chronicle before the async battles' tutorial ends, a locked
