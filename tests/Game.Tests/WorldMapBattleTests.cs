@@ -101,7 +101,7 @@ static class WorldMapPlay
 	public static void Fight(bool auto, bool city = false)
 	{
 		Start();
-		Finish(auto);
+		Finish(auto, city);
 	}
 
 	public static void Start()
@@ -114,7 +114,7 @@ static class WorldMapPlay
 		Until(started, "the battle scene");
 	}
 
-	public static void Finish(bool auto)
+	public static void Finish(bool auto, bool city = false)
 	{
 		TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		if (auto) Tap("OnClickAutoButton");
