@@ -44,17 +44,20 @@ namespace Player
 		// manager; the home's list scrolls three levels down, in a frame about as wide as the screen
 		// (the build list shows its cells side by side); the lists that sort and filter show an icon
 		// for each filter (the cells after the sort's own); the header's resource buttons show its
-		// labels and bars, in the order of their types (they open the shop's items); the placing yes
+		// labels and bars, in the order of their types (they open the shop's items), and its
+		// civilization button its level's label and bar (a level reached shows its animation: the
+		// civilization's levels and points before and after, a tap anywhere goes on); the placing yes
 		// and no buttons click through their button, as does a building detail's level up (the first
 		// of its level-up buttons); a civilization list's cell (two civilizations, top and bottom)
 		// clicks through its button; the civilization detail, the age dialog and the age's
 		// announcement list two effects (an effect row's values compare two labels); a technology
 		// tree's cells click through their button; a deck member's hero buttons call its own handler;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
-		// parts. A child "(complete)" holds only the scripts listed (the civilization list has no
-		// protocol holder: the screen sets its own protocol).
+		// parts, with the runner of the scripts updated every few frames (the header's). A child
+		// "(complete)" holds only the scripts listed (the civilization list has no protocol holder:
+		// the screen sets its own protocol).
 		static readonly string[] prefabs = {
-			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
+			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB SkippedUpdateRunner",
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
@@ -87,7 +90,16 @@ namespace Player
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons2: HeaderResourceButton type=Stone category=Item labelValue=labelStone labelAoeValue=labelStone progressBar=progressStone",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold category=Item labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
+			"Prefabs/SceneHome/UI/HeaderUI > civExpButtons: HeaderCivExpButton labelValue=labelCiviLevel labelAoeValue=labelCiviLevel progressBar=progressCiviLevel",
 			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
+			"Prefabs/LevelUp/CivilLevelUp > beforeLevel: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > afterLevel: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > beforePoint: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > afterPoint: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > civilizationPanel: LevelUp.CivilFieldPanel beforeLevel=beforeLevel afterLevel=afterLevel beforePoint=beforePoint afterPoint=afterPoint",
+			"Prefabs/LevelUp/CivilLevelUp > backGroundPanel: LevelUp.CivilBackgroundPanel",
+			"Prefabs/LevelUp/CivilLevelUp: UIPanel LevelUp.CivilLevelUpUI Animator",
+			"Prefabs/LevelUp/CivilLevelUp > tapArea: UIButtonEvent onClick=LevelUp.CivilLevelUpUI.OnScreenTapped",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
@@ -527,11 +539,11 @@ namespace Player
 						continue;
 					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
-						string[] call = set[1].Split('.');
-						Type owner = Script(call[0]);
+						int dot = set[1].LastIndexOf('.');
+						Type owner = Script(set[1].Substring(0, dot));
 						Component target = null;
 						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
-						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
+						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), set[1].Substring(dot + 1)));
 						continue;
 					}
 					if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {

@@ -67,8 +67,9 @@ namespace DataModelImplements
 
         /// <summary>
         /// Adds exp and climbs every level whose start it passes. Each level reached grants that
-        /// level's civilization points and counts for the level objectives; the stored preference
-        /// makes PlayerCivilization raise its level-up event.
+        /// level's civilization points and counts for the level objectives; the stored preference (the
+        /// civilization and its level before, which the city's level-up shows) makes PlayerCivilization
+        /// raise its level-up event.
         /// </summary>
         public void AddCivilizationExp(int exp)
         {
@@ -84,7 +85,7 @@ namespace DataModelImplements
             if (Level > before)
             {
                 G.objectiveService.SetIncreaseCivilizationLevelObjective(CivilizationID, Level);
-                PlayerPrefs.SetString(PrefKey.PLAY_CIVILIZATIOM_LEVELUP, CivilizationID.ToString());
+                PlayerPrefs.SetString(PrefKey.PLAY_CIVILIZATIOM_LEVELUP, CivilizationID + "," + before);
             }
         }
 

@@ -341,6 +341,10 @@ namespace Home
 		public void WaitProductionEnd()
 		{
 			EventEnd();
+			// The level-up took the city's touches and the header's buttons before this wait began
+			// (BuildingObject.PlayCivExpEffect): they come back with its end.
+			IsPickObjectEnable = true;
+			UISceneManager.Instance.ResourcesUI.SetEnable(true);
 			if (eventManager != null) { eventManager.CheckEventPlayerCivilization(); }
 		}
 

@@ -2669,3 +2669,25 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_OFF', 'Closed', '募集停止中', NULL, NULL),
   ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES', 'You left an alliance a short while ago: apply again a little later.', '同盟を抜けたばかりです。しばらくしてから申請してください。', NULL, NULL),
   ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK', 'OK', 'OK', NULL, NULL);
+
+-- Army (continued): the time left of a building's work or a training ({0} the first unit, {1} the
+-- second), the first hero's skill, and the soldiers a hero's bonus is for in its detail.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TIME_PRODUCE_DISPLAY_S', 'TIME_PRODUCE_DISPLAY_S'),
+  ('TIME_PRODUCE_DISPLAY_M_S', 'TIME_PRODUCE_DISPLAY_M_S'),
+  ('TIME_PRODUCE_DISPLAY_H_M', 'TIME_PRODUCE_DISPLAY_H_M'),
+  ('TIME_PRODUCE_DISPLAY_D_H', 'TIME_PRODUCE_DISPLAY_D_H'),
+  ('HERO_DETAIL_BONUS_PARAMETER_SWORDSMAN', 'HERO_DETAIL_BONUS_PARAMETER_SWORDSMAN'),
+  ('HERO_DETAIL_BONUS_PARAMETER_SPEARMAN', 'HERO_DETAIL_BONUS_PARAMETER_SPEARMAN'),
+  ('HERO_DETAIL_BONUS_PARAMETER_CAVALRY', 'HERO_DETAIL_BONUS_PARAMETER_CAVALRY'),
+  ('HERO_DETAIL_BONUS_PARAMETER_ARCHER', 'HERO_DETAIL_BONUS_PARAMETER_ARCHER');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TIME_PRODUCE_DISPLAY_S', '{0}s', '{0}秒', NULL, NULL),
+  ('TIME_PRODUCE_DISPLAY_M_S', '{0}m {1}s', '{0}分{1}秒', NULL, NULL),
+  ('TIME_PRODUCE_DISPLAY_H_M', '{0}h {1}m', '{0}時間{1}分', NULL, NULL),
+  ('TIME_PRODUCE_DISPLAY_D_H', '{0}d {1}h', '{0}日{1}時間', NULL, NULL),
+  ('SKILL_NAME_1', 'Rally', '鼓舞', NULL, NULL),
+  ('HERO_DETAIL_BONUS_PARAMETER_SWORDSMAN', 'Swordsmen', '剣兵', NULL, NULL),
+  ('HERO_DETAIL_BONUS_PARAMETER_SPEARMAN', 'Spearmen', '槍兵', NULL, NULL),
+  ('HERO_DETAIL_BONUS_PARAMETER_CAVALRY', 'Cavalry', '騎兵', NULL, NULL),
+  ('HERO_DETAIL_BONUS_PARAMETER_ARCHER', 'Archers', '弓兵', NULL, NULL);
