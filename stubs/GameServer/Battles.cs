@@ -326,6 +326,7 @@ namespace GameServer
 			ResourceSet r = AsyncReward(0);
 			int amount = type == GameElementType.food ? r.food : type == GameElementType.wood ? r.wood : type == GameElementType.stone ? r.stone : r.gold;
 			p.Treasures.Add(new PersonWorldMapTreasure(++lastTreasureId, p.Id, category, type, amount));
+			Log(string.Format("server: player {0} treasure {1} placed on category {2}: {3} {4}", p.Id, lastTreasureId, category, amount, type));
 		}
 
 		// A treasure on the player's map goes to the possession.
@@ -336,6 +337,7 @@ namespace GameServer
 			if (t == null) throw new ApiError(ErrorCode.INVALID_ARGS, "no treasure " + call["world_map_treasure_id"]);
 			p.Treasures.Remove(t);
 			Grant(p, new PersonReward(t.id, t.game_element_type, 0, t.amount, 0, string.Empty, Now, null, null));
+			Log(string.Format("server: player {0} treasure {1} received: {2} {3}, now {4} food, {5} wood", p.Id, t.id, t.amount, t.game_element_type, p.Possession.food, p.Possession.wood));
 			return new WorldMapTreasureReceiveResponse(p.Possession).Serialize();
 		}
 

@@ -1,7 +1,7 @@
 // Stand-in for the game's API server: chronicle battles (start and finish of the scenarios of the
 // chronicle event on now, as chronicle_m and chronicle_scenario_m of the master file give them),
 // each reply computed from the request and the player's state; a win brings chronicle_reward_m's
-// rewards.
+// rewards (resources at the rate of the resource boost items used).
 using System;
 using System.Collections.Generic;
 using System.Linq;
