@@ -349,6 +349,7 @@ namespace Player
 			"Prefabs/Reward/RewardList: UIPanel RewardList",
 			"Prefabs/Reward/RewardList > receiveAllButton: UIButtonEvent onClick=RewardList.OnReceiveAllTapped",
 			"Prefabs/Ranking/HonorRankingUI: UIPanel HonorRankingUI",
+			"Prefabs/Ranking/HonorRankingCell: UISprite HonorRankingCell UIButtonEvent onClick=HonorRankingCell.OnCellClicked",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm: UIPanel WorldMapRevivalChangeComfirm",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > okButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.OkButtonClick",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > cancelButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.CancelButtonClick",

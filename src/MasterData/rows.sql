@@ -2737,3 +2737,15 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('BOOST_ITEM_CHOICE_DIALOG_HERO', 'Heroes', '武将', NULL, NULL),
   ('BOOST_ITEM_CHOICE_DIALOG_EVENT_SCORE', 'Event points', 'イベント得点', NULL, NULL),
   ('BOOST_ITEM_BUY_COMPLETED_DIALOG', 'The item is bought.', 'アイテムを購入しました。', NULL, NULL);
+-- Battles (issue 23, ids 40-49): the words of the honor ranking from the menu (refused before the
+-- first async win) and of a raid's intercept.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CITY_ERROR_RANKING_BEFORE_OPEN_DES', 'CITY_ERROR_RANKING_BEFORE_OPEN_DES'),
+  ('CITY_ERROR_RANKING_BEFORE_OPEN_OK', 'CITY_ERROR_RANKING_BEFORE_OPEN_OK'),
+  ('LEAGUE_RANKING_MAIN_TITLE', 'LEAGUE_RANKING_MAIN_TITLE'),
+  ('ROB_BEFORE_BATTLE_TITLE', 'ROB_BEFORE_BATTLE_TITLE');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('CITY_ERROR_RANKING_BEFORE_OPEN_DES', 'The ranking opens after your first skirmish won.', 'ランキングは合戦に初めて勝利すると開放されます。', NULL, NULL),
+  ('CITY_ERROR_RANKING_BEFORE_OPEN_OK', 'OK', 'OK', NULL, NULL),
+  ('LEAGUE_RANKING_MAIN_TITLE', 'Honor ranking', '名声ランキング', NULL, NULL),
+  ('ROB_BEFORE_BATTLE_TITLE', 'Intercept', '迎撃', NULL, NULL);

@@ -95,8 +95,14 @@ public class RivalBattleTests : IDisposable
 		WorldMapPlay.TapShown("menuButton");
 		WorldMapPlay.TapShown("OnRankingClick");
 		WorldMapPlay.Until(() => WorldMapPlay.Current is HonorRankingUI, "the honor ranking");
-		DataModel.HonorRanksResponse ranks = ServiceTests.Await<DataModel.HonorRanksResponse>(done => G.tireServices.GetHonorRanks(0, HonorRankingUI.fetchSizeOneReq, done));
-		Assert.Equal(new[] { "Tester", "Keeper" }, ranks.honor_ranks.Select(r => r.Person.Name));
-		Assert.True(ranks.honor_ranks[0].Points > ranks.honor_ranks[1].Points);
+		WorldMapPlay.Until(() => Label("gradePoint").Length == 2, "the ranking's rows");
+		Assert.Equal(new[] { "Tester", "Keeper" }, Label("playerName"));
+		Assert.True(int.Parse(Label("gradePoint")[0]) > int.Parse(Label("gradePoint")[1]));
+	}
+
+	// The texts of the current screen's labels of that name, in their order.
+	static string[] Label(string name)
+	{
+		return WorldMapPlay.Current.GetComponentsInChildren<UILabel>().Where(l => l.name == name && l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
 	}
 }
