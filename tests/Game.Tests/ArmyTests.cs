@@ -11,15 +11,27 @@ public class ArmyTests
 	// A tap once the screens stand still (no screen coming or going).
 	static void Tap(string name)
 	{
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		Assert.True(Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
 	static void TapUntil(string name, Func<bool> shown)
 	{
 		Tap(name);
-		Assert.True(LoginFixture.RunUntil(shown), "after " + name);
+		Assert.True(Until(shown), "after " + name);
+	}
+
+	// Frames as fast as they come until done (false after 20 seconds): the screens' motions run on the
+	// engine's clock, the city's times on the server's.
+	static bool Until(Func<bool> done)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done()) {
+			if (clock.Elapsed > TimeSpan.FromSeconds(20)) return false;
+			LoginFixture.RunUnpaced(1);
+		}
+		return true;
 	}
 
 	static DataModel.IProduceSoldierBuilding Barracks()
@@ -42,7 +54,7 @@ public class ArmyTests
 
 	// A returning player (1000 of each resource, 50 gems) who has built a barracks and an army
 	// house (5 seconds each) and is at home once they stand, having touched both for the civilization
-	// exp their completion gives (civilization level 2).
+	// exp their completion gives: level 2 shows its animation, whose tap gives the city back.
 	static GameServer.Server Built(string dir)
 	{
 		GameServer.Server server = LoginFixture.Start(dir);
@@ -56,6 +68,10 @@ public class ArmyTests
 		Touch(20);
 		Touch(21);
 		Assert.Equal(2, G.playerCivilization.CurrentCivilization.Level);
+		Assert.True(Until(Current<LevelUp.CivilLevelUpUI>), "the level reached shown");
+		// A tap skips the animation while it plays; the next goes on.
+		do Tap("tapArea"); while (Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle) && Current<LevelUp.CivilLevelUpUI>());
+		Assert.True(Until(() => Home.HomeCtrl.Instance.CanReceiveInput() && Home.HomeCtrl.Instance.IsPickObjectEnable), "the city takes touches again");
 		return server;
 	}
 
@@ -63,10 +79,14 @@ public class ArmyTests
 	// list and the count spinner, and speeds it up for a gem; the army house trains the deck's
 	// soldiers at once (three heroes of 10: 30, whose 900 food and 300 wood the barracks takes),
 	// and asked again it finds no room for another set; the soldier detail stops that training
-	// and gives its cost back; the soldier list dismisses the militia. The server keeps the
-	// soldiers and the resources.
+	// and gives its cost back; the soldier list dismisses the militia. The second age (advanced
+	// from the header and sped up for a gem) opens the mangonel and the food technology by
+	// themselves (the town centre's weapon list shows the mangonel); the technology tree (20 points
+	// from civilization level 2) unlocks the spearman (5) and, in Siege, the ram (5), each by two
+	// taps on its cell and the unseal dialog's button; the reset gives their 10 points back for 30
+	// gems. The server keeps the soldiers, the resources and what the tree holds.
 	[Fact]
-	public void SoldiersAreTrainedStoppedAndSpedUp()
+	public void SoldiersAreTrainedAndTechnologiesUnlocked()
 	{
 		string dir = NewDir();
 		GameServer.Server server = null;
@@ -100,29 +120,9 @@ public class ArmyTests
 			TapUntil("OnExecuteClick", Current<NodeSpinner>);
 			Tap("OnButtonClick");
 			TapUntil("OnButton1Click", () => G.city.GetSoldierCount(21) == 0);
+			Tap("OnCloseClicked");
+			TapUntil("OnButtonBackClicked", AtHome);
 
-			bool done = false;
-			G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
-			Assert.True(LoginFixture.RunUntil(() => done), "saved and logged in again");
-			Assert.Equal(0, G.city.GetSoldierCount(21));
-			Assert.Equal(new DataModel.ResourceSet(970, 810, 980, 1000), G.city.Resource);
-		} finally {
-			LoginFixture.Stop(server, dir);
-		}
-	}
-
-	// The second age (advanced from the header and sped up for a gem) opens the mangonel and the
-	// food technology by themselves (the town centre's weapon list shows the mangonel); the
-	// technology tree (20 points from civilization level 2) unlocks the spearman (5) and, in
-	// Siege, the ram (5), each by two taps on its cell and the unseal dialog's button; the reset
-	// gives their 10 points back for 30 gems. The server keeps what the tree holds.
-	[Fact]
-	public void TechnologiesAreUnlockedAutoUnlockedAndReset()
-	{
-		string dir = NewDir();
-		GameServer.Server server = null;
-		try {
-			server = Built(dir);
 			TapUntil("OnClickCiviButton", Current<EvolveAgeDialog>);
 			TapUntil("OnOkButtonClicked", () => G.technologyTree.IsUnlockedTechnology(23) && G.technologyTree.IsUnlockedTechnology(25));
 			TapUntil("OnClickCiviButton", Current<ShorteningConfirmDialog>);
@@ -130,7 +130,7 @@ public class ArmyTests
 			Touch(1);
 			TapUntil("OnDetailClick", Current<DetailDialog>);
 			TapUntil("OnWeaponClick", Current<HomeHorizontalListUI>);
-			Assert.True(LoginFixture.RunUntil(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル")), "the mangonel listed");
+			Assert.True(Until(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル")), "the mangonel listed");
 
 			TapUntil("OnClickTechnology", Current<TechnologyTreeScreen>);
 			Unlock("Skill (0, 2) STRAIGHT_VERTICAL", 20);
@@ -140,13 +140,15 @@ public class ArmyTests
 			TapUntil("OnResetClick", Current<TechnologyResetDialog>);
 			Tap("OnResetButtonClick");
 			TapUntil("OnButton1Click", () => !G.technologyTree.IsUnlockedTechnology(20));
-			Assert.Equal(new[] { 20, 19 }, new[] { G.playerService.CivilizationPoint, G.playerService.VirtualMoney });
+			Assert.Equal(new[] { 20, 18 }, new[] { G.playerService.CivilizationPoint, G.playerService.VirtualMoney });
 
 			bool done = false;
 			G.interiorServiceRemote.Save(() => Model.Instance.Login(() => done = true, false));
 			Assert.True(LoginFixture.RunUntil(() => done), "saved and logged in again");
+			Assert.Equal(0, G.city.GetSoldierCount(21));
+			Assert.Equal(new DataModel.ResourceSet(670, 510, 980, 1000), G.city.Resource);
 			Assert.Equal(new[] { 23, 25, 26 }, G.technologyTree.UnlockedTechnologies.Where(id => id >= 20).OrderBy(id => id));
-			Assert.Equal(new[] { 20, 19 }, new[] { G.playerService.CivilizationPoint, G.playerService.VirtualMoney });
+			Assert.Equal(new[] { 20, 18 }, new[] { G.playerService.CivilizationPoint, G.playerService.VirtualMoney });
 		} finally {
 			LoginFixture.Stop(server, dir);
 		}
