@@ -2737,3 +2737,9 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('BOOST_ITEM_CHOICE_DIALOG_HERO', 'Heroes', '武将', NULL, NULL),
   ('BOOST_ITEM_CHOICE_DIALOG_EVENT_SCORE', 'Event points', 'イベント得点', NULL, NULL),
   ('BOOST_ITEM_BUY_COMPLETED_DIALOG', 'The item is bought.', 'アイテムを購入しました。', NULL, NULL);
+-- The dominance event's easy tutorial (the event names tutorial 0), shown with its start effect.
+INSERT INTO event_easy_tutorial_m (tutorial_id, page_number, asset_bundle, graphic, title, description) VALUES
+  (0, 1, '', '', 'DOMINANCE_TUTORIAL_TITLE_1', 'DOMINANCE_TUTORIAL_1');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('DOMINANCE_TUTORIAL_TITLE_1', 'War of the Isles', '島々の大戦', NULL, NULL),
+  ('DOMINANCE_TUTORIAL_1', 'Fight the rivals on the world map for points, and rank among the players.', 'ワールドマップのライバルと戦って得点を集め、順位を競いましょう。', NULL, NULL);
