@@ -70,7 +70,9 @@ public class DominanceEffectUI : UISceneNode
 		{
 			done++;
 			// Calls back once the last requested load returns; the counters are shared by both
-			// requests through the closure.
+			// requests through the closure, and both are counted before either starts (a load
+			// that completes at once would else call back after the first and again after the
+			// second).
 			if (required == done)
 			{
 				callback();
@@ -78,9 +80,11 @@ public class DominanceEffectUI : UISceneNode
 		};
 
 		effectParameter = new EffectParameter(dominance);
-		if (!ResourceManager.ReserveIfContains(effectParameter.Value.PrefabName))
+		bool prefab = !ResourceManager.ReserveIfContains(effectParameter.Value.PrefabName);
+		bool graphic = !ResourceManager.ReserveIfContains(effectParameter.Value.GraphicName);
+		required = (prefab ? 1 : 0) + (graphic ? 1 : 0);
+		if (prefab)
 		{
-			required += 1;
 			ResourceManager.AddLoadRequest(
 				effectParameter.Value.PrefabName,
 				Daughters.PriorityEnum.Synchronous,
@@ -88,10 +92,8 @@ public class DominanceEffectUI : UISceneNode
 				loadCallback);
 		}
 
-		if (!ResourceManager.ReserveIfContains(effectParameter.Value.GraphicName))
+		if (graphic)
 		{
-			required += 1;
-
 			string path = Utility.ConvAssetBundleName(bundlePath, effectParameter.Value.GraphicName, true);
 
 			ResourceManager.AddLoadRequest<Texture2D>(
