@@ -402,6 +402,7 @@ namespace Player
 			"Prefabs/BattleResult/BattleResultScreen > rewardResultWindow: BattleResult.RewardResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow/anim: BattleResult.HonorPointAnimator",
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow: BattleResult.TierResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > arenaBattleResultWindow: BattleResult.ArenaBattleResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > background/root: UIWidget",
 			"Prefabs/BattleResult/BattleResultScreen: UIPanel BattleResult.BattleResultScreen",
 			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",

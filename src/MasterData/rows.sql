@@ -2716,3 +2716,27 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('BOOST_ITEM_CHOICE_DIALOG_HERO', 'Heroes', '武将', NULL, NULL),
   ('BOOST_ITEM_CHOICE_DIALOG_EVENT_SCORE', 'Event points', 'イベント得点', NULL, NULL),
   ('BOOST_ITEM_BUY_COMPLETED_DIALOG', 'The item is bought.', 'アイテムを購入しました。', NULL, NULL);
+-- Arena and sync battles (arena/sync): the words of the arena's result (the draw's title, the
+-- class change match's counts, where to go next), ranking and rewards screens.
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('ARENA_RESULT_DRAW_TITLE', 'Draw', '引き分け', NULL, NULL),
+  ('ARENA_RESULT_INFO_COUNT_PROMOTION', 'Battles left: {0}', '残り対戦数：{0}', NULL, NULL),
+  ('ARENA_RESULT_INFO_PROMOTION_DES', 'Wins to promotion: {0}', '昇格まであと{0}勝', NULL, NULL),
+  ('ARENA_RESULT_INFO_COUNT_DEMOTION', 'Battles left: {0}', '残り対戦数：{0}', NULL, NULL),
+  ('ARENA_RESULT_INFO_DEMOTION_DES', 'Wins to stay: {0}', '残留まであと{0}勝', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_DES', 'Where next?', '次はどうしますか？', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_REMATCH', 'Fight again', 'もう一度対戦', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_LOBBY', 'Arena', 'アリーナへ', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_CITY', 'City', '街へ', NULL, NULL),
+  ('ARENA_RANKING_TITLE', 'Arena ranking', 'アリーナランキング', NULL, NULL),
+  ('ARENA_RANKING_BTN_TOP', 'Top', 'トップ', NULL, NULL),
+  ('ARENA_RANKING_DIAROG_BLANK', 'No one is ranked yet.', 'ランキングはまだありません。', NULL, NULL),
+  ('ARENA_REWARD_TITLE', 'Arena rewards', 'アリーナ報酬', NULL, NULL);
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('ARENA_RESULT_DRAW_TITLE', 'ARENA_RESULT_DRAW_TITLE'), ('ARENA_RESULT_INFO_COUNT_PROMOTION', 'ARENA_RESULT_INFO_COUNT_PROMOTION'),
+  ('ARENA_RESULT_INFO_PROMOTION_DES', 'ARENA_RESULT_INFO_PROMOTION_DES'), ('ARENA_RESULT_INFO_COUNT_DEMOTION', 'ARENA_RESULT_INFO_COUNT_DEMOTION'),
+  ('ARENA_RESULT_INFO_DEMOTION_DES', 'ARENA_RESULT_INFO_DEMOTION_DES'), ('ARENA_RESULT_DIALOG_MOVE_DES', 'ARENA_RESULT_DIALOG_MOVE_DES'),
+  ('ARENA_RESULT_DIALOG_MOVE_REMATCH', 'ARENA_RESULT_DIALOG_MOVE_REMATCH'), ('ARENA_RESULT_DIALOG_MOVE_LOBBY', 'ARENA_RESULT_DIALOG_MOVE_LOBBY'),
+  ('ARENA_RESULT_DIALOG_MOVE_CITY', 'ARENA_RESULT_DIALOG_MOVE_CITY'), ('ARENA_RANKING_TITLE', 'ARENA_RANKING_TITLE'),
+  ('ARENA_RANKING_BTN_TOP', 'ARENA_RANKING_BTN_TOP'), ('ARENA_RANKING_DIAROG_BLANK', 'ARENA_RANKING_DIAROG_BLANK'),
+  ('ARENA_REWARD_TITLE', 'ARENA_REWARD_TITLE');
