@@ -54,7 +54,7 @@ namespace Player
 		// parts. A child "(complete)" holds only the scripts listed (the civilization list has no
 		// protocol holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
-			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
+			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB SkippedUpdateRunner",
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
@@ -87,6 +87,7 @@ namespace Player
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons2: HeaderResourceButton type=Stone category=Item labelValue=labelStone labelAoeValue=labelStone progressBar=progressStone",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold category=Item labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
+			"Prefabs/SceneHome/UI/HeaderUI > civExpButtons: HeaderCivExpButton labelValue=labelCiviLevel labelAoeValue=labelCiviLevel progressBar=progressCiviLevel",
 			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
@@ -358,6 +359,8 @@ namespace Player
 			"Prefabs/Help/HelpDetail: UIPanel HelpDetailScreen",
 			"Prefabs/Reward/RewardReceiptDialog: UIPanel RewardReceiptDialog",
 			"Prefabs/Reward/RewardReceiptDialog > closeButton: UIButtonEvent onClick=RewardReceiptDialog.OnCloseButtonTap",
+			"Prefabs/LevelUp/CivilLevelUp: UIPanel LevelUp.CivilLevelUpUI",
+			"Prefabs/LevelUp/CivilLevelUp > tapButton: UIButtonEvent onClick=LevelUp.CivilLevelUpUI.OnScreenTapped",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI > tapButton: UIButtonEvent onClick=AsyncBattleTutorialUI.OnScreenTapped",
 			"Prefabs/WorldMap/WorldMapTreasure: UIWidget WorldMapTreasureCtrl UIButtonEvent onPress=WorldMapTreasureCtrl.OnTreasureClick",
@@ -527,11 +530,11 @@ namespace Player
 						continue;
 					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
-						string[] call = set[1].Split('.');
-						Type owner = Script(call[0]);
+						int dot = set[1].LastIndexOf('.');
+						Type owner = Script(set[1].Substring(0, dot));
 						Component target = null;
 						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
-						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
+						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), set[1].Substring(dot + 1)));
 						continue;
 					}
 					if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
@@ -665,6 +668,14 @@ namespace Player
 				.Where(m => m.Name.StartsWith("On") && (m.Name.Contains("Click") || m.Name.EndsWith("Button")) && m.GetParameters().Length == 0 && m.ReturnType == typeof(void));
 		}
 
+		// A handler that only disabled buttons call is out of a finger's reach (the city's buttons
+		// while a building is placed).
+		static bool Disabled(MonoBehaviour mb, string handler)
+		{
+			var buttons = Object.FindObjectsOfType<UIButtonEvent>().Where(b => b.onClick.Any(d => d.target == mb && d.methodName == handler)).ToList();
+			return buttons.Count > 0 && buttons.All(b => !b.isEnabled);
+		}
+
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
@@ -693,7 +704,7 @@ namespace Player
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
-					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1])) continue;
+					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1]) || Disabled(mb, m.Name)) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}

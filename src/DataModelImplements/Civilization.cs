@@ -68,7 +68,7 @@ namespace DataModelImplements
         /// <summary>
         /// Adds exp and climbs every level whose start it passes. Each level reached grants that
         /// level's civilization points and counts for the level objectives; the stored preference
-        /// makes PlayerCivilization raise its level-up event.
+        /// (the civilization and its level before) makes PlayerCivilization raise its level-up event.
         /// </summary>
         public void AddCivilizationExp(int exp)
         {
@@ -84,7 +84,7 @@ namespace DataModelImplements
             if (Level > before)
             {
                 G.objectiveService.SetIncreaseCivilizationLevelObjective(CivilizationID, Level);
-                PlayerPrefs.SetString(PrefKey.PLAY_CIVILIZATIOM_LEVELUP, CivilizationID.ToString());
+                PlayerPrefs.SetString(PrefKey.PLAY_CIVILIZATIOM_LEVELUP, CivilizationID + "," + before);
             }
         }
 

@@ -338,9 +338,15 @@ namespace Home
 			EventStart();
 		}
 
+		/// <summary>
+		/// The header's experience effect ended: the city takes input again (the picking, the top
+		/// UI's buttons and the header, which the level-up's experience took), then shows the level-up.
+		/// </summary>
 		public void WaitProductionEnd()
 		{
 			EventEnd();
+			IsPickObjectEnable = true;
+			EnableAllGui();
 			if (eventManager != null) { eventManager.CheckEventPlayerCivilization(); }
 		}
 
