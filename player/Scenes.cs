@@ -44,15 +44,18 @@ namespace Player
 		// manager; the home's list scrolls three levels down, in a frame about as wide as the screen
 		// (the build list shows its cells side by side); the lists that sort and filter show an icon
 		// for each filter (the cells after the sort's own); the header's resource buttons show its
-		// labels and bars, in the order of their types (they open the shop's items); the placing yes
+		// labels and bars, in the order of their types (they open the shop's items), and its
+		// civilization button its level's label and bar (a level reached shows its animation: the
+		// civilization's levels and points before and after, a tap anywhere goes on); the placing yes
 		// and no buttons click through their button, as does a building detail's level up (the first
 		// of its level-up buttons); a civilization list's cell (two civilizations, top and bottom)
 		// clicks through its button; the civilization detail, the age dialog and the age's
 		// announcement list two effects (an effect row's values compare two labels); a technology
 		// tree's cells click through their button; a deck member's hero buttons call its own handler;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
-		// parts. A child "(complete)" holds only the scripts listed (the civilization list has no
-		// protocol holder: the screen sets its own protocol).
+		// parts, with the runner of the scripts updated every few frames (the header's). A child
+		// "(complete)" holds only the scripts listed (the civilization list has no protocol holder:
+		// the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB SkippedUpdateRunner",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -89,6 +92,14 @@ namespace Player
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
 			"Prefabs/SceneHome/UI/HeaderUI > civExpButtons: HeaderCivExpButton labelValue=labelCiviLevel labelAoeValue=labelCiviLevel progressBar=progressCiviLevel",
 			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
+			"Prefabs/LevelUp/CivilLevelUp > beforeLevel: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > afterLevel: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > beforePoint: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > afterPoint: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > civilizationPanel: LevelUp.CivilFieldPanel beforeLevel=beforeLevel afterLevel=afterLevel beforePoint=beforePoint afterPoint=afterPoint",
+			"Prefabs/LevelUp/CivilLevelUp > backGroundPanel: LevelUp.CivilBackgroundPanel",
+			"Prefabs/LevelUp/CivilLevelUp: UIPanel LevelUp.CivilLevelUpUI Animator",
+			"Prefabs/LevelUp/CivilLevelUp > tapArea: UIButtonEvent onClick=LevelUp.CivilLevelUpUI.OnScreenTapped",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
@@ -215,6 +226,7 @@ namespace Player
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
 			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick",
+			"Prefabs/Common/UI/BoostItem/BoostItemIcon: UIWidget BoostItemContentCell BoxCollider UIButtonEvent onClick=BoostItemContentCell.OnSelected",
 			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
 			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
 			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",
@@ -336,6 +348,7 @@ namespace Player
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Reward/RewardList: UIPanel RewardList",
 			"Prefabs/Reward/RewardList > receiveAllButton: UIButtonEvent onClick=RewardList.OnReceiveAllTapped",
+			"Prefabs/Ranking/HonorRankingUI: UIPanel HonorRankingUI",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm: UIPanel WorldMapRevivalChangeComfirm",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > okButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.OkButtonClick",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > cancelButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.CancelButtonClick",
@@ -359,8 +372,6 @@ namespace Player
 			"Prefabs/Help/HelpDetail: UIPanel HelpDetailScreen",
 			"Prefabs/Reward/RewardReceiptDialog: UIPanel RewardReceiptDialog",
 			"Prefabs/Reward/RewardReceiptDialog > closeButton: UIButtonEvent onClick=RewardReceiptDialog.OnCloseButtonTap",
-			"Prefabs/LevelUp/CivilLevelUp: UIPanel LevelUp.CivilLevelUpUI",
-			"Prefabs/LevelUp/CivilLevelUp > tapButton: UIButtonEvent onClick=LevelUp.CivilLevelUpUI.OnScreenTapped",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI > tapButton: UIButtonEvent onClick=AsyncBattleTutorialUI.OnScreenTapped",
 			"Prefabs/WorldMap/WorldMapTreasure: UIWidget WorldMapTreasureCtrl UIButtonEvent onPress=WorldMapTreasureCtrl.OnTreasureClick",

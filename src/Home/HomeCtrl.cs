@@ -338,15 +338,13 @@ namespace Home
 			EventStart();
 		}
 
-		/// <summary>
-		/// The header's experience effect ended: the city takes input again (the picking, the top
-		/// UI's buttons and the header, which the level-up's experience took), then shows the level-up.
-		/// </summary>
 		public void WaitProductionEnd()
 		{
 			EventEnd();
+			// The level-up took the city's touches and the header's buttons before this wait began
+			// (BuildingObject.PlayCivExpEffect): they come back with its end.
 			IsPickObjectEnable = true;
-			EnableAllGui();
+			UISceneManager.Instance.ResourcesUI.SetEnable(true);
 			if (eventManager != null) { eventManager.CheckEventPlayerCivilization(); }
 		}
 
