@@ -7,9 +7,9 @@ using Xunit;
 public class CityWorldTests
 {
 	// A new player builds the statue in the city tutorial, touches it by name (its menu opens) and
-	// moves it, putting it down where it stood: a change in the city, which leaving the game (pause)
-	// saves, as the server applies the move. Started again on the same data, the header's menu
-	// button opens the menu.
+	// moves it (the city's buttons, off meanwhile, take no tap), putting it down where it stood: a
+	// change in the city, which leaving the game (pause) saves, as the server applies the move.
+	// Started again on the same data, the header's menu button opens the menu.
 	[Fact]
 	public void PauseSavesAChangeAndTheMenuOpensAfterARestart()
 	{
@@ -35,6 +35,7 @@ public class CityWorldTests
 			Player.Scenes.Run(20);
 			Assert.True(Player.Scenes.Tap("OnMoveClick"));
 			Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "statue picked up");
+			Assert.False(Player.Scenes.Tap("OnClickBuild"), "the build list's button is off while a building is moved");
 			Player.Scenes.Run(20);
 			Assert.True(Player.Scenes.Tap("OnYesButton"));
 			var log = new ConcurrentQueue<string>();
