@@ -11,7 +11,7 @@ public class ArmyTests
 	// A tap once the screens stand still (no screen coming or going).
 	static void Tap(string name)
 	{
-		Assert.True(Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		Assert.True(LoginFixture.RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
 		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
@@ -19,19 +19,7 @@ public class ArmyTests
 	static void TapUntil(string name, Func<bool> shown)
 	{
 		Tap(name);
-		Assert.True(Until(shown), "after " + name);
-	}
-
-	// Frames as fast as they come until done (false after 20 seconds): the screens' motions run on the
-	// engine's clock, the city's times on the server's.
-	static bool Until(Func<bool> done)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done()) {
-			if (clock.Elapsed > TimeSpan.FromSeconds(20)) return false;
-			LoginFixture.RunUnpaced(1);
-		}
-		return true;
+		Assert.True(LoginFixture.RunUnpacedUntil(shown), "after " + name);
 	}
 
 	static DataModel.IProduceSoldierBuilding Barracks()
@@ -68,10 +56,10 @@ public class ArmyTests
 		Touch(20);
 		Touch(21);
 		Assert.Equal(2, G.playerCivilization.CurrentCivilization.Level);
-		Assert.True(Until(Current<LevelUp.CivilLevelUpUI>), "the level reached shown");
+		Assert.True(LoginFixture.RunUnpacedUntil(Current<LevelUp.CivilLevelUpUI>), "the level reached shown");
 		// A tap skips the animation while it plays; the next goes on.
-		do Tap("tapArea"); while (Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle) && Current<LevelUp.CivilLevelUpUI>());
-		Assert.True(Until(() => Home.HomeCtrl.Instance.CanReceiveInput() && Home.HomeCtrl.Instance.IsPickObjectEnable), "the city takes touches again");
+		do Tap("tapArea"); while (LoginFixture.RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle) && Current<LevelUp.CivilLevelUpUI>());
+		Assert.True(LoginFixture.RunUnpacedUntil(() => Home.HomeCtrl.Instance.CanReceiveInput() && Home.HomeCtrl.Instance.IsPickObjectEnable), "the city takes touches again");
 		return server;
 	}
 
@@ -130,7 +118,7 @@ public class ArmyTests
 			Touch(1);
 			TapUntil("OnDetailClick", Current<DetailDialog>);
 			TapUntil("OnWeaponClick", Current<HomeHorizontalListUI>);
-			Assert.True(Until(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル")), "the mangonel listed");
+			Assert.True(LoginFixture.RunUnpacedUntil(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル")), "the mangonel listed");
 
 			TapUntil("OnClickTechnology", Current<TechnologyTreeScreen>);
 			Unlock("Skill (0, 2) STRAIGHT_VERTICAL", 20);

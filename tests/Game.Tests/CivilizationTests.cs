@@ -23,15 +23,15 @@ public class CivilizationTests
 	// A tap once the screens stand still (no screen coming or going).
 	static void Tap(string name)
 	{
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		Assert.True(LoginFixture.RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
 	static void TapUntil(string name, Func<bool> shown)
 	{
 		Tap(name);
-		Assert.True(LoginFixture.RunUntil(shown), "after " + name);
+		Assert.True(LoginFixture.RunUnpacedUntil(shown), "after " + name);
 	}
 
 	// The civilization list's detail changes the civilization to the Celts for nothing and back to

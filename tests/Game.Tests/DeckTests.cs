@@ -12,15 +12,15 @@ public class DeckTests
 	// A tap once the screens stand still (no screen coming or going).
 	static void Tap(string name)
 	{
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) Player.Scenes.Run(16);	// a button's click lock (half a second) lets go
+		Assert.True(LoginFixture.RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
 	static void TapUntil(string name, Func<bool> shown)
 	{
 		Tap(name);
-		Assert.True(LoginFixture.RunUntil(shown), "after " + name);
+		Assert.True(LoginFixture.RunUnpacedUntil(shown), "after " + name);
 	}
 
 	// The Home scene (loaded again when a screen of its own goes back to it) is ready for touches.

@@ -109,6 +109,18 @@ static class LoginFixture
 		for (int i = 0; i < frames; i++) EngineHost.Frame(Player.Scenes.FrameTime);
 	}
 
+	/// <summary>Runs frames as fast as they come until done (false after 20 seconds): for what the
+	/// engine's clock moves (screens, their motions, a button's click lock), not the server's.</summary>
+	public static bool RunUnpacedUntil(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done()) {
+			if (clock.Elapsed > TimeSpan.FromSeconds(20)) return false;
+			RunUnpaced(1);
+		}
+		return true;
+	}
+
 	/// <summary>Runs frames until done (false after a minute).</summary>
 	public static bool RunUntil(Func<bool> done)
 	{
