@@ -85,6 +85,7 @@ static class LoginFixture
 	{
 		Player.Scenes.Run(20);	// a button's click lock (static) lets go before the engine is reset
 		EngineHost.Reset();
+		typeof(DeviceInfo.Uuid).GetField("hasCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);	// a new process reads the device's id from its data folder
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();
 		Jackpot.Network.Config.Clean();
@@ -106,6 +107,18 @@ static class LoginFixture
 	public static void RunUnpaced(int frames)
 	{
 		for (int i = 0; i < frames; i++) EngineHost.Frame(Player.Scenes.FrameTime);
+	}
+
+	/// <summary>Runs frames as fast as they come until done (false after 20 seconds): for what the
+	/// engine's clock moves (screens, their motions, a button's click lock), not the server's.</summary>
+	public static bool RunUnpacedUntil(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done()) {
+			if (clock.Elapsed > TimeSpan.FromSeconds(20)) return false;
+			RunUnpaced(1);
+		}
+		return true;
 	}
 
 	/// <summary>Runs frames until done (false after a minute).</summary>
