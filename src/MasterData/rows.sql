@@ -2737,6 +2737,52 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('BOOST_ITEM_CHOICE_DIALOG_HERO', 'Heroes', '武将', NULL, NULL),
   ('BOOST_ITEM_CHOICE_DIALOG_EVENT_SCORE', 'Event points', 'イベント得点', NULL, NULL),
   ('BOOST_ITEM_BUY_COMPLETED_DIALOG', 'The item is bought.', 'アイテムを購入しました。', NULL, NULL);
+-- The dominance event's easy tutorial (the event names tutorial 0), shown with its start effect.
+INSERT INTO event_easy_tutorial_m (tutorial_id, page_number, asset_bundle, graphic, title, description) VALUES
+  (0, 1, '', '', 'DOMINANCE_TUTORIAL_TITLE_1', 'DOMINANCE_TUTORIAL_1');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('DOMINANCE_TUTORIAL_TITLE_1', 'War of the Isles', '島々の大戦', NULL, NULL),
+  ('DOMINANCE_TUTORIAL_1', 'Fight the rivals on the world map for points, and rank among the players.', 'ワールドマップのライバルと戦って得点を集め、順位を競いましょう。', NULL, NULL);
+-- Arena and sync battles (arena/sync): the words of the arena's result (the draw's title, the
+-- class change match's counts, where to go next), ranking and rewards screens.
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('ARENA_RESULT_DRAW_TITLE', 'Draw', '引き分け', NULL, NULL),
+  ('ARENA_RESULT_INFO_COUNT_PROMOTION', 'Battles left: {0}', '残り対戦数：{0}', NULL, NULL),
+  ('ARENA_RESULT_INFO_PROMOTION_DES', 'Wins to promotion: {0}', '昇格まであと{0}勝', NULL, NULL),
+  ('ARENA_RESULT_INFO_COUNT_DEMOTION', 'Battles left: {0}', '残り対戦数：{0}', NULL, NULL),
+  ('ARENA_RESULT_INFO_DEMOTION_DES', 'Wins to stay: {0}', '残留まであと{0}勝', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_DES', 'Where next?', '次はどうしますか？', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_REMATCH', 'Fight again', 'もう一度対戦', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_LOBBY', 'Arena', 'アリーナへ', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_CITY', 'City', '街へ', NULL, NULL),
+  ('ARENA_RANKING_TITLE', 'Arena ranking', 'アリーナランキング', NULL, NULL),
+  ('ARENA_RANKING_BTN_TOP', 'Top', 'トップ', NULL, NULL),
+  ('ARENA_RANKING_DIAROG_BLANK', 'No one is ranked yet.', 'ランキングはまだありません。', NULL, NULL),
+  ('ARENA_REWARD_TITLE', 'Arena rewards', 'アリーナ報酬', NULL, NULL);
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('ARENA_RESULT_DRAW_TITLE', 'ARENA_RESULT_DRAW_TITLE'), ('ARENA_RESULT_INFO_COUNT_PROMOTION', 'ARENA_RESULT_INFO_COUNT_PROMOTION'),
+  ('ARENA_RESULT_INFO_PROMOTION_DES', 'ARENA_RESULT_INFO_PROMOTION_DES'), ('ARENA_RESULT_INFO_COUNT_DEMOTION', 'ARENA_RESULT_INFO_COUNT_DEMOTION'),
+  ('ARENA_RESULT_INFO_DEMOTION_DES', 'ARENA_RESULT_INFO_DEMOTION_DES'), ('ARENA_RESULT_DIALOG_MOVE_DES', 'ARENA_RESULT_DIALOG_MOVE_DES'),
+  ('ARENA_RESULT_DIALOG_MOVE_REMATCH', 'ARENA_RESULT_DIALOG_MOVE_REMATCH'), ('ARENA_RESULT_DIALOG_MOVE_LOBBY', 'ARENA_RESULT_DIALOG_MOVE_LOBBY'),
+  ('ARENA_RESULT_DIALOG_MOVE_CITY', 'ARENA_RESULT_DIALOG_MOVE_CITY'), ('ARENA_RANKING_TITLE', 'ARENA_RANKING_TITLE'),
+  ('ARENA_RANKING_BTN_TOP', 'ARENA_RANKING_BTN_TOP'), ('ARENA_RANKING_DIAROG_BLANK', 'ARENA_RANKING_DIAROG_BLANK'),
+  ('ARENA_REWARD_TITLE', 'ARENA_REWARD_TITLE');
+
+-- The time an age takes, in the age dialog's conditions ({0} the first unit, {1} the second).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TIME_RELATIVE_DISPLAY_CONDITION_S', 'TIME_RELATIVE_DISPLAY_CONDITION_S'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_M', 'TIME_RELATIVE_DISPLAY_CONDITION_M'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_H', 'TIME_RELATIVE_DISPLAY_CONDITION_H'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_H_M', 'TIME_RELATIVE_DISPLAY_CONDITION_H_M'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_D', 'TIME_RELATIVE_DISPLAY_CONDITION_D'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_D_H', 'TIME_RELATIVE_DISPLAY_CONDITION_D_H');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TIME_RELATIVE_DISPLAY_CONDITION_S', '{0} seconds', '{0}秒', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_M', '{0} minutes', '{0}分', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_H', '{0} hours', '{0}時間', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_H_M', '{0} hours {1} minutes', '{0}時間{1}分', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_D', '{0} days', '{0}日', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_D_H', '{0} days {1} hours', '{0}日{1}時間', NULL, NULL);
 -- Battles (issue 23, ids 40-49): the words of the honor ranking from the menu (refused before the
 -- first async win) and of a raid's intercept.
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
