@@ -44,17 +44,20 @@ namespace Player
 		// manager; the home's list scrolls three levels down, in a frame about as wide as the screen
 		// (the build list shows its cells side by side); the lists that sort and filter show an icon
 		// for each filter (the cells after the sort's own); the header's resource buttons show its
-		// labels and bars, in the order of their types (they open the shop's items); the placing yes
+		// labels and bars, in the order of their types (they open the shop's items), and its
+		// civilization button its level's label and bar (a level reached shows its animation: the
+		// civilization's levels and points before and after, a tap anywhere goes on); the placing yes
 		// and no buttons click through their button, as does a building detail's level up (the first
 		// of its level-up buttons); a civilization list's cell (two civilizations, top and bottom)
 		// clicks through its button; the civilization detail, the age dialog and the age's
 		// announcement list two effects (an effect row's values compare two labels); a technology
 		// tree's cells click through their button; a deck member's hero buttons call its own handler;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
-		// parts. A child "(complete)" holds only the scripts listed (the civilization list has no
-		// protocol holder: the screen sets its own protocol).
+		// parts, with the runner of the scripts updated every few frames (the header's). A child
+		// "(complete)" holds only the scripts listed (the civilization list has no protocol holder:
+		// the screen sets its own protocol).
 		static readonly string[] prefabs = {
-			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB",
+			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB SkippedUpdateRunner",
 			"Prefabs/Startup/Joga: UIPanel Joga",
 			"Prefabs/Startup/Title: UIPanel Title",
 			"Prefabs/Startup/LoadingStoryScreen: UIPanel LoadingStoryScreen",
@@ -87,7 +90,16 @@ namespace Player
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons2: HeaderResourceButton type=Stone category=Item labelValue=labelStone labelAoeValue=labelStone progressBar=progressStone",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons3: HeaderResourceButton type=Gold category=Item labelValue=labelGold labelAoeValue=labelGold progressBar=progressGold",
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
+			"Prefabs/SceneHome/UI/HeaderUI > civExpButtons: HeaderCivExpButton labelValue=labelCiviLevel labelAoeValue=labelCiviLevel progressBar=progressCiviLevel",
 			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
+			"Prefabs/LevelUp/CivilLevelUp > beforeLevel: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > afterLevel: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > beforePoint: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > afterPoint: UILabel UILabelAOE",
+			"Prefabs/LevelUp/CivilLevelUp > civilizationPanel: LevelUp.CivilFieldPanel beforeLevel=beforeLevel afterLevel=afterLevel beforePoint=beforePoint afterPoint=afterPoint",
+			"Prefabs/LevelUp/CivilLevelUp > backGroundPanel: LevelUp.CivilBackgroundPanel",
+			"Prefabs/LevelUp/CivilLevelUp: UIPanel LevelUp.CivilLevelUpUI Animator",
+			"Prefabs/LevelUp/CivilLevelUp > tapArea: UIButtonEvent onClick=LevelUp.CivilLevelUpUI.OnScreenTapped",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
@@ -214,6 +226,7 @@ namespace Player
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
 			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick",
+			"Prefabs/Common/UI/BoostItem/BoostItemIcon: UIWidget BoostItemContentCell BoxCollider UIButtonEvent onClick=BoostItemContentCell.OnSelected",
 			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
 			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
 			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",
@@ -335,6 +348,8 @@ namespace Player
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Reward/RewardList: UIPanel RewardList",
 			"Prefabs/Reward/RewardList > receiveAllButton: UIButtonEvent onClick=RewardList.OnReceiveAllTapped",
+			"Prefabs/Ranking/HonorRankingUI: UIPanel HonorRankingUI",
+			"Prefabs/Ranking/HonorRankingCell: UISprite HonorRankingCell UIButtonEvent onClick=HonorRankingCell.OnCellClicked",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm: UIPanel WorldMapRevivalChangeComfirm",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > okButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.OkButtonClick",
 			"Prefabs/WorldMap/WorldMapRevivalChangeComfirm > cancelButton: UIButtonEvent onClick=WorldMapRevivalChangeComfirm.CancelButtonClick",
@@ -401,6 +416,7 @@ namespace Player
 			"Prefabs/BattleResult/BattleResultScreen > rewardResultWindow: BattleResult.RewardResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow/anim: BattleResult.HonorPointAnimator",
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow: BattleResult.TierResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > arenaBattleResultWindow: BattleResult.ArenaBattleResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > background/root: UIWidget",
 			"Prefabs/BattleResult/BattleResultScreen: UIPanel BattleResult.BattleResultScreen",
 			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",
@@ -527,11 +543,11 @@ namespace Player
 						continue;
 					}
 					if (f.FieldType == typeof(List<EventDelegate>)) {
-						string[] call = set[1].Split('.');
-						Type owner = Script(call[0]);
+						int dot = set[1].LastIndexOf('.');
+						Type owner = Script(set[1].Substring(0, dot));
 						Component target = null;
 						for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponents(owner).FirstOrDefault();
-						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), call[1]));
+						((List<EventDelegate>)f.GetValue(holder)).Add(new EventDelegate((MonoBehaviour)(target ?? Tree(go.transform.root).SelectMany(g => g.GetComponents(owner)).First()), set[1].Substring(dot + 1)));
 						continue;
 					}
 					if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
@@ -665,6 +681,14 @@ namespace Player
 				.Where(m => m.Name.StartsWith("On") && (m.Name.Contains("Click") || m.Name.EndsWith("Button")) && m.GetParameters().Length == 0 && m.ReturnType == typeof(void));
 		}
 
+		// A handler that only disabled buttons call is out of a finger's reach (the city's buttons
+		// while a building is placed).
+		static bool Disabled(MonoBehaviour mb, string handler)
+		{
+			var buttons = Object.FindObjectsOfType<UIButtonEvent>().Where(b => b.onClick.Any(d => d.target == mb && d.methodName == handler)).ToList();
+			return buttons.Count > 0 && buttons.All(b => !b.isEnabled);
+		}
+
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
@@ -693,7 +717,7 @@ namespace Player
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
-					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1])) continue;
+					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1]) || Disabled(mb, m.Name)) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}

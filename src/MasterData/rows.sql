@@ -2697,3 +2697,129 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('TIME_PRODUCE_DISPLAY_M_S', '{0} minutes {1} seconds', '{0}分{1}秒', NULL, NULL),
   ('TIME_PRODUCE_DISPLAY_H_M', '{0} hours {1} minutes', '{0}時間{1}分', NULL, NULL),
   ('TIME_PRODUCE_DISPLAY_D_H', '{0} days {1} hours', '{0}日{1}時間', NULL, NULL);
+
+-- Army (continued): the time left of a building's work or a training ({0} the first unit, {1} the
+-- second), the first hero's skill, and the soldiers a hero's bonus is for in its detail.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TIME_PRODUCE_DISPLAY_S', 'TIME_PRODUCE_DISPLAY_S'),
+  ('TIME_PRODUCE_DISPLAY_M_S', 'TIME_PRODUCE_DISPLAY_M_S'),
+  ('TIME_PRODUCE_DISPLAY_H_M', 'TIME_PRODUCE_DISPLAY_H_M'),
+  ('TIME_PRODUCE_DISPLAY_D_H', 'TIME_PRODUCE_DISPLAY_D_H'),
+  ('HERO_DETAIL_BONUS_PARAMETER_SWORDSMAN', 'HERO_DETAIL_BONUS_PARAMETER_SWORDSMAN'),
+  ('HERO_DETAIL_BONUS_PARAMETER_SPEARMAN', 'HERO_DETAIL_BONUS_PARAMETER_SPEARMAN'),
+  ('HERO_DETAIL_BONUS_PARAMETER_CAVALRY', 'HERO_DETAIL_BONUS_PARAMETER_CAVALRY'),
+  ('HERO_DETAIL_BONUS_PARAMETER_ARCHER', 'HERO_DETAIL_BONUS_PARAMETER_ARCHER');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TIME_PRODUCE_DISPLAY_S', '{0}s', '{0}秒', NULL, NULL),
+  ('TIME_PRODUCE_DISPLAY_M_S', '{0}m {1}s', '{0}分{1}秒', NULL, NULL),
+  ('TIME_PRODUCE_DISPLAY_H_M', '{0}h {1}m', '{0}時間{1}分', NULL, NULL),
+  ('TIME_PRODUCE_DISPLAY_D_H', '{0}d {1}h', '{0}日{1}時間', NULL, NULL),
+  ('SKILL_NAME_1', 'Rally', '鼓舞', NULL, NULL),
+  ('HERO_DETAIL_BONUS_PARAMETER_SWORDSMAN', 'Swordsmen', '剣兵', NULL, NULL),
+  ('HERO_DETAIL_BONUS_PARAMETER_SPEARMAN', 'Spearmen', '槍兵', NULL, NULL),
+  ('HERO_DETAIL_BONUS_PARAMETER_CAVALRY', 'Cavalry', '騎兵', NULL, NULL),
+  ('HERO_DETAIL_BONUS_PARAMETER_ARCHER', 'Archers', '弓兵', NULL, NULL);
+-- World map (issue 23: treasure, chronicle, dominance, resumed battles, boost items; ids 50-59,
+-- items 500-599). The boost items for gems from the preparation screen (and the item shop).
+INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
+  (50, 2, 'ITEM_NAME_400', 'ITEM_DESCRIPTION_400', 0, 2000000000, 10, 400, 1, 5, 0, NULL, 1, 0, 'item-boost-resource', 1),
+  (51, 2, 'ITEM_NAME_401', 'ITEM_DESCRIPTION_401', 0, 2000000000, 10, 401, 1, 8, 0, NULL, 1, 0, 'item-boost-hero', 1);
+-- The words of the world map's chronicle and dominance buttons, their lists and their dialogs.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CAMPAIGN_ERROR_DIALOG_ASYNC_BATTLE_DES', 'CAMPAIGN_ERROR_DIALOG_ASYNC_BATTLE_DES'),
+  ('CAMPAIGN_ERROR_DIALOG_ASYNC_BATTLE_OK', 'CAMPAIGN_ERROR_DIALOG_ASYNC_BATTLE_OK'),
+  ('CHRONICLE_SCENARIO_ERROR_DIALOG_NOT_UNLOCK_DES', 'CHRONICLE_SCENARIO_ERROR_DIALOG_NOT_UNLOCK_DES'),
+  ('CHRONICLE_SCENARIO_ERROR_DIALOG_NOT_UNLOCK_OK', 'CHRONICLE_SCENARIO_ERROR_DIALOG_NOT_UNLOCK_OK'),
+  ('CHRONICLE_SCENARIO_LIST_ERROR_DIALOG_NOT_UNLOCK_DES', 'CHRONICLE_SCENARIO_LIST_ERROR_DIALOG_NOT_UNLOCK_DES'),
+  ('CHRONICLE_SCENARIO_LIST_ERROR_DIALOG_NOT_UNLOCK_OK', 'CHRONICLE_SCENARIO_LIST_ERROR_DIALOG_NOT_UNLOCK_OK'),
+  ('CHRONICLE_SCENARIO_LIST_NORMAL', 'CHRONICLE_SCENARIO_LIST_NORMAL'),
+  ('CHRONICLE_SCENARIO_LIST_HARD', 'CHRONICLE_SCENARIO_LIST_HARD'),
+  ('CHRONICLE_SCENARIO_LIST_EXPERT', 'CHRONICLE_SCENARIO_LIST_EXPERT'),
+  ('BOOST_ITEM_CHOICE_ERROR_DIALOG_DOMINANCE_ITEM_UNUSABLE', 'BOOST_ITEM_CHOICE_ERROR_DIALOG_DOMINANCE_ITEM_UNUSABLE'),
+  ('BOOST_ITEM_CHOICE_ERROR_DIALOG_DOMINANCE_ITEM_UNUSABLE_OK', 'BOOST_ITEM_CHOICE_ERROR_DIALOG_DOMINANCE_ITEM_UNUSABLE_OK'),
+  ('START_UP_BATTLE_RESTART_DES', 'START_UP_BATTLE_RESTART_DES'),
+  ('START_UP_BATTLE_RESTART_OK', 'START_UP_BATTLE_RESTART_OK'),
+  ('START_UP_BATTLE_RESTART_INVALID_DES', 'START_UP_BATTLE_RESTART_INVALID_DES'),
+  ('START_UP_BATTLE_RESTART_INVALID_OK', 'START_UP_BATTLE_RESTART_INVALID_OK'),
+  ('BOOST_ITEM_CHOICE_DIALOG_RESOURCE', 'BOOST_ITEM_CHOICE_DIALOG_RESOURCE'),
+  ('BOOST_ITEM_CHOICE_DIALOG_HERO', 'BOOST_ITEM_CHOICE_DIALOG_HERO'),
+  ('BOOST_ITEM_CHOICE_DIALOG_EVENT_SCORE', 'BOOST_ITEM_CHOICE_DIALOG_EVENT_SCORE'),
+  ('BOOST_ITEM_BUY_COMPLETED_DIALOG', 'BOOST_ITEM_BUY_COMPLETED_DIALOG');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('CAMPAIGN_ERROR_DIALOG_ASYNC_BATTLE_DES', 'Win a battle against a rival on the world map first.', '先にワールドマップでライバルとの戦闘に勝利してください。', NULL, NULL),
+  ('CAMPAIGN_ERROR_DIALOG_ASYNC_BATTLE_OK', 'OK', 'OK', NULL, NULL),
+  ('CHRONICLE_SCENARIO_ERROR_DIALOG_NOT_UNLOCK_DES', 'Clear campaign {0} "{1}" to open the chronicle.', 'キャンペーン{0}「{1}」をクリアすると開放されます。', NULL, NULL),
+  ('CHRONICLE_SCENARIO_ERROR_DIALOG_NOT_UNLOCK_OK', 'OK', 'OK', NULL, NULL),
+  ('CHRONICLE_SCENARIO_LIST_ERROR_DIALOG_NOT_UNLOCK_DES', 'Clear the scenario before it first.', '前のシナリオをクリアしてください。', NULL, NULL),
+  ('CHRONICLE_SCENARIO_LIST_ERROR_DIALOG_NOT_UNLOCK_OK', 'OK', 'OK', NULL, NULL),
+  ('CHRONICLE_SCENARIO_LIST_NORMAL', 'Normal', '普通', NULL, NULL),
+  ('CHRONICLE_SCENARIO_LIST_HARD', 'Hard', '難しい', NULL, NULL),
+  ('CHRONICLE_SCENARIO_LIST_EXPERT', 'Expert', '達人', NULL, NULL),
+  ('BOOST_ITEM_CHOICE_ERROR_DIALOG_DOMINANCE_ITEM_UNUSABLE', 'This item works only in the dominance event.', 'このアイテムは天下統一大戦でのみ使えます。', NULL, NULL),
+  ('BOOST_ITEM_CHOICE_ERROR_DIALOG_DOMINANCE_ITEM_UNUSABLE_OK', 'OK', 'OK', NULL, NULL),
+  ('START_UP_BATTLE_RESTART_DES', 'A battle was left unfinished. It starts again.', '中断された戦闘があります。戦闘を再開します。', NULL, NULL),
+  ('START_UP_BATTLE_RESTART_OK', 'OK', 'OK', NULL, NULL),
+  ('START_UP_BATTLE_RESTART_INVALID_DES', 'The battle left unfinished cannot start again.', '中断された戦闘を再開できませんでした。', NULL, NULL),
+  ('START_UP_BATTLE_RESTART_INVALID_OK', 'OK', 'OK', NULL, NULL),
+  ('BOOST_ITEM_CHOICE_DIALOG_RESOURCE', 'Resources', '資源', NULL, NULL),
+  ('BOOST_ITEM_CHOICE_DIALOG_HERO', 'Heroes', '武将', NULL, NULL),
+  ('BOOST_ITEM_CHOICE_DIALOG_EVENT_SCORE', 'Event points', 'イベント得点', NULL, NULL),
+  ('BOOST_ITEM_BUY_COMPLETED_DIALOG', 'The item is bought.', 'アイテムを購入しました。', NULL, NULL);
+-- The dominance event's easy tutorial (the event names tutorial 0), shown with its start effect.
+INSERT INTO event_easy_tutorial_m (tutorial_id, page_number, asset_bundle, graphic, title, description) VALUES
+  (0, 1, '', '', 'DOMINANCE_TUTORIAL_TITLE_1', 'DOMINANCE_TUTORIAL_1');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('DOMINANCE_TUTORIAL_TITLE_1', 'War of the Isles', '島々の大戦', NULL, NULL),
+  ('DOMINANCE_TUTORIAL_1', 'Fight the rivals on the world map for points, and rank among the players.', 'ワールドマップのライバルと戦って得点を集め、順位を競いましょう。', NULL, NULL);
+-- Arena and sync battles (arena/sync): the words of the arena's result (the draw's title, the
+-- class change match's counts, where to go next), ranking and rewards screens.
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('ARENA_RESULT_DRAW_TITLE', 'Draw', '引き分け', NULL, NULL),
+  ('ARENA_RESULT_INFO_COUNT_PROMOTION', 'Battles left: {0}', '残り対戦数：{0}', NULL, NULL),
+  ('ARENA_RESULT_INFO_PROMOTION_DES', 'Wins to promotion: {0}', '昇格まであと{0}勝', NULL, NULL),
+  ('ARENA_RESULT_INFO_COUNT_DEMOTION', 'Battles left: {0}', '残り対戦数：{0}', NULL, NULL),
+  ('ARENA_RESULT_INFO_DEMOTION_DES', 'Wins to stay: {0}', '残留まであと{0}勝', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_DES', 'Where next?', '次はどうしますか？', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_REMATCH', 'Fight again', 'もう一度対戦', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_LOBBY', 'Arena', 'アリーナへ', NULL, NULL),
+  ('ARENA_RESULT_DIALOG_MOVE_CITY', 'City', '街へ', NULL, NULL),
+  ('ARENA_RANKING_TITLE', 'Arena ranking', 'アリーナランキング', NULL, NULL),
+  ('ARENA_RANKING_BTN_TOP', 'Top', 'トップ', NULL, NULL),
+  ('ARENA_RANKING_DIAROG_BLANK', 'No one is ranked yet.', 'ランキングはまだありません。', NULL, NULL),
+  ('ARENA_REWARD_TITLE', 'Arena rewards', 'アリーナ報酬', NULL, NULL);
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('ARENA_RESULT_DRAW_TITLE', 'ARENA_RESULT_DRAW_TITLE'), ('ARENA_RESULT_INFO_COUNT_PROMOTION', 'ARENA_RESULT_INFO_COUNT_PROMOTION'),
+  ('ARENA_RESULT_INFO_PROMOTION_DES', 'ARENA_RESULT_INFO_PROMOTION_DES'), ('ARENA_RESULT_INFO_COUNT_DEMOTION', 'ARENA_RESULT_INFO_COUNT_DEMOTION'),
+  ('ARENA_RESULT_INFO_DEMOTION_DES', 'ARENA_RESULT_INFO_DEMOTION_DES'), ('ARENA_RESULT_DIALOG_MOVE_DES', 'ARENA_RESULT_DIALOG_MOVE_DES'),
+  ('ARENA_RESULT_DIALOG_MOVE_REMATCH', 'ARENA_RESULT_DIALOG_MOVE_REMATCH'), ('ARENA_RESULT_DIALOG_MOVE_LOBBY', 'ARENA_RESULT_DIALOG_MOVE_LOBBY'),
+  ('ARENA_RESULT_DIALOG_MOVE_CITY', 'ARENA_RESULT_DIALOG_MOVE_CITY'), ('ARENA_RANKING_TITLE', 'ARENA_RANKING_TITLE'),
+  ('ARENA_RANKING_BTN_TOP', 'ARENA_RANKING_BTN_TOP'), ('ARENA_RANKING_DIAROG_BLANK', 'ARENA_RANKING_DIAROG_BLANK'),
+  ('ARENA_REWARD_TITLE', 'ARENA_REWARD_TITLE');
+
+-- The time an age takes, in the age dialog's conditions ({0} the first unit, {1} the second).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('TIME_RELATIVE_DISPLAY_CONDITION_S', 'TIME_RELATIVE_DISPLAY_CONDITION_S'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_M', 'TIME_RELATIVE_DISPLAY_CONDITION_M'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_H', 'TIME_RELATIVE_DISPLAY_CONDITION_H'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_H_M', 'TIME_RELATIVE_DISPLAY_CONDITION_H_M'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_D', 'TIME_RELATIVE_DISPLAY_CONDITION_D'),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_D_H', 'TIME_RELATIVE_DISPLAY_CONDITION_D_H');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('TIME_RELATIVE_DISPLAY_CONDITION_S', '{0} seconds', '{0}秒', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_M', '{0} minutes', '{0}分', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_H', '{0} hours', '{0}時間', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_H_M', '{0} hours {1} minutes', '{0}時間{1}分', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_D', '{0} days', '{0}日', NULL, NULL),
+  ('TIME_RELATIVE_DISPLAY_CONDITION_D_H', '{0} days {1} hours', '{0}日{1}時間', NULL, NULL);
+-- Battles (issue 23, ids 40-49): the words of the honor ranking from the menu (refused before the
+-- first async win) and of a raid's intercept.
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CITY_ERROR_RANKING_BEFORE_OPEN_DES', 'CITY_ERROR_RANKING_BEFORE_OPEN_DES'),
+  ('CITY_ERROR_RANKING_BEFORE_OPEN_OK', 'CITY_ERROR_RANKING_BEFORE_OPEN_OK'),
+  ('LEAGUE_RANKING_MAIN_TITLE', 'LEAGUE_RANKING_MAIN_TITLE'),
+  ('ROB_BEFORE_BATTLE_TITLE', 'ROB_BEFORE_BATTLE_TITLE');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('CITY_ERROR_RANKING_BEFORE_OPEN_DES', 'The ranking opens after your first skirmish won.', 'ランキングは合戦に初めて勝利すると開放されます。', NULL, NULL),
+  ('CITY_ERROR_RANKING_BEFORE_OPEN_OK', 'OK', 'OK', NULL, NULL),
+  ('LEAGUE_RANKING_MAIN_TITLE', 'Honor ranking', '名声ランキング', NULL, NULL),
+  ('ROB_BEFORE_BATTLE_TITLE', 'Intercept', '迎撃', NULL, NULL);

@@ -20,6 +20,13 @@ static class WorldMapPlay
 	public static GameServer.Server Start(string dir)
 	{
 		GameServer.Server server = LoginFixture.Start(dir);
+		Tutorial();
+		return server;
+	}
+
+	// The city tutorial of the account just made, tapped to its end.
+	public static void Tutorial()
+	{
 		Game.Instance.ChangeScene(SceneName.Home, true);
 		foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" }) {
 			Until(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled, "the city tutorial before " + tap);
@@ -28,7 +35,6 @@ static class WorldMapPlay
 		}
 		Until(() => Model.Instance.TutorialModel.Progress == TutorialModel.ProgressEnum.Finished, "the tutorial's end");
 		TapShown("OnClick");
-		return server;
 	}
 
 	public static void Until(Func<bool> done, string what)
@@ -90,8 +96,15 @@ static class WorldMapPlay
 
 	// From the preparation screen to the result's way back to the world map: the start (the
 	// warning that the rewards overflow the storage answered with "battle"), the conditions
-	// tapped away, the auto mode on (or not), the battle's frames, the result's windows.
-	public static void Fight(bool auto)
+	// tapped away, the auto mode on (or not), the battle's frames, the result's windows (which
+	// lead to the city after an intercept, or where chosen).
+	public static void Fight(bool auto, bool city = false)
+	{
+		Start();
+		Finish(auto, city);
+	}
+
+	public static void Start()
 	{
 		Until(() => Current is BattlePreparationScreen, "the preparation screen");
 		Battle.BattleBaseCtrl before = Battle.BattleBaseCtrl.Instance;
@@ -99,12 +112,18 @@ static class WorldMapPlay
 		TapUntil("OnClickStart", () => Current is UICommonDialog || started(), "the battle");
 		if (Current is UICommonDialog) Tap("OnButton2Click");
 		Until(started, "the battle scene");
+	}
+
+	public static void Finish(bool auto, bool city = false)
+	{
 		TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		if (auto) Tap("OnClickAutoButton");
 		Until(() => Current is BattleResult.BattleResultScreen, "the result");
-		TapUntil("button", () => Current is UICommonDialog, "the result's windows");
-		Tap("OnButton1Click");
-		MapShown();
+		TapUntil("button", () => Current is UICommonDialog || Current is UIHomeScene, "the result's windows");
+		if (Current is UIHomeScene) return;
+		Tap(city ? "OnButton0Click" : "OnButton1Click");
+		if (city) Until(() => Current is UIHomeScene, "the city");
+		else MapShown();
 	}
 
 	// The first scenario's difficulty from the world map's list (its cell opens it).
@@ -146,7 +165,13 @@ public class WorldMapBattleTests : IDisposable
 	// treasure on its category (food, as much as an async win brings), which a tap takes. The
 	// normal difficulty, locked before, opens; the hard one stays locked.
 	// Job 21: then the first rival's pin (an NPC of battle_npc_m: the other players are none),
-	// won with the auto mode: the win counted, the async battles' tutorial over.
+	// won with the auto mode: the win counted, the async battles' tutorial over (the chronicle
+	// refused before it).
+	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
+	// chosen on the preparation screen (the dominance's refused outside its event): the resources'
+	// makes its first-clear stone half again (150); both are used up.
+	// Job 28: a replay of the first scenario cut off by a restart: the next start offers it back
+	// (get_restore_battle) and it is fought to its end (its food after the first clear, 20).
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -165,10 +190,49 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.Until(() => G.playerService.Food == food + 150, "the treasure's food");
 
 		Assert.True(G.battleSrvc.IsAsyncBattleTutorial);
+		Dialog("OnButtonClick");
 		WorldMapPlay.Rival();
 		WorldMapPlay.Fight(true);
 		Assert.Equal(1, G.battleSrvc.BattleWinCount);
 		Assert.False(G.battleSrvc.IsAsyncBattleTutorial);
+
+		int stone = G.playerService.Stone;
+		WorldMapPlay.TapShown("OnButtonClick");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is ChronicleScenarioListScreen, "the chronicle's scenarios");
+		Dialog("OnCellClick 長城");
+		WorldMapPlay.TapShown("OnCellClick 上陸");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is ChronicleScenarioDetailScreen, "the chronicle's scenario");
+		WorldMapPlay.TapShown("OnButtonClick");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the preparation screen");
+		WorldMapPlay.TapShown("OnClickBoostItemSelect");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is BoostItemSelectScreen, "the boost items");
+		Dialog("0");
+		foreach (string tap in new[] { "x 2", "x 1", "OnSelectedClickOK" }) WorldMapPlay.TapShown(tap);
+		WorldMapPlay.Fight(false);
+		Assert.Equal(new[] { CampaignLevelStatus.CLEARED, CampaignLevelStatus.NOT_CLEARED }, G.chronicleService.Chronicle.Scenarios.Select(s => s.Status));
+		Assert.Equal(new[] { stone + 150, 1, 0 }, new[] { G.playerService.Stone, G.itemService.GetItemById(400).Amount, G.itemService.GetItemById(401).Amount });
+
+		food = G.playerService.Food;
+		WorldMapPlay.Campaign(CampaignDifficulty.easy);
+		WorldMapPlay.Start();
+		Battle.BattleBaseCtrl cut = Battle.BattleBaseCtrl.Instance;
+		LoginFixture.Restart();
+		LoginFixture.OpenMaster();
+		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the battle offered back");
+		Assert.Equal(BattleType.campaign, G.battleSrvc.IncompleteBattleType);
+		WorldMapPlay.Tap("OnButton0Click");
+		WorldMapPlay.Until(() => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != cut, "the battle again");
+		WorldMapPlay.Finish(false);
+		Assert.Equal(food + 20, G.playerService.Food);
+	}
+
+	// A tap that a dialog refuses (a chronicle before the async battles' tutorial ends, a locked
+	// scenario, an event's boost item outside its event): its OK closes it.
+	static void Dialog(string tap)
+	{
+		WorldMapPlay.TapShown(tap);
+		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the dialog of " + tap);
+		WorldMapPlay.Tap("OnButton0Click");
 	}
 
 	static void ICampaignLevelCheck(int scenario, CampaignLevelStatus easy, CampaignLevelStatus normal)
