@@ -2670,9 +2670,9 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES', 'You left an alliance a short while ago: apply again a little later.', '同盟を抜けたばかりです。しばらくしてから申請してください。', NULL, NULL),
   ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK', 'OK', 'OK', NULL, NULL);
 -- The city (issue 21, ids 3-19): the second age's models of the town centre, the mill and the
--- lumber camp in the first civilization's style (an age reached draws the buildings of its civilization at that age),
--- the words of an exterior change (a civilization never chosen, the question before a change) and
--- the build and production times.
+-- lumber camp in the first civilization's style (an age reached draws the buildings of its
+-- civilization at that age), and the words of an exterior change (a civilization never chosen,
+-- the question before a change).
 INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
   (2, 'building-town-center-age2-civ01.unity3d', 1024, '', 1),
   (2, 'building-mill-age2-civ01.unity3d', 1024, '', 1),
@@ -2682,21 +2682,13 @@ INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
   ('CITY_ERROR_DIALOG_CHANGE_BUILDING_NOT_SELECT_OK', 'CITY_ERROR_DIALOG_CHANGE_BUILDING_NOT_SELECT_OK'),
   ('CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_DES', 'CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_DES'),
   ('CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_NO', 'CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_NO'),
-  ('CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_OK', 'CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_OK'),
-  ('TIME_PRODUCE_DISPLAY_S', 'TIME_PRODUCE_DISPLAY_S'),
-  ('TIME_PRODUCE_DISPLAY_M_S', 'TIME_PRODUCE_DISPLAY_M_S'),
-  ('TIME_PRODUCE_DISPLAY_H_M', 'TIME_PRODUCE_DISPLAY_H_M'),
-  ('TIME_PRODUCE_DISPLAY_D_H', 'TIME_PRODUCE_DISPLAY_D_H');
+  ('CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_OK', 'CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_OK');
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CITY_ERROR_DIALOG_CHANGE_BUILDING_NOT_SELECT_DES', 'Only the look of a civilization you have chosen once can be used.', '一度選んだ文明の外観だけに変更できます。', NULL, NULL),
   ('CITY_ERROR_DIALOG_CHANGE_BUILDING_NOT_SELECT_OK', 'OK', 'OK', NULL, NULL),
   ('CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_DES', 'Change the look of this building?', 'この建物の外観を変更しますか？', NULL, NULL),
   ('CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_NO', 'Cancel', 'やめる', NULL, NULL),
-  ('CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_OK', 'Change', '変更する', NULL, NULL),
-  ('TIME_PRODUCE_DISPLAY_S', '{0} seconds', '{0}秒', NULL, NULL),
-  ('TIME_PRODUCE_DISPLAY_M_S', '{0} minutes {1} seconds', '{0}分{1}秒', NULL, NULL),
-  ('TIME_PRODUCE_DISPLAY_H_M', '{0} hours {1} minutes', '{0}時間{1}分', NULL, NULL),
-  ('TIME_PRODUCE_DISPLAY_D_H', '{0} days {1} hours', '{0}日{1}時間', NULL, NULL);
+  ('CITY_DIALOG_BUILDING_CONFIRM_CHANGE_BUILDING_CIVILIZATION_OK', 'Change', '変更する', NULL, NULL);
 
 -- Army (continued): the time left of a building's work or a training ({0} the first unit, {1} the
 -- second), the first hero's skill, and the soldiers a hero's bonus is for in its detail.
