@@ -416,6 +416,7 @@ namespace Player
 			"Prefabs/BattleResult/BattleResultScreen > rewardResultWindow: BattleResult.RewardResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow/anim: BattleResult.HonorPointAnimator",
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow: BattleResult.TierResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > arenaBattleResultWindow: BattleResult.ArenaBattleResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > background/root: UIWidget",
 			"Prefabs/BattleResult/BattleResultScreen: UIPanel BattleResult.BattleResultScreen",
 			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",
@@ -680,6 +681,14 @@ namespace Player
 				.Where(m => m.Name.StartsWith("On") && (m.Name.Contains("Click") || m.Name.EndsWith("Button")) && m.GetParameters().Length == 0 && m.ReturnType == typeof(void));
 		}
 
+		// A handler that only disabled buttons call is out of a finger's reach (the city's buttons
+		// while a building is placed).
+		static bool Disabled(MonoBehaviour mb, string handler)
+		{
+			var buttons = Object.FindObjectsOfType<UIButtonEvent>().Where(b => b.onClick.Any(d => d.target == mb && d.methodName == handler)).ToList();
+			return buttons.Count > 0 && buttons.All(b => !b.isEnabled);
+		}
+
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
 		/// that name) as a finger would, so its button or toggle acts (an object of the world is
@@ -708,7 +717,7 @@ namespace Player
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
-					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1])) continue;
+					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1]) || Disabled(mb, m.Name)) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}
