@@ -2831,3 +2831,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('DOMINANCE_RANK_BOARD_HIGHSCORE_RANK_TAB', 'High score', 'ハイスコア', NULL, NULL),
   ('DOMINANCE_RANK_BOARD_CLEAR_TIME_RANK_TAB', 'Clear time', 'クリアタイム', NULL, NULL),
   ('DOMINANCE_RANK_BOARD_CLASS_CHANGE_BUTTON', 'Divisions', 'クラス切替', NULL, NULL);
+-- Battles (issue 23): the advice a lost async battle shows before its end is reported.
+INSERT INTO lose_text_m (graphic, dic_key) VALUES ('tips-lose-40', 'BATTLE_LOSE_TEXT_40');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BATTLE_LOSE_TEXT_40', 'Train more soldiers and level up your heroes before the next battle.', '次の合戦の前に兵士を訓練し、武将のレベルを上げましょう。', NULL, NULL);
