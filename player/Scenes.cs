@@ -427,6 +427,8 @@ namespace Player
 			"Movies/NGUI_eff/BattleText/bt003_prefab (complete): UIPanel",
 			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab > text: UIWidget TweenAlpha",
 			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab (complete): UIPanel",
+			"Movies/NGUI_eff/BattleText/bt015/bt015_prefab: UIPanel DominanceEffectUI",
+			"Movies/NGUI_eff/BattleText/bt015/bt015_prefab > tapButton: UIButtonEvent onClick=DominanceEffectUI.OnScreenTapped",
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages0: UISprite",
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages1: UISprite",
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages2: UISprite",
