@@ -3,24 +3,11 @@ using System.IO;
 using System.Linq;
 using DataModelImplements;
 using Xunit;
+using static LoginFixture;
 
 public class ArmyTests
 {
 	static string NewDir() { return Path.Combine(Path.GetTempPath(), "ArmyTests-" + Guid.NewGuid().ToString("N")); }
-
-	// A tap once the screens stand still (no screen coming or going).
-	static void Tap(string name)
-	{
-		Assert.True(LoginFixture.RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
-		Assert.True(Player.Scenes.Tap(name), name);
-	}
-
-	static void TapUntil(string name, Func<bool> shown)
-	{
-		Tap(name);
-		Assert.True(LoginFixture.RunUnpacedUntil(shown), "after " + name);
-	}
 
 	static DataModel.IProduceSoldierBuilding Barracks()
 	{

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using DataModelImplements;
 using Xunit;
+using static LoginFixture;
 
 public class CivilizationTests
 {
@@ -18,20 +19,6 @@ public class CivilizationTests
 		Player.Scenes.Run(60);
 		if (UISceneManager.Instance.Current is UICommonDialog) Tap("OnButton0Click");
 		return server;
-	}
-
-	// A tap once the screens stand still (no screen coming or going).
-	static void Tap(string name)
-	{
-		Assert.True(LoginFixture.RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
-		Assert.True(Player.Scenes.Tap(name), name);
-	}
-
-	static void TapUntil(string name, Func<bool> shown)
-	{
-		Tap(name);
-		Assert.True(LoginFixture.RunUnpacedUntil(shown), "after " + name);
 	}
 
 	// The civilization list's detail changes the civilization to the Celts for nothing and back to

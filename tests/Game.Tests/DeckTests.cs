@@ -4,24 +4,11 @@ using System.Linq;
 using DataModel;
 using DataModelImplements;
 using Xunit;
+using static LoginFixture;
 
 public class DeckTests
 {
 	static string NewDir() { return Path.Combine(Path.GetTempPath(), "DeckTests-" + Guid.NewGuid().ToString("N")); }
-
-	// A tap once the screens stand still (no screen coming or going).
-	static void Tap(string name)
-	{
-		Assert.True(LoginFixture.RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
-		Assert.True(Player.Scenes.Tap(name), name);
-	}
-
-	static void TapUntil(string name, Func<bool> shown)
-	{
-		Tap(name);
-		Assert.True(LoginFixture.RunUnpacedUntil(shown), "after " + name);
-	}
 
 	// The Home scene (loaded again when a screen of its own goes back to it) is ready for touches.
 	static bool AtHome() { return Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home && UISceneManager.Instance.Current is UIHomeScene; }

@@ -121,6 +121,21 @@ static class LoginFixture
 		return true;
 	}
 
+	/// <summary>A tap once the screens stand still (no screen coming or going).</summary>
+	public static void Tap(string name)
+	{
+		Assert.True(RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		if (!name.StartsWith("On")) RunUnpaced(16);	// a button's click lock (half a second) lets go
+		Assert.True(Player.Scenes.Tap(name), name);
+	}
+
+	/// <summary>A tap once the screens stand still, then frames until shown.</summary>
+	public static void TapUntil(string name, Func<bool> shown)
+	{
+		Tap(name);
+		Assert.True(RunUnpacedUntil(shown), "after " + name);
+	}
+
 	/// <summary>Runs frames until done (false after a minute).</summary>
 	public static bool RunUntil(Func<bool> done)
 	{
