@@ -178,12 +178,19 @@ namespace GameServer
 				foreach (CampaignRewardMaster r in Masters(c => new CampaignMasterRepositorySqlite(c).GetCampaignRewardMasterList(b.campaign_scenario_id, b.difficulty, first))) {
 					bool resource = r.game_element_type >= GameElementType.food && r.game_element_type <= GameElementType.stone;
 					int amount = o != null && resource && !first ? (int)Math.Ceiling(r.amount * DataModel.Permillion.ToRate(o.parameter_value)) : r.amount;
-					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, resource ? (int)Math.Round(amount * ResourceBoost(p.CampaignItems)) : amount, 0, string.Empty, Now, null, null));
+					GrantBoosted(p, r.game_element_type, r.element_m_id, amount, p.CampaignItems);
 				}
 				PlaceTreasure(p, Masters(c => new[] { new CampaignMasterRepositorySqlite(c).GetWorldMapCampaignScenarioMaster(b.campaign_scenario_id) })[0].campaign_category_id);
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
 			}
 			return new CampaignFinishResponse(result, CampaignStatuses(p)).Serialize();
+		}
+
+		// A reward of a win, its resources at the rate of the resource boost items used.
+		void GrantBoosted(Player p, GameElementType type, int elementId, int amount, List<int> used)
+		{
+			bool resource = type >= GameElementType.food && type <= GameElementType.stone;
+			Grant(p, new PersonReward(0, type, elementId, resource ? (int)Math.Round(amount * ResourceBoost(used)) : amount, 0, string.Empty, Now, null, null));
 		}
 
 		// The rate of the resources of a win: that of the resource boost items used.

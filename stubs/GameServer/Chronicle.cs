@@ -70,10 +70,8 @@ namespace GameServer
 			BattleResultRewards result = Unchanged(p);
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
 				bool first = p.ChronicleCleared.Add(p.ChronicleScenarioId);
-				foreach (ChronicleRewardMaster r in Masters(conn => new ChronicleMasterRepositorySqlite(conn).GetRewardMasterList(c.chronicle_id, p.ChronicleScenarioId, first))) {
-					bool resource = r.game_element_type >= GameElementType.food && r.game_element_type <= GameElementType.stone;
-					Grant(p, new PersonReward(0, r.game_element_type, r.element_m_id, resource ? (int)Math.Round(r.amount * ResourceBoost(p.ChronicleItems)) : r.amount, 0, string.Empty, Now, null, null));
-				}
+				foreach (ChronicleRewardMaster r in Masters(conn => new ChronicleMasterRepositorySqlite(conn).GetRewardMasterList(c.chronicle_id, p.ChronicleScenarioId, first)))
+					GrantBoosted(p, r.game_element_type, r.element_m_id, r.amount, p.ChronicleItems);
 				result.food.after = s.food; result.gold.after = s.gold; result.wood.after = s.wood; result.stone.after = s.stone; result.money.after = s.money;
 			}
 			return new ChronicleScenarioFinishResponse(result, p.ChronicleCleared.Select(id => new ChronicleScenarioStatus(id)).ToList()).Serialize();
