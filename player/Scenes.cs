@@ -52,6 +52,7 @@ namespace Player
 		// clicks through its button; the civilization detail, the age dialog and the age's
 		// announcement list two effects (an effect row's values compare two labels); a technology
 		// tree's cells click through their button; a deck member's hero buttons call its own handler;
+		// the battle footer's auto button calls its handler;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
 		// parts, with the runner of the scripts updated every few frames (the header's). A child
 		// "(complete)" holds only the scripts listed (the civilization list has no protocol holder:
@@ -437,6 +438,8 @@ namespace Player
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages5: UISprite",
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages6: UISprite",
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount: UIWidget Battle.UI.BattleUIConditionCount",
+			"Prefabs/SceneBattle/UI/BattleUIFooter: Battle.UI.BattleUIFooter",
+			"Prefabs/SceneBattle/UI/BattleUIFooter > autoChangeButton: UIButtonEvent onClick=Battle.UI.BattleUIFooter.OnClickAutoButton",
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
@@ -683,12 +686,12 @@ namespace Player
 				.Where(m => m.Name.StartsWith("On") && (m.Name.Contains("Click") || m.Name.EndsWith("Button")) && m.GetParameters().Length == 0 && m.ReturnType == typeof(void));
 		}
 
-		// A handler that only disabled buttons call is out of a finger's reach (the city's buttons
-		// while a building is placed).
+		// A handler that only disabled or hidden buttons call is out of a finger's reach (the city's
+		// buttons while a building is placed, the battle's auto button while its mode is locked).
 		static bool Disabled(MonoBehaviour mb, string handler)
 		{
-			var buttons = Object.FindObjectsOfType<UIButtonEvent>().Where(b => b.onClick.Any(d => d.target == mb && d.methodName == handler)).ToList();
-			return buttons.Count > 0 && buttons.All(b => !b.isEnabled);
+			var buttons = Object.FindObjectsOfType<UIButtonEvent>().Union(mb.transform.root.GetComponentsInChildren<UIButtonEvent>(true)).Where(b => b.onClick.Any(d => d.target == mb && d.methodName == handler)).ToList();
+			return buttons.Count > 0 && buttons.All(b => !b.isEnabled || !b.gameObject.activeInHierarchy);
 		}
 
 		/// <summary>
