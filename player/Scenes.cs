@@ -104,6 +104,8 @@ namespace Player
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
+			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu > shortenButton: UIButtonAOE UIButtonEvent onClick=HomeDecorationBuildMenuParts.OnShortenClick",
+			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: HomeDecorationBuildMenuParts BuildingButtons=shortenButton",
 			"Prefabs/SceneHome/UI/BuildMenu/SoldierTrainMenu: UIWidget HomeSoldierTrainBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/ArmyHouseMenu: UIWidget HomeArmyHouseBuildMenuParts",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget mWidth=1200",

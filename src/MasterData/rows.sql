@@ -344,18 +344,23 @@ INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
   ('CIVILIZATION_SELECT_DIALOG_NO', 'CIVILIZATION_SELECT_DIALOG_NO');
 
 -- The city tutorial (tutorial 2), which the Home scene starts for a new account: a welcome, the
--- build list opened, the decoration (building_m 2) built from it and placed by the player, and a
--- last word; then the tutorial's end.
+-- build list opened, the decoration (building_m 2) built from it and placed by the player, the
+-- statue placed selected and its construction shortened (free in the tutorial), and a last word;
+-- then the tutorial's end.
 UPDATE aoe_constant SET constant_value = 2 WHERE constant_key = 'CITY_TUTORIAL_ID';
 INSERT INTO tutorial_sequence_m (tutorial_id, sequence_no, message, message_position, command, target_value, waiting_time) VALUES
   (2, 1, 'TUTORIAL_CITY_WELCOME', 2, 0, NULL, 0),
   (2, 2, 'TUTORIAL_CITY_BUILDING_LIST', 2, 1, NULL, 0),
   (2, 3, 'TUTORIAL_CITY_PLACE_STATUE', 2, 3, 2, 0),
-  (2, 4, 'TUTORIAL_CITY_END', 2, 0, NULL, 0);
+  (2, 4, 'TUTORIAL_CITY_SELECT_STATUE', 2, 5, NULL, 0),
+  (2, 5, 'TUTORIAL_CITY_FINISH_STATUE', 2, 6, NULL, 0),
+  (2, 6, 'TUTORIAL_CITY_END', 2, 0, NULL, 0);
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('TUTORIAL_CITY_WELCOME', 'Welcome to your city.', 'あなたの街へようこそ。', NULL, NULL),
   ('TUTORIAL_CITY_BUILDING_LIST', 'Open the building list.', '建物リストを開きましょう。', NULL, NULL),
   ('TUTORIAL_CITY_PLACE_STATUE', 'Build the statue and place it in the city.', '像を建てて街に配置しましょう。', NULL, NULL),
+  ('TUTORIAL_CITY_SELECT_STATUE', 'Tap the statue under construction.', '建設中の像をタップしましょう。', NULL, NULL),
+  ('TUTORIAL_CITY_FINISH_STATUE', 'Finish its construction at once, free this time.', '今回は無料で建設をすぐに完了させましょう。', NULL, NULL),
   ('TUTORIAL_CITY_END', 'The city tutorial is over.', '街のチュートリアル終了です。', NULL, NULL);
 
 -- Alliance levels: a new alliance takes 20 members; 100 points of contribution make it level 2 (25).

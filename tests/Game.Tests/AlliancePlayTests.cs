@@ -38,14 +38,9 @@ public class AlliancePlayTests : IDisposable
 		if (!tutorial) {
 			LoginFixture.PastTutorial();
 			Embassy();
-		}
-		Game.Instance.ChangeScene(SceneName.Home, true);
-		foreach (string tap in tutorial ? new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" } : new string[0]) {
-			Assert.True(LoginFixture.RunUntil(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "tutorial shown before " + tap);
-			Tap(tap);
-		}
-		if (tutorial) {
-			Assert.True(LoginFixture.RunUntil(Shows<TutorialClearScreen>), "tutorial cleared");
+			Game.Instance.ChangeScene(SceneName.Home, true);
+		} else {
+			LoginFixture.CityTutorial();
 			Player.Scenes.Run(30);
 			Tap("OnClick", () => !Player.Scenes.Screens().Any(n => n is TutorialClearScreen));
 			Embassy();

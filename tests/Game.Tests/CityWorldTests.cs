@@ -17,13 +17,7 @@ public class CityWorldTests
 		GameServer.Server server = null;
 		try {
 			server = LoginFixture.Start(dir);
-			Game.Instance.ChangeScene(SceneName.Home, true);
-			foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" }) {
-				Assert.True(LoginFixture.RunUntil(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "tutorial shown before " + tap);
-				Player.Scenes.Run(20);
-				Assert.True(Player.Scenes.Tap(tap), tap);
-			}
-			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is TutorialClearScreen), "tutorial cleared");
+			LoginFixture.CityTutorial();
 			Player.Scenes.Run(20);
 			Assert.True(Player.Scenes.Tap("OnClick"));
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UICommonDialog), "graphics described");

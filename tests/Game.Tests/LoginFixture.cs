@@ -72,6 +72,21 @@ static class LoginFixture
 		return server;
 	}
 
+	/// <summary>The city tutorial of the account just made, tapped to its end as the README's first run
+	/// taps it (the statue built, placed, selected and its construction shortened in the dialog that
+	/// asks), each tap once its step shows and the click lock lets go; its statue is finished.</summary>
+	public static void CityTutorial()
+	{
+		Game.Instance.ChangeScene(SceneName.Home, true);
+		foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton", "nxStepButton", "OnShortenButtonClicked", "nxStepButton" }) {
+			Assert.True(RunUnpacedUntil(() => tap == "OnShortenButtonClicked" ? UISceneManager.Instance.Current is ShorteningConfirmDialog : TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "the city tutorial before " + tap);
+			RunUnpaced(20);
+			Assert.True(Player.Scenes.Tap(tap), tap);
+		}
+		Assert.True(RunUnpacedUntil(() => UISceneManager.Instance.Current is TutorialClearScreen), "tutorial cleared");
+		Assert.Equal(BuildingStatus.AVAILABLE, DataModelImplements.G.city.GetBuildingsByBuildingClassId(2).Single().Status);
+	}
+
 	public static void PastTutorial()
 	{
 		bool done = false;

@@ -20,21 +20,9 @@ static class WorldMapPlay
 	public static GameServer.Server Start(string dir)
 	{
 		GameServer.Server server = LoginFixture.Start(dir);
-		Tutorial();
-		return server;
-	}
-
-	// The city tutorial of the account just made, tapped to its end.
-	public static void Tutorial()
-	{
-		Game.Instance.ChangeScene(SceneName.Home, true);
-		foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton" }) {
-			Until(() => TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled, "the city tutorial before " + tap);
-			LoginFixture.RunUnpaced(20);
-			Tap(tap);
-		}
-		Until(() => Model.Instance.TutorialModel.Progress == TutorialModel.ProgressEnum.Finished, "the tutorial's end");
+		LoginFixture.CityTutorial();
 		TapShown("OnClick");
+		return server;
 	}
 
 	public static void Until(Func<bool> done, string what)
