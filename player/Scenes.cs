@@ -52,7 +52,8 @@ namespace Player
 		// clicks through its button; the civilization detail, the age dialog and the age's
 		// announcement list two effects (an effect row's values compare two labels); a technology
 		// tree's cells click through their button; a deck member's hero buttons call its own handler;
-		// the battle footer's auto button calls its handler;
+		// the battle footer's auto button calls its handler, and a loss's tips menu three buttons (its
+		// first three children) theirs;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
 		// parts, with the runner of the scripts updated every few frames (the header's). A child
 		// "(complete)" holds only the scripts listed (the civilization list has no protocol holder:
@@ -420,6 +421,8 @@ namespace Player
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow/anim: BattleResult.HonorPointAnimator",
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow: BattleResult.TierResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > arenaBattleResultWindow: BattleResult.ArenaBattleResultWindow",
+			"Prefabs/BattleResult/BattleResultScreen > allianceResultWindow/expPanel: BattleResult.AllianceExpPanelUI",
+			"Prefabs/BattleResult/BattleResultScreen > allianceResultWindow: BattleResult.AllianceResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > background/root: UIWidget",
 			"Prefabs/BattleResult/BattleResultScreen: UIPanel BattleResult.BattleResultScreen",
 			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",
@@ -440,6 +443,11 @@ namespace Player
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages5: UISprite",
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount > countImages6: UISprite",
 			"Prefabs/SceneBattle/UI/BattleUIConditionCount: UIWidget Battle.UI.BattleUIConditionCount",
+			"Prefabs/SceneBattle/UI/BattleUITipsMenu > buttonComponents0:", "Prefabs/SceneBattle/UI/BattleUITipsMenu > buttonComponents1:", "Prefabs/SceneBattle/UI/BattleUITipsMenu > buttonComponents2:",
+			"Prefabs/SceneBattle/UI/BattleUITipsMenu: BattleUITipsMenu",
+			"Prefabs/SceneBattle/UI/BattleUITipsMenu > buttonComponents0/Button: UIButtonEvent onClick=BattleUITipsMenu.OnClickButton1",
+			"Prefabs/SceneBattle/UI/BattleUITipsMenu > buttonComponents1/Button: UIButtonEvent onClick=BattleUITipsMenu.OnClickButton2",
+			"Prefabs/SceneBattle/UI/BattleUITipsMenu > buttonComponents2/Button: UIButtonEvent onClick=BattleUITipsMenu.OnClickButton3",
 			"Prefabs/SceneBattle/UI/BattleUIFooter: Battle.UI.BattleUIFooter",
 			"Prefabs/SceneBattle/UI/BattleUIFooter > autoChangeButton: UIButtonEvent onClick=Battle.UI.BattleUIFooter.OnClickAutoButton",
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",

@@ -2840,3 +2840,10 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 INSERT INTO lose_text_m (graphic, dic_key) VALUES ('tips-lose-40', 'BATTLE_LOSE_TEXT_40');
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('BATTLE_LOSE_TEXT_40', 'Train more soldiers and level up your heroes before the next battle.', '次の合戦の前に兵士を訓練し、武将のレベルを上げましょう。', NULL, NULL);
+-- Alliances (issue 24): the words of a lost battle's tips buttons (a lost revenge's way back to
+-- the city) and of the class's resource bonus that a revenge's result shows (percent).
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('CAMPAIGN_LOSE_CITY', 'To the city', '街へ', NULL, NULL),
+  ('CAMPAIGN_LOSE_WORLD_MAP', 'To the world map', 'ワールドマップへ', NULL, NULL),
+  ('BATTLE_LOSE_RESULT_BUTTON', 'To the result', '結果へ', NULL, NULL),
+  ('BATTLE_RESULT_RESOUCE_BONUS_TEXT', 'Class bonus +{0}%', 'クラスボーナス +{0}%', NULL, NULL);

@@ -304,7 +304,8 @@ namespace UnityEngine
 		// as the code's fixed indexes reach, and one the code made holds blank children where it holds
 		// null; a null array of values as many default values (the lists a prefab keeps beside each other
 		// match); a null array of anything else comes empty. Where the host laid out children field0,
-		// field1, ... the array holds those.
+		// field1, ... the array holds those (of a plain serializable class, one for each, its fields
+		// filled from that child as a nested field's are).
 		const int PlaceholderArrayLength = 4;
 		static Array PlaceholderArray(Component c, string name, Type et, int depth, Array a)
 		{
@@ -318,6 +319,13 @@ namespace UnityEngine
 				GameObject g = Named(c.transform, name + i);
 				if (g == null) { g = new GameObject(name + i, c.gameObject.m_asset) { m_placeholder = true }; g.transform.SetParent(c.transform, false); }
 				a.SetValue(ct == typeof(GameObject) ? (object)g : ct == typeof(Transform) ? (object)g.transform : g.GetComponent(ct) ?? AddComponent(g, ct, depth - 1), i);
+			}
+			for (int i = 0; i < a.Length && i < laid && (object)ct == null && !et.IsValueType && et.IsSerializable; i++)
+			{
+				if (a.GetValue(i) != null) continue;
+				object inner = Activator.CreateInstance(et, true);
+				FillPlaceholders(Named(c.transform, name + i).transform, inner, depth, 1);
+				a.SetValue(inner, i);
 			}
 			return a;
 		}

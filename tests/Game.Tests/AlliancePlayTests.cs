@@ -21,6 +21,7 @@ public class AlliancePlayTests : IDisposable
 
 	public void Dispose()
 	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
 		LoginFixture.Stop(server, dir);
 	}
 
@@ -95,11 +96,30 @@ public class AlliancePlayTests : IDisposable
 		Assert.True(LoginFixture.RunUntil(done), "after " + handler + " of " + player);
 	}
 
+	// A step that ends on a banner: the banner tapped away, then frames until done.
+	static void Banner(string name, Func<bool> done)
+	{
+		Tap(name, Shows<NotificationBanner>);
+		Tap("OnPanelClick", done);
+	}
+
+	// One start, the alliance jobs of its master in order, then another account's application.
 	// Job 30. The player founds an alliance from the chat: the founding waits for a name (the
-	// button does nothing without one); founded, its profile shows. A second account on the device
-	// finds it on the search board by part of its name and applies, the application kept.
+	// button does nothing without one); founded, its profile shows.
+	// Job 32. On the board the master reads another member's message and request for food, posts a
+	// message, answers the request (the food leaves the stock) and deletes the other's message;
+	// asks for wood (the request button does nothing until a resource is chosen; a second request
+	// waits). The activity log tells of the answer; food given to the alliance earns its points,
+	// with which the ranking lists it.
+	// Job 31. The master runs the alliance: of two applicants one is accepted and one rejected
+	// from their profiles; the recruiting settings changed (auto join, the second country) and a
+	// longer name, which the server keeps, and a third player who applies is then a member at once;
+	// from the member list the board's other member is expelled and the leadership handed to the
+	// first applicant.
+	// Job 30. A second account on the device finds another player's alliance on the search board by
+	// part of its name and applies, the application kept.
 	[Fact]
-	public void FoundFindAndApply()
+	public void FoundBoardRunAndApply()
 	{
 		server = LoginFixture.Start(dir);
 		Home();
@@ -109,93 +129,16 @@ public class AlliancePlayTests : IDisposable
 		Player.Scenes.Run(30);
 		Assert.True(Shows<AllianceEstablishDialog>());
 		UISceneManager.Instance.RemoveScreen();
-		long id = Found("Knights");
-		Assert.Equal(new object[] { "Knights", G.playerService.ID, true }, new object[] { G.allianceService.MyAlliance.name, G.allianceService.MyAlliance.master_person.id, G.allianceService.MyAlliance.is_scouting });
-
-		NewAccount("Joiner");
-		Home(true);
-		Tap("OnClickChatButton", Shows<ChatTop>);
-		Tap("searchAllianceButton", Shows<AllianceScoutBoardCtrl>);
-		Type("BGSearchBox", "nig");
-		Tap("OnOtherAllianceClick", Shows<OtherAllianceProfile>);
-		Tap("joinRequest", Shows<UICommonDialog>);
-		Tap("OnButton2Click", () => G.allianceService.GetAllianceApplicationFromMe() != null);
-		Assert.Equal(id, G.allianceService.GetAllianceApplicationFromMe().alliance.id);
-	}
-
-	// A step that ends on a banner: the banner tapped away, then frames until done.
-	static void Banner(string name, Func<bool> done)
-	{
-		Tap(name, Shows<NotificationBanner>);
-		Tap("OnPanelClick", done);
-	}
-
-	// Job 31. The master runs the alliance: of two applicants one is accepted and one rejected
-	// from their profiles; the recruiting settings changed (auto join, the second country) and a
-	// longer name, which the server keeps, and a third player who applies is then a member at once;
-	// from the member list the third is expelled and the leadership handed to the first.
-	[Fact]
-	public void RunTheAlliance()
-	{
-		server = LoginFixture.Start(dir);
-		Home();
 		long id = Found("Bishops");
-		int me = G.playerService.ID, a = server.AddPlayer("Archer"), b = server.AddPlayer("Bowman"), c = server.AddPlayer("Cleric");
-		server.ApplyToAlliance(a, id);
-		server.ApplyToAlliance(b, id);
-		Tap("OnMemberClick", Shows<AllyList>);
-		Tap("applicationsButton", Shows<Applicants>);
-		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
-		Tap("OnClickAllianceRequestApprove", Shows<UICommonDialog>);
-		Banner("OnButton1Click", Shows<Applicants>);
-		TapRow<AllyCell>("Bowman", "OnCellClick", Shows<Profile>);
-		Tap("OnClickAllianceRequestReject", Shows<UICommonDialog>);
-		Banner("OnButton1Click", Shows<Applicants>);
-		Tap("windowBack", Shows<AllyList>);
-		Tap("windowBack", Shows<AllianceProfileCtrl>);
+		int me = G.playerService.ID;
+		Assert.Equal(new object[] { "Bishops", me, true }, new object[] { G.allianceService.MyAlliance.name, G.allianceService.MyAlliance.master_person.id, G.allianceService.MyAlliance.is_scouting });
 
-		Tap("OnRecuitSettingClick", Shows<AllianceRecruitSetting>);
-		Tap("autoJoinToggle");
-		Tap("OnFlagClick", Shows<CountryListDialog>);
-		Tap("OnClickFlag2");
-		Tap("OnClickClose", Shows<AllianceRecruitSetting>);
-		Tap("windowBack", Shows<AllianceProfileCtrl>);
-		Tap("OnRenameClick");
-		Type("aoeNameInput", "Rooks");
-		Tap("OnButton1Click", () => G.allianceService.MyAlliance.name == "BishopsRooks");
-		server.ApplyToAlliance(c, id);
-
-		Tap("OnMemberClick", Shows<AllyList>);
-		TapRow<AllyCell>("Cleric", "OnCellClick", Shows<Profile>);
-		Tap("OnClickAllianceMemberDismiss", Shows<UICommonDialog>);
-		Banner("OnButton1Click", Shows<AllyList>);
-		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
-		Tap("OnClickAllianceLeaderTransfer", Shows<UICommonDialog>);
-		Tap("OnButton1Click", () => G.allianceService.MyAlliance.master_person.id == a);
-
-		PrivateAlliance kept = ServiceTests.Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
-		Assert.Equal(new object[] { "BishopsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
-		Assert.Equal(new[] { me, a }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id).OrderBy(x => x));
-	}
-
-	// Job 32. On the board the master reads another member's message and request for food, posts a
-	// message, answers the request (the food leaves the stock) and deletes the other's message;
-	// asks for wood (the request button does nothing until a resource is chosen; a second request
-	// waits). The activity log tells of the answer; food given to the alliance earns its points,
-	// with which the ranking lists it.
-	[Fact]
-	public void BoardLogContributionAndRanking()
-	{
-		server = LoginFixture.Start(dir);
-		Home();
-		long id = Found("Pawns");
 		int other = server.AddPlayer("Other");
 		server.ApplyToAlliance(other, id);
 		ServiceTests.Await<AllianceMemberWithPersonInfo>(done => G.allianceService.AcceptJoinApplication(other, done, null, null, null, null, null));
 		server.PostOnBoard(other, "hello from the other");
 		server.PostOnBoard(other, string.Empty, GameElementType.food);
 		int food = G.playerService.Food;
-
 		Tap("OnBBSClick", Shows<AllianceBbsCtrl>);
 		Assert.Contains(Labels(), l => l == "hello from the other");
 		Tap("OnCommentButtonClick");
@@ -215,7 +158,6 @@ public class AlliancePlayTests : IDisposable
 		Assert.Equal(new object[] { GameElementType.food, "hello all", GameElementType.wood }, ServiceTests.Await<System.Collections.Generic.IList<DataModel.AllianceBbs>>(done => G.allianceService.GetLatestBbsMessageList(done, null))
 			.Select(m => m.ResouceType.HasValue ? (object)m.ResouceType.Value : m.Message).OrderBy(m => m.ToString()));
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
-
 		Tap("OnActivityLogClick", Shows<AllianceActivityLogCtrl>);
 		Assert.Contains(Labels(), l => l == G.playerService.Name + "が資源を送りました。");
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
@@ -227,8 +169,55 @@ public class AlliancePlayTests : IDisposable
 		Assert.Equal(new[] { 20, food - 30 - 200 }, new[] { G.allianceService.MyAlliance.total_alliance_point, G.playerService.Food });
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
 		Tap("OnRankingClick", Shows<AllianceRankingCtrl>);
-		Assert.Contains(Labels(), l => l == "Pawns");
+		Assert.Contains(Labels(), l => l == "Bishops");
 		Assert.Contains(Labels(), l => l == "20");
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
+
+		int a = server.AddPlayer("Archer"), b = server.AddPlayer("Bowman"), c = server.AddPlayer("Cleric");
+		server.ApplyToAlliance(a, id);
+		server.ApplyToAlliance(b, id);
+		Tap("OnMemberClick", Shows<AllyList>);
+		Tap("applicationsButton", Shows<Applicants>);
+		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceRequestApprove", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<Applicants>);
+		TapRow<AllyCell>("Bowman", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceRequestReject", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<Applicants>);
+		Tap("windowBack", Shows<AllyList>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
+		Tap("OnRecuitSettingClick", Shows<AllianceRecruitSetting>);
+		Tap("autoJoinToggle");
+		Tap("OnFlagClick", Shows<CountryListDialog>);
+		Tap("OnClickFlag2");
+		Tap("OnClickClose", Shows<AllianceRecruitSetting>);
+		Tap("windowBack", Shows<AllianceProfileCtrl>);
+		Tap("OnRenameClick");
+		Type("aoeNameInput", "Rooks");
+		Tap("OnButton1Click", () => G.allianceService.MyAlliance.name == "BishopsRooks");
+		server.ApplyToAlliance(c, id);
+		Tap("OnMemberClick", Shows<AllyList>);
+		Assert.Contains(c, G.allianceService.MyAllianceMemberList.Select(m => m.person.id));
+		TapRow<AllyCell>("Other", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceMemberDismiss", Shows<UICommonDialog>);
+		Banner("OnButton1Click", Shows<AllyList>);
+		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
+		Tap("OnClickAllianceLeaderTransfer", Shows<UICommonDialog>);
+		Tap("OnButton1Click", () => G.allianceService.MyAlliance.master_person.id == a);
+		PrivateAlliance kept = ServiceTests.Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
+		Assert.Equal(new object[] { "BishopsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
+		Assert.Equal(new[] { me, a, c }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id).OrderBy(x => x));
+
+		long knights = server.AddAlliance(server.AddPlayer("Knight"), "Knights", false, 20);
+		NewAccount("Joiner");
+		Home(true);
+		Tap("OnClickChatButton", Shows<ChatTop>);
+		Tap("searchAllianceButton", Shows<AllianceScoutBoardCtrl>);
+		Type("BGSearchBox", "nig");
+		Tap("OnOtherAllianceClick", Shows<OtherAllianceProfile>);
+		Tap("joinRequest", Shows<UICommonDialog>);
+		Tap("OnButton2Click", () => G.allianceService.GetAllianceApplicationFromMe() != null);
+		Assert.Equal(knights, G.allianceService.GetAllianceApplicationFromMe().alliance.id);
 	}
 
 	// A visitor walking in the city (not one that set out exploring) tapped as a finger on it
@@ -245,42 +234,22 @@ public class AlliancePlayTests : IDisposable
 		Player.Scenes.Run(20);
 	}
 
+	// One start: a rival's win makes a revenge; another account of the device, a member, is visited
+	// and fights the revenge.
 	// Job 11. Two players visited the city: tapped, one is sent exploring; the other may not go
 	// while the first age's one exploration is out (the limit's word); after a restart the first is
 	// back and, tapped, brings its social points and treasure to the present box.
-	[Fact]
-	public void VisitorsExploreForTreasure()
-	{
-		server = LoginFixture.Start(dir);
-		int me = G.playerService.ID;
-		server.Visit(server.AddPlayer("Archer"), me);
-		server.Visit(server.AddPlayer("Bowman"), me);
-		Home();
-		TapVisitor<HomeVisitorFriendDialog>();
-		Tap("OnSearchButton", () => G.allianceService.GetCurrentVisitorExploreCount() == 1);
-		TapVisitor<HomeVisitorFriendDialog>();
-		Tap("OnSearchButton", Shows<UICommonDialog>);
-		Tap("OnButton0Click");
-		Assert.Equal(1, G.allianceService.GetCurrentVisitorExploreCount());
-		Player.Scenes.Run(300);
-
-		Game.Instance.ChangeScene(SceneName.Home, true);
-		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
-		int gifts = G.rewardService.GetCountNotOpenedList();
-		TapVisitor<HomeVisitorSuccessDialog>();
-		Tap("OnCloseButton");
-		Assert.Equal(gifts + 2, G.rewardService.GetCountNotOpenedList());
-		Assert.Equal(new[] { "Bowman" }, G.allianceService.GetCityVisitorList().Select(v => v.Person.Name));
-	}
-
 	// Job 23. A rival (the device's first account) beats a member of an alliance in an async battle:
-	// a player who joins the alliance after opens its profile from the embassy, sees the revenge
-	// counted and on the revenge board, opens the rival's profile from it and fights the revenge
-	// (started and won as the preparation's start and the battle's end report them): the loot the
-	// rival won is the winner's, and the revenge is won, no more to be fought.
+	// the player, who joined the alliance after, opens its profile from the embassy, sees the
+	// revenge counted and on the revenge board and opens the rival's profile from it. Its revenge
+	// fought without auto mode (locked before a campaign's clear: its button hidden) is lost, the
+	// loss's city button reporting it, and the revenge is open again; with the campaign's first
+	// scenario cleared, fought again in auto mode, it is won: the loot the rival won is the
+	// winner's, and the revenge is won, no more to be fought.
 	[Fact]
-	public void RevengeOfARivalsWin()
+	public void VisitorsAndRevenge()
 	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
 		server = LoginFixture.Start(dir);
 		LoginFixture.PastTutorial();
 		int rival = G.playerService.ID, member = server.AddPlayer("Member");
@@ -291,21 +260,69 @@ public class AlliancePlayTests : IDisposable
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
 
 		NewAccount("Avenger");
-		server.ApplyToAlliance(G.playerService.ID, alliance);
-		Home();
+		int me = G.playerService.ID;
+		server.Visit(server.AddPlayer("Archer"), me);
+		server.Visit(server.AddPlayer("Bowman"), me);
+		Home(true);
+		Tap("OnClickChatButton", Shows<ChatTop>);
+		Tap("searchAllianceButton", Shows<AllianceScoutBoardCtrl>);
+		Type("BGSearchBox", "Kee");
+		Tap("OnOtherAllianceClick", Shows<OtherAllianceProfile>);
+		Tap("joinRequest", Shows<UICommonDialog>);
+		Tap("OnButton2Click", () => G.allianceService.MyAlliance != null && G.allianceService.MyAlliance.id == alliance);
+		Game.Instance.ChangeScene(SceneName.Home, true);
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home && global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60).Count == 1), "the embassy");
+		Revenge(1);
+		WorldMapPlay.Start();
+		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
+		Assert.False(Player.Scenes.Tap("OnClickAutoButton"));
+		WorldMapPlay.Until(() => UnityEngine.Object.FindObjectsOfType<BattleUITipsMenu>().Any(), "the loss's tips");
+		WorldMapPlay.TapUntil("OnClickButton1", () => WorldMapPlay.Current is UIHomeScene, "the city");
+		Assert.Equal(new object[] { RevengeStatus.available, true }, Revenges().Select(r => new object[] { r.Status, r.CanBattle }).Single());
+
+		WorldMapPlay.WorldMap();
+		WorldMapPlay.Campaign(CampaignDifficulty.easy);
+		WorldMapPlay.Fight(false, true);
+		int food = G.playerService.Food;
+		Revenge(null);
+		WorldMapPlay.Fight(true);
+		IAllianceRevengeInformation won = Revenges().Single();
+		Assert.Equal(new object[] { rival, RevengeStatus.win, false }, new object[] { won.RivalPerson.id, won.Status, won.CanBattle });
+		Assert.Equal(food + loot.food, G.playerService.Food);
+
+		TapVisitor<HomeVisitorFriendDialog>();
+		Tap("OnSearchButton", () => G.allianceService.GetCurrentVisitorExploreCount() == 1);
+		TapVisitor<HomeVisitorFriendDialog>();
+		Tap("OnSearchButton", Shows<UICommonDialog>);
+		Tap("OnButton0Click");
+		Assert.Equal(1, G.allianceService.GetCurrentVisitorExploreCount());
+		Player.Scenes.Run(300);
+		Game.Instance.ChangeScene(SceneName.Home, true);
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
+		int gifts = G.rewardService.GetCountNotOpenedList();
+		TapVisitor<HomeVisitorSuccessDialog>();
+		Tap("OnCloseButton");
+		Assert.Equal(gifts + 2, G.rewardService.GetCountNotOpenedList());
+		Assert.Equal(new[] { "Bowman" }, G.allianceService.GetCityVisitorList().Select(v => v.Person.Name));
+	}
+
+	// The revenge board from the embassy's alliance profile (which counts the new revenges, as
+	// many as given), the rival's profile from its row, and the revenge's preparation from there.
+	static void Revenge(int? count)
+	{
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
 		global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60)[0].OnSimpleTap();
 		Tap("OnAllianceClick", Shows<AllianceProfileCtrl>);
-		Assert.Equal(1, G.allianceService.NewRevengeCount);
+		if (count.HasValue) Assert.Equal(count.Value, G.allianceService.NewRevengeCount);
 		Tap("OnRevengeClick", Shows<AllianceRevengeCtrl>);
 		Assert.Contains(Labels(), l => l == "Tester");
 		Tap("OnRevengeClick", Shows<Profile>);
-		long id = ServiceTests.Await<System.Collections.Generic.IList<IAllianceRevengeInformation>>(done => G.allianceService.GetRevengeList(done)).Single().RevengeId;
-		int food = G.playerService.Food;
-		Assert.True(ServiceTests.Await<bool>(done => G.allianceService.RevengeReportStart(id, 40, new System.Collections.Generic.List<int>(), () => done(true), null, null, null, null, null)));
-		ServiceTests.Await<bool>(done => G.allianceService.RevengeReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true)));
-		IAllianceRevengeInformation won = ServiceTests.Await<System.Collections.Generic.IList<IAllianceRevengeInformation>>(done => G.allianceService.GetRevengeList(done)).Single();
-		Assert.Equal(new object[] { rival, RevengeStatus.win, false }, new object[] { won.RivalPerson.id, won.Status, won.CanBattle });
-		Assert.Equal(food + loot.food, ServiceTests.Await<bool>(done => Model.Instance.Login(() => done(true), false)) ? G.playerService.Food : -1);
+		Tap("OnClickRevenge", Shows<BattlePreparationScreen>);
+	}
+
+	static System.Collections.Generic.IList<IAllianceRevengeInformation> Revenges()
+	{
+		return ServiceTests.Await<System.Collections.Generic.IList<IAllianceRevengeInformation>>(done => G.allianceService.GetRevengeList(done));
 	}
 
 	static string[] Labels()
