@@ -2,7 +2,7 @@
 // (Scenes.cs), loads Opening, and reads the host's touch screen from standard input:
 //   tap NAME    clicks the named object of the open screens (its button or toggle acts) or touches
 //               the named object of the world (a building), or calls the click handler of that name
-//               on an open screen (see `screen`), unless only disabled buttons call it
+//               on an open screen (see `screen`), unless only disabled or hidden buttons call it
 //   tap HANDLER TEXT  calls that click handler on the part (a list's cell) that shows TEXT
 //   tap TEXT    else clicks what shows TEXT on an open screen (a list's cell, a dialog's choice)
 //   type TEXT   types TEXT into the selected (else the first) input of the open screens, then return

@@ -57,16 +57,16 @@ public class AlliancePlayTests : IDisposable
 
 	static void Tap(string name, Func<bool> done = null)
 	{
-		Player.Scenes.Run(20);
+		LoginFixture.RunUnpaced(20);
 		Assert.True(Player.Scenes.Tap(name), "nothing to tap named " + name);
-		Assert.True(LoginFixture.RunUntil(done ?? (() => true)), "after " + name);
+		Assert.True(LoginFixture.RunUnpacedUntil(done ?? (() => true)), "after " + name);
 	}
 
 	static void Type(string input, string text)
 	{
 		Tap(input);
 		Assert.True(Player.Scenes.Type(text));
-		Player.Scenes.Run(10);
+		LoginFixture.RunUnpaced(10);
 	}
 
 	static bool Shows<T>()
@@ -90,10 +90,10 @@ public class AlliancePlayTests : IDisposable
 	// The row of a list that shows the player of that name, tapped where its handler is.
 	static void TapRow<T>(string player, string handler, Func<bool> done) where T : MonoBehaviour
 	{
-		Player.Scenes.Run(20);
+		LoginFixture.RunUnpaced(20);
 		T row = UnityEngine.Object.FindObjectsOfType<T>().First(c => c.GetComponentsInChildren<UILabel>().Any(l => l.text == player));
 		typeof(T).GetMethod(handler).Invoke(row, null);
-		Assert.True(LoginFixture.RunUntil(done), "after " + handler + " of " + player);
+		Assert.True(LoginFixture.RunUnpacedUntil(done), "after " + handler + " of " + player);
 	}
 
 	// A step that ends on a banner: the banner tapped away, then frames until done.
