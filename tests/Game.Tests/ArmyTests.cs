@@ -43,10 +43,13 @@ public class ArmyTests
 		Touch(20);
 		Touch(21);
 		Assert.Equal(2, G.playerCivilization.CurrentCivilization.Level);
-		Assert.True(LoginFixture.RunUnpacedUntil(Current<LevelUp.CivilLevelUpUI>), "the level reached shown");
+		Until(Current<LevelUp.CivilLevelUpUI>, "the level reached shown");
 		// A tap skips the animation while it plays; the next goes on.
-		do Tap("tapArea"); while (LoginFixture.RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle) && Current<LevelUp.CivilLevelUpUI>());
-		Assert.True(LoginFixture.RunUnpacedUntil(() => Home.HomeCtrl.Instance.CanReceiveInput() && Home.HomeCtrl.Instance.IsPickObjectEnable), "the city takes touches again");
+		do {
+			Tap("tapArea");
+			Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle, "screens still");
+		} while (Current<LevelUp.CivilLevelUpUI>());
+		Until(() => Home.HomeCtrl.Instance.CanReceiveInput() && Home.HomeCtrl.Instance.IsPickObjectEnable, "the city takes touches again");
 		return server;
 	}
 
@@ -105,7 +108,7 @@ public class ArmyTests
 			Touch(1);
 			TapUntil("OnDetailClick", Current<DetailDialog>);
 			TapUntil("OnWeaponClick", Current<HomeHorizontalListUI>);
-			Assert.True(LoginFixture.RunUnpacedUntil(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル")), "the mangonel listed");
+			Until(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル"), "the mangonel listed");
 
 			TapUntil("OnClickTechnology", Current<TechnologyTreeScreen>);
 			Unlock("Skill (0, 2) STRAIGHT_VERTICAL", 20);

@@ -9,6 +9,7 @@ using Sisters;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
+using static LoginFixture;
 
 /// <summary>
 /// The city's jobs from the Home screen on the shipped rows, one start for them all, in the order
@@ -59,15 +60,6 @@ public class CityTests : IClassFixture<CityTests.Started>
 	{
 		this.city = city;
 		logged = city.Log.Count;
-	}
-
-	// Taps once the screens are still; a button's object (not a handler) once the click lock of
-	// the last tap (half a second) has let go.
-	static void Tap(string name)
-	{
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) Player.Scenes.Run(16);
-		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
 	static void Shown<T>() where T : UISceneNode

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using DataModelImplements;
 using Xunit;
+using static LoginFixture;
 
 /// <summary>
 /// A player past the tutorial at home (one start for the class, on the shipped rows): the jobs of
@@ -37,20 +38,6 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 			&& UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && (UISceneManager.Instance.Current is UIHomeScene || UISceneManager.Instance.Current is UICommonDialog)), "home shown");
 		if (UISceneManager.Instance.Current is UICommonDialog) Tap("OnButton0Click");
 		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UIHomeScene && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle), "home idle");
-	}
-
-	static float clicked = -1f;
-
-	// A tap once the screens stand still (no screen coming or going); a button's object once the
-	// click lock (half a second) of the last one clicked let go.
-	static void Tap(string name)
-	{
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) {
-			Assert.True(LoginFixture.RunUntil(() => UnityEngine.Time.time < clicked || UnityEngine.Time.time > clicked + 0.55f), "click lock let go");
-			clicked = UnityEngine.Time.time;
-		}
-		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
 	static void Shows<T>()

@@ -79,11 +79,11 @@ static class LoginFixture
 	{
 		Game.Instance.ChangeScene(SceneName.Home, true);
 		foreach (string tap in new[] { "nxStepButton", "nxStepButton", "OnExecuteClick", "OnYesButton", "nxStepButton", "nxStepButton", "OnShortenButtonClicked", "nxStepButton" }) {
-			Assert.True(RunUnpacedUntil(() => tap == "OnShortenButtonClicked" ? UISceneManager.Instance.Current is ShorteningConfirmDialog : TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled), "the city tutorial before " + tap);
+			Until(() => tap == "OnShortenButtonClicked" ? UISceneManager.Instance.Current is ShorteningConfirmDialog : TutorialUI.Instance != null && TutorialUI.Instance.isActiveAndEnabled, "the city tutorial before " + tap);
 			RunUnpaced(20);
 			Assert.True(Player.Scenes.Tap(tap), tap);
 		}
-		Assert.True(RunUnpacedUntil(() => UISceneManager.Instance.Current is TutorialClearScreen), "tutorial cleared");
+		Until(() => UISceneManager.Instance.Current is TutorialClearScreen, "tutorial cleared");
 		Assert.Equal(BuildingStatus.AVAILABLE, DataModelImplements.G.city.GetBuildingsByBuildingClassId(2).Single().Status);
 	}
 
@@ -124,22 +124,25 @@ static class LoginFixture
 		for (int i = 0; i < frames; i++) EngineHost.Frame(Player.Scenes.FrameTime);
 	}
 
-	/// <summary>Runs frames as fast as they come until done (false after 20 seconds): for what the
-	/// engine's clock moves (screens, their motions, a button's click lock), not the server's.</summary>
-	public static bool RunUnpacedUntil(Func<bool> done)
+	/// <summary>Runs frames as fast as they come until done; fails after a minute, telling what was
+	/// awaited, the current screen (and a battle's state) and all that shows.</summary>
+	public static void Until(Func<bool> done, string what)
 	{
 		var clock = Stopwatch.StartNew();
 		while (!done()) {
-			if (clock.Elapsed > TimeSpan.FromSeconds(20)) return false;
+			if (clock.Elapsed > TimeSpan.FromSeconds(60)) {
+				var screens = new StringWriter();
+				Player.Scenes.Print(screens);
+				Assert.True(false, what + " (" + UISceneManager.Instance.Current.GetType().Name + (Battle.BattleBaseCtrl.Instance != null ? " " + Battle.BattleBaseCtrl.Instance.CurrentStatus : "") + ")\n" + screens);
+			}
 			RunUnpaced(1);
 		}
-		return true;
 	}
 
 	/// <summary>A tap once the screens stand still (no screen coming or going).</summary>
 	public static void Tap(string name)
 	{
-		Assert.True(RunUnpacedUntil(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
+		Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active, "screens still");
 		if (!name.StartsWith("On")) RunUnpaced(16);	// a button's click lock (half a second) lets go
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
@@ -148,7 +151,7 @@ static class LoginFixture
 	public static void TapUntil(string name, Func<bool> shown)
 	{
 		Tap(name);
-		Assert.True(RunUnpacedUntil(shown), "after " + name);
+		Until(shown, "after " + name);
 	}
 
 	/// <summary>Runs frames until done (false after a minute).</summary>

@@ -46,11 +46,11 @@ public class RivalBattleTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
 		server = WorldMapPlay.Start(dir);
-		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the graphics' word");
+		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the graphics' word");
 		WorldMapPlay.TapShown("OnButton0Click");
 		WorldMapPlay.TapShown("menuButton");
 		WorldMapPlay.TapShown("OnRankingClick");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the ranking not open yet");
+		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the ranking not open yet");
 		WorldMapPlay.Tap("OnButton0Click");
 		WorldMapPlay.TapShown("menuButton");
 		WorldMapPlay.WorldMap();
@@ -64,7 +64,7 @@ public class RivalBattleTests : IDisposable
 		server.Log = l => { print(l); log.Enqueue(l); };
 		WorldMapPlay.TapShown("OnReflushClick");
 		WorldMapPlay.TapShown("okButton");
-		WorldMapPlay.Until(() => log.Any(l => l.EndsWith("rivals changed (1) for 0 of each resource")), "the rivals changed");
+		LoginFixture.Until(() => log.Any(l => l.EndsWith("rivals changed (1) for 0 of each resource")), "the rivals changed");
 
 		Device("keeper");
 		LoginFixture.ToTerms();
@@ -76,7 +76,7 @@ public class RivalBattleTests : IDisposable
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
 
 		Device("client");
-		WorldMapPlay.Until(() => G.battleRobService.CanBattleRob(), "the raid on Home");
+		LoginFixture.Until(() => G.battleRobService.CanBattleRob(), "the raid on Home");
 		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
 		WorldMapPlay.TapShown("OnClickBattleRob");
 		WorldMapPlay.Fight(true);
@@ -91,11 +91,11 @@ public class RivalBattleTests : IDisposable
 		Assert.Equal(2, G.battleSrvc.BattleWinCount);
 		Assert.True(G.playerService.HonorPoints > honor);
 		Assert.Contains(log, l => l.EndsWith("async battle against player " + keeper + ": won"));
-		WorldMapPlay.Until(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home, "the city's start");
+		LoginFixture.Until(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home, "the city's start");
 		WorldMapPlay.TapShown("menuButton");
 		WorldMapPlay.TapShown("OnRankingClick");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is HonorRankingUI, "the honor ranking");
-		WorldMapPlay.Until(() => Label("gradePoint").Length == 2, "the ranking's rows");
+		LoginFixture.Until(() => WorldMapPlay.Current is HonorRankingUI, "the honor ranking");
+		LoginFixture.Until(() => Label("gradePoint").Length == 2, "the ranking's rows");
 		Assert.Equal(new[] { "Tester", "Keeper" }, Label("playerName"));
 		Assert.True(int.Parse(Label("gradePoint")[0]) > int.Parse(Label("gradePoint")[1]));
 	}

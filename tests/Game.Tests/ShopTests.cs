@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using DataModelImplements;
 using Xunit;
+using static LoginFixture;
 
 /// <summary>
 /// The jobs of the Home screen's menu on the shipped rows, through the player's start and taps, in
@@ -30,34 +31,9 @@ public class ShopTests : IDisposable
 		server.Log = line => { lock (log) log.Add(line); };
 		if (setup != null) setup();
 		Game.Instance.ChangeScene(SceneName.Home, true);
-		Assert.True(Until(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "home shown");
+		Until(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home, "home shown");
 		LoginFixture.RunUnpaced(30);
 		if (Current<UICommonDialog>()) Tap("OnButton0Click");
-	}
-
-	static bool Until(Func<bool> done)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done()) {
-			if (clock.Elapsed > TimeSpan.FromSeconds(60)) return false;
-			LoginFixture.RunUnpaced(1);
-		}
-		return true;
-	}
-
-	// A tap once the screens stand still (no screen coming or going).
-	static void Tap(string name)
-	{
-		Assert.True(Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active), "screens still");
-		if (!name.StartsWith("On")) LoginFixture.RunUnpaced(16);	// a button's click lock (half a second) lets go
-		Assert.True(Player.Scenes.Tap(name), name);
-	}
-
-	static void TapUntil(string name, Func<bool> shown)
-	{
-		Tap(name);
-		bool ok = Until(shown); if (!ok) Player.Scenes.Print(Console.Out);
-		Assert.True(ok, "after " + name);
 	}
 
 	static bool Current<T>() { return UISceneManager.Instance.Current is T; }
@@ -81,7 +57,7 @@ public class ShopTests : IDisposable
 			Tap(movie);
 			for (int f = 0; f < 30 && !shown(); f++) LoginFixture.RunUnpaced(1);
 		}
-		Assert.True(Until(shown), "after " + movie);
+		Until(shown, "after " + movie);
 	}
 
 	static void Menu(string item, Func<bool> shown)
@@ -96,7 +72,7 @@ public class ShopTests : IDisposable
 	{
 		G.city.Build(buildingClassId, 4 * buildingClassId - 2, 2);
 		((Building)G.city.GetBuildingsByBuildingClassId(buildingClassId).Single()).ShortenTime();
-		Assert.True(Until(() => G.city.GetBuildingsByBuildingClassId(buildingClassId).Single().Status == Sisters.BuildingStatus.AVAILABLE), "built");
+		Until(() => G.city.GetBuildingsByBuildingClassId(buildingClassId).Single().Status == Sisters.BuildingStatus.AVAILABLE, "built");
 		G.objectiveService.UpdateStatisticForInteriror();
 		ServiceTests.Await<bool>(done => G.objectiveService.AchieveObjectives(new List<PersonObjective> { new PersonObjective(G.objectiveMRepos.GetObjectiveMaster(objectiveId)) }, () => done(true)));
 	}
@@ -128,12 +104,12 @@ public class ShopTests : IDisposable
 		Menu("OnProfileClick", Current<Profile>);
 		TapUntil("OnClickEditName", () => UISceneManager.Instance.Current.GetComponentsInChildren<UIInput>().Any(i => i.isSelected));
 		Assert.True(Player.Scenes.Type("\b\b\b\b\b\b"));
-		Assert.True(Until(Current<UICommonDialog>), "empty name refused");
+		Until(Current<UICommonDialog>, "empty name refused");
 		Assert.Equal(new[] { "名前を入力してください。" }, Labels("textArea"));
 		Tap("OnButton0Click");
 		TapUntil("OnClickEditName", () => UISceneManager.Instance.Current.GetComponentsInChildren<UIInput>().Any(i => i.isSelected));
 		Assert.True(Player.Scenes.Type("\b\b\b\b\b\bKnight"));
-		Assert.True(Until(Current<UICommonDialog>), "rename asked");
+		Until(Current<UICommonDialog>, "rename asked");
 		TapUntil("OnButton1Click", () => G.playerService.Name == "Knight");
 		TapUntil("OnClickEditTitle", () => Current<ProfileTitleList>() && Labels("nameLabel").Length > 0);
 		Assert.Equal(new[] { "蔵番" }, Labels("nameLabel"));

@@ -7,6 +7,7 @@ using DataModelImplements;
 using Sisters;
 using UnityEngine;
 using Xunit;
+using static LoginFixture;
 
 /// <summary>
 /// The battles of the world map as a player fights them on the shipped rows, from the Home scene
@@ -23,19 +24,6 @@ static class WorldMapPlay
 		LoginFixture.CityTutorial();
 		TapShown("OnClick");
 		return server;
-	}
-
-	public static void Until(Func<bool> done, string what)
-	{
-		var clock = Stopwatch.StartNew();
-		while (!done()) {
-			if (clock.Elapsed > TimeSpan.FromSeconds(60)) {
-				var screens = new StringWriter();
-				Player.Scenes.Print(screens);
-				Assert.True(false, what + " (" + Current.GetType().Name + (Battle.BattleBaseCtrl.Instance != null ? " " + Battle.BattleBaseCtrl.Instance.CurrentStatus : "") + ")\n" + screens);
-			}
-			LoginFixture.RunUnpaced(1);
-		}
 	}
 
 	public static void Tap(string name)
@@ -175,7 +163,7 @@ public class WorldMapBattleTests : IDisposable
 		PersonWorldMapTreasure t = Assert.Single(G.campaignService.PersonWorldMapTreasures);
 		Assert.Equal(new[] { (int)GameElementType.food, 50 }, new[] { (int)t.game_element_type, t.amount });
 		WorldMapPlay.TapShown("WorldMapTreasure");
-		WorldMapPlay.Until(() => G.playerService.Food == food + 150, "the treasure's food");
+		Until(() => G.playerService.Food == food + 150, "the treasure's food");
 
 		Assert.True(G.battleSrvc.IsAsyncBattleTutorial);
 		Dialog("OnButtonClick");
@@ -186,14 +174,14 @@ public class WorldMapBattleTests : IDisposable
 
 		int stone = G.playerService.Stone;
 		WorldMapPlay.TapShown("OnButtonClick");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is ChronicleScenarioListScreen, "the chronicle's scenarios");
+		Until(() => WorldMapPlay.Current is ChronicleScenarioListScreen, "the chronicle's scenarios");
 		Dialog("OnCellClick 長城");
 		WorldMapPlay.TapShown("OnCellClick 上陸");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is ChronicleScenarioDetailScreen, "the chronicle's scenario");
+		Until(() => WorldMapPlay.Current is ChronicleScenarioDetailScreen, "the chronicle's scenario");
 		WorldMapPlay.TapShown("OnButtonClick");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the preparation screen");
+		Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the preparation screen");
 		WorldMapPlay.TapShown("OnClickBoostItemSelect");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is BoostItemSelectScreen, "the boost items");
+		Until(() => WorldMapPlay.Current is BoostItemSelectScreen, "the boost items");
 		Dialog("0");
 		foreach (string tap in new[] { "x 2", "x 1", "OnSelectedClickOK" }) WorldMapPlay.TapShown(tap);
 		WorldMapPlay.Fight(false);
@@ -206,10 +194,10 @@ public class WorldMapBattleTests : IDisposable
 		Battle.BattleBaseCtrl cut = Battle.BattleBaseCtrl.Instance;
 		LoginFixture.Restart();
 		LoginFixture.OpenMaster();
-		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the battle offered back");
+		Until(() => WorldMapPlay.Current is UICommonDialog, "the battle offered back");
 		Assert.Equal(BattleType.campaign, G.battleSrvc.IncompleteBattleType);
 		WorldMapPlay.Tap("OnButton0Click");
-		WorldMapPlay.Until(() => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != cut, "the battle again");
+		Until(() => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != cut, "the battle again");
 		WorldMapPlay.Finish(false);
 		Assert.Equal(food + 20, G.playerService.Food);
 	}
@@ -219,7 +207,7 @@ public class WorldMapBattleTests : IDisposable
 	static void Dialog(string tap)
 	{
 		WorldMapPlay.TapShown(tap);
-		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the dialog of " + tap);
+		Until(() => WorldMapPlay.Current is UICommonDialog, "the dialog of " + tap);
 		WorldMapPlay.Tap("OnButton0Click");
 	}
 
