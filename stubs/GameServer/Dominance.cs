@@ -246,11 +246,15 @@ namespace GameServer
 				foreach (DominanceDailyRewardMaster r in Masters(c => new DominanceMasterRepositorySqlite(c).GetDominanceDailyRewardMasterList(d.dominance_id, day))
 					.Where(r => r.daily_reward_type == type && r.criterion <= s.total_value && !p.DominanceAchieved.Any(x => x.day == day && x.daily_id == r.daily_id))) {
 					achieved.Add(new DominanceDailyRewardAchieved(day, r.daily_id));
-					foreach (DominanceDailyRewardPackMaster item in Masters(c => new DominanceMasterRepositorySqlite(c).GetDominanceDailyRewardPackMasterList(r.daily_reward_pack_id)))
+					foreach (DominanceDailyRewardPackMaster item in Masters(c => new DominanceMasterRepositorySqlite(c).GetDominanceDailyRewardPackMasterList(r.daily_reward_pack_id))) {
 						Grant(p, new PersonReward(0, item.game_element_type, item.element_m_id, item.amount, 0, string.Empty, Now, null, null));
+						Changed(p, "dominance daily reward {0} of day {1}: {2} {3}", r.daily_id, day, item.amount, item.game_element_type);
+					}
 				}
 			}
 			p.DominanceAchieved.AddRange(achieved);
+			Changed(p, "dominance battle against player {0} {1}: {2} points, total {3}, high score {4}, rank {5}", p.DominanceRival, win ? "won" : "lost", gained,
+				Score(p, DominanceRankingAwardType.total), Score(p, DominanceRankingAwardType.high_score), RankOf(p, d, DominanceRankingAwardType.total));
 
 			BattleResultRewards result = Unchanged(p);
 			PersonPossession s0 = p.Possession;

@@ -24,14 +24,6 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// The game started again on the device of that data folder.
-	void Device(string folder)
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, folder));
-		LoginFixture.Restart();
-		LoginFixture.OpenMaster();
-	}
-
 	// Job 36: the honor ranking, tapped in the menu before the player's first async win, is not
 	// open yet. The player ("Tester", through the city tutorial) plays the campaign's first
 	// scenario and wins the async battles' tutorial (an NPC). A player of another device makes its
@@ -66,16 +58,12 @@ public class RivalBattleTests : IDisposable
 		WorldMapPlay.TapShown("okButton");
 		WorldMapPlay.Until(() => log.Any(l => l.EndsWith("rivals changed (1) for 0 of each resource")), "the rivals changed");
 
-		Device("keeper");
-		LoginFixture.ToTerms();
-		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Keeper", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
-		LoginFixture.PastTutorial();
-		int keeper = G.playerService.ID;
+		int keeper = WorldMapPlay.Keeper(dir);
 		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
 		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
 
-		Device("client");
+		WorldMapPlay.Device(dir, "client");
 		WorldMapPlay.Until(() => G.battleRobService.CanBattleRob(), "the raid on Home");
 		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
 		WorldMapPlay.TapShown("OnClickBattleRob");
@@ -95,14 +83,8 @@ public class RivalBattleTests : IDisposable
 		WorldMapPlay.TapShown("menuButton");
 		WorldMapPlay.TapShown("OnRankingClick");
 		WorldMapPlay.Until(() => WorldMapPlay.Current is HonorRankingUI, "the honor ranking");
-		WorldMapPlay.Until(() => Label("gradePoint").Length == 2, "the ranking's rows");
-		Assert.Equal(new[] { "Tester", "Keeper" }, Label("playerName"));
-		Assert.True(int.Parse(Label("gradePoint")[0]) > int.Parse(Label("gradePoint")[1]));
-	}
-
-	// The texts of the current screen's labels of that name, in their order.
-	static string[] Label(string name)
-	{
-		return WorldMapPlay.Current.GetComponentsInChildren<UILabel>().Where(l => l.name == name && l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
+		WorldMapPlay.Until(() => WorldMapPlay.Label("gradePoint").Length == 2, "the ranking's rows");
+		Assert.Equal(new[] { "Tester", "Keeper" }, WorldMapPlay.Label("playerName"));
+		Assert.True(int.Parse(WorldMapPlay.Label("gradePoint")[0]) > int.Parse(WorldMapPlay.Label("gradePoint")[1]));
 	}
 }

@@ -142,6 +142,30 @@ static class WorldMapPlay
 		TapShown("pinButton");
 		TapShown("FightTag");
 	}
+
+	// The game started again on the device of that data folder (under dir).
+	public static void Device(string dir, string folder)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, folder));
+		LoginFixture.Restart();
+		LoginFixture.OpenMaster();
+	}
+
+	// A player of another device ("Keeper", past the city tutorial) made; its id.
+	public static int Keeper(string dir)
+	{
+		Device(dir, "keeper");
+		LoginFixture.ToTerms();
+		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Keeper", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
+		LoginFixture.PastTutorial();
+		return G.playerService.ID;
+	}
+
+	// The texts of the current screen's labels of that name, in their order.
+	public static string[] Label(string name)
+	{
+		return Current.GetComponentsInChildren<UILabel>().Where(l => l.name == name && l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
+	}
 }
 
 public class WorldMapBattleTests : IDisposable
@@ -172,6 +196,12 @@ public class WorldMapBattleTests : IDisposable
 	// makes its first-clear stone half again (150); both are used up.
 	// Job 28: a replay of the first scenario cut off by a restart: the next start offers it back
 	// (get_restore_battle) and it is fought to its end (its food after the first clear, 20).
+	// Job 25: a player of another device is the rival of the dominance event, which the server's
+	// clock finds on; the second scenario won opens it (its start effect and tutorial), the rival's
+	// pin tapped once shows its battle tag (a second tap opens the profile), the battle won with
+	// the auto mode scores the rows' base points times the coefficients of its axes and brings the
+	// day's first battle's and first win's rewards (40 gold, 60 food); the event's information
+	// shows the points and the first rank.
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -224,6 +254,30 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.Until(() => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != cut, "the battle again");
 		WorldMapPlay.Finish(false);
 		Assert.Equal(food + 20, G.playerService.Food);
+
+		int keeper = WorldMapPlay.Keeper(dir);
+		WorldMapPlay.Device(dir, "client");
+		WorldMapPlay.WorldMap();
+		WorldMapPlay.TapUntil("OnCellClick 丘の砦", () => WorldMapPlay.Current is WorldMapScenarioDetailScreen, "the second scenario");
+		WorldMapPlay.TapShown("OnEsayClick");
+		WorldMapPlay.Fight(false);
+		WorldMapPlay.Until(() => WorldMapPlay.Current is EasyTutorialUI, "the event's tutorial after its start effect");
+		WorldMapPlay.TapShown("OnClickClose");
+		var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+		Action<string> print = server.Log;
+		server.Log = l => { print(l); log.Enqueue(l); };
+		int gold = G.playerService.Gold;
+		food = G.playerService.Food;
+		WorldMapPlay.TapShown("pinButton");
+		WorldMapPlay.TapShown("FightTag");
+		WorldMapPlay.Fight(true);
+		string won = Assert.Single(log, l => l.Contains("dominance battle against player " + keeper + " won: "));
+		int points = G.dominanceService.PersonDominance.GetHighScore(DominanceRankingAwardType.total);
+		Assert.Contains(": " + points + " points, total " + points + ",", won);
+		Assert.Equal(new[] { gold + 40, food + 60 }, new[] { G.playerService.Gold, G.playerService.Food });
+		WorldMapPlay.TapShown("OnButtonClick 島々の大戦");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is DominanceInformationScreen, "the event's information");
+		Assert.Equal(new[] { points.ToString(), "1" }, new[] { WorldMapPlay.Label("totalPointLabel")[0], WorldMapPlay.Label("totalRankLabel")[0] });
 	}
 
 	// A tap that a dialog refuses (a chronicle before the async battles' tutorial ends, a locked
