@@ -179,8 +179,8 @@ namespace GameServer
 			return b;
 		}
 
-		// The rival of the battle: its favourite deck and heroes (the server keeps no soldiers or
-		// technologies).
+		// The rival of the battle: its favourite deck and heroes, its technologies, and the soldiers it
+		// holds, which its heroes lead out in deck order.
 		Dictionary<string, object> RivalInfo(Call call)
 		{
 			Player p = call.Player;
@@ -193,7 +193,7 @@ namespace GameServer
 				.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList();
 			return new SyncGetRivalInfoResponse(RivalPerson(o), ArenaInfoOf(o) ?? new Sisters.ArenaInfo(SyncConfig(), null, null), new BattleDeckDetails(details),
 				new BattleHeroes(heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
-				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>())).Serialize();
+				new BattleDecreaseSoldiers(o.Soldiers.Select(s => new BattleDecreaseSoldier(s.Key, s.Value)).ToList())).Serialize();
 		}
 
 		List<PersonHero> DeckHeroes(Player o)

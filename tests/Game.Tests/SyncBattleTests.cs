@@ -28,12 +28,19 @@ public class SyncBattleTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// The rival is the first account made on the device, the player a second one.
-	void Start()
+	// The rival is the first account made on the device, the player a second one (each, where
+	// asked, through the city tutorial's end, which fills its soldier pool).
+	void Start(bool soldiers = false)
 	{
 		server = LoginFixture.Start(dir);
 		rival = G.playerService.ID;
-		ServiceTests.NewAccount("Host");
+		if (!soldiers) {
+			ServiceTests.NewAccount("Host");
+			return;
+		}
+		ServiceTests.Await<bool>(done => G.playerService.EndTutorial(r => done(true)));
+		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Host", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
+		ServiceTests.Await<bool>(done => G.playerService.EndTutorial(r => done(true)));
 	}
 
 	/// <summary>The rival's device on Photon's stand-in: what it is told, in order.</summary>
@@ -193,6 +200,19 @@ public class SyncBattleTests : IDisposable
 			&& G.friendBattleService.ResultList.Count > 0), "the result listed");
 		ISyncBattleResult result = Assert.Single(G.friendBattleService.ResultList);
 		Assert.Equal(new[] { BattleFinishType.Win, BattleFinishType.Lose }, new[] { result.FirstPlayer.FinishType, result.SecondPlayer.FinishType });
+	}
+
+	// The rival's army, as the server tells it, is the one the rival's own device fields (both
+	// accounts start alike): its deck's heroes leading the soldiers it holds. Without them its
+	// heroes came out dead, and each of the rival's sorties stalled the battle on this side.
+	[Fact]
+	public void RivalsArmyIsTheOneItFields()
+	{
+		Start(true);
+		Host(BattleType.sync_arena, ArenaClassType.beginner);
+		Func<ActiveArmy, IEnumerable<string>> slots = army => Enumerable.Range(0, army.Length).Select(i => army[i].hero_m_id + " x " + army[i].s_num);
+		Assert.Contains(slots(BattleCondition.MyArmy), s => !s.EndsWith(" x 0"));
+		Assert.Equal(slots(BattleCondition.MyArmy), slots(BattleCondition.EnemyArmy));
 	}
 
 	// A friend battle reported is listed in the player's results against the rival: won, or lost
