@@ -7,6 +7,7 @@ using DataModelImplements;
 using Sisters;
 using UnityEngine;
 using Xunit;
+using static LoginFixture;
 
 /// <summary>
 /// The battles of the world map as a player fights them on the shipped rows, from the Home scene
@@ -23,19 +24,6 @@ static class WorldMapPlay
 		LoginFixture.CityTutorial();
 		TapShown("OnClick");
 		return server;
-	}
-
-	public static void Until(Func<bool> done, string what)
-	{
-		var clock = Stopwatch.StartNew();
-		while (!done()) {
-			if (clock.Elapsed > TimeSpan.FromSeconds(60)) {
-				var screens = new StringWriter();
-				Player.Scenes.Print(screens);
-				Assert.True(false, what + " (" + Current.GetType().Name + (Battle.BattleBaseCtrl.Instance != null ? " " + Battle.BattleBaseCtrl.Instance.CurrentStatus : "") + ")\n" + screens);
-			}
-			LoginFixture.RunUnpaced(1);
-		}
 	}
 
 	public static void Tap(string name)
@@ -130,6 +118,30 @@ static class WorldMapPlay
 		TapShown("pinButton");
 		TapShown("FightTag");
 	}
+
+	// The game started again on the device of that data folder (under dir).
+	public static void Device(string dir, string folder)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, folder));
+		LoginFixture.Restart();
+		LoginFixture.OpenMaster();
+	}
+
+	// A player of another device ("Keeper", past the city tutorial) made; its id.
+	public static int Keeper(string dir)
+	{
+		Device(dir, "keeper");
+		LoginFixture.ToTerms();
+		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Keeper", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
+		LoginFixture.PastTutorial();
+		return G.playerService.ID;
+	}
+
+	// The texts of the current screen's labels of that name, in their order.
+	public static string[] Label(string name)
+	{
+		return Current.GetComponentsInChildren<UILabel>().Where(l => l.name == name && l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
+	}
 }
 
 public class WorldMapBattleTests : IDisposable
@@ -160,6 +172,12 @@ public class WorldMapBattleTests : IDisposable
 	// makes its first-clear stone half again (150); both are used up.
 	// Job 28: a replay of the first scenario cut off by a restart: the next start offers it back
 	// (get_restore_battle) and it is fought to its end (its food after the first clear, 20).
+	// Job 25: a player of another device is the rival of the dominance event, which the server's
+	// clock finds on; the second scenario won opens it (its start effect and tutorial), the rival's
+	// pin tapped once shows its battle tag (a second tap opens the profile), the battle won with
+	// the auto mode scores the rows' base points times the coefficients of its axes and brings the
+	// day's first battle's and first win's rewards (40 gold, 60 food); the event's information
+	// shows the points and the first rank.
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -175,7 +193,7 @@ public class WorldMapBattleTests : IDisposable
 		PersonWorldMapTreasure t = Assert.Single(G.campaignService.PersonWorldMapTreasures);
 		Assert.Equal(new[] { (int)GameElementType.food, 50 }, new[] { (int)t.game_element_type, t.amount });
 		WorldMapPlay.TapShown("WorldMapTreasure");
-		WorldMapPlay.Until(() => G.playerService.Food == food + 150, "the treasure's food");
+		Until(() => G.playerService.Food == food + 150, "the treasure's food");
 
 		Assert.True(G.battleSrvc.IsAsyncBattleTutorial);
 		Dialog("OnButtonClick");
@@ -186,14 +204,14 @@ public class WorldMapBattleTests : IDisposable
 
 		int stone = G.playerService.Stone;
 		WorldMapPlay.TapShown("OnButtonClick");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is ChronicleScenarioListScreen, "the chronicle's scenarios");
+		Until(() => WorldMapPlay.Current is ChronicleScenarioListScreen, "the chronicle's scenarios");
 		Dialog("OnCellClick 長城");
 		WorldMapPlay.TapShown("OnCellClick 上陸");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is ChronicleScenarioDetailScreen, "the chronicle's scenario");
+		Until(() => WorldMapPlay.Current is ChronicleScenarioDetailScreen, "the chronicle's scenario");
 		WorldMapPlay.TapShown("OnButtonClick");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the preparation screen");
+		Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the preparation screen");
 		WorldMapPlay.TapShown("OnClickBoostItemSelect");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is BoostItemSelectScreen, "the boost items");
+		Until(() => WorldMapPlay.Current is BoostItemSelectScreen, "the boost items");
 		Dialog("0");
 		foreach (string tap in new[] { "x 2", "x 1", "OnSelectedClickOK" }) WorldMapPlay.TapShown(tap);
 		WorldMapPlay.Fight(false);
@@ -206,12 +224,36 @@ public class WorldMapBattleTests : IDisposable
 		Battle.BattleBaseCtrl cut = Battle.BattleBaseCtrl.Instance;
 		LoginFixture.Restart();
 		LoginFixture.OpenMaster();
-		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the battle offered back");
+		Until(() => WorldMapPlay.Current is UICommonDialog, "the battle offered back");
 		Assert.Equal(BattleType.campaign, G.battleSrvc.IncompleteBattleType);
 		WorldMapPlay.Tap("OnButton0Click");
-		WorldMapPlay.Until(() => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != cut, "the battle again");
+		Until(() => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != cut, "the battle again");
 		WorldMapPlay.Finish(false);
 		Assert.Equal(food + 20, G.playerService.Food);
+
+		int keeper = WorldMapPlay.Keeper(dir);
+		WorldMapPlay.Device(dir, "client");
+		WorldMapPlay.WorldMap();
+		WorldMapPlay.TapUntil("OnCellClick 丘の砦", () => WorldMapPlay.Current is WorldMapScenarioDetailScreen, "the second scenario");
+		WorldMapPlay.TapShown("OnEsayClick");
+		WorldMapPlay.Fight(false);
+		Until(() => WorldMapPlay.Current is EasyTutorialUI, "the event's tutorial after its start effect");
+		WorldMapPlay.TapShown("OnClickClose");
+		var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+		Action<string> print = server.Log;
+		server.Log = l => { print(l); log.Enqueue(l); };
+		int gold = G.playerService.Gold;
+		food = G.playerService.Food;
+		WorldMapPlay.TapShown("pinButton");
+		WorldMapPlay.TapShown("FightTag");
+		WorldMapPlay.Fight(true);
+		string won = Assert.Single(log, l => l.Contains("dominance battle against player " + keeper + " won: "));
+		int points = G.dominanceService.PersonDominance.GetHighScore(DominanceRankingAwardType.total);
+		Assert.Contains(": " + points + " points, total " + points + ",", won);
+		Assert.Equal(new[] { gold + 40, food + 60 }, new[] { G.playerService.Gold, G.playerService.Food });
+		WorldMapPlay.TapShown("OnButtonClick 島々の大戦");
+		Until(() => WorldMapPlay.Current is DominanceInformationScreen, "the event's information");
+		Assert.Equal(new[] { points.ToString(), "1" }, new[] { WorldMapPlay.Label("totalPointLabel")[0], WorldMapPlay.Label("totalRankLabel")[0] });
 	}
 
 	// A tap that a dialog refuses (a chronicle before the async battles' tutorial ends, a locked
@@ -219,7 +261,7 @@ public class WorldMapBattleTests : IDisposable
 	static void Dialog(string tap)
 	{
 		WorldMapPlay.TapShown(tap);
-		WorldMapPlay.Until(() => WorldMapPlay.Current is UICommonDialog, "the dialog of " + tap);
+		Until(() => WorldMapPlay.Current is UICommonDialog, "the dialog of " + tap);
 		WorldMapPlay.Tap("OnButton0Click");
 	}
 
