@@ -59,7 +59,7 @@ public class AlliancePlayTests : IDisposable
 	{
 		LoginFixture.RunUnpaced(20);
 		Assert.True(Player.Scenes.Tap(name), "nothing to tap named " + name);
-		Assert.True(LoginFixture.RunUnpacedUntil(done ?? (() => true)), "after " + name);
+		LoginFixture.Until(done ?? (() => true), "after " + name);
 	}
 
 	static void Type(string input, string text)
@@ -93,7 +93,7 @@ public class AlliancePlayTests : IDisposable
 		LoginFixture.RunUnpaced(20);
 		T row = UnityEngine.Object.FindObjectsOfType<T>().First(c => c.GetComponentsInChildren<UILabel>().Any(l => l.text == player));
 		typeof(T).GetMethod(handler).Invoke(row, null);
-		Assert.True(LoginFixture.RunUnpacedUntil(done), "after " + handler + " of " + player);
+		LoginFixture.Until(done, "after " + handler + " of " + player);
 	}
 
 	// A step that ends on a banner: the banner tapped away, then frames until done.
@@ -276,7 +276,7 @@ public class AlliancePlayTests : IDisposable
 		WorldMapPlay.Start();
 		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		Assert.False(Player.Scenes.Tap("OnClickAutoButton"));
-		WorldMapPlay.Until(() => UnityEngine.Object.FindObjectsOfType<BattleUITipsMenu>().Any(), "the loss's tips");
+		LoginFixture.Until(() => UnityEngine.Object.FindObjectsOfType<BattleUITipsMenu>().Any(), "the loss's tips");
 		WorldMapPlay.TapUntil("OnClickButton1", () => WorldMapPlay.Current is UIHomeScene, "the city");
 		Assert.Equal(new object[] { RevengeStatus.available, true }, Revenges().Select(r => new object[] { r.Status, r.CanBattle }).Single());
 
