@@ -57,8 +57,8 @@ namespace DataModel
 			G.loginBonusService = new LoginBonusService(response.login_bonus_info);
 			G.newsService = new NewsService(response.special_news);
 			// The world map response replaces the campaign and chronicle services with its own
-			// state; the battle service reads the campaign state when it is made.
-			G.campaignService = new CampaignService();
+			// state; the battle service reads the campaign state when it is made, which a login
+			// keeps (the login after a battle is not followed by a world map until the city).
 			G.chronicleService = new ChronicleService();
 			G.battleSrvc = new BattleService(response.async_offensive_battle_count, response.incomplete_battle_type, response.incomplete_battle_id);
 			G.battleRobService = new BattleRobService(response.rob_req);

@@ -94,6 +94,11 @@ static class WorldMapPlay
 	{
 		TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		if (auto) Tap("OnClickAutoButton");
+		Result(city);
+	}
+
+	public static void Result(bool city = false)
+	{
 		Until(() => Current is BattleResult.BattleResultScreen, "the result");
 		TapUntil("button", () => Current is UICommonDialog || Current is UIHomeScene, "the result's windows");
 		if (Current is UIHomeScene) return;
@@ -159,14 +164,16 @@ public class WorldMapBattleTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// Job 20: the first scenario at the easy difficulty, held until its time runs out: a win that
-	// clears it (on the client and the server), brings its first-clear rewards of
-	// campaign_reward_m (100 wood and food, two boost items 400 and one 401) and leaves a
-	// treasure on its category (food, as much as an async win brings), which a tap takes. The
-	// normal difficulty, locked before, opens; the hard one stays locked.
+	// Job 20: the first scenario at the easy difficulty, held until its time runs out (a hero sent
+	// out meanwhile as a finger does it: the footer's building button opens the garrison's ring,
+	// whose hero a tap sends out): a win that clears it (on the client and the server), brings its
+	// first-clear rewards of campaign_reward_m (100 wood and food, two boost items 400 and one
+	// 401) and leaves a treasure on its category (food, as much as an async win brings), which a
+	// tap takes. The normal difficulty, locked before, opens; the hard one stays locked.
 	// Job 21: then the first rival's pin (an NPC of battle_npc_m: the other players are none),
 	// won with the auto mode: the win counted, the async battles' tutorial over (the chronicle
-	// refused before it).
+	// refused before it); the arena, which that win opens, shows its term's time left from the
+	// login before the result on (the login keeps the campaign's state, which the arena reads).
 	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
 	// chosen on the preparation screen (the dominance's refused outside its event): the resources'
 	// makes its first-clear stone half again (150); both are used up.
@@ -185,7 +192,12 @@ public class WorldMapBattleTests : IDisposable
 		ICampaignLevelCheck(1, CampaignLevelStatus.NOT_CLEARED, CampaignLevelStatus.LOCKED);
 		int food = G.playerService.Food, wood = G.playerService.Wood;
 		WorldMapPlay.Campaign(CampaignDifficulty.easy);
-		WorldMapPlay.Fight(false);
+		WorldMapPlay.Start();
+		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
+		WorldMapPlay.TapUntil("changeFocusBuildingButton", () => Battle.UI.SpawnHeroRingMenu.Menu != null, "the garrison's heroes");
+		WorldMapPlay.TapShown("OnMenuClick");
+		Until(() => BattleModel.BattleBattalionModel.Get(DataModel.BattleCondition.MyArmy.GroupID).HeroSortieCount > 0, "a hero sent out");
+		WorldMapPlay.Finish(false);
 		Assert.True(G.campaignService.HasCleared(1, CampaignDifficulty.easy));
 		Assert.Equal(new[] { food + 100, wood + 100 }, new[] { G.playerService.Food, G.playerService.Wood });
 		Assert.Equal(new[] { 2, 1 }, new[] { G.itemService.GetItemById(400).Amount, G.itemService.GetItemById(401).Amount });
@@ -198,7 +210,12 @@ public class WorldMapBattleTests : IDisposable
 		Assert.True(G.battleSrvc.IsAsyncBattleTutorial);
 		Dialog("OnButtonClick");
 		WorldMapPlay.Rival();
-		WorldMapPlay.Fight(true);
+		WorldMapPlay.Start();
+		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
+		WorldMapPlay.Tap("OnClickAutoButton");
+		Until(() => WorldMapPlay.Current is BattleResult.BattleResultScreen, "the result");
+		Assert.True(G.arenaBattleService.RemainingTimeSummary > 0, "the arena's time left after the battle's login");
+		WorldMapPlay.Result();
 		Assert.Equal(1, G.battleSrvc.BattleWinCount);
 		Assert.False(G.battleSrvc.IsAsyncBattleTutorial);
 
