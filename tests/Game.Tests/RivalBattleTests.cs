@@ -4,6 +4,7 @@ using System.Linq;
 using DataModel;
 using DataModelImplements;
 using Sisters;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -31,8 +32,9 @@ public class RivalBattleTests : IDisposable
 	// report it). Job 22: the first device, started again, shows the raid of that win on Home;
 	// its intercept, fought and won, brings battle_rob_reward_m's rewards of the player's class
 	// and ends the raid. Job 21: the world map's rivals, changed once (free in the bronze class),
-	// are the other players: the first, fought and won, moves the honor points up; job 36: the
-	// menu's honor ranking lists both players.
+	// are the other players; changed twice more, each time the new rival's pin opens its battle
+	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
+	// points up; job 36: the menu's honor ranking lists both players.
 	[Fact]
 	public void RaidInterceptRivalsWinAndHonorRanking()
 	{
@@ -73,6 +75,15 @@ public class RivalBattleTests : IDisposable
 
 		WorldMapPlay.WorldMap();
 		int honor = G.playerService.HonorPoints;
+		for (int i = 2; i <= 3; i++) {
+			WorldMapPlay.TapShown("OnReflushClick");
+			WorldMapPlay.TapShown("okButton");
+			WorldMapPlay.Until(() => log.Any(l => l.EndsWith("rivals changed (" + i + ") for 0 of each resource")) && GameObject.Find("FightTag") == null, "the rivals changed");
+			WorldMapPlay.TapUntil("pinButton", () => GameObject.Find("FightTag") != null, "the new rival's tag");
+		}
+		WorldMapPlay.TapShown("windowBack");
+		WorldMapPlay.Until(() => WorldMapPlay.Current is UIHomeScene, "the map's way back");
+		WorldMapPlay.WorldMap();
 		WorldMapPlay.TapShown("pinButton");
 		WorldMapPlay.TapShown("FightTag");
 		WorldMapPlay.Fight(true, true);
