@@ -78,11 +78,11 @@ public class RivalBattleTests : IDisposable
 		for (int i = 2; i <= 3; i++) {
 			WorldMapPlay.TapShown("OnReflushClick");
 			WorldMapPlay.TapShown("okButton");
-			WorldMapPlay.Until(() => log.Any(l => l.EndsWith("rivals changed (" + i + ") for 0 of each resource")) && GameObject.Find("FightTag") == null, "the rivals changed");
+			LoginFixture.Until(() => log.Any(l => l.EndsWith("rivals changed (" + i + ") for 0 of each resource")) && GameObject.Find("FightTag") == null, "the rivals changed");
 			WorldMapPlay.TapUntil("pinButton", () => GameObject.Find("FightTag") != null, "the new rival's tag");
 		}
 		WorldMapPlay.TapShown("windowBack");
-		WorldMapPlay.Until(() => WorldMapPlay.Current is UIHomeScene, "the map's way back");
+		LoginFixture.Until(() => WorldMapPlay.Current is UIHomeScene, "the map's way back");
 		WorldMapPlay.WorldMap();
 		WorldMapPlay.TapShown("pinButton");
 		WorldMapPlay.TapShown("FightTag");
