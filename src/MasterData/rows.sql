@@ -2842,6 +2842,11 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('BATTLE_LOSE_TEXT_40', 'Train more soldiers and level up your heroes before the next battle.', '次の合戦の前に兵士を訓練し、武将のレベルを上げましょう。', NULL, NULL);
 -- Alliances (issue 24): the words of a lost battle's tips buttons (a lost revenge's way back to
 -- the city) and of the class's resource bonus that a revenge's result shows (percent).
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('CAMPAIGN_LOSE_CITY', 'CAMPAIGN_LOSE_CITY'),
+  ('CAMPAIGN_LOSE_WORLD_MAP', 'CAMPAIGN_LOSE_WORLD_MAP'),
+  ('BATTLE_LOSE_RESULT_BUTTON', 'BATTLE_LOSE_RESULT_BUTTON'),
+  ('BATTLE_RESULT_RESOUCE_BONUS_TEXT', 'BATTLE_RESULT_RESOUCE_BONUS_TEXT');
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CAMPAIGN_LOSE_CITY', 'To the city', '街へ', NULL, NULL),
   ('CAMPAIGN_LOSE_WORLD_MAP', 'To the world map', 'ワールドマップへ', NULL, NULL),

@@ -276,7 +276,7 @@ public class AlliancePlayTests : IDisposable
 		WorldMapPlay.Start();
 		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		Assert.False(Player.Scenes.Tap("OnClickAutoButton"));
-		LoginFixture.Until(() => UnityEngine.Object.FindObjectsOfType<BattleUITipsMenu>().Any(), "the loss's tips");
+		LoginFixture.Until(() => UnityEngine.Object.FindObjectsOfType<BattleUITipsMenu>().Any(m => m.GetComponentsInChildren<UILabel>().Any(l => l.text == "街へ")), "the loss's tips");
 		WorldMapPlay.TapUntil("OnClickButton1", () => WorldMapPlay.Current is UIHomeScene, "the city");
 		Assert.Equal(new object[] { RevengeStatus.available, true }, Revenges().Select(r => new object[] { r.Status, r.CanBattle }).Single());
 
