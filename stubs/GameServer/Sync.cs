@@ -116,11 +116,12 @@ namespace GameServer
 			return ArenaRanked().Select((p, i) => new ArenaRanking(RivalPerson(p), i + 1, p.ArenaPoints, i)).ToList();
 		}
 
-		// ARENA_RANKING_SCROLL_NUMBER entries from offset (all of them when it is 0).
+		// ARENA_RANKING_SCROLL_NUMBER entries (all of them when it is 0) from the rank offset (the
+		// ranking screen asks for its first page at 1).
 		List<ArenaRanking> ArenaPage(List<ArenaRanking> ranking, int offset)
 		{
 			int size = Constant("ARENA_RANKING_SCROLL_NUMBER");
-			return ranking.Skip(Math.Max(0, offset)).Take(size > 0 ? size : ranking.Count).ToList();
+			return ranking.Skip(Math.Max(0, offset - 1)).Take(size > 0 ? size : ranking.Count).ToList();
 		}
 
 		// Only a grand master has a place of their own: the page around it.
@@ -129,7 +130,7 @@ namespace GameServer
 			if (!call.Player.GrandMaster) throw new ApiError(ErrorCode.BAD_REQUEST, "not a grand master");
 			List<ArenaRanking> ranking = ArenaRanking();
 			int i = ranking.FindIndex(r => r.person.id == call.Player.Id);
-			return new ArenaMyRankingListResponse(ArenaPage(ranking, i - ArenaPage(ranking, 0).Count / 2)).Serialize();
+			return new ArenaMyRankingListResponse(ArenaPage(ranking, i + 1 - ArenaPage(ranking, 1).Count / 2)).Serialize();
 		}
 
 		static bool InBattle(SyncBattle b, Player p)

@@ -139,7 +139,7 @@ public class SyncBattleTests : IDisposable
 		Assert.True(LoginFixture.RunUntil(() => ServiceTests.Await<bool>(done => G.arenaBattleService.RefreshArenaInfo(() => done(true)))
 			&& G.arenaBattleService.ArenaInfo.ArenaPoint > 0), "the win reported");
 		Assert.Equal(20, G.arenaBattleService.ArenaInfo.ArenaPoint);
-		ArenaRanking mine = Assert.Single(ServiceTests.Await<IList<ArenaRanking>>(done => G.arenaBattleService.GetArenaRanking(0, done)));
+		ArenaRanking mine = Assert.Single(ServiceTests.Await<IList<ArenaRanking>>(done => G.arenaBattleService.GetArenaRanking(1, done)));
 		Assert.Equal(new[] { G.playerService.ID, 1, 20 }, new[] { mine.person.id, mine.rank, mine.score });
 	}
 
@@ -152,9 +152,9 @@ public class SyncBattleTests : IDisposable
 	}
 
 	// An arena battle moves the player's points by the class's fluctuation (20 for a beginner), on
-	// the result and on the arena info the server gives after; reaching the class's upper point
-	// (100) opens a rank-up match; a draw moves nothing; a loss at 0 points in the lowest class
-	// stays at 0.
+	// the result, on the arena info the server gives after and on the ranking's first page (from
+	// rank 1, as its screen asks); reaching the class's upper point (100) opens a rank-up match; a
+	// draw moves nothing; a loss at 0 points in the lowest class stays at 0.
 	[Theory]
 	[InlineData(BattleFinishReason.WIN_BUILD, 1, 20, ArenaBattleType.normal)]
 	[InlineData(BattleFinishReason.WIN_BUILD, 5, 100, ArenaBattleType.rank_up)]
@@ -173,7 +173,7 @@ public class SyncBattleTests : IDisposable
 		ServiceTests.Await<bool>(done => G.arenaBattleService.RefreshArenaInfo(() => done(true)));
 		Assert.Equal(points, G.arenaBattleService.ArenaInfo.ArenaPoint);
 		Assert.Equal(match, G.arenaBattleService.ArenaInfo.ArenaBattleType);
-		ArenaRanking mine = Assert.Single(ServiceTests.Await<IList<ArenaRanking>>(done => G.arenaBattleService.GetArenaRanking(0, done)));
+		ArenaRanking mine = Assert.Single(ServiceTests.Await<IList<ArenaRanking>>(done => G.arenaBattleService.GetArenaRanking(1, done)));
 		Assert.Equal(new[] { G.playerService.ID, 1, points }, new[] { mine.person.id, mine.rank, mine.score });
 	}
 
