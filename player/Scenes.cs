@@ -171,6 +171,8 @@ namespace Player
 			"Prefabs/Alliance/AllianceRevenge > scrollView: UIPanelMod UIScrollViewMod",
 			"Prefabs/Alliance/AllianceRevenge > scrollView/scrollArea: UIJITContent",
 			"Prefabs/Alliance/AllianceRevenge: UIPanel AllianceRevengeCtrl",
+			"Prefabs/Alliance/AllianceRevengeCell > remainTimeGO/remainTimeLabel: UILabel",
+			"Prefabs/Alliance/AllianceRevengeCell: UIWidget AllianceRevengeBoardController",
 			"Prefabs/Alliance/AllianceEmblemList > scrollView: UIPanelMod UIScrollViewMod",
 			"Prefabs/Alliance/AllianceEmblemList > scrollView/scrollArea: UIJITContent",
 			"Prefabs/Alliance/AllianceEmblemList: UIPanel AllianceEmblemListCtrl",

@@ -245,7 +245,7 @@ public class AlliancePlayTests : IDisposable
 	// fought without auto mode (locked before a campaign's clear: its button hidden) is lost, the
 	// loss's city button reporting it, and the revenge is open again; with the campaign's first
 	// scenario cleared, fought again in auto mode, it is won: the loot the rival won is the
-	// winner's, and the revenge is won, no more to be fought.
+	// winner's, and the revenge is won, no more to be fought (the board shows no time left for it).
 	[Fact]
 	public void VisitorsAndRevenge()
 	{
@@ -289,6 +289,11 @@ public class AlliancePlayTests : IDisposable
 		IAllianceRevengeInformation won = Revenges().Single();
 		Assert.Equal(new object[] { rival, RevengeStatus.win, false }, new object[] { won.RivalPerson.id, won.Status, won.CanBattle });
 		Assert.Equal(food + loot.food, G.playerService.Food);
+		global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60)[0].OnSimpleTap();
+		Tap("OnAllianceClick", Shows<AllianceProfileCtrl>);
+		Tap("OnRevengeClick", () => Shows<AllianceRevengeCtrl>() && Labels().Contains("Tester"));
+		Assert.DoesNotContain(Labels(), l => l.StartsWith("残り"));
+		Game.Instance.ChangeScene(SceneName.Home, true);
 
 		TapVisitor<HomeVisitorFriendDialog>();
 		Tap("OnSearchButton", () => G.allianceService.GetCurrentVisitorExploreCount() == 1);
@@ -316,6 +321,7 @@ public class AlliancePlayTests : IDisposable
 		if (count.HasValue) Assert.Equal(count.Value, G.allianceService.NewRevengeCount);
 		Tap("OnRevengeClick", Shows<AllianceRevengeCtrl>);
 		Assert.Contains(Labels(), l => l == "Tester");
+		Assert.Contains(Labels(), l => l.StartsWith("残り"));
 		Tap("OnRevengeClick", Shows<Profile>);
 		Tap("OnClickRevenge", Shows<BattlePreparationScreen>);
 	}
