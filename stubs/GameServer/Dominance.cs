@@ -127,24 +127,25 @@ namespace GameServer
 			return ranked.Select((a, i) => new DominanceAllianceRanking(OtherAlliance(a), type, i + 1, AllianceScore(a, type), i)).ToList();
 		}
 
-		// A page of DOMINANCE_RANKING_SCROLL_NUMBER entries (all of them when it is 0) from offset.
+		// A page of DOMINANCE_RANKING_SCROLL_NUMBER entries (all of them when it is 0) from the rank
+		// offset (the ranking screens ask for their first page at 1).
 		List<T> Page<T>(List<T> ranking, int offset)
 		{
 			int size = Masters(c => AoeConstant.LoadAll(c, string.Empty)).First(k => k.constant_key == "DOMINANCE_RANKING_SCROLL_NUMBER").constant_value;
-			return ranking.Skip(Math.Max(0, offset)).Take(size > 0 ? size : ranking.Count).ToList();
+			return ranking.Skip(Math.Max(0, offset - 1)).Take(size > 0 ? size : ranking.Count).ToList();
 		}
 
 		// The page around the entry of id (none when it is not ranked).
 		List<DominanceRanking> MyPage(List<DominanceRanking> ranking, int id)
 		{
 			int i = ranking.FindIndex(r => r.person.id == id);
-			return i < 0 ? new List<DominanceRanking>() : Page(ranking, i - Page(ranking, 0).Count / 2);
+			return i < 0 ? new List<DominanceRanking>() : Page(ranking, i + 1 - Page(ranking, 1).Count / 2);
 		}
 
 		List<DominanceAllianceRanking> MyPage(List<DominanceAllianceRanking> ranking, int id)
 		{
 			int i = ranking.FindIndex(r => r.alliance.id == id);
-			return i < 0 ? new List<DominanceAllianceRanking>() : Page(ranking, i - Page(ranking, 0).Count / 2);
+			return i < 0 ? new List<DominanceAllianceRanking>() : Page(ranking, i + 1 - Page(ranking, 1).Count / 2);
 		}
 
 		int RankOf(Player p, DominanceMaster d, DominanceRankingAwardType type)

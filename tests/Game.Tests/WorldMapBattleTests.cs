@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using DataModel;
 using DataModelImplements;
@@ -86,7 +87,8 @@ static class WorldMapPlay
 		Battle.BattleBaseCtrl before = Battle.BattleBaseCtrl.Instance;
 		Func<bool> started = () => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != before;
 		TapUntil("OnClickStart", () => Current is UICommonDialog || started(), "the battle");
-		if (Current is UICommonDialog) Tap("OnButton2Click");
+		// The storage's warning (a win's resources over it): fight, once the click lock lets go.
+		if (Current is UICommonDialog) TapUntil("OnButton2Click", started, "the battle scene");
 		Until(started, "the battle scene");
 	}
 
@@ -184,7 +186,7 @@ public class WorldMapBattleTests : IDisposable
 	// pin tapped once shows its battle tag (a second tap opens the profile), the battle won with
 	// the auto mode scores the rows' base points times the coefficients of its axes and brings the
 	// day's first battle's and first win's rewards (40 gold, 60 food); the event's information
-	// shows the points and the first rank.
+	// shows the points and the first rank, and its ranking's top page the player first.
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -271,6 +273,9 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.TapShown("OnButtonClick 島々の大戦");
 		Until(() => WorldMapPlay.Current is DominanceInformationScreen, "the event's information");
 		Assert.Equal(new[] { points.ToString(), "1" }, new[] { WorldMapPlay.Label("totalPointLabel")[0], WorldMapPlay.Label("totalRankLabel")[0] });
+		DominanceRanking top = ServiceTests.Await<IList<DominanceRanking>>(done => G.dominanceService.Dominance.GetRanking(
+			G.dominanceService.PersonDominance.DivisionId, DominanceRankingAwardType.total, 1, done)).First();
+		Assert.Equal(new[] { G.playerService.ID, 1, points }, new[] { top.person.id, top.rank, top.point });
 	}
 
 	// A tap that a dialog refuses (a chronicle before the async battles' tutorial ends, a locked
