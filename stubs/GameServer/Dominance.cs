@@ -42,14 +42,17 @@ namespace GameServer
 			});
 			api.Add("dominance/start_battle", DominanceStart);
 			api.Add("dominance/finish_battle", DominanceFinish);
-			api.Add("dominance/my_ranking", call => new DominanceMyRankingListResponse(MyPage(PlayerRanking(call.Player, (DominanceRankingAwardType)call.Int("award_type")), call.Player.Id)).Serialize());
-			api.Add("dominance/ranking", call => new DominanceRankingListResponse(Page(PlayerRanking(call.Int("division_id"), (DominanceRankingAwardType)call.Int("award_type")), call.Int("offset"))).Serialize());
+			api.Add("dominance/my_ranking", call => {
+				List<DominanceRanking> ranking = PlayerRanking(call.Player, (DominanceRankingAwardType)call.Int("award_type"));
+				return new DominanceMyRankingListResponse(MyPage(ranking, ranking.FindIndex(r => r.person.id == call.Player.Id))).Serialize();
+			});
+			api.Add("dominance/ranking", call => new DominanceRankingListResponse(Page(PlayerRanking(call.Int("division_id"), (DominanceRankingAwardType)call.Int("award_type")), call.Int("offset"), DominancePage)).Serialize());
 			api.Add("dominance/my_alliance_ranking", call => {
 				Alliance a = AllianceOf(call.Player.Id);
-				return new DominanceMyAllianceRankingListResponse(a == null ? new List<DominanceAllianceRanking>()
-					: MyPage(AllianceRanking((DominanceRankingAwardType)call.Int("award_type")), (int)a.Id)).Serialize();
+				List<DominanceAllianceRanking> ranking = AllianceRanking((DominanceRankingAwardType)call.Int("award_type"));
+				return new DominanceMyAllianceRankingListResponse(MyPage(ranking, a == null ? -1 : ranking.FindIndex(r => r.alliance.id == a.Id))).Serialize();
 			});
-			api.Add("dominance/alliance_ranking", call => new DominanceAllianceRankingListResponse(Page(AllianceRanking((DominanceRankingAwardType)call.Int("award_type")), call.Int("offset"))).Serialize());
+			api.Add("dominance/alliance_ranking", call => new DominanceAllianceRankingListResponse(Page(AllianceRanking((DominanceRankingAwardType)call.Int("award_type")), call.Int("offset"), DominancePage)).Serialize());
 			api.Add("dominance/member_ranking", MemberRanking);
 			api.Add("dominance/rival_alliance_total_rank", call => {
 				Alliance a = AllianceOf(Rival(call.Player, call.Int("rival_person_id")).Id);
@@ -127,26 +130,21 @@ namespace GameServer
 			return ranked.Select((a, i) => new DominanceAllianceRanking(OtherAlliance(a), type, i + 1, AllianceScore(a, type), i)).ToList();
 		}
 
-		// A page of DOMINANCE_RANKING_SCROLL_NUMBER entries (all of them when it is 0) from the rank
+		// A page of as many entries as the constant named size (all of them when it is 0) from the rank
 		// offset (the ranking screens ask for their first page at 1).
-		List<T> Page<T>(List<T> ranking, int offset)
+		List<T> Page<T>(List<T> ranking, int offset, string size)
 		{
-			int size = Masters(c => AoeConstant.LoadAll(c, string.Empty)).First(k => k.constant_key == "DOMINANCE_RANKING_SCROLL_NUMBER").constant_value;
-			return ranking.Skip(Math.Max(0, offset - 1)).Take(size > 0 ? size : ranking.Count).ToList();
+			int n = Constant(size);
+			return ranking.Skip(Math.Max(0, offset - 1)).Take(n > 0 ? n : ranking.Count).ToList();
 		}
 
-		// The page around the entry of id (none when it is not ranked).
-		List<DominanceRanking> MyPage(List<DominanceRanking> ranking, int id)
+		// The page around the entry at index i (none when it is not ranked).
+		List<T> MyPage<T>(List<T> ranking, int i)
 		{
-			int i = ranking.FindIndex(r => r.person.id == id);
-			return i < 0 ? new List<DominanceRanking>() : Page(ranking, i + 1 - Page(ranking, 1).Count / 2);
+			return i < 0 ? new List<T>() : Page(ranking, i + 1 - Page(ranking, 1, DominancePage).Count / 2, DominancePage);
 		}
 
-		List<DominanceAllianceRanking> MyPage(List<DominanceAllianceRanking> ranking, int id)
-		{
-			int i = ranking.FindIndex(r => r.alliance.id == id);
-			return i < 0 ? new List<DominanceAllianceRanking>() : Page(ranking, i + 1 - Page(ranking, 1).Count / 2);
-		}
+		const string DominancePage = "DOMINANCE_RANKING_SCROLL_NUMBER";
 
 		int RankOf(Player p, DominanceMaster d, DominanceRankingAwardType type)
 		{

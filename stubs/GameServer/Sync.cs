@@ -57,7 +57,7 @@ namespace GameServer
 			api.Add("sync/friend_finish_battle_by_disconnect", call => SyncFinish(call, BattleType.sync_friend, true));
 			api.Add("sync/friend_finish_battle_by_my_disconnect", call => SyncFinish(call, BattleType.sync_friend, false));
 			api.Add("sync/get_result_info", ResultInfo);
-			api.Add("sync/arena_ranking", call => new ArenaRankingListResponse(ArenaPage(ArenaRanking(), call.Int("offset"))).Serialize());
+			api.Add("sync/arena_ranking", call => new ArenaRankingListResponse(Page(ArenaRanking(), call.Int("offset"), "ARENA_RANKING_SCROLL_NUMBER")).Serialize());
 			api.Add("sync/arena_my_ranking", MyArenaRanking);
 			api.Add("friend_battle/send_invitation", SendInvitation);
 			api.Add("friend_battle/cancel_invitation", CancelInvitation);
@@ -116,21 +116,13 @@ namespace GameServer
 			return ArenaRanked().Select((p, i) => new ArenaRanking(RivalPerson(p), i + 1, p.ArenaPoints, i)).ToList();
 		}
 
-		// ARENA_RANKING_SCROLL_NUMBER entries (all of them when it is 0) from the rank offset (the
-		// ranking screen asks for its first page at 1).
-		List<ArenaRanking> ArenaPage(List<ArenaRanking> ranking, int offset)
-		{
-			int size = Constant("ARENA_RANKING_SCROLL_NUMBER");
-			return ranking.Skip(Math.Max(0, offset - 1)).Take(size > 0 ? size : ranking.Count).ToList();
-		}
-
 		// Only a grand master has a place of their own: the page around it.
 		Dictionary<string, object> MyArenaRanking(Call call)
 		{
 			if (!call.Player.GrandMaster) throw new ApiError(ErrorCode.BAD_REQUEST, "not a grand master");
 			List<ArenaRanking> ranking = ArenaRanking();
 			int i = ranking.FindIndex(r => r.person.id == call.Player.Id);
-			return new ArenaMyRankingListResponse(ArenaPage(ranking, i + 1 - ArenaPage(ranking, 1).Count / 2)).Serialize();
+			return new ArenaMyRankingListResponse(Page(ranking, i + 1 - Page(ranking, 1, "ARENA_RANKING_SCROLL_NUMBER").Count / 2, "ARENA_RANKING_SCROLL_NUMBER")).Serialize();
 		}
 
 		static bool InBattle(SyncBattle b, Player p)
