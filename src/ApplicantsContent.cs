@@ -21,6 +21,11 @@ public class ApplicantsContent : AllianceContentProvide
 		get{ return allyMemberList.Count; }
 	}
 
+	public override int StartIndex
+	{
+		get{ return Math.Min(this.startIndex, Len - 1); }
+	}
+
 	protected override string ListEmptyKey
 	{
 		get

@@ -111,8 +111,8 @@ public class AlliancePlayTests : IDisposable
 	// asks for wood (the request button does nothing until a resource is chosen; a second request
 	// waits). The activity log tells of the answer; food given to the alliance earns its points,
 	// with which the ranking lists it.
-	// Job 31. The master runs the alliance: of two applicants one is accepted and one rejected
-	// from their profiles; the recruiting settings changed (auto join, the second country) and a
+	// Job 31. The master runs the alliance: of two applicants the one on the list's second row is
+	// accepted and then the other rejected, each from its profile; the recruiting settings changed (auto join, the second country) and a
 	// longer name, which the server keeps, and a third player who applies is then a member at once;
 	// from the member list the board's other member is expelled and the leadership handed to the
 	// first applicant.
@@ -174,8 +174,8 @@ public class AlliancePlayTests : IDisposable
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
 
 		int a = server.AddPlayer("Archer"), b = server.AddPlayer("Bowman"), c = server.AddPlayer("Cleric");
-		server.ApplyToAlliance(a, id);
 		server.ApplyToAlliance(b, id);
+		server.ApplyToAlliance(a, id);
 		Tap("OnMemberClick", Shows<AllyList>);
 		Tap("applicationsButton", Shows<Applicants>);
 		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
