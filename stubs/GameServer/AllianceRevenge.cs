@@ -55,14 +55,14 @@ namespace GameServer
 			return r;
 		}
 
-		// The rival as the revenge shows it: the first deck, the heroes, no technologies, all soldiers.
+		// The rival as the revenge shows it: the first deck, the heroes, the technologies, the soldiers it holds.
 		AllianceRevenge RevengeOf(Revenge r)
 		{
 			Player o = players[r.RivalId];
 			return new AllianceRevenge(r.Id, r.CreatedAt, r.PersonId, r.RivalId, r.Challenger,
 				DeckDetailsOf(o),
 				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
-				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), RivalPerson(o), r.Loot, r.Status);
+				HeldSoldiers(o), RivalPerson(o), r.Loot, r.Status);
 		}
 
 		// A member fights a revenge that no one else fights and no one has won, within its time, on a

@@ -186,7 +186,13 @@ namespace GameServer
 				.Select(d => new BattleDeckDetail(o.Heroes.First(h => h.id == d.hero_id).hero_m_id, d.soldier_id, d.order_id)).ToList();
 			return new SyncGetRivalInfoResponse(RivalPerson(o), ArenaInfoOf(o) ?? new Sisters.ArenaInfo(SyncConfig(), null, null), new BattleDeckDetails(details),
 				new BattleHeroes(heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
-				new BattleDecreaseSoldiers(o.Soldiers.Select(s => new BattleDecreaseSoldier(s.Key, s.Value)).ToList())).Serialize();
+				HeldSoldiers(o)).Serialize();
+		}
+
+		// The soldiers a rival holds, as its army takes them into a battle.
+		static BattleDecreaseSoldiers HeldSoldiers(Player o)
+		{
+			return new BattleDecreaseSoldiers(o.Soldiers.Select(s => new BattleDecreaseSoldier(s.Key, s.Value)).ToList());
 		}
 
 		List<PersonHero> DeckHeroes(Player o)

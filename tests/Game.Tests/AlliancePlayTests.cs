@@ -242,6 +242,7 @@ public class AlliancePlayTests : IDisposable
 	// Job 23. A rival (the device's first account) beats a member of an alliance in an async battle:
 	// the player, who joined the alliance after, opens its profile from the embassy, sees the
 	// revenge counted and on the revenge board and opens the rival's profile from it. Its revenge
+	// (the rival's army leading the soldiers the rival holds, its pool filled at the tutorial's end)
 	// fought without auto mode (locked before a campaign's clear: its button hidden) is lost, the
 	// loss's city button reporting it, and the revenge is open again; with the campaign's first
 	// scenario cleared, fought again in auto mode, it is won: the loot the rival won is the
@@ -251,7 +252,7 @@ public class AlliancePlayTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
 		server = LoginFixture.Start(dir);
-		LoginFixture.PastTutorial();
+		ServiceTests.Await<bool>(done => G.playerService.EndTutorial(r => done(true)));
 		int rival = G.playerService.ID, member = server.AddPlayer("Member");
 		long alliance = server.AddAlliance(member, "Keep", true, 20);
 		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(member, () => done(true)));
@@ -274,6 +275,7 @@ public class AlliancePlayTests : IDisposable
 		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home && global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60).Count == 1), "the embassy");
 		Revenge(1);
 		WorldMapPlay.Start();
+		Assert.Contains(Enumerable.Range(0, BattleCondition.EnemyArmy.Length), i => BattleCondition.EnemyArmy[i].s_num > 0);
 		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		Assert.False(Player.Scenes.Tap("OnClickAutoButton"));
 		LoginFixture.Until(() => UnityEngine.Object.FindObjectsOfType<BattleUITipsMenu>().Any(m => m.GetComponentsInChildren<UILabel>().Any(l => l.text == "街へ")), "the loss's tips");
