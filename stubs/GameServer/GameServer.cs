@@ -131,6 +131,7 @@ namespace GameServer
 				Dictionary<string, object> reply;
 				try {
 					lock (gate) {
+						RefuseInMaintenance(call);
 						Authenticate(call);
 						reply = handler(call);
 					}

@@ -29,7 +29,9 @@ public class DailyTests
 	// A player past the tutorial at home on the day the account was made (no login bonus yet): the
 	// maintenance of the next day is noticed, the login news lists the data file's two; when the
 	// day ends the game asks to restart, and the restart's login brings the next day's bonus (two
-	// days in a row), whose chest opened sends its box to the present box.
+	// days in a row), whose chest opened sends its box to the present box. On a server in the
+	// maintenance of the next day, a new device's title reads the master version, and the account
+	// that its name entry makes is refused: the maintenance's notice shows, with its end.
 	[Fact]
 	public void TheNextGameDayBringsItsLoginBonus()
 	{
@@ -61,6 +63,16 @@ public class DailyTests
 			G.rewardService.ClearRewardListCache();
 			DataModel.IRewardElement bonus = ServiceTests.Await<System.Collections.Generic.List<DataModel.IRewardElement>>(done => G.rewardService.GetNotOpenedList(done)).Single();
 			Assert.Equal("ログインボーナス", bonus.Description);
+
+			server.Dispose();
+			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2030-01-16T04:10:00Z");
+			server = LoginFixture.Open(Path.Combine(dir, "maintenance"));
+			LoginFixture.OpenMaster();
+			LoginFixture.ToTerms();
+			Model.Instance.CreateAccount("Newcomer", Sisters.CivilizationType.BRITONS, Sisters.LanguageCode.en, null, () => { });
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is NotificationScreen), "maintenance shown");
+			Assert.Contains("label mainText: Server maintenance", Screen());
+			Assert.Contains("終了予定時刻：01/16/2030 06:00 UTC", Screen());
 		} finally {
 			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
 			LoginFixture.Stop(server, dir);
