@@ -408,11 +408,13 @@ namespace Home
 		}
 
 		/// <summary>
-		/// The player changed civilization: the city takes its look, and a new age its music.
+		/// The player changed civilization: the city takes its look, the header its level, and a new
+		/// age its music.
 		/// </summary>
 		public void SetProductionChangeCivilization(int beforeAge)
 		{
 			ObjManager.ChangeCivilization();
+			UISceneManager.Instance.ResourcesUI.RefreshLabels();
 			Util.PlayBGM(beforeAge);
 			shownCivilizationLevel = Model.Instance.D.City.PlayerCivilization.CurrentCivilization.Level;
 			if (HomeTopUI.Instance != null) { HomeTopUI.Instance.RefreshBuildableNum(); }

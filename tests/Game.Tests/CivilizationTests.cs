@@ -23,10 +23,11 @@ public class CivilizationTests
 
 	// The civilization list's detail changes the civilization to the Celts for nothing and back to
 	// the Britons for 20 gems (a change within the wait is charged: the list tells the time until a
-	// free one, the detail's change asks as before); the header's
-	// civilization button then advances the age (300 food and wood, a minute, begun at once) and
-	// speeds it up for a gem; the third age asks civilization level 2, so the dialog's OK shows why
-	// and nothing is spent. The next login brings the Britons at the second age back.
+	// free one, the detail's change asks as before), the header showing each civilization and the
+	// gems left; the header's civilization button then advances the age (300 food and wood, a
+	// minute, begun at once) and speeds it up for a gem; the third age asks civilization level 2,
+	// so the dialog's OK shows why and nothing is spent. The next login brings the Britons at the
+	// second age back.
 	[Fact]
 	public void CivilizationChangesAndAdvancesItsAge()
 	{
@@ -34,11 +35,14 @@ public class CivilizationTests
 		GameServer.Server server = null;
 		try {
 			server = AtHome(dir);
+			HeaderUI header = UISceneManager.Instance.ResourcesUI;
 			ChangeTo("bottomCell", () => Current<UICommonDialog>());
 			TapUntil("OnButton1Click", () => G.playerCivilization.CurrentCivilization.CivilizationID == 2);
+			Until(() => header.civIcon.spriteName == DMUtility.CivilizationToIconName(2, 1), "the header's civilization");
 			ChangeTo("topCell", () => Current<UICommonDialog>());
 			TapUntil("OnButton1Click", () => G.playerCivilization.CurrentCivilization.CivilizationID == 1);
 			Assert.Equal(30, G.playerService.VirtualMoney);
+			Until(() => header.labelGem.text == "30", "the header's gems");
 
 			DataModel.ICivilization civ = G.playerCivilization.CurrentCivilization;
 			TapUntil("OnClickCiviButton", () => Current<EvolveAgeDialog>());
