@@ -57,7 +57,9 @@ namespace Player
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
 		// parts, with the runner of the scripts updated every few frames (the header's). A child
 		// "(complete)" holds only the scripts listed (the civilization list has no protocol holder:
-		// the screen sets its own protocol).
+		// the screen sets its own protocol); one "(inactive)" is saved inactive (a player's dominance
+		// event's information holds its alliance part, whose member button leads to the alliance's
+		// ranking, hidden).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB SkippedUpdateRunner",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -385,6 +387,10 @@ namespace Player
 			"Prefabs/WorldMap/WorldMapOpponent: UIWidget WorldMapOpponentCtrl",
 			"Prefabs/WorldMap/WorldMapOpponent > pinButton: UIButtonEvent onClick=WorldMapOpponentCtrl.OnClickPin",
 			"Prefabs/WorldMap/WorldMapOpponent > FightTag: UIButtonEvent onClick=WorldMapOpponentCtrl.OnTapBattle",
+			"Prefabs/Dominance/DominanceInformationScreen > alliance/memberInfoButton: UIButtonAOE",
+			"Prefabs/Dominance/DominanceInformationScreen: UIPanel DominanceInformationScreen",
+			"Prefabs/Dominance/DominanceInformationScreen > alliance/memberInfoButton: UIButtonEvent onClick=DominanceInformationScreen.OnClickMemberInfoButton",
+			"Prefabs/Dominance/DominanceInformationScreen > alliance (inactive):",
 			"Prefabs/PreBattle/BattlePreparation > playerDeck/mainHeroItem: BattlePreparationMainHeroItem",
 			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems0: BattlePreparationDeckItem",
 			"Prefabs/PreBattle/BattlePreparation > playerDeck/deckItems1: BattlePreparationDeckItem",
@@ -511,10 +517,11 @@ namespace Player
 				EngineHost.RegisterScene(name, () => Build(name, objects), (int)Enum.Parse(typeof(SceneName), name));
 			}
 			foreach (string line in prefabs) {
-				string[] parts = line.Split(':'), path = parts[0].Replace(" (complete)", "").Split('>');
+				string[] parts = line.Split(':'), path = parts[0].Replace(" (complete)", "").Replace(" (inactive)", "").Split('>');
 				GameObject go = Resources.Load<GameObject>(path[0].Trim());
 				if (path.Length > 1) go = go.transform.Find(path[1].Trim()).gameObject;
 				if (parts[0].EndsWith(" (complete)")) EngineHost.Complete(go);
+				if (parts[0].EndsWith(" (inactive)")) go.SetActive(false);
 				AddScripts(go, parts[1], parts[0]);
 			}
 			foreach (string[] line in controllers.Select(l => l.Split(':', '>')))

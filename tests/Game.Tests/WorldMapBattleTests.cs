@@ -186,7 +186,8 @@ public class WorldMapBattleTests : IDisposable
 	// pin tapped once shows its battle tag (a second tap opens the profile), the battle won with
 	// the auto mode scores the rows' base points times the coefficients of its axes and brings the
 	// day's first battle's and first win's rewards (40 gold, 60 food); the event's information
-	// shows the points and the first rank, and its ranking's top page the player first.
+	// shows the points and the first rank (and no alliance's member ranking: the event is a
+	// player's), and its ranking's top page the player first.
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -273,6 +274,7 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.TapShown("OnButtonClick 島々の大戦");
 		Until(() => WorldMapPlay.Current is DominanceInformationScreen, "the event's information");
 		Assert.Equal(new[] { points.ToString(), "1" }, new[] { WorldMapPlay.Label("totalPointLabel")[0], WorldMapPlay.Label("totalRankLabel")[0] });
+		Assert.False(Player.Scenes.Tap("OnClickMemberInfoButton"));
 		DominanceRanking top = ServiceTests.Await<IList<DominanceRanking>>(done => G.dominanceService.Dominance.GetRanking(
 			G.dominanceService.PersonDominance.DivisionId, DominanceRankingAwardType.total, 1, done)).First();
 		Assert.Equal(new[] { G.playerService.ID, 1, points }, new[] { top.person.id, top.rank, top.point });
