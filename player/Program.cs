@@ -11,6 +11,8 @@
 //   screen      prints the open screens, the text of their labels and buttons, their toggles (on or
 //               off) and their handlers
 //   drag DX DY  drags the city's building being placed or moved by DX, DY tiles (a finger's swipe)
+//   swipe DX DY swipes a finger by DX, DY pixels (y upwards) over the current screen's list, which
+//               scrolls and builds the cells that come into view
 //   pause       suspends the game as the device does when the player leaves it (focus lost, paused)
 //   resume      brings it back (unpaused, focused)
 //   quit
@@ -39,6 +41,9 @@ namespace Player
 				else if (words[0] == "drag" && words.Length == 2 && (xy = words[1].Split(' ')).Length == 2 && int.TryParse(xy[0], out n) && int.TryParse(xy[1], out m)) {
 					if (!Scenes.Drag(n, m)) Console.WriteLine("nothing being placed or moved to drag");
 				}
+				else if (words[0] == "swipe" && words.Length == 2 && (xy = words[1].Split(' ')).Length == 2 && int.TryParse(xy[0], out n) && int.TryParse(xy[1], out m)) {
+					if (!Scenes.Swipe(n, m)) Console.WriteLine("no list to swipe");
+				}
 				else if (words[0] == "frames" && words.Length == 2 && int.TryParse(words[1], out n)) Scenes.Run(n);
 				else if (words[0] == "tap" && words.Length == 2) {
 					if (!Scenes.Tap(words[1])) Console.WriteLine("nothing to tap named " + words[1]);
@@ -46,7 +51,7 @@ namespace Player
 				else if (words[0] == "type" && words.Length == 2) {
 					if (!Scenes.Type(words[1].Replace("\\b", "\b"))) Console.WriteLine("no input to type into");
 				}
-				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, drag DX DY, pause, resume, quit");
+				else Console.WriteLine("commands: tap NAME, type TEXT, frames N, screen, drag DX DY, swipe DX DY, pause, resume, quit");
 			}
 			Application.Quit();
 		}

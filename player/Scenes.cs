@@ -231,9 +231,9 @@ namespace Player
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
-			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick",
+			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick UIDragScrollView",
 			"Prefabs/Common/UI/BoostItem/BoostItemIcon: UIWidget BoostItemContentCell BoxCollider UIButtonEvent onClick=BoostItemContentCell.OnSelected",
-			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell",
+			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell UIDragScrollView",
 			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
 			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",
 			"Prefabs/SceneHome/UI/SNSPostDialog: UIPanel SNSPostDialog",
@@ -337,6 +337,8 @@ namespace Player
 			"Prefabs/Common/UI/SortDialog/SortDialog3 > dialogColumns2: UIJITContent",
 			"Prefabs/Common/UI/SortDialog/SortDialog3: UIPanel SortDialog",
 			"Prefabs/Common/UI/SortDialog/SortCell: UIWidget SortCell",
+			// A language's cell is chosen by a click; like the shop's cells, it drags its list (UIDragScrollView).
+			"Prefabs/Option/LanguageCell: UIWidget LanguageCell BoxCollider UIButtonEvent onClick=LanguageCell.OnLanguageCellSelected UIDragScrollView",
 			"Prefabs/Option/OptionBase: UIPanel OptionBase",
 			"Prefabs/Option/OptionBase > bgmToggle: BoxCollider UIToggle onChange=OptionBase.OnBgmChange",
 			"Prefabs/Option/OptionBase > seToggle: BoxCollider UIToggle onChange=OptionBase.OnSeChange",
@@ -376,6 +378,10 @@ namespace Player
 			"Prefabs/Startup/LoginNewsDialog > scrollView/listRoot (complete): UIJITContent",
 			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
 			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
+			// The information screen's tabs, one for each kind of notice that its code switches to.
+			"Prefabs/Information/InformationTop > newsTab: BoxCollider UIButton InformationTab type=News",
+			"Prefabs/Information/InformationTop > managementTab: BoxCollider UIButton InformationTab type=Management",
+			"Prefabs/Information/InformationTop > allianceTab: BoxCollider UIButton InformationTab type=Alliance",
 			"Prefabs/Help/HelpDetail: UIPanel HelpDetailScreen",
 			"Prefabs/Reward/RewardReceiptDialog: UIPanel RewardReceiptDialog",
 			"Prefabs/Reward/RewardReceiptDialog > closeButton: UIButtonEvent onClick=RewardReceiptDialog.OnCloseButtonTap",
@@ -790,6 +796,20 @@ namespace Player
 			EngineHost.Touch(to);
 			EasyTouch.Raise(EasyTouch.EventType.On_Swipe, new Gesture { position = to, startPosition = from.Value });
 			EasyTouch.Raise(EasyTouch.EventType.On_SwipeEnd, new Gesture { position = to, startPosition = from.Value });
+			return true;
+		}
+
+		/// <summary>
+		/// A finger's swipe of dx, dy screen pixels (y upwards) over the current screen's list: it
+		/// goes down on the first part that drags the list (a cell's UIDragScrollView), moves in
+		/// steps and lifts; the list's scroll view follows it (and its momentum, over the next
+		/// frames) and builds the cells that come into view.
+		/// </summary>
+		public static bool Swipe(int dx, int dy)
+		{
+			UIDragScrollView on = Screens().Take(1).SelectMany(n => n.GetComponentsInChildren<UIDragScrollView>()).FirstOrDefault();
+			if (on == null) return false;
+			UICamera.Drag(on.gameObject, new Vector2(dx, dy), 10);
 			return true;
 		}
 

@@ -101,8 +101,11 @@ public class LanguageSelectDialog : UISceneNode {
     this.selectedLanguage = this.currentLanguage;
     // Falls back to the first row when the current language is not found among the enum values.
     this.selectedIndex = 0;
-    // Rows follow enum declaration order, so the index of a language is its position in the enum.
+    // Rows follow enum declaration order; Undefined names no language and has no row.
     foreach (LanguageCode language in Enum.GetValues (typeof (LanguageCode))) {
+      if (language == LanguageCode.Undefined) {
+        continue;
+      }
       this.languageList.Add (language);
       if (language == this.currentLanguage) {
         this.selectedIndex = this.languageList.Count - 1;

@@ -121,9 +121,10 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		AtHomeAgain();
 	}
 
-	// The news screen lists the data file's two news given out by now, the latest first; one read
-	// (its detail) is sent as read as the screen is left, so the list fetched on the next visit
-	// holds it read and the other still new.
+	// The news screen lists the data file's two news given out by now, the latest first; its tabs
+	// switch to the alliance's news and the login news (none: no alliance, no login news now) and
+	// back; one read (its detail) is sent as read as the screen is left, so the list fetched on the
+	// next visit holds it read and the other still new.
 	[Fact]
 	public void NewsReadIsKeptRead()
 	{
@@ -131,6 +132,12 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Shows<InformationTop>();
 		Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed");
 		Assert.Equal(new[] { 121L, 120L }, G.newsService.InformationData.ManagementInfo.Select(n => n.id));
+		foreach (string tab in new[] { "allianceTab", "newsTab" }) {
+			Tap(tab);
+			Assert.True(LoginFixture.RunUntil(() => !Screen().Contains("label descriptionLabel: ")), tab + " lists none");
+		}
+		Tap("managementTab");
+		Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed again");
 		Tap("OnClickCell");
 		Shows<InformationDetail>();
 		Assert.Contains("label infoDescription: 始めた翌日から、毎日最初のログインで宝箱を開けられます。", Screen());
@@ -149,7 +156,9 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 	// The options from the menu: music and sound effects off, the Facebook link on, the city's
 	// growth notice switched; the language kept as it was (its dialog's OK with no other chosen);
 	// the simple graphics, which restart the game: the settings come back as they were left (the
-	// Facebook link's as the option service holds it: the screen sets no toggle from it).
+	// Facebook link's as the option service holds it: the screen sets no toggle from it). Then
+	// English, reached by swiping the language list back, restarts the game in English, as the
+	// login reports the server kept it; Japanese again restarts it in Japanese.
 	[Fact]
 	public void OptionsAreKeptOverTheRestart()
 	{
@@ -177,12 +186,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Tap("OnButton1Click");
 		Shows<UICommonDialog>();
 		Assert.Contains("ゲームを再起動します。", Screen());
-		Tap("OnButton0Click");
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Joga), "restarted");
-		Tap("OnClickScreen");
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Title), "title shown");
-		Tap("OnClickStart");
-		AtHomeAgain();
+		Restart();
 		Tap("menuButton");
 		Shows<HomeMenuDialog>();
 		Tap("OnOptionClick");
@@ -195,7 +199,47 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Assert.Contains("toggle cityGrowthToggle: " + (growth ? "off" : "on"), Screen());
 		Tap("okButton");
 		Shows<OptionBase>();
-		Tap("windowBack");
+		Tap("OnChangeLanguageClick");
+		Shows<LanguageSelectDialog>();
+		Func<string> shown = () => string.Join(" ", UISceneManager.Instance.Current.GetComponentsInChildren<UILabel>().Where(l => l.name == "languageLabelAOE").Select(l => l.text).OrderBy(t => t, StringComparer.Ordinal));
+		Assert.Equal("日本語 繁體中文 한국어", shown());
+		Assert.True(Player.Scenes.Swipe(150, 0));
+		Assert.True(LoginFixture.RunUntil(() => shown() == "English 日本語 繁體中文"), "the list swiped back to its first language");
+		ChangeLanguage("English", "言語をEnglishに変更しますか？ゲームを再起動します。", "ゲームを再起動します。");
+		Assert.Equal(Sisters.LanguageCode.en, G.playerService.Language);
+		Assert.Contains("label arenaMatchingInfoLabel: Arena", Screen());
+		Tap("menuButton");
+		Shows<HomeMenuDialog>();
+		Tap("OnOptionClick");
+		Shows<OptionBase>();
+		Tap("OnChangeLanguageClick");
+		Shows<LanguageSelectDialog>();
+		ChangeLanguage("日本語", "Change the language to 日本語? The game will restart.", "Game will restart.");
+		Assert.Equal(Sisters.LanguageCode.ja, G.playerService.Language);
+		Assert.Contains("label arenaMatchingInfoLabel: アリーナ", Screen());
+	}
+
+	// The language dialog's cell of that name chosen and confirmed (each dialog's text in the
+	// language shown): the server hears of it and the game restarts.
+	static void ChangeLanguage(string name, string confirm, string restart)
+	{
+		Tap(name);
+		Tap("OnOKButtonClick");
+		Shows<UICommonDialog>();
+		Assert.Contains("label textArea: " + confirm, Screen());
+		Tap("OnButton1Click");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UICommonDialog && Screen().Contains("label textArea: " + restart + "\n")), "restart asked");
+		Restart();
+	}
+
+	// The restart's dialog accepted: the splash and the title lead home again.
+	static void Restart()
+	{
+		Tap("OnButton0Click");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Joga), "restarted");
+		Tap("OnClickScreen");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Title), "title shown");
+		Tap("OnClickStart");
 		AtHomeAgain();
 	}
 

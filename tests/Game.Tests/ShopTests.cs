@@ -82,8 +82,9 @@ public class ShopTests : IDisposable
 	// present retrieved) and the second hero of the avatar list worn. An ID of nobody is refused;
 	// the Facebook list links the account to the SNS and lists its friends (none: the SNS is not
 	// on this machine). The shop's sale tab's starter pack (15 gems: a ticket and 300 stone,
-	// once), the item tab's ticket (10 gems) and a tenth of the storage's food; the medal shop's
-	// ticket wants proof points the player lacks; the purchase history lists the three. Gems from
+	// once), the item tab's ticket (10 gems), a tenth of the storage's food and, swiped into view
+	// further down, a boost item (8 gems); the medal shop's ticket wants proof points the player
+	// lacks; the purchase history lists the four (the first swiped into view). Gems from
 	// the store, which no test call set, are cancelled: no payment reaches the server. The secret
 	// box's friendship box wants friend points the player lacks; the hero box, paid with gems
 	// instead of a ticket, gives its super rare hero, and again breaks its limit; a ticket gives
@@ -148,13 +149,21 @@ public class ShopTests : IDisposable
 		TapUntil("OnCellClick 食料 +10%", Current<ShopPurchaseDialog>);
 		TapUntil("OnBuyClick", Bought(gems - 25));
 		gems = G.playerService.VirtualMoney;
+		Assert.True(Player.Scenes.Swipe(-300, 0));
+		Until(() => Labels("itemNameLabel").Contains("戦の角笛 x 1"), "the boost items swiped into view");
+		TapUntil("OnCellClick 戦の角笛 x 1", Current<ShopPurchaseDialog>);
+		TapUntil("OnBuyClick", Bought(gems, 8));
+		Assert.Equal(1, G.itemService.GetItemById(401).Amount);
+		gems -= 8;
 		Tap("OnProofPointClick");
 		TapUntil("OnCellClick", Current<ShopPurchaseDialog>);
 		TapUntil("OnBuyClick", Current<UICommonDialog>);
 		Assert.Equal(new[] { "勲章が足りません。" }, Labels("textArea"));
 		Tap("OnButton0Click");
 		TapUntil("OnShopLogClick", () => Current<ShopBuyHistory>() && Labels("itemNameLabel").Length == 3);
-		Assert.Equal(new[] { "食料", "ゴールドチケット", "スターターパック" }, Labels("itemNameLabel"));
+		Assert.Equal(new[] { "戦の角笛", "食料", "ゴールドチケット" }, Labels("itemNameLabel"));
+		Assert.True(Player.Scenes.Swipe(-300, 0));
+		Until(() => Labels("itemNameLabel").Contains("スターターパック"), "the first purchase swiped into view");
 		TapUntil("windowBack", Current<ShopBase>);
 		Assert.Null(Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer);
 		Tap("OnGemClick");
@@ -197,7 +206,7 @@ public class ShopTests : IDisposable
 		Assert.Equal(new object[] { "Knight", 101, icon, Sisters.SnsType.facebook }, new object[] { G.playerService.Name, G.playerService.TitleID, G.playerService.IconHeroMID, G.playerService.SnsType });
 		Assert.Equal(new[] { gems - 20, heroes + 2, tickets + 1, 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount });
 		lock (log) {
-			Assert.Equal(3, log.Count(l => l.Contains(" bought ")));
+			Assert.Equal(4, log.Count(l => l.Contains(" bought ")));
 			Assert.Equal(3, log.Count(l => l.Contains(" drew hero ")));
 			Assert.Contains(log, l => l.Contains("/google/pre_purchase -> ok"));
 			Assert.DoesNotContain(log, l => l.Contains("/google/purchase"));
