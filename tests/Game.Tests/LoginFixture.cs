@@ -154,6 +154,14 @@ static class LoginFixture
 		Until(shown, "after " + name);
 	}
 
+	/// <summary>Fails when a label that shows holds a dictionary key (upper-case words joined by
+	/// underscores), a word that the rows lack.</summary>
+	public static void NoKeyShown(string where)
+	{
+		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+			Assert.False(label.gameObject.activeInHierarchy && System.Text.RegularExpressions.Regex.IsMatch(label.text, @"\b[A-Z][A-Z0-9]*(_[A-Z0-9]+)+\b"), where + " shows " + label.text);
+	}
+
 	/// <summary>Runs frames until done (false after a minute).</summary>
 	public static bool RunUntil(Func<bool> done)
 	{

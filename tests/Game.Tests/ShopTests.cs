@@ -156,6 +156,10 @@ public class ShopTests : IDisposable
 		TapUntil("OnShopLogClick", () => Current<ShopBuyHistory>() && Labels("itemNameLabel").Length == 3);
 		Assert.Equal(new[] { "食料", "ゴールドチケット", "スターターパック" }, Labels("itemNameLabel"));
 		TapUntil("windowBack", Current<ShopBase>);
+		Tap("OnGemPurchaseLogClick");
+		TapUntil("OnHoldingsClick", () => Labels("totalVirtualMoney").Any(t => t != ""));
+		Assert.Equal(new[] { "所持ジェム：" + G.playerService.VirtualMoney, "無償ジェム：" + G.playerService.VirtualMoney }, Labels("totalVirtualMoney").Concat(Labels("freeVirtualMoney")));
+		TapUntil("windowBack", Current<ShopBase>);
 		Assert.Null(Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer);
 		Tap("OnGemClick");
 		TapUntil("OnCellClick", Current<UICommonDialog>);
@@ -192,6 +196,8 @@ public class ShopTests : IDisposable
 		TapUntil("windowBack", () => Current<SNSPostDialog>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
 		Assert.Equal(new[] { "Knightのもとにジャンヌが仲間入りしました！" }, Labels("topLabel"));
 		TapUntil("closeButton", () => UISceneManager.Instance.Current is UIHomeScene);
+		Menu("OnItemClick", () => Current<HomeHorizontalListUI>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
+		LoginFixture.NoKeyShown("the item list");
 
 		Assert.True(ServiceTests.Await<bool>(done => Model.Instance.Login(() => done(true), false)));
 		Assert.Equal(new object[] { "Knight", 101, icon, Sisters.SnsType.facebook }, new object[] { G.playerService.Name, G.playerService.TitleID, G.playerService.IconHeroMID, G.playerService.SnsType });

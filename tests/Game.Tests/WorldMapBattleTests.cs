@@ -114,6 +114,7 @@ static class WorldMapPlay
 	{
 		Until(() => Current is WorldMapScreen, "the world map");
 		TapUntil("OnCellClick", () => Current is WorldMapScenarioDetailScreen, "the scenario");
+		LoginFixture.NoKeyShown("the scenario");
 		TapShown(difficulty == CampaignDifficulty.easy ? "OnEsayClick" : difficulty == CampaignDifficulty.normal ? "OnNormalClick" : "OnHardClick");
 	}
 
@@ -199,6 +200,8 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.TapUntil("changeFocusBuildingButton", () => Battle.UI.SpawnHeroRingMenu.Menu != null, "the garrison's heroes");
 		WorldMapPlay.TapShown("OnMenuClick");
 		Until(() => BattleModel.BattleBattalionModel.Get(DataModel.BattleCondition.MyArmy.GroupID).HeroSortieCount > 0, "a hero sent out");
+		Until(() => UnityEngine.Object.FindObjectsOfType<BattleUILogObject>().Length > 0, "the battle's log");
+		LoginFixture.NoKeyShown("the battle");
 		WorldMapPlay.Finish(false);
 		Assert.True(G.campaignService.HasCleared(1, CampaignDifficulty.easy));
 		Assert.Equal(new[] { food + 100, wood + 100 }, new[] { G.playerService.Food, G.playerService.Wood });
@@ -212,6 +215,8 @@ public class WorldMapBattleTests : IDisposable
 		Assert.True(G.battleSrvc.IsAsyncBattleTutorial);
 		Dialog("OnButtonClick");
 		WorldMapPlay.Rival();
+		Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the NPC's preparation screen");
+		LoginFixture.NoKeyShown("the NPC's preparation");
 		WorldMapPlay.Start();
 		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		WorldMapPlay.Tap("OnClickAutoButton");
@@ -257,6 +262,7 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.TapShown("OnEsayClick");
 		WorldMapPlay.Fight(false);
 		Until(() => WorldMapPlay.Current is EasyTutorialUI, "the event's tutorial after its start effect");
+		LoginFixture.NoKeyShown("the event's tutorial");
 		WorldMapPlay.TapShown("OnClickClose");
 		var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
 		Action<string> print = server.Log;
