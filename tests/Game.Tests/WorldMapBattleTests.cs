@@ -282,6 +282,11 @@ public class WorldMapBattleTests : IDisposable
 		DominanceRanking top = ServiceTests.Await<IList<DominanceRanking>>(done => G.dominanceService.Dominance.GetRanking(
 			G.dominanceService.PersonDominance.DivisionId, DominanceRankingAwardType.total, 1, done)).First();
 		Assert.Equal(new[] { G.playerService.ID, 1, points }, new[] { top.person.id, top.rank, top.point });
+		WorldMapPlay.TapShown("OnClickRankingButton");
+		Until(() => WorldMapPlay.Current is RankingScreen, "the event's ranking");
+		WorldMapPlay.TapShown("OnClickSubButton");
+		Until(() => WorldMapPlay.Current is UICommonDialog, "the ranking's classes");
+		LoginFixture.NoKeyShown("the ranking's classes");
 	}
 
 	// A tap that a dialog refuses (a chronicle before the async battles' tutorial ends, a locked
