@@ -480,8 +480,8 @@ namespace Player
 		// bundles whose names begin so ("asset > child @Layer (x y z): scripts" for a child on a
 		// layer of LayerConst, at a place): a building's model its mesh, the collider that a tap hits
 		// and the path collider (whose bounds the A* grid updates), over the building's tiles from
-		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
-		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
+		// its corner (a town centre 4 x 4, a statue, the production buildings, the barracks, the army
+		// house, the storehouse, the marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
 		// say); a unit's its mesh and animator; the map's object placement the two sides' bases (and the
 		// point where reinforcements come out), a garrison's model also its animator (which its
 		// collapse plays); the AI of the player's auto mode its heroes' sortie,
@@ -497,6 +497,8 @@ namespace Player
 			"building-lumber-camp|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-lumber-camp|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
 			"building-mining-camp|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-mining-camp|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
 			"building-gold-mine|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-gold-mine|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-barracks|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-barracks|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
+			"building-army-house|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-army-house|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
 			"building-storehouse|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-storehouse|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
 			"building-marketplace|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-marketplace|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
 			"building-expand-rock|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-expand-rock|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",

@@ -876,6 +876,9 @@ INSERT INTO building_level_m (building_m_id, building_level, description, short_
 INSERT INTO building_limit_m (building_m_id, min_player_level, build_limit) VALUES (21, 1, 2);
 INSERT INTO building_graphic_m (building_m_id, age, civilization_common, grade) VALUES (21, 1, 1, 0);
 INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) VALUES (21, 1, 20), (21, 2, 40);
+-- The models of both, which a finger touches in the city (for the civilization exp of a completion).
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'building-barracks-age1.unity3d', 1024, '', 1), (2, 'building-army-house-age1.unity3d', 1024, '', 1);
 
 -- The spearman (technology 20 opens it), and both soldiers' look in each civilization (the
 -- civilizations past the second wear the first one's).
