@@ -848,7 +848,7 @@ namespace Player
 			return false;
 		}
 
-		/// <summary>Each open screen and bar: its labels and buttons with their text, its toggles, and its click handlers; the city's buildings by name, or the visited city's.</summary>
+		/// <summary>Each open screen and bar: its labels and buttons with their text, its toggles, and its click handlers (but those that only disabled or hidden buttons call); the city's buildings by name, or the visited city's.</summary>
 		public static void Print(System.IO.TextWriter w)
 		{
 			foreach (UISceneNode screen in Screens())
@@ -876,7 +876,7 @@ namespace Player
 				w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
 			}
 			foreach (UIToggle toggle in node.GetComponentsInChildren<UIToggle>()) w.WriteLine("  toggle " + toggle.name + ": " + (toggle.value ? "on" : "off"));
-			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(Handlers).Select(m => m.Name).Distinct().ToList();
+			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(mb => Handlers(mb).Where(m => !Disabled(mb, m.Name))).Select(m => m.Name).Distinct().ToList();
 			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
 		}
 	}
