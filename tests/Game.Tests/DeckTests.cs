@@ -88,7 +88,8 @@ public class DeckTests
 			TapUntil("OnHeroSelectClick", Current<HeroEnchantViewCtrl>);
 			Tap("OnCellClick 2");
 			Tap("OnCellClick 1");
-			TapUntil("goEnchantButton", () => G.deckService.GetHeroByID(2).Level == 2);
+			TapUntil("goEnchantButton", Current<HeroEnchantConfirm>);
+			TapUntil("okButton", () => G.deckService.GetHeroByID(2).Level == 2);
 			Assert.Equal(new[] { 200, 0 }, new[] { G.deckService.GetHeroByID(2).TotalExp, G.itemService.GetItemById(20).Amount });
 			Assert.Equal(new ResourceSet(900, 900, 1000, 1000), G.city.Resource);
 
