@@ -1,6 +1,7 @@
 // The start: a console program that plays the engine's part. It builds the scenes the game asks for
 // (Scenes.cs), loads Opening, and reads the host's touch screen from standard input:
-//   tap NAME    clicks the named object of the open screens (its button or toggle acts) or touches
+//   tap NAME    clicks the named object of the open screens (its button or toggle acts; the one
+//               that shows, not one scrolled out of its list's view) or touches
 //               the named object of the world (a building), or calls the click handler of that name
 //               on an open screen (see `screen`), unless only disabled or hidden buttons call it
 //   tap HANDLER TEXT  calls that click handler on the part (a list's cell) that shows TEXT

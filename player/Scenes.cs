@@ -51,7 +51,9 @@ namespace Player
 		// of its level-up buttons); a civilization list's cell (two civilizations, top and bottom)
 		// clicks through its button; the civilization detail, the age dialog and the age's
 		// announcement list two effects (an effect row's values compare two labels); a technology
-		// tree's cells click through their button; a deck member's hero buttons call its own handler;
+		// tree's cells click through their button; a deck member's hero buttons call its own handler,
+		// and the deck's and the secret box's pages lie side by side in a grid that holds nothing else;
+		// the copyright notices scroll down a view about the screen's size;
 		// the battle footer's auto button calls its handler, and a loss's tips menu three buttons (its
 		// first three children) theirs;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
@@ -289,12 +291,12 @@ namespace Player
 			"Prefabs/Deck/DeckPanel > deckMembers4/emptyHeroButton4: UIButtonEvent onClick=DeckMemberCtrl.OnHeroClick",
 			"Prefabs/Deck/DeckPanel: DeckPanelCtrl addDeckComponents.addDeck=addDeck addDeckComponents.additionalCostLabel=additionalCostLabel addDeckComponents.additionalCurrentLabel=additionalCurrentLabel",
 			"Prefabs/Deck/DeckScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
-			"Prefabs/Deck/DeckScreen > scrollView/eventList: UICenterOnChild",
+			"Prefabs/Deck/DeckScreen > scrollView/eventList (complete): UIGrid UICenterOnChild",
 			"Prefabs/Deck/DeckScreen: UIPanel DeckScreen scrollViewSetPage=scrollView",
 			"Prefabs/Deck/DeckScreen > leftArrowButton: UIButtonEvent onClick=DeckScreen.LeftArrowButtonClick",
 			"Prefabs/Deck/DeckScreen > rightArrowButton: UIButtonEvent onClick=DeckScreen.RightArrowButtonClick",
 			"Prefabs/SecretBox/SecretBoxScreen > scrollView: UIPanelMod UIScrollViewMod horizontalScrollBar= UIScrollViewSetPage",
-			"Prefabs/SecretBox/SecretBoxScreen > scrollView/eventList: UICenterOnChild",
+			"Prefabs/SecretBox/SecretBoxScreen > scrollView/eventList (complete): UIGrid UICenterOnChild",
 			"Prefabs/SecretBox/SecretBoxScreen: UIPanel SecretBoxScreen scrollViewPanel=scrollView scrollViewSetPage=scrollView",
 			"Prefabs/SecretBox/SecretBoxScreen > leftArrowButton: UIButtonEvent onClick=SecretBoxScreen.LeftArrowButtonClick",
 			"Prefabs/SecretBox/SecretBoxScreen > rightArrowButton: UIButtonEvent onClick=SecretBoxScreen.RightArrowButtonClick",
@@ -533,7 +535,8 @@ namespace Player
 		// of the class it holds: "field.inner=value"): a number's, a text's or an enum's value, a
 		// vector "x,y,z" (of a field or property: a collider's centre and size, a transform's
 		// localEulerAngles), or the prefab's object of that name (a child of the script's object where
-		// there is none yet), with a component of the field's type where it holds one; for an event
+		// there is none yet), with a component of the field's type where it holds one (the blank one
+		// made for the field goes: its scripts would run beside the prefab's); for an event
 		// list, "Script.Method" of the prefab that the event calls (the script on the object or the
 		// nearest above it, else the prefab's first); for a list of objects (or of their scripts), their names "a,b";
 		// "field=" where the prefab holds none (the blank one made for it goes). "State>Function"
@@ -715,7 +718,7 @@ namespace Player
 
 		/// <summary>
 		/// Clicks the named object of the open screens (or of the scene, or the city's building of
-		/// that name) as a finger would, so its button or toggle acts (an object of the world is
+		/// that name) as a finger would, the one that shows (see InView), so its button or toggle acts (an object of the world is
 		/// tapped where it shows on the screen, unless it is a button of a view of its own, a
 		/// technology tree's cell); else calls the click handler of that name on an open screen or
 		/// bar (or on a part of one, a list's first cell for instance, or with "HANDLER TEXT" the
@@ -723,8 +726,8 @@ namespace Player
 		/// </summary>
 		public static bool Tap(string name)
 		{
-			GameObject go = Screens().SelectMany(n => Tree(n.transform)).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
-				?? GameObject.Find(name) ?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
+			GameObject go = Screens().SelectMany(n => Tree(n.transform)).Concat(new[] { GameObject.Find(name) }).FirstOrDefault(g => g != null && g.name == name && g.activeInHierarchy && InView(g))
+				?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
 			Vector3? at = go != null && !Under<UIRoot>(go.transform) && go.GetComponents<UIButtonEvent>().Length == 0 ? Shown(go) : null;
 			if (at != null) {
 				EngineHost.Touch(at.Value);
@@ -741,19 +744,35 @@ namespace Player
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
-					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1]) || Disabled(mb, m.Name)) continue;
+					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1]) || Disabled(mb, m.Name) || !InView(mb.gameObject)) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}
 			// Else what shows that text (one cell of a list, one choice of a dialog): the nearest of
 			// its label and the label's parents that a click reaches.
-			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy);
+			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy && InView(l.gameObject));
 			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
 				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)) {
 					UICamera.Click(t.gameObject);
 					return true;
 				}
 			return false;
+		}
+
+		// A finger reaches only what shows: an object (a widget's rectangle) wholly outside the visible
+		// area of a scroll view above it (a page or a cell scrolled away) is out of its reach.
+		static bool InView(GameObject go)
+		{
+			UIWidget widget = go.GetComponents<UIWidget>().FirstOrDefault();
+			Vector3[] at = widget != null ? widget.worldCorners : Enumerable.Repeat(go.transform.position, 4).ToArray();
+			for (Transform t = go.transform.parent; t != null; t = t.parent) {
+				UIPanel panel = t.GetComponents<UIScrollView>().Length > 0 ? t.GetComponents<UIPanel>().FirstOrDefault() : null;
+				if (panel == null) continue;
+				Vector3 min = t.InverseTransformPoint(at[0]), max = t.InverseTransformPoint(at[2]);
+				Vector4 area = panel.finalClipRegion;
+				if (max.x < area.x - area.z / 2 || min.x > area.x + area.z / 2 || max.y < area.y - area.w / 2 || min.y > area.y + area.w / 2) return false;
+			}
+			return true;
 		}
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,

@@ -29,9 +29,10 @@ public class DeckTests
 	// third and second heroes out, the second into the fourth slot, and the leader refused; buys a
 	// second page for 50 gems, then finds no gems for a third; the deck is saved on leaving.
 	// The third hero, out of every deck, sells for 100 social points (rarity 1 at level 1), the
-	// leader, in a deck, does not; the points buy two training scrolls (50 each) in the point shop,
-	// which enchant the second hero (50 food and wood each at level 1; 200 exp: level 2). The next
-	// login brings it all back.
+	// leader, in a deck, does not; the two heroes left go into the second page (the one that shows).
+	// The points buy two training scrolls (50 each) in the point shop, which enchant the second hero
+	// once confirmed (50 food and wood each at level 1; 200 exp: level 2). The next login brings it
+	// all back.
 	[Fact]
 	public void HeroesAreDeckedSoldAndEnchanted()
 	{
@@ -76,6 +77,16 @@ public class DeckTests
 			TapUntil("OnButton0Click", Current<HeroDetailScreen>);
 			Assert.NotNull(G.deckService.GetHeroByID(1));
 			TapUntil("OnButtonBackClicked", AtHome);
+			TapUntil("OnClickDeck", Current<DeckScreen>);
+			TapUntil("rightArrowButton", () => Label("pageLabel") == "- 2 / 3 -");
+			TapUntil("emptyHeroButton0", Current<HeroListScreen>);
+			TapUntil("OnHeroSelectClick", Current<DeckScreen>);
+			TapUntil("emptyHeroButton1", Current<HeroListScreen>);
+			TapUntil("btnArrowRight", () => Label("rotateCountLabel") == "- 2 / 2 -");
+			TapUntil("OnHeroSelectClick", Current<DeckScreen>);
+			TapUntil("OnButtonBackClicked", () => AtHome() && !G.deckService.IsChanged);
+			Assert.Equal(new long[] { 1, 0, 0, 2, 0 }, Deck(0));
+			Assert.Equal(new long[] { 0, 0, 0, 1, 2 }, Deck(1).OrderBy(id => id));
 
 			Menu("OnShopClick", Current<ShopBase>);
 			Tap("OnPointClick");
@@ -97,6 +108,7 @@ public class DeckTests
 			Model.Instance.Login(() => done = true, false);
 			Assert.True(LoginFixture.RunUntil(() => done), "logged in again");
 			Assert.Equal(new long[] { 1, 0, 0, 2, 0 }, Deck(0));
+			Assert.Equal(new long[] { 0, 0, 0, 1, 2 }, Deck(1).OrderBy(id => id));
 			Assert.Equal(new[] { 2, 2, 0 }, new[] { G.deckService.DeckEnablePage, G.deckService.GetDecks().Length, G.playerService.VirtualMoney });
 			Assert.Equal(new long[] { 1, 2 }, G.deckService.GetOwnHeroes().Select(h => h.person_hero_id).OrderBy(id => id));
 			Assert.Equal(2, G.deckService.GetHeroByID(2).Level);
