@@ -379,6 +379,10 @@ namespace Player
 			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
 			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
 			"Prefabs/Help/HelpDetail: UIPanel HelpDetailScreen",
+			"prefabs/Help/Copyright > panel: UIPanelMod baseClipRegion=0,0,1200,600 UIScrollViewMod movement=Vertical",
+			"prefabs/Help/Copyright > panel/jitContent: UIJITContent",
+			"prefabs/Help/Copyright: UIPanel CopyrightScreen",
+			"Prefabs/Help/CopyrightCell: UIWidget CopyrightCell cell=CopyrightCell",
 			"Prefabs/Reward/RewardReceiptDialog: UIPanel RewardReceiptDialog",
 			"Prefabs/Reward/RewardReceiptDialog > closeButton: UIButtonEvent onClick=RewardReceiptDialog.OnCloseButtonTap",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",
@@ -590,7 +594,10 @@ namespace Player
 						continue;
 					}
 					GameObject held = f.FieldType.IsEnum ? null : Tree(go.transform.root).FirstOrDefault(g => g.name == set[1]) ?? go.transform.Find(set[1]).gameObject;
+					object blank = f.FieldType.IsEnum ? null : f.GetValue(holder);
+					GameObject stray = blank is Component ? ((Component)blank).gameObject : blank as GameObject;
 					f.SetValue(holder, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : f.FieldType == typeof(GameObject) ? (object)held : held.GetComponents(f.FieldType).FirstOrDefault() ?? held.AddComponent(f.FieldType));
+					if (stray != null && stray != held && stray.name == f.Name) Object.DestroyImmediate(stray);
 					continue;
 				}
 				Type type = Script(script);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Debug (to the console), Application (data folders under
 // GAME_DATA_DIR, level loading through the scene builders that EngineHost holds), PlayerPrefs kept in
-// a file, Resources (blank placeholders, no asset files exist), Screen, Input (nothing pressed),
+// a file, Resources (blank placeholders, no asset files exist, but the text resources that ship
+// under Resources/ beside the program), Screen, Input (nothing pressed),
 // Physics ray casts against box and sphere colliders, Gizmos, and the editor attributes.
 using System;
 using System.Collections.Generic;
@@ -189,7 +190,9 @@ namespace UnityEngine
 	}
 
 	// No asset files exist: every path gives a blank placeholder of the asked type, the same one for
-	// the same path. A prefab is an inactive-in-scene template that Instantiate copies.
+	// the same path, but a text resource that ships with the build (Resources/PATH.* beside the
+	// program, from src/Resources) is read from its file. A prefab is an inactive-in-scene template
+	// that Instantiate copies.
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
@@ -203,7 +206,13 @@ namespace UnityEngine
 			string key = type.FullName + ":" + path;
 			Object o;
 			if (s_cache.TryGetValue(key, out o) && o) return o;
-			return s_cache[key] = Placeholder(path, type);
+			return s_cache[key] = Shipped(path, type) ?? Placeholder(path, type);
+		}
+		static Object Shipped(string path, Type type)
+		{
+			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
+			string file = type == typeof(TextAsset) && Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+			return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
 		}
 		// What the host laid out for an asset (EngineHost.RegisterAsset): for "bundle|name" where
 		// the bundle's file name begins with that bundle (the longest such), else for the name.

@@ -199,9 +199,10 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		AtHomeAgain();
 	}
 
-	// Help from the menu: its two topics, a topic's pages and a page's text; the terms of use; an
-	// inquiry whose notice is first cancelled (no mail), then accepted: the mail application opens
-	// on the support address with the inquiry's kind as the subject.
+	// Help from the menu: its two topics, a topic's pages and a page's text; the terms of use; the
+	// copyright notices of the libraries that the game uses, a line each; an inquiry whose notice is
+	// first cancelled (no mail), then accepted: the mail application opens on the support address
+	// with the inquiry's kind as the subject.
 	[Fact]
 	public void HelpPagesTermsAndInquiry()
 	{
@@ -224,6 +225,11 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 			Tap("OnTermsClicked");
 			Shows<TermsCtrl>();
 			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("利用規約 / ゲームを始めるには本規約に同意してください。")), "the terms' text");
+			Tap("windowBack");
+			Shows<HelpMenuScreen>();
+			Tap("OnCopyrightClicked");
+			Shows<CopyrightScreen>();
+			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label titleLabel: NGUI\n  label descLabel: NGUI: Next-Gen UI kit. Copyright (c) Tasharen Entertainment Inc.\n  label titleLabel: GoKit")), "the notices");
 			Tap("windowBack");
 			Shows<HelpMenuScreen>();
 			Tap("OnInquiryClicked");
