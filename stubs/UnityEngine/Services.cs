@@ -210,8 +210,9 @@ namespace UnityEngine
 		}
 		static Object Shipped(string path, Type type)
 		{
-			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
-			string file = type == typeof(TextAsset) && Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+			if (type != typeof(TextAsset)) return null;
+			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
 			return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
 		}
 		// What the host laid out for an asset (EngineHost.RegisterAsset): for "bundle|name" where
