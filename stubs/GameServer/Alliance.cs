@@ -71,26 +71,6 @@ namespace GameServer
 			VisitorPaths(api);
 		}
 
-		/// <summary>An alliance that player masterId founds, recruiting, in the default country (for a test's own call); its id.</summary>
-		public long AddAlliance(int masterId, string name, bool autoJoin, int maxMember)
-		{
-			lock (gate) {
-				if (!players.ContainsKey(masterId) || AllianceOf(masterId) != null) throw new ArgumentException("no player outside any alliance: " + masterId);
-				var a = new Alliance { Id = ++lastAllianceId, Name = name, MasterId = masterId, AutoJoin = autoJoin, MaxMember = maxMember, Country = Constant("COUNTRY_M_ID_DEFAULT") };
-				a.Emblem = Emblems(a).FirstOrDefault();
-				a.Members[masterId] = new Member { JoinedAt = Now };
-				alliances.Add(a);
-				OpenScout(a);
-				return a.Id;
-			}
-		}
-
-		/// <summary>Player personId applies to an alliance (a test's own call, for what that player does).</summary>
-		public void ApplyToAlliance(int personId, long allianceId)
-		{
-			lock (gate) Apply(players[personId], allianceId);
-		}
-
 		// The state a request changed, in the server's log.
 		void Changed(Player p, string what, params object[] args)
 		{

@@ -56,18 +56,6 @@ namespace GameServer
 			api.Add("alliance/get_my_alliance_ranking_list", MyAllianceRanking);
 		}
 
-		/// <summary>Player personId posts a message, or with a resource a request for it, on the alliance
-		/// board (a test's own call, for what that player does); its id.</summary>
-		public long PostOnBoard(int personId, string message, GameElementType? resource = null)
-		{
-			lock (gate) {
-				Post post = Activity(MemberOf(players[personId]), personId, resource.HasValue ? AllianceActivity.assist_request : AllianceActivity.message, message);
-				post.Resource = resource;
-				if (resource.HasValue) post.Amount = Constant("ALLIANCE_MEMBER_ASSIST_RESOURCE");
-				return post.Id;
-			}
-		}
-
 		Post Activity(Alliance a, int personId, AllianceActivity activity, string message = "")
 		{
 			var post = new Post { Id = ++lastPostId, PersonId = personId, Activity = activity, Message = message, SentAt = Now, UpdatedAt = Now };

@@ -24,18 +24,6 @@ namespace GameServer
 		readonly Dictionary<string, Dictionary<string, object>> chatUsers = new Dictionary<string, Dictionary<string, object>>();
 		readonly Dictionary<string, Session> chatLinks = new Dictionary<string, Session>();
 		long lastTalkId;
-		bool chatMaintenance;
-
-		/// <summary>Set only by tests. Going into maintenance tells every connected client.</summary>
-		public bool ChatInMaintenance {
-			get { return chatMaintenance; }
-			set {
-				lock (gate) {
-					chatMaintenance = value;
-					if (value) foreach (Session l in chatLinks.Values) l.Send(Session.Event("error", "kind", (int)MessagingErrorKind.Maintenance, "message", "The chat server is under maintenance."));
-				}
-			}
-		}
 
 		static LinkError ChatError(MessagingErrorKind kind, string message)
 		{
@@ -47,7 +35,7 @@ namespace GameServer
 			string op = (string)m["op"];
 			if (op == "maintenance" || op == "connect") {
 				if (string.IsNullOrEmpty(m["app"] as string)) throw ChatError(MessagingErrorKind.InvalidAppId, "No app code.");
-				if (op == "maintenance") return new Dictionary<string, object> { { "maintenance", chatMaintenance } };
+				if (op == "maintenance") return new Dictionary<string, object> { { "maintenance", false } };	// the stand-in's chat server has no maintenance
 				return ChatConnect(link, m["user"] as string, m["key"] as string);
 			}
 			string user = link.Owner as string;
@@ -96,7 +84,6 @@ namespace GameServer
 		// A user's connection; an older one of the same user is closed.
 		Dictionary<string, object> ChatConnect(Session link, string user, string key)
 		{
-			if (chatMaintenance) throw ChatError(MessagingErrorKind.Maintenance, "The chat server is under maintenance.");
 			if (string.IsNullOrEmpty(user) || string.IsNullOrEmpty(key)) throw ChatError(MessagingErrorKind.AuthenticationError, "No user id or session key.");
 			Session old;
 			if (chatLinks.TryGetValue(user, out old) && old != link) {

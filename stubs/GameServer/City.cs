@@ -193,12 +193,6 @@ namespace GameServer
 			return x < b.x + bm.size_x && b.x < x + m.size_x && y < b.y + bm.size_y && b.y < y + m.size_y;
 		}
 
-		/// <summary>A test's own look at the player's city: the buildings the server holds.</summary>
-		public List<PersonBuilding> BuildingsOf(int personId)
-		{
-			lock (gate) return players[personId].Buildings.ToList();
-		}
-
 		static BuildingStatus StatusAt(PersonBuilding b, long t)
 		{
 			if (b.removed_at != 0) return t < b.removed_at ? BuildingStatus.REMOVING : BuildingStatus.REMOVED;

@@ -55,10 +55,9 @@ namespace GameServer
 			return new[] { WorldChannelId(p, p.WorldChannel), a == null ? null : "alliance_" + a.Id };
 		}
 
-		// The player's channels, or the chat server's maintenance.
+		// The player's channels.
 		ChatConnectionInfo ChatConnection(Player p, ErrorCode error)
 		{
-			if (chatMaintenance) error = ErrorCode.CHAT_MAINTENANCE;
 			string[] channels = ChannelsOf(p);
 			return new ChatConnectionInfo((int)error, channels[0], channels[1]);
 		}
@@ -71,7 +70,7 @@ namespace GameServer
 			ErrorCode error = 0;
 			if (number < 1 || number > Constant("WORLD_CHAT_ROOM_NUMBER_LIMIT")) error = ErrorCode.CHAT_CHANNEL_NOT_FOUND;
 			else if (room > 0 && number != p.WorldChannel && players.Values.Count(o => o.Language == p.Language && o.WorldChannel == number) >= room) error = ErrorCode.CHAT_OVER_CHANNEL_CAPACITY;
-			else if (!chatMaintenance) p.WorldChannel = number;
+			else p.WorldChannel = number;
 			return new ChangeWorldChatResponse(ChatConnection(p, error)).Serialize();
 		}
 

@@ -20,19 +20,6 @@ namespace GameServer
 		static readonly Random dice = new Random();
 		static readonly string[] mergeEventKeys = { "MERGE_BONUS_PROBABILITY_RATE", "MERGE_EXP_RATE", "MERGE_COST_RATE" };
 
-		/// <summary>
-		/// A test's own call, for what play and purchases would have brought the player: gems,
-		/// resources and items.
-		/// </summary>
-		public void Give(int personId, int money, ResourceSet resources, params PersonItem[] items)
-		{
-			lock (gate) {
-				PersonPossession have = players[personId].Possession;
-				have.money += money; have.food += resources.Food; have.wood += resources.Wood; have.stone += resources.Stone; have.gold += resources.Gold;
-				foreach (PersonItem item in items) AddItem(players[personId], item.item_m_id, item.amount);
-			}
-		}
-
 		static void AddItem(Player p, int itemId, int amount)
 		{
 			PersonItem held = p.Items.FirstOrDefault(i => i.item_m_id == itemId);

@@ -77,18 +77,6 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>Honour points won by a player (a test's own call, for what battles would bring).</summary>
-		public void GiveHonor(int personId, int points)
-		{
-			lock (gate) players[personId].HonorPoints += points;
-		}
-
-		/// <summary>A visit of one player to another's city (a test's own call, for what that player does).</summary>
-		public void Visit(int from, int to)
-		{
-			lock (gate) Visited(players[to], players[from]);
-		}
-
 		Player PlayerOf(int id)
 		{
 			Player p;

@@ -26,17 +26,6 @@ namespace GameServer
 			api.Add("reward/opened_history", call => new RewardOpenedHistoryResponse(Enumerable.Reverse(call.Player.Opened).ToList()).Serialize());
 		}
 
-		/// <summary>A present put in the player's box (a test's own call, for what play would bring); its id.</summary>
-		public long GiveReward(int personId, GameElementType type, int elementId, int amount, string title)
-		{
-			lock (gate) {
-				if (type > GameElementType.proof_point && type != GameElementType.item) throw new ArgumentException("the stand-in keeps no " + type);
-				var reward = new PersonReward(++lastRewardId, type, elementId, amount, 0, title, Now, null, null);
-				players[personId].Rewards.Insert(0, reward);
-				return reward.id;
-			}
-		}
-
 		// The presents named (comma separated) that are in the box and have room go to the
 		// possession or the items, and from the box to the opened ones; the others come back as
 		// failed (one not in the box as an empty present), those with no room staying in the box.

@@ -42,23 +42,6 @@ namespace GameServer
 					OtherAllianceOf(players[v.Key]))).ToList()).Serialize());
 		}
 
-		/// <summary>A friend request that another player sends (a test's own call, for what that player does); its id.</summary>
-		public long RequestFriend(int from, int to)
-		{
-			lock (gate) return Request(players[from], to).Id;
-		}
-
-		/// <summary>Another player, made by the server as a sign-up would (for a test's own call).</summary>
-		public int AddPlayer(string name)
-		{
-			lock (gate) {
-				var p = new Player { Id = players.Count + 1, Name = name, CivilizationId = master.Civilizations.Min(), CreatedAt = Now, LastLoginAt = Now };
-				Begin(p);
-				players[p.Id] = p;
-				return p.Id;
-			}
-		}
-
 		// One request to a player who is neither the sender nor a friend yet; a second request to
 		// the same player gives the first one back.
 		Dictionary<string, object> SendFriendRequest(Call call)

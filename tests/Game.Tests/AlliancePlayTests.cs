@@ -12,7 +12,8 @@ using Xunit;
 /// The alliance jobs as a player does them from the Home screen after the game's start: the
 /// start's account (and another made on the device where a job needs one), past the city tutorial
 /// or playing it, with an embassy, goes on through the alliance screens by taps and typing; other
-/// players are the server's own, acting through the server's paths as a second device would.
+/// players are accounts of another device (a data folder of its own, the game started again on
+/// it), acting through the game's own services.
 /// </summary>
 public class AlliancePlayTests : IDisposable
 {
@@ -25,9 +26,11 @@ public class AlliancePlayTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// Another account made on the device, as the name entry makes it.
+	// Another account made on the device, as the name entry makes it (the device's backup of the
+	// commands last sent cleaned up, as in ServiceTests.NewAccount).
 	static void NewAccount(string name)
 	{
+		InteriorCommandManager.Instance.Cleanup();
 		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount(name, CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
 	}
 
@@ -103,9 +106,27 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnPanelClick", done);
 	}
 
-	// One start, the alliance jobs of its master in order, then another account's application.
+	// The alliance profile from the embassy of the city at home.
+	static void AllianceProfile()
+	{
+		global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60)[0].OnSimpleTap();
+		Tap("OnAllianceClick", Shows<AllianceProfileCtrl>);
+	}
+
+	// The account logged in applies (after building an embassy), taken in at once or not; its id.
+	static int Applicant(string name, string outcome, long id)
+	{
+		NewAccount(name);
+		LoginFixture.PastTutorial();
+		Assert.Equal(outcome, AllianceTests.Apply(id));
+		return G.playerService.ID;
+	}
+
+	// The alliance jobs of a master (an account of a second device) in order, then another
+	// account's application; the other players are accounts of the start's device: the start's own
+	// ("Tester", the board's other member), then the applicants and another alliance's founder.
 	// Job 30. The player founds an alliance from the chat: the founding waits for a name (the
-	// button does nothing without one); founded, its profile shows.
+	// button does nothing without one); founded, its profile shows; it invites the start's account.
 	// Job 32. On the board the master reads another member's message and request for food, posts a
 	// message, answers the request (the food leaves the stock) and deletes the other's message;
 	// asks for wood (the request button does nothing until a resource is chosen; a second request
@@ -113,15 +134,20 @@ public class AlliancePlayTests : IDisposable
 	// with which the ranking lists it.
 	// Job 31. The master runs the alliance: of two applicants one is accepted and one rejected
 	// from their profiles; the recruiting settings changed (auto join, the second country) and a
-	// longer name, which the server keeps, and a third player who applies is then a member at once;
-	// from the member list the board's other member is expelled and the leadership handed to the
-	// first applicant.
+	// longer name, which the server keeps; from the member list the board's other member is
+	// expelled and the leadership handed to the first applicant; a third player who applies is
+	// then a member at once.
 	// Job 30. A second account on the device finds another player's alliance on the search board by
 	// part of its name and applies, the application kept.
 	[Fact]
 	public void FoundBoardRunAndApply()
 	{
 		server = LoginFixture.Start(dir);
+		LoginFixture.PastTutorial();
+		int other = G.playerService.ID;
+		WorldMapPlay.Device(dir, "master");
+		LoginFixture.ToTerms();
+		NewAccount("Master");
 		Home();
 		Tap("OnClickChatButton", Shows<ChatTop>);
 		Tap("establishAllianceButton", Shows<AllianceEstablishDialog>);
@@ -132,18 +158,28 @@ public class AlliancePlayTests : IDisposable
 		long id = Found("Bishops");
 		int me = G.playerService.ID;
 		Assert.Equal(new object[] { "Bishops", me, true }, new object[] { G.allianceService.MyAlliance.name, G.allianceService.MyAlliance.master_person.id, G.allianceService.MyAlliance.is_scouting });
+		ServiceTests.Await<bool>(done => G.allianceService.SendInvite(other, () => done(true), null, null, null, null));
 
-		int other = server.AddPlayer("Other");
-		server.ApplyToAlliance(other, id);
-		ServiceTests.Await<AllianceMemberWithPersonInfo>(done => G.allianceService.AcceptJoinApplication(other, done, null, null, null, null, null));
-		server.PostOnBoard(other, "hello from the other");
-		server.PostOnBoard(other, string.Empty, GameElementType.food);
+		ServiceTests.Device(dir, "client", other);
+		Assert.Equal("joined", AllianceTests.Apply(id));
+		ServiceTests.Await<bool>(done => G.allianceService.SendBbsMessage("hello from the other", AllianceActivity.message, null, m => done(true), null, null, null, null, null));
+		ServiceTests.Await<bool>(done => G.allianceService.SendBbsMessage(string.Empty, AllianceActivity.assist_request, GameElementType.food, m => done(true), null, null, null, null, null));
+		int a = Applicant("Archer", "applied", id);
+		Applicant("Bowman", "applied", id);
+		NewAccount("Knight");
+		LoginFixture.PastTutorial();
+		int knight = G.playerService.ID;
+		long knights = AllianceTests.Establish();
+
+		ServiceTests.Device(dir, "master", me);
+		LoginFixture.Until(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home, "home shown");
+		AllianceProfile();
 		int food = G.playerService.Food;
 		Tap("OnBBSClick", Shows<AllianceBbsCtrl>);
 		Assert.Contains(Labels(), l => l == "hello from the other");
 		Tap("OnCommentButtonClick");
 		Assert.True(Player.Scenes.Type("hello all"));
-		TapRow<AllianceBbsCellCtrl>("Other", "OnResourceReplyClick", Shows<UICommonDialog>);
+		TapRow<AllianceBbsCellCtrl>("Tester", "OnResourceReplyClick", Shows<UICommonDialog>);
 		Banner("OnButton1Click", Shows<AllianceBbsCtrl>);
 		Assert.Equal(food - 30, G.playerService.Food);
 		TapRow<AllianceBbsCellCtrl>("hello from the other", "OnDeleteClick", Shows<UICommonDialog>);
@@ -173,9 +209,6 @@ public class AlliancePlayTests : IDisposable
 		Assert.Contains(Labels(), l => l == "20");
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
 
-		int a = server.AddPlayer("Archer"), b = server.AddPlayer("Bowman"), c = server.AddPlayer("Cleric");
-		server.ApplyToAlliance(a, id);
-		server.ApplyToAlliance(b, id);
 		Tap("OnMemberClick", Shows<AllyList>);
 		Tap("applicationsButton", Shows<Applicants>);
 		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
@@ -195,10 +228,8 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnRenameClick");
 		Type("aoeNameInput", "Rooks");
 		Tap("OnButton1Click", () => G.allianceService.MyAlliance.name == "BishopsRooks");
-		server.ApplyToAlliance(c, id);
 		Tap("OnMemberClick", Shows<AllyList>);
-		Assert.Contains(c, G.allianceService.MyAllianceMemberList.Select(m => m.person.id));
-		TapRow<AllyCell>("Other", "OnCellClick", Shows<Profile>);
+		TapRow<AllyCell>("Tester", "OnCellClick", Shows<Profile>);
 		Tap("OnClickAllianceMemberDismiss", Shows<UICommonDialog>);
 		Banner("OnButton1Click", Shows<AllyList>);
 		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
@@ -206,9 +237,10 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnButton1Click", () => G.allianceService.MyAlliance.master_person.id == a);
 		PrivateAlliance kept = ServiceTests.Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
 		Assert.Equal(new object[] { "BishopsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
-		Assert.Equal(new[] { me, a, c }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id).OrderBy(x => x));
 
-		long knights = server.AddAlliance(server.AddPlayer("Knight"), "Knights", false, 20);
+		ServiceTests.Device(dir, "client", knight);
+		int c = Applicant("Cleric", "joined", id);
+		Assert.Equal(new[] { me, a, c }, ServiceTests.Await<System.Collections.Generic.IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetAllianceMemberList(done)).Select(m => m.person.id).OrderBy(x => x));
 		NewAccount("Joiner");
 		Home(true);
 		Tap("OnClickChatButton", Shows<ChatTop>);
@@ -234,36 +266,40 @@ public class AlliancePlayTests : IDisposable
 		Player.Scenes.Run(20);
 	}
 
-	// One start: a rival's win makes a revenge; another account of the device, a member, is visited
-	// and fights the revenge.
+	// One start: the start's account is visited and fights a revenge; the other players are
+	// accounts of a second device, where a rival's win makes the revenge and two players visit.
 	// Job 11. Two players visited the city: tapped, one is sent exploring; the other may not go
 	// while the first age's one exploration is out (the limit's word); after a restart the first is
 	// back and, tapped, brings its social points and treasure to the present box.
-	// Job 23. A rival (the device's first account) beats a member of an alliance in an async battle:
-	// the player, who joined the alliance after, opens its profile from the embassy, sees the
-	// revenge counted and on the revenge board and opens the rival's profile from it. Its revenge
-	// fought without auto mode (locked before a campaign's clear: its button hidden) is lost, the
-	// loss's city button reporting it, and the revenge is open again; with the campaign's first
-	// scenario cleared, fought again in auto mode, it is won: the loot the rival won is the
-	// winner's, and the revenge is won, no more to be fought (the board shows no time left for it).
+	// Job 23. A rival beats a member of an alliance in an async battle: the player, who joined the
+	// alliance after, opens its profile from the embassy, sees the revenge counted and on the
+	// revenge board and opens the rival's profile from it. Its revenge fought without auto mode
+	// (locked before a campaign's clear: its button hidden) is lost, the loss's city button
+	// reporting it, and the revenge is open again; with the campaign's first scenario cleared,
+	// fought again in auto mode, it is won: the loot the rival won is the winner's, and the
+	// revenge is won, no more to be fought (the board shows no time left for it).
 	[Fact]
 	public void VisitorsAndRevenge()
 	{
 		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
 		server = LoginFixture.Start(dir);
-		LoginFixture.PastTutorial();
-		int rival = G.playerService.ID, member = server.AddPlayer("Member");
-		long alliance = server.AddAlliance(member, "Keep", true, 20);
+		int me = G.playerService.ID;
+		Home(true);
+		int member = WorldMapPlay.Keeper(dir, "Member");
+		long alliance = AllianceTests.Establish("Keep", true);
+		ServiceTests.NewAccount("Rival");
+		int rival = G.playerService.ID;
 		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(member, () => done(true)));
 		Sisters.ResourceSet loot = G.battleSrvc.RivalInfo.rival_args.async_resource_reward;
 		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(member, false, 40, new System.Collections.Generic.List<int>(), done, null, null)));
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+		foreach (string visitor in new[] { "Archer", "Bowman" }) {
+			ServiceTests.NewAccount(visitor);
+			ServiceTests.Await<IOtherCity>(done => G.otherPlayerService.GetOtherCityData(me, done));
+		}
 
-		NewAccount("Avenger");
-		int me = G.playerService.ID;
-		server.Visit(server.AddPlayer("Archer"), me);
-		server.Visit(server.AddPlayer("Bowman"), me);
-		Home(true);
+		ServiceTests.Device(dir, "client", me);
+		LoginFixture.Until(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home, "home shown");
 		Tap("OnClickChatButton", Shows<ChatTop>);
 		Tap("searchAllianceButton", Shows<AllianceScoutBoardCtrl>);
 		Type("BGSearchBox", "Kee");
@@ -291,7 +327,7 @@ public class AlliancePlayTests : IDisposable
 		Assert.Equal(food + loot.food, G.playerService.Food);
 		global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60)[0].OnSimpleTap();
 		Tap("OnAllianceClick", Shows<AllianceProfileCtrl>);
-		Tap("OnRevengeClick", () => Shows<AllianceRevengeCtrl>() && Labels().Contains("Tester"));
+		Tap("OnRevengeClick", () => Shows<AllianceRevengeCtrl>() && Labels().Contains("Rival"));
 		Assert.DoesNotContain(Labels(), l => l.StartsWith("残り"));
 		Game.Instance.ChangeScene(SceneName.Home, true);
 
@@ -320,7 +356,7 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnAllianceClick", Shows<AllianceProfileCtrl>);
 		if (count.HasValue) Assert.Equal(count.Value, G.allianceService.NewRevengeCount);
 		Tap("OnRevengeClick", Shows<AllianceRevengeCtrl>);
-		Assert.Contains(Labels(), l => l == "Tester");
+		Assert.Contains(Labels(), l => l == "Rival");
 		Assert.Contains(Labels(), l => l.StartsWith("残り"));
 		Tap("OnRevengeClick", Shows<Profile>);
 		Tap("OnClickRevenge", Shows<BattlePreparationScreen>);

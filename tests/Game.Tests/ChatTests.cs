@@ -23,12 +23,17 @@ public class ChatTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// The game's chat and another user share the player's world channel: each says two things and
-	// the other reads them with their author; the next start reads them again.
+	// The game's chat (of the device's second account) and another user share the player's world
+	// channel: each says two things and the other reads them with their author; the next start
+	// reads them again.
 	[Fact]
 	public void TalksReachTheOtherMemberOfTheChannel()
 	{
 		server = LoginFixture.Start(dir);
+		LoginFixture.PastTutorial();
+		int member = G.playerService.ID;
+		long keep = AllianceTests.Establish("Keep", true);
+		ServiceTests.NewAccount("Player");
 		string channel = G.chatService.KMSWorldChannelId;
 		var other = ChatServer.Connect(AppConfig.KmsAppCode, "other", new byte[] { 2 });
 		var heard = new List<StoredTalk>();
@@ -55,10 +60,10 @@ public class ChatTests : IDisposable
 		Assert.Equal(said, chat.GetTalkList(ChatType.world).Select(m => m.Message));
 		other.Close();
 
-		// The player joins another's alliance: the alliance info, fetched again as the chat screen
-		// does on opening, gives the chat its alliance channel, where the two members hear each other.
-		int member = server.AddPlayer("Member");
-		server.ApplyToAlliance(G.playerService.ID, server.AddAlliance(member, "Keep", true, 20));
+		// The player joins another's alliance (the first account's): the alliance info, fetched again
+		// as the chat screen does on opening, gives the chat its alliance channel, where the two
+		// members hear each other.
+		Assert.Equal("joined", AllianceTests.Apply(keep));
 		G.allianceService.ClearAllianceCache();
 		string world = ready;
 		G.allianceService.GetAllianceInfo((alliance, members) => chat.RefreshChannel(ChatType.alliance));

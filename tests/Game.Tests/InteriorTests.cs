@@ -43,10 +43,12 @@ public class InteriorTests : IDisposable
 
 	// A build that the possession cannot pay (a client whose state went astray) is refused with the
 	// conflict (its error code) that the client shows before it starts again; the server's city is
-	// unchanged.
+	// unchanged (its log tells of no build applied).
 	[Fact]
 	public void ACommandThePossessionCannotPayIsRefused()
 	{
+		var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+		server.Log = log.Enqueue;
 		G.commandQueue.CityBuild(2, 60, 10, 10, new Sisters.ResourceSet(1001, 0, 0, 0));
 		G.interiorServiceRemote.Save(() => { });
 		Func<string> screen = () => {
@@ -55,6 +57,6 @@ public class InteriorTests : IDisposable
 			return shown.ToString();
 		};
 		Assert.True(LoginFixture.RunUntil(() => screen().Contains(((int)Sisters.ErrorCode.CONFLICT_CHANGES).ToString())), "the conflict shown");
-		Assert.DoesNotContain(server.BuildingsOf(G.playerService.ID), b => b.building_m_id == 2);
+		Assert.DoesNotContain(log, l => l.Contains(" city_build applied"));
 	}
 }

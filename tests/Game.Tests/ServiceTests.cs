@@ -43,26 +43,39 @@ public class ServiceTests : IDisposable
 		return answer;
 	}
 
-	/// <summary>Another account made on the device and logged in, as the name entry makes it; the one before stays on the server.</summary>
+	/// <summary>Another account made on the device and logged in, as the name entry makes it; the one before stays on the server.
+	/// The device's backup of the city commands last sent is cleaned up, as a new device's first download does (it is none of the new account's).</summary>
 	internal static void NewAccount(string name)
 	{
+		InteriorCommandManager.Instance.Cleanup();
 		Await<bool>(done => Model.Instance.CreateAccount(name, CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
 		LoginFixture.PastTutorial();
 	}
 
-	// An application to an alliance, with an embassy standing: an auto-join alliance with room
-	// takes the player in at once (no application stays) and is the alliance the service then
-	// reports, the player among its members; another keeps the application and the player is in
-	// none; a full one calls the full-alliance callback.
+	/// <summary>The game started again on the device of that data folder under dir (the start's is "client"), until the title has
+	/// logged in its account, that of id, and leaves for the city.</summary>
+	internal static void Device(string dir, string folder, int id)
+	{
+		WorldMapPlay.Device(dir, folder);
+		LoginFixture.Until(() => G.playerService.ID == id && UnityEngine.Application.loadedLevelName != "Opening", "the account of " + folder + " logged in");
+	}
+
+	// An application of a second account to the first's alliance, with an embassy standing: an
+	// auto-join alliance with room takes the player in at once (no application stays) and is the
+	// alliance the service then reports, the player among its members; another keeps the
+	// application and the player is in none; a full one (its level's member limit of one) calls
+	// the full-alliance callback.
 	[Theory]
 	[InlineData(true, 10, "joined")]
 	[InlineData(false, 10, "applied")]
 	[InlineData(true, 1, "full")]
 	public void JoinApplicationToAnAlliance(bool autoJoin, int maxMember, string outcome)
 	{
-		Start();
+		Start(string.Format("UPDATE alliance_level_m SET max_member = {0} WHERE level = 1;", maxMember));
+		long id = AllianceTests.Establish("Knights", autoJoin);
+		NewAccount("Joiner");
+		me = G.playerService.ID;
 		G.city.Build(60, 4, 4);
-		long id = server.AddAlliance(server.AddPlayer("Leader"), "Knights", autoJoin, maxMember);
 		string result = Await<string>(done => G.allianceService.SendJoinApplication(id, a => done(a == null ? "joined" : "applied"),
 			null, null, null, () => done("full"), () => done("no embassy"), null, null));
 		Assert.Equal(outcome, result);
@@ -109,16 +122,17 @@ public class ServiceTests : IDisposable
 		Assert.Equal(new[] { first, second }, G.chronicleService.Chronicle.Scenarios.Select(s => s.Status));
 	}
 
-	// The end of the city tutorial (/person/tutorial_clear): the present waiting comes back as its
-	// reward, and the progress stays cleared at the next login.
+	// The end of the city tutorial (/person/tutorial_clear): the present waiting (the 20 gems of
+	// the guide's objective, a mill, met) comes back as its reward, and the progress stays cleared
+	// at the next login.
 	[Fact]
 	public void TutorialEndIsKeptCleared()
 	{
 		server = LoginFixture.Start(dir);
-		server.GiveReward(G.playerService.ID, GameElementType.wood, 0, 300, "gift");
+		ShopTests.Achieve(3, 1200);
 		Assert.False(G.playerService.IsTutorialClear);
 		IList<ITutorialReward> rewards = Await<IList<ITutorialReward>>(done => G.playerService.EndTutorial(done));
-		Assert.Equal(new[] { 300 }, rewards.Select(r => r.Num));
+		Assert.Equal(new[] { 20 }, rewards.Select(r => r.Num));
 		Assert.True(G.playerService.IsTutorialClear);
 		Await<bool>(done => Model.Instance.Login(() => done(true), false));
 		Assert.True(G.playerService.IsTutorialClear);
@@ -129,7 +143,7 @@ public class ServiceTests : IDisposable
 	public void ReloginKeepsTheAlliance()
 	{
 		Start();
-		long id = server.AddAlliance(me, "Knights", false, 10);
+		long id = AllianceTests.Establish();
 		Await<bool>(done => Model.Instance.Login(() => done(true), false));
 		Assert.Equal(id, G.allianceService.MyAlliance.id);
 		Assert.Equal(new[] { me }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id));

@@ -68,7 +68,7 @@ public class ShopTests : IDisposable
 
 	// A building built at once (sped up with a gem) and the objective it meets reported achieved, as
 	// the city reports it (the guide's objective, a mill, before any other).
-	static void Achieve(int buildingClassId, int objectiveId)
+	internal static void Achieve(int buildingClassId, int objectiveId)
 	{
 		G.city.Build(buildingClassId, 4 * buildingClassId - 2, 2);
 		((Building)G.city.GetBuildingsByBuildingClassId(buildingClassId).Single()).ShortenTime();

@@ -134,13 +134,12 @@ static class WorldMapPlay
 		LoginFixture.OpenMaster();
 	}
 
-	// A player of another device ("Keeper", past the city tutorial) made; its id.
-	public static int Keeper(string dir)
+	// A player of another device (data folder "keeper"; "Keeper" unless named, past the city tutorial) made; its id.
+	public static int Keeper(string dir, string name = "Keeper")
 	{
 		Device(dir, "keeper");
 		LoginFixture.ToTerms();
-		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Keeper", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
-		LoginFixture.PastTutorial();
+		ServiceTests.NewAccount(name);
 		return G.playerService.ID;
 	}
 
