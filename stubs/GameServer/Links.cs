@@ -1,6 +1,6 @@
 // Stand-in for the game's API server: the chat (the world channel each player is in, of
 // WORLD_CHAT_ROOM_NUMBER_LIMIT channels of WORLD_CHAT_ROOM_PLAYER_LIMIT players, the alliance
-// channel, the chat server's maintenance) and the device data link: an account linked to a
+// channel) and the device data link: an account linked to a
 // service id with the passcode the player sets is taken up on another device (/account/transfer),
 // which gets a new common key; the old device's login is refused from then on; an account made with
 // a service id starts linked to it. There is no sign-in service: the server takes the service id and

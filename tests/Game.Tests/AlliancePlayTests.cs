@@ -123,8 +123,9 @@ public class AlliancePlayTests : IDisposable
 	}
 
 	// The alliance jobs of a master (an account of a second device) in order, then another
-	// account's application; the other players are accounts of the start's device: the start's own
-	// ("Tester", the board's other member), then the applicants and another alliance's founder.
+	// account's application; the other players are accounts of the start's device (the start's own,
+	// "Tester", the board's other member, then two applicants and another alliance's founder) and,
+	// once the master is done, of the master's (a third applicant, then the last account).
 	// Job 30. The player founds an alliance from the chat: the founding waits for a name (the
 	// button does nothing without one); founded, its profile shows; it invites the start's account.
 	// Job 32. On the board the master reads another member's message and request for food, posts a
@@ -168,7 +169,6 @@ public class AlliancePlayTests : IDisposable
 		Applicant("Bowman", "applied", id);
 		NewAccount("Knight");
 		LoginFixture.PastTutorial();
-		int knight = G.playerService.ID;
 		long knights = AllianceTests.Establish();
 
 		ServiceTests.Device(dir, "master", me);
@@ -238,7 +238,6 @@ public class AlliancePlayTests : IDisposable
 		PrivateAlliance kept = ServiceTests.Await<PrivateAlliance>(done => G.allianceService.GetAllianceInfo((x, m) => done(x)));
 		Assert.Equal(new object[] { "BishopsRooks", true, 2, a }, new object[] { kept.name, kept.auto_join, kept.country_m_id, kept.master_person.id });
 
-		ServiceTests.Device(dir, "client", knight);
 		int c = Applicant("Cleric", "joined", id);
 		Assert.Equal(new[] { me, a, c }, ServiceTests.Await<System.Collections.Generic.IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetAllianceMemberList(done)).Select(m => m.person.id).OrderBy(x => x));
 		NewAccount("Joiner");
@@ -306,8 +305,9 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnOtherAllianceClick", Shows<OtherAllianceProfile>);
 		Tap("joinRequest", Shows<UICommonDialog>);
 		Tap("OnButton2Click", () => G.allianceService.MyAlliance != null && G.allianceService.MyAlliance.id == alliance);
+		global::Home.HomeCtrl left = global::Home.HomeCtrl.Instance;
 		Game.Instance.ChangeScene(SceneName.Home, true);
-		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home && global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60).Count == 1), "the embassy");
+		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance != left && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home && global::Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(60).Count == 1), "the embassy");
 		Revenge(1);
 		WorldMapPlay.Start();
 		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
