@@ -229,7 +229,7 @@ namespace UnityEngine
 
 		// Null serialized fields of engine-object types get blank stand-ins (children named after the field;
 		// an abstract component the class usual for a prefab's part), a component field the component its
-		// class requires on the object, or the matching component of an ancestor, where there is one;
+		// class requires on the object, or the matching component of an ancestor within its prefab, where there is one;
 		// null serialized lists and arrays come empty (a list of objects holds the children field0, field1, ...
 		// that the host laid out), a null field of a plain serializable class holds a new
 		// one (the serializer always makes it), a struct's fields are filled in turn, as from a prefab. New objects are made only while depth
@@ -267,11 +267,12 @@ namespace UnityEngine
 						Type ct = ft == typeof(GameObject) || ft == typeof(Transform) ? null : Concrete(ft) ?? Usual(ft, true);
 						if (ft != typeof(GameObject) && ft != typeof(Transform) && (object)ct == null) continue;
 						// A reference within the prefab: a component that this one requires on its object, or
-						// the matching component of an ancestor (on the object itself a widget would stand for
-						// the child widgets its screen names).
+						// the matching component of an ancestor up to the prefab's root (on the object itself a
+						// widget would stand for the child widgets its screen names; a prefab spawned under
+						// another holds no reference to it).
 						if (c.GetType().GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>().Any(r => new[] { r.m_Type0, r.m_Type1, r.m_Type2 }.Any(x => (object)x != null && ft.IsAssignableFrom(x))))
 							v = c.gameObject.m_components.FirstOrDefault(x => !x.m_destroyed && ft.IsInstanceOfType(x));
-						for (Transform a = c.transform.m_parent; (object)a != null && v == null && (object)ct != null; a = a.m_parent)
+						for (Transform a = c.gameObject.m_prefab ? null : c.transform.m_parent; (object)a != null && v == null && (object)ct != null; a = a.gameObject.m_prefab ? null : a.m_parent)
 							v = a.gameObject.m_components.FirstOrDefault(x => !x.m_destroyed && ft.IsInstanceOfType(x));
 						if (v != null) { f.SetValue(target, v); continue; }
 						// The prefab's child of the field's name, where the host laid one out.

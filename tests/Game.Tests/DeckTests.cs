@@ -30,8 +30,8 @@ public class DeckTests
 	// second page for 50 gems, then finds no gems for a third; the deck is saved on leaving.
 	// The third hero, out of every deck, sells for 100 social points (rarity 1 at level 1), the
 	// leader, in a deck, does not; the points buy two training scrolls (50 each) in the point shop,
-	// which enchant the second hero (50 food and wood each at level 1; 200 exp: level 2). The next
-	// login brings it all back.
+	// which enchant the second hero from the home's composition button (its list slides up; 50 food
+	// and wood each at level 1; 200 exp: level 2). The next login brings it all back.
 	[Fact]
 	public void HeroesAreDeckedSoldAndEnchanted()
 	{
@@ -84,7 +84,7 @@ public class DeckTests
 				TapUntil("OnBuyClick", () => G.itemService.GetItemById(20).Amount == i && Current<ShopBase>());
 			}
 			TapUntil("OnButtonBackClicked", AtHome);
-			Menu("OnCompositionClick", Current<HeroListScreen>);
+			TapUntil("OnClickComposition", Current<HeroListScreen>);
 			TapUntil("OnHeroSelectClick", Current<HeroEnchantViewCtrl>);
 			Tap("OnCellClick 2");
 			Tap("OnCellClick 1");
