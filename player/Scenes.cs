@@ -56,8 +56,8 @@ namespace Player
 		// first three children) theirs;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
 		// parts, with the runner of the scripts updated every few frames (the header's). A child
-		// "(complete)" holds only the scripts listed (the civilization list has no protocol holder:
-		// the screen sets its own protocol).
+		// "(complete)" holds only the scripts listed (the civilization and home lists have no protocol
+		// holder: the screen sets its own protocol).
 		static readonly string[] prefabs = {
 			"Prefabs/Common/Game: LocalizationFont CoroutineLauncher Game Model LoadDB SkippedUpdateRunner",
 			"Prefabs/Startup/Joga: UIPanel Joga",
@@ -112,7 +112,7 @@ namespace Player
 			"Prefabs/SceneHome/UI/BuildMenu/ArmyHouseMenu: UIWidget HomeArmyHouseBuildMenuParts",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame: UIWidget mWidth=1200",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list: UIPanelMod UIScrollViewMod",
-			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea: UIJITContent",
+			"Prefabs/SceneHome/UI/HorizontalListDialog > frame/list/scrollArea (complete): UIJITContent",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons0: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog > sortSelectedIcons1: UISprite",
 			"Prefabs/SceneHome/UI/HorizontalListDialog: UIPanel HomeHorizontalListUI",

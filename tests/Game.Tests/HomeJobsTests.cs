@@ -58,9 +58,10 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		return shown.ToString();
 	}
 
-	// The guide objective (a mill) shown on the home screen guides to the build list; two mills built
-	// (through the city, as the list's later cells are out of the player's reach) reach the guide
-	// objective and the second mill's, each cleared with its effect, and open the embassy's group.
+	// The guide objective (a mill) shown on the home screen guides to the build list, where it points
+	// at the mill's cell; two mills built (through the city, as the list's later cells are out of the
+	// player's reach) reach the guide objective and the second mill's, each cleared with its effect,
+	// and open the embassy's group.
 	// The objectives screen's first visit shows its easy tutorial (two pages). The present box holds
 	// their rewards, the newest first: the food one is refused while the storage is full (its
 	// warning), received once a statue took 100 food; then all (the gems); the history lists both.
@@ -72,6 +73,8 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Assert.Contains("bar GuideObjectiveUI", Screen());
 		Tap("OnClickBuild");
 		Shows<HomeHorizontalListUI>();
+		UnityEngine.Transform mill = UnityEngine.Object.FindObjectsOfType<BuildingListCell>().First(c => c.GetComponentsInChildren<UILabel>().Any(l => l.text == "製粉所")).transform;
+		Assert.True(LoginFixture.RunUntil(() => { UnityEngine.GameObject hand = UnityEngine.GameObject.Find("tuto001"); return hand != null && hand.transform.position == mill.position; }), "the mill's cell pointed at");
 		Tap("windowBack");
 		AtHomeAgain();
 		G.city.Build(3, 2, 6);
