@@ -56,8 +56,15 @@ public class InformationTop : UISceneNode
 		Model.Instance.D.NewsService.ClearInformationDataCache();
 	}
 
+	/// <summary>
+	/// Lists the tab's notices; a screen not shown yet (its list not awake) lists them as it shows.
+	/// </summary>
 	private void Refresh()
 	{
+		if (!gameObject.activeInHierarchy)
+		{
+			return;
+		}
 		var data = Model.Instance.D.NewsService.InformationData;
 		jitContent.Empty();
 		int count;
@@ -89,6 +96,12 @@ public class InformationTop : UISceneNode
 	{
 		UISceneManager.Instance.AddScreen("Prefabs/Information/InformationDetail", new TransitionFade(), CategoryEnum.Information,
 			go => go.GetComponent<InformationDetail>().Setup(news, null));
+	}
+
+	protected override void OnShowing()
+	{
+		base.OnShowing();
+		Refresh();
 	}
 
 	/// <summary>

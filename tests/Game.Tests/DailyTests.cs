@@ -27,9 +27,10 @@ public class DailyTests
 	}
 
 	// A player past the tutorial at home on the day the account was made (no login bonus yet): the
-	// maintenance of the next day is noticed, the login news lists the data file's two; when the
-	// day ends the game asks to restart, and the restart's login brings the next day's bonus (two
-	// days in a row), whose chest opened sends its box to the present box.
+	// maintenance of the next day is noticed, the login news lists the data file's two (the mill's
+	// opens its detail over the news screen); when the day ends the game asks to restart, and the
+	// restart's login brings the next day's bonus (two days in a row), whose chest opened sends its
+	// box to the present box.
 	[Fact]
 	public void TheNextGameDayBringsItsLoginBonus()
 	{
@@ -48,7 +49,10 @@ public class DailyTests
 			Player.Scenes.Run(10);
 			Assert.Contains("1月16日のメンテナンス", Screen());
 			Assert.Contains("製粉所を建てよう", Screen());
-			TapOn<LoginNewsDialog>("OnOkButtonClicked");
+			TapOn<LoginNewsDialog>("OnClicked 製粉所を建てよう");
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && Screen().Contains("label newsTitle: 製粉所を建てよう")), "its detail shown");
+			TapOn<InformationDetail>("windowBack");
+			TapOn<InformationTop>("windowBack");
 			TapOn<UICommonDialog>("OnButton0Click");
 			Assert.Contains("日付が変わりました。ゲームを再起動します。", Screen());
 			TapOn<Joga>("OnClickScreen");
