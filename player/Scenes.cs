@@ -471,14 +471,17 @@ namespace Player
 		// its corner (a town centre 4 x 4, a statue, the production buildings, the storehouse, the
 		// marketplace and the rock 2 x 2, the tree 1 x 1, the models under construction as their names
 		// say); a unit's its mesh and animator; the map's object placement the two sides' bases (and the
-		// point where reinforcements come out), a garrison's model also its animator (which its
-		// collapse plays); the AI of the player's auto mode its heroes' sortie,
-		// a hero's in attack mode (its first) the attack on the nearest enemy.
+		// point where reinforcements come out, the player's resource building and the resource lands),
+		// a garrison's and a resource building's model also its animator (which its collapse plays);
+		// the AI of the player's auto mode its heroes' sortie, a hero's in attack mode (its first) the
+		// attack on the nearest enemy.
 		static readonly string[] assets = {
 			"model: MeshRenderer BoxCollider", "model > path @PathCollision: BoxCollider", "unit: MeshRenderer Animator",
 			"building-garrison|model: MeshRenderer BoxCollider Animator", "building-garrison|model > path @PathCollision: BoxCollider",
 			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
+			"battle-map-object040 > building_player_resource_building (40 0 160):", "battle-map-object040 > resources_point (140 0 160):", "battle-map-object040 > resources_point (40 0 260):",
+			"building-resource-building|model: MeshRenderer BoxCollider Animator", "building-resource-building|model > path @PathCollision: BoxCollider",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
 			"building-statue|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-statue|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",
 			"building-mill|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-mill|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",

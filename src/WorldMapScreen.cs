@@ -638,7 +638,11 @@ public class WorldMapScreen : UISceneNode, IGuideObjectiveNode
 		else
 		{
 			var dominanceService = Model.Instance.D.DominanceService;
-			if (dominanceService.IsShowStartEffect)
+			if (Model.Instance.D.TutorialService.IsNotClearBattle)
+			{
+				EasyTutorialUI.ShowBattle (null);
+			}
+			else if (dominanceService.IsShowStartEffect)
 			{
 				var tutorialId = dominanceService.Dominance.EventEasyTutorialId;
 				DominanceEffectUI.Show

@@ -43,7 +43,7 @@ INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundl
 INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('BUILDING_WONDER_COEFFICIENT_RATE', 0),
   ('COST_DECK_ENABLE_PAGE', 50),
-  ('COST_PENALTY_COEFFICIENT_UNIQUE_SOLDIER', 0),
+  ('COST_PENALTY_COEFFICIENT_UNIQUE_SOLDIER', 1500000),
   ('MAX_DECK_ENABLE_PAGE', 3),
   ('EXPLORE_BASE_RATE', 1000000),
   ('EXPLORE_BE_FRIEND_AT_RATE', 1000000),
@@ -73,34 +73,34 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('ALLIANCE_MEMBER_LIST_ONLINE', 600),
   ('COUNTRY_M_ID_DEFAULT', 1),
   ('UNLOCK_BATTLE_SYNC_SCENARIO_NUMBER', 0),
-  ('ARENA_RANKING_SCROLL_NUMBER', 0),
+  ('ARENA_RANKING_SCROLL_NUMBER', 20),
   ('BATTLE_ARENA_OUT_OF_PERIOD_EXTRA_TIME', 0),
-  ('BATTLE_ARENA_END_SUMMARY_TIME', 0),
+  ('BATTLE_ARENA_END_SUMMARY_TIME', 3600),
   ('ASYNC_UNLOCK_SCENARIO_NUMBER', 1),
   ('TIRE_GOLD_WIN_CONSECUTIVE_AMOUNT', 3),
   ('ASYNC_CHANGE_BASE_COST', 10),
   ('BUILDING_APPEARANCE_CHANGE_RATE', 500000),
   ('BATTLE_BUILDING_AMOUNT', 0),
   ('BATTLE_WEAPON_AMOUNT', 0),
-  ('BATTLE_RESOURCE_AMOUNT', 0),
-  ('BATTLE_RESOURCE_FIRST_AMOUNT', 0),
-  ('BATTLE_RESOURCE_SET_INTERVAL', 0),
+  ('BATTLE_RESOURCE_AMOUNT', 100),
+  ('BATTLE_RESOURCE_FIRST_AMOUNT', 2),
+  ('BATTLE_RESOURCE_SET_INTERVAL', 30000000),
   ('BATTLE_RESOURCE_START_VALUE', 100),
   ('BATTLE_RESOURCE_GET_LIMIT', 200),
   ('BATTLE_RESOURCE_GET_BASE', 1),
   ('BATTLE_RESOURCE_GET_BASE_ADD_INTERVAL', 1000000),
   ('BATTLE_RESOURCE_GET_WAIT_TIME', 0),
   ('BATTLE_RECOVERY_BR_RATE', 0),
-  ('BATTLE_RECOVERY_WEAPON_BR_RATE', 0),
+  ('BATTLE_RECOVERY_WEAPON_BR_RATE', 500000),
   ('BATTLE_RECOVERY_TIME_RATE', 0),
-  ('BATTLE_WORKER_MOVE_SPEED', 0),
-  ('BATTLE_WORKER_OUTSIDE_SIGHT_MOVE_DOWN', 0),
-  ('BATTLE_WORKER_MOVE_SPEED_BUILD', 0),
-  ('BATTLE_WORKER_BATTLERESOURCE_AMOUNT', 0),
-  ('BATTLE_WORKER_INTERVAL', 0),
-  ('BATTLE_WORKER_FIRST_INTERVAL', 0),
-  ('BATTLE_BUILDING_HP_RATE', 0),
-  ('BATTLE_WORKER_AMOUNT', 0),
+  ('BATTLE_WORKER_MOVE_SPEED', 40),
+  ('BATTLE_WORKER_OUTSIDE_SIGHT_MOVE_DOWN', 500000),
+  ('BATTLE_WORKER_MOVE_SPEED_BUILD', 50),
+  ('BATTLE_WORKER_BATTLERESOURCE_AMOUNT', 20),
+  ('BATTLE_WORKER_INTERVAL', 5000000),
+  ('BATTLE_WORKER_FIRST_INTERVAL', 2000000),
+  ('BATTLE_BUILDING_HP_RATE', 500000),
+  ('BATTLE_WORKER_AMOUNT', 3),
   ('BATTLE_ROB_START_TIER', 40),
   ('BATTLE_ROB_LIMIT_DAY', 3),
   ('BATTLE_ROB_INTERVAL_MIN', 1),
@@ -141,7 +141,7 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('HIGH_RARITY_HERO_LEVEL', 0),
   ('TUTORIAL_FIRST_BUILD_POSITION_X', 15),
   ('TUTORIAL_FIRST_BUILD_POSITION_Y', 15),
-  ('TUTORIAL_BATTLE_BUILDING_TIME_RATE', 0),
+  ('TUTORIAL_BATTLE_BUILDING_TIME_RATE', 100000),
   ('TUTORIAL_CITY_BUILDING_TIME_RATE', 0),
   ('CITY_TUTORIAL_ID', 0),
   ('GUIDE_OBJECTIVE_TUTORIAL_ID', 0),
@@ -153,13 +153,13 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('SECRET_BOX_RARITY_RARE_PLUS', 4),
   ('SECRET_BOX_RARITY_RARE', 3),
   ('SECRET_BOX_ANIMATION_HEROS_DEFAULT_NUM', 3),
-  ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 0),
-  ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 0),
-  ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 0),
+  ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 750000),
+  ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 500000),
+  ('CAMPAIGN_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 250000),
   ('UNLOCK_CHRONICLE_SCENARIO_NUMBER', 1),
-  ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 0),
-  ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 0),
-  ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 0),
+  ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_01', 750000),
+  ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_02', 500000),
+  ('CHRONICLE_REWARD_RESOURCE_PENALTY_AGE_DIFFERENCE_03', 250000),
   ('CHRONICLE_BEFORE_END_MINUTES', 60),
   ('UNLOCK_DOMINANCE_SCENARIO_NUMBER', 2),
   ('DOMINANCE_END_WARNING_MINUTES', 60),
@@ -168,21 +168,21 @@ INSERT INTO aoe_constant (constant_key, constant_value) VALUES
   ('DOMINANCE_EVALUATION_BASE_POINT', 100),
   ('DOMINANCE_LOSE_EVALUATION_RATE', 500000),
   ('TECHNOLOGY_RESET_GEM_VALUE', 30),
-  ('BATTLE_EXP_BONUS_BEFORE_END_MINUTES', 0),
-  ('EVENT_WIN_NO_CONSUME_BEFORE_END_MINUTES', 0),
+  ('BATTLE_EXP_BONUS_BEFORE_END_MINUTES', 60),
+  ('EVENT_WIN_NO_CONSUME_BEFORE_END_MINUTES', 60),
   ('USER_REVIEW_RECOMMEND_DAY', 3),
   ('USER_REVIEW_RECOMMEND_DAILY_LOGIN', 3),
   ('USER_REVIEW_RECOMMEND_RAID', 1),
   ('USER_REVIEW_RECOMMEND_RE_REVIEW', 30),
-  ('SYNC_RTT_FASTER_THRESHOLD', 0),
-  ('SYNC_RTT_SLOWER_THRESHOLD', 0),
-  ('SYNC_RTT_UPDATE_INTERVAL_SECONDS', 0),
-  ('ARENA_END_WARNING_MINUTES', 0),
-  ('ARENA_DAILY_REWARD_RESET_WARNING_MINUTES', 0),
-  ('WORLD_CHAT_ROOM_NUMBER_LIMIT', 0),
-  ('WORLD_CHAT_ROOM_PLAYER_LIMIT', 0),
-  ('CHAT_REDRAFT_TIME', 0),
-  ('ALLIANCE_DOMINANCE_SCORE_HIGHER_RANK_COEFFICIENT', 0),
+  ('SYNC_RTT_FASTER_THRESHOLD', 100),
+  ('SYNC_RTT_SLOWER_THRESHOLD', 300),
+  ('SYNC_RTT_UPDATE_INTERVAL_SECONDS', 1),
+  ('ARENA_END_WARNING_MINUTES', 60),
+  ('ARENA_DAILY_REWARD_RESET_WARNING_MINUTES', 60),
+  ('WORLD_CHAT_ROOM_NUMBER_LIMIT', 10),
+  ('WORLD_CHAT_ROOM_PLAYER_LIMIT', 100),
+  ('CHAT_REDRAFT_TIME', 10),
+  ('ALLIANCE_DOMINANCE_SCORE_HIGHER_RANK_COEFFICIENT', 1200000),
   ('BATTLE_RESOURCE_NOT_CONSUME_EVENT_TUTORIAL_ID', 0);
 
 INSERT INTO aoe_parameter (parameter_key, parameter_value) VALUES
@@ -300,6 +300,20 @@ INSERT INTO battle_building_graphic_m (battle_building_m_id, level, civilization
   (1, 1, 1, 'building-garrison-civ01', 'garrison', 0),
   (1, 1, 2, 'building-garrison-civ02', 'garrison', 0);
 INSERT INTO battle_soldier_category_m (soldier_type, soldier_category) VALUES (10, 10);
+-- Both armies' resource building (the same technology unlocks it), raised where a campaign map
+-- places one: its workers gather the battle resource of the map's resource lands.
+INSERT INTO battle_building_m (battle_building_m_id, name, size_x, size_y, building_type, sort) VALUES
+  (2, 'BATTLE_BUILDING_NAME_2', 4, 4, 1050, 2);
+INSERT INTO battle_building_level_m (battle_building_m_id, level, required_technology_m_id, battle_build_cost, build_time, hp, base_battle_power, attack_power, field_view, min_attack_range, max_attack_range, attack_speed, defense_power, range_defense_power, description, range_attack_flag, battle_cap) VALUES
+  (2, 1, 1, 50, 10000000, 500, 5, 0, 10, 0, 0, 1000000, 1, 1, '', 0, 5);
+INSERT INTO battle_building_graphic_m (battle_building_m_id, level, civilization_m_id, graphic, battle_thumbnail_graphic, common_bundle) VALUES
+  (2, 1, 1, 'building-resource-building-civ01', 'resource_building', 0),
+  (2, 1, 2, 'building-resource-building-civ02', 'resource_building', 0);
+INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
+  (2, 'building-resource-building-civ01.unity3d', 1024, '', 1),
+  (2, 'building-resource-building-civ02.unity3d', 1024, '', 1);
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('BATTLE_BUILDING_NAME_2', 'Resource camp', '資源所', NULL, NULL);
 
 -- The steps of the first battle tutorial (tutorial 1): a word on the goal, the player taps the
 -- garrison and the hero its menu offers, waits for the hero to come out, and the tutorial ends.
@@ -1118,8 +1132,8 @@ INSERT INTO chronicle_reward_m (id, chronicle_id, chronicle_scenario_id, is_firs
 -- The dominance event (players against players, from the second scenario cleared on, for a
 -- thousand days from 2026-01-01) on battle map 41, its rivals' places on the world map; a battle's
 -- points: 100 times the coefficients of its axes (the heroes and civilization it counts, the clear
--- time of a win); one division; the first of each ranking gets gold or a boost item; each day the
--- first battle brings gold and the first win food.
+-- time of a win); the players in its first division; the first of each ranking gets gold or a boost
+-- item; each day the first battle brings gold and the first win food.
 INSERT INTO dominance_m (dominance_id, dominance_type, title, start_effect_graphic, battle_bgm_start_event, battle_bgm_stop_event, event_easy_tutorial_id, term_display_start, term_event_start, term_event_end, term_display_end) VALUES
   (40, 1, 'DOMINANCE_TITLE_40', 'dominance-start-40', '', '', 0, 1767225600, 1767225600, 1853625600, 1853625600);
 INSERT INTO dominance_battle_map_m (dominance_id, battle_map_id) VALUES (40, 41);
@@ -1133,6 +1147,18 @@ INSERT INTO dominance_ranking_reward_m (dominance_id, division_id, award_type, r
   (40, 40, 1, 1, 40), (40, 40, 2, 1, 41), (40, 40, 100, 1, 41);
 INSERT INTO dominance_ranking_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount) VALUES
   (40, 1, 2, 0, 300), (41, 1, 10, 402, 1);
+-- The ranking's classes B and C (the ranking's class dialog offers three): two more divisions, the
+-- first of each ranking rewarded as in the first.
+INSERT INTO dominance_tier_division_detail_m (dominance_id, division_id, name) VALUES
+  (40, 41, 'DOMINANCE_DIVISION_41'), (40, 42, 'DOMINANCE_DIVISION_42');
+INSERT INTO dominance_ranking_reward_m (dominance_id, division_id, award_type, rank_range_over, ranking_reward_pack_id) VALUES
+  (40, 41, 1, 1, 40), (40, 41, 2, 1, 41), (40, 41, 100, 1, 41),
+  (40, 42, 1, 1, 40), (40, 42, 2, 1, 41), (40, 42, 100, 1, 41);
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('DOMINANCE_DIVISION_41', 'DOMINANCE_DIVISION_41'), ('DOMINANCE_DIVISION_42', 'DOMINANCE_DIVISION_42');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('DOMINANCE_DIVISION_41', 'Second Division', '第二部', '第二部', '제2부'),
+  ('DOMINANCE_DIVISION_42', 'Third Division', '第三部', '第三部', '제3부');
 WITH RECURSIVE days(day) AS (SELECT 1 UNION ALL SELECT day + 1 FROM days WHERE day < 1000)
 INSERT INTO dominance_daily_reward_m (dominance_id, day, daily_id, daily_reward_type, name, description, criterion, daily_reward_pack_id)
   SELECT 40, day, 1, 1, 'DOMINANCE_DAILY_REWARD_NAME_40', 'DOMINANCE_DAILY_REWARD_DESCRIPTION_40', 1, 42 FROM days
@@ -1179,6 +1205,12 @@ INSERT INTO objective_m (id, name, objective_group, group_sort_id, description, 
   (1200, 'OBJECTIVE_NAME_1200', 1620, 1, 'OBJECTIVE_DESCRIPTION_1200', 1, 1, 1200, NULL, 1),
   (1201, 'OBJECTIVE_NAME_1201', 1620, 2, 'OBJECTIVE_DESCRIPTION_1201', 1, 2, 1201, NULL, 1),
   (1202, 'OBJECTIVE_NAME_1202', 1311, 1, 'OBJECTIVE_DESCRIPTION_1202', 1, 1, 1202, NULL, 1);
+-- The civilizations chosen (groups trigger_select_*, one hidden objective each, reached once the
+-- civilization is chosen): an exterior change offers only their looks.
+INSERT INTO objective_m (id, name, objective_group, group_sort_id, description, visible, criterion, reward_pack_id, title_id, visible_progress) VALUES
+  (1, '', 1, 1, '', 0, 1, NULL, NULL, 0), (2, '', 2, 1, '', 0, 1, NULL, NULL, 0), (3, '', 3, 1, '', 0, 1, NULL, NULL, 0),
+  (4, '', 4, 1, '', 0, 1, NULL, NULL, 0), (5, '', 5, 1, '', 0, 1, NULL, NULL, 0), (6, '', 6, 1, '', 0, 1, NULL, NULL, 0),
+  (7, '', 7, 1, '', 0, 1, NULL, NULL, 0), (8, '', 8, 1, '', 0, 1, NULL, NULL, 0), (9, '', 9, 1, '', 0, 1, NULL, NULL, 0);
 INSERT INTO objective_reward_pack_m (reward_pack_id, sort_id, game_element_type, element_m_id, amount, show_delay) VALUES
   (1200, 1, 6, 0, 20, 0), (1201, 1, 1, 0, 100, 0), (1202, 1, 6, 0, 30, 0), (1203, 1, 6, 0, 10, 0);
 INSERT INTO objective_group_unlock_m (id, requires_objective_id) VALUES (1311, 1200);
@@ -1190,6 +1222,43 @@ INSERT INTO limited_objective_m (id, limited_objective_term_m_id, name, objectiv
 -- The easy tutorial that the objectives screen opens on its first visit (two pages, text only).
 INSERT INTO easy_tutorial_m (tutorial_category, page_number, asset_bundle, graphic, description) VALUES
   (4, 1, '', '', 'EASY_TUTORIAL_OBJECTIVE_1'), (4, 2, '', '', 'EASY_TUTORIAL_OBJECTIVE_2');
+-- The easy tutorials that the other screens open on their first visit (one page each, text only):
+-- the secret box, enchant, technology, deck, world map, battles, ranking and arena.
+INSERT INTO easy_tutorial_m (tutorial_category, page_number, asset_bundle, graphic, description) VALUES
+  (1, 1, '', '', 'EASY_TUTORIAL_GACHA_1'),
+  (2, 1, '', '', 'EASY_TUTORIAL_KYOUKA_1'),
+  (3, 1, '', '', 'EASY_TUTORIAL_CIVIL_1'),
+  (5, 1, '', '', 'EASY_TUTORIAL_DECK_1'),
+  (6, 1, '', '', 'EASY_TUTORIAL_MAP_1'),
+  (7, 1, '', '', 'EASY_TUTORIAL_BATTLE_ASYNC_1'),
+  (8, 1, '', '', 'EASY_TUTORIAL_RANKING_1'),
+  (9, 1, '', '', 'EASY_TUTORIAL_ARENA_1');
+INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
+  ('EASY_TUTORIAL_GACHA', 'EASY_TUTORIAL_GACHA'),
+  ('EASY_TUTORIAL_KYOUKA', 'EASY_TUTORIAL_KYOUKA'),
+  ('EASY_TUTORIAL_CIVIL', 'EASY_TUTORIAL_CIVIL'),
+  ('EASY_TUTORIAL_DECK', 'EASY_TUTORIAL_DECK'),
+  ('EASY_TUTORIAL_MAP', 'EASY_TUTORIAL_MAP'),
+  ('EASY_TUTORIAL_BATTLE_ASYNC', 'EASY_TUTORIAL_BATTLE_ASYNC'),
+  ('EASY_TUTORIAL_RANKING', 'EASY_TUTORIAL_RANKING'),
+  ('EASY_TUTORIAL_ARENA', 'EASY_TUTORIAL_ARENA');
+INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
+  ('EASY_TUTORIAL_GACHA', 'Secret box', '秘宝箱', '秘寶箱', '비보 상자'),
+  ('EASY_TUTORIAL_GACHA_1', 'Open a secret box with gems or friend points to get heroes.', 'ジェムやフレンドポイントで秘宝箱を開けると武将が手に入ります。', '用寶石或好友點數打開秘寶箱，就能得到武將。', '보석이나 친구 포인트로 비보 상자를 열면 무장을 얻습니다.'),
+  ('EASY_TUTORIAL_KYOUKA', 'Enchant', '強化', '強化', '강화'),
+  ('EASY_TUTORIAL_KYOUKA_1', 'Merge heroes into a hero to raise its level.', '武将を合成すると、武将のレベルが上がります。', '合成武將可以提升武將的等級。', '무장을 합성하면 무장의 레벨이 오릅니다.'),
+  ('EASY_TUTORIAL_CIVIL', 'Technology', '研究所', '研究所', '연구소'),
+  ('EASY_TUTORIAL_CIVIL_1', 'Spend civilization points on technologies to make your army and city stronger.', '文明ポイントで技術を研究すると、軍と街が強くなります。', '用文明點數研究技術，軍隊和城市就會變強。', '문명 포인트로 기술을 연구하면 군대와 도시가 강해집니다.'),
+  ('EASY_TUTORIAL_DECK', 'Deck', '編成', '編成', '편성'),
+  ('EASY_TUTORIAL_DECK_1', 'Choose the heroes and soldiers that go to battle.', '戦いに出る武将と兵士を編成しましょう。', '編成出戰的武將和士兵吧。', '전투에 나갈 무장과 병사를 편성합시다.'),
+  ('EASY_TUTORIAL_MAP', 'World map', '世界地図', '世界地圖', '세계 지도'),
+  ('EASY_TUTORIAL_MAP_1', 'Tap a place on the world map to fight its battle.', '世界地図の場所をタップすると、その戦いに挑めます。', '點擊世界地圖上的地點，就能挑戰那裡的戰鬥。', '세계 지도의 장소를 탭하면 그 전투에 도전할 수 있습니다.'),
+  ('EASY_TUTORIAL_BATTLE_ASYNC', 'Battles', '合戦', '合戰', '합전'),
+  ('EASY_TUTORIAL_BATTLE_ASYNC_1', 'Fight the rivals on the world map. A win brings their resources.', '世界地図のライバルと戦いましょう。勝つと資源が手に入ります。', '與世界地圖上的對手作戰吧。獲勝就能得到資源。', '세계 지도의 라이벌과 싸웁시다. 이기면 자원을 얻습니다.'),
+  ('EASY_TUTORIAL_RANKING', 'Ranking', 'ランキング', '排行榜', '랭킹'),
+  ('EASY_TUTORIAL_RANKING_1', 'Win battles to climb the ranking.', '戦いに勝ってランキングを上げましょう。', '贏得戰鬥來提升排名吧。', '전투에서 이겨 랭킹을 올립시다.'),
+  ('EASY_TUTORIAL_ARENA', 'Arena', 'アリーナ', '競技場', '아레나'),
+  ('EASY_TUTORIAL_ARENA_1', 'Fight other players in real time. Wins raise your points and class.', '他のプレイヤーとリアルタイムで戦います。勝つとポイントとクラスが上がります。', '與其他玩家即時對戰。獲勝可以提升點數和等級。', '다른 플레이어와 실시간으로 싸웁니다. 이기면 포인트와 클래스가 오릅니다.');
 -- Help: two topics, their pages; the arena's and the technology reset's pages opened directly.
 INSERT INTO help_m (help_big_category, help_small_category, description, image) VALUES
   ('HELP_BIG_CITY', 'HELP_SMALL_PRESENTS', 'HELP_DESCRIPTION_PRESENTS', ''),

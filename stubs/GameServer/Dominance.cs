@@ -87,6 +87,8 @@ namespace GameServer
 			return p;
 		}
 
+		// The players' division: the event's first (the others, which the ranking's classes show, rank
+		// no one).
 		int DivisionOf(DominanceMaster d)
 		{
 			return Masters(c => new DominanceMasterRepositorySqlite(c).GetDominanceTierDivisionDetailMasterList(d.dominance_id)).Select(x => x.division_id).DefaultIfEmpty(0).Min();

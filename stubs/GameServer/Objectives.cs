@@ -3,7 +3,7 @@
 // limited_objective_m and its terms) and the player's state. The objectives' statistics are counted
 // by the client from its city and kept as the saves send them (login gives them back), so what the
 // stand-in checks of a report is the master's order: a known objective, once, its group unlocked, a
-// limited one in its running term.
+// limited one in its running term; the civilization chosen at the account's making is counted here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -91,6 +91,17 @@ namespace GameServer
 				GiveTitle(p, o.title_id);
 			}
 			return new AchieveObjectivesResponse(achieved, achievedLimited, p.Rewards).Serialize();
+		}
+
+		// The civilization chosen at the account's making counts for its group trigger_select_* (a
+		// change counts on the client, which reports the objective achieved): its objectives achieved.
+		void ChooseCivilization(Player p)
+		{
+			ObjectiveGroup group;
+			if (!Enum.TryParse("trigger_select_" + ((CivilizationType)p.CivilizationId).ToString().ToLowerInvariant(), out group)) return;
+			p.Statistics[group] = new PersonObjectiveStatistic(group, 1);
+			foreach (ObjectiveMaster o in Masters(conn => ObjectiveMaster.LoadAll(conn, string.Empty)).Where(m => m.objective_group == group && m.criterion <= 1))
+				p.Achieved.Add(new PersonAchievedObjective(o.id, p.CreatedAt));
 		}
 
 		// An objective's title comes to the present box beside its reward pack.

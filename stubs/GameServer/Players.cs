@@ -86,6 +86,7 @@ namespace GameServer
 				Language = LanguageOf(call), CreatedAt = Now,
 			};
 			Begin(player);
+			ChooseCivilization(player);
 			players[player.Id] = player;
 			CreateLink(call, player);
 			byte[] masked = Encoding.UTF8.GetBytes(player.CommonKey);

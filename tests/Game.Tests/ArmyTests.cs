@@ -59,8 +59,8 @@ public class ArmyTests
 	// and asked again it finds no room for another set; the soldier detail stops that training
 	// and gives its cost back; the soldier list dismisses the militia. The second age (advanced
 	// from the header and sped up for a gem) opens the mangonel and the food technology by
-	// themselves (the town centre's weapon list shows the mangonel); the technology tree (20 points
-	// from civilization level 2) unlocks the spearman (5) and, in Siege, the ram (5), each by two
+	// themselves (the town centre's weapon list shows the mangonel); the technology tree (its easy
+	// tutorial closed on the first visit; 20 points from civilization level 2) unlocks the spearman (5) and, in Siege, the ram (5), each by two
 	// taps on its cell and the unseal dialog's button; the reset gives their 10 points back for 30
 	// gems. The server keeps the soldiers, the resources and what the tree holds.
 	[Fact]
@@ -110,7 +110,8 @@ public class ArmyTests
 			TapUntil("OnWeaponClick", Current<HomeHorizontalListUI>);
 			Until(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル"), "the mangonel listed");
 
-			TapUntil("OnClickTechnology", Current<TechnologyTreeScreen>);
+			TapUntil("OnClickTechnology", Current<EasyTutorialUI>);
+			TapUntil("OnClickNext", Current<TechnologyTreeScreen>);
 			Unlock("Skill (0, 2) STRAIGHT_VERTICAL", 20);
 			Tap("OnClickSiege");
 			Unlock("Skill (0, 1) STRAIGHT_VERTICAL", 22);

@@ -25,8 +25,8 @@ public class DeckTests
 		TapUntil(item, shown);
 	}
 
-	// A new Briton (heroes 1, 2, 3 in deck 1, 50 gems, 1000 of each resource) edits the deck: the
-	// third and second heroes out, the second into the fourth slot, and the leader refused; buys a
+	// A new Briton (heroes 1, 2, 3 in deck 1, 50 gems, 1000 of each resource) edits the deck (its
+	// easy tutorial closed, on the first visit, as the enchant's later): the third and second heroes out, the second into the fourth slot, and the leader refused; buys a
 	// second page for 50 gems, then finds no gems for a third; the deck is saved on leaving.
 	// The third hero, out of every deck, sells for 100 social points (rarity 1 at level 1), the
 	// leader, in a deck, does not; the points buy two training scrolls (50 each) in the point shop,
@@ -44,7 +44,8 @@ public class DeckTests
 			Assert.True(LoginFixture.RunUntil(AtHome), "home shown");
 			Player.Scenes.Run(60);
 			if (Current<UICommonDialog>()) Tap("OnButton0Click");	// the first graphics notice
-			TapUntil("OnClickDeck", Current<DeckScreen>);
+			TapUntil("OnClickDeck", Current<EasyTutorialUI>);
+			TapUntil("OnClickNext", Current<DeckScreen>);
 			foreach (string slot in new[] { "heroButton2", "heroButton1" }) {
 				TapUntil(slot, Current<HeroListScreen>);
 				TapUntil("OnHeroSelectClick", Current<DeckScreen>);
@@ -84,7 +85,8 @@ public class DeckTests
 				TapUntil("OnBuyClick", () => G.itemService.GetItemById(20).Amount == i && Current<ShopBase>());
 			}
 			TapUntil("OnButtonBackClicked", AtHome);
-			Menu("OnCompositionClick", Current<HeroListScreen>);
+			Menu("OnCompositionClick", Current<EasyTutorialUI>);
+			TapUntil("OnClickNext", Current<HeroListScreen>);
 			TapUntil("OnHeroSelectClick", Current<HeroEnchantViewCtrl>);
 			Tap("OnCellClick 2");
 			Tap("OnCellClick 1");

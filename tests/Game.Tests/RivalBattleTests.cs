@@ -34,7 +34,8 @@ public class RivalBattleTests : IDisposable
 	// and ends the raid. Job 21: the world map's rivals, changed once (free in the bronze class),
 	// are the other players; changed twice more, each time the new rival's pin opens its battle
 	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
-	// points up; job 36: the menu's honor ranking lists both players.
+	// points up; job 36: the menu's honor ranking (its easy tutorial closed on the first visit)
+	// lists both players.
 	[Fact]
 	public void RaidInterceptRivalsWinAndHonorRanking()
 	{
@@ -93,7 +94,8 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home, "the city's start");
 		WorldMapPlay.TapShown("menuButton");
 		WorldMapPlay.TapShown("OnRankingClick");
-		LoginFixture.Until(() => WorldMapPlay.Current is HonorRankingUI, "the honor ranking");
+		LoginFixture.Until(() => WorldMapPlay.Current is EasyTutorialUI, "the honor ranking's easy tutorial");
+		WorldMapPlay.TapUntil("OnClickNext", () => WorldMapPlay.Current is HonorRankingUI, "the honor ranking");
 		LoginFixture.Until(() => WorldMapPlay.Label("gradePoint").Length == 2, "the ranking's rows");
 		Assert.Equal(new[] { "Tester", "Keeper" }, WorldMapPlay.Label("playerName"));
 		Assert.True(int.Parse(WorldMapPlay.Label("gradePoint")[0]) > int.Parse(WorldMapPlay.Label("gradePoint")[1]));

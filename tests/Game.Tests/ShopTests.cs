@@ -85,7 +85,7 @@ public class ShopTests : IDisposable
 	// once), the item tab's ticket (10 gems) and a tenth of the storage's food; the medal shop's
 	// ticket wants proof points the player lacks; the purchase history lists the three. Gems from
 	// the store, which no test call set, are cancelled: no payment reaches the server. The secret
-	// box's friendship box wants friend points the player lacks; the hero box, paid with gems
+	// box opens its easy tutorial on the first visit; its friendship box wants friend points the player lacks; the hero box, paid with gems
 	// instead of a ticket, gives its super rare hero, and again breaks its limit; a ticket gives
 	// the box's common hero; back in the city, the super rare hero is offered for sharing. A new
 	// login finds all of it.
@@ -166,7 +166,8 @@ public class ShopTests : IDisposable
 		TapUntil("windowBack", () => UISceneManager.Instance.Current is UIHomeScene);
 
 		int heroes = G.deckService.GetOwnHeroes().Count;
-		Menu("OnSecretBoxClick", Current<SecretBoxScreen>);
+		Menu("OnSecretBoxClick", Current<EasyTutorialUI>);
+		TapUntil("OnClickNext", Current<SecretBoxScreen>);
 		TapUntil("OnButtonClick", Current<UICommonDialog>);
 		Assert.Equal(new[] { "フレンドポイントが足りません。" }, Labels("textArea"));
 		Tap("OnButton0Click");

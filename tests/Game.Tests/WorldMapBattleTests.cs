@@ -60,13 +60,17 @@ static class WorldMapPlay
 	}
 
 	// The world map shown, with the async battles' tutorial (which opens over it once, while its
-	// display is not cleared) tapped away.
+	// display is not cleared) tapped away; after it, the easy tutorial of the battles (the first
+	// time), else of the world map (the first time outside the dominance's start effect), closed.
 	static void MapShown()
 	{
 		Until(() => OnWorldMap, "the world map");
 		if (G.battleSrvc.IsAsyncBattleTutorial && !G.battleSrvc.IsClearAsyncBattleTutorialDisplay) {
 			Until(() => Current is AsyncBattleTutorialUI, "the async battles' tutorial");
 			TapShown("tapButton");
+		} else if (!G.battleSrvc.IsAsyncBattleTutorial && (G.tutorialService.IsNotClearBattle || !G.dominanceService.IsShowStartEffect && G.tutorialService.IsNotClearWorldMap)) {
+			Until(() => Current is EasyTutorialUI, "the world map's easy tutorial");
+			TapUntil("OnClickNext", () => Current is WorldMapScreen, "the world map's easy tutorial closed");
 		}
 		Until(() => Current is WorldMapScreen, "the world map");
 	}
