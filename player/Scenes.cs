@@ -486,7 +486,7 @@ namespace Player
 			"building-garrison|model: MeshRenderer BoxCollider Animator", "building-garrison|model > path @PathCollision: BoxCollider",
 			"ai-player-auto: BehaviorDesigner.Runtime.BehaviorTree tree=BehaviorDesigner.AoE.SortieHero", "ai-hero: BehaviorDesigner.Runtime.BehaviorTree Group=1 tree=BehaviorDesigner.AoE.AttackToTarget",
 			"battle-map-object040 > player_home_base (40 0 40):", "battle-map-object040 > enemy_home_base (240 0 240):", "battle-map-object040 > sally_point_1 (240 0 160):",
-			"battle-map-object040 > building_player_resource_building (40 0 160):", "battle-map-object040 > resources_point (140 0 160):", "battle-map-object040 > resources_point (40 0 260):",
+			"battle-map-object040 > building_player_resource_building (40 0 160):", "battle-map-object040 > resources_point (140 0 160):", "battle-map-object040 > resources_point (160 0 40):",
 			"building-resource-building|model: MeshRenderer BoxCollider Animator", "building-resource-building|model > path @PathCollision: BoxCollider",
 			"building-town-center|model: MeshRenderer BoxCollider center=20,15,20 size=40,30,40", "building-town-center|model > path @PathCollision: BoxCollider center=20,15,20 size=40,30,40",
 			"building-statue|model: MeshRenderer BoxCollider center=10,10,10 size=20,20,20", "building-statue|model > path @PathCollision: BoxCollider center=10,10,10 size=20,20,20",

@@ -25,8 +25,10 @@ public class CivilizationTests
 	// the Britons for 20 gems (a change within the wait is charged: the list tells the time until a
 	// free one, the detail's change asks as before); the header's
 	// civilization button then advances the age (300 food and wood, a minute, begun at once) and
-	// speeds it up for a gem; the third age asks civilization level 2, so the dialog's OK shows why
-	// and nothing is spent. The next login brings the Britons at the second age back.
+	// speeds it up for a gem; the town centre's exterior change then refuses the look of a
+	// civilization never chosen (the Chinese) and takes the Celts'; the third age asks civilization
+	// level 2, so the dialog's OK shows why and nothing is spent. The next login brings the Britons
+	// at the second age back.
 	[Fact]
 	public void CivilizationChangesAndAdvancesItsAge()
 	{
@@ -39,6 +41,7 @@ public class CivilizationTests
 			ChangeTo("topCell", () => Current<UICommonDialog>());
 			TapUntil("OnButton1Click", () => G.playerCivilization.CurrentCivilization.CivilizationID == 1);
 			Assert.Equal(30, G.playerService.VirtualMoney);
+			Assert.True(LoginFixture.RunUntil(() => G.objectiveService.HasAlreadySelectedCivilization(2)), "the Celts' choice reported");
 
 			DataModel.ICivilization civ = G.playerCivilization.CurrentCivilization;
 			TapUntil("OnClickCiviButton", () => Current<EvolveAgeDialog>());
@@ -48,6 +51,15 @@ public class CivilizationTests
 			TapUntil("OnClickCiviButton", () => Current<ShorteningConfirmDialog>());
 			TapUntil("OnShortenButtonClicked", () => civ.RemainingTimeIncreaseAge == 0);
 			Assert.Equal(29, G.playerService.VirtualMoney);
+			Home.HomeCtrl.Instance.ReleaseBuliding();
+			Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(1)[0].OnSimpleTap();
+			TapUntil("OnDetailClick", () => Current<DetailDialog>());
+			TapUntil("OnExteriorChangeClick", () => Current<HomeHorizontalListUI>());
+			TapUntil("OnClick 中国", () => Current<UICommonDialog>());
+			Assert.True(Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "一度選んだ文明の外観だけに変更できます。"), "the refusal");
+			TapUntil("OnButton0Click", () => Current<HomeHorizontalListUI>());
+			TapUntil("OnClick ケルト", () => Current<UICommonDialog>());
+			TapUntil("OnButton1Click", () => Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(1)[0].BuildData.CivilizationGraphicId == 2);
 			TapUntil("OnClickCiviButton", () => Current<EvolveAgeDialog>());
 			TapUntil("OnOkButtonClicked", () => Current<UICommonDialog>());
 			Assert.Equal(2, civ.Age);

@@ -135,13 +135,12 @@ public class ServiceTests : IDisposable
 		Assert.Equal(new[] { me }, G.allianceService.MyAllianceMemberList.Select(m => m.person.id));
 	}
 
-	// A move to another world channel of three (one player each): an empty one takes the player,
-	// who is then online there; the channel of the device's first account is full.
+	// A move to another world channel of the shipped ten (of one player each here): an empty one
+	// takes the player, who is then online there; the channel of the device's first account is full.
 	[Fact]
 	public void WorldChatChannelChange()
 	{
-		Start("UPDATE aoe_constant SET constant_value = 3 WHERE constant_key = 'WORLD_CHAT_ROOM_NUMBER_LIMIT';",
-			"UPDATE aoe_constant SET constant_value = 1 WHERE constant_key = 'WORLD_CHAT_ROOM_PLAYER_LIMIT';");
+		Start("UPDATE aoe_constant SET constant_value = 1 WHERE constant_key = 'WORLD_CHAT_ROOM_PLAYER_LIMIT';");
 		NewAccount("Second");
 		Await<bool>(done => G.chatService.ChatLogin(() => done(true), null, null));
 		Func<int, string> change = n => Await<string>(done => G.chatService.ChangeWorldChatChannel(n, () => done("changed"), () => done("invalid"), () => done("maintenance"), () => done("full"), () => done("unauthorized")));

@@ -173,14 +173,16 @@ public class WorldMapBattleTests : IDisposable
 
 	// Job 20: the first scenario at the easy difficulty, held until its time runs out (a hero sent
 	// out meanwhile as a finger does it: the footer's building button opens the garrison's ring,
-	// whose hero a tap sends out): a win that clears it (on the client and the server), brings its
+	// whose hero a tap sends out; a worker of the resource building the map places gathers from a
+	// resource land): a win that clears it (on the client and the server), brings its
 	// first-clear rewards of campaign_reward_m (100 wood and food, two boost items 400 and one
 	// 401) and leaves a treasure on its category (food, as much as an async win brings), which a
 	// tap takes. The normal difficulty, locked before, opens; the hard one stays locked.
 	// Job 21: then the first rival's pin (an NPC of battle_npc_m: the other players are none),
 	// won with the auto mode: the win counted, the async battles' tutorial over (the chronicle
 	// refused before it); the arena, which that win opens, shows its term's time left from the
-	// login before the result on (the login keeps the campaign's state, which the arena reads).
+	// login before the result on (the login keeps the campaign's state, which the arena reads); the
+	// world map back opens the battles' easy tutorial, and the next time its own.
 	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
 	// chosen on the preparation screen (the dominance's refused outside its event): the resources'
 	// makes its first-clear stone half again (150); both are used up.
@@ -191,7 +193,9 @@ public class WorldMapBattleTests : IDisposable
 	// pin tapped once shows its battle tag (a second tap opens the profile), the battle won with
 	// the auto mode scores the rows' base points times the coefficients of its axes and brings the
 	// day's first battle's and first win's rewards (40 gold, 60 food); the event's information
-	// shows the points and the first rank, and its ranking's top page the player first.
+	// shows the points and the first rank, and its ranking's top page the player first; the
+	// ranking's class dialog opens the rankings of classes B and C; on the next start, the rewards'
+	// dialog that of class B.
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -204,6 +208,7 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.TapUntil("changeFocusBuildingButton", () => Battle.UI.SpawnHeroRingMenu.Menu != null, "the garrison's heroes");
 		WorldMapPlay.TapShown("OnMenuClick");
 		Until(() => BattleModel.BattleBattalionModel.Get(DataModel.BattleCondition.MyArmy.GroupID).HeroSortieCount > 0, "a hero sent out");
+		Until(() => BattleModel.BattleResourceLandModel.ResourceLands.Any(l => l.ResourceAmount < G.constant.BATTLE_RESOURCE_AMOUNT), "a worker's harvest");
 		Until(() => UnityEngine.Object.FindObjectsOfType<BattleUILogObject>().Length > 0, "the battle's log");
 		LoginFixture.NoKeyShown("the battle");
 		WorldMapPlay.Finish(false);
@@ -229,6 +234,7 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.Result();
 		Assert.Equal(1, G.battleSrvc.BattleWinCount);
 		Assert.False(G.battleSrvc.IsAsyncBattleTutorial);
+		Assert.Equal(EasyTutorialType.BATTLE, (EasyTutorialType)(G.personDataService.EasyTutorialProgress ?? 0) & EasyTutorialType.BATTLE);
 
 		int stone = G.playerService.Stone;
 		WorldMapPlay.TapShown("OnButtonClick");
@@ -243,6 +249,7 @@ public class WorldMapBattleTests : IDisposable
 		Dialog("0");
 		foreach (string tap in new[] { "x 2", "x 1", "OnSelectedClickOK" }) WorldMapPlay.TapShown(tap);
 		WorldMapPlay.Fight(false);
+		Assert.Equal(EasyTutorialType.WORLD_MAP, (EasyTutorialType)(G.personDataService.EasyTutorialProgress ?? 0) & EasyTutorialType.WORLD_MAP);
 		Assert.Equal(new[] { CampaignLevelStatus.CLEARED, CampaignLevelStatus.NOT_CLEARED }, G.chronicleService.Chronicle.Scenarios.Select(s => s.Status));
 		Assert.Equal(new[] { stone + 150, 1, 0 }, new[] { G.playerService.Stone, G.itemService.GetItemById(400).Amount, G.itemService.GetItemById(401).Amount });
 
@@ -291,6 +298,27 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.TapShown("OnClickSubButton");
 		Until(() => WorldMapPlay.Current is UICommonDialog, "the ranking's classes");
 		LoginFixture.NoKeyShown("the ranking's classes");
+		WorldMapPlay.Tap("OnButton1Click");
+		Until(() => Shown("ランキング（第二部）") && WorldMapPlay.Current is RankingScreen, "the ranking of class B");
+		WorldMapPlay.TapShown("OnClickSubButton");
+		Until(() => WorldMapPlay.Current is UICommonDialog, "the ranking's classes");
+		WorldMapPlay.Tap("OnButton2Click");
+		Until(() => Shown("ランキング（第三部）") && WorldMapPlay.Current is RankingScreen, "the ranking of class C");
+		WorldMapPlay.Device(dir, "client");
+		WorldMapPlay.WorldMap();
+		WorldMapPlay.TapShown("OnButtonClick 島々の大戦");
+		Until(() => WorldMapPlay.Current is DominanceInformationScreen, "the event's information");
+		WorldMapPlay.TapShown("OnClickRankingRewardButton");
+		Until(() => WorldMapPlay.Current is RewardScreen, "the ranking's rewards");
+		WorldMapPlay.TapShown("OnClickSubButton");
+		Until(() => WorldMapPlay.Current is UICommonDialog, "the rewards' classes");
+		WorldMapPlay.Tap("OnButton1Click");
+		Until(() => Shown("ランキング（第二部）") && WorldMapPlay.Current is RewardScreen, "the rewards of class B");
+	}
+
+	static bool Shown(string text)
+	{
+		return UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.gameObject.activeInHierarchy && l.text == text);
 	}
 
 	// A tap that a dialog refuses (a chronicle before the async battles' tutorial ends, a locked
