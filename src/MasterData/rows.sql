@@ -285,7 +285,7 @@ INSERT INTO hero_skill_target_m (id, target_type) VALUES (1, 101);
 INSERT INTO skill_state_change_m (id, effect_target, effect_value, rate, effect_time, variable1, variable2, variable3) VALUES
   (1, 100, 1200000, 1000000, 5000000, 0, 0, 0);
 INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag) VALUES
-  (1, 10, 'SOLDIER_NAME_1', '', '', 0, 10, 1, 100, 10, 1, 1, 1000000, 1, 1000000, 1, 0);
+  (1, 10, 'SOLDIER_NAME_1', '', '', 0, 10, 1, 100, 10, 1, 1, 1000000, 1, 30, 1, 0);
 INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
   (1, 1, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01');
 -- Both armies' garrison, which the first technology (in both armies' technology packs) unlocks.
@@ -894,7 +894,7 @@ INSERT INTO building_soldier_stock_m (building_m_id, building_level, capacity) V
 -- The spearman (technology 20 opens it), and both soldiers' look in each civilization (the
 -- civilizations past the second wear the first one's).
 INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag) VALUES
-  (20, 20, 'SOLDIER_NAME_20', 'SOLDIER_DESCRIPTION_20', '', 20, 12, 1, 120, 8, 2, 1, 1000000, 1, 1000000, 1, 0);
+  (20, 20, 'SOLDIER_NAME_20', 'SOLDIER_DESCRIPTION_20', '', 20, 12, 1, 120, 8, 2, 1, 1000000, 1, 30, 1, 0);
 INSERT INTO battle_soldier_category_m (soldier_type, soldier_category) VALUES (20, 20);
 INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
   (1, 2, 'unit-militia-civ02', 'unit-texture-militia-civ02', 1, 1, 'militia-civ02'),
@@ -918,7 +918,7 @@ INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, gr
 -- The city's militia (the first battle's militia needs no technology): technology 26, which the
 -- first age opens, gives it; every new player's heroes lead it.
 INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_description, required_technology_m_id, base_battle_power, cost, hp, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec, range_attack_flag) VALUES
-  (21, 10, 'SOLDIER_NAME_1', 'SOLDIER_DESCRIPTION_21', '', 26, 10, 1, 100, 10, 1, 1, 1000000, 1, 1000000, 1, 0);
+  (21, 10, 'SOLDIER_NAME_1', 'SOLDIER_DESCRIPTION_21', '', 26, 10, 1, 100, 10, 1, 1, 1000000, 1, 30, 1, 0);
 INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
   (21, 1, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01'),
   (21, 2, 'unit-militia-civ02', 'unit-texture-militia-civ02', 1, 1, 'militia-civ02'),
@@ -940,8 +940,8 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
 
 -- Siege weapons: a ram (technology 22) and a mangonel (technology 23, which the second age opens).
 INSERT INTO battle_weapon_siege_m (battle_weapon_siege_m_id, weapon_siege_type, weapon_siege_category, weapon_siege_group, level, technology_m_id, name, description, sort, base_battle_power, battle_cap, cost, hp, field_view, attack_power, defense_power, range_defense_power, attack_speed, max_attack_range, move_speed, period_produce_sec) VALUES
-  (20, 2050, 3040, 10, 1, 22, 'WEAPON_NAME_20', 'WEAPON_DESCRIPTION_20', 1, 30, 1, 20, 500, 5, 40, 5, 10, 2000000, 1, 500000, 20),
-  (21, 2020, 3020, 11, 1, 23, 'WEAPON_NAME_21', 'WEAPON_DESCRIPTION_21', 2, 40, 1, 30, 300, 9, 50, 2, 2, 3000000, 8, 400000, 30);
+  (20, 2050, 3040, 10, 1, 22, 'WEAPON_NAME_20', 'WEAPON_DESCRIPTION_20', 1, 30, 1, 20, 500, 5, 40, 5, 10, 2000000, 1, 15, 20),
+  (21, 2020, 3020, 11, 1, 23, 'WEAPON_NAME_21', 'WEAPON_DESCRIPTION_21', 2, 40, 1, 30, 300, 9, 50, 2, 2, 3000000, 8, 10, 30);
 INSERT INTO battle_weapon_siege_graphic_m (battle_weapon_siege_m_id, civilization_m_id, graphic, graphic_2d, battle_thumbnail_graphic, texture) VALUES
   (20, 1, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'), (20, 2, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'),
   (20, 3, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'), (20, 4, 'unit-ram', 'ram', 'ram', 'unit-texture-ram'),
