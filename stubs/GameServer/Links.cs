@@ -1,6 +1,6 @@
 // Stand-in for the game's API server: the chat (the world channel each player is in, of
 // WORLD_CHAT_ROOM_NUMBER_LIMIT channels of WORLD_CHAT_ROOM_PLAYER_LIMIT players, the alliance
-// channel, the chat server's maintenance) and the device data link: an account linked to a
+// channel) and the device data link: an account linked to a
 // service id with the passcode the player sets is taken up on another device (/account/transfer),
 // which gets a new common key; the old device's login is refused from then on; an account made with
 // a service id starts linked to it. There is no sign-in service: the server takes the service id and
@@ -55,10 +55,9 @@ namespace GameServer
 			return new[] { WorldChannelId(p, p.WorldChannel), a == null ? null : "alliance_" + a.Id };
 		}
 
-		// The player's channels, or the chat server's maintenance.
+		// The player's channels.
 		ChatConnectionInfo ChatConnection(Player p, ErrorCode error)
 		{
-			if (chatMaintenance) error = ErrorCode.CHAT_MAINTENANCE;
 			string[] channels = ChannelsOf(p);
 			return new ChatConnectionInfo((int)error, channels[0], channels[1]);
 		}
@@ -71,7 +70,7 @@ namespace GameServer
 			ErrorCode error = 0;
 			if (number < 1 || number > Constant("WORLD_CHAT_ROOM_NUMBER_LIMIT")) error = ErrorCode.CHAT_CHANNEL_NOT_FOUND;
 			else if (room > 0 && number != p.WorldChannel && players.Values.Count(o => o.Language == p.Language && o.WorldChannel == number) >= room) error = ErrorCode.CHAT_OVER_CHANNEL_CAPACITY;
-			else if (!chatMaintenance) p.WorldChannel = number;
+			else p.WorldChannel = number;
 			return new ChangeWorldChatResponse(ChatConnection(p, error)).Serialize();
 		}
 
