@@ -378,7 +378,7 @@ namespace GameServer
 			Player o = players[p.Robber];
 			return new BattleRobInformation(p.RobId, RivalPerson(o), DeckDetailsOf(o),
 				new BattleHeroes(o.Heroes.Select(h => new BattleHero(h.hero_m_id, h.level)).ToList()), new BattleTechnologies(ActiveTechnologies(o)),
-				new BattleDecreaseSoldiers(new List<BattleDecreaseSoldier>()), new BattleRobLootFullSet(p.RobLoot), (int)Math.Max(0, p.RobDue - Now));
+				HeldSoldiers(o), new BattleRobLootFullSet(p.RobLoot), (int)Math.Max(0, p.RobDue - Now));
 		}
 
 		// The heroes of the player's first deck and their soldiers (its empty places left out).

@@ -30,7 +30,7 @@ public class RivalBattleTests : IDisposable
 	// scenario and wins the async battles' tutorial (an NPC). A player of another device makes its
 	// account and beats "Tester" in an async battle (as its preparation and its battle's end
 	// report it). Job 22: the first device, started again, shows the raid of that win on Home;
-	// its intercept, fought and won, brings battle_rob_reward_m's rewards of the player's class
+	// its intercept (the raider leading the soldiers it holds), fought and won, brings battle_rob_reward_m's rewards of the player's class
 	// and ends the raid. Job 21: the world map's rivals, changed once (free in the bronze class),
 	// are the other players; changed twice more, each time the new rival's pin opens its battle
 	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
@@ -62,6 +62,7 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => log.Any(l => l.EndsWith("rivals changed (1) for 0 of each resource")), "the rivals changed");
 
 		int keeper = WorldMapPlay.Keeper(dir);
+		ServiceTests.Await<bool>(done => G.playerService.EndTutorial(r => done(true)));	// its soldiers' pool filled
 		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
 		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
@@ -70,7 +71,9 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => G.battleRobService.CanBattleRob(), "the raid on Home");
 		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
 		WorldMapPlay.TapShown("OnClickBattleRob");
-		WorldMapPlay.Fight(true);
+		WorldMapPlay.Start();
+		Assert.Contains(Enumerable.Range(0, BattleCondition.EnemyArmy.Length), i => BattleCondition.EnemyArmy[i].s_num > 0);
+		WorldMapPlay.Finish(true);
 		Assert.False(G.battleRobService.HasBattleRob());
 		Assert.Equal(new[] { gold + 50, boosts + 1 }, new[] { G.playerService.Gold, G.itemService.GetItemById(400).Amount });
 
