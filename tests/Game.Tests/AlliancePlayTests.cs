@@ -288,7 +288,7 @@ public class AlliancePlayTests : IDisposable
 		int member = WorldMapPlay.Keeper(dir, "Member");
 		long alliance = AllianceTests.Establish("Keep", true);
 		ServiceTests.NewAccount("Rival");
-		ServiceTests.Await<bool>(done => G.playerService.EndTutorial(r => done(true)));
+		ServiceTests.EndTutorial();
 		int rival = G.playerService.ID;
 		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(member, () => done(true)));
 		Sisters.ResourceSet loot = G.battleSrvc.RivalInfo.rival_args.async_resource_reward;

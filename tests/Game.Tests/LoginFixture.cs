@@ -21,8 +21,13 @@ using Xunit;
 /// </summary>
 static class LoginFixture
 {
+	/// <summary>The server's clock at its start where a test sets none (GAME_SERVER_CLOCK): a fixed day
+	/// at noon, far from the game day's change at 05:00 UTC, whatever the time the tests run.</summary>
+	public static readonly DateTimeOffset Clock = new DateTimeOffset(2026, 12, 15, 12, 0, 0, TimeSpan.Zero);
+
 	public static GameServer.Server Open(string dir, string masterRows = null)
 	{
+		if (Environment.GetEnvironmentVariable("GAME_SERVER_CLOCK") == null) Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", Clock.ToString("o"));
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "client"));
 		EngineHost.Reset();
 		typeof(Game).GetProperty("IsOpenedRebootDialog").SetValue(null, false);	// a reboot dialog an earlier test left open (its chat stops at once) is gone in a new process

@@ -62,7 +62,7 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => log.Any(l => l.EndsWith("rivals changed (1) for 0 of each resource")), "the rivals changed");
 
 		int keeper = WorldMapPlay.Keeper(dir);
-		ServiceTests.Await<bool>(done => G.playerService.EndTutorial(r => done(true)));	// its soldiers' pool filled
+		ServiceTests.EndTutorial();	// its soldiers' pool filled
 		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
 		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
@@ -85,8 +85,7 @@ public class RivalBattleTests : IDisposable
 			LoginFixture.Until(() => log.Any(l => l.EndsWith("rivals changed (" + i + ") for 0 of each resource")) && GameObject.Find("FightTag") == null, "the rivals changed");
 			WorldMapPlay.TapUntil("pinButton", () => GameObject.Find("FightTag") != null, "the new rival's tag");
 		}
-		WorldMapPlay.TapShown("windowBack");
-		LoginFixture.Until(() => WorldMapPlay.Current is UIHomeScene, "the map's way back");
+		LoginFixture.TapUntil("windowBack", () => WorldMapPlay.Current is UIHomeScene);
 		WorldMapPlay.WorldMap();
 		WorldMapPlay.TapShown("pinButton");
 		WorldMapPlay.TapShown("FightTag");

@@ -52,6 +52,15 @@ public class ServiceTests : IDisposable
 		LoginFixture.PastTutorial();
 	}
 
+	/// <summary>The city tutorial's end, its soldiers' pool filled, once the city stands on the login's time, as it does
+	/// when a player gets there: the game's clock takes the server's time at the frame after the login, and a tutorial
+	/// ended before it found the buildings still under construction, with no room for soldiers.</summary>
+	internal static void EndTutorial()
+	{
+		Assert.True(LoginFixture.RunUntil(() => G.city.SoldierPoolVacancy > 0), "the city on the login's time");
+		Await<bool>(done => G.playerService.EndTutorial(r => done(true)));
+	}
+
 	/// <summary>The game started again on the device of that data folder under dir (the start's is "client"), until the title has
 	/// logged in its account, that of id, and leaves for the city.</summary>
 	internal static void Device(string dir, string folder, int id)
@@ -112,7 +121,7 @@ public class ServiceTests : IDisposable
 	[InlineData(BattleFinishReason.LOSE_BUILD, CampaignLevelStatus.NOT_CLEARED, CampaignLevelStatus.LOCKED)]
 	public void ChronicleBattleResult(BattleFinishReason reason, CampaignLevelStatus first, CampaignLevelStatus second)
 	{
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		long now = LoginFixture.Clock.ToUnixTimeSeconds();
 		Start(string.Format("INSERT INTO chronicle_m VALUES (1, {0}, {1}, 'CHRONICLE', '', '', {0}, {1});", now - 60, now + 3600),
 			"INSERT INTO chronicle_scenario_m (chronicle_id, chronicle_scenario_id, time_limit_sec, map_id, enemy_civ, enemy_age) VALUES (1, 11, 180, 1, 1, 1), (1, 12, 180, 1, 1, 1);");
 		IChronicle chronicle = G.chronicleService.Chronicle;

@@ -38,9 +38,9 @@ public class SyncBattleTests : IDisposable
 			ServiceTests.NewAccount("Host");
 			return;
 		}
-		ServiceTests.Await<bool>(done => G.playerService.EndTutorial(r => done(true)));
+		ServiceTests.EndTutorial();
 		ServiceTests.Await<bool>(done => Model.Instance.CreateAccount("Host", CivilizationType.BRITONS, LanguageCode.en, null, () => done(true)));
-		ServiceTests.Await<bool>(done => G.playerService.EndTutorial(r => done(true)));
+		ServiceTests.EndTutorial();
 	}
 
 	/// <summary>The rival's device on Photon's stand-in: what it is told, in order.</summary>
