@@ -81,7 +81,7 @@ public class InformationTop : UISceneNode
 			count = list.Count;
 		}
 		emptyNotice.SetActive(count == 0);
-		jitContent.Populate(0, 0, 0);
+		if (count > 0) jitContent.Populate(0, 0, 0);
 	}
 
 	private void ShowDetail(Information info)

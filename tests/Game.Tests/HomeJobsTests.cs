@@ -125,9 +125,10 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 	}
 
 	// The news screen lists the data file's two news given out by now, the latest first; its tabs
-	// switch to the alliance's news and the login news (none: no alliance, no login news now) and
-	// back; one read (its detail) is sent as read as the screen is left, so the list fetched on the
-	// next visit holds it read and the other still new.
+	// switch to the alliance's news and the login news (none: no alliance, no login news now; an
+	// empty tab builds no list, and nothing throws) and back; one read (its detail) is sent as read
+	// as the screen is left, so the list fetched on the next visit holds it read and the other still
+	// new.
 	[Fact]
 	public void NewsReadIsKeptRead()
 	{
@@ -135,10 +136,18 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Shows<InformationTop>();
 		Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed");
 		Assert.Equal(new[] { 121L, 120L }, G.newsService.InformationData.ManagementInfo.Select(n => n.id));
-		foreach (string tab in new[] { "allianceTab", "newsTab" }) {
-			Tap(tab);
-			Assert.True(LoginFixture.RunUntil(() => !Screen().Contains("label descriptionLabel: ")), tab + " lists none");
+		var thrown = new List<string>();
+		UnityEngine.Application.LogCallback log = (text, stack, type) => { if (type == UnityEngine.LogType.Exception) thrown.Add(text); };
+		UnityEngine.Application.logMessageReceived += log;
+		try {
+			foreach (string tab in new[] { "allianceTab", "newsTab" }) {
+				Tap(tab);
+				Assert.True(LoginFixture.RunUntil(() => !Screen().Contains("label descriptionLabel: ")), tab + " lists none");
+			}
+		} finally {
+			UnityEngine.Application.logMessageReceived -= log;
 		}
+		Assert.Empty(thrown);
 		Tap("managementTab");
 		Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed again");
 		Tap("OnClickCell");
