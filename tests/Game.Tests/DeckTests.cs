@@ -29,7 +29,8 @@ public class DeckTests
 	// easy tutorial closed, on the first visit, as the enchant's later): the third and second heroes out, the second into the fourth slot, and the leader refused; buys a
 	// second page for 50 gems, then finds no gems for a third; the deck is saved on leaving.
 	// The third hero, out of every deck, sells for 100 social points (rarity 1 at level 1), the
-	// leader, in a deck, does not; the two heroes left go into the second page (the one that shows).
+	// leader, in a deck, does not; the two heroes left go into the second page (the one that shows;
+	// its empty slots show no hero's button, as the first page's hero buttons are out of view).
 	// The points buy two training scrolls (50 each) in the point shop, which enchant the second hero
 	// from the home's composition button (its list slides up) once confirmed (50 food and wood each
 	// at level 1; 200 exp: level 2). The next login brings it all back.
@@ -80,6 +81,8 @@ public class DeckTests
 			TapUntil("OnButtonBackClicked", AtHome);
 			TapUntil("OnClickDeck", Current<DeckScreen>);
 			TapUntil("rightArrowButton", () => Label("pageLabel") == "- 2 / 3 -");
+			Player.Scenes.Run(30);	// the pages stand still
+			Assert.False(Player.Scenes.Tap("heroButton0"), "no hero's button in an empty slot, none of the first page's");
 			TapUntil("emptyHeroButton0", Current<HeroListScreen>);
 			TapUntil("OnHeroSelectClick", Current<DeckScreen>);
 			TapUntil("emptyHeroButton1", Current<HeroListScreen>);
