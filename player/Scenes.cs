@@ -392,7 +392,7 @@ namespace Player
 			"prefabs/Help/Copyright > panel: UIPanelMod baseClipRegion=0,0,1200,600 UIScrollViewMod movement=Vertical",
 			"prefabs/Help/Copyright > panel/jitContent: UIJITContent",
 			"prefabs/Help/Copyright: UIPanel CopyrightScreen",
-			"Prefabs/Help/CopyrightCell: UIWidget CopyrightCell cell=CopyrightCell",
+			"Prefabs/Help/CopyrightCell: UIWidget CopyrightCell cell=CopyrightCell UIDragScrollView",
 			"Prefabs/Reward/RewardReceiptDialog: UIPanel RewardReceiptDialog",
 			"Prefabs/Reward/RewardReceiptDialog > closeButton: UIButtonEvent onClick=RewardReceiptDialog.OnCloseButtonTap",
 			"Prefabs/WorldMap/AsyncBattleTutorialUI: UIPanel AsyncBattleTutorialUI",

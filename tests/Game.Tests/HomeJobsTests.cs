@@ -256,9 +256,9 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 	}
 
 	// Help from the menu: its two topics, a topic's pages and a page's text; the terms of use; the
-	// copyright notices of the libraries that the game uses, a line each; an inquiry whose notice is
-	// first cancelled (no mail), then accepted: the mail application opens on the support address
-	// with the inquiry's kind as the subject.
+	// copyright notices of the libraries that the game uses, a line each, the last swiped into
+	// view; an inquiry whose notice is first cancelled (no mail), then accepted: the mail
+	// application opens on the support address with the inquiry's kind as the subject.
 	[Fact]
 	public void HelpPagesTermsAndInquiry()
 	{
@@ -286,6 +286,8 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 			Tap("OnCopyrightClicked");
 			Shows<CopyrightScreen>();
 			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label titleLabel: NGUI\n  label descLabel: NGUI: Next-Gen UI kit. Copyright (c) Tasharen Entertainment Inc.\n  label titleLabel: GoKit")), "the notices");
+			Assert.True(Player.Scenes.Swipe(0, 2000));
+			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label titleLabel: SQLCipher\n  label descLabel: SQLCipher. Copyright (c) Zetetic LLC.\n  label titleLabel: JetBrains.Annotations")), "the last notices swiped into view");
 			Tap("windowBack");
 			Shows<HelpMenuScreen>();
 			Tap("OnInquiryClicked");
