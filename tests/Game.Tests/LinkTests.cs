@@ -45,8 +45,7 @@ public class LinkTests
 			Assert.Contains(log, l => l.Contains("/data_link/link -> ok"));
 			Assert.True(SocialServiceManager.PlatformGameService.IsPersonDataLinked);
 
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "device2"));
-			LoginFixture.Restart();
+			LoginFixture.Restart(Path.Combine(dir, "device2"));
 			LoginFixture.OpenMaster();
 			LoginFixture.ToTerms();
 			Tap("OnAgreeClicked", () => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home);

@@ -16,7 +16,7 @@ using Xunit;
 /// as the name entry does (Model.CreateAccount), so that G and Model.Instance.D hold the player's
 /// services; PastTutorial saves the city tutorial as cleared and logs in again, as the next start
 /// after the tutorial. Restart starts the game again on the same data folder and server (as after
-/// quitting it; another device when GAME_DATA_DIR names another folder). Stop ends the server and
+/// quitting it; another device on the data folder given). Stop ends the server and
 /// deletes dir.
 /// </summary>
 static class LoginFixture
@@ -101,10 +101,11 @@ static class LoginFixture
 		Assert.True(DataModelImplements.G.playerService.IsTutorialClear);
 	}
 
-	public static void Restart()
+	public static void Restart(string data = null)
 	{
 		Player.Scenes.Run(20);	// a button's click lock (static) lets go before the engine is reset
 		EngineHost.Reset();
+		if (data != null) Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);	// only now: what the device left saves in its own folder
 		typeof(DeviceInfo.Uuid).GetField("hasCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);	// a new process reads the device's id from its data folder
 		DeviceInfo.Destroy();
 		UISceneManager.Destroy();

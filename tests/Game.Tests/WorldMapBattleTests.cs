@@ -134,8 +134,7 @@ static class WorldMapPlay
 	// The game started again on the device of that data folder (under dir).
 	public static void Device(string dir, string folder)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, folder));
-		LoginFixture.Restart();
+		LoginFixture.Restart(Path.Combine(dir, folder));
 		LoginFixture.OpenMaster();
 	}
 
