@@ -85,7 +85,7 @@ public class RivalBattleTests : IDisposable
 			LoginFixture.Until(() => log.Any(l => l.EndsWith("rivals changed (" + i + ") for 0 of each resource")) && GameObject.Find("FightTag") == null, "the rivals changed");
 			WorldMapPlay.TapUntil("pinButton", () => GameObject.Find("FightTag") != null, "the new rival's tag");
 		}
-		LoginFixture.TapUntil("windowBack", () => WorldMapPlay.Current is UIHomeScene);
+		WorldMapPlay.TapUntil("windowBack", () => WorldMapPlay.Current is UIHomeScene, "the map's way back");
 		WorldMapPlay.WorldMap();
 		WorldMapPlay.TapShown("pinButton");
 		WorldMapPlay.TapShown("FightTag");
