@@ -169,7 +169,7 @@ public class WorldMapBattleTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// Job 20: the first scenario at the easy difficulty, held until its time runs out (a hero sent
+	// Job 20: the first scenario at the easy difficulty (its preparation's condition detail lists three of each side), held until its time runs out (a hero sent
 	// out meanwhile as a finger does it: the footer's building button opens the garrison's ring,
 	// whose hero a tap sends out; a worker of the resource building the map places gathers from a
 	// resource land): a win that clears it (on the client and the server), brings its
@@ -201,6 +201,8 @@ public class WorldMapBattleTests : IDisposable
 		ICampaignLevelCheck(1, CampaignLevelStatus.NOT_CLEARED, CampaignLevelStatus.LOCKED);
 		int food = G.playerService.Food, wood = G.playerService.Wood;
 		WorldMapPlay.Campaign(CampaignDifficulty.easy);
+		Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the preparation screen");
+		WorldMapPlay.TapUntil("OnClickConditionDetail", () => UnityEngine.Object.FindObjectsOfType<BattleConditionLabel>().Length == 6, "the conditions' detail, three of each side");
 		WorldMapPlay.Start();
 		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
 		WorldMapPlay.TapUntil("changeFocusBuildingButton", () => Battle.UI.SpawnHeroRingMenu.Menu != null, "the garrison's heroes");
