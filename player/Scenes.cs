@@ -752,7 +752,7 @@ namespace Player
 		/// </summary>
 		public static bool Tap(string name)
 		{
-			GameObject go = Screens().SelectMany(n => Tree(n.transform)).Concat(new[] { GameObject.Find(name) }).FirstOrDefault(g => g != null && g.name == name && g.activeInHierarchy && InView(g))
+			GameObject go = Screens().SelectMany(n => Tree(n.transform)).Concat(new[] { GameObject.Find(name) }).FirstOrDefault(g => g != null && g.name == name && g.activeInHierarchy && InView(g) && !Covered(g))
 				?? Buildings().Where(b => b.BuildData.Name == name).Select(b => b.gameObject).FirstOrDefault();
 			Vector3? at = go != null && !Under<UIRoot>(go.transform) && go.GetComponents<UIButtonEvent>().Length == 0 ? Shown(go) : null;
 			if (at != null) {
@@ -770,13 +770,13 @@ namespace Player
 			foreach (GameObject panel in Screens().Select(n => n.gameObject).Concat(Bars()))
 				foreach (MonoBehaviour mb in panel.GetComponentsInChildren<MonoBehaviour>()) {
 					MethodInfo m = Handlers(mb).FirstOrDefault(h => h.Name == handler[0]);
-					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1]) || Disabled(mb, m.Name) || !InView(mb.gameObject)) continue;
+					if (m == null || handler.Length == 2 && !mb.GetComponentsInChildren<UILabel>().Any(l => l.text == handler[1]) || Disabled(mb, m.Name) || !InView(mb.gameObject) || Covered(mb.gameObject)) continue;
 					try { m.Invoke(mb, null); } catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 					return true;
 				}
 			// Else what shows that text (one cell of a list, one choice of a dialog): the nearest of
 			// its label and the label's parents that a click reaches.
-			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy && InView(l.gameObject));
+			UILabel shown = Screens().SelectMany(n => n.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.text == name && l.gameObject.activeInHierarchy && InView(l.gameObject) && !Covered(l.gameObject));
 			for (Transform t = shown != null ? shown.transform : null; t != null; t = t.parent)
 				if (t.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)) {
 					UICamera.Click(t.gameObject);
@@ -799,6 +799,34 @@ namespace Player
 				if (max.x < area.x - area.z / 2 || min.x > area.x + area.z / 2 || max.y < area.y - area.w / 2 || min.y > area.y + area.w / 2) return false;
 			}
 			return true;
+		}
+
+		// A finger reaches nothing that the full-screen collider of the current dialog's backdrop
+		// covers (the overlay that its transition's fade leaves over the screens under it while the
+		// dialog shows): only what a panel drawn above that overlay's holds. A notification banner, which
+		// goes by itself, lets the tap through (as the README's first run taps the civilization
+		// under the banner that asks for one).
+		static bool Covered(GameObject go)
+		{
+			int depth = Depth(go.transform);
+			return Object.FindObjectsOfType<TransitionFadeCtrl>().Any(f => f.gameObject.activeInHierarchy && f.parent != null && f.parent.B == UISceneManager.Instance.Current && f.parent.B.Status == BasicUIState.Active
+				&& !(f.parent.B is NotificationBanner) && !Under(go.transform, f.transform) && Depth(f.transform) > depth);
+		}
+
+		// The depth that an object is drawn at, as NGUI orders touches: that of the panels it lies
+		// in, the deepest of them (a dialog's list panel lies in the dialog's).
+		static int Depth(Transform t)
+		{
+			int depth = 0;
+			for (; t != null; t = t.parent)
+				foreach (UIPanel panel in t.GetComponents<UIPanel>()) depth = Math.Max(depth, panel.depth);
+			return depth;
+		}
+
+		static bool Under(Transform t, Transform parent)
+		{
+			for (; t != null; t = t.parent) if (t == parent) return true;
+			return false;
 		}
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,
@@ -906,7 +934,7 @@ namespace Player
 				w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
 			}
 			foreach (UIToggle toggle in node.GetComponentsInChildren<UIToggle>()) w.WriteLine("  toggle " + toggle.name + ": " + (toggle.value ? "on" : "off"));
-			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(mb => Handlers(mb).Where(m => !Disabled(mb, m.Name))).Select(m => m.Name).Distinct().ToList();
+			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(mb => Handlers(mb).Where(m => !Disabled(mb, m.Name) && !Covered(mb.gameObject))).Select(m => m.Name).Distinct().ToList();
 			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
 		}
 	}

@@ -6,7 +6,9 @@ using Xunit;
 
 public class CityWorldTests
 {
-	// A new player builds the statue in the city tutorial, touches it by name (its menu opens) and
+	// A new player builds the statue in the city tutorial; the graphics notice that follows keeps the
+	// city's buttons out of reach until its OK; a mill from the build list, dragged off the statue
+	// where it is picked up, is built. The player touches the statue by name (its menu opens) and
 	// moves it (the city's buttons, off meanwhile, take no tap), putting it down where it stood: a
 	// change in the city, which leaving the game (pause) saves, as the server applies the move.
 	// Started again on the same data, the header's menu button opens the menu.
@@ -22,8 +24,17 @@ public class CityWorldTests
 			Assert.True(Player.Scenes.Tap("OnClick"));
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UICommonDialog), "graphics described");
 			Player.Scenes.Run(20);
+			Assert.False(Player.Scenes.Tap("OnClickBuild"), "the build list's button is out of reach under the notice's backdrop");
 			Assert.True(Player.Scenes.Tap("OnButton0Click"));
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UIHomeScene), "city shown");
+			LoginFixture.TapUntil("OnClickBuild", () => UISceneManager.Instance.Current is HomeHorizontalListUI && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle);
+			LoginFixture.TapUntil("OnExecuteClick 製粉所", () => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding);
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Drag(-4, 0), "the mill dragged off the statue, where it was picked up");
+			Player.Scenes.Run(20);
+			Assert.True(Player.Scenes.Tap("OnYesButton"));
+			Assert.True(LoginFixture.RunUntil(() => DataModelImplements.G.city.GetBuildingsByBuildingClassId(3).Count == 1 && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "the mill built");
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UIHomeScene && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle), "city shown again");
 			Assert.True(Player.Scenes.Tap(DataModelImplements.G.city.GetBuildingsByBuildingClassId(2).Single().Name));
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is HomeBuildMenuUI), "statue's menu shown");
 			Player.Scenes.Run(20);

@@ -60,10 +60,11 @@ static class LoginFixture
 
 	public static void ToTerms()
 	{
-		// The first run's download ends on the terms screen, where the title's start waits.
+		// The first run's download ends on the terms screen, where the title's start waits (shown on
+		// top, so that it takes a tap).
 		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is UICommonDialog)), "download complete");
 		Assert.True(Player.Scenes.Tap("OnButton0Click"));
-		Assert.True(RunUntil(() => Player.Scenes.Screens().Any(s => s is TermsCtrl)), "terms shown");
+		Assert.True(RunUntil(() => UISceneManager.Instance.Current is TermsCtrl && UISceneManager.Instance.Current.Status == BasicUIState.Active), "terms shown");
 	}
 
 	public static GameServer.Server Start(string dir, string masterRows = null)
