@@ -53,7 +53,8 @@ namespace Player
 		// announcement list two effects (an effect row's values compare two labels); a technology
 		// tree's cells click through their button; a deck member's hero buttons call its own handler,
 		// and the deck's and the secret box's pages lie side by side in a grid that holds nothing else;
-		// the copyright notices scroll down a view about the screen's size;
+		// the copyright notices scroll down a view about the screen's size; a news cell's labels lie
+		// in the parts that it places (its term's times in the term's part, its time in its foot);
 		// the battle footer's auto button calls its handler, and a loss's tips menu three buttons (its
 		// first three children) theirs;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
@@ -381,6 +382,12 @@ namespace Player
 			"Prefabs/Startup/LoginNewsDialog > scrollView: UIPanelMod UIScrollViewMod",
 			"Prefabs/Startup/LoginNewsDialog > scrollView/listRoot (complete): UIJITContent",
 			"Prefabs/Startup/LoginNewsDialog: UIPanel LoginNewsDialog jitContent=listRoot",
+			"Prefabs/Information/NewsCell > titleContainer/titleLabel: UILabel",
+			"Prefabs/Information/NewsCell > bannerContainer/banner: UITexture",
+			"Prefabs/Information/NewsCell > termContainer/startTime: UILabel",
+			"Prefabs/Information/NewsCell > termContainer/endTime: UILabel",
+			"Prefabs/Information/NewsCell > bodyContainer/body: UILabel",
+			"Prefabs/Information/NewsCell > footerContainer/timeStamp: UILabel",
 			"Prefabs/Information/NewsCell: UIWidget NewsCell widget=NewsCell",
 			// The information screen's tabs, one for each kind of notice that its code switches to.
 			"Prefabs/Information/InformationTop > newsTab: BoxCollider UIButton InformationTab type=News",

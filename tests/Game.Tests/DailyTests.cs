@@ -27,8 +27,8 @@ public class DailyTests
 	}
 
 	// A player past the tutorial at home on the day the account was made (no login bonus yet): the
-	// maintenance of the next day is noticed, the login news lists the data file's two (the mill's
-	// opens its detail over the news screen); when the day ends the game asks to restart, and the
+	// maintenance of the next day is noticed, the login news lists the data file's two, each one's
+	// time at its foot and the maintenance's term (the mill's opens its detail over the news screen); when the day ends the game asks to restart, and the
 	// restart's login brings the next day's bonus (two days in a row), whose chest opened sends its
 	// box to the present box. On a server in the maintenance of the next day, a new device's title
 	// reads the master version, and the account that its name entry makes is refused: the
@@ -51,6 +51,11 @@ public class DailyTests
 			Player.Scenes.Run(10);
 			Assert.Contains("1月16日のメンテナンス", Screen());
 			Assert.Contains("製粉所を建てよう", Screen());
+			foreach (NewsCell cell in UnityEngine.Object.FindObjectsOfType<NewsCell>()) {
+				UILabel[] labels = cell.GetComponentsInChildren<UILabel>();
+				Assert.True(labels.Single(l => l.name == "timeStamp").transform.position.y < labels.Single(l => l.name == "body").transform.position.y, "a news item's time at its foot");
+				Assert.Equal(labels.Any(l => l.name == "startTime"), labels.Any(l => l.text == "1月16日のメンテナンス"));	// the maintenance's term alone
+			}
 			TapOn<LoginNewsDialog>("OnClicked 製粉所を建てよう");
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && Screen().Contains("label newsTitle: 製粉所を建てよう")), "its detail shown");
 			TapOn<InformationDetail>("windowBack");
