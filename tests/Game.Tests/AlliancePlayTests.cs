@@ -47,6 +47,8 @@ public class AlliancePlayTests : IDisposable
 			LoginFixture.CityTutorial();
 			Player.Scenes.Run(30);
 			Tap("OnClick", () => !Player.Scenes.Screens().Any(n => n is TutorialClearScreen));
+			LoginFixture.Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && (UISceneManager.Instance.Current is UIHomeScene || UISceneManager.Instance.Current is UICommonDialog), "home or the graphics notice");
+			if (UISceneManager.Instance.Current is UICommonDialog) Tap("OnButton0Click", () => UISceneManager.Instance.Current is UIHomeScene);	// the first graphics notice, over the city's buttons
 			Embassy();
 		}
 		Assert.True(LoginFixture.RunUntil(() => global::Home.HomeCtrl.Instance != null && global::Home.HomeCtrl.Instance.CurrentStatus == global::Home.HomeCtrl.Status.Home), "home shown");
