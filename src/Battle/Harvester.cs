@@ -342,8 +342,6 @@ namespace Battle
 
                     isDead = true;
 
-                    // This sets the harvesterModel field to null. The rest of this case uses the
-                    // parameter of the same name, which still refers to the model.
                     OnCompleteFadeOut();
 
                     var model = harvesterModel.SpawnBuilding as BattleModel.BattleResourceBuildingModel;
@@ -390,8 +388,6 @@ namespace Battle
                     ResourceManager.Unspawn(t.gameObject);
                 }
             }
-
-            harvesterModel = null;
 
             if (path != null)
             {

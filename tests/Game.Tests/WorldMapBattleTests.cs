@@ -173,10 +173,11 @@ public class WorldMapBattleTests : IDisposable
 	// Job 20: the first scenario at the easy difficulty, held until its time runs out (a hero sent
 	// out meanwhile as a finger does it: the footer's building button opens the garrison's ring,
 	// whose hero a tap sends out; a worker of the resource building the map places gathers from a
-	// resource land): a win that clears it (on the client and the server), brings its
-	// first-clear rewards of campaign_reward_m (100 wood and food, two boost items 400 and one
-	// 401) and leaves a treasure on its category (food, as much as an async win brings), which a
-	// tap takes. The normal difficulty, locked before, opens; the hard one stays locked.
+	// resource land and brings it back, no exception thrown meanwhile): a win that clears it (on
+	// the client and the server), brings its first-clear rewards of campaign_reward_m (100 wood
+	// and food, two boost items 400 and one 401) and leaves a treasure on its category (food, as
+	// much as an async win brings), which a tap takes. The normal difficulty, locked before,
+	// opens; the hard one stays locked.
 	// Job 21: then the first rival's pin (an NPC of battle_npc_m: the other players are none),
 	// won with the auto mode: the win counted, the async battles' tutorial over (the chronicle
 	// refused before it); the arena, which that win opens, shows its term's time left from the
@@ -202,12 +203,21 @@ public class WorldMapBattleTests : IDisposable
 		ICampaignLevelCheck(1, CampaignLevelStatus.NOT_CLEARED, CampaignLevelStatus.LOCKED);
 		int food = G.playerService.Food, wood = G.playerService.Wood;
 		WorldMapPlay.Campaign(CampaignDifficulty.easy);
+		var exceptions = new List<string>();
+		UnityEngine.Application.LogCallback thrown = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text + "\n" + stack); };
+		UnityEngine.Application.logMessageReceived += thrown;
 		WorldMapPlay.Start();
 		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
+		// A worker's harvest is the battle resource that comes with the header's animation uncoloured.
+		int delivered = 0;
+		BattleModel.BattleBattalionModel.Get(DataModel.BattleCondition.MyArmy.GroupID).onResourceChanged += (amount, animated, coloured) => { if (animated && !coloured) delivered += amount; };
 		WorldMapPlay.TapUntil("changeFocusBuildingButton", () => Battle.UI.SpawnHeroRingMenu.Menu != null, "the garrison's heroes");
 		WorldMapPlay.TapShown("OnMenuClick");
 		Until(() => BattleModel.BattleBattalionModel.Get(DataModel.BattleCondition.MyArmy.GroupID).HeroSortieCount > 0, "a hero sent out");
 		Until(() => BattleModel.BattleResourceLandModel.ResourceLands.Any(l => l.ResourceAmount < G.constant.BATTLE_RESOURCE_AMOUNT), "a worker's harvest");
+		Until(() => delivered > 0, "the worker back with its harvest");
+		UnityEngine.Application.logMessageReceived -= thrown;
+		Assert.Empty(exceptions);
 		Until(() => UnityEngine.Object.FindObjectsOfType<BattleUILogObject>().Length > 0, "the battle's log");
 		LoginFixture.NoKeyShown("the battle");
 		WorldMapPlay.Finish(false);
