@@ -288,14 +288,17 @@ INSERT INTO battle_soldier_m (id, soldier_type, name, description, short_descrip
   (1, 10, 'SOLDIER_NAME_1', '', '', 0, 10, 1, 100, 10, 1, 1, 1000000, 1, 30, 1, 0);
 INSERT INTO battle_soldier_graphic_m (battle_soldier_m_id, civilization_m_id, graphic, soldier_texture, horse_model_type, horse_texture_type, graphic_2d) VALUES
   (1, 1, 'unit-militia-civ01', 'unit-texture-militia-civ01', 1, 1, 'militia-civ01');
--- Both armies' garrison, which the first technology (in both armies' technology packs) unlocks.
+-- Both armies' garrison, which the first technology (in both armies' technology packs) unlocks;
+-- a squad of ten militia strikes it once a second for its base power times its attack over the
+-- garrison's defence (10 x 10 x sqrt(10) / 10, some 32): half a minute alone (with a defence
+-- of 1 it fell in three blows, a few seconds into a battle of three minutes).
 INSERT INTO technology_m (technology_m_id, name, effect_description, target_category, age, level, age_unlock, campaign_scenario_id, civilization_point_to_unlock, effect_value, effect_factor, is_display_no_rate, value_unit, graphic, common_bundle, background_graphic, confirm_background_graphic, class_icon_graphic) VALUES
   (1, 'TECHNOLOGY_NAME_1', '', 0, 1, 1, 1, NULL, 0, 0, 0, 0, '', '', 0, '', '', '');
 INSERT INTO technology_pack_m (technology_pack_id, technology_m_id) VALUES (1, 1), (2, 1);
 INSERT INTO battle_building_m (battle_building_m_id, name, size_x, size_y, building_type, sort) VALUES
   (1, 'BATTLE_BUILDING_NAME_1', 4, 4, 1010, 1);
 INSERT INTO battle_building_level_m (battle_building_m_id, level, required_technology_m_id, battle_build_cost, build_time, hp, base_battle_power, attack_power, field_view, min_attack_range, max_attack_range, attack_speed, defense_power, range_defense_power, description, range_attack_flag, battle_cap) VALUES
-  (1, 1, 1, 0, 0, 1000, 10, 10, 10, 0, 5, 1000000, 1, 1, '', 0, 10);
+  (1, 1, 1, 0, 0, 1000, 10, 10, 10, 0, 5, 1000000, 10, 10, '', 0, 10);
 INSERT INTO battle_building_graphic_m (battle_building_m_id, level, civilization_m_id, graphic, battle_thumbnail_graphic, common_bundle) VALUES
   (1, 1, 1, 'building-garrison-civ01', 'garrison', 0),
   (1, 1, 2, 'building-garrison-civ02', 'garrison', 0);

@@ -205,6 +205,9 @@ public class SyncBattleTests : IDisposable
 	// The rival's army, as the server tells it, is the one the rival's own device fields (both
 	// accounts start alike): its deck's heroes leading the soldiers it holds. Without them its
 	// heroes came out dead, and each of the rival's sorties stalled the battle on this side.
+	// The rival's garrison stands twenty blows and more of any of the player's squads at full
+	// strength (a blow its base power times its attack over the garrison's defence, as the battle
+	// reckons it): with a defence of 1 it fell to a squad's third, seconds into the battle.
 	[Fact]
 	public void RivalsArmyIsTheOneItFields()
 	{
@@ -213,6 +216,13 @@ public class SyncBattleTests : IDisposable
 		Func<ActiveArmy, IEnumerable<string>> slots = army => Enumerable.Range(0, army.Length).Select(i => army[i].hero_m_id + " x " + army[i].s_num);
 		Assert.Contains(slots(BattleCondition.MyArmy), s => !s.EndsWith(" x 0"));
 		Assert.Equal(slots(BattleCondition.MyArmy), slots(BattleCondition.EnemyArmy));
+		BattleBuildingDeployable garrison = BattleCondition.EnemyArmy.GarrisonBuilding;
+		for (int i = 0; i < BattleCondition.MyArmy.Length; i++) {
+			ActiveArmy.Slot squad = BattleCondition.MyArmy[i];
+			if (!squad.isValid || squad.s_num == 0) continue;
+			double blow = squad.OurDamageSource() * squad.OurAttackScore(squad.s_num) / garrison.DefencePower;
+			Assert.True(garrison.Hp / blow > 20, squad.hero_m_id + "'s squad: " + garrison.Hp + " HP, " + blow + " a blow");
+		}
 	}
 
 	// A friend battle reported is listed in the player's results against the rival: won, or lost
