@@ -19,6 +19,7 @@ namespace GameServer
 	{
 		readonly WebSocket socket;
 		readonly object sendGate = new object();
+		Task sending = Task.CompletedTask;
 		public object Owner;
 
 		public Session(WebSocket socket)
@@ -29,13 +30,9 @@ namespace GameServer
 		public void Send(Dictionary<string, object> message)
 		{
 			byte[] data = Encoding.UTF8.GetBytes(MiniJSON.Json.Serialize(message));
-			lock (sendGate) {
-				try {
-					socket.SendAsync(new ArraySegment<byte>(data), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
-				} catch (Exception) {
-					// gone: its receiving end closes it
-				}
-			}
+			// After the messages before it, unwaited: a send waited on under the server's lock held up every
+			// request while the thread pool had no thread free to finish it. One to a link gone fails.
+			lock (sendGate) sending = sending.ContinueWith(_ => socket.SendAsync(new ArraySegment<byte>(data), WebSocketMessageType.Text, true, CancellationToken.None)).Unwrap();
 		}
 
 		public static Dictionary<string, object> Event(string name, params object[] pairs)
