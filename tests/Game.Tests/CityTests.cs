@@ -89,6 +89,11 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "picked up");
 		Player.Scenes.Run(20);
 		Assert.True(Player.Scenes.Drag(dx, dy));
+		// Where that ground is taken (the camera not yet back from a building touched before), a tile further on.
+		for (int i = 0; i < 8 && !UnityEngine.GameObject.Find("yesButton").GetComponent<UIButtonAOE>().isEnabled; i++) {
+			Assert.True(Player.Scenes.Drag(1, 0));
+			Player.Scenes.Run(5);
+		}
 		Tap("yesButton");
 		return G.city.GetBuildingsByBuildingClassId(classId).OrderBy(b => b.BuildingId).Last();
 	}
