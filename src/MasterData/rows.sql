@@ -1108,6 +1108,9 @@ INSERT INTO deck_pack_m (deck_pack_id, order_id, hero_m_id, hero_level, soldier_
 INSERT INTO battle_npc_m (battle_npc_id, campaign_category_id, name, level, title_m_id, civilization_m_id, civilization_age, civilization_level, icon_hero_m_id, tier_class_m_id, deck_pack_m_id, technology_pack_id) VALUES
   (40, 1, 'ブレンヌス', 1, 100, 2, 1, 1, 22, 40, 41, 2),
   (41, 1, 'カッシウェラウヌス', 2, 100, 2, 1, 1, 23, 40, 41, 2);
+-- The rivals' AI (the classes' enemy_ai 0) has one variant to draw from (none drawn logged an
+-- error at each async battle's start, BattleCondition.SetEnemyPlayerAIData).
+INSERT INTO aoe_constant (constant_key, constant_value) VALUES ('BATTLE_AI_DIFFICULTY_0_COUNT', 1);
 INSERT INTO tier_classes_m (id, tier_type, class_number, title, promotion_point, demotion_point, resources_bonus, battle_resource_get_base, battle_resource_add_interval, battle_resource_start_value, enemy_ai, enemy_ai_setting) VALUES
   (40, 3, 1, 'TIER_TITLE_40', 100, 0, 10, 1, 1000000, 100, 0, 0),
   (41, 2, 1, 'TIER_TITLE_41', 200, 100, 20, 1, 1000000, 100, 0, 0),
