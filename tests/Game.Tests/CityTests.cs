@@ -89,11 +89,6 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "picked up");
 		Player.Scenes.Run(20);
 		Assert.True(Player.Scenes.Drag(dx, dy));
-		// Where that ground is taken (the camera not yet back from a building touched before), a tile further on.
-		for (int i = 0; i < 8 && !UnityEngine.GameObject.Find("yesButton").GetComponent<UIButtonAOE>().isEnabled; i++) {
-			Assert.True(Player.Scenes.Drag(1, 0));
-			Player.Scenes.Run(5);
-		}
 		Tap("yesButton");
 		return G.city.GetBuildingsByBuildingClassId(classId).OrderBy(b => b.BuildingId).Last();
 	}
@@ -188,7 +183,8 @@ public class CityTests : IClassFixture<CityTests.Started>
 	}
 
 	// A tree cleared for gold and a rock for gems (the first of each size: 20 gold, 5 gems); the
-	// ground under them is free.
+	// ground under them is free, and they go from the city once the game's clock ticks again after
+	// the save (a building picked up before that lost its placement guide to them).
 	[Fact]
 	public void ClearExpansionObjects()
 	{
@@ -201,6 +197,7 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.Equal(new[] { gold - 20, gems - 5 }, new[] { G.playerService.Gold, G.playerService.VirtualMoney });
 		Assert.Equal(G.city.GetNumberGroundUnlockItem(), trees + rocks - 2);
 		Saved(CommandCode.destroy_expand_object);
+		Assert.True(LoginFixture.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Home.ExpandObject>().Length == trees + rocks - 2), "the tree and the rock gone");
 	}
 
 	// A mill (60 wood) and the marketplace (200 food, 1000 wood, 200 stone) from the build list: the
@@ -211,7 +208,6 @@ public class CityTests : IClassFixture<CityTests.Started>
 	{
 		int gems = G.playerService.VirtualMoney;
 		DataModel.ResourceSet held = G.city.Resource;
-		Player.Scenes.Run(40);	// the camera, drawn to the rock, comes back to the town centre
 		Tap("OnClickBuild");
 		Shown<HomeHorizontalListUI>();
 		Tap("OnExecuteClick 製粉所");
