@@ -31,9 +31,13 @@ namespace GameServer
 				List<AllianceBbsWithPersonInfo> page;
 				return new GetNextBbsMessageListResponse(page = Page(MemberOf(call.Player), true, call), AssistsOf(MemberOf(call.Player), page)).Serialize();
 			});
+			// A player in no alliance has an empty activity log: the alliance screen's loading asks for
+			// it whatever the alliance info said, and its menu entry then offers to find or found one.
 			api.Add("alliance/get_next_activity_list", call => {
+				Alliance a = AllianceOf(call.Player.Id);
+				if (a == null) return new GetNextActivityListResponse(new List<AllianceBbsWithPersonInfo>(), new List<AllianceBbsAssistInfo>()).Serialize();
 				List<AllianceBbsWithPersonInfo> page;
-				return new GetNextActivityListResponse(page = Page(MemberOf(call.Player), false, call), AssistsOf(MemberOf(call.Player), page)).Serialize();
+				return new GetNextActivityListResponse(page = Page(a, false, call), AssistsOf(a, page)).Serialize();
 			});
 			api.Add("alliance/send_bbs_message", SendBbsMessage);
 			api.Add("alliance/delete_bbs_message", DeleteBbsMessage);

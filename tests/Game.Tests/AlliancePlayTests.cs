@@ -138,10 +138,11 @@ public class AlliancePlayTests : IDisposable
 	// Job 31. The master runs the alliance: of two applicants the one on the list's second row is
 	// accepted and then the other rejected, each from its profile; the recruiting settings changed
 	// (auto join, the second country) and a longer name, which the server keeps; from the member
-	// list the board's other member is expelled and the leadership handed to the first applicant;
+	// list (whose sort dialog names its orders in words) the board's other member is expelled and the leadership handed to the first applicant;
 	// a third player who applies is then a member at once.
-	// Job 30. A second account on the device finds another player's alliance on the search board by
-	// part of its name and applies, the application kept.
+	// Job 30. A second account on the device, with an embassy and in no alliance, opens the search
+	// board from the menu's alliance entry (which offers to find or found one), finds another
+	// player's alliance by part of its name and applies, the application kept.
 	[Fact]
 	public void FoundBoardRunAndApply()
 	{
@@ -212,6 +213,9 @@ public class AlliancePlayTests : IDisposable
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
 
 		Tap("OnMemberClick", Shows<AllyList>);
+		Tap("OnSortClick", Shows<SortDialog>);
+		Assert.DoesNotContain(Labels(), l => l.StartsWith("SORT_"));
+		Tap("OnSelectedClick", Shows<AllyList>);
 		Tap("applicationsButton", Shows<Applicants>);
 		TapRow<AllyCell>("Archer", "OnCellClick", Shows<Profile>);
 		Tap("OnClickAllianceRequestApprove", Shows<UICommonDialog>);
@@ -244,8 +248,9 @@ public class AlliancePlayTests : IDisposable
 		Assert.Equal(new[] { me, a, c }, ServiceTests.Await<System.Collections.Generic.IList<AllianceMemberWithPersonInfo>>(done => G.allianceService.GetAllianceMemberList(done)).Select(m => m.person.id).OrderBy(x => x));
 		NewAccount("Joiner");
 		Home(true);
-		Tap("OnClickChatButton", Shows<ChatTop>);
-		Tap("searchAllianceButton", Shows<AllianceScoutBoardCtrl>);
+		Tap("menuButton", Shows<HomeMenuDialog>);
+		Tap("OnAllianceClick", Shows<UICommonDialog>);
+		Tap("OnButton1Click", Shows<AllianceScoutBoardCtrl>);
 		Type("BGSearchBox", "nig");
 		Tap("OnOtherAllianceClick", Shows<OtherAllianceProfile>);
 		Tap("joinRequest", Shows<UICommonDialog>);
