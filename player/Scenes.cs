@@ -196,6 +196,8 @@ namespace Player
 			"Prefabs/Alliance/AllianceScoutBoard > BGSearchBox: UIInputAOE onSubmit=AllianceScoutBoardCtrl.OnInputSearchSubmit",
 			"Prefabs/Alliance/OtherAlliance: UIPanel OtherAllianceProfile",
 			"Prefabs/Alliance/OtherAlliance > joinRequest: UIButtonEvent onClick=OtherAllianceProfile.OnJoinTapped",
+			"Prefabs/Alliance/OtherAlliance > cancelButton: UIButtonEvent onClick=OtherAllianceProfile.OnCancelTapped",
+			"Prefabs/Alliance/OtherAlliance > memberButton: UIButtonEvent onClick=OtherAllianceProfile.OnMembersTapped",
 			"Prefabs/Alliance/AllianceRankingCell > You: UIWidget",
 			"Prefabs/Alliance/AllianceRankingCell > NameBackground: UIWidget",
 			"Prefabs/Alliance/AllianceRankingCell > AllianceEmblem: UISprite",

@@ -142,7 +142,8 @@ public class AlliancePlayTests : IDisposable
 	// a third player who applies is then a member at once.
 	// Job 30. A second account on the device, with an embassy and in no alliance, opens the search
 	// board from the menu's alliance entry (which offers to find or found one), finds another
-	// player's alliance by part of its name and applies, the application kept.
+	// player's alliance by part of its name and applies, the application kept; the profile's
+	// withdrawal button then withdraws it.
 	[Fact]
 	public void FoundBoardRunAndApply()
 	{
@@ -256,6 +257,8 @@ public class AlliancePlayTests : IDisposable
 		Tap("joinRequest", Shows<UICommonDialog>);
 		Tap("OnButton2Click", () => G.allianceService.GetAllianceApplicationFromMe() != null);
 		Assert.Equal(knights, G.allianceService.GetAllianceApplicationFromMe().alliance.id);
+		Tap("cancelButton", Shows<UICommonDialog>);
+		Tap("OnButton2Click", () => G.allianceService.GetAllianceApplicationFromMe() == null);
 	}
 
 	// A visitor walking in the city (not one that set out exploring) tapped as a finger on it
