@@ -255,7 +255,7 @@ public class AlliancePlayTests : IDisposable
 		Type("BGSearchBox", "nig");
 		Tap("OnOtherAllianceClick", Shows<OtherAllianceProfile>);
 		Tap("joinRequest", Shows<UICommonDialog>);
-		Tap("OnButton2Click", () => G.allianceService.GetAllianceApplicationFromMe() != null);
+		Banner("OnButton2Click", Shows<OtherAllianceProfile>);
 		Assert.Equal(knights, G.allianceService.GetAllianceApplicationFromMe().alliance.id);
 		Tap("cancelButton", Shows<UICommonDialog>);
 		Tap("OnButton2Click", () => G.allianceService.GetAllianceApplicationFromMe() == null);
