@@ -152,6 +152,7 @@ public class ArenaInfoScreen : UISceneNode
 			// Clearing the flags here lets each matching warning show once per visit to this
 			// screen.
 			ArenaMatchLoading.ResetCheckState();
+			EasyTutorialUI.ShowArena(null);
 		}
 
 		arenaInfo.Setup();

@@ -35,7 +35,8 @@ public class RivalBattleTests : IDisposable
 	// are the other players; changed twice more, each time the new rival's pin opens its battle
 	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
 	// points up; job 36: the menu's honor ranking (its easy tutorial closed on the first visit)
-	// lists both players.
+	// lists both players; then the arena, opened from Home, shows its easy tutorial the first time,
+	// closed to the arena's screen and recorded as read.
 	[Fact]
 	public void RaidInterceptRivalsWinAndHonorRanking()
 	{
@@ -101,5 +102,11 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => WorldMapPlay.Label("gradePoint").Length == 2, "the ranking's rows");
 		Assert.Equal(new[] { "Tester", "Keeper" }, WorldMapPlay.Label("playerName"));
 		Assert.True(int.Parse(WorldMapPlay.Label("gradePoint")[0]) > int.Parse(WorldMapPlay.Label("gradePoint")[1]));
+		WorldMapPlay.TapShown("OnButtonBackClicked");
+		LoginFixture.Until(() => Home.HomeCtrl.Instance != null && Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home && WorldMapPlay.Current is UIHomeScene, "Home");
+		WorldMapPlay.TapShown("OnClickArenaInfo");
+		LoginFixture.Until(() => WorldMapPlay.Current is EasyTutorialUI, "the arena's easy tutorial");
+		WorldMapPlay.TapUntil("OnClickNext", () => WorldMapPlay.Current is ArenaInfoScreen, "the arena");
+		Assert.Equal(EasyTutorialType.ARENA, (EasyTutorialType)(G.personDataService.EasyTutorialProgress ?? 0) & EasyTutorialType.ARENA);
 	}
 }
