@@ -68,12 +68,11 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.True(shown, typeof(T).Name + " shown, not " + UISceneManager.Instance.Current);
 	}
 
-	// The player leaves the game (the pause saves the city's commands, once no save is under way:
-	// one under way takes none queued after it) and comes back; the server has applied one of this job's.
+	// The player leaves the game (the pause saves the city's commands) and comes back; the server
+	// has applied one of this job's.
 	void Saved(CommandCode code)
 	{
-		Assert.True(LoginFixture.RunUntil(() => !G.interiorServiceRemote.IsSaving), "no save under way");
-		Player.Scenes.Suspend(true);
+		LoginFixture.Leave();
 		Assert.True(LoginFixture.RunUntil(() => G.commandQueue.Count == 0 && Applied(code)), code + " saved");
 		Player.Scenes.Suspend(false);
 	}

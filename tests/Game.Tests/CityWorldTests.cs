@@ -42,12 +42,10 @@ public class CityWorldTests
 			Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding), "statue picked up");
 			Assert.False(Player.Scenes.Tap("OnClickBuild"), "the build list's button is off while a building is moved");
 			Player.Scenes.Run(20);
-			// A save still under way when the game is left takes none of the later commands.
-			Assert.True(LoginFixture.RunUntil(() => !DataModelImplements.G.interiorServiceRemote.IsSaving), "no save under way");
 			Assert.True(Player.Scenes.Tap("OnYesButton"));
 			var log = new ConcurrentQueue<string>();
 			server.Log = log.Enqueue;
-			Player.Scenes.Suspend(true);
+			LoginFixture.Leave();
 			Assert.True(LoginFixture.RunUntil(() => log.Any(l => l.Contains("building_move applied"))), "the move saved");
 			Player.Scenes.Suspend(false);
 

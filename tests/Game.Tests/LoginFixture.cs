@@ -146,6 +146,14 @@ static class LoginFixture
 		}
 	}
 
+	/// <summary>The player leaves the game, whose pause saves the city's commands, once no save is
+	/// under way: a save under way takes none of the commands queued after it.</summary>
+	public static void Leave()
+	{
+		Until(() => !DataModelImplements.G.interiorServiceRemote.IsSaving, "no save under way");
+		Player.Scenes.Suspend(true);
+	}
+
 	/// <summary>A tap once the screens stand still (no screen coming or going).</summary>
 	public static void Tap(string name)
 	{
