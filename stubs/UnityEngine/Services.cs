@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine: Debug (to the console), Application (data folders under
-// GAME_DATA_DIR, level loading through the scene builders that EngineHost holds), PlayerPrefs kept in
-// a file, Resources (blank placeholders, no asset files exist, but the text resources that ship
-// under Resources/ beside the program), Screen, Input (nothing pressed),
-// Physics ray casts against box and sphere colliders, Gizmos, and the editor attributes.
+// GAME_DATA_DIR, level loading through the scene builders that EngineHost holds, the screenshot
+// written as a blank PNG), PlayerPrefs kept in a file, Resources (blank placeholders, no asset
+// files exist, but the text resources that ship under Resources/ beside the program), Screen,
+// Input (nothing pressed), Physics ray casts against box and sphere colliders, Gizmos, and the
+// editor attributes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -120,7 +121,38 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-		public static void CaptureScreenshot(string filename) { Debug.Log("CaptureScreenshot: " + filename + " (nothing is drawn)"); }
+		// Writes the screen's picture as a PNG file, as the engine does (a name alone under
+		// persistentDataPath); nothing is drawn, so it is a black one of the screen's size.
+		public static void CaptureScreenshot(string filename)
+		{
+			string path = Path.Combine(persistentDataPath, filename);
+			Debug.Log("CaptureScreenshot: " + path + " (blank: nothing is drawn)");
+			int row = 1 + 3 * Screen.width;	// a filter byte, then RGB
+			MemoryStream pixels = new MemoryStream();
+			using (var z = new System.IO.Compression.ZLibStream(pixels, System.IO.Compression.CompressionLevel.Optimal, true))
+				z.Write(new byte[row * Screen.height], 0, row * Screen.height);
+			using (FileStream png = File.Create(path))
+			{
+				png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+				PngChunk(png, "IHDR", BigEndian((uint)Screen.width).Concat(BigEndian((uint)Screen.height)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray());
+				PngChunk(png, "IDAT", pixels.ToArray());
+				PngChunk(png, "IEND", new byte[0]);
+			}
+		}
+		static void PngChunk(Stream png, string type, byte[] data)
+		{
+			byte[] body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in body)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+			png.Write(BigEndian((uint)data.Length), 0, 4);
+			png.Write(body, 0, body.Length);
+			png.Write(BigEndian(~crc), 0, 4);
+		}
+		static byte[] BigEndian(uint v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
 		public static void Quit()
 		{
 			if (EngineHost.QuitRequested) return;

@@ -88,7 +88,7 @@ public class ShopTests : IDisposable
 	// the store, which no test call set, are cancelled: no payment reaches the server. The secret
 	// box opens its easy tutorial on the first visit; its friendship box wants friend points the player lacks; the hero box, paid with gems
 	// instead of a ticket, gives its super rare hero, and again breaks its limit; a ticket gives
-	// the box's common hero; back in the city, the super rare hero is offered for sharing. A new
+	// the box's common hero; back in the city, the super rare hero is offered for sharing, and posted. A new
 	// login finds all of it.
 	[Fact]
 	public void ProfileFriendsShopGemsAndSecretBox()
@@ -205,7 +205,7 @@ public class ShopTests : IDisposable
 		TapUntil("windowBack", Current<SecretBoxScreen>);
 		TapUntil("windowBack", () => Current<SNSPostDialog>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
 		Assert.Equal(new[] { "Knightのもとにジャンヌが仲間入りしました！" }, Labels("topLabel"));
-		TapUntil("closeButton", () => UISceneManager.Instance.Current is UIHomeScene);
+		TapUntil("facebookButton", () => UISceneManager.Instance.Current is UIHomeScene);
 		Menu("OnItemClick", () => Current<HomeHorizontalListUI>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
 		LoginFixture.NoKeyShown("the item list");
 
