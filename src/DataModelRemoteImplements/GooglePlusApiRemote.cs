@@ -4,7 +4,8 @@ using DataModelRemote;
 namespace DataModelRemoteImplements
 {
 	/// <summary>
-	/// Every member is empty, so callbacks passed here are never invoked.
+	/// Login, GetFriends and Invite are empty, so callbacks passed to them are never invoked. Post
+	/// merely logs the text and calls back.
 	/// </summary>
 	public class GooglePlusApiRemote : ISnsApiRemote
 	{
@@ -22,6 +23,8 @@ namespace DataModelRemoteImplements
 
 		public void	Post (byte[] img, string content, Action callback)
 		{
+			Console.WriteLine ("GOOGLE+ POST: " + content);
+			callback ();
 		}
 
 		public void Invite (string snsID, Action callback)
