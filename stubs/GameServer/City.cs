@@ -254,7 +254,7 @@ namespace GameServer
 		// A command's change of the possession: what it gains, less what it pays in resources and
 		// gems. A negative amount is ill-formed; paying more than the player holds (after the gain)
 		// conflicts with the kept state; either leaves the possession as it was.
-		static void Settle(Player p, InteriorCommand c, Sisters.ResourceSet gained, Sisters.ResourceSet paid, int money)
+		void Settle(Player p, InteriorCommand c, Sisters.ResourceSet gained, Sisters.ResourceSet paid, int money)
 		{
 			ResourceSet gain = Of(gained), cost = Of(paid);
 			if (!gain.valid() || !cost.valid() || money < 0) throw new ApiError(ErrorCode.INVALID_ARGS, c.code + ": a negative amount");
@@ -263,11 +263,11 @@ namespace GameServer
 				throw new ApiError(ErrorCode.CONFLICT_CHANGES, string.Format("{0}: the possession cannot pay {1} food, {2} wood, {3} stone, {4} gold and {5} gems", c.code, cost.Food, cost.Wood, cost.Stone, cost.Gold, money));
 			PersonPossession s = p.Possession;
 			s.food = left.Food; s.wood = left.Wood; s.stone = left.Stone; s.gold = left.Gold;
-			s.money -= money;
+			if (money > 0) SpendMoney(p, money, c.code.ToString());
 		}
 
 		// What a cancel gives back: no more than the level cost.
-		static void Refund(Player p, InteriorCommand c, Sisters.ResourceSet added, BuildingLevelMaster level)
+		void Refund(Player p, InteriorCommand c, Sisters.ResourceSet added, BuildingLevelMaster level)
 		{
 			ResourceSet cost = level == null ? ResourceSet.Empty : new ResourceSet(level.cost_food, level.cost_wood, level.cost_stone, level.cost_gold);
 			if (!cost.IsEnough(Of(added))) throw new ApiError(ErrorCode.CONFLICT_CHANGES, c.code + ": more back than the cost");

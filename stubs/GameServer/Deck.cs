@@ -76,7 +76,7 @@ namespace GameServer
 			if (p.DeckPages >= Constant("MAX_DECK_ENABLE_PAGE")) throw new ApiError(ErrorCode.INVALID_ARGS, "no more deck pages");
 			if (p.Possession.money < cost) throw new ApiError(ErrorCode.INVALID_ARGS, "gems short");
 			List<PersonBattleDeck> decks = DecksOf(p);
-			p.Possession.money -= cost;
+			SpendMoney(p, cost, "deck/buy_enable_page");
 			p.DeckPages++;
 			decks.Add(new PersonBattleDeck(decks.Max(d => d.id) + 1, string.Empty, p.DeckPages, false, new List<PersonBattleDeckDetail>()));
 			Changed(p, "deck page {0} bought for {1} gems, {2} left", p.DeckPages, cost, p.Possession.money);

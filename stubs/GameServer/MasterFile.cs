@@ -20,6 +20,8 @@ namespace GameServer
 		public readonly List<AssetBundleListMaster> Bundles;
 		public readonly HashSet<int> Civilizations;
 		public readonly List<InitialHeroesMaster> InitialHeroes;
+		// Gems are the managed virtual money of the money category.
+		public readonly int GemsId;
 
 		public MasterFile(string folder)
 		{
@@ -40,6 +42,8 @@ namespace GameServer
 				Bundles = AssetBundleListMaster.LoadAll(conn, string.Empty).ToList();
 				Civilizations = new HashSet<int>(CivilizationMaster.LoadAll(conn, string.Empty).Select(c => c.civilization_m_id));
 				InitialHeroes = InitialHeroesMaster.LoadAll(conn, string.Empty).ToList();
+				GemsId = ManagedVirtualMoneyMaster.LoadAll(conn, "virtual_money_category = " + (int)VirtualMoneyCategory.money)
+					.Select(m => m.managed_virtual_money_m_id).FirstOrDefault();
 			} finally {
 				conn.Close();
 			}

@@ -1,6 +1,6 @@
-// Stand-in for the game's API server: premium currency (gains and balance per managed virtual
-// money) and the start of a store purchase, each reply computed from the request and the player's
-// state. Gems come free (presents, a test's Give); nothing here takes a store payment.
+// Stand-in for the game's API server: premium currency (gains, spends and balance per managed
+// virtual money) and the start of a store purchase, each reply computed from the request and the
+// player's state. Gems come free (presents, a test's Give); nothing here takes a store payment.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +11,7 @@ namespace GameServer
 	sealed partial class Player
 	{
 		public readonly List<VirtualMoneyGainHistory> MoneyGains = new List<VirtualMoneyGainHistory>();
+		public readonly List<VirtualMoneyConsumeHistory> MoneySpends = new List<VirtualMoneyConsumeHistory>();
 	}
 
 	public sealed partial class Server
@@ -22,16 +23,21 @@ namespace GameServer
 			api.Add("google/pre_purchase", call => new GooglePrePurchaseResponse(call.Player.Id + ":" + Guid.NewGuid().ToString("N")).Serialize());
 		}
 
-		// Gems are the managed virtual money of the money category.
 		void GainMoney(Player p, int amount, string name)
 		{
-			int id = Masters(conn => ManagedVirtualMoneyMaster.LoadAll(conn, "virtual_money_category = " + (int)VirtualMoneyCategory.money))
-				.Select(m => m.managed_virtual_money_m_id).FirstOrDefault();
-			p.MoneyGains.Add(new VirtualMoneyGainHistory(PlatformType.all, id, 0, 0, amount, name, false, Now));
+			p.MoneyGains.Add(new VirtualMoneyGainHistory(PlatformType.all, master.GemsId, 0, 0, amount, name, false, Now));
 		}
 
-		// The gains of the managed virtual moneys asked for, and the balance of each, all free: the
-		// gems held, or the items a money of the item category stands for.
+		// Gems taken (the caller has checked that they are held), kept with what they paid for, the
+		// latest first.
+		void SpendMoney(Player p, int amount, string name)
+		{
+			p.Possession.money -= amount;
+			p.MoneySpends.Insert(0, new VirtualMoneyConsumeHistory(PlatformType.all, master.GemsId, 0, 0, amount, name, false, Now));
+		}
+
+		// The gains and spends of the managed virtual moneys asked for, and the balance of each, all
+		// free: the gems held, or the items a money of the item category stands for.
 		Dictionary<string, object> MoneyLogs(Call call)
 		{
 			Player p = call.Player;
@@ -44,7 +50,8 @@ namespace GameServer
 					: p.Items.Where(i => i.item_m_id == m.relational_id).Sum(i => i.amount);
 				if (amount > 0) summary.Add(new VirtualMoneyQueue(PlatformType.all, null, amount, m.managed_virtual_money_m_id));
 			}
-			return new ShopMoneyLogsResponse(p.MoneyGains.Where(g => ids.Contains(g.managed_virtual_money_m_id)).ToList(), new List<VirtualMoneyConsumeHistory>(), summary).Serialize();
+			return new ShopMoneyLogsResponse(p.MoneyGains.Where(g => ids.Contains(g.managed_virtual_money_m_id)).ToList(),
+				p.MoneySpends.Where(s => ids.Contains(s.managed_virtual_money_m_id)).ToList(), summary).Serialize();
 		}
 	}
 }

@@ -68,11 +68,11 @@ namespace GameServer
 			return (int)(gems[i - 1] + rise / run + (rise % run * 2 < run ? 0 : 1));
 		}
 
-		static void Spend(Player p, ShopCostType type, int cost)
+		void Spend(Player p, ShopCostType type, int cost, string title)
 		{
 			PersonPossession s = p.Possession;
 			switch (type) {
-			case ShopCostType.money: if (s.money < cost) throw new ApiError(ErrorCode.INVALID_ARGS, "gems short"); s.money -= cost; break;
+			case ShopCostType.money: if (s.money < cost) throw new ApiError(ErrorCode.INVALID_ARGS, "gems short"); SpendMoney(p, cost, title); break;
 			case ShopCostType.social_point: if (s.social_point < cost) throw new ApiError(ErrorCode.INVALID_ARGS, "social points short"); s.social_point -= cost; break;
 			case ShopCostType.proof_point: if (s.proof_point < cost) throw new ApiError(ErrorCode.PROOF_POINT_NOT_ENOUGH, "proof points short"); s.proof_point -= cost; break;
 			default: throw new ApiError(ErrorCode.INVALID_ARGS, "the stand-in sells nothing for " + type);
@@ -122,7 +122,7 @@ namespace GameServer
 				if (a.Point < b.Cost) throw new ApiError(ErrorCode.ALLIANCE_POINT_NOT_ENOUGH, "alliance points short");
 				a.Point -= b.Cost;
 			}
-			else Spend(p, b.Commodity.cost_type, b.Cost);
+			else Spend(p, b.Commodity.cost_type, b.Cost, b.Commodity.shop_title);
 			Deliver(p, b);
 			Log(string.Format("server: player {0} bought {1} x{2} for {3} {4}: {5}", p.Id, b.Commodity.id, b.Amount, b.Cost, b.Commodity.cost_type, Held(p)));
 			return new ShopBuyResponse(p.ShopCounters, new List<AllianceLimitedCommodityCounter>(), p.Possession, p.Items, p.Rewards, a == null ? null : PrivateAllianceOf(a),
@@ -146,7 +146,7 @@ namespace GameServer
 					if (b.Counter != null) b.Counter.amount++;
 					purchases.Add(b);
 				}
-				Spend(p, ShopCostType.money, purchases.Sum(b => b.Cost));
+				if (p.Possession.money < purchases.Sum(b => b.Cost)) throw new ApiError(ErrorCode.INVALID_ARGS, "gems short");
 			} catch (ApiError) {
 				p.ShopCounters.Clear();
 				p.ShopCounters.AddRange(counters);
@@ -154,6 +154,7 @@ namespace GameServer
 			}
 			foreach (Purchase b in purchases) {
 				if (b.Counter != null) b.Counter.amount--;
+				SpendMoney(p, b.Cost, b.Commodity.shop_title);
 				Deliver(p, b);
 			}
 			Log(string.Format("server: player {0} bought {1} for {2} money: {3}", p.Id, string.Join(", ", purchases.Select(b => b.Commodity.id)), purchases.Sum(b => b.Cost), Held(p)));
@@ -217,7 +218,7 @@ namespace GameServer
 
 			if (costType == GameElementType.item) AddItem(p, call.Int("item_m_id"), -1);
 			else if (costType == GameElementType.social_point) s.social_point -= box.cost_amount;
-			else s.money -= box.cost_amount;
+			else SpendMoney(p, box.cost_amount, box.name);
 			SecretBoxBonus bonus = null;
 			if (box.bonus_item_id.HasValue && box.quantity > 0) {
 				bonus = new SecretBoxBonus(box.bonus_item_id.Value, box.quantity.Value);

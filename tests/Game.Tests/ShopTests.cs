@@ -84,7 +84,8 @@ public class ShopTests : IDisposable
 	// on this machine). The shop's sale tab's starter pack (15 gems: a ticket and 300 stone,
 	// once), the item tab's ticket (10 gems), a tenth of the storage's food and, swiped into view
 	// further down, a boost item (8 gems); the medal shop's ticket wants proof points the player
-	// lacks; the purchase history lists the four (the first swiped into view). Gems from
+	// lacks; the purchase history lists the four (the first swiped into view), the gem history's
+	// use tab the latest three spends with their gems. Gems from
 	// the store, which no test call set, are cancelled: no payment reaches the server. The secret
 	// box opens its easy tutorial on the first visit; its friendship box wants friend points the player lacks; the hero box, paid with gems
 	// instead of a ticket, gives its super rare hero, and again breaks its limit; a ticket gives
@@ -168,6 +169,9 @@ public class ShopTests : IDisposable
 		Tap("OnGemPurchaseLogClick");
 		TapUntil("OnHoldingsClick", () => Labels("totalVirtualMoney").Any(t => t != ""));
 		Assert.Equal(new[] { "所持ジェム：" + G.playerService.VirtualMoney, "無償ジェム：" + G.playerService.VirtualMoney }, Labels("totalVirtualMoney").Concat(Labels("freeVirtualMoney")));
+		TapUntil("OnUseHistoryClick", () => Labels("usePlaceLabel").Length == 3);
+		Assert.Equal(new[] { "戦の角笛", "食料", "ゴールドチケット" }, Labels("usePlaceLabel"));
+		Assert.Equal(new[] { 8, 1, 10 }.Select(n => n + " ジェム (無償: " + n + " ジェム)"), Labels("useNumLabel"));
 		TapUntil("windowBack", Current<ShopBase>);
 		Assert.Null(Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer);
 		Tap("OnGemClick");
