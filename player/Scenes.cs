@@ -397,6 +397,18 @@ namespace Player
 			"Prefabs/Information/InformationTop > newsTab: BoxCollider UIButton InformationTab type=News",
 			"Prefabs/Information/InformationTop > managementTab: BoxCollider UIButton InformationTab type=Management",
 			"Prefabs/Information/InformationTop > allianceTab: BoxCollider UIButton InformationTab type=Alliance",
+			// A notice's detail shows a plain notice's text in its part, a news item's in its own
+			// (its term in a part that shows only when the item has one, its button's label on the
+			// button, which calls its handler).
+			"Prefabs/Information/InformationDetail > infoDetail/infoDescription: UILabel",
+			"Prefabs/Information/InformationDetail > newsDetail/newsTitle: UILabel",
+			"Prefabs/Information/InformationDetail > newsDetail/newsTermsContainer/newsStartTime: UILabel",
+			"Prefabs/Information/InformationDetail > newsDetail/newsTermsContainer/newsEndTime: UILabel",
+			"Prefabs/Information/InformationDetail > newsDetail/newsDescription: UILabel",
+			"Prefabs/Information/InformationDetail > newsDetail/newsProvideTime: UILabel",
+			"Prefabs/Information/InformationDetail > newsDetail/newsButton/newsButtonLabel: UILabel",
+			"Prefabs/Information/InformationDetail: UIPanel InformationDetail",
+			"Prefabs/Information/InformationDetail > newsDetail/newsButton: UIButtonEvent onClick=InformationDetail.OnNewsButtonClicked",
 			"Prefabs/Help/HelpDetail: UIPanel HelpDetailScreen",
 			"prefabs/Help/Copyright > panel: UIPanelMod baseClipRegion=0,0,1200,600 UIScrollViewMod movement=Vertical",
 			"prefabs/Help/Copyright > panel/jitContent: UIJITContent",

@@ -28,7 +28,8 @@ public class DailyTests
 
 	// A player past the tutorial at home on the day the account was made (no login bonus yet): the
 	// maintenance of the next day is noticed, the login news lists the data file's two, each one's
-	// time at its foot and the maintenance's term (the mill's opens its detail over the news screen); when the day ends the game asks to restart, and the
+	// time at its foot and the maintenance's term (the mill's opens its detail over the news screen,
+	// and a management notice's detail then shows none of it); when the day ends the game asks to restart, and the
 	// restart's login brings the next day's bonus (two days in a row), whose chest opened sends its
 	// box to the present box. On a server in the maintenance of the next day, a new device's title
 	// reads the master version, and the account that its name entry makes is refused: the
@@ -58,6 +59,11 @@ public class DailyTests
 			}
 			TapOn<LoginNewsDialog>("OnClicked 製粉所を建てよう");
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && Screen().Contains("label newsTitle: 製粉所を建てよう")), "its detail shown");
+			TapOn<InformationDetail>("windowBack");
+			TapOn<InformationTop>("managementTab");
+			TapOn<InformationTop>("OnClickCell");
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && Screen().Contains("label infoDescription: ")), "a notice's detail shown");
+			Assert.DoesNotContain("newsTitle", Screen());
 			TapOn<InformationDetail>("windowBack");
 			TapOn<InformationTop>("windowBack");
 			TapOn<UICommonDialog>("OnButton0Click");
