@@ -239,6 +239,9 @@ namespace Player
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
 			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick UIDragScrollView",
+			// The purchase dialog's second row (a pack's second item) shows its labels in its part.
+			"Prefabs/Shop/ShopPurchaseDialog > contentContainer2/contentNameLabel2: UILabel",
+			"Prefabs/Shop/ShopPurchaseDialog > contentContainer2/contentValueLabel2: UILabel",
 			"Prefabs/Common/UI/BoostItem/BoostItemIcon: UIWidget BoostItemContentCell BoxCollider UIButtonEvent onClick=BoostItemContentCell.OnSelected",
 			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell UIDragScrollView",
 			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",

@@ -145,6 +145,7 @@ public class ShopTests : IDisposable
 		TapUntil("OnBuyClick", Bought(gems, 15));
 		Tap("OnItemClick");
 		TapUntil("OnCellClick ゴールドチケット x 1", Current<ShopPurchaseDialog>);
+		Assert.Empty(Labels("contentNameLabel2"));
 		TapUntil("OnBuyClick", Bought(gems - 15, 10));
 		TapUntil("OnCellClick 食料 +10%", Current<ShopPurchaseDialog>);
 		TapUntil("OnBuyClick", Bought(gems - 25));
