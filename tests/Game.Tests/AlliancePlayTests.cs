@@ -130,16 +130,18 @@ public class AlliancePlayTests : IDisposable
 	// once the master is done, of the master's (a third applicant, then the last account).
 	// Job 30. The player founds an alliance from the chat: the founding waits for a name (the
 	// button does nothing without one); founded, its profile shows; it invites the start's account.
-	// Job 32. On the board the master reads another member's message and request for food, posts a
-	// message, answers the request (the food leaves the stock) and deletes the other's message;
-	// asks for wood (the request button does nothing until a resource is chosen; a second request
-	// waits). The activity log tells of the answer; food given to the alliance earns its points,
-	// with which the ranking lists it.
+	// Job 32. On the board the master reads another member's message and request for food, deletes
+	// the message (the request's row, which the list builds again, shows none of its text), posts a
+	// message and answers the request (the food leaves the stock); asks for wood (the request
+	// button does nothing until a resource is chosen; a second request waits). The activity log
+	// tells of the answer; food given to the alliance earns its points, with which the ranking
+	// lists it.
 	// Job 31. The master runs the alliance: of two applicants the one on the list's second row is
 	// accepted and then the other rejected, each from its profile; the recruiting settings changed
 	// (auto join, the second country) and a longer name, which the server keeps; from the member
 	// list (whose sort dialog names its orders in words) the board's other member is expelled and the leadership handed to the first applicant;
-	// a third player who applies is then a member at once.
+	// a third player who applies is then a member at once. Back from the applicants, the member
+	// list's rows show no time of an application.
 	// Job 30. A second account on the device, with an embassy and in no alliance, opens the search
 	// board from the menu's alliance entry (which offers to find or found one), finds another
 	// player's alliance by part of its name and applies, the application kept; the profile's
@@ -181,13 +183,13 @@ public class AlliancePlayTests : IDisposable
 		int food = G.playerService.Food;
 		Tap("OnBBSClick", Shows<AllianceBbsCtrl>);
 		Assert.Contains(Labels(), l => l == "hello from the other");
+		TapRow<AllianceBbsCellCtrl>("hello from the other", "OnDeleteClick", Shows<UICommonDialog>);
+		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && !Labels().Contains("hello from the other"));
 		Tap("OnCommentButtonClick");
 		Assert.True(Player.Scenes.Type("hello all"));
 		TapRow<AllianceBbsCellCtrl>("Tester", "OnResourceReplyClick", Shows<UICommonDialog>);
-		Banner("OnButton1Click", Shows<AllianceBbsCtrl>);
+		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle);	// the list fetched again
 		Assert.Equal(food - 30, G.playerService.Food);
-		TapRow<AllianceBbsCellCtrl>("hello from the other", "OnDeleteClick", Shows<UICommonDialog>);
-		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && !Labels().Contains("hello from the other"));
 		Tap("OnResourceRequestButtonClick", Shows<AllianceResourceRequestCtrl>);
 		Tap("RequestButton");
 		Assert.True(Shows<AllianceResourceRequestCtrl>());
@@ -225,6 +227,7 @@ public class AlliancePlayTests : IDisposable
 		Tap("OnClickAllianceRequestReject", Shows<UICommonDialog>);
 		Banner("OnButton1Click", Shows<Applicants>);
 		Tap("windowBack", Shows<AllyList>);
+		Assert.DoesNotContain(Labels(), l => l.EndsWith("に申請"));
 		Tap("windowBack", Shows<AllianceProfileCtrl>);
 		Tap("OnRecuitSettingClick", Shows<AllianceRecruitSetting>);
 		Tap("autoJoinToggle");
