@@ -28,7 +28,7 @@ public class CivilizationTests
 	// minute, begun at once) and speeds it up for a gem; the town centre's exterior change then
 	// refuses the look of a civilization never chosen (the Chinese) and takes the Celts'; the third
 	// age asks civilization level 2, so the dialog's OK shows why and nothing is spent. The next
-	// login brings the Britons at the second age back.
+	// login brings the Britons at the second age back. The age's dialog numbers its effect (効果1).
 	[Fact]
 	public void CivilizationChangesAndAdvancesItsAge()
 	{
@@ -48,6 +48,7 @@ public class CivilizationTests
 
 			DataModel.ICivilization civ = G.playerCivilization.CurrentCivilization;
 			TapUntil("OnClickCiviButton", () => Current<EvolveAgeDialog>());
+			Assert.Equal(new[] { "効果1" }, Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Where(l => l.name == "headerLabel").Select(l => l.text));
 			TapUntil("OnOkButtonClicked", () => civ.Age == 2);
 			Assert.Equal(new DataModel.ResourceSet(700, 700, 1000, 1000), G.city.Resource);
 			Assert.True(civ.RemainingTimeIncreaseAge > 0);
