@@ -185,8 +185,9 @@ public class WorldMapBattleTests : IDisposable
 	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
 	// chosen on the preparation screen (the dominance's refused outside its event): the resources'
 	// makes its first-clear stone half again (150); both are used up.
-	// Job 28: a replay of the first scenario cut off by a restart: the next start offers it back
-	// (get_restore_battle) and it is fought to its end (its food after the first clear, 20).
+	// Job 28: a replay of the first scenario cut off mid-battle (the device left, then the game
+	// started again): the next start sends the cut battle's log backed up at the pause, offers the
+	// battle back (get_restore_battle) and it is fought to its end (its food after the first clear, 20).
 	// Job 25: a player of another device is the rival of the dominance event, which the server's
 	// clock finds on; the second scenario won opens it (its start effect and tutorial), the rival's
 	// pin tapped once shows its battle tag (a second tap opens the profile), the battle won with
@@ -267,6 +268,11 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.Campaign(CampaignDifficulty.easy);
 		WorldMapPlay.Start();
 		Battle.BattleBaseCtrl cut = Battle.BattleBaseCtrl.Instance;
+		WorldMapPlay.TapUntil("OnClick", () => cut.IsPlayingStatus, "the battle under way");
+		LoginFixture.Leave();
+		var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+		Action<string> print = server.Log;
+		server.Log = l => { print(l); log.Enqueue(l); };
 		LoginFixture.Restart();
 		LoginFixture.OpenMaster();
 		Until(() => WorldMapPlay.Current is UICommonDialog, "the battle offered back");
@@ -275,6 +281,7 @@ public class WorldMapBattleTests : IDisposable
 		Until(() => Battle.BattleBaseCtrl.Instance != null && Battle.BattleBaseCtrl.Instance != cut, "the battle again");
 		WorldMapPlay.Finish(false);
 		Assert.Equal(food + 20, G.playerService.Food);
+		Assert.Single(log, l => l.StartsWith("server: player " + G.playerService.ID + " battle log campaign ") && l.EndsWith(" bytes (backup)"));
 
 		int keeper = WorldMapPlay.Keeper(dir);
 		WorldMapPlay.Device(dir, "client");
@@ -285,9 +292,6 @@ public class WorldMapBattleTests : IDisposable
 		Until(() => WorldMapPlay.Current is EasyTutorialUI, "the event's tutorial after its start effect");
 		LoginFixture.NoKeyShown("the event's tutorial");
 		WorldMapPlay.TapShown("OnClickClose");
-		var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
-		Action<string> print = server.Log;
-		server.Log = l => { print(l); log.Enqueue(l); };
 		int gold = G.playerService.Gold;
 		food = G.playerService.Food;
 		WorldMapPlay.TapShown("pinButton");

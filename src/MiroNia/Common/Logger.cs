@@ -127,6 +127,7 @@ namespace MiroNia.Common
                 // disk. The log has already been cleared at this point.
                 if (bytes.Length == 0)
                     return;
+                System.IO.Directory.CreateDirectory(savePathBase);
                 string path = System.IO.Path.Combine(savePathBase, fileName);
                 // OpenOrCreate does not truncate an existing file. SetLength(0) below removes old
                 // content so that a shorter log leaves no stale tail.
