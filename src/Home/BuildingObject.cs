@@ -624,6 +624,9 @@ namespace Home
 
 		private void InitProgress (string prefabPath)
 		{
+			// A mode entered again (the city's start-up checks each building's state once more)
+			// gives back the gauge it holds before taking a new one.
+			HideProductionGauge ();
 			var progressObj = ResourceManager.Spawn (prefabPath, NGUIToolsAOE.GetUIRoot ().transform);
 			progressCtrl = progressObj.GetComponent<BuildingProgressCtrl> ();
 			UpdateProgressScaleAndPosition ();
