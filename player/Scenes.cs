@@ -818,16 +818,34 @@ namespace Player
 			return true;
 		}
 
-		// A finger reaches nothing that the full-screen collider of the current dialog's backdrop
-		// covers (the overlay that its transition's fade leaves over the screens under it while the
-		// dialog shows): only what a panel drawn above that overlay's holds. A notification banner, which
-		// goes by itself, lets the tap through (as the README's first run taps the civilization
-		// under the banner that asks for one).
+		// A finger reaches nothing that a collider sized to its whole panel covers (one that the
+		// code so sizes: a dialog's backdrop, the overlay that its transition's fade leaves over the
+		// screens under it while the dialog shows; an easy tutorial's; the maintenance notice's)
+		// while the screen it belongs to (a backdrop's: its dialog) is current and active: what lies in another
+		// screen or a bar at that collider's depth or below (the notice, which no depth band lifts,
+		// lies at that of the screens and bars under it). A notification banner, which goes by
+		// itself, lets the tap through (as the README's first run taps the civilization under the
+		// banner that asks for one).
 		static bool Covered(GameObject go)
 		{
 			int depth = Depth(go.transform);
-			return Object.FindObjectsOfType<TransitionFadeCtrl>().Any(f => f.gameObject.activeInHierarchy && f.parent != null && f.parent.B == UISceneManager.Instance.Current && f.parent.B.Status == BasicUIState.Active
-				&& !(f.parent.B is NotificationBanner) && !Under(go.transform, f.transform) && Depth(f.transform) > depth);
+			UISceneNode own = Node(go.transform);
+			return Object.FindObjectsOfType<BoxCollider>().Any(c => {
+				TransitionFadeCtrl fade = c.GetComponents<TransitionFadeCtrl>().FirstOrDefault();
+				UISceneNode screen = fade != null ? (fade.parent != null ? fade.parent.B : null) : Node(c.transform);
+				UIPanel panel = null;
+				for (Transform t = c.transform; t != null && panel == null; t = t.parent) panel = t.GetComponents<UIPanel>().FirstOrDefault();
+				return c.enabled && c.gameObject.activeInHierarchy && panel != null && c.size.x >= panel.width && c.size.y >= panel.height
+					&& screen == UISceneManager.Instance.Current && screen != own && screen.Status == BasicUIState.Active && !(screen is NotificationBanner) && Depth(c.transform) >= depth;
+			});
+		}
+
+		// The screen that an object belongs to: the nearest above it (the home's, on the UI root, for a bar).
+		static UISceneNode Node(Transform t)
+		{
+			for (; t != null; t = t.parent)
+				foreach (UISceneNode node in t.GetComponents<UISceneNode>()) return node;
+			return null;
 		}
 
 		// The depth that an object is drawn at, as NGUI orders touches: that of the panels it lies
@@ -838,12 +856,6 @@ namespace Player
 			for (; t != null; t = t.parent)
 				foreach (UIPanel panel in t.GetComponents<UIPanel>()) depth = Math.Max(depth, panel.depth);
 			return depth;
-		}
-
-		static bool Under(Transform t, Transform parent)
-		{
-			for (; t != null; t = t.parent) if (t == parent) return true;
-			return false;
 		}
 
 		// Where an object of the world shows for a finger: the first point of its colliders (centre,

@@ -30,7 +30,8 @@ public class DailyTests
 	// maintenance of the next day is noticed, the login news lists the data file's two, each one's
 	// time at its foot and the maintenance's term (the mill's opens its detail over the news screen); when the day ends the game asks to restart, and the
 	// restart's login brings the next day's bonus (two days in a row), whose chest opened sends its
-	// box to the present box. On a server in the maintenance of the next day, a new device's title
+	// box to the present box. A player at home when the maintenance of the next day begins: its
+	// notice shows over the city, whose buttons it keeps out of reach; a new device's title then
 	// reads the master version, and the account that its name entry makes is refused: the
 	// maintenance's notice shows, with its end.
 	[Fact]
@@ -74,8 +75,16 @@ public class DailyTests
 			Assert.Equal("ログインボーナス", bonus.Description);
 
 			server.Dispose();
-			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2030-01-16T04:10:00Z");
-			server = LoginFixture.Open(Path.Combine(dir, "maintenance"));
+			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2030-01-16T03:59:20Z");
+			server = LoginFixture.Start(Path.Combine(dir, "maintenance"));
+			LoginFixture.PastTutorial();
+			Game.Instance.ChangeScene(SceneName.Home, true);
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is MaintenanceDialog), "maintenance noticed");
+			Assert.True(LoginFixture.RunUntil(() => RuntimeClock.Instance.Now >= new DateTimeOffset(2030, 1, 16, 4, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds()), "maintenance begun");
+			TapOn<MaintenanceDialog>("OnClickOkButton");
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is NotificationScreen && UISceneManager.Instance.Current.Status == BasicUIState.Active), "maintenance shown at home");
+			Assert.False(Player.Scenes.Tap("OnClickBuild"), "the city's buttons out of reach under the notice");
+			LoginFixture.Restart(Path.Combine(dir, "maintenance", "newcomer"));
 			LoginFixture.OpenMaster();
 			LoginFixture.ToTerms();
 			Model.Instance.CreateAccount("Newcomer", Sisters.CivilizationType.BRITONS, Sisters.LanguageCode.en, null, () => { });

@@ -61,7 +61,8 @@ static class WorldMapPlay
 
 	// The world map shown, with the async battles' tutorial (which opens over it once, while its
 	// display is not cleared) tapped away; after it, the easy tutorial of the battles (the first
-	// time), else of the world map (the first time outside the dominance's start effect), closed.
+	// time), else of the world map (the first time outside the dominance's start effect), closed
+	// (the map's scenarios out of reach under it).
 	static void MapShown()
 	{
 		Until(() => OnWorldMap, "the world map");
@@ -69,7 +70,8 @@ static class WorldMapPlay
 			Until(() => Current is AsyncBattleTutorialUI, "the async battles' tutorial");
 			TapShown("tapButton");
 		} else if (!G.battleSrvc.IsAsyncBattleTutorial && (G.tutorialService.IsNotClearBattle || !G.dominanceService.IsShowStartEffect && G.tutorialService.IsNotClearWorldMap)) {
-			Until(() => Current is EasyTutorialUI, "the world map's easy tutorial");
+			Until(() => Current is EasyTutorialUI && Current.Status == BasicUIState.Active, "the world map's easy tutorial");
+			Assert.False(Player.Scenes.Tap("OnCellClick"), "the scenarios out of reach under the tutorial");
 			TapUntil("OnClickNext", () => Current is WorldMapScreen, "the world map's easy tutorial closed");
 		}
 		Until(() => Current is WorldMapScreen, "the world map");
