@@ -107,8 +107,18 @@ namespace Player
 			"Prefabs/LevelUp/CivilLevelUp > backGroundPanel: LevelUp.CivilBackgroundPanel",
 			"Prefabs/LevelUp/CivilLevelUp: UIPanel LevelUp.CivilLevelUpUI Animator",
 			"Prefabs/LevelUp/CivilLevelUp > tapArea: UIButtonEvent onClick=LevelUp.CivilLevelUpUI.OnScreenTapped",
+			// The home's top bar holds a button for each of its fields that names one (the raid's
+			// and the chat's objects hold theirs), each calling its handler.
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
+			"Prefabs/SceneHome/UI/HomeTopUI > battleButton: UIButtonEvent onClick=HomeTopUI.OnClickBattle",
+			"Prefabs/SceneHome/UI/HomeTopUI > battleRobButton: UIButtonAOE UIButtonEvent onClick=HomeTopUI.OnClickBattleRob",
+			"Prefabs/SceneHome/UI/HomeTopUI > arenaMatchingButton: UIButtonEvent onClick=HomeTopUI.OnClickSyncBattle",
+			"Prefabs/SceneHome/UI/HomeTopUI > arenaInfoButton: UIButtonEvent onClick=HomeTopUI.OnClickArenaInfo",
+			"Prefabs/SceneHome/UI/HomeTopUI > objectiveButton: UIButtonEvent onClick=HomeTopUI.OnClickObjectiveIcon",
+			"Prefabs/SceneHome/UI/HomeTopUI > deckButton: UIButtonEvent onClick=HomeTopUI.OnClickDeck",
+			"Prefabs/SceneHome/UI/HomeTopUI > secretBoxButton: UIButtonEvent onClick=HomeTopUI.OnClickSecretBox",
+			"Prefabs/SceneHome/UI/HomeTopUI > chatButton: UIButtonAOE UIButtonEvent onClick=HomeTopUI.OnClickChatButton",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu > shortenButton: UIButtonAOE UIButtonEvent onClick=HomeDecorationBuildMenuParts.OnShortenClick",

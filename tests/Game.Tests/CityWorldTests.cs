@@ -7,10 +7,11 @@ using Xunit;
 public class CityWorldTests
 {
 	// A new player builds the statue in the city tutorial; the graphics notice that follows keeps the
-	// city's buttons out of reach until its OK; a mill from the build list, dragged off the statue
-	// where it is picked up, is built. The player touches the statue by name (its menu opens) and
-	// moves it (the city's buttons, off meanwhile, take no tap), putting it down where it stood: a
-	// change in the city, which leaving the game (pause) saves, as the server applies the move.
+	// city's buttons out of reach until its OK; a mill from the build list (the top bar's chat off
+	// while it is placed), dragged off the statue where it is picked up, is built. The player
+	// touches the statue by name (its menu opens) and moves it (the city's buttons, off meanwhile,
+	// take no tap), putting it down where it stood: a change in the city, which leaving the game
+	// (pause) saves, as the server applies the move.
 	// Started again on the same data, the header's menu button opens the menu.
 	[Fact]
 	public void PauseSavesAChangeAndTheMenuOpensAfterARestart()
@@ -30,6 +31,7 @@ public class CityWorldTests
 			LoginFixture.TapUntil("OnClickBuild", () => UISceneManager.Instance.Current is HomeHorizontalListUI && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle);
 			LoginFixture.TapUntil("OnExecuteClick 製粉所", () => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding);
 			Player.Scenes.Run(20);
+			Assert.False(Player.Scenes.Tap("OnClickChatButton"), "the top bar's buttons are off while a building is placed");
 			Assert.True(Player.Scenes.Drag(-4, 0), "the mill dragged off the statue, where it was picked up");
 			Player.Scenes.Run(20);
 			Assert.True(Player.Scenes.Tap("OnYesButton"));

@@ -84,6 +84,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 			Tap("OnClick");
 		}
 		Assert.True(G.objectiveService.GetIsAchievedFlag(1200) && G.objectiveService.GetIsAchievedFlag(1201));
+		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "the effects over, the top bar's buttons back");
 		Tap("OnClickObjectiveIcon");
 		Shows<EasyTutorialUI>();
 		Assert.Contains("label pageNo: - 1 / 2 -", Screen());

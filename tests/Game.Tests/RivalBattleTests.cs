@@ -25,12 +25,12 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// Job 36: the honor ranking, tapped in the menu before the player's first async win, is not
-	// open yet. The player ("Tester", through the city tutorial) plays the campaign's first
-	// scenario and wins the async battles' tutorial (an NPC). A player of another device makes its
-	// account and beats "Tester" in an async battle (as its preparation and its battle's end
-	// report it). Job 22: the first device, started again, shows the raid of that win on Home;
-	// its intercept (the raider leading the soldiers it holds), fought and won, brings battle_rob_reward_m's rewards of the player's class
+	// With no raid, Home's raid button is hidden. Job 36: the honor ranking, tapped in the menu
+	// before the player's first async win, is not open yet. The player ("Tester", through the city
+	// tutorial) plays the campaign's first scenario and wins the async battles' tutorial (an NPC).
+	// A player of another device makes its account and beats "Tester" in an async battle (as its
+	// preparation and its battle's end report it). Job 22: the first device, started again, shows
+	// the raid of that win on Home; its intercept (the raider leading the soldiers it holds), fought and won, brings battle_rob_reward_m's rewards of the player's class
 	// and ends the raid. Job 21: the world map's rivals, changed once (free in the bronze class),
 	// are the other players; changed twice more, each time the new rival's pin opens its battle
 	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
@@ -44,6 +44,7 @@ public class RivalBattleTests : IDisposable
 		server = WorldMapPlay.Start(dir);
 		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the graphics' word");
 		WorldMapPlay.TapShown("OnButton0Click");
+		Assert.False(Player.Scenes.Tap("OnClickBattleRob"), "no raid: its button hidden");
 		WorldMapPlay.TapShown("menuButton");
 		WorldMapPlay.TapShown("OnRankingClick");
 		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the ranking not open yet");
