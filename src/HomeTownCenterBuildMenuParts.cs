@@ -2,8 +2,8 @@ using Sisters;
 using UnityEngine;
 
 /// <summary>
-/// Build menu for the town center; its raising-level state means an age evolution is in progress
-/// for the current civilization.
+/// Build menu for the town center; its raising-level layout shows its own level-up or, while its
+/// status is normal, an age evolution in progress for the current civilization.
 /// </summary>
 public class HomeTownCenterBuildMenuParts : HomeBuildMenuPartsBase
 {
@@ -64,7 +64,7 @@ public class HomeTownCenterBuildMenuParts : HomeBuildMenuPartsBase
 
 	public void OnShortenClick()
 	{
-		ExecShorten(Home.ShortenType.AgeEvolve);
+		ExecShorten((TargetObject.BuildData.Status == BuildingStatus.RAISING_LEVEL) ? Home.ShortenType.RasingLevel : Home.ShortenType.AgeEvolve);
 	}
 
 	public override void OnDetailClick()

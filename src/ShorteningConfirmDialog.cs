@@ -236,8 +236,9 @@ public class ShorteningConfirmDialog : UISceneNode
 		{
 			// 進化チェック
 			var category = this.targetBuilding.BuildingCategory;
-			// The town centre is checked for age evolution instead of building status.
-			if (category == Sisters.BuildingCategory.town_center)
+			// The town centre is checked for age evolution instead of building status, unless it was
+			// raising its own level.
+			if (category == Sisters.BuildingCategory.town_center && this.showBuildingStatus != Sisters.BuildingStatus.RAISING_LEVEL)
 			{
 				isFinishedError = !Home.Util.IsAgeIncreasingCurrentCiv();
 				finishedTitle = "CITY_ERROR_DIALOG_AGE_EVOLVE_FINISHED_DES";

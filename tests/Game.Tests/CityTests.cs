@@ -277,6 +277,30 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Assert.True(Applied(CommandCode.building_harvest) && Applied(CommandCode.building_raise_level), "harvest and level up saved");
 	}
 
+	// The town centre, once the marketplace is built (a build slot free), raised from its detail
+	// (400 food, 400 wood, 100 stone, 50 gold, two minutes; the wood bought), then finished for a
+	// gem from its menu, touched again once another building took the selection: level 2. The
+	// server keeps it.
+	[Fact]
+	public void UpgradeTheTownCentreAndSpeedUp()
+	{
+		DataModel.IBuilding centre = G.city.GetBuildingsByBuildingClassId(1).Single();
+		Assert.True(LoginFixture.RunUntil(() => G.city.GetBuildingsByBuildingClassId(8).Single().Status == BuildingStatus.AVAILABLE), "marketplace built");
+		Select(centre.Name);
+		Tap("OnDetailClick");
+		Shown<DetailDialog>();
+		Tap("OnLevelUpClick");
+		Shown<ResourcePurchaseDialog>();
+		Tap("OnPurchaseButtonClicked");
+		Assert.True(LoginFixture.RunUntil(() => centre.Status == BuildingStatus.RAISING_LEVEL), "raising its level");
+		int gems = G.playerService.VirtualMoney;
+		Select("市場");
+		SpeedUp(centre);
+		Assert.Equal(2, centre.Level);
+		Assert.Equal(gems - 1, G.playerService.VirtualMoney);
+		Saved(CommandCode.building_shorten_time_raise_level);
+	}
+
 	// The marketplace, built (twenty seconds): a trade of nothing is refused (a dialog says so);
 	// 200 food given for wood at two for one brings 100 wood. The server keeps the trade.
 	[Fact]
