@@ -69,11 +69,11 @@ public class CityTests : IClassFixture<CityTests.Started>
 	}
 
 	// The player leaves the game (the pause saves the city's commands) and comes back; the server
-	// has applied one of this job's.
+	// has applied one of this job's, and no save is under way (the pause's may follow one that applied it).
 	void Saved(CommandCode code)
 	{
 		LoginFixture.Leave();
-		Assert.True(LoginFixture.RunUntil(() => G.commandQueue.Count == 0 && Applied(code)), code + " saved");
+		Assert.True(LoginFixture.RunUntil(() => G.commandQueue.Count == 0 && !G.interiorServiceRemote.IsSaving && Applied(code)), code + " saved");
 		Player.Scenes.Suspend(false);
 	}
 
