@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DataModelRemote;
 
 namespace DataModelRemoteImplements
@@ -23,14 +24,19 @@ namespace DataModelRemoteImplements
 		/// <summary>
 		/// Throws when the player is not bound to Facebook; otherwise hands the callback the
 		/// friend list as JSON (uid, name, pic_square, is_app_user each). No network is reached, as
-		/// in Login, so the list is empty.
+		/// in Login: the friends are the players whose IDs the setting FACEBOOK_FRIENDS names
+		/// (comma-separated), each an app user whose SNS id, as Login gives it, is that ID, named by it.
 		/// </summary>
 		public void GetFriends (Action<string> callback)
 		{
 			if (DataModelImplements.G.playerService.SnsType != Sisters.SnsType.facebook) {
 				throw new Exception ("no bound facebook with this user");
 			}
-			callback ("[]");
+			var friends = new List<object> ();
+			foreach (string id in (Environment.GetEnvironmentVariable ("FACEBOOK_FRIENDS") ?? "").Split (new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) {
+				friends.Add (new Dictionary<string, object> { { "uid", id.Trim () }, { "name", id.Trim () }, { "pic_square", "" }, { "is_app_user", true } });
+			}
+			callback (MiniJSON.Json.Serialize (friends));
 		}
 
 		public void	Post (byte[] img, string content, Action callback)

@@ -80,8 +80,9 @@ public class ShopTests : IDisposable
 	// A second account's profile, as one of its own (the first account, still on the server, is
 	// found by its ID): an empty name refused, a new one taken; the title won by a storehouse (its
 	// present retrieved) and the second hero of the avatar list worn. An ID of nobody is refused;
-	// the Facebook list links the account to the SNS and lists its friends (none: the SNS is not
-	// on this machine). The shop's sale tab's starter pack (15 gems: a ticket and 300 stone,
+	// the Facebook list links the account to the SNS and lists the friend that FACEBOOK_FRIENDS
+	// names, the first account (linked to the SNS by its own login), whose row opens its profile.
+	// The shop's sale tab's starter pack (15 gems: a ticket and 300 stone,
 	// once), the item tab's ticket (10 gems), a tenth of the storage's food and, swiped into view
 	// further down, a boost item (8 gems); the medal shop's ticket wants proof points the player
 	// lacks; the purchase history lists the four (the first swiped into view), the gem history's
@@ -95,6 +96,8 @@ public class ShopTests : IDisposable
 	public void ProfileFriendsShopGemsAndSecretBox()
 	{
 		AtHome(() => {
+			ServiceTests.Await<bool>(done => G.playerService.LoginSns(Sisters.SnsType.facebook, () => done(true)));
+			Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", G.playerService.ID.ToString());
 			ServiceTests.NewAccount("Second");
 			Achieve(3, 1200);
 			Achieve(7, 101);
@@ -136,7 +139,10 @@ public class ShopTests : IDisposable
 		TapUntil("windowBack", () => UISceneManager.Instance.Current is UIHomeScene);
 		Menu("OnFacebookClick", Current<FacebookFriendBase>);
 		TapUntil("OnLoginClicked", () => G.playerService.SnsType == Sisters.SnsType.facebook);
-		Assert.Empty(ServiceTests.Await<IList<DataModel.SnsFriend>>(done => G.friendService.GetSnsFriendList(done)));
+		Until(() => Labels("nameLabel").Contains("Tester"), "the friend's row");
+		TapUntil("OnClickPanel", () => Current<Profile>() && Labels("NameLabel").Contains("Tester"));
+		Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", null);
+		TapUntil("windowBack", Current<FacebookFriendBase>);
 		TapUntil("windowBack", () => UISceneManager.Instance.Current is UIHomeScene);
 
 		DataModel.ResourceSet before = G.city.Resource;
