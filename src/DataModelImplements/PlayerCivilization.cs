@@ -122,8 +122,8 @@ namespace DataModelImplements
 
         /// <summary>
         /// Age 1 never raises an event. A higher age raises one while the stored progress for this
-        /// civilization is below the current age, and the same step auto-unlocks technologies for
-        /// the new age.
+        /// civilization is below the current age and its advance is over (the age is set at the
+        /// advance's start), and the same step auto-unlocks technologies for the new age.
         /// </summary>
         private void TryTriggerAgeEvolvedEvent()
         {
@@ -133,7 +133,7 @@ namespace DataModelImplements
             }
             
             int progress = G.personDataService.GetCivilizationAgeEvolveProgress(currentCivilizationId);
-            if (CurrentCivilization.Age > 1 && progress < CurrentCivilization.Age)
+            if (CurrentCivilization.Age > 1 && progress < CurrentCivilization.Age && CurrentCivilization.RemainingTimeIncreaseAge == 0)
             {
                 existAgeEvent = true;
                 G.technologyTree.AutoUnlockTechnoloiesByAge();

@@ -58,8 +58,8 @@ public class ArmyTests
 	// soldiers at once (three heroes of 10: 30, whose 900 food and 300 wood the barracks takes),
 	// and asked again it finds no room for another set; the soldier detail stops that training
 	// and gives its cost back; the soldier list dismisses the militia. The second age (advanced
-	// from the header and sped up for a gem) opens the mangonel and the food technology by
-	// themselves (the town centre's weapon list shows the mangonel); the technology tree (its easy
+	// from the header and sped up for a gem, its announcement closed) opens the mangonel and the
+	// food technology by themselves (the town centre's weapon list shows the mangonel); the technology tree (its easy
 	// tutorial closed on the first visit; 20 points from civilization level 2) unlocks the spearman (5) and, in Siege, the ram (5), each by two
 	// taps on its cell and the unseal dialog's button; the reset gives their 10 points back for 30
 	// gems. The server keeps the soldiers, the resources and what the tree holds.
@@ -102,9 +102,12 @@ public class ArmyTests
 			TapUntil("OnButtonBackClicked", AtHome);
 
 			TapUntil("OnClickCiviButton", Current<EvolveAgeDialog>);
-			TapUntil("OnOkButtonClicked", () => G.technologyTree.IsUnlockedTechnology(23) && G.technologyTree.IsUnlockedTechnology(25));
+			TapUntil("OnOkButtonClicked", () => G.playerCivilization.CurrentCivilization.RemainingTimeIncreaseAge > 0);
 			TapUntil("OnClickCiviButton", Current<ShorteningConfirmDialog>);
-			TapUntil("OnShortenButtonClicked", () => G.playerCivilization.CurrentCivilization.RemainingTimeIncreaseAge == 0);
+			TapUntil("OnShortenButtonClicked", () => G.technologyTree.IsUnlockedTechnology(23) && G.technologyTree.IsUnlockedTechnology(25));
+			Until(() => AgeAdvancedEffect.Instance != null, "the age's announcement");
+			RunUnpaced(240);	// its fade-in before a tap closes it
+			TapUntil("OnClick", () => AgeAdvancedEffect.Instance == null);
 			Touch(1);
 			TapUntil("OnDetailClick", Current<DetailDialog>);
 			TapUntil("OnWeaponClick", Current<HomeHorizontalListUI>);
