@@ -174,8 +174,9 @@ namespace GameServer
 		// heroes of that rarity (that pass the ticket's filters) by weight. A hero new to the player
 		// joins at the box's (or ticket's) level; one the player holds breaks its limit instead: its
 		// level cap goes a step up (hero_level_cap_m of its rarity), and at its last step the draw
-		// says so and gives nothing (no master table holds what it would give). The box's bonus item
-		// comes with either.
+		// says so and gives the stand-in's own stated reward instead (no master table holds what it
+		// would give): one war manual (item 21). The box's bonus item comes with either.
+		const int LastCapItem = 21;
 		Dictionary<string, object> SecretBoxUse(Call call)
 		{
 			Player p = call.Player;
@@ -234,8 +235,15 @@ namespace GameServer
 				int count = hero.level_cap_up_count, cap = caps.Where(c => c.level_cap_up_count == count).Select(c => c.level_cap).FirstOrDefault();
 				HeroLevelCapMaster next = caps.FirstOrDefault(c => c.level_cap_up_count == count + 1);
 				if (next != null) hero.level_cap_up_count++;
+				Rewards rewards = null;
+				if (next == null) {
+					AddItem(p, LastCapItem, 1);
+					Func<int, ChangesExt> ext = v => new ChangesExt(v, v, 0, 0, 0, 0);
+					rewards = new Rewards(new List<int>(), new List<int>(), new List<LimitBreakResult>(), new List<BattleRewardItem> { new BattleRewardItem(LastCapItem, 1) },
+						new Changes(s.money, s.money), new Changes(s.social_point, s.social_point), new Changes(s.proof_point, s.proof_point), 0, ext(s.food), ext(s.gold), ext(s.wood), ext(s.stone));
+				}
 				result = new LimitBreakResult(next == null ? LimitBreakResultType.gain_rewards : LimitBreakResultType.limit_break,
-					new Changes(cap, next == null ? cap : next.level_cap), new Changes(count, hero.level_cap_up_count), null, hero);
+					new Changes(cap, next == null ? cap : next.level_cap), new Changes(count, hero.level_cap_up_count), rewards, hero);
 			}
 			var merge = new HeroMergeResult(new HeroChanges(hero.id, hero.level, hero.level), new HeroChanges(hero.id, 0, 0), new List<BattleRewardItem>());
 			Log(string.Format("server: player {0} drew hero {1} ({2}) from box {3} for {4}: {5}", p.Id, hero.hero_m_id, result.result_type, boxId, costType, Held(p)));

@@ -88,8 +88,8 @@ public class ShopTests : IDisposable
 	// use tab the latest three spends with their gems. Gems from
 	// the store, which no test call set, are cancelled: no payment reaches the server. The secret
 	// box opens its easy tutorial on the first visit; its friendship box wants friend points the player lacks; the hero box, paid with gems
-	// instead of a ticket, gives its super rare hero, and again breaks its limit; a ticket gives
-	// the box's common hero; back in the city, the super rare hero is offered for sharing, and posted. A new
+	// instead of a ticket, gives its super rare hero, again breaks its limit, and past its last
+	// limit break shows its reward (a war manual); a ticket gives the box's common hero; back in the city, the super rare hero is offered for sharing, and posted. A new
 	// login finds all of it.
 	[Fact]
 	public void ProfileFriendsShopGemsAndSecretBox()
@@ -200,13 +200,19 @@ public class ShopTests : IDisposable
 		Reveal("Gacha_Money_SR(Clone)", Current<HeroLimitBreakDialog>);
 		Assert.Equal(new[] { "4", "5" }, Labels("beforeLevelCapLabel").Concat(Labels("afterLevelCapLabel")));
 		TapUntil("touchArea", Current<HeroDetailScreen>);
+		TapUntil("OnSecretBoxClick", Current<SecretBoxMovie>);
+		Reveal("Gacha_Money_SR(Clone)", Current<HeroLimitBreakDialog>);
+		Func<string, string> sprite = name => UISceneManager.Instance.Current.GetComponentsInChildren<UISprite>().Single(x => x.name == name).spriteName;
+		Until(() => sprite("maxLimitBreakRewardItems0") == "item-enchant-large", "the reward shown");
+		Assert.Equal(new[] { "1" }, Labels("maxLimitBreakRewardCount0"));
+		TapUntil("touchArea", Current<HeroDetailScreen>);
 		TapUntil("windowBack", Current<SecretBoxScreen>);
 		TapUntil("OnPressChangeTicketButton", Current<SecretBoxChangeTicketDialog>);
 		Tap("OnClick ゴールドチケット（所持" + (tickets + 2) + "枚）");
 		TapUntil("OnClickOK", Current<SecretBoxScreen>);
 		TapUntil("OnButtonClick", Current<SecretBoxMovie>);
 		Reveal("Gacha_Money_R(Clone)", Current<HeroDetailScreen>);
-		Assert.Equal(new[] { gems - 20, heroes + 2, tickets + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount });
+		Assert.Equal(new[] { gems - 30, heroes + 2, tickets + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount });
 		TapUntil("windowBack", Current<SecretBoxScreen>);
 		TapUntil("windowBack", () => Current<SNSPostDialog>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
 		Assert.Equal(new[] { "Knightのもとにジャンヌが仲間入りしました！" }, Labels("topLabel"));
@@ -216,10 +222,10 @@ public class ShopTests : IDisposable
 
 		Assert.True(ServiceTests.Await<bool>(done => Model.Instance.Login(() => done(true), false)));
 		Assert.Equal(new object[] { "Knight", 101, icon, Sisters.SnsType.facebook }, new object[] { G.playerService.Name, G.playerService.TitleID, G.playerService.IconHeroMID, G.playerService.SnsType });
-		Assert.Equal(new[] { gems - 20, heroes + 2, tickets + 1, 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount });
+		Assert.Equal(new[] { gems - 30, heroes + 2, tickets + 1, 1, 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount, G.itemService.GetItemById(21).Amount });
 		lock (log) {
 			Assert.Equal(4, log.Count(l => l.Contains(" bought ")));
-			Assert.Equal(3, log.Count(l => l.Contains(" drew hero ")));
+			Assert.Equal(4, log.Count(l => l.Contains(" drew hero ")));
 			Assert.Contains(log, l => l.Contains("/google/pre_purchase -> ok"));
 			Assert.DoesNotContain(log, l => l.Contains("/google/purchase"));
 		}
