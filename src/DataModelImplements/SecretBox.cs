@@ -21,6 +21,7 @@ namespace DataModelImplements
 
         private readonly SecretBoxMaster master;
         private ISecretBoxDropHero[] promotionHeroes;
+        private int? payItemMId;
 
         public SecretBox(SecretBoxMaster master)
         {
@@ -76,9 +77,13 @@ namespace DataModelImplements
         }
 
         /// <summary>
-        /// The ticket paid with, or null when paying with the box's currency.
+        /// The ticket paid with, or null when paying with the box's currency; taken again from the
+        /// items held at each read, so its amount follows each draw.
         /// </summary>
-        public IMyItem PayItem { get; private set; }
+        public IMyItem PayItem
+        {
+            get { return payItemMId.HasValue ? G.itemService.GetItemById(payItemMId.Value) : null; }
+        }
 
         /// <summary>
         /// One ticket per draw, or the box's cost in its currency.
@@ -200,7 +205,7 @@ namespace DataModelImplements
         public void SelectDefaultPayMethod()
         {
             IList<IMyItem> tickets = GetUsableSecretBoxTickets();
-            PayItem = tickets.Count > 0 ? tickets[0] : null;
+            payItemMId = tickets.Count > 0 ? tickets[0].ItemMID : (int?)null;
         }
 
         /// <summary>
@@ -210,14 +215,14 @@ namespace DataModelImplements
         {
             if (itemMId == null)
             {
-                PayItem = null;
+                payItemMId = null;
                 return;
             }
             if (G.secretboxMRepos.GetSecretBoxTicketMaster(ID, itemMId.Value) == null)
             {
                 throw new InvalidOperationException(string.Format("item {0} is no ticket of secret box {1}", itemMId, ID));
             }
-            PayItem = G.itemService.GetItemById(itemMId.Value);
+            payItemMId = itemMId;
         }
 
         /// <summary>

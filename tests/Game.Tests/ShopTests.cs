@@ -89,7 +89,9 @@ public class ShopTests : IDisposable
 	// the store, which no test call set, are cancelled: no payment reaches the server. The secret
 	// box opens its easy tutorial on the first visit; its friendship box wants friend points the player lacks; the hero box, paid with gems
 	// instead of a ticket, gives its super rare hero, again breaks its limit, and past its last
-	// limit break shows its reward (a war manual); a ticket gives the box's common hero; back in the city, the super rare hero is offered for sharing, and posted. A new
+	// limit break shows its reward (a war manual); a ticket gives the box's common hero, the result
+	// screen's draw-again with the last ticket breaks its limit and counts no ticket left, and the
+	// box, gone back to, counts its gems instead; back in the city, the super rare hero is offered for sharing, and posted. A new
 	// login finds all of it.
 	[Fact]
 	public void ProfileFriendsShopGemsAndSecretBox()
@@ -213,7 +215,15 @@ public class ShopTests : IDisposable
 		TapUntil("OnButtonClick", Current<SecretBoxMovie>);
 		Reveal("Gacha_Money_R(Clone)", Current<HeroDetailScreen>);
 		Assert.Equal(new[] { gems - 30, heroes + 2, tickets + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount });
-		TapUntil("windowBack", Current<SecretBoxScreen>);
+		Func<string[]> owned = () => UISceneManager.Instance.Current.GetComponentsInChildren<SecretBoxOwnValue>().Single().GetComponentsInChildren<UILabel>()
+			.Where(l => l.name == "titleLabel" || l.name == "valueLabel").Select(l => l.text).ToArray();
+		Assert.Equal(new[] { "所持チケット", "1" }, owned());
+		TapUntil("OnSecretBoxClick", Current<SecretBoxMovie>);
+		Reveal("Gacha_Money_R(Clone)", Current<HeroLimitBreakDialog>);
+		TapUntil("touchArea", Current<HeroDetailScreen>);
+		Assert.Equal(new[] { "所持チケット", "0" }, owned());
+		TapUntil("windowBack", () => Current<SecretBoxScreen>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
+		Assert.Equal(new[] { "所持ジェム", (gems - 30).ToString() }, owned());
 		TapUntil("windowBack", () => Current<SNSPostDialog>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
 		Assert.Equal(new[] { "Knightのもとにジャンヌが仲間入りしました！" }, Labels("topLabel"));
 		TapUntil("facebookButton", () => UISceneManager.Instance.Current is UIHomeScene);
@@ -222,10 +232,10 @@ public class ShopTests : IDisposable
 
 		Assert.True(ServiceTests.Await<bool>(done => Model.Instance.Login(() => done(true), false)));
 		Assert.Equal(new object[] { "Knight", 101, icon, Sisters.SnsType.facebook }, new object[] { G.playerService.Name, G.playerService.TitleID, G.playerService.IconHeroMID, G.playerService.SnsType });
-		Assert.Equal(new[] { gems - 30, heroes + 2, tickets + 1, 1, 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount, G.itemService.GetItemById(21).Amount });
+		Assert.Equal(new[] { gems - 30, heroes + 2, tickets, 1, 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count, G.itemService.GetItemById(1000).Amount, G.deckService.GetOwnHeroes().Single(h => h.HeroMId == 100).LevelCapUpCount, G.itemService.GetItemById(21).Amount });
 		lock (log) {
 			Assert.Equal(4, log.Count(l => l.Contains(" bought ")));
-			Assert.Equal(4, log.Count(l => l.Contains(" drew hero ")));
+			Assert.Equal(5, log.Count(l => l.Contains(" drew hero ")));
 			Assert.Contains(log, l => l.Contains("/google/pre_purchase -> ok"));
 			Assert.DoesNotContain(log, l => l.Contains("/google/purchase"));
 		}
