@@ -6,9 +6,9 @@ using UnityEngine;
 /// <summary>
 /// The notices screen: news (the login news), notices from the management and notices of the
 /// alliance, one tab each; a cell opens its detail and is marked read, which the server hears of
-/// as the screen gives way.
+/// as the screen gives way. A news item's detail holds a button that goes where the item links.
 /// </summary>
-public class InformationTop : UISceneNode
+public class InformationTop : UISceneNode, ILoginNewsTransitionSupport
 {
 	[SerializeField] private UIJITContent jitContent;
 	[SerializeField] private GameObject emptyNotice;
@@ -95,7 +95,48 @@ public class InformationTop : UISceneNode
 	private void ShowDetail(SpecialNews news)
 	{
 		UISceneManager.Instance.AddScreen("Prefabs/Information/InformationDetail", new TransitionFade(), CategoryEnum.Information,
-			go => go.GetComponent<InformationDetail>().Setup(news, null));
+			go => go.GetComponent<InformationDetail>().Setup(news, OnNewsButtonClicked));
+	}
+
+	/// <summary>
+	/// Goes where the news item links: the battle's preparation, the secret box, the heroes'
+	/// enchant, the shop's tab, back to the city, or the item's page.
+	/// </summary>
+	private void OnNewsButtonClicked(SpecialNews news)
+	{
+		switch (news.link)
+		{
+		case SpecialNewsLinkType.battle:
+			this.TransitionToPreBattle();
+			break;
+		case SpecialNewsLinkType.gacha:
+			this.TransitionToSecretBox();
+			break;
+		case SpecialNewsLinkType.merge:
+			this.TransitionToCompose();
+			break;
+		case SpecialNewsLinkType.shop_gem:
+			this.TransitionToShop(ShopBase.CategoryType.Gem);
+			break;
+		case SpecialNewsLinkType.shop_resource:
+			this.TransitionToShop(ShopBase.CategoryType.Item);
+			break;
+		case SpecialNewsLinkType.shop_points:
+			this.TransitionToShop(ShopBase.CategoryType.Point);
+			break;
+		case SpecialNewsLinkType.shop_sale:
+			this.TransitionToShop(ShopBase.CategoryType.Sale);
+			break;
+		case SpecialNewsLinkType.city:
+			UISceneManager.Instance.RemoveUntilRoot(true, false);
+			break;
+		case SpecialNewsLinkType.url:
+			if (news.HasUrl)
+			{
+				Application.OpenURL(news.Url);
+			}
+			break;
+		}
 	}
 
 	protected override void OnShowing()

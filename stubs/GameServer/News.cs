@@ -66,7 +66,7 @@ namespace GameServer
 		List<SpecialNews> LoginNews(Player p)
 		{
 			return NewsFile("login_news").Where(n => (long)n["display_start"] <= Now && Now < (long)n["display_end"])
-				.Select(n => new SpecialNews((int)(long)n["id"], (SpecialNewsLinkType)(long)n["link"], string.Empty, string.Empty, (long?)n["term_start"], (long?)n["term_end"],
+				.Select(n => new SpecialNews((int)(long)n["id"], (SpecialNewsLinkType)(long)n["link"], (string)n["url"], string.Empty, (long?)n["term_start"], (long?)n["term_end"],
 					(int)(long)n["display_start"], (int)(long)n["display_end"], Text(p, n, "message"), Text(p, n, "title"))).ToList();
 		}
 

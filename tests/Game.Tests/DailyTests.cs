@@ -27,9 +27,10 @@ public class DailyTests
 	}
 
 	// A player past the tutorial at home on the day the account was made (no login bonus yet): the
-	// maintenance of the next day is noticed, the login news lists the data file's two, each one's
+	// maintenance of the next day is noticed, the login news lists the data file's three, each one's
 	// time at its foot and the maintenance's term (the mill's opens its detail over the news screen,
-	// and a management notice's detail then shows none of it); when the day ends the game asks to restart, and the
+	// and a management notice's detail then shows none of it; the mill's
+	// detail, opened again from the news tab, links back to the city); when the day ends the game asks to restart, and the
 	// restart's login brings the next day's bonus (two days in a row), whose chest opened sends its
 	// box to the present box. A player at home when the maintenance of the next day begins: its
 	// notice shows over the city, whose buttons it keeps out of reach; a new device's title then
@@ -66,7 +67,10 @@ public class DailyTests
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && Screen().Contains("label infoDescription: ")), "a notice's detail shown");
 			Assert.DoesNotContain("newsTitle", Screen());
 			TapOn<InformationDetail>("windowBack");
-			TapOn<InformationTop>("windowBack");
+			TapOn<InformationTop>("newsTab");
+			TapOn<InformationTop>("OnClicked 製粉所を建てよう");
+			TapOn<InformationDetail>("OnNewsButtonClicked");
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UIHomeScene), "the mill's link back to the city");
 			TapOn<UICommonDialog>("OnButton0Click");
 			Assert.Contains("日付が変わりました。ゲームを再起動します。", Screen());
 			TapOn<Joga>("OnClickScreen");
