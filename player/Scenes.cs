@@ -109,7 +109,9 @@ namespace Player
 			"Prefabs/LevelUp/CivilLevelUp: UIPanel LevelUp.CivilLevelUpUI Animator",
 			"Prefabs/LevelUp/CivilLevelUp > tapArea: UIButtonEvent onClick=LevelUp.CivilLevelUpUI.OnScreenTapped",
 			// The home's top bar holds a button for each of its fields that names one (the raid's
-			// and the chat's objects hold theirs), each calling its handler.
+			// and the chat's objects hold theirs) and one for each of its other handlers (the
+			// notices, the presents, the enchant, the technology, the soldiers' list), each calling
+			// its handler.
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/HomeTopUI > battleButton: UIButtonEvent onClick=HomeTopUI.OnClickBattle",
@@ -120,6 +122,11 @@ namespace Player
 			"Prefabs/SceneHome/UI/HomeTopUI > deckButton: UIButtonEvent onClick=HomeTopUI.OnClickDeck",
 			"Prefabs/SceneHome/UI/HomeTopUI > secretBoxButton: UIButtonEvent onClick=HomeTopUI.OnClickSecretBox",
 			"Prefabs/SceneHome/UI/HomeTopUI > chatButton: UIButtonAOE UIButtonEvent onClick=HomeTopUI.OnClickChatButton",
+			"Prefabs/SceneHome/UI/HomeTopUI > infoButton: UIButtonAOE UIButtonEvent onClick=HomeTopUI.OnClickInfoButton",
+			"Prefabs/SceneHome/UI/HomeTopUI > rewardButton: UIButtonAOE UIButtonEvent onClick=HomeTopUI.OnClickRewardButton",
+			"Prefabs/SceneHome/UI/HomeTopUI > compositionButton: UIButtonAOE UIButtonEvent onClick=HomeTopUI.OnClickComposition",
+			"Prefabs/SceneHome/UI/HomeTopUI > technologyButton: UIButtonAOE UIButtonEvent onClick=HomeTopUI.OnClickTechnology",
+			"Prefabs/SceneHome/UI/HomeTopUI > unitListButton: UIButtonAOE UIButtonEvent onClick=HomeTopUI.OnUnitListClick",
 			"Prefabs/SceneHome/UI/BuildMenu/TownCenterMenu: UIWidget HomeTownCenterBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu: UIWidget HomeDecorationBuildMenuParts",
 			"Prefabs/SceneHome/UI/BuildMenu/DecorationMenu > shortenButton: UIButtonAOE UIButtonEvent onClick=HomeDecorationBuildMenuParts.OnShortenClick",
@@ -875,11 +882,18 @@ namespace Player
 		// screen or a bar at that collider's depth or below (the notice, which no depth band lifts,
 		// lies at that of the screens and bars under it). A notification banner, which goes by
 		// itself, lets the tap through (as the README's first run taps the civilization under the
-		// banner that asks for one).
+		// banner that asks for one). A full screen's frame (its background, which its code anchors
+		// across the whole root at its band's depth) covers likewise, while its screen is current
+		// and active, the bars under it (the home's top bar under a notice's detail), but the
+		// resources' header, whose band lies above a weak frame's and a sub-menu's.
 		static bool Covered(GameObject go)
 		{
 			int depth = Depth(go.transform);
-			UISceneNode own = Node(go.transform);
+			UISceneNode own = Node(go.transform), current = UISceneManager.Instance.Current;
+			Transform frame = current != null && current.hasFrame && !current.isDialog ? Enumerable.Range(0, current.transform.childCount).Select(i => current.transform.GetChild(i)).FirstOrDefault(t => t.name == "frame") : null, bar = go.transform;
+			while (bar.parent != null && bar.parent.GetComponents<UIRoot>().Length == 0) bar = bar.parent;
+			if (frame != null && frame.gameObject.activeInHierarchy && current.Status == BasicUIState.Active && Bars().Contains(bar.gameObject)
+				&& Depth(frame) >= (Under<HeaderUI>(go.transform) ? (int)UIScenePanelDepth.ResourcesUI : depth)) return true;
 			return Object.FindObjectsOfType<BoxCollider>().Any(c => {
 				TransitionFadeCtrl fade = c.GetComponents<TransitionFadeCtrl>().FirstOrDefault();
 				UISceneNode screen = fade != null ? (fade.parent != null ? fade.parent.B : null) : Node(c.transform);

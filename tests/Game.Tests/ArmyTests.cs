@@ -57,9 +57,11 @@ public class ArmyTests
 	// list and the count spinner, and speeds it up for a gem; the army house trains the deck's
 	// soldiers at once (three heroes of 10: 30, whose 900 food and 300 wood the barracks takes),
 	// and asked again it finds no room for another set; the soldier detail stops that training
-	// and gives its cost back; the soldier list dismisses the militia. The second age (advanced
+	// and gives its cost back; the soldier list (the top bar out of reach under it, as under the
+	// technology tree) dismisses the militia. The second age (advanced
 	// from the header and sped up for a gem) opens the mangonel and the food technology by
-	// themselves (the town centre's weapon list shows the mangonel); the technology tree (its easy
+	// themselves (the town centre's weapon list shows the mangonel; back home, the age's
+	// announcement, tapped away, gives the top bar back); the technology tree (its easy
 	// tutorial closed on the first visit; 20 points from civilization level 2) unlocks the spearman (5) and, in Siege, the ram (5), each by two
 	// taps on its cell and the unseal dialog's button; the reset gives their 10 points back for 30
 	// gems. The server keeps the soldiers, the resources and what the tree holds.
@@ -95,6 +97,8 @@ public class ArmyTests
 			TapUntil("OnButton1Click", () => Barracks().NumberNotReady == 0);
 			Assert.Equal(new DataModel.ResourceSet(970, 810, 980, 1000), G.city.Resource);
 			TapUntil("OnUnitListClick", Current<HomeHorizontalListUI>);
+			Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active, "screens still");
+			Assert.False(Player.Scenes.Tap("OnUnitListClick"), "the top bar out of reach under the list");
 			TapUntil("OnExecuteClick", Current<NodeSpinner>);
 			Tap("OnButtonClick");
 			TapUntil("OnButton1Click", () => G.city.GetSoldierCount(21) == 0);
@@ -109,9 +113,14 @@ public class ArmyTests
 			TapUntil("OnDetailClick", Current<DetailDialog>);
 			TapUntil("OnWeaponClick", Current<HomeHorizontalListUI>);
 			Until(() => Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Any(l => l.text == "マンゴネル"), "the mangonel listed");
+			TapUntil("windowBack", Current<DetailDialog>);
+			TapUntil("windowBack", () => Current<UIHomeScene>() && AgeAdvancedEffect.Instance != null);
+			Until(() => { if (AgeAdvancedEffect.Instance != null) Player.Scenes.Tap("OnClick"); return AgeAdvancedEffect.Instance == null && AtHome(); }, "the age's announcement tapped away once it has played");
 
 			TapUntil("OnClickTechnology", Current<EasyTutorialUI>);
 			TapUntil("OnClickNext", Current<TechnologyTreeScreen>);
+			Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active, "screens still");
+			Assert.False(Player.Scenes.Tap("OnClickTechnology"), "the top bar out of reach under the tree");
 			Unlock("Skill (0, 2) STRAIGHT_VERTICAL", 20);
 			Tap("OnClickSiege");
 			Unlock("Skill (0, 1) STRAIGHT_VERTICAL", 22);

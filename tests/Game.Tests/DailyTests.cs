@@ -29,8 +29,8 @@ public class DailyTests
 	// A player past the tutorial at home on the day the account was made (no login bonus yet): the
 	// maintenance of the next day is noticed, the login news lists the data file's three, each one's
 	// time at its foot and the maintenance's term (the mill's opens its detail over the news screen,
-	// and a management notice's detail then shows none of it; the mill's
-	// detail, opened again from the news tab, links back to the city); when the day ends the game asks to restart, and the
+	// and a management notice's detail then shows none of it, the top bar out of reach under it; the
+	// mill's detail, opened again from the news tab, links back to the city); when the day ends the game asks to restart, and the
 	// restart's login brings the next day's bonus (two days in a row), whose chest opened sends its
 	// box to the present box. A player at home when the maintenance of the next day begins: its
 	// notice shows over the city, whose buttons it keeps out of reach; a new device's title then
@@ -66,6 +66,8 @@ public class DailyTests
 			TapOn<InformationTop>("OnClickCell");
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && Screen().Contains("label infoDescription: ")), "a notice's detail shown");
 			Assert.DoesNotContain("newsTitle", Screen());
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current.Status == BasicUIState.Active), "the detail shown");
+			Assert.False(Player.Scenes.Tap("OnClickInfoButton"), "the top bar out of reach under the detail");
 			TapOn<InformationDetail>("windowBack");
 			TapOn<InformationTop>("newsTab");
 			TapOn<InformationTop>("OnClicked 製粉所を建てよう");

@@ -32,7 +32,8 @@ public class DeckTests
 	// leader, in a deck, does not; the two heroes left go into the second page (the one that shows;
 	// its empty slots show no hero's button, as the first page's hero buttons are out of view).
 	// The points buy two training scrolls (50 each) in the point shop, which enchant the second hero
-	// from the home's composition button (its list slides up) once confirmed (50 food and wood each
+	// from the home's composition button (its list slides up over the top bar, out of reach under
+	// it) once confirmed (50 food and wood each
 	// at level 1; 200 exp: level 2). The next login brings it all back.
 	[Fact]
 	public void HeroesAreDeckedSoldAndEnchanted()
@@ -101,6 +102,8 @@ public class DeckTests
 			TapUntil("OnButtonBackClicked", AtHome);
 			TapUntil("OnClickComposition", Current<EasyTutorialUI>);
 			TapUntil("OnClickNext", Current<HeroListScreen>);
+			Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active, "screens still");
+			Assert.False(Player.Scenes.Tap("OnClickComposition"), "the top bar out of reach under the list");
 			TapUntil("OnHeroSelectClick", Current<HeroEnchantViewCtrl>);
 			Tap("OnCellClick 2");
 			Tap("OnCellClick 1");

@@ -62,8 +62,8 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 	// at the mill's cell; two mills built (through the city, as the list's later cells are out of the
 	// player's reach) reach the guide objective and the second mill's, each cleared with its effect,
 	// and open the embassy's group.
-	// The objectives screen's first visit shows its easy tutorial (two pages). The present box holds
-	// their rewards, the newest first: the food one is refused while the storage is full (its
+	// The objectives screen's first visit shows its easy tutorial (two pages). The present box (the
+	// top bar out of reach under it) holds their rewards, the newest first: the food one is refused while the storage is full (its
 	// warning), received once a statue took 100 food; then all (the gems); the history lists both.
 	[Fact]
 	public void ObjectiveRewardsAreReceivedFromThePresentBox()
@@ -100,6 +100,8 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		AtHomeAgain();
 		Tap("OnClickRewardButton");
 		Shows<RewardList>();
+		Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active, "screens still");
+		Assert.False(Player.Scenes.Tap("OnClickRewardButton"), "the top bar out of reach under the present box");
 		Assert.Contains("label countLabel: 2", Screen());
 		Tap("RewardCell");
 		Shows<UICommonDialog>();
