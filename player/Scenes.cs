@@ -56,7 +56,7 @@ namespace Player
 		// the copyright notices scroll down a view about the screen's size; a news cell's labels lie
 		// in the parts that it places (its term's times in the term's part, its time in its foot);
 		// the battle footer's auto button calls its handler, and a loss's tips menu three buttons (its
-		// first three children) theirs;
+		// first three children) theirs, and a campaign scenario's difficulty buttons theirs;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
 		// parts, with the runner of the scripts updated every few frames (the header's). A child
 		// "(complete)" holds only the scripts listed (the civilization and home lists have no protocol
@@ -547,6 +547,9 @@ namespace Player
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
+			"Prefabs/WorldMap/WorldMapScenarioDetailScreen > easyButton: UIButtonEvent onClick=WorldMapScenarioDetailScreen.OnEsayClick",
+			"Prefabs/WorldMap/WorldMapScenarioDetailScreen > normalButton: UIButtonEvent onClick=WorldMapScenarioDetailScreen.OnNormalClick",
+			"Prefabs/WorldMap/WorldMapScenarioDetailScreen > hardButton: UIButtonEvent onClick=WorldMapScenarioDetailScreen.OnHardClick",
 		};
 
 		// What the assets of the bundles hold, by asset name, or "bundle|asset" for the asset of the

@@ -187,9 +187,10 @@ public class WorldMapBattleTests : IDisposable
 	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
 	// chosen on the preparation screen (the dominance's refused outside its event): the resources'
 	// makes its first-clear stone half again (150); both are used up.
-	// Job 28: a replay of the first scenario cut off mid-battle (the device left, then the game
-	// started again): the next start sends the cut battle's log backed up at the pause, offers the
-	// battle back (get_restore_battle) and it is fought to its end (its food after the first clear, 20).
+	// Job 28: a replay of the first scenario (its hard difficulty, locked, out of reach) cut off
+	// mid-battle (the device left, then the game started again): the next start sends the cut
+	// battle's log backed up at the pause, offers the battle back (get_restore_battle) and it is
+	// fought to its end (its food after the first clear, 20).
 	// Job 25: a player of another device is the rival of the dominance event, which the server's
 	// clock finds on; the second scenario won opens it (its start effect and tutorial), the rival's
 	// pin tapped once shows its battle tag (a second tap opens the profile), the battle won with
@@ -267,7 +268,10 @@ public class WorldMapBattleTests : IDisposable
 		Assert.Equal(new[] { stone + 150, 1, 0 }, new[] { G.playerService.Stone, G.itemService.GetItemById(400).Amount, G.itemService.GetItemById(401).Amount });
 
 		food = G.playerService.Food;
-		WorldMapPlay.Campaign(CampaignDifficulty.easy);
+		WorldMapPlay.TapUntil("OnCellClick", () => WorldMapPlay.Current is WorldMapScenarioDetailScreen, "the scenario");
+		LoginFixture.RunUnpaced(20);
+		Assert.False(Player.Scenes.Tap("OnHardClick"), "the locked hard difficulty in reach");
+		WorldMapPlay.Tap("OnEsayClick");
 		WorldMapPlay.Start();
 		Battle.BattleBaseCtrl cut = Battle.BattleBaseCtrl.Instance;
 		WorldMapPlay.TapUntil("OnClick", () => cut.IsPlayingStatus, "the battle under way");
