@@ -277,6 +277,7 @@ namespace Player
 			"Prefabs/Shop/ShopPurchaseDialog > contentContainer2/contentValueLabel2: UILabel",
 			"Prefabs/Common/UI/BoostItem/BoostItemIcon: UIWidget BoostItemContentCell BoxCollider UIButtonEvent onClick=BoostItemContentCell.OnSelected",
 			"Prefabs/Shop/ShopBuyHistoryCell: UIWidget ShopBuyHistoryCell UIDragScrollView",
+			"Prefabs/Shop/ShopVirtualMoneyHistoryCell: UIWidget ShopVirtualMoneyHistoryCell UIDragScrollView",
 			"Prefabs/Profile/ProfileTitleCell: UIWidget ProfileTitleCell",
 			"Prefabs/SecretBox/SecretBoxChangeTicketCell: UIWidget SecretBoxChangeTicketCell",
 			"Prefabs/SceneHome/UI/SNSPostDialog: UIPanel SNSPostDialog",

@@ -85,7 +85,8 @@ public class ShopTests : IDisposable
 	// once), the item tab's ticket (10 gems), a tenth of the storage's food and, swiped into view
 	// further down, a boost item (8 gems); the medal shop's ticket wants proof points the player
 	// lacks; the purchase history lists the four (the first swiped into view), the gem history's
-	// use tab the latest three spends with their gems. Gems from
+	// use tab the latest three spends with their gems (the oldest, the mill's speed-up, swiped
+	// into view). Gems from
 	// the store, which no test call set, are cancelled: no payment reaches the server. The secret
 	// box opens its easy tutorial on the first visit; its friendship box wants friend points the player lacks; the hero box, paid with gems
 	// instead of a ticket, gives its super rare hero, and again breaks its limit; a ticket gives
@@ -173,6 +174,8 @@ public class ShopTests : IDisposable
 		TapUntil("OnUseHistoryClick", () => Labels("usePlaceLabel").Length == 3);
 		Assert.Equal(new[] { "戦の角笛", "食料", "ゴールドチケット" }, Labels("usePlaceLabel"));
 		Assert.Equal(new[] { 8, 1, 10 }.Select(n => n + " ジェム (無償: " + n + " ジェム)"), Labels("useNumLabel"));
+		Assert.True(Player.Scenes.Swipe(-300, 0));
+		Until(() => Labels("usePlaceLabel").Contains("building_shorten_time_build"), "the oldest spend swiped into view");
 		TapUntil("windowBack", Current<ShopBase>);
 		Assert.Null(Jackpot.Billing.GoogleInAppBilling.PurchaseAnswer);
 		Tap("OnGemClick");
