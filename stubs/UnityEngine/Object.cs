@@ -459,11 +459,13 @@ namespace UnityEngine
 			}
 			if (!deep && t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(Dictionary<,>) || t.GetGenericTypeDefinition() == typeof(HashSet<>)))
 				return Activator.CreateInstance(t, v);
-			if (!deep || t.IsValueType || !t.IsSerializable || typeof(Delegate).IsAssignableFrom(t)) return v;
-			// A serializable class is copied by value; its other fields keep their initial values.
-			object copy;
-			try { copy = Activator.CreateInstance(t, true); }
-			catch (MissingMethodException) { copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t); }
+			if (!deep || !t.IsSerializable || typeof(Delegate).IsAssignableFrom(t)) return v;
+			// A serializable class is copied by value (its other fields keep their initial values), a
+			// serializable struct field by field over its copy (v, boxed apart from the original).
+			object copy = v;
+			if (!t.IsValueType)
+				try { copy = Activator.CreateInstance(t, true); }
+				catch (MissingMethodException) { copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t); }
 			for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
 				foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (Serialized(f)) f.SetValue(copy, Remap(f.GetValue(v), map, depth + 1, deep));

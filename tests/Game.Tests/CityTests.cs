@@ -126,6 +126,15 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Shown<HomeBuildMenuUI>();
 	}
 
+	// The current detail's level-up costs (wood, food, stone, gold) and time.
+	static void LevelUpCosts(params string[] shown)
+	{
+		Func<string[]> labels = () => new[] { "WoodCostLabel", "FoodCostLabel", "StoneCostLabel", "GoldCostLabel", "LevelUpTimeLabel" }
+			.Select(n => string.Join(",", UISceneManager.Instance.Current.GetComponentsInChildren<UILabel>().Where(l => l.name == n).Select(l => l.text))).ToArray();
+		LoginFixture.RunUntil(() => labels().SequenceEqual(shown));
+		Assert.Equal(shown, labels());
+	}
+
 	// The town centre stands once; a building goes on no other and not over the city's edge or an
 	// expansion object; a refused build spends nothing and queues nothing.
 	[Theory]
@@ -252,7 +261,8 @@ public class CityTests : IClassFixture<CityTests.Started>
 
 	// The mill, built (ten seconds): a few seconds on, its menu collects its food; raised from the
 	// menu's detail (150 wood, 20 stone, half a minute; the wood bought for a gem), then finished
-	// for a gem: level 2. The server keeps each.
+	// for a gem: level 2, whose detail shows its own level-up (300 wood, 60 stone, 20 gold, a
+	// minute). The server keeps each.
 	[Fact]
 	public void HarvestUpgradeAndSpeedUp()
 	{
@@ -266,12 +276,20 @@ public class CityTests : IClassFixture<CityTests.Started>
 		int gems = G.playerService.VirtualMoney;
 		Tap("OnLevelUpClick");
 		Shown<DetailDialog>();
+		LevelUpCosts("150", "0", "20", "0", "30秒");
 		Tap("OnLevelUpClick");
 		Shown<ResourcePurchaseDialog>();
 		Tap("OnPurchaseButtonClicked");
 		Assert.True(LoginFixture.RunUntil(() => mill.Status == BuildingStatus.RAISING_LEVEL), "raising its level");
 		SpeedUp(mill);
 		Assert.Equal(2, mill.Level);
+		Assert.True(LoginFixture.RunUntil(() => G.objectiveService.GetIsAchievedFlag(100) && Home.HomeCtrl.Instance.CanReceiveInput()), "the mill's objective shown");
+		Select(mill.Name);
+		Tap("OnLevelUpClick");
+		Shown<DetailDialog>();
+		LevelUpCosts("300", "0", "60", "20", "1分0秒");
+		Tap("windowBack");
+		Shown<UIHomeScene>();
 		Assert.Equal(gems - 2, G.playerService.VirtualMoney);
 		Saved(CommandCode.building_shorten_time_raise_level);
 		Assert.True(Applied(CommandCode.building_harvest) && Applied(CommandCode.building_raise_level), "harvest and level up saved");
