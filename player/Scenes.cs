@@ -56,7 +56,7 @@ namespace Player
 		// the copyright notices scroll down a view about the screen's size; a news cell's labels lie
 		// in the parts that it places (its term's times in the term's part, its time in its foot);
 		// the battle footer's auto button calls its handler, and a loss's tips menu three buttons (its
-		// first three children) theirs;
+		// first three children) theirs; the dominance start effect's tap area covers the screen;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
 		// parts, with the runner of the scripts updated every few frames (the header's). A child
 		// "(complete)" holds only the scripts listed (the civilization and home lists have no protocol
@@ -522,7 +522,7 @@ namespace Player
 			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab > text: UIWidget TweenAlpha",
 			"Movies/NGUI_eff/BattleText/bt017/bt017_prefab (complete): UIPanel",
 			"Movies/NGUI_eff/BattleText/bt015/bt015_prefab: UIPanel DominanceEffectUI",
-			"Movies/NGUI_eff/BattleText/bt015/bt015_prefab > tapButton: UIButtonEvent onClick=DominanceEffectUI.OnScreenTapped",
+			"Movies/NGUI_eff/BattleText/bt015/bt015_prefab > tapButton: BoxCollider size=1280,720,0 UIButtonEvent onClick=DominanceEffectUI.OnScreenTapped",
 			"Prefabs/SceneBattle/UI/BattleUIPause > winConditionLabels0: BattleConditionLabel",
 			"Prefabs/SceneBattle/UI/BattleUIPause > winConditionLabels1: BattleConditionLabel",
 			"Prefabs/SceneBattle/UI/BattleUIPause > winConditionLabels2: BattleConditionLabel",
@@ -870,7 +870,8 @@ namespace Player
 
 		// A finger reaches nothing that a collider sized to its whole panel covers (one that the
 		// code so sizes: a dialog's backdrop, the overlay that its transition's fade leaves over the
-		// screens under it while the dialog shows; an easy tutorial's; the maintenance notice's)
+		// screens under it while the dialog shows; an easy tutorial's; the maintenance notice's; or
+		// the prefab: the dominance start effect's tap area, over the host's screen of 1280 x 720)
 		// while the screen it belongs to (a backdrop's: its dialog) is current and active: what lies in another
 		// screen or a bar at that collider's depth or below (the notice, which no depth band lifts,
 		// lies at that of the screens and bars under it). A notification banner, which goes by

@@ -54,6 +54,9 @@ namespace GameServer
 		readonly MasterFile master;
 		readonly object gate = new object();
 		readonly Dictionary<string, Func<Call, Dictionary<string, object>>> api;
+		// The ok answers given, by player and request_id: a request sent again under its id (the
+		// client resends one whose reply came too late) gets its first answer, not applied again.
+		readonly Dictionary<string, Dictionary<string, object>> answers = new Dictionary<string, Dictionary<string, object>>();
 		public readonly string Url;
 		public Action<string> Log = Console.WriteLine;
 
@@ -129,14 +132,19 @@ namespace GameServer
 					return;
 				}
 				Dictionary<string, object> reply;
+				string id = req.QueryString["request_id"] == null ? null : call.Headers["X-PERSON-ID"] + " " + req.QueryString["request_id"];
+				bool again;
 				try {
 					lock (gate) {
 						RefuseInMaintenance(call);
 						Authenticate(call);
-						reply = handler(call);
+						again = id != null && answers.ContainsKey(id);
+						reply = again ? answers[id] : handler(call);
+						if (id != null) answers[id] = reply;
+						reply = new Dictionary<string, object>(reply);
 					}
 					reply["error_code"] = 0;
-					Log("server: " + req.HttpMethod + " " + path + " -> ok");
+					Log("server: " + req.HttpMethod + " " + path + " -> ok" + (again ? " (answered before)" : ""));
 				} catch (ApiError e) {
 					reply = new Dictionary<string, object> {
 						{ "error_code", (int)e.Code }, { "description", e.Message }, { "payload", body }, { "explanation", e.Explanation }

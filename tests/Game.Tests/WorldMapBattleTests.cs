@@ -191,13 +191,17 @@ public class WorldMapBattleTests : IDisposable
 	// started again): the next start sends the cut battle's log backed up at the pause, offers the
 	// battle back (get_restore_battle) and it is fought to its end (its food after the first clear, 20).
 	// Job 25: a player of another device is the rival of the dominance event, which the server's
-	// clock finds on; the second scenario won opens it (its start effect and tutorial), the rival's
-	// pin tapped once shows its battle tag (a second tap opens the profile), the battle won with
-	// the auto mode scores the rows' base points times the coefficients of its axes and brings the
-	// day's first battle's and first win's rewards (40 gold, 60 food); the event's information
-	// shows the points and the first rank (and no alliance's member ranking: the event is a
-	// player's), and its ranking's top page the player first; the ranking's class dialog opens the
-	// rankings of classes B and C; on the next start, the rewards' dialog that of class B.
+	// clock finds on; the second scenario won opens it (its start effect, which keeps the map's
+	// scenarios and the header's way back out of reach until a tap closes it, and its tutorial),
+	// the rival's pin tapped once shows its battle tag (a second tap opens the profile), the battle
+	// won with the auto mode (its finish answered only after the client's time ran out, sent again
+	// under its request id, by the other route or from the resend dialog, and shown with that
+	// first answer, the battle counted once) scores the rows' base points times the coefficients
+	// of its axes and brings the day's first battle's and first win's rewards (40 gold, 60 food);
+	// the event's information shows the points and the first rank (and no alliance's member
+	// ranking: the event is a player's), and its ranking's top page the player first; the ranking's
+	// class dialog opens the rankings of classes B and C; on the next start, the rewards' dialog
+	// that of class B.
 	[Fact]
 	public void CampaignBattleTreasureAndAsyncBattle()
 	{
@@ -291,14 +295,29 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.TapUntil("OnCellClick 丘の砦", () => WorldMapPlay.Current is WorldMapScenarioDetailScreen, "the second scenario");
 		WorldMapPlay.TapShown("OnEsayClick");
 		WorldMapPlay.Fight(false);
-		Until(() => WorldMapPlay.Current is EasyTutorialUI, "the event's tutorial after its start effect");
+		Until(() => WorldMapPlay.Current is DominanceEffectUI && WorldMapPlay.Current.Status == BasicUIState.Active, "the event's start effect");
+		Assert.False(Player.Scenes.Tap("OnCellClick"), "the scenarios out of reach under the start effect");
+		Assert.False(Player.Scenes.Tap("windowBack"), "the header's way back out of reach under the start effect");
+		WorldMapPlay.TapUntil("tapButton", () => WorldMapPlay.Current is EasyTutorialUI, "the event's tutorial after its start effect");
 		LoginFixture.NoKeyShown("the event's tutorial");
 		WorldMapPlay.TapShown("OnClickClose");
 		int gold = G.playerService.Gold;
 		food = G.playerService.Food;
+		var resent = new System.Threading.ManualResetEventSlim();
+		server.Log = l => {
+			print(l);
+			log.Enqueue(l);
+			if (l == "server: POST /dominance/finish_battle -> ok") resent.Wait(TimeSpan.FromMinutes(1));	// the reply late, until the client sent the finish again
+			else if (l.StartsWith("server: POST /dominance/finish_battle ")) resent.Set();
+		};
 		WorldMapPlay.TapShown("pinButton");
 		WorldMapPlay.TapShown("FightTag");
-		WorldMapPlay.Fight(true);
+		WorldMapPlay.Start();
+		WorldMapPlay.TapUntil("OnClick", () => Battle.BattleBaseCtrl.Instance.IsPlayingStatus, "the battle under way");
+		WorldMapPlay.Tap("OnClickAutoButton");
+		Until(() => WorldMapPlay.Current is BattleResult.BattleResultScreen || Game.IsOpenedResendDialog, "the result, or the resend dialog");
+		if (Game.IsOpenedResendDialog) WorldMapPlay.TapShown("OnButton1Click");
+		WorldMapPlay.Result();
 		string won = Assert.Single(log, l => l.Contains("dominance battle against player " + keeper + " won: "));
 		int points = G.dominanceService.PersonDominance.GetHighScore(DominanceRankingAwardType.total);
 		Assert.Contains(": " + points + " points, total " + points + ",", won);
