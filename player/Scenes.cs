@@ -56,7 +56,8 @@ namespace Player
 		// the copyright notices scroll down a view about the screen's size; a news cell's labels lie
 		// in the parts that it places (its term's times in the term's part, its time in its foot);
 		// the battle footer's auto button calls its handler, and a loss's tips menu three buttons (its
-		// first three children) theirs, and a campaign scenario's difficulty buttons theirs; the dominance start effect's tap area covers the screen;
+		// first three children) theirs, and a campaign scenario's difficulty buttons theirs; the
+		// dominance start effect's tap area covers the screen;
 		// the Game's (which a scene's controller makes when no Game lives, see BaseCtrl) Game and its
 		// parts, with the runner of the scripts updated every few frames (the header's). A child
 		// "(complete)" holds only the scripts listed (the civilization and home lists have no protocol
