@@ -354,8 +354,8 @@ namespace GameServer
 
 		// A rival's win against a player: a raid of the rival on the player's city, when the
 		// player's class is one that raids reach (from BATTLE_ROB_START_TIER), the player has won
-		// a battle itself, has no raid open and has had fewer than BATTLE_ROB_LIMIT_DAY today; it
-		// is due in BATTLE_ROB_INTERVAL_MAX minutes unless intercepted, its loot what the rival won.
+		// a battle itself, has no raid open and has had fewer than BATTLE_ROB_LIMIT_DAY today; its
+		// loot what the rival won, its countdown not started until the game shows it (RobShowed).
 		void Defeated(Player p, Player rival, ResourceSet loot)
 		{
 			int today = TimeUtil.TotalDaysInAoeTime(Now);
@@ -364,16 +364,16 @@ namespace GameServer
 			p.RobsToday++;
 			p.RobId = ++lastRobId;
 			p.Robber = rival.Id;
-			p.RobDue = Now + Constant("BATTLE_ROB_INTERVAL_MAX") * 60;
+			p.RobDue = 0;
 			p.RobLoot = loot;
-			Changed(p, "beaten by player {0}: raid {1} due in {2} s, its loot {3} food, {4} wood, {5} stone, {6} gold", rival.Id, p.RobId, p.RobDue - Now, loot.food, loot.wood, loot.stone, loot.gold);
+			Changed(p, "beaten by player {0}: raid {1}, its loot {2} food, {3} wood, {4} stone, {5} gold", rival.Id, p.RobId, loot.food, loot.wood, loot.stone, loot.gold);
 		}
 
-		// The player's raid while it is open; once it is due (not intercepted), its loot is taken
-		// and there is none.
+		// The player's raid while it is open, with no time left until it is shown; once it is due
+		// (not intercepted), its loot is taken and there is none.
 		BattleRobInformation RobInfo(Player p)
 		{
-			if (p.RobId != 0 && p.RobBattleId == 0 && p.RobDue <= Now) Loot(p);
+			if (p.RobId != 0 && p.RobBattleId == 0 && p.RobDue != 0 && p.RobDue <= Now) Loot(p);
 			if (p.RobId == 0) return null;
 			Player o = players[p.Robber];
 			return new BattleRobInformation(p.RobId, RivalPerson(o), DeckDetailsOf(o),
@@ -398,11 +398,18 @@ namespace GameServer
 			return looted;
 		}
 
+		// The raid shown (its cut-in): the first showing starts its countdown, due in
+		// BATTLE_ROB_INTERVAL_MAX minutes unless intercepted.
 		Dictionary<string, object> RobShowed(Call call)
 		{
-			BattleRobInformation info = RobInfo(call.Player);
+			Player p = call.Player;
+			BattleRobInformation info = RobInfo(p);
 			if (info == null || info.rob_id.ToString() != call["rob_id"]) throw new ApiError(ErrorCode.INVALID_ARGS, "no raid " + call["rob_id"]);
-			return new BattleRobInfoResponse(info).Serialize();
+			if (p.RobDue == 0) {
+				p.RobDue = Now + Constant("BATTLE_ROB_INTERVAL_MAX") * 60;
+				Changed(p, "raid {0} shown: due in {1} s", p.RobId, p.RobDue - Now);
+			}
+			return new BattleRobInfoResponse(RobInfo(p)).Serialize();
 		}
 
 		// An intercept of the open raid before it is due, on a map of battle_map_m; a restart

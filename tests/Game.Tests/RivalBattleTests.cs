@@ -29,8 +29,9 @@ public class RivalBattleTests : IDisposable
 	// before the player's first async win, is not open yet. The player ("Tester", through the city
 	// tutorial) plays the campaign's first scenario and wins the async battles' tutorial (an NPC).
 	// A player of another device makes its account and beats "Tester" in an async battle (as its
-	// preparation and its battle's end report it). Job 22: the first device, started again, shows
-	// the raid of that win on Home; its intercept (the raider leading the soldiers it holds), fought and won, brings battle_rob_reward_m's rewards of the player's class
+	// preparation and its battle's end report it). Job 22: the first device, started again, is at
+	// Home when the raid of that win comes: its cut-in (the raid's countdown counting from it), then
+	// its button; its intercept (the raider leading the soldiers it holds), fought and won, brings battle_rob_reward_m's rewards of the player's class
 	// and ends the raid. Job 21: the world map's rivals, changed once (free in the bronze class),
 	// are the other players; changed twice more, each time the new rival's pin opens its battle
 	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
@@ -70,7 +71,7 @@ public class RivalBattleTests : IDisposable
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
 
 		WorldMapPlay.Device(dir, "client");
-		LoginFixture.Until(() => G.battleRobService.CanBattleRob(), "the raid on Home");
+		LoginFixture.Until(() => Player.Scenes.Screens().Any(s => s is BattleRobCutin) && G.battleRobService.CanBattleRob(), "the raid's cut-in on Home");
 		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
 		WorldMapPlay.TapShown("OnClickBattleRob");
 		WorldMapPlay.Start();
