@@ -109,7 +109,9 @@ namespace Player
 			"Prefabs/LevelUp/CivilLevelUp: UIPanel LevelUp.CivilLevelUpUI Animator",
 			"Prefabs/LevelUp/CivilLevelUp > tapArea: UIButtonEvent onClick=LevelUp.CivilLevelUpUI.OnScreenTapped",
 			// The home's top bar holds a button for each of its fields that names one (the raid's
-			// and the chat's objects hold theirs), each calling its handler.
+			// and the chat's objects hold theirs), each calling its handler; the raid's countdown
+			// lies on the raid's button.
+			"Prefabs/SceneHome/UI/HomeTopUI > battleRobButton/battleRobLabel: UILabel",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/HomeTopUI > battleButton: UIButtonEvent onClick=HomeTopUI.OnClickBattle",

@@ -30,8 +30,8 @@ public class RivalBattleTests : IDisposable
 	// tutorial) plays the campaign's first scenario and wins the async battles' tutorial (an NPC).
 	// A player of another device makes its account and beats "Tester" in an async battle (as its
 	// preparation and its battle's end report it). Job 22: the first device, started again, is at
-	// Home when the raid of that win comes: its cut-in (the raid's countdown counting from it), then
-	// its button; its intercept (the raider leading the soldiers it holds), fought and won, brings battle_rob_reward_m's rewards of the player's class
+	// Home when the raid of that win comes: its cut-in (the raid's countdown, counting from it, hidden
+	// with its button), then its button with the countdown; its intercept (the raider leading the soldiers it holds), fought and won, brings battle_rob_reward_m's rewards of the player's class
 	// and ends the raid. Job 21: the world map's rivals, changed once (free in the bronze class),
 	// are the other players; changed twice more, each time the new rival's pin opens its battle
 	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
@@ -71,7 +71,10 @@ public class RivalBattleTests : IDisposable
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
 
 		WorldMapPlay.Device(dir, "client");
+		Func<string> screen = () => { var shown = new StringWriter(); Player.Scenes.Print(shown); return shown.ToString(); };
 		LoginFixture.Until(() => Player.Scenes.Screens().Any(s => s is BattleRobCutin) && G.battleRobService.CanBattleRob(), "the raid's cut-in on Home");
+		Assert.DoesNotContain("battleRobLabel", screen());
+		LoginFixture.Until(() => screen().Contains("label battleRobLabel: 残り"), "the raid's button and countdown");
 		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
 		WorldMapPlay.TapShown("OnClickBattleRob");
 		WorldMapPlay.Start();
