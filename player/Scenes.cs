@@ -112,7 +112,8 @@ namespace Player
 			// The home's top bar holds a button for each of its fields that names one (the raid's
 			// and the chat's objects hold theirs) and one for each of its other handlers (the
 			// notices, the presents, the enchant, the technology, the soldiers' list), each calling
-			// its handler.
+			// its handler; the raid's countdown lies on the raid's button.
+			"Prefabs/SceneHome/UI/HomeTopUI > battleRobButton/battleRobLabel: UILabel",
 			"Prefabs/SceneHome/UI/HomeTopUI: UIWidget HomeTopUI buildingButton=buildingButton LeftBadgesUpdate",
 			"Prefabs/SceneHome/UI/HomeTopUI > buildingButton: UIButtonEvent onClick=HomeTopUI.OnClickBuild",
 			"Prefabs/SceneHome/UI/HomeTopUI > battleButton: UIButtonEvent onClick=HomeTopUI.OnClickBattle",
