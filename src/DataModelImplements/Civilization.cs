@@ -104,11 +104,12 @@ namespace DataModelImplements
             }
         }
 
+        // While an advance runs, the age is already the one advanced to (its period is that age's).
         public int IncreaseAgePeriod
         {
             get
             {
-                CivilizationAgeMaster m = NextAgeMaster;
+                CivilizationAgeMaster m = RemainingTimeIncreaseAge > 0 ? G.technologyMRepos.GetCivilizationAgeMaster(CivilizationID, Age) : NextAgeMaster;
                 return m != null ? m.IncreaseAgePeriod : 0;
             }
         }

@@ -25,12 +25,12 @@ public class CivilizationTests
 	// the Britons for 20 gems (a change within the wait is charged: the list tells the time until a
 	// free one, the detail's change asks as before), the header showing each civilization and the
 	// gems left; the header's civilization button then advances the age (300 food and wood, a
-	// minute, begun at once: the town centre's gauge shows and no announcement yet) and speeds it
-	// up for a gem, which ends it: the age's announcement comes and closes with a tap; the town
-	// centre's exterior change then refuses the look of a civilization never chosen (the Chinese)
-	// and takes the Celts'; the third age asks civilization level 2, so the dialog's OK shows why
-	// and nothing is spent. The next login brings the Britons at the second age back. The age's
-	// dialog numbers its effect (効果1).
+	// minute, begun at once: the town centre's gauge fills over that minute and no announcement
+	// shows yet) and speeds it up for a gem, which ends it: the age's announcement comes and
+	// closes with a tap; the town centre's exterior change then refuses the look of a
+	// civilization never chosen (the Chinese) and takes the Celts'; the third age asks
+	// civilization level 2, so the dialog's OK shows why and nothing is spent. The next login
+	// brings the Britons at the second age back. The age's dialog numbers its effect (効果1).
 	[Fact]
 	public void CivilizationChangesAndAdvancesItsAge()
 	{
@@ -56,7 +56,8 @@ public class CivilizationTests
 			Assert.True(civ.RemainingTimeIncreaseAge > 0);
 			RunUnpaced(300);	// ten seconds of the advance
 			Assert.Null(AgeAdvancedEffect.Instance);
-			Assert.Contains(UnityEngine.Object.FindObjectsOfType<BuildingProgressCtrl>(), p => p.gameObject.activeInHierarchy);
+			BuildingProgressCtrl gauge = Assert.Single(UnityEngine.Object.FindObjectsOfType<BuildingProgressCtrl>(), p => p.gameObject.activeInHierarchy);
+			Assert.InRange(gauge.GetComponentInChildren<UIProgressBar>().value, 0.1f, 0.3f);	// ten seconds of the minute
 			TapUntil("OnClickCiviButton", () => Current<ShorteningConfirmDialog>());
 			TapUntil("OnShortenButtonClicked", () => civ.RemainingTimeIncreaseAge == 0);
 			Assert.Equal(29, G.playerService.VirtualMoney);
