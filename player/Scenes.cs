@@ -523,6 +523,8 @@ namespace Player
 			"Prefabs/BattleResult/BattleResultScreen > dominanceRankingResultWindow: BattleResult.DominanceRankResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > background/root: UIWidget",
 			"Prefabs/BattleResult/BattleResultScreen: UIPanel BattleResult.BattleResultScreen",
+			"Prefabs/BattleResult/BattleRobLoseResultUI: UIPanel BattleResult.BattleRobLoseResultScreen",
+			"Prefabs/BattleResult/BattleRobLoseResultUI > tapButton: UIButtonEvent onClick=BattleResult.BattleRobLoseResultScreen.OnScreenTapped",
 			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",
 			"Movies/NGUI_eff/BattleText/bt001_prefab (complete): UIPanel",
 			"Movies/NGUI_eff/BattleText/bt002_prefab > text: UIWidget TweenAlpha",

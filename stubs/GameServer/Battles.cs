@@ -369,11 +369,10 @@ namespace GameServer
 			Changed(p, "beaten by player {0}: raid {1}, its loot {2} food, {3} wood, {4} stone, {5} gold", rival.Id, p.RobId, loot.food, loot.wood, loot.stone, loot.gold);
 		}
 
-		// The player's raid while it is open, with no time left until it is shown; once it is due
-		// (not intercepted), its loot is taken and there is none.
+		// The player's raid while it is open, with no time left until it is shown or once it is
+		// due; a raid due stays open until the game reports its time-up (InterceptFinish).
 		BattleRobInformation RobInfo(Player p)
 		{
-			if (p.RobId != 0 && p.RobBattleId == 0 && p.RobDue != 0 && p.RobDue <= Now) Loot(p);
 			if (p.RobId == 0) return null;
 			Player o = players[p.Robber];
 			return new BattleRobInformation(p.RobId, RivalPerson(o), DeckDetailsOf(o),
@@ -427,16 +426,17 @@ namespace GameServer
 				: new BattleRobStartResponse(p.RobBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
 		}
 
-		// The intercept ends the raid: a win brings battle_rob_reward_m's rewards of the player's
-		// tier, a loss lets the raid take its loot.
+		// The intercept ends the raid, and so does the raid's time-up (EXPIRED) with none: a win
+		// brings battle_rob_reward_m's rewards of the player's tier, a loss or the time-up lets the
+		// raid take its loot.
 		Dictionary<string, object> InterceptFinish(Call call)
 		{
 			Player p = call.Player;
-			if (p.RobBattleId == 0) throw new ApiError(ErrorCode.INVALID_ARGS, "no intercept of the player");
 			var reason = (BattleFinishReason)call.Int("finished_reason");
+			if (p.RobBattleId == 0 && (p.RobId == 0 || reason != BattleFinishReason.EXPIRED)) throw new ApiError(ErrorCode.INVALID_ARGS, "no intercept of the player");
 			BattleResultRewards result = Unchanged(p);
 			BattleRobLootedResult looted = null;
-			p.Raids++;
+			if (p.RobBattleId != 0) p.Raids++;
 			if (reason >= BattleFinishReason.WIN_BUILD && reason <= BattleFinishReason.WIN_GIVE_UP) {
 				int tier = TierIdOf(p);
 				foreach (BattleRobRewardMaster r in Masters(c => BattleRobRewardMaster.LoadAll(c, string.Empty)).Where(r => r.tier_class_m_id == tier))

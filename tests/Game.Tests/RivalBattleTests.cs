@@ -10,9 +10,10 @@ using Xunit;
 /// <summary>
 /// Async battles between two players of one server, each on a device of its own (a data folder of
 /// its own, the game started again on it): a rival's win against the player makes a raid on the
-/// player's city, which the player intercepts from Home; the winner's honor ranking. The server's
-/// clock stands after the dominance event of the shipped rows, as a player-against-player event
-/// holds back the skirmishes while it runs (BattlePreparationScreen.CheckDominanceOpenState).
+/// player's city, which the player intercepts from Home or lets run out; the winner's honor
+/// ranking. The server's clock stands after the dominance event of the shipped rows, as a
+/// player-against-player event holds back the skirmishes while it runs
+/// (BattlePreparationScreen.CheckDominanceOpenState).
 /// </summary>
 public class RivalBattleTests : IDisposable
 {
@@ -37,7 +38,9 @@ public class RivalBattleTests : IDisposable
 	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
 	// points up; job 36: the menu's honor ranking (its easy tutorial closed on the first visit)
 	// lists both players; then the arena, opened from Home, shows its easy tutorial the first time,
-	// closed to the arena's screen and recorded as read.
+	// closed to the arena's screen and recorded as read. Job 44: the other player beats "Tester"
+	// again; its raid, not intercepted, counts down on Home and its time-up shows the loss with
+	// the loot taken.
 	[Fact]
 	public void RaidInterceptRivalsWinAndHonorRanking()
 	{
@@ -113,5 +116,15 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => WorldMapPlay.Current is EasyTutorialUI, "the arena's easy tutorial");
 		WorldMapPlay.TapUntil("OnClickNext", () => WorldMapPlay.Current is ArenaInfoScreen, "the arena");
 		Assert.Equal(EasyTutorialType.ARENA, (EasyTutorialType)(G.personDataService.EasyTutorialProgress ?? 0) & EasyTutorialType.ARENA);
+		ServiceTests.Device(dir, "keeper", keeper);
+		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
+		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
+		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+		WorldMapPlay.Device(dir, "client");
+		LoginFixture.Until(() => G.battleRobService.CanBattleRob(), "the second raid's countdown");
+		DataModel.ResourceSet loot = G.battleRobService.GetLootResourceSet();
+		LoginFixture.Until(() => G.battleRobService.RemainingTime() < 300, "half the raid's countdown");
+		LoginFixture.Until(() => WorldMapPlay.Current is BattleResult.BattleRobLoseResultScreen, "the raid's time-up: its loss");
+		Assert.Equal(new[] { "-" + loot.Food, "-" + loot.Gold }, WorldMapPlay.Label("foodLabel").Concat(WorldMapPlay.Label("goldLabel")));
 	}
 }
