@@ -280,6 +280,8 @@ namespace Player
 			"Prefabs/Profile/Profile > NameEditInput: UIInputAOE onSubmit=Profile.OnSubmit",
 			"Prefabs/Common/UI/windowBack: UIButtonAOE UIButtonEvent WindowBackCtrl button=windowBack",
 			"Prefabs/Deck/HeroDetail: UIPanel HeroDetailScreen",
+			// A draw result's pay button draws again through the screen, then calls its own callback (a shortage's dialog).
+			"Prefabs/Deck/HeroDetail > secretBoxButton: UIButtonAOE UIButtonEvent onClick=HeroDetailScreen.OnSecretBoxClick onClick=SecretBoxPayButton.OnButtonClick SecretBoxPayButton button=secretBoxButton",
 			"Prefabs/Shop/ShopCell: UIWidget ShopCell BoxCollider UIButtonEvent onClick=ShopCell.OnCellClick UIDragScrollView",
 			// The purchase dialog's second row (a pack's second item) shows its labels in its part.
 			"Prefabs/Shop/ShopPurchaseDialog > contentContainer2/contentNameLabel2: UILabel",

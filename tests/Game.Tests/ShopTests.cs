@@ -92,8 +92,8 @@ public class ShopTests : IDisposable
 	// box opens its easy tutorial on the first visit; its friendship box wants friend points the player lacks; the hero box, paid with gems
 	// instead of a ticket, gives its super rare hero, again breaks its limit, and past its last
 	// limit break shows its reward (a war manual); a ticket gives the box's common hero, the result
-	// screen's draw-again with the last ticket breaks its limit and counts no ticket left, and the
-	// box, gone back to, counts its gems instead; back in the city, the super rare hero is offered for sharing, and posted. A new
+	// screen's draw-again with the last ticket breaks its limit and counts no ticket left, its next
+	// tap tells the tickets used up, and the box, gone back to, counts its gems instead; back in the city, the super rare hero is offered for sharing, and posted. A new
 	// login finds all of it.
 	[Fact]
 	public void ProfileFriendsShopGemsAndSecretBox()
@@ -207,11 +207,11 @@ public class ShopTests : IDisposable
 		TapUntil("OnButtonClick", Current<SecretBoxMovie>);
 		Reveal("Gacha_Money_SR(Clone)", Current<HeroDetailScreen>);
 		Assert.Equal(new[] { gems - 10, heroes + 1 }, new[] { G.playerService.VirtualMoney, G.deckService.GetOwnHeroes().Count });
-		TapUntil("OnSecretBoxClick", Current<SecretBoxMovie>);
+		TapUntil("secretBoxButton", Current<SecretBoxMovie>);
 		Reveal("Gacha_Money_SR(Clone)", Current<HeroLimitBreakDialog>);
 		Assert.Equal(new[] { "4", "5" }, Labels("beforeLevelCapLabel").Concat(Labels("afterLevelCapLabel")));
 		TapUntil("touchArea", Current<HeroDetailScreen>);
-		TapUntil("OnSecretBoxClick", Current<SecretBoxMovie>);
+		TapUntil("secretBoxButton", Current<SecretBoxMovie>);
 		Reveal("Gacha_Money_SR(Clone)", Current<HeroLimitBreakDialog>);
 		Func<string, string> sprite = name => UISceneManager.Instance.Current.GetComponentsInChildren<UISprite>().Single(x => x.name == name).spriteName;
 		Until(() => sprite("maxLimitBreakRewardItems0") == "item-enchant-large", "the reward shown");
@@ -227,10 +227,13 @@ public class ShopTests : IDisposable
 		Func<string[]> owned = () => UISceneManager.Instance.Current.GetComponentsInChildren<SecretBoxOwnValue>().Single().GetComponentsInChildren<UILabel>()
 			.Where(l => l.name == "titleLabel" || l.name == "valueLabel").Select(l => l.text).ToArray();
 		Assert.Equal(new[] { "所持チケット", "1" }, owned());
-		TapUntil("OnSecretBoxClick", Current<SecretBoxMovie>);
+		TapUntil("secretBoxButton", Current<SecretBoxMovie>);
 		Reveal("Gacha_Money_R(Clone)", Current<HeroLimitBreakDialog>);
 		TapUntil("touchArea", Current<HeroDetailScreen>);
 		Assert.Equal(new[] { "所持チケット", "0" }, owned());
+		TapUntil("secretBoxButton", Current<UICommonDialog>);
+		Assert.Equal(new[] { "チケットを使い切りました。" }, Labels("textArea"));
+		TapUntil("OnButton0Click", Current<HeroDetailScreen>);
 		TapUntil("windowBack", () => Current<SecretBoxScreen>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
 		Assert.Equal(new[] { "所持ジェム", (gems - 30).ToString() }, owned());
 		TapUntil("windowBack", () => Current<SNSPostDialog>() && UISceneManager.Instance.Current.Status == BasicUIState.Active);
