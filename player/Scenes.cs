@@ -85,6 +85,9 @@ namespace Player
 			"Prefabs/Civilization/EvolveAgeDialog > effectCtrls1: CivilizationEffectCtrl index=2",
 			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls0: CivilizationEffectCtrl index=1",
 			"Prefabs/Civilization/AgeAdvancedEffect > effectCtrls1: CivilizationEffectCtrl index=2",
+			// The age's announcement: a tap anywhere on it closes it.
+			"Prefabs/Civilization/AgeAdvancedEffect: UIPanel AgeAdvancedEffect",
+			"Prefabs/Civilization/AgeAdvancedEffect > tapButton: BoxCollider size=1280,720,0 UIButtonEvent onClick=AgeAdvancedEffect.OnClick",
 			"Prefabs/Technology/TechnologyTreeCellUpgrade: TechnologyTreeCellUpgrade UIButtonEvent onClick=TechnologyTreeCellUpgrade.OnCellClick",
 			"Prefabs/Technology/TechnologyTreeCellAutoUnlock: TechnologyTreeCellAutoUnlock UIButtonEvent onClick=TechnologyTreeCellAutoUnlock.OnCellClick",
 			"Prefabs/Technology/TechnologyTreeCellStrengthen: TechnologyTreeCellStrengthen UIButtonEvent onClick=TechnologyTreeCellStrengthen.OnCellClick",
@@ -887,7 +890,8 @@ namespace Player
 		// code so sizes: a dialog's backdrop, the overlay that its transition's fade leaves over the
 		// screens under it while the dialog shows; an easy tutorial's; the maintenance notice's; or
 		// the prefab: the dominance start effect's tap area, over the host's screen of 1280 x 720)
-		// while the screen it belongs to (a backdrop's: its dialog) is current and active: what lies in another
+		// while the screen it belongs to (a backdrop's: its dialog) is current and active, or the age's
+		// announcement's tap area (which lies beside the screens) while it shows: what lies in another
 		// screen or a bar at that collider's depth or below (the notice, which no depth band lifts,
 		// lies at that of the screens and bars under it). A notification banner, which goes by
 		// itself, lets the tap through (as the README's first run taps the civilization under the
@@ -908,8 +912,8 @@ namespace Player
 				UISceneNode screen = fade != null ? (fade.parent != null ? fade.parent.B : null) : Node(c.transform);
 				UIPanel panel = null;
 				for (Transform t = c.transform; t != null && panel == null; t = t.parent) panel = t.GetComponents<UIPanel>().FirstOrDefault();
-				return c.enabled && c.gameObject.activeInHierarchy && panel != null && c.size.x >= panel.width && c.size.y >= panel.height
-					&& screen == UISceneManager.Instance.Current && screen != own && screen.Status == BasicUIState.Active && !(screen is NotificationBanner) && Depth(c.transform) >= depth;
+				return c.enabled && c.gameObject.activeInHierarchy && panel != null && c.size.x >= panel.width && c.size.y >= panel.height && (Under<AgeAdvancedEffect>(c.transform) ? !Under<AgeAdvancedEffect>(go.transform)
+					: screen == UISceneManager.Instance.Current && screen != own && screen.Status == BasicUIState.Active && !(screen is NotificationBanner)) && Depth(c.transform) >= depth;
 			});
 		}
 

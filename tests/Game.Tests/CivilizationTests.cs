@@ -26,11 +26,11 @@ public class CivilizationTests
 	// free one, the detail's change asks as before), the header showing each civilization and the
 	// gems left; the header's civilization button then advances the age (300 food and wood, a
 	// minute, begun at once: the town centre's gauge fills over that minute and no announcement
-	// shows yet) and speeds it up for a gem, which ends it: the age's announcement comes and
-	// closes with a tap; the town centre's exterior change then refuses the look of a
-	// civilization never chosen (the Chinese) and takes the Celts'; the third age asks
-	// civilization level 2, so the dialog's OK shows why and nothing is spent. The next login
-	// brings the Britons at the second age back. The age's dialog numbers its effect (効果1).
+	// shows yet) and speeds it up for a gem, which ends it: the age's announcement comes, keeps
+	// the header out of reach and closes with a tap on it; the town centre's exterior change then
+	// refuses the look of a civilization never chosen (the Chinese) and takes the Celts'; the third
+	// age asks civilization level 2, so the dialog's OK shows why and nothing is spent. The next
+	// login brings the Britons at the second age back. The age's dialog numbers its effect (効果1).
 	[Fact]
 	public void CivilizationChangesAndAdvancesItsAge()
 	{
@@ -63,7 +63,8 @@ public class CivilizationTests
 			Assert.Equal(29, G.playerService.VirtualMoney);
 			Until(() => AgeAdvancedEffect.Instance != null, "the age's announcement");
 			RunUnpaced(240);	// its fade-in (six seconds) before a tap closes it
-			TapUntil("OnClick", () => AgeAdvancedEffect.Instance == null);
+			Assert.False(Player.Scenes.Tap("menuButton"), "the header out of reach under the announcement");
+			TapUntil("tapButton", () => AgeAdvancedEffect.Instance == null);
 			Home.HomeCtrl.Instance.ReleaseBuliding();
 			Home.HomeCtrl.Instance.ObjManager.GetBuildingObjectList(1)[0].OnSimpleTap();
 			TapUntil("OnDetailClick", () => Current<DetailDialog>());
