@@ -558,6 +558,10 @@ namespace Player
 			"Prefabs/SceneBattle/UI/BattleUIFooter > autoChangeButton: UIButtonEvent onClick=Battle.UI.BattleUIFooter.OnClickAutoButton",
 			"Prefabs/PreBattle/BattlePreparation: UIPanel BattlePreparationScreen Animator",
 			"Prefabs/PreBattle/BattlePreparation > contentsNode: Animator ContentsBattleIn>OnDeckBattleInAnimationEnd ContentsBattleOut>OnDeckBattleOutAnimationEnd ContentsBattleDetailOut>OnDeckDetailBattleOutAnimationEnd ContentsDetailIn>OnDeckDetailInAnimationEnd ContentsDetailOut>OnDeckDetailOutAnimationEnd BattlePreparationContentsAnimation",
+			// The preparation's surrender and expect buttons lie in the raid's button content (the object
+			// the screen made for its field), which shows only on a raid's intercept.
+			"Prefabs/PreBattle/BattlePreparation > battleRobButtonContent/surrenderButton: UIButtonEvent onClick=BattlePreparationScreen.OnClickSurrender",
+			"Prefabs/PreBattle/BattlePreparation > battleRobButtonContent/expectButton: UIButtonEvent onClick=BattlePreparationScreen.OnClickExpect",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen > easyButton: UIButtonEvent onClick=WorldMapScenarioDetailScreen.OnEsayClick",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen > normalButton: UIButtonEvent onClick=WorldMapScenarioDetailScreen.OnNormalClick",

@@ -171,7 +171,7 @@ public class WorldMapBattleTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// Job 20: the first scenario at the easy difficulty (its preparation's condition detail lists
+	// Job 20: the first scenario at the easy difficulty (its preparation, where a raid's surrender is out of reach: its condition detail lists
 	// three of each side), held until its time runs out (a hero sent out meanwhile as a finger does it: the footer's building button opens the garrison's ring,
 	// whose hero a tap sends out; a worker of the resource building the map places gathers from a
 	// resource land and brings it back, no exception thrown meanwhile): a win that clears it (on
@@ -211,6 +211,7 @@ public class WorldMapBattleTests : IDisposable
 		int food = G.playerService.Food, wood = G.playerService.Wood;
 		WorldMapPlay.Campaign(CampaignDifficulty.easy);
 		Until(() => WorldMapPlay.Current is BattlePreparationScreen, "the preparation screen");
+		Assert.False(Player.Scenes.Tap("OnClickSurrender"), "a raid's surrender in reach on a campaign's preparation");
 		WorldMapPlay.TapUntil("OnClickConditionDetail", () => UnityEngine.Object.FindObjectsOfType<BattleConditionLabel>().Length == 6, "the conditions' detail, three of each side");
 		var exceptions = new List<string>();
 		UnityEngine.Application.LogCallback thrown = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text + "\n" + stack); };
