@@ -426,14 +426,14 @@ namespace GameServer
 				: new BattleRobStartResponse(p.RobBattleId, new List<BattleDecreaseSoldier>(), used).Serialize();
 		}
 
-		// The intercept ends the raid, and so does the raid's time-up (EXPIRED) with none: a win
-		// brings battle_rob_reward_m's rewards of the player's tier, a loss or the time-up lets the
-		// raid take its loot.
+		// The intercept ends the raid, and so do the raid's time-up (EXPIRED) and a surrender
+		// (RETIRED) with none: a win brings battle_rob_reward_m's rewards of the player's tier, a
+		// loss, the time-up or the surrender lets the raid take its loot.
 		Dictionary<string, object> InterceptFinish(Call call)
 		{
 			Player p = call.Player;
 			var reason = (BattleFinishReason)call.Int("finished_reason");
-			if (p.RobBattleId == 0 && (p.RobId == 0 || reason != BattleFinishReason.EXPIRED)) throw new ApiError(ErrorCode.INVALID_ARGS, "no intercept of the player");
+			if (p.RobBattleId == 0 && (p.RobId == 0 || reason != BattleFinishReason.EXPIRED && reason != BattleFinishReason.RETIRED)) throw new ApiError(ErrorCode.INVALID_ARGS, "no intercept of the player");
 			BattleResultRewards result = Unchanged(p);
 			BattleRobLootedResult looted = null;
 			if (p.RobBattleId != 0) p.Raids++;

@@ -40,7 +40,7 @@ public class RivalBattleTests : IDisposable
 	// lists both players; then the arena, opened from Home, shows its easy tutorial the first time,
 	// closed to the arena's screen and recorded as read. Job 44: the other player beats "Tester"
 	// again; its raid, not intercepted, counts down on Home and its time-up shows the loss with
-	// the loot taken.
+	// the loot taken; a third, surrendered from the intercept's preparation, likewise, once.
 	[Fact]
 	public void RaidInterceptRivalsWinAndHonorRanking()
 	{
@@ -116,15 +116,28 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => WorldMapPlay.Current is EasyTutorialUI, "the arena's easy tutorial");
 		WorldMapPlay.TapUntil("OnClickNext", () => WorldMapPlay.Current is ArenaInfoScreen, "the arena");
 		Assert.Equal(EasyTutorialType.ARENA, (EasyTutorialType)(G.personDataService.EasyTutorialProgress ?? 0) & EasyTutorialType.ARENA);
-		ServiceTests.Device(dir, "keeper", keeper);
-		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
-		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
-		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
-		WorldMapPlay.Device(dir, "client");
+		Action beat = () => {
+			ServiceTests.Device(dir, "keeper", keeper);
+			ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
+			Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
+			ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+			WorldMapPlay.Device(dir, "client");
+		};
+		beat();
 		LoginFixture.Until(() => G.battleRobService.CanBattleRob(), "the second raid's countdown");
 		DataModel.ResourceSet loot = G.battleRobService.GetLootResourceSet();
 		LoginFixture.Until(() => G.battleRobService.RemainingTime() < 300, "half the raid's countdown");
 		LoginFixture.Until(() => WorldMapPlay.Current is BattleResult.BattleRobLoseResultScreen, "the raid's time-up: its loss");
 		Assert.Equal(new[] { "-" + loot.Food, "-" + loot.Gold }, WorldMapPlay.Label("foodLabel").Concat(WorldMapPlay.Label("goldLabel")));
+		beat();
+		WorldMapPlay.TapShown("OnClickBattleRob");
+		WorldMapPlay.TapUntil("OnClickSurrender", () => WorldMapPlay.Current is UICommonDialog, "the surrender's question");
+		loot = G.battleRobService.GetLootResourceSet();
+		int food = G.playerService.Food;
+		gold = G.playerService.Gold;
+		WorldMapPlay.Tap("OnButton1Click");
+		LoginFixture.Until(() => WorldMapPlay.Current is BattleResult.BattleRobLoseResultScreen, "the surrender's loss");
+		Assert.Equal(new[] { "-" + loot.Food, "-" + loot.Gold }, WorldMapPlay.Label("foodLabel").Concat(WorldMapPlay.Label("goldLabel")));
+		Assert.Equal(new[] { food - loot.Food, gold - loot.Gold }, new[] { G.playerService.Food, G.playerService.Gold });
 	}
 }
