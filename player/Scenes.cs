@@ -567,6 +567,9 @@ namespace Player
 			// the screen made for its field), which shows only on a raid's intercept.
 			"Prefabs/PreBattle/BattlePreparation > battleRobButtonContent/surrenderButton: UIButtonEvent onClick=BattlePreparationScreen.OnClickSurrender",
 			"Prefabs/PreBattle/BattlePreparation > battleRobButtonContent/expectButton: UIButtonEvent onClick=BattlePreparationScreen.OnClickExpect",
+			// The raid's expected loss, which the intercept's first preparation shows over it, goes at a tap anywhere.
+			"Prefabs/PreBattle/BattleRobExpectUI: UIPanel BattleRobExpectUI",
+			"Prefabs/PreBattle/BattleRobExpectUI > tapButton: BoxCollider size=1280,720,0 UIButtonEvent onClick=BattleRobExpectUI.OnScreenTapped",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen: UIPanel WorldMapScenarioDetailScreen easyObjects=easyCleared,easyLocked normalObjects=normalCleared,normalLocked hardObjects=hardCleared,hardLocked",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen > easyButton: UIButtonEvent onClick=WorldMapScenarioDetailScreen.OnEsayClick",
 			"Prefabs/WorldMap/WorldMapScenarioDetailScreen > normalButton: UIButtonEvent onClick=WorldMapScenarioDetailScreen.OnNormalClick",

@@ -80,6 +80,7 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => screen().Contains("label battleRobLabel: 残り"), "the raid's button and countdown");
 		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
 		WorldMapPlay.TapShown("OnClickBattleRob");
+		Expected();
 		WorldMapPlay.Start();
 		Assert.Contains(Enumerable.Range(0, BattleCondition.EnemyArmy.Length), i => BattleCondition.EnemyArmy[i].s_num > 0);
 		WorldMapPlay.Finish(true);
@@ -131,6 +132,7 @@ public class RivalBattleTests : IDisposable
 		Assert.Equal(new[] { "-" + loot.Food, "-" + loot.Gold }, WorldMapPlay.Label("foodLabel").Concat(WorldMapPlay.Label("goldLabel")));
 		beat();
 		WorldMapPlay.TapShown("OnClickBattleRob");
+		Expected();
 		WorldMapPlay.TapUntil("OnClickSurrender", () => WorldMapPlay.Current is UICommonDialog, "the surrender's question");
 		loot = G.battleRobService.GetLootResourceSet();
 		int food = G.playerService.Food;
@@ -139,5 +141,14 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Until(() => WorldMapPlay.Current is BattleResult.BattleRobLoseResultScreen, "the surrender's loss");
 		Assert.Equal(new[] { "-" + loot.Food, "-" + loot.Gold }, WorldMapPlay.Label("foodLabel").Concat(WorldMapPlay.Label("goldLabel")));
 		Assert.Equal(new[] { food - loot.Food, gold - loot.Gold }, new[] { G.playerService.Food, G.playerService.Gold });
+	}
+
+	// The raid's expected loss, which the intercept's preparation shows over it the first time,
+	// keeps the preparation out of reach until a tap closes it.
+	static void Expected()
+	{
+		LoginFixture.Until(() => WorldMapPlay.Current is BattleRobExpectUI && WorldMapPlay.Current.Status == BasicUIState.Active, "the raid's expected loss");
+		Assert.False(Player.Scenes.Tap("OnClickStart"), "the preparation under the expected loss");
+		WorldMapPlay.TapUntil("tapButton", () => WorldMapPlay.Current is BattlePreparationScreen, "the intercept's preparation");
 	}
 }
