@@ -898,8 +898,9 @@ namespace Player
 		// A finger reaches nothing that a collider sized to its whole panel covers (one that the
 		// code so sizes: a dialog's backdrop, the overlay that its transition's fade leaves over the
 		// screens under it while the dialog shows; an easy tutorial's; the maintenance notice's; or
-		// the prefab: the dominance start effect's tap area, over the host's screen of 1280 x 720)
-		// while the screen it belongs to (a backdrop's: its dialog) is current and active, or the age's
+		// the prefab: the dominance start effect's and the raid's expected loss's tap areas, over the
+		// host's screen of 1280 x 720) while the screen it belongs to (a backdrop's: its dialog) is
+		// current and active, or the age's
 		// announcement's tap area (which lies beside the screens) while it shows: what lies in another
 		// screen or a bar at that collider's depth or below (the notice, which no depth band lifts,
 		// lies at that of the screens and bars under it). A notification banner, which goes by
