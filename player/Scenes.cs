@@ -512,6 +512,8 @@ namespace Player
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow/anim: BattleResult.HonorPointAnimator",
 			"Prefabs/BattleResult/BattleResultScreen > tierResultWindow: BattleResult.TierResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > arenaBattleResultWindow: BattleResult.ArenaBattleResultWindow",
+			// The arena window's full-screen notice is clicked away on its root, hidden until the notice shows.
+			"Prefabs/BattleResult/BattleResultScreen > arenaBattleResultWindow/fullScreenEffect/root (inactive): UIButtonEvent onClick=BattleResult.ArenaEffect.OnClickDisplay",
 			"Prefabs/BattleResult/BattleResultScreen > allianceResultWindow/expPanel: BattleResult.AllianceExpPanelUI",
 			"Prefabs/BattleResult/BattleResultScreen > allianceResultWindow: BattleResult.AllianceResultWindow",
 			"Prefabs/BattleResult/BattleResultScreen > dominanceScoreResultWindow/scoreResults0: BattleResult.DominanceScoreResults",
@@ -1028,13 +1030,14 @@ namespace Player
 		static void Print(System.IO.TextWriter w, GameObject node, string title)
 		{
 			w.WriteLine(title);
+			// A UIButtonAOE lists as a UIButton does, with the first label under it that shows text, which then
+			// lists as no plain label (a cell's other labels still do); not the blank one made for a UIButtonEvent's buttonRef.
+			var buttons = node.GetComponentsInChildren<MonoBehaviour>().Where(b => b is UIButton || b is UIButtonAOE && b.name != "buttonRef").ToList();
+			var shown = buttons.Select(b => b.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text))).ToList();
 			foreach (UILabel label in node.GetComponentsInChildren<UILabel>())
-				if (!string.IsNullOrEmpty(label.text) && !Under<UIButton>(label.transform))
+				if (!string.IsNullOrEmpty(label.text) && !Under<UIButton>(label.transform) && !shown.Contains(label))
 					w.WriteLine("  label " + label.name + ": " + label.text.Replace("\n", " / "));
-			foreach (UIButton button in node.GetComponentsInChildren<UIButton>()) {
-				UILabel label = button.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text));
-				w.WriteLine("  button " + button.name + (label != null ? ": " + label.text : ""));
-			}
+			for (int i = 0; i < buttons.Count; i++) w.WriteLine("  button " + buttons[i].name + (shown[i] != null ? ": " + shown[i].text : ""));
 			foreach (UIToggle toggle in node.GetComponentsInChildren<UIToggle>()) w.WriteLine("  toggle " + toggle.name + ": " + (toggle.value ? "on" : "off"));
 			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(mb => Handlers(mb).Where(m => !Disabled(mb, m.Name) && !Covered(mb.gameObject))).Select(m => m.Name).Distinct().ToList();
 			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));

@@ -273,9 +273,9 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 			Shows<HomeMenuDialog>();
 			Tap("OnHelpClick");
 			Shows<HelpMenuScreen>();
-			Assert.Contains("label HelpMenuCell: 街\n  label HelpMenuCell: バトル", Screen());
+			Assert.Contains("button HelpMenuCell: 街\n  button HelpMenuCell: バトル", Screen());
 			Tap("HelpMenuCell");
-			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label HelpMenuCell: 技術のリセット")), "the city's pages");
+			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("button HelpMenuCell: 技術のリセット")), "the city's pages");
 			Tap("HelpMenuCell");
 			Shows<HelpDetailScreen>();
 			Assert.Contains("label descriptionLabel: ", Screen());

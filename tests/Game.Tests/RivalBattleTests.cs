@@ -76,8 +76,8 @@ public class RivalBattleTests : IDisposable
 		WorldMapPlay.Device(dir, "client");
 		Func<string> screen = () => { var shown = new StringWriter(); Player.Scenes.Print(shown); return shown.ToString(); };
 		LoginFixture.Until(() => Player.Scenes.Screens().Any(s => s is BattleRobCutin) && G.battleRobService.CanBattleRob(), "the raid's cut-in on Home");
-		Assert.DoesNotContain("battleRobLabel", screen());
-		LoginFixture.Until(() => screen().Contains("label battleRobLabel: 残り"), "the raid's button and countdown");
+		Assert.DoesNotContain("battleRobButton", screen());
+		LoginFixture.Until(() => screen().Contains("button battleRobButton: 残り"), "the raid's button and countdown");
 		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
 		WorldMapPlay.TapShown("OnClickBattleRob");
 		WorldMapPlay.Start();

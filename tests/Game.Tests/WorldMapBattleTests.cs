@@ -181,7 +181,8 @@ public class WorldMapBattleTests : IDisposable
 	// opens; the hard one stays locked.
 	// Job 21: then the first rival's pin (an NPC of battle_npc_m: the other players are none),
 	// won with the auto mode: the win counted, the async battles' tutorial over (the chronicle
-	// refused before it); the arena, which that win opens, shows its term's time left from the
+	// refused before it); its result lists its button with its text (not the arena notice's
+	// handler); the arena, which that win opens, shows its term's time left from the
 	// login before the result on (the login keeps the campaign's state, which the arena reads); the
 	// world map back opens the battles' easy tutorial, and the next time its own.
 	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
@@ -249,6 +250,10 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.Tap("OnClickAutoButton");
 		Until(() => WorldMapPlay.Current is BattleResult.BattleResultScreen, "the result");
 		Assert.True(G.arenaBattleService.RemainingTimeSummary > 0, "the arena's time left after the battle's login");
+		Func<string> screen = () => { var shown = new StringWriter(); Player.Scenes.Print(shown); return shown.ToString(); };
+		Until(() => screen().Contains("button button: 画面をタップ"), "the result's button");
+		Assert.Equal("  button button: 画面をタップ", Assert.Single(screen().Split('\n'), l => l.EndsWith("画面をタップ")));
+		Assert.DoesNotContain("OnClickDisplay", screen());
 		WorldMapPlay.Result();
 		Assert.Equal(1, G.battleSrvc.BattleWinCount);
 		Assert.False(G.battleSrvc.IsAsyncBattleTutorial);
