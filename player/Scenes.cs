@@ -91,7 +91,12 @@ namespace Player
 			"Prefabs/Technology/TechnologyTreeCellUpgrade: TechnologyTreeCellUpgrade UIButtonEvent onClick=TechnologyTreeCellUpgrade.OnCellClick",
 			"Prefabs/Technology/TechnologyTreeCellAutoUnlock: TechnologyTreeCellAutoUnlock UIButtonEvent onClick=TechnologyTreeCellAutoUnlock.OnCellClick",
 			"Prefabs/Technology/TechnologyTreeCellStrengthen: TechnologyTreeCellStrengthen UIButtonEvent onClick=TechnologyTreeCellStrengthen.OnCellClick",
+			// The common dialog's buttons each hold their label and call their handler.
+			"Prefabs/Dialogs/Common/CommonDialog > button0/label0: UILabel", "Prefabs/Dialogs/Common/CommonDialog > button1/label1: UILabel", "Prefabs/Dialogs/Common/CommonDialog > button2/label2: UILabel",
 			"Prefabs/Dialogs/Common/CommonDialog: UIPanel UICommonDialog",
+			"Prefabs/Dialogs/Common/CommonDialog > button0: UIButtonEvent onClick=UICommonDialog.OnButton0Click",
+			"Prefabs/Dialogs/Common/CommonDialog > button1: UIButtonEvent onClick=UICommonDialog.OnButton1Click",
+			"Prefabs/Dialogs/Common/CommonDialog > button2: UIButtonEvent onClick=UICommonDialog.OnButton2Click",
 			"Prefabs/SceneBattle/BattleEffectManager: BattleEffectManager",
 			"Prefabs/Common/UI/LoadingScreen: UIWidget LoadingScreen",
 			"Prefabs/Common/UI/NotificationScreen: UIPanel NotificationScreen",

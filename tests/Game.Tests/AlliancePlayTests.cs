@@ -196,7 +196,7 @@ public class AlliancePlayTests : IDisposable
 		Tap("woodButton");
 		Banner("RequestButton", Shows<AllianceBbsCtrl>);
 		Tap("OnResourceRequestButtonClick", Shows<UICommonDialog>);
-		Tap("OnButton0Click", Shows<AllianceBbsCtrl>);
+		Tap("OnButton2Click", Shows<AllianceBbsCtrl>);
 		Assert.Equal(new object[] { GameElementType.food, "hello all", GameElementType.wood }, ServiceTests.Await<System.Collections.Generic.IList<DataModel.AllianceBbs>>(done => G.allianceService.GetLatestBbsMessageList(done, null))
 			.Select(m => m.ResouceType.HasValue ? (object)m.ResouceType.Value : m.Message).OrderBy(m => m.ToString()));
 		Tap("windowBack", Shows<AllianceProfileCtrl>);

@@ -331,7 +331,7 @@ public class CityTests : IClassFixture<CityTests.Started>
 		Shown<MarketplaceScreen>();
 		Tap("OnTradeButtonClick");
 		Shown<UICommonDialog>();
-		Tap("OnButton2Click");
+		Tap("OnButton0Click");
 		Shown<MarketplaceScreen>();
 		DataModel.ResourceSet held = G.city.Resource;
 		Tap("OnGivingFoodButtonClick");
