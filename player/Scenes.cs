@@ -907,15 +907,15 @@ namespace Player
 		// screens under it while the dialog shows; an easy tutorial's; the maintenance notice's; or
 		// the prefab: the dominance start effect's and the raid's expected loss's tap areas, over the
 		// host's screen of 1280 x 720) while the screen it belongs to (a backdrop's: its dialog) is
-		// current and active, or the age's
-		// announcement's tap area (which lies beside the screens) while it shows: what lies in another
-		// screen or a bar at that collider's depth or below (the notice, which no depth band lifts,
-		// lies at that of the screens and bars under it). A notification banner, which goes by
-		// itself, lets the tap through (as the README's first run taps the civilization under the
-		// banner that asks for one). A full screen's frame (its background, which its code anchors
-		// across the whole root at its band's depth) covers likewise, while its screen is current
-		// and active, the bars under it (the home's top bar under a notice's detail), but the
-		// resources' header, whose band lies above a weak frame's and a sub-menu's.
+		// current and active, or the age's announcement's tap area (which lies beside the screens)
+		// while it shows: what lies in another screen or a bar at that collider's depth or below (the
+		// notice, which no depth band lifts, lies at that of the screens and bars under it). A
+		// notification banner, which goes by itself, lets the tap through (as the README's first run
+		// taps the civilization under the banner that asks for one). A full screen's frame (its
+		// background, which its code anchors across the whole root at its band's depth) covers
+		// likewise, while its screen is current and active, the bars under it (the home's top bar
+		// under a notice's detail), but the resources' header, whose band lies above a weak frame's
+		// and a sub-menu's.
 		static bool Covered(GameObject go)
 		{
 			int depth = Depth(go.transform);
@@ -1051,14 +1051,15 @@ namespace Player
 			w.WriteLine(title);
 			// A UIButtonAOE lists as a UIButton does, with the first label under it that shows text, which then
 			// lists as no plain label (a cell's other labels still do); not the blank one made for a UIButtonEvent's buttonRef.
-			var buttons = node.GetComponentsInChildren<MonoBehaviour>().Where(b => b is UIButton || b is UIButtonAOE && b.name != "buttonRef").ToList();
+			MonoBehaviour[] scripts = node.GetComponentsInChildren<MonoBehaviour>();
+			var buttons = scripts.Where(b => b is UIButton || b is UIButtonAOE && b.name != "buttonRef").ToList();
 			var shown = buttons.Select(b => b.GetComponentsInChildren<UILabel>().FirstOrDefault(l => !string.IsNullOrEmpty(l.text))).ToList();
 			foreach (UILabel label in node.GetComponentsInChildren<UILabel>())
 				if (!string.IsNullOrEmpty(label.text) && !Under<UIButton>(label.transform) && !shown.Contains(label))
 					w.WriteLine("  label " + label.name + ": " + label.text.Replace("\n", " / "));
 			for (int i = 0; i < buttons.Count; i++) w.WriteLine("  button " + buttons[i].name + (shown[i] != null ? ": " + shown[i].text : ""));
 			foreach (UIToggle toggle in node.GetComponentsInChildren<UIToggle>()) w.WriteLine("  toggle " + toggle.name + ": " + (toggle.value ? "on" : "off"));
-			var handlers = node.GetComponentsInChildren<MonoBehaviour>().SelectMany(mb => Handlers(mb).Where(m => !Disabled(mb, m.Name) && !Covered(mb.gameObject))).Select(m => m.Name).Distinct().ToList();
+			var handlers = scripts.SelectMany(mb => Handlers(mb).Where(m => !Disabled(mb, m.Name) && !Covered(mb.gameObject))).Select(m => m.Name).Distinct().ToList();
 			if (handlers.Count > 0) w.WriteLine("  tap " + string.Join(", ", handlers));
 		}
 	}

@@ -74,10 +74,9 @@ public class RivalBattleTests : IDisposable
 		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
 
 		WorldMapPlay.Device(dir, "client");
-		Func<string> screen = () => { var shown = new StringWriter(); Player.Scenes.Print(shown); return shown.ToString(); };
 		LoginFixture.Until(() => Player.Scenes.Screens().Any(s => s is BattleRobCutin) && G.battleRobService.CanBattleRob(), "the raid's cut-in on Home");
-		Assert.DoesNotContain("battleRobButton", screen());
-		LoginFixture.Until(() => screen().Contains("button battleRobButton: 残り"), "the raid's button and countdown");
+		Assert.DoesNotContain("battleRobButton", WorldMapPlay.Screen());
+		LoginFixture.Until(() => WorldMapPlay.Screen().Contains("button battleRobButton: 残り"), "the raid's button and countdown");
 		int gold = G.playerService.Gold, boosts = G.itemService.GetItemById(400).Amount;
 		WorldMapPlay.TapShown("OnClickBattleRob");
 		Expected();

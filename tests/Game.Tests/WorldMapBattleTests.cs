@@ -32,6 +32,14 @@ static class WorldMapPlay
 		Assert.True(Player.Scenes.Tap(name), "nothing to tap named " + name);
 	}
 
+	// What the player's `screen` prints.
+	public static string Screen()
+	{
+		var shown = new StringWriter();
+		Player.Scenes.Print(shown);
+		return shown.ToString();
+	}
+
 	// Taps name once it shows, after the click lock of the last tap lets go.
 	public static void TapShown(string name)
 	{
@@ -251,10 +259,9 @@ public class WorldMapBattleTests : IDisposable
 		WorldMapPlay.Tap("OnClickAutoButton");
 		Until(() => WorldMapPlay.Current is BattleResult.BattleResultScreen, "the result");
 		Assert.True(G.arenaBattleService.RemainingTimeSummary > 0, "the arena's time left after the battle's login");
-		Func<string> screen = () => { var shown = new StringWriter(); Player.Scenes.Print(shown); return shown.ToString(); };
-		Until(() => screen().Contains("button button: 画面をタップ"), "the result's button");
-		Assert.Equal("  button button: 画面をタップ", Assert.Single(screen().Split('\n'), l => l.EndsWith("画面をタップ")));
-		Assert.DoesNotContain("OnClickDisplay", screen());
+		Until(() => WorldMapPlay.Screen().Contains("button button: 画面をタップ"), "the result's button");
+		Assert.Equal("  button button: 画面をタップ", Assert.Single(WorldMapPlay.Screen().Split('\n'), l => l.EndsWith("画面をタップ")));
+		Assert.DoesNotContain("OnClickDisplay", WorldMapPlay.Screen());
 		WorldMapPlay.Result();
 		Assert.Equal(1, G.battleSrvc.BattleWinCount);
 		Assert.False(G.battleSrvc.IsAsyncBattleTutorial);
