@@ -536,7 +536,8 @@ namespace Player
 			"Prefabs/BattleResult/BattleResultScreen > background/root: UIWidget",
 			"Prefabs/BattleResult/BattleResultScreen: UIPanel BattleResult.BattleResultScreen",
 			"Prefabs/BattleResult/BattleRobLoseResultUI: UIPanel BattleResult.BattleRobLoseResultScreen",
-			"Prefabs/BattleResult/BattleRobLoseResultUI > tapButton: UIButtonEvent onClick=BattleResult.BattleRobLoseResultScreen.OnScreenTapped",
+			// The raid's loss goes at a tap anywhere, keeping the intercept's preparation under it (its surrender) out of reach.
+			"Prefabs/BattleResult/BattleRobLoseResultUI > tapButton: BoxCollider size=1280,720,0 UIButtonEvent onClick=BattleResult.BattleRobLoseResultScreen.OnScreenTapped",
 			"Movies/NGUI_eff/BattleText/bt001_prefab > text: UIWidget TweenAlpha",
 			"Movies/NGUI_eff/BattleText/bt001_prefab (complete): UIPanel",
 			"Movies/NGUI_eff/BattleText/bt002_prefab > text: UIWidget TweenAlpha",
@@ -905,9 +906,9 @@ namespace Player
 		// A finger reaches nothing that a collider sized to its whole panel covers (one that the
 		// code so sizes: a dialog's backdrop, the overlay that its transition's fade leaves over the
 		// screens under it while the dialog shows; an easy tutorial's; the maintenance notice's; or
-		// the prefab: the dominance start effect's and the raid's expected loss's tap areas, over the
-		// host's screen of 1280 x 720) while the screen it belongs to (a backdrop's: its dialog) is
-		// current and active, or the age's announcement's tap area (which lies beside the screens)
+		// the prefab: the dominance start effect's, the raid's expected loss's and loss's tap areas,
+		// over the host's screen of 1280 x 720) while the screen it belongs to (a backdrop's: its dialog)
+		// is current and active, or the age's announcement's tap area (which lies beside the screens)
 		// while it shows: what lies in another screen or a bar at that collider's depth or below (the
 		// notice, which no depth band lifts, lies at that of the screens and bars under it). A
 		// notification banner, which goes by itself, lets the tap through (as the README's first run

@@ -40,7 +40,8 @@ public class RivalBattleTests : IDisposable
 	// lists both players; then the arena, opened from Home, shows its easy tutorial the first time,
 	// closed to the arena's screen and recorded as read. Job 44: the other player beats "Tester"
 	// again; its raid, not intercepted, counts down on Home and its time-up shows the loss with
-	// the loot taken; a third, surrendered from the intercept's preparation, likewise, once.
+	// the loot taken; a third, surrendered from the intercept's preparation, likewise, once (the
+	// preparation's surrender out of reach under the loss).
 	[Fact]
 	public void RaidInterceptRivalsWinAndHonorRanking()
 	{
@@ -137,7 +138,8 @@ public class RivalBattleTests : IDisposable
 		int food = G.playerService.Food;
 		gold = G.playerService.Gold;
 		WorldMapPlay.Tap("OnButton1Click");
-		LoginFixture.Until(() => WorldMapPlay.Current is BattleResult.BattleRobLoseResultScreen, "the surrender's loss");
+		LoginFixture.Until(() => WorldMapPlay.Current is BattleResult.BattleRobLoseResultScreen && WorldMapPlay.Current.Status == BasicUIState.Active, "the surrender's loss");
+		Assert.False(Player.Scenes.Tap("OnClickSurrender"), "the preparation's surrender under the loss");
 		Assert.Equal(new[] { "-" + loot.Food, "-" + loot.Gold }, WorldMapPlay.Label("foodLabel").Concat(WorldMapPlay.Label("goldLabel")));
 		Assert.Equal(new[] { food - loot.Food, gold - loot.Gold }, new[] { G.playerService.Food, G.playerService.Gold });
 	}
