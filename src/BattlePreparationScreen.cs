@@ -2841,6 +2841,8 @@ public class BattlePreparationScreen : UISceneNode
             Daughters.CategoryEnum.Home,
             () =>
             {
+                // The raid is over: its button goes, as at the time-up on Home.
+                HomeTopUI.Instance.HideBattleRobButton();
                 UISceneManager.Instance.RemoveUntilRoot();
             }
         );

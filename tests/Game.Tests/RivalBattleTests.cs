@@ -41,7 +41,7 @@ public class RivalBattleTests : IDisposable
 	// closed to the arena's screen and recorded as read. Job 44: the other player beats "Tester"
 	// again; its raid, not intercepted, counts down on Home and its time-up shows the loss with
 	// the loot taken; a third, surrendered from the intercept's preparation, likewise, once (the
-	// preparation's surrender out of reach under the loss).
+	// preparation's surrender out of reach under the loss), and its button goes from Home.
 	[Fact]
 	public void RaidInterceptRivalsWinAndHonorRanking()
 	{
@@ -142,6 +142,8 @@ public class RivalBattleTests : IDisposable
 		Assert.False(Player.Scenes.Tap("OnClickSurrender"), "the preparation's surrender under the loss");
 		Assert.Equal(new[] { "-" + loot.Food, "-" + loot.Gold }, WorldMapPlay.Label("foodLabel").Concat(WorldMapPlay.Label("goldLabel")));
 		Assert.Equal(new[] { food - loot.Food, gold - loot.Gold }, new[] { G.playerService.Food, G.playerService.Gold });
+		WorldMapPlay.TapUntil("tapButton", () => WorldMapPlay.Current is UIHomeScene, "Home after the surrender's loss");
+		Assert.False(Player.Scenes.Tap("OnClickBattleRob"), "the surrendered raid's button");
 	}
 
 	// The raid's expected loss, which the intercept's preparation shows over it the first time,
