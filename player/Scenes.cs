@@ -109,6 +109,8 @@ namespace Player
 			"Prefabs/SceneHome/UI/HeaderUI > resourceButtons4: HeaderResourceButton type=Gem labelValue=labelGem labelAoeValue=labelGem",
 			"Prefabs/SceneHome/UI/HeaderUI > civExpButtons: HeaderCivExpButton labelValue=labelCiviLevel labelAoeValue=labelCiviLevel progressBar=progressCiviLevel",
 			"Prefabs/SceneHome/UI/HeaderUI: HeaderUI",
+			// The civilization button opens the civilization's level and next age.
+			"Prefabs/SceneHome/UI/HeaderUI > civButton: UIButtonEvent onClick=HeaderUI.OnClickCiviButton",
 			"Prefabs/LevelUp/CivilLevelUp > beforeLevel: UILabel UILabelAOE",
 			"Prefabs/LevelUp/CivilLevelUp > afterLevel: UILabel UILabelAOE",
 			"Prefabs/LevelUp/CivilLevelUp > beforePoint: UILabel UILabelAOE",

@@ -49,7 +49,7 @@ public class CivilizationTests
 			Assert.True(LoginFixture.RunUntil(() => G.objectiveService.HasAlreadySelectedCivilization(2)), "the Celts' choice reported");
 
 			DataModel.ICivilization civ = G.playerCivilization.CurrentCivilization;
-			TapUntil("OnClickCiviButton", () => Current<EvolveAgeDialog>());
+			TapUntil("civButton", () => Current<EvolveAgeDialog>());
 			Assert.Equal(new[] { "効果1" }, Player.Scenes.Screens().First().GetComponentsInChildren<UILabel>().Where(l => l.name == "headerLabel").Select(l => l.text));
 			TapUntil("OnOkButtonClicked", () => civ.Age == 2);
 			Assert.Equal(new DataModel.ResourceSet(700, 700, 1000, 1000), G.city.Resource);
