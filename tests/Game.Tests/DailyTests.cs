@@ -19,13 +19,6 @@ public class DailyTests
 		Assert.True(Player.Scenes.Tap(name), name);
 	}
 
-	static string Screen()
-	{
-		var shown = new StringWriter();
-		Player.Scenes.Print(shown);
-		return shown.ToString();
-	}
-
 	// A player past the tutorial at home on the day the account was made (no login bonus yet): the
 	// maintenance of the next day is noticed, the login news lists the data file's three, each one's
 	// time at its foot and the maintenance's term (the mill's opens its detail over the news screen,
@@ -48,24 +41,24 @@ public class DailyTests
 			Assert.Null(G.loginBonusService.fetchedBonus);
 			Game.Instance.ChangeScene(SceneName.Home, true);
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is MaintenanceDialog), "maintenance noticed");
-			Assert.Contains("label startUtcTimeLabel: 01/16/2030 04:00（UTC）", Screen());
+			Assert.Contains("label startUtcTimeLabel: 01/16/2030 04:00（UTC）", WorldMapPlay.Screen());
 			TapOn<MaintenanceDialog>("OnClickOkButton");
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is LoginNewsDialog), "login news shown");
 			Player.Scenes.Run(10);
-			Assert.Contains("1月16日のメンテナンス", Screen());
-			Assert.Contains("製粉所を建てよう", Screen());
+			Assert.Contains("1月16日のメンテナンス", WorldMapPlay.Screen());
+			Assert.Contains("製粉所を建てよう", WorldMapPlay.Screen());
 			foreach (NewsCell cell in UnityEngine.Object.FindObjectsOfType<NewsCell>()) {
 				UILabel[] labels = cell.GetComponentsInChildren<UILabel>();
 				Assert.True(labels.Single(l => l.name == "timeStamp").transform.position.y < labels.Single(l => l.name == "body").transform.position.y, "a news item's time at its foot");
 				Assert.Equal(labels.Any(l => l.name == "startTime"), labels.Any(l => l.text == "1月16日のメンテナンス"));	// the maintenance's term alone
 			}
 			TapOn<LoginNewsDialog>("OnClicked 製粉所を建てよう");
-			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && Screen().Contains("label newsTitle: 製粉所を建てよう")), "its detail shown");
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && WorldMapPlay.Screen().Contains("label newsTitle: 製粉所を建てよう")), "its detail shown");
 			TapOn<InformationDetail>("windowBack");
 			TapOn<InformationTop>("managementTab");
 			TapOn<InformationTop>("OnClickCell");
-			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && Screen().Contains("label infoDescription: ")), "a notice's detail shown");
-			Assert.DoesNotContain("newsTitle", Screen());
+			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is InformationDetail && WorldMapPlay.Screen().Contains("label infoDescription: ")), "a notice's detail shown");
+			Assert.DoesNotContain("newsTitle", WorldMapPlay.Screen());
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current.Status == BasicUIState.Active), "the detail shown");
 			Assert.False(Player.Scenes.Tap("OnClickInfoButton"), "the top bar out of reach under the detail");
 			TapOn<InformationDetail>("windowBack");
@@ -74,12 +67,12 @@ public class DailyTests
 			TapOn<InformationDetail>("OnNewsButtonClicked");
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UIHomeScene), "the mill's link back to the city");
 			TapOn<UICommonDialog>("OnButton0Click");
-			Assert.Contains("日付が変わりました。ゲームを再起動します。", Screen());
+			Assert.Contains("日付が変わりました。ゲームを再起動します。", WorldMapPlay.Screen());
 			TapOn<Joga>("OnClickScreen");
 			TapOn<Title>("OnClickStart");
 			TapOn<LoginNewsDialog>("OnOkButtonClicked");
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is Startup.LoginBonus.View.LoginBonusScreen), "login bonus shown");
-			Assert.Contains("label consecutiveDays: 2", Screen());
+			Assert.Contains("label consecutiveDays: 2", WorldMapPlay.Screen());
 			TapOn<Startup.LoginBonus.View.LoginBonusScreen>("chests1");
 			TapOn<Startup.LoginBonus.View.LoginBonusScreen>("OnCloseButtonClicked");
 			G.rewardService.ClearRewardListCache();
@@ -101,8 +94,8 @@ public class DailyTests
 			LoginFixture.ToTerms();
 			Model.Instance.CreateAccount("Newcomer", Sisters.CivilizationType.BRITONS, Sisters.LanguageCode.en, null, () => { });
 			Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is NotificationScreen), "maintenance shown");
-			Assert.Contains("label mainText: Server maintenance", Screen());
-			Assert.Contains("終了予定時刻：01/16/2030 06:00 UTC", Screen());
+			Assert.Contains("label mainText: Server maintenance", WorldMapPlay.Screen());
+			Assert.Contains("終了予定時刻：01/16/2030 06:00 UTC", WorldMapPlay.Screen());
 		} finally {
 			Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
 			LoginFixture.Stop(server, dir);

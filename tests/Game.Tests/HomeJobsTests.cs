@@ -48,14 +48,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 	// The presents the current screen lists as received (each one's reason).
 	static int Received()
 	{
-		return Screen().Split(new[] { "\nscreen " }, StringSplitOptions.None)[0].Split('\n').Count(l => l == "  label description: 目標達成報酬");
-	}
-
-	static string Screen()
-	{
-		var shown = new StringWriter();
-		Player.Scenes.Print(shown);
-		return shown.ToString();
+		return WorldMapPlay.Screen().Split(new[] { "\nscreen " }, StringSplitOptions.None)[0].Split('\n').Count(l => l == "  label description: 目標達成報酬");
 	}
 
 	// The guide objective (a mill) shown on the home screen guides to the build list, where it points
@@ -68,9 +61,9 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 	[Fact]
 	public void ObjectiveRewardsAreReceivedFromThePresentBox()
 	{
-		Assert.Contains("label labelTitle: 製粉所を建てよう", Screen());
+		Assert.Contains("label labelTitle: 製粉所を建てよう", WorldMapPlay.Screen());
 		Tap("OnGuidObjectiveClick");
-		Assert.Contains("bar GuideObjectiveUI", Screen());
+		Assert.Contains("bar GuideObjectiveUI", WorldMapPlay.Screen());
 		Tap("OnClickBuild");
 		Shows<HomeHorizontalListUI>();
 		UnityEngine.Transform mill = UnityEngine.Object.FindObjectsOfType<BuildingListCell>().First(c => c.GetComponentsInChildren<UILabel>().Any(l => l.text == "製粉所")).transform;
@@ -80,32 +73,32 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		G.city.Build(3, 2, 6);
 		G.city.Build(3, 6, 6);
 		for (int i = 0; i < 2; i++) {
-			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("bar obj002_prefab")), "objective cleared");
+			Assert.True(LoginFixture.RunUntil(() => WorldMapPlay.Screen().Contains("bar obj002_prefab")), "objective cleared");
 			Tap("OnClick");
 		}
 		Assert.True(G.objectiveService.GetIsAchievedFlag(1200) && G.objectiveService.GetIsAchievedFlag(1201));
 		Assert.True(LoginFixture.RunUntil(() => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.Home), "the effects over, the top bar's buttons back");
 		Tap("OnClickObjectiveIcon");
 		Shows<EasyTutorialUI>();
-		Assert.Contains("label pageNo: - 1 / 2 -", Screen());
+		Assert.Contains("label pageNo: - 1 / 2 -", WorldMapPlay.Screen());
 		Tap("OnClickNext");
 		Tap("OnClickNext");
 		Shows<ObjectiveList>();
-		Assert.Contains("label nameLabel: 今日資源を100収穫しよう", Screen());
+		Assert.Contains("label nameLabel: 今日資源を100収穫しよう", WorldMapPlay.Screen());
 		Tap("OnUnachievedTabClick");
-		Assert.Contains("label nameLabel: 大使館を建てよう", Screen());
+		Assert.Contains("label nameLabel: 大使館を建てよう", WorldMapPlay.Screen());
 		Tap("OnAchievedTabClick");
-		Assert.Contains("label nameLabel: 製粉所を2つ建てよう", Screen());
+		Assert.Contains("label nameLabel: 製粉所を2つ建てよう", WorldMapPlay.Screen());
 		Tap("windowBack");
 		AtHomeAgain();
 		Tap("OnClickRewardButton");
 		Shows<RewardList>();
 		Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle && UISceneManager.Instance.Current.Status == BasicUIState.Active, "screens still");
 		Assert.False(Player.Scenes.Tap("OnClickRewardButton"), "the top bar out of reach under the present box");
-		Assert.Contains("label countLabel: 2", Screen());
+		Assert.Contains("label countLabel: 2", WorldMapPlay.Screen());
 		Tap("RewardCell");
 		Shows<UICommonDialog>();
-		Assert.Contains("空きが足りないため受け取れません。", Screen());
+		Assert.Contains("空きが足りないため受け取れません。", WorldMapPlay.Screen());
 		Tap("OnButton0Click");
 		Shows<RewardList>();
 		G.city.Build(2, 10, 10);
@@ -113,7 +106,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Shows<RewardReceiptDialog>();
 		Tap("closeButton");
 		Shows<RewardList>();
-		Assert.Contains("label countLabel: 1", Screen());
+		Assert.Contains("label countLabel: 1", WorldMapPlay.Screen());
 		Tap("receiveAllButton");
 		Shows<UICommonDialog>();
 		Tap("OnButton1Click");
@@ -137,7 +130,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 	{
 		Tap("OnClickInfoButton");
 		Shows<InformationTop>();
-		Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed");
+		Assert.True(LoginFixture.RunUntil(() => WorldMapPlay.Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed");
 		Assert.Equal(new[] { 121L, 120L }, G.newsService.InformationData.ManagementInfo.Select(n => n.id));
 		var thrown = new List<string>();
 		UnityEngine.Application.LogCallback log = (text, stack, type) => { if (type == UnityEngine.LogType.Exception) thrown.Add(text); };
@@ -145,17 +138,17 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		try {
 			foreach (string tab in new[] { "allianceTab", "newsTab" }) {
 				Tap(tab);
-				Assert.True(LoginFixture.RunUntil(() => !Screen().Contains("label descriptionLabel: ")), tab + " lists none");
+				Assert.True(LoginFixture.RunUntil(() => !WorldMapPlay.Screen().Contains("label descriptionLabel: ")), tab + " lists none");
 			}
 		} finally {
 			UnityEngine.Application.logMessageReceived -= log;
 		}
 		Assert.Empty(thrown);
 		Tap("managementTab");
-		Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed again");
+		Assert.True(LoginFixture.RunUntil(() => WorldMapPlay.Screen().Contains("label descriptionLabel: あなたの街へようこそ。")), "news listed again");
 		Tap("OnClickCell");
 		Shows<InformationDetail>();
-		Assert.Contains("label infoDescription: 始めた翌日から、毎日最初のログインで宝箱を開けられます。", Screen());
+		Assert.Contains("label infoDescription: 始めた翌日から、毎日最初のログインで宝箱を開けられます。", WorldMapPlay.Screen());
 		Tap("windowBack");
 		Shows<InformationTop>();
 		Tap("windowBack");
@@ -181,7 +174,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Shows<HomeMenuDialog>();
 		Tap("OnOptionClick");
 		Shows<OptionBase>();
-		Assert.Contains("toggle bgmToggle: on", Screen());
+		Assert.Contains("toggle bgmToggle: on", WorldMapPlay.Screen());
 		foreach (string toggle in new[] { "bgmToggle", "seToggle", "facebookToggle" }) Tap(toggle);
 		Tap("OnPushNotificationClick");
 		Shows<PushNotificationSettingDialog>();
@@ -200,18 +193,18 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Shows<UICommonDialog>();
 		Tap("OnButton1Click");
 		Shows<UICommonDialog>();
-		Assert.Contains("ゲームを再起動します。", Screen());
+		Assert.Contains("ゲームを再起動します。", WorldMapPlay.Screen());
 		Restart();
 		Tap("menuButton");
 		Shows<HomeMenuDialog>();
 		Tap("OnOptionClick");
 		Shows<OptionBase>();
-		Assert.Contains("toggle bgmToggle: off\n  toggle seToggle: off\n  toggle voiceToggle: on", Screen());
+		Assert.Contains("toggle bgmToggle: off\n  toggle seToggle: off\n  toggle voiceToggle: on", WorldMapPlay.Screen());
 		Assert.True(Model.Instance.D.OptionService.CanConnectFacebook);
 		Assert.Equal(GraphicsQualityController.GraphicsQuality.Simple, DeviceInfo.Instance.GraphicsQualityMode);
 		Tap("OnPushNotificationClick");
 		Shows<PushNotificationSettingDialog>();
-		Assert.Contains("toggle cityGrowthToggle: " + (growth ? "off" : "on"), Screen());
+		Assert.Contains("toggle cityGrowthToggle: " + (growth ? "off" : "on"), WorldMapPlay.Screen());
 		Tap("okButton");
 		Shows<OptionBase>();
 		Tap("OnChangeLanguageClick");
@@ -222,7 +215,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Assert.True(LoginFixture.RunUntil(() => shown() == "English 日本語 繁體中文"), "the list swiped back to its first language");
 		ChangeLanguage("English", "言語をEnglishに変更しますか？ゲームを再起動します。", "ゲームを再起動します。");
 		Assert.Equal(Sisters.LanguageCode.en, G.playerService.Language);
-		Assert.Contains("label arenaMatchingInfoLabel: Arena", Screen());
+		Assert.Contains("label arenaMatchingInfoLabel: Arena", WorldMapPlay.Screen());
 		Tap("menuButton");
 		Shows<HomeMenuDialog>();
 		Tap("OnOptionClick");
@@ -231,7 +224,7 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Shows<LanguageSelectDialog>();
 		ChangeLanguage("日本語", "Change the language to 日本語? The game will restart.", "Game will restart.");
 		Assert.Equal(Sisters.LanguageCode.ja, G.playerService.Language);
-		Assert.Contains("label arenaMatchingInfoLabel: アリーナ", Screen());
+		Assert.Contains("label arenaMatchingInfoLabel: アリーナ", WorldMapPlay.Screen());
 	}
 
 	// The language dialog's cell of that name chosen and confirmed (each dialog's text in the
@@ -241,9 +234,9 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 		Tap(name);
 		Tap("OnOKButtonClick");
 		Shows<UICommonDialog>();
-		Assert.Contains("label textArea: " + confirm, Screen());
+		Assert.Contains("label textArea: " + confirm, WorldMapPlay.Screen());
 		Tap("OnButton1Click");
-		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UICommonDialog && Screen().Contains("label textArea: " + restart + "\n")), "restart asked");
+		Assert.True(LoginFixture.RunUntil(() => UISceneManager.Instance.Current is UICommonDialog && WorldMapPlay.Screen().Contains("label textArea: " + restart + "\n")), "restart asked");
 		Restart();
 	}
 
@@ -273,24 +266,24 @@ public class HomeJobsTests : IClassFixture<HomeJobsTests.AtHome>
 			Shows<HomeMenuDialog>();
 			Tap("OnHelpClick");
 			Shows<HelpMenuScreen>();
-			Assert.Contains("button HelpMenuCell: 街\n  button HelpMenuCell: バトル", Screen());
+			Assert.Contains("button HelpMenuCell: 街\n  button HelpMenuCell: バトル", WorldMapPlay.Screen());
 			Tap("HelpMenuCell");
-			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("button HelpMenuCell: 技術のリセット")), "the city's pages");
+			Assert.True(LoginFixture.RunUntil(() => WorldMapPlay.Screen().Contains("button HelpMenuCell: 技術のリセット")), "the city's pages");
 			Tap("HelpMenuCell");
 			Shows<HelpDetailScreen>();
-			Assert.Contains("label descriptionLabel: ", Screen());
+			Assert.Contains("label descriptionLabel: ", WorldMapPlay.Screen());
 			Tap("windowBack");
 			Shows<HelpMenuScreen>();
 			Tap("OnTermsClicked");
 			Shows<TermsCtrl>();
-			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("利用規約 / ゲームを始めるには本規約に同意してください。")), "the terms' text");
+			Assert.True(LoginFixture.RunUntil(() => WorldMapPlay.Screen().Contains("利用規約 / ゲームを始めるには本規約に同意してください。")), "the terms' text");
 			Tap("windowBack");
 			Shows<HelpMenuScreen>();
 			Tap("OnCopyrightClicked");
 			Shows<CopyrightScreen>();
-			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label titleLabel: NGUI\n  label descLabel: NGUI: Next-Gen UI kit. Copyright (c) Tasharen Entertainment Inc.\n  label titleLabel: GoKit")), "the notices");
+			Assert.True(LoginFixture.RunUntil(() => WorldMapPlay.Screen().Contains("label titleLabel: NGUI\n  label descLabel: NGUI: Next-Gen UI kit. Copyright (c) Tasharen Entertainment Inc.\n  label titleLabel: GoKit")), "the notices");
 			Assert.True(Player.Scenes.Swipe(0, 2000));
-			Assert.True(LoginFixture.RunUntil(() => Screen().Contains("label titleLabel: SQLCipher\n  label descLabel: SQLCipher. Copyright (c) Zetetic LLC.\n  label titleLabel: JetBrains.Annotations")), "the last notices swiped into view");
+			Assert.True(LoginFixture.RunUntil(() => WorldMapPlay.Screen().Contains("label titleLabel: SQLCipher\n  label descLabel: SQLCipher. Copyright (c) Zetetic LLC.\n  label titleLabel: JetBrains.Annotations")), "the last notices swiped into view");
 			Tap("windowBack");
 			Shows<HelpMenuScreen>();
 			Tap("OnInquiryClicked");

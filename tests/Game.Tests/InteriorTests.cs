@@ -51,12 +51,7 @@ public class InteriorTests : IDisposable
 		server.Log = log.Enqueue;
 		G.commandQueue.CityBuild(2, 60, 10, 10, new Sisters.ResourceSet(1001, 0, 0, 0));
 		G.interiorServiceRemote.Save(() => { });
-		Func<string> screen = () => {
-			var shown = new StringWriter();
-			Player.Scenes.Print(shown);
-			return shown.ToString();
-		};
-		Assert.True(LoginFixture.RunUntil(() => screen().Contains(((int)Sisters.ErrorCode.CONFLICT_CHANGES).ToString())), "the conflict shown");
+		Assert.True(LoginFixture.RunUntil(() => WorldMapPlay.Screen().Contains(((int)Sisters.ErrorCode.CONFLICT_CHANGES).ToString())), "the conflict shown");
 		Assert.DoesNotContain(log, l => l.Contains(" city_build applied"));
 	}
 }
