@@ -331,7 +331,7 @@ public class AOEPath : MonoBehaviour {
 
 	/// <summary>設定し直し</summary>
 	public void Clear() {
-		if (astarPath == null) {
+		if (astarPath == null && !isNowScanning) {
 			currentWaypoint = 0;
 			return;
 		}
