@@ -209,7 +209,7 @@ public class AOEPathFinder : MonoBehaviour {
 			float sikisaki = amari / distance;
 			Vector3 vec = path[i + 1] - path[i];
 			for (int n = 0; n < cutNum; n++) {
-				subList.Add(vec * System.Math.Max(0f, ((float)n / (float)cutNum - sikisaki)) + path[i]);
+				subList.Add(vec * System.Math.Max(0f, (amari > 0f ? (n + 1) / segmentRatio / distance - sikisaki : (float)n / (float)cutNum)) + path[i]);
 				subCnt++;
 			}
 			// Modulo 20 matches segmentRatio; change both together.
