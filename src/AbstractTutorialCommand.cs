@@ -55,8 +55,8 @@ public abstract class AbstractTutorialCommand
         this.button = button;
         this.effectRoot = effectRoot;
         this.waitTime = waitTime;
-        // The wait is given in permillion units and turned into seconds here, but Rollback
-        // restores the raw value without this conversion.
+        // The wait is given in permillion units and turned into seconds here, and Rollback
+        // restores it with the same conversion.
         this.waitTimeCounter = (float)DataModel.Permillion.ToRate(waitTime);
     }
 
@@ -96,7 +96,7 @@ public abstract class AbstractTutorialCommand
     /// </summary>
     public virtual void Rollback()
     {
-        this.waitTimeCounter = this.waitTime;
+        this.waitTimeCounter = (float)DataModel.Permillion.ToRate((int)this.waitTime);
     }
 
     /// <summary>
