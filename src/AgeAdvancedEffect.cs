@@ -153,8 +153,10 @@ public class AgeAdvancedEffect : MonoBehaviour {
 
         // Every target fades from 0 to 1 over 0.5s after a 5.5s delay. Only the last one gets the
         // finish callback, because they all end at the same moment. If goAnimTarget is empty, no
-        // callback is ever attached, so effectFinished stays false and taps never close the
-        // effect.
+        // fade runs, so the finish handler is called directly and taps can close the effect.
+        if (this.goAnimTarget.Count == 0) {
+            this.OnTweenAlphaFinished();
+        }
         for (int i = 0, iMax = this.goAnimTarget.Count; i < iMax; ++i) {
             if (i == iMax - 1) {
                 this.SetAnimation(
