@@ -277,6 +277,7 @@ public class AllianceContributionCtrl : BasicAllianceListUI {
 					});
 				},
 				() => {
+					UISceneManager.StopIndicator ();
 					UICommonDialog.Show (Model.Instance.D.UIDicMapping.Get ("ALLIANCE_ERROR_DIALOG_RESOURCE_SHORTAGE_DES"), UICommonDialog.ButtonType.Positive, null);
 				},
 				this.giftResources[1],
