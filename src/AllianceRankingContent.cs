@@ -111,7 +111,7 @@ public class AllianceRankingContent : AllianceContentProvide
 	int totalRankingCount;
 	private IList<OtherAlliance> rankingList;
 	public bool hasRK;
-	private int loadLastIndex;
+	private int loadLastIndex = -1;
 	private long lastSelectedAlliance = -1;
 
 	public static PreloadCommand GetPrelaodCommand() {
@@ -169,6 +169,7 @@ public class AllianceRankingContent : AllianceContentProvide
 				return;
 			} 
 			rankingList = cmd.allianceList;
+			loadLastIndex = -1;
 			this.totalRankingCount = cmd.totalCount;
 			// Scrolls to the player's own row; stays 0 if it is not on the page.
 			int myIndex = 0;
@@ -207,7 +208,7 @@ public class AllianceRankingContent : AllianceContentProvide
 		} 
 		if (index == -1) {
 			int i = index + 1;
-			if (loadLastIndex == i) {
+			if (loadLastIndex == i || i >= Len) {
 				return null;
 			}
 			loadLastIndex = i;
@@ -278,6 +279,7 @@ public class AllianceRankingContent : AllianceContentProvide
 				for (int i = oldIndex - 1; i >= 0; i--) {
 					rankingList.Insert(0, list[i]);
 				}
+				loadLastIndex = -1;
 				ListView.Populate(oldIndex, 0f, 0f);
 			}
 		}
