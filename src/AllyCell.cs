@@ -134,8 +134,8 @@ public class AllyCell : MonoBehaviour
 		}
 
 		/// <summary>
-		/// The honour icon sprite is enabled only in the hidden-title branch (set to false); the
-		/// shown branch changes its sprite name but never re-enables it.
+		/// The honour icon sprite is disabled in the hidden-title branch and enabled again in the
+		/// shown branch, along with its sprite name.
 		/// </summary>
 		private void Setup(UIAtlas heroThumbAtlas, long timeSec, bool isOnline = false)
 		{
@@ -158,6 +158,7 @@ public class AllyCell : MonoBehaviour
 				honorSprite.enabled = true;
 				honorSprite.spriteName = person.TitleBackgroundSpriteName;
 				honorIconSprite.spriteName = person.TitleIconSpriteName;
+				honorIconSprite.enabled = true;
 			}
 
 			// Cells are reused, so the self highlight must be set on every setup, not only when
