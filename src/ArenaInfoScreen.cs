@@ -214,8 +214,13 @@ public class ArenaInfoScreen : UISceneNode
 			return ArenaState.NoActiveTime;
 		}
 		ArenaState state;
+		var personInfo = Model.Instance.D.ArenaBattleService.ArenaInfo;
+		if (personInfo == null)
+		{
+			return ArenaState.Normal;
+		}
 		// Unknown battle types fall back to Normal.
-		switch (Model.Instance.D.ArenaBattleService.ArenaInfo.ArenaBattleType)
+		switch (personInfo.ArenaBattleType)
 		{
 			case Sisters.ArenaBattleType.rank_up:
 				state = ArenaState.Promotion;
