@@ -22,8 +22,8 @@ namespace AtlasManager {
 				throw new UnityException ("Material loading failed: There is no such material in Resources folder: " + confData.MaterialPath);
 			}
 			// Captured before any swap so it can be restored later. It is null if the main texture
-			// is not a Texture2D.
-			originalTexture = material.mainTexture as Texture2D;
+			// is not a Texture2D. For a double sprite the secondary slot is the one captured.
+			originalTexture = (confData.IsDoubleSprite ? material.GetTexture ("_TexA") : material.mainTexture) as Texture2D;
 
 			holdingRefCount.Clear ();
 		}
