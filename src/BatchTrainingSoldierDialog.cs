@@ -335,7 +335,7 @@ public class BatchTrainingSoldierDialog : UISceneNode
                         "Prefabs/SceneHome/UI/BatchTrainingSoldierDialog",
                         new TransitionDialog(),
                         Daughters.CategoryEnum.Home,
-                        go => go.GetComponent<BatchTrainingSoldierDialog>().Setup(result, selectedSetNumber),
+                        go => go.GetComponent<BatchTrainingSoldierDialog>().Setup(result, selectedSetNumber, trainAfterCallback),
                         false,
                         false);
                 }
