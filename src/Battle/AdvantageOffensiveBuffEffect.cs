@@ -117,8 +117,11 @@ namespace Battle
 				invokeEffect = BattleEffectManager.Instance.PopHeroSkillEffect(
 					effectType, displayObject.CachedTransform, displayObject.CachedTransform.position, isWithinEyesight,
 					true, EffectLoader.SkillEffectNameType.Skill, EffectLoader.SkillEffectNameSuffix.a);
-				invokeEffect.CachedTransform.localRotation = Quaternion.identity;
-				invokeEffect.CachedTransform.localPosition = Vector3.zero;
+				if (invokeEffect != null)
+				{
+					invokeEffect.CachedTransform.localRotation = Quaternion.identity;
+					invokeEffect.CachedTransform.localPosition = Vector3.zero;
+				}
 				UpdateWithinEyesightDraw(isWithinEyesight);
 
 				// 解説処理

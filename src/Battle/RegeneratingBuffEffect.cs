@@ -73,6 +73,8 @@ namespace Battle
 				isWithinEyesight,
 				true,
 				EffectLoader.SkillEffectNameType.Other);
+			if (healEffect == null)
+				return;
 
 			healEffect.CachedTransform.localRotation = Quaternion.identity;
 			healEffect.CachedTransform.localPosition = Vector3.zero;

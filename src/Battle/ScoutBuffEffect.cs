@@ -34,6 +34,8 @@ namespace Battle
 				true,
 				true,
 				EffectLoader.SkillEffectNameType.Other);
+			if (buffEffect == null)
+				return;
 
 			buffEffect.CachedTransform.localRotation = Quaternion.identity;
 			// The effect sits at the model's center rather than at the origin of the display

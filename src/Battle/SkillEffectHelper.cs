@@ -36,6 +36,8 @@ namespace Battle
 				Vector3.zero,	/// effectの配置はdisplayObject直下かつ原点なので固定でOK
 				true,
 				isWithinEyesight);
+			if (skillEffect == null)
+				return;
 
 			// effect生成時にローカルだったはずの値が勝手に書き換わっているのでここで調整しています
 			skillEffect.CachedTransform.localPosition = Vector3.zero;
@@ -120,6 +122,8 @@ namespace Battle
 				displayObject.CachedTransform,
 				displayObject.CachedTransform.position,
 				isWithinEyesight);
+			if (healEffect == null)
+				return;
 
 			healEffect.CachedTransform.localRotation = Quaternion.identity;
 			healEffect.CachedTransform.localPosition = Vector3.zero;
