@@ -33,7 +33,7 @@ namespace Battle
 			var effects = buffEffects.Values;
 			foreach (var effect in effects)
 			{
-				effect.Dispose();
+				if (effect != null) { effect.Dispose(); }
 			}
 			buffEffects.Clear();
 			base.Dispose();
@@ -99,8 +99,11 @@ namespace Battle
 				BattleEffect effect = BattleEffectManager.Instance.PopHeroSkillEffect(
 					effectType, displayObject.CachedTransform, displayObject.CachedTransform.position, isWithinEyesight, true, 
 					EffectLoader.SkillEffectNameType.Skill, suffix, suffix);
-				effect.CachedTransform.localRotation = Quaternion.identity;
-				effect.CachedTransform.localPosition = Vector3.zero;
+				if (effect != null)
+				{
+					effect.CachedTransform.localRotation = Quaternion.identity;
+					effect.CachedTransform.localPosition = Vector3.zero;
+				}
 				buffEffects.Add(trigger.TargetStatus, effect);
 				UpdateWithinEyesightDraw(isWithinEyesight);
 				
