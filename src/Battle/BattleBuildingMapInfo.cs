@@ -487,8 +487,8 @@ namespace Battle
             }).Count;
             this.resourceLandCount = BattleModel.BattleResourceLandModel.ResourceLands.Count;
             this.elapsedTime = BattleModel.BattleTimer.elapsedTime;
-            // The map is only ever OR-ed into, never cleared, so flags from earlier calls stay
-            // set, including Visible and HighRisk after the source is gone.
+            // The map is cleared and rebuilt each call, so flags reflect only the current state.
+            Array.Clear( this.propertyMap, 0, this.propertyMap.Length );
             UpdatePropertyMap();
         }
 
