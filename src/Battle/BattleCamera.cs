@@ -793,7 +793,7 @@ namespace Battle
 				return new PickupDisplayObject(null, false);
 			}
 			
-			return new PickupDisplayObject(nearestObject, isPathCollision);
+			return new PickupDisplayObject(nearestObject, isPathCollision && nearestObject == null);
 		}
 		
 		// isOutsideAreaTouchClose : 建築エリア以外タッチした時にビルドリングメニューを消すのか消さないのかどうか
