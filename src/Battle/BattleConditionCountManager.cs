@@ -115,6 +115,11 @@ namespace Battle
 					continue;
 				}
 
+				if (addCount >= counterPosition.Length)
+				{
+					break;
+				}
+
 				++addCount;
 				filteredLoseCondition.Add(target);
 			}
