@@ -882,7 +882,11 @@ namespace Battle
 		{
 			// Reuses an existing EffectLoader on this object, or adds one. LoadEffects needs it to
 			// be non-null.
-			effectLoader = GetComponent<EffectLoader>() ?? gameObject.AddComponent<EffectLoader>();
+			effectLoader = GetComponent<EffectLoader>();
+			if (effectLoader == null)
+			{
+				effectLoader = gameObject.AddComponent<EffectLoader>();
+			}
 		}
 
 		void LoadEnd()
