@@ -134,8 +134,11 @@ namespace Battle
 				// the sound plays only on the rising edge.
 				if (downMonitoringBuff.IsTriggered)
 				{
-					this.buffEffect.Stop();
-					this.buffEffect.Play();
+					if (this.buffEffect != null)
+					{
+						this.buffEffect.Stop();
+						this.buffEffect.Play();
+					}
 					BattleSound.PlaySkillSE(this.effectType);
 				}
 
