@@ -2199,13 +2199,8 @@ namespace Battle
 			}
 
 			// キャンペーンの目標勇者
-			if (TargetEffectCtrl.Instance.IsTargetHero(this.ModelAdaptor.BattleDataModel.ModelKey))
+			if (TargetEffectCtrl.Instance.IsTargetHero(this.ModelAdaptor.BattleDataModel.ModelKey) && this.ModelAdaptor.IsEnemyGroup())
 			{
-				if (!this.ModelAdaptor.IsEnemyGroup())
-				{
-					return;
-				}
-
 				var targetEffect = BattleEffectManager.Instance.PopTargetEffect("Effects.unity3d|Effects/Battle/ba053-56/ba056_pre", this.CachedTransform, Vector3.zero, Vector3.one * 2f);
 				this.CampaignTargetEffect = TargetEffect.Setup(targetEffect, false);
 				if (this.inEyesight)
@@ -2766,8 +2761,8 @@ namespace Battle
 			var targetCount = targets.Count;
 			var commandedCount = 0;
 			// Soldiers are split evenly across targets by integer division. Example: 10 soldiers
-			// and 3 targets gives 3 each. DispatchAttack does not cap its count at this value, so
-			// the first target can take all the remaining soldiers.
+			// and 3 targets gives 3 each. DispatchAttack caps its count at this value, so each
+			// target receives at most that many soldiers.
 			var dispatchCount = this.soldierMaxCount / targetCount;
 			for (int i = 0; i < targetCount; ++i)
 			{
@@ -2850,7 +2845,7 @@ namespace Battle
 				return dispatched;
 			}
 
-			for (int i = commandedCount; i < this.soldierList.Count; ++i)
+			for (int i = commandedCount; i < this.soldierList.Count && dispatched < dispatchCount; ++i)
 			{
 				var soldier = this.soldierList[i];
 				if (soldier.MotionState == BattleMilitaryModel.MotionState.Death)
