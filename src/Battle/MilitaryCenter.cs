@@ -962,8 +962,11 @@ namespace Battle
 				CampaignTargetEffect = null;
 			}
 
-			// pathCollider is used here without a null check.
-			BattleBaseCtrl.Instance.OnAStarPathUpdate(pathCollider.bounds);
+			// The freed footprint is refreshed for A* pathfinding when a path collider exists.
+			if (pathCollider != null)
+			{
+				BattleBaseCtrl.Instance.OnAStarPathUpdate(pathCollider.bounds);
+			}
 
 			if (assetBundleModel != null && ResourceManager.IsPoolManaged(assetBundleModel))
 			{
