@@ -198,7 +198,7 @@ namespace Battle
 			if (moveAnchor == null || index == 0 || moveAnchor.Count <= index
 				|| !Path.Seeker.IsDone() || pathStatus == PathCreateStatus.Create)
 			{
-				if (callback != null) { callback(false); }
+				if (callback != null) { callback(true); }
 				return;
 			}
 
