@@ -63,14 +63,15 @@ namespace Battle
 			if (this.buffEffect == null)
 				return;
 
+			var effect = this.buffEffect;
 			var component = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
 			component.time = 0.2f;
 			component.OnComplete = () =>
 			{
 				component.OnComplete = null;
-				if (this.buffEffect != null)
+				effect.Dispose();
+				if (this.buffEffect == effect)
 				{
-					this.buffEffect.Dispose();
 					this.buffEffect = null;
 				}
 			};
