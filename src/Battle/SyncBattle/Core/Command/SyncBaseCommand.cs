@@ -510,8 +510,12 @@ namespace Battle.SyncBattle.Core.Command
                     continue;
                 }
 
-                list.Add(sequenceID);
-                sequenceID = CurrentLogs[i].Sequence;
+                while (sequenceID < CurrentLogs[i].Sequence)
+                {
+                    list.Add(sequenceID);
+                    sequenceID++;
+                }
+                sequenceID = CurrentLogs[i].Sequence + 1;
             }
 
             return list.ToArray();
@@ -698,7 +702,7 @@ namespace Battle.SyncBattle.Core.Command
                 if (isMissing) // 本当に欠番
                 {
                     // 欠番の場合は失敗しているか確認する
-                    for (; next.HasValue && nextId == sequence; next = GetLog(c => c.Sequence == nextId))
+                    for (; next.HasValue && nextId < sequence; next = GetLog(c => c.Sequence == nextId))
                     {
                         if (!next.Value.IsFail)
                         {
