@@ -58,6 +58,9 @@ namespace Battle.SyncBattle {
 
 		/// <summary>一度disposedならtrue</summary>
 		private bool isAlreadyDispose = false;
+
+		/// <summary>ランダム入室の入室待ちコルーチン</summary>
+		private Coroutine waitJoinRandomRoom;
 #endregion
 
 #region UnityMethod
@@ -299,7 +302,7 @@ namespace Battle.SyncBattle {
 				if(PhotonNetwork.isMasterClient) PhotonNetwork.DestroyAll();
 				if(onCreate != null) onCreate();
 			};
-			StartCoroutine(WaitForJoinRoom(callback));
+			waitJoinRandomRoom = StartCoroutine(WaitForJoinRoom(callback));
 		}
 
 		/// <summary>
@@ -355,7 +358,10 @@ namespace Battle.SyncBattle {
 		public void OnConnectionFail(DisconnectCause cause) { PhotonCallbackReceiver.ForEach(r => r.OnConnectionFail(cause)); }
 		public void OnPhotonCreateRoomFailed(object[] codeAndMsg) { PhotonCallbackReceiver.ForEach(r => r.OnPhotonCreateRoomFailed(codeAndMsg)); }
 		public void OnPhotonJoinRoomFailed(object[] codeAndMsg) { PhotonCallbackReceiver.ForEach(r => r.OnPhotonJoinRoomFailed(codeAndMsg)); }
-		public void OnPhotonRandomJoinFailed(object[] codeAndMsg) { PhotonCallbackReceiver.ForEach(r => r.OnPhotonRandomJoinFailed(codeAndMsg)); }
+		public void OnPhotonRandomJoinFailed(object[] codeAndMsg) {
+			if(waitJoinRandomRoom != null) { StopCoroutine(waitJoinRandomRoom); waitJoinRandomRoom = null; }
+			PhotonCallbackReceiver.ForEach(r => r.OnPhotonRandomJoinFailed(codeAndMsg));
+		}
 		public void OnConnectedToMaster() { PhotonCallbackReceiver.ForEach(r => r.OnConnectedToMaster()); }
 		public void OnPhotonMaxCccuReached() { PhotonCallbackReceiver.ForEach(r => r.OnPhotonMaxCccuReached()); }
 		public void OnPhotonCustomRoomPropertiesChanged(ExitGames.Client.Photon.Hashtable propertiesThatChanged) { PhotonCallbackReceiver.ForEach(r => r.OnPhotonCustomRoomPropertiesChanged(propertiesThatChanged)); }
