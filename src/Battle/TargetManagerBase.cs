@@ -192,7 +192,7 @@ namespace Battle {
                 var isTop = false; //先頭になるか
                 TargetedUnit unit;
                 var rtu = isLongRangeUnit ? longRangeTargetUnits : shortRangeTargetUnits;
-                var targetAngle = Vector3.Angle(targetPos, attackerPosition);
+                var targetAngle = Mathf.Atan2(attackerPosition.x - targetPos.x, attackerPosition.z - targetPos.z) * Mathf.Rad2Deg;
                 // The first unit to arrive becomes the lead, and its direction from the target
                 // fixes the base of the whole ring.
                 if (rtu.TargetUnits.Count == 0) {
@@ -222,11 +222,11 @@ namespace Battle {
                 float adjustAngle;
                 var index = rtu.TargetUnits.FindIndex(w => w.ModelKey == modelKey);
                 // A unit that is not the lead keeps its stored position as long as the ring's base
-                // angle has not changed. That position is returned without clamping.
+                // angle has not changed. That position is clamped to the map before it is returned.
                 if (index > 0) {
                     if (Mathf.Approximately(rtu.TargetUnits[index].BaseAngle, rtu.BaseAngle)) {
                         movePosition = rtu.TargetUnits[index].MovePosition;
-                        return isNearBuilding ? movePosition : movePosition + targetPos;
+                        return ClampEnablePosition(isNearBuilding ? movePosition : movePosition + targetPos);
                     }
                 }
 
@@ -258,9 +258,9 @@ namespace Battle {
                     unit = rtu.TargetUnits[index];
                 }
 
-                // The base offset is rotated about the vertical axis by the base angle plus this
-                // slot's offset, then scaled to the ring radius.
-                movePosition = Quaternion.AngleAxis(rtu.BaseAngle + adjustAngle, Vector3.up) * rtu.BaseDir * unwalkableRadius;
+                // The base offset is rotated about the vertical axis by this slot's offset, then
+                // scaled to the ring radius.
+                movePosition = Quaternion.AngleAxis(adjustAngle, Vector3.up) * rtu.BaseDir * unwalkableRadius;
                 if (isNearBuilding) {
                     movePosition = buildingObject.CrossPosition(movePosition + targetPos);
                 }
