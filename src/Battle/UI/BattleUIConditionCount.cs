@@ -277,7 +277,9 @@ namespace Battle.UI
             
             // Writes the target right to left, ending next to the separator, so the lowest digit
             // sits at CenterIndex-1; with 250 slots 0..2 show 0,5,2 read backward as laid out.
-            // More than three digits would go below index 0.
+            // Only three slots exist left of the slash, so targets above 999 show their lowest
+            // three digits.
+            if (digit > CenterIndex) digit = CenterIndex;
             for (int i = (CenterIndex - digit); i < CenterIndex ; i++)
             {
                 countImages[i].cachedGameObject.SetActive(true);
