@@ -155,10 +155,10 @@ namespace Battle.UI {
 			float distance;
 			if (plane.Raycast(ray, out distance)) {
 				Vector3 position = ray.GetPoint(distance);
-				// Clamping to map size minus 80 keeps the whole area on the map, for example width
-				// 500 gives x in 0..420.
-				position.x = Mathf.Clamp(position.x, 0f, (int)(DataModel.BattleCondition.MapWidth - 80f));
-				position.z = Mathf.Clamp(position.z, 0f, (int)(DataModel.BattleCondition.MapHeight - 80f));
+				// Clamping the centre to 40..map size minus 40 keeps the whole area on the map, for
+				// example width 500 gives x in 40..460.
+				position.x = Mathf.Clamp(position.x, 40f, (int)(DataModel.BattleCondition.MapWidth - 40f));
+				position.z = Mathf.Clamp(position.z, 40f, (int)(DataModel.BattleCondition.MapHeight - 40f));
 				mTransform.localPosition = position;
 			}
 
