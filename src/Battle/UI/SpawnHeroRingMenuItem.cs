@@ -418,8 +418,10 @@ namespace Battle.UI
 			};
 			NGUIToolsAOE.SetAnchors(this.respawnPowerUpContainer, anchorSettings);
 
-			// Tweens are kept in blinks so OnClose can destroy them; a repeat call overwrites the
-			// earlier ones without destroying them.
+			// Tweens are kept in blinks so OnClose can destroy them; a repeat call destroys the
+			// earlier ones before replacing them.
+			if (blinks[0] != null) blinks[0].destroy();
+			if (blinks[1] != null) blinks[1].destroy();
 			blinks[0] = UIAnimationUtil.BlinkAnimation(container.GetComponent<UIWidget>(), 2f, 0f, 1f, 0f, true, string.Empty, true);
 			blinks[1] = UIAnimationUtil.BlinkAnimation(respawnPowerUpIcon, 2f, 0f, 1f, 0f, false, string.Empty, true);
 		}
