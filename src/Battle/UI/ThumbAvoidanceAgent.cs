@@ -285,6 +285,7 @@ namespace Battle.UI
 			cachedBattleCamera = null;
 			cachedMainCamera = null;
 			cachedRootTransform = null;
+			windowSize = null;
 			incrementCount = 0;
 		}
 
@@ -536,9 +537,9 @@ namespace Battle.UI
 			var xRate = localPosition.x * windowSize.Value.HalfWidthRate;
 			var yRate = localPosition.y * windowSize.Value.HalfHeightRate;
 
-			// The position is first normalised to -1..1 per axis, so this absolute y component
-			// decides between top/bottom and left/right.
-			var yMovement = Mathf.Abs(Vector3.Dot(Vector3.up, new Vector3(xRate, yRate)));
+			// The position's direction from the centre is compared with the window diagonal, so
+			// this absolute y component decides between top/bottom and left/right.
+			var yMovement = Mathf.Abs(Vector3.Dot(Vector3.up, new Vector3(xPos, yPos).normalized));
 
 			if (xRate < 0)
 			{
