@@ -47,9 +47,12 @@ namespace Battle
 
 				if (other.CanApplySkill(heroModel))
 				{
-					// The hero's display object is used without a null check.
+					// The hero's display object may be absent; the skill is applied regardless.
 					Hero hero = Hero.GetHeroGameObject(other);
-					hero.ShowSkillInvokeEffect(heroModel);
+					if (hero != null)
+					{
+						hero.ShowSkillInvokeEffect(heroModel);
+					}
 					other.ApplySkill(heroModel);
 				}
 			}
