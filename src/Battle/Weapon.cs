@@ -91,9 +91,11 @@ namespace Battle
             }
             if (ModelAdaptor.IsPlayerGroup())
             {
-                // This uses weaponThumb without the null check above, so a tap by the player group
-                // before the thumbnail opens would throw.
-                this.weaponThumb.ShowAnti();
+                // The anti display is shown only while the thumbnail is open.
+                if (this.weaponThumb != null)
+                {
+                    this.weaponThumb.ShowAnti();
+                }
                 IsUnitControl = true;
             }
         }
