@@ -184,7 +184,7 @@ public class BattleEffect
 				// The integer part of normalizedTime is the number of completed loops, e.g. 2.4
 				// means two loops done.
 				currentCount = (int)(stateInfo.normalizedTime);
-				if (currentCount <= loopCount)
+				if (currentCount < loopCount)
 				{
 					checker = false;
 					continue;
