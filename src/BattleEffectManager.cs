@@ -228,6 +228,8 @@ public class BattleEffectManager : MonoBehaviour
 			}
 		}
 		
+		arrowEmitter = crossbowEmitter = axEmitter = scimitarEmitter = shellEmitter = largeCrossbowEmitter = stoneEmitter = warWagonEmitter = buildingArrowEmitter = null;
+		
 		// 自分で破棄するタイプのエフェクトを削除
 		if (unspawnTimerEventList.Count > 0)
 		{
