@@ -137,12 +137,12 @@ public class BattleEyeSightModel : MonoBehaviour
                 return false;
             }
             // Every single cell change sends the mission event, so opening many cells in one frame
-            // sends it many times with a rising ratio. OpenRatio is only recomputed by
-            // UpdateOpenRatio, so the value sent here is the one from the last recompute.
+            // sends it many times with a rising ratio. OpenRatio is recomputed here, so the value
+            // sent includes this change.
             if (BattleBaseCtrl.Instance != null && IsPlayerGroup && BattleBaseCtrl.Instance.IsBattle)
             {
                 // ミッション関数：操作プレイヤー部隊の視界開拓率が規定値以上
-                var finyValue = (int)(Instance.GetEyesightOpenRatio(GroupId) * Permillion.MILLION);
+                var finyValue = (int)(UpdateOpenRatio() * Permillion.MILLION);
                 BattleWinLoseConditionModel.SendEvent(CampaignTargetType.player_fog, CampaignActionType.open, finyValue, null, null);
             }
             return true;
@@ -173,7 +173,19 @@ public class BattleEyeSightModel : MonoBehaviour
             // not keep the ratio below 1. Example: 100 cells, 10 invalid, 45 visible gives 45 / 90
             // = 0.5.
             var total = MaxBlockNum - InvalidBlockNum;
-            return OpenRatio = (float)VisibleBlockNum / (float)total;
+            var visibleInvalid = 0;
+            var both = (byte)(BlockStatus.Visible | BlockStatus.Invalid);
+            for (int x = 0; x < BattleMapModel.EyesightMassWidth; x++)
+            {
+                for (int y = 0; y < BattleMapModel.EyesightMassHeight; y++)
+                {
+                    if ((block[x, y].Status & both) == both)
+                    {
+                        visibleInvalid++;
+                    }
+                }
+            }
+            return OpenRatio = (float)(VisibleBlockNum - visibleInvalid) / (float)total;
         }
 
         /// <summary>
@@ -613,6 +625,7 @@ public class BattleEyeSightModel : MonoBehaviour
         GetSelectTargetBlockList(groupId, blockSize, position, ignoreBlockList, garrisonPos, blockList, distance, ignoreDistance, randomCount, attackBuildingSearchDistance);
 
 
+        var selectBlockSize = blockSize;
         // Fallback search covers the whole map at ExtraSmall size with no ignore radius, so a unit
         // still gets a target when its local area is all visible or taken.
         if (blockList.Count == 0)
@@ -622,6 +635,7 @@ public class BattleEyeSightModel : MonoBehaviour
             int dist = col > row ? col : row;
 
             GetSelectTargetBlockList(groupId, BlockSize.ExtraSmall, position, ignoreBlockList, garrisonPos, blockList, dist, 0, randomCount, attackBuildingSearchDistance);
+            selectBlockSize = BlockSize.ExtraSmall;
         }
 
         // When nothing at all is left, the unit's current position is returned unchanged.
@@ -646,7 +660,7 @@ public class BattleEyeSightModel : MonoBehaviour
         targetBlocks[groupId][modelKey] = selectBlock;
         blockList.Clear();
         blockList = null;
-        return GetBlockCenterPosition(blockSize, selectBlock.X, selectBlock.Y);
+        return GetBlockCenterPosition(selectBlockSize, selectBlock.X, selectBlock.Y);
     }
 
     /// <summary>
@@ -675,7 +689,7 @@ public class BattleEyeSightModel : MonoBehaviour
             {
                 // The variable is true when the position is NOT inviolable, so only reachable, not
                 // yet visible cells add weight.
-                bool isInviolability = !BattleObjectMapInfo.CheckInviolability(groupId, GetBlockCenterPosition(blockSize, j, k));
+                bool isInviolability = !BattleObjectMapInfo.CheckInviolability(groupId, GetBlockCenterPosition(BlockSize.ExtraSmall, j, k));
 
                 if (isInviolability && !info.GetBlockStatus(j, k, EyeSightInfo.BlockStatus.Visible))
                 {   //可視ブロック以外なのでカウント
@@ -1161,14 +1175,20 @@ public class BattleEyeSightModel : MonoBehaviour
                     selectBlockPos.y = y;
                     var dir = selectBlockPos - basePosition;
                     dir.Normalize();
+                    bool isEscape = false;
                     for (int k = 0, m = escapeDirections.Count; k < m; k++)
                     {
                         var ed = escapeDirections[k];
                         float dot = Vector2.Dot(dir, ed);
                         if (dot > escapeDot)
                         {   //ブロックの位置が45度以内
-                            continue;
+                            isEscape = true;
+                            break;
                         }
+                    }
+                    if (isEscape)
+                    {
+                        continue;
                     }
                 }
                 if (BattleObjectMapInfo.CheckInviolability(groupId, GetBlockCenterPosition(blockSize, x, y)))
