@@ -486,9 +486,9 @@ namespace BattleModel
                 }
 
                 BattleHeroParameterModel uncheckParameter = uncheckModel.ParameterModel as BattleHeroParameterModel;
-                // Categories in the filter are excluded from the hero pick. The weapon pick below
-                // keeps only the listed categories instead.
-                if(soldierCategoryFilter != null && soldierCategoryFilter.Count > 0 && soldierCategoryFilter.Contains(uncheckParameter.SoldierCategory))
+                // Only categories in the filter are kept for the hero pick, as in the weapon pick
+                // below.
+                if(soldierCategoryFilter != null && soldierCategoryFilter.Count > 0 && !soldierCategoryFilter.Contains(uncheckParameter.SoldierCategory))
                 {
                     continue;
                 }
