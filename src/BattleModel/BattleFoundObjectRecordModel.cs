@@ -241,6 +241,7 @@ namespace BattleModel
             foreach (var record in RecordList)
             {
                 if (record.IsRemove) continue;
+                if (record.IsBuilding) continue;
                 if (inEyesight != record.InEyesight) continue;
                 float tmpDis = Vector3.SqrMagnitude(record.CenterPosition - pos);
                 if (output == null) {
