@@ -49,6 +49,7 @@ namespace BattleModel
 		public static void Initialize()
 		{
 			resourceLands.Clear();
+			productionList.Clear();
 
 			if(candiateList != null)candiateList.Clear();
 			candiateList = new List<Candiate>();
