@@ -237,7 +237,7 @@ namespace BattleModel
             // position.
             if (spawnBuilding == null && frontLines.Count == 0) { return null; }
 
-            Vector3 position = this.BuildingModel.CenterPosition;
+            Vector3 position = this.BuildingModel != null ? this.BuildingModel.CenterPosition : this.Position;
             float distance = float.PositiveInfinity;
             if (spawnBuilding != null)
             {
@@ -302,7 +302,7 @@ namespace BattleModel
                     break;
 
                 case WorkerStatus.Build:
-                    if (this.BuildingModel.IsCompletion())
+                    if (this.BuildingModel != null && this.BuildingModel.IsCompletion())
                     {
                         this.Status = WorkerStatus.Complete;
                     }
@@ -325,8 +325,8 @@ namespace BattleModel
             }
 
             // In any state except returning or finished, losing the site sends the worker home.
-            // This also covers Dead, since ChangeStateReturn is not prevented from overriding it.
-            if (this.Status != WorkerStatus.End && this.Status != WorkerStatus.Return)
+            // Dead is excluded, so a killed worker is only removed.
+            if (this.Status != WorkerStatus.End && this.Status != WorkerStatus.Return && this.Status != WorkerStatus.Dead)
             {
                 if (this.BuildingModel == null || this.BuildingModel.IsBreakeage())
                 {
@@ -470,7 +470,7 @@ namespace BattleModel
             this.ViewID = param.ViewID;
 
             // 建設前の場合は生成位置からずれている場合補正
-            if (this.Status == WorkerStatus.Move)
+            if (this.Status == WorkerStatus.Move && this.BuildingModel != null)
             {
                 this.TargetPosition = this.CalcWorkerSpawnPosition(this.BuildingModel.CenterPosition, this.Position);
             }

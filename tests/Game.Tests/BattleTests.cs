@@ -105,4 +105,25 @@ public class BattleTests
 		F.Building(0, typeof(BattleGarrisonModel)).Attack(new List<BattleBasicModel> { frontline });
 		Assert.Equal(500 - 300, frontline.ParameterModel.HP);
 	}
+
+	// A worker killed at its site (placed as BeginBuildCommand and WorkerSortieCommand place them,
+	// the battle's log begun as BattleCtrl begins it) breaks the site and is only removed, never
+	// sent walking home.
+	[Fact]
+	public void KilledWorkerIsRemovedNotSentHome()
+	{
+		F.Start("");
+		F.Begin(null);
+		Battle.Log.BaseLogManager.Begin<Battle.Log.AsyncLogManager>(new GameObject("Battle"));
+		var site = new BattleFrontlineBaseModel(0, 9020, new Vector3(120, 0, 40));
+		var worker = new BattleWorkerModel(0, site);
+		BattleMainModel.Instance.Execute(0.5f);
+		var statuses = new List<BattleWorkerModel.WorkerStatus>();
+		worker.OnWorkerStatusChanged += w => statuses.Add(w.Status);
+		worker.Damaged(null, worker.ParameterModel.HP);
+		BattleMainModel.Instance.Execute(0.1f);
+
+		Assert.Equal(new[] { BattleWorkerModel.WorkerStatus.Dead }, statuses);
+		Assert.True(site.IsBreakeage());
+	}
 }
