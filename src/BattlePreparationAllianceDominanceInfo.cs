@@ -41,11 +41,10 @@ public class BattlePreparationAllianceDominanceInfo : MonoBehaviour
 		//! 敵側であり、ポイントアップフラグが立っている場合はアイコンを表示する
 		if (this.pointUpIcon != null)
 		{
-			// The light icon is toggled with the base icon but dereferenced before its null check,
-			// so it must be assigned whenever pointUpIcon is.
+			// The light icon is toggled with the base icon when it is assigned.
 			bool isShow = (isEnemy && isPointUp);
 			this.pointUpIcon.cachedGameObject.SetActive(isShow);
-			this.pointUpIconLight.cachedGameObject.SetActive(isShow);
+			if (this.pointUpIconLight != null) this.pointUpIconLight.cachedGameObject.SetActive(isShow);
 			if (isShow && this.pointUpIconLight != null)
 			{
 				this.pointUpIconLight.cachedGameObject.SetActive(true);
