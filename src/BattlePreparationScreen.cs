@@ -3495,8 +3495,8 @@ public class BattlePreparationScreen : UISceneNode
             required++;
             LoadSoldierThumbnailHelper.Load(() => { count++; });
             required++;
-            // Loads by the scenario's map id. SetMapObject later fetches scenario.Map.map_object.
-            LoadMapObjectHelper.Load(scenario.Map.id, () => { count++; });
+            // Loads by the scenario's map object number, which SetMapObject later fetches.
+            LoadMapObjectHelper.Load(scenario.Map.map_object, () => { count++; });
 
             if (!ResourceManager.ReserveIfContains("ui-bg-smoke.unity3d|ui-bg-smoke"))
             {
@@ -3967,8 +3967,8 @@ public class BattlePreparationScreen : UISceneNode
     class RevengeBattleStartCommand : ILoadingIndicatorCommand
     {
         /// <summary>
-        /// Counted up as each request starts. Only the success callback adds to count. The error
-        /// callbacks go straight to the screen's handlers.
+        /// Counted up as each request starts. Every server callback adds to count, then calls the
+        /// screen's handler.
         /// </summary>
         int required = 0;
         int count = 0;
@@ -4024,11 +4024,11 @@ public class BattlePreparationScreen : UISceneNode
                     onResponse(true);
                     count++;
                 },
-                onNotEnoughError,
-                onRevengeBattleStartError,
-                onTimeoutError,
-                onRestrictedBattleError,
-                onNotInAllianceError);
+                () => { count++; onNotEnoughError(); },
+                () => { count++; onRevengeBattleStartError(); },
+                () => { count++; onTimeoutError(); },
+                () => { count++; onRestrictedBattleError(); },
+                () => { count++; onNotInAllianceError(); });
         }
     }
 
