@@ -123,11 +123,17 @@ namespace BattleResult
 
 			base.SkipAnimation();
 
-			// Each Skip calls back into PlayAnimation. Since the queue is drained in this loop,
+			// Each Skip calls back into PlayAnimation. Since the queue is emptied before skipping,
 			// that callback finds nothing more to play.
-			while (0 < anims.Count)
+			var queued = anims;
+			anims = new Queue<ArenaBattleResultAnim>();
+			if (currentAnim != null)
 			{
-				currentAnim = anims.Dequeue();
+				currentAnim.Skip();
+			}
+			while (0 < queued.Count)
+			{
+				currentAnim = queued.Dequeue();
 				currentAnim.Skip();
 			}
 			currentAnim = null;
