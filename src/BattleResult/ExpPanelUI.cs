@@ -345,8 +345,14 @@ namespace BattleResult
             // HeroExpの即時表示
             heroExp.SetImmediate();
 
-            // Civilization gets no immediate fill here; the flow jumps straight to the level-up
-            // checks.
+            // Civilization gets no immediate fill here; any of its experience still left keeps
+            // filling while the gauges shown above take no more, then the level-up checks follow.
+            if (HasRemainExp(ExpType.Civilization)) {
+                remainExp.Remove(ExpType.Player);
+                remainExp.Remove(ExpType.Hero);
+                State = AnimationState.UpdateExp;
+                return;
+            }
             State = AnimationState.CheckPlayerLevelUp;
         }
 
