@@ -47,9 +47,9 @@ namespace BattleResult
 		private static readonly Vector2 RewardIconSize = new Vector2(96, 96);
 
 		/// <summary>
-		/// Stays true until rewardIndex passes RewardCount.
+		/// Stays true until rewardIndex reaches RewardCount, when the last set has completed.
 		/// </summary>
-		public override Boolean CanAnimationSkip { get { return results.SyncBattleResults.RewardCount >= rewardIndex; } }
+		public override Boolean CanAnimationSkip { get { return results.SyncBattleResults.RewardCount > rewardIndex; } }
 
 		public override void Initialize(BattleResults results)
 		{
@@ -90,9 +90,8 @@ namespace BattleResult
 				return;
 			}
 
-			// Moves rewardIndex forward by exactly one, capped at RewardCount, because the lower
-			// bound is rewardIndex + 1.
-			rewardIndex = Mathf.Clamp(rewardIndex, rewardIndex + 1, results.SyncBattleResults.RewardCount);
+			// Moves rewardIndex forward by exactly one, capped at RewardCount.
+			rewardIndex = Mathf.Clamp(rewardIndex + 1, 0, results.SyncBattleResults.RewardCount);
 			// When the index reaches RewardCount the window is done; otherwise the next set fades
 			// in.
 			if (results.SyncBattleResults.RewardCount == rewardIndex) OnCompleteUpdate();
