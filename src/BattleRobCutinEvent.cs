@@ -23,7 +23,7 @@ public class BattleRobCutinEvent : CityEvent
 
     public override void Execute(Action callback)
     {
-        // All work, including callback, happens only while a raid exists.
+        // All work happens only while a raid exists; otherwise callback is invoked at once.
         if(G.battleRobService.HasBattleRob())
         {
             OtherPerson op = G.battleRobService.GetOtherPerson();
@@ -55,6 +55,10 @@ public class BattleRobCutinEvent : CityEvent
                     );
                 });
             });
+        }
+        else
+        {
+            callback();
         }
     }
 

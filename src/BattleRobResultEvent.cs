@@ -24,7 +24,8 @@ public class BattleRobResultEvent : CityEvent
 
     public override void Execute(Action callback)
     { 
-        // Needs both the lose flag and loot. BattleRobTimeUpEvent sets the lose flag.
+        // Needs both the lose flag and loot, else callback is invoked at once. BattleRobTimeUpEvent
+        // sets the lose flag.
         if (G.battleRobService.IsBattleRobLoseEvent && G.battleRobService.HasBattleRobLooted())
         {
             // A lose-only result: every other field is null or 0.
@@ -54,6 +55,10 @@ public class BattleRobResultEvent : CityEvent
                     G.battleRobService.BattleRobEventCheck.Save(this);
                     callback();
                 });
+        }
+        else
+        {
+            callback();
         }
     }
 

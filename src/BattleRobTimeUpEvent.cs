@@ -41,7 +41,10 @@ public class BattleRobTimeUpEvent : CityEvent
             // callback.
             G.battleRobService.SetIsBattleRobEncounter(false);
         }
-
+        else
+        {
+            callback();
+        }
     }
 
     public override bool Equals(CityEvent cityEvent)

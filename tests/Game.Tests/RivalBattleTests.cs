@@ -146,6 +146,39 @@ public class RivalBattleTests : IDisposable
 		Assert.False(Player.Scenes.Tap("OnClickBattleRob"), "the surrendered raid's button");
 	}
 
+	// Job 44: a raid let run out on its intercept's preparation: its time-up's word shows there and
+	// leads to the loss; back at Home the city's events go on (a mill built clears the guide
+	// objective, with its effect).
+	[Fact]
+	public void RaidRunOutOnItsPreparationLeavesTheCityEventsGoing()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
+		server = WorldMapPlay.Start(dir);
+		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the graphics' word");
+		WorldMapPlay.TapShown("OnButton0Click");
+		WorldMapPlay.WorldMap();
+		WorldMapPlay.Campaign(CampaignDifficulty.easy);
+		WorldMapPlay.Fight(false);
+		WorldMapPlay.Rival();
+		WorldMapPlay.Fight(true);
+		int tester = G.playerService.ID;
+		WorldMapPlay.Keeper(dir);
+		ServiceTests.EndTutorial();
+		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
+		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
+		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+		WorldMapPlay.Device(dir, "client");
+		LoginFixture.Until(() => WorldMapPlay.Screen().Contains("button battleRobButton: 残り"), "the raid's button and countdown");
+		WorldMapPlay.TapShown("OnClickBattleRob");
+		Expected();
+		LoginFixture.Until(() => G.battleRobService.RemainingTime() < 300, "half the raid's countdown");
+		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the raid's time-up on its preparation");
+		WorldMapPlay.TapUntil("OnButton2Click", () => WorldMapPlay.Current is BattleResult.BattleRobLoseResultScreen, "its loss");
+		WorldMapPlay.TapUntil("tapButton", () => WorldMapPlay.Current is UIHomeScene, "Home after the loss");
+		G.city.Build(3, 2, 6);
+		LoginFixture.Until(() => WorldMapPlay.Screen().Contains("bar obj002_prefab"), "the guide objective cleared");
+	}
+
 	// The raid's expected loss, which the intercept's preparation shows over it the first time,
 	// keeps the preparation out of reach until a tap closes it.
 	static void Expected()
