@@ -431,7 +431,7 @@ public class BattleUICondition : MonoBehaviour {
 			moveConfig.onUpdate((tw) => {
 				float easingNum = Utility.GetEasingFuncCustomCircOut(tw.totalElapsedTime, 0f, 1f, tw.totalDuration);
 				conditionTexture.cachedTransform.localScale = Vector3.one * Mathf.Lerp(conditionImageScaleDuration, 1f, easingNum);
-				conditionTexture.cachedTransform.position = imgDirection * easingNum;
+				conditionTexture.cachedTransform.position = conditionTextureStart.cachedTransform.position + imgDirection * easingNum;
 			});
 			moveConfig.onComplete(tw => {
 				conditionTexture.cachedTransform.localScale = Vector3.one;
