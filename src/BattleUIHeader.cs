@@ -407,7 +407,7 @@ public class BattleUIHeader : MonoBehaviour
 			numIndex = newAmount % 10;
 
 			// 桁数変化時に見た目の数字が同じだったら処理しない
-			if (numIndex != oldAmount % 10)
+			if (numIndex != oldAmount % 10 || !targetBr.enabled)
 			{
 
 				// 頻繁に戦闘資源変わる時は効果切っちゃいなよ
