@@ -70,11 +70,10 @@ public class BattleUIProductionGauge : MonoBehaviour {
         float camLengthRange = camera.MaxDistance - camera.MinDistance;
         float scale = Mathf.Lerp(1.0f, 0.5f,camLength / camLengthRange);
 
-        // This reads the widget field directly rather than the Widget property, so the property
-        // must have been read at least once first.
-        Vector3 localScale = widget.cachedTransform.localScale;
+        // This reads the Widget property, which fetches the widget on first use.
+        Vector3 localScale = Widget.cachedTransform.localScale;
         localScale.x = localScale.y = scale;
-        widget.cachedTransform.localScale = localScale;
+        Widget.cachedTransform.localScale = localScale;
     }
 
     protected void OnDestroy()
