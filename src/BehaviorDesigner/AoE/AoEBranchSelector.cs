@@ -32,6 +32,7 @@ namespace BehaviorDesigner.AoE
 		
 		public override void OnStart()
 		{
+			base.OnStart();
 			// Keeps the last enabled Behavior on the object. The lookup is skipped once a behavior
 			// is found.
 			if (_behavior == null) {
