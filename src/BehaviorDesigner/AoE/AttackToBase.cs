@@ -226,8 +226,8 @@ namespace BehaviorDesigner.AoE
 				distance = float.MaxValue;
 			}
 
-			var findAll = DistanceBaseModel.AttackTarget.FindAll( ( BattleAttackTargetModel.TargetInfo target ) => {
-				return battleModel.CheckDistance( target.ModelKey, distance );
+			var findAll = battleModel.AttackTarget.FindAll( ( BattleAttackTargetModel.TargetInfo target ) => {
+				return DistanceBaseModel.CheckDistance( target.ModelKey, distance );
 			} );
 
 			//検索条件を満たす物がなければ空リストをかえす。
