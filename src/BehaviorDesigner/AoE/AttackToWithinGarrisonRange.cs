@@ -15,7 +15,7 @@ namespace BehaviorDesigner.AoE
     {
         /// <summary>
         /// A group with no base leaves this null, which skips the base distance filter;
-        /// SearchTargets, however, dereferences it directly.
+        /// SearchTargets likewise skips its base distance check in that case.
         /// </summary>
         protected override BattleModel.BattleBasicModel DistanceBaseModel	{ get { return garrison; } }	// 射程計算に使用する基準モデル
 
@@ -43,7 +43,7 @@ namespace BehaviorDesigner.AoE
 			var battleModel = Executor.ModelAdaptor.BattleDataModel;
 			if( battleModel.AttackTarget.Count > 0 )
 			{
-				if( EnemySearchDistance > -1 )
+				if( EnemySearchDistance > -1 && garrison != null )
 				{
 					var findAll = battleModel.AttackTarget.FindAll( ( BattleAttackTargetModel.TargetInfo target ) => {
 						// Unlike the other variants, attack range is added to the chase distance
