@@ -37,6 +37,7 @@ namespace BehaviorDesigner.AoE
             int groupId = displayObject.ModelAdaptor.GroupId;
             BattleBattalionModel battalionModel = (groupType == BattleAIDefine.GroupType.myself)
                 ? displayObject.ModelAdaptor.BattleDataModel as BattleBattalionModel : BattleBattalionModel.GetOtherBattalion(groupId);
+            targetGroupId = battalionModel.GroupId;
         }
 
         public override TaskStatus OnUpdate()
