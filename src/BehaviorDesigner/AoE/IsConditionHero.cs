@@ -45,7 +45,7 @@ namespace BehaviorDesigner.AoE
             }
 
             // 倒すだけの条件であれば処理をする
-            if ( condition.ActionType != CampaignActionType.destroy && condition.TargetType != CampaignTargetType.enemy_squad )
+            if ( condition.ActionType != CampaignActionType.destroy || condition.TargetType != CampaignTargetType.enemy_squad )
             {
                 return TaskStatus.Failure;
             }
