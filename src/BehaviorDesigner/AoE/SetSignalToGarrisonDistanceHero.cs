@@ -137,7 +137,7 @@ namespace BehaviorDesigner.AoE
                 if (sendCount == 0)
                     return;
 
-                if (!model.IsSortying())
+                if (!model.IsSortying() || model.IsOnSignal(targetSignal))
                 {
                     continue;
                 }
