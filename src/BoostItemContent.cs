@@ -72,6 +72,7 @@ public class BoostItemContent : MonoBehaviour
 			}
 		}
 		this.items = null;
+		this.currentSelectItem = null;
 		this.ResetView();
 
 		// Objects spawned through ResourceManager go back to its pool; anything else is destroyed
