@@ -148,8 +148,8 @@ public class BoostItemSelectDialog : UISceneNode
 
     private static void Validate(BoostItemColumn[] columns)
     {
-        // More columns than the dialog lays out are rejected.
-        if (columns.Length > MaxColumnCount)
+        // Any column count other than what the dialog lays out is rejected.
+        if (columns.Length != MaxColumnCount)
         {
             throw new UnityException("invalid parameter count!!");
         }
