@@ -44,12 +44,13 @@ namespace Common.View
         }
 
         /// <summary>
-        /// The flag is cleared before the sprite hides; the running tweens finish, but
-        /// OnEffectFinished then sees Disabled and does not restart.
+        /// The flag is cleared and the running tweens are stopped before the sprite hides, so
+        /// OnEffectFinished does not restart the loop.
         /// </summary>
         public void Stop()
         {
             state = EffectState.Disabled;
+            iTween.Stop(this.gameObject, "value");
             blinkSprite.gameObject.SetActive(false);
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for the iTween tweening library: ValueTo, MoveTo and ScaleTo with iTween's argument
 // tables, each tween a component on its target GameObject that moves over Time and reports by
 // SendMessage (onupdate with the value, oncomplete to oncompletetarget); StopByName ends tweens
-// by name. Written from the calls in src/.
+// by name, Stop a GameObject's tweens of one kind ("value", "move", "scale"). Written from the
+// calls in src/.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -31,6 +32,12 @@ public class iTween : MonoBehaviour
 	{
 		foreach (var tween in FindObjectsOfType<iTween>())
 			if (tween.tweenName == name) Destroy(tween);
+	}
+
+	public static void Stop(GameObject target, string type)
+	{
+		foreach (var tween in target.GetComponents<iTween>())
+			if (string.Equals(tween.kind.ToString(), type, StringComparison.OrdinalIgnoreCase)) Destroy(tween);
 	}
 
 	// The table is read at once, so the caller may change and reuse it for the next tween.
