@@ -117,6 +117,7 @@ public class ConstantMasterRepositorySqlite : DataStorage.IConstantMasterReposit
         this.BATTLE_WORKER_MOVE_SPEED_BUILD = this.Get("BATTLE_WORKER_MOVE_SPEED_BUILD");
         this.BATTLE_WORKER_BATTLERESOURCE_AMOUNT = this.Get("BATTLE_WORKER_BATTLERESOURCE_AMOUNT");
         this.BATTLE_WORKER_INTERVAL = this.Get("BATTLE_WORKER_INTERVAL");
+        this.BATTLE_EYESIGHT_EXTENT = this.Get("BATTLE_EYESIGHT_EXTENT", 0);
         this.BATTLE_WORKER_FIRST_INTERVAL = this.Get("BATTLE_WORKER_FIRST_INTERVAL");
         this.BATTLE_BUILDING_HP_RATE = this.Get("BATTLE_BUILDING_HP_RATE");
         // Optional in the table. It falls back to 3 when the row is absent.
