@@ -179,7 +179,7 @@ public class CountryListDialog : UISceneNode
 		/// Gets the cell total count.
 		/// </summary>
 		/// <value>The cell total count.</value>
-		public override int Len { get { return parent.flags.Count; } }
+		public override int Len { get { return (parent.flags.Count + 3) / 4; } }
 
 		/// <summary>
 		/// Sets the selected country.
