@@ -170,6 +170,7 @@ public class BuildingListCell : JITContentCell
 		{
 			saleTimeLabel.text = TimeFormat.RemainTime(param.DiscountedPeriod);
 			saleTextLabel.text = DMUtility.GetDicMappedString("CITY_LIST_BUILDING_REMINING_TIME");
+			saleTimeArea.SetActive(true);
 		}
 		
 		resourceIcon.cachedGameObject.SetActive(false);
