@@ -26,8 +26,8 @@ namespace DataModel
 
         public static double ToPercenRate(int i)
         {
-            // Integer division runs before the conversion to double, so 15500 gives 1, not 1.55.
-            return i / TENTHOUSAND;
+            // The value is converted to double before the division, so 15500 gives 1.55.
+            return (double)i / TENTHOUSAND;
         }
 
         public static double ToRoundUp(double dValue, int iDigits)
