@@ -100,11 +100,14 @@ namespace DataModel
             }
 
             // The variables always come from status 1, even though statuses 2 and 3 also feed
-            // effect values. If status 1 is missing, dereferencing it here throws, unlike the
-            // effect helpers, which accept null.
-            variable_1 = GetSkillVariable(skill1Status, skill1Status.variable1);
-            variable_2 = GetSkillVariable(skill1Status, skill1Status.variable2);
-            variable_3 = GetSkillVariable(skill1Status, skill1Status.variable3);
+            // effect values. If status 1 is missing, the variables stay null, as the effect
+            // helpers return null.
+            if (skill1Status != null)
+            {
+                variable_1 = GetSkillVariable(skill1Status, skill1Status.variable1);
+                variable_2 = GetSkillVariable(skill1Status, skill1Status.variable2);
+                variable_3 = GetSkillVariable(skill1Status, skill1Status.variable3);
+            }
             // Always formatted, even when the rate is zero, unlike the other placeholders.
             skillRequiredEyesightRatio = string.Format("{0:0.00}", Permillion.ToEffectPercenRate(this.skillMaster.skill_required_eyesight_rate));
         }
