@@ -74,7 +74,7 @@ namespace DataModelImplements
         public void RefreshDominanceData(Action onResponse)
         {
             // Dominance is read again inside the callback. With no event current and a non-null
-            // dominance_info, dmnm is null and this throws.
+            // dominance_info, dmnm is null and neither person nor alliance data is replaced.
             G.dominanceServiceRemote.CallGetDominanceInfo(obj =>
             {
                 DataModel.IDominance dmnm = this.Dominance;
@@ -85,11 +85,11 @@ namespace DataModelImplements
                     personDominance = null;
                     allianceDominance = null;
                 }
-                else if (dmnm.IsPvPDominance)
+                else if (dmnm != null && dmnm.IsPvPDominance)
                 {
                     personDominance = new PersonDominance(obj.dominance_info);
                 }
-                else if (dmnm.IsAllianceDominance)
+                else if (dmnm != null && dmnm.IsAllianceDominance)
                 {
                     allianceDominance = new AllianceDominance(obj.dominance_info);
                 }
