@@ -217,12 +217,12 @@ namespace DataModelImplements
         }
 
         /// <summary>
-        /// Needs an owned amount above 1, so one unit always stays unselected; with an amount of 1
-        /// or less an ArgumentException is thrown.
+        /// Needs an owned amount above 0; with an amount of 0 or less an ArgumentException is
+        /// thrown.
         /// </summary>
         public MergeEnchantItems AddMergeEnchantSelectedItems (IMyItem selectedItem) {
             validateOwnItemMID (selectedItem);
-            if (mergeEnchanetOwnedItems [selectedItem.ItemMID].Amount > 1) {
+            if (mergeEnchanetOwnedItems [selectedItem.ItemMID].Amount > 0) {
                 mergeEnchanetOwnedItems [selectedItem.ItemMID].amount--;
             } else {
                 throw new ArgumentException("not owned item");
