@@ -31,6 +31,9 @@ namespace DataModelImplements
             {
                 G.personDataService.ReviewRequestLastUpgraded = G.Clock.Now;
             }
+            // An upgrade whose prompt has not shown yet stays pending over later runs; 0 marks it
+            // shown (the setter takes no null).
+            hasVersionUpgraded = hasVersionUpgraded || (G.personDataService.ReviewRequestLastUpgraded > 0);
             G.personDataService.ReviewRequestCurrentVersion = latestVersion;
         }
 
@@ -47,6 +50,7 @@ namespace DataModelImplements
                 if (isTargetUser && hasVersionUpgraded && HasReachedResetTiming())
                 {
                     hasSeenReviewDialog = true;
+                    G.personDataService.ReviewRequestLastUpgraded = 0;
                     return true;
                 }
                 return false;
