@@ -19,15 +19,13 @@ namespace DataStorageImplements
 
 		public IEnumerable<AllianceEmblemMaster> GetShopAllianceEmblemMasterList()
 		{
-			// The enum is formatted by name, so this clause relies on how obtain_type is stored in
-			// the table.
-			string where = string.Format("obtain_type = {0}", AllianceEmblemObtainType.point);
+			string where = string.Format("obtain_type = {0}", (int)AllianceEmblemObtainType.point);
 			return AllianceEmblemMaster.LoadAll(conn, where);
 		}
 
 		public IEnumerable<AllianceEmblemMaster> GetLevelAllianceEmblemMasterList()
 		{
-			string where = string.Format("obtain_type = {0} ORDER BY alliance_level", AllianceEmblemObtainType.level);
+			string where = string.Format("obtain_type = {0} ORDER BY alliance_level", (int)AllianceEmblemObtainType.level);
 			return AllianceEmblemMaster.LoadAll(conn, where);
 		}
 
