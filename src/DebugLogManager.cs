@@ -14,12 +14,13 @@ public class DebugLogManager : MonoBehaviour
 
     List<string> cacheLogLst = new List<string>();
 
-    readonly string savePath = Path.Combine(Application.dataPath, "logs.txt");
+    string savePath;
 
     // Use this for initialization
     void Awake()
     {
         Instance = this;
+        savePath = Path.Combine(Application.dataPath, "logs.txt");
     }
 
     void OnApplicationQuit()
