@@ -201,6 +201,10 @@ public class DeckMemberCtrl : MonoBehaviour
 				(type, name) => 
 				{
 					// Key is set together with the texture so both stay in step.
+					if (null == this.currentHeroSolidier || this.currentHeroSolidier.GetHero().SpriteName != heroSprite)
+					{
+						return;
+					}
 					heroTexture.mainTexture = ResourceManager.Get<Texture2D>(string.Format("{0}|{1}", DMUtility.HeroSpriteToAssetBundle(heroSprite), heroSprite), Daughters.CategoryEnum.Deck); 
 					heroTexture.Key = heroSprite;						
 				}
@@ -243,7 +247,9 @@ public class DeckMemberCtrl : MonoBehaviour
         // basic hero
         this.basicHeroRarityIcons.SetRarity(hero.Rarity);
         this.basicHeroLevelLabel.text = hero.Level.ToString();
-        // With no skill the icon sprites keep whatever a previous Setup assigned.
+        // With no skill the icon sprites are hidden.
+        this.basicHeroSkillIcon.enabled = hero.Skill != null;
+        this.basicHeroSkillIconFrame.enabled = hero.Skill != null;
         if(hero.Skill != null)
         {
             //Skill
@@ -264,6 +270,8 @@ public class DeckMemberCtrl : MonoBehaviour
 
         // detail hero
         detailHeroRarityIcons.SetRarity(hero.Rarity);
+        this.detailHeroSkillIcon.enabled = hero.Skill != null;
+        this.detailHeroSkillIconFrame.enabled = hero.Skill != null;
         if(heroSoldier.GetHero().Skill != null)
         {
             //Skill
