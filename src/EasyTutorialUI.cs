@@ -227,6 +227,7 @@ public class EasyTutorialUI : UISceneNode
 
             string bundleName = !string.IsNullOrEmpty(page.AssetBundle) && page.AssetBundle != currentBundleName ?
                 page.AssetBundle : currentBundleName;
+            currentBundleName = bundleName;
 
             // Pages with no graphic add no load request, but they still pass their bundle name on
             // to later pages.
@@ -463,14 +464,17 @@ public class EasyTutorialUI : UISceneNode
         bundlePaths = new List<string>();
         descriptionIndexes = new List<int>();
 
-        string current = null;
+        string current = string.Empty;
         string readPath = null;
         int index = 0;
         for(int i = 0, imax = pageInfo.Count; i < imax; ++i)
         {
             IEasyTutorial page = pageInfo[i];
 
-            current = page.AssetBundle;
+            if (!string.IsNullOrEmpty(page.AssetBundle))
+            {
+                current = page.AssetBundle;
+            }
 
             // When a page has no graphic, readPath keeps the previous page's path. MovePage then
             // sees the same path and leaves the image where it is.
