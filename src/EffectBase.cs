@@ -171,10 +171,10 @@ public abstract class EffectBase : IDisposable
         // Spawn or Play.
         if (!isInit) { return; }
 
-        // Lifts the effect so that its widget sits at least 4 above baseDepth. For example, with
-        // baseDepth 10 and widget depth 12, diff is 2 and the tree moves up by 2; with a widget
-        // depth of 14 or more it is left alone.
-        int diff = (baseDepth + 4) - widget.depth;
+        // Lifts the effect so that its widget or panel sits at least 4 above baseDepth. For
+        // example, with baseDepth 10 and widget depth 12, diff is 2 and the tree moves up by 2;
+        // with a widget depth of 14 or more it is left alone.
+        int diff = (baseDepth + 4) - depth;
         if (diff > 0)
         {
             NGUIToolsAOE.AdjustDepth(go, diff);
@@ -270,9 +270,7 @@ public abstract class EffectBase : IDisposable
     public void Play(Transform parent, Vector3 pos, Vector3? scale = null, Quaternion? rotation = null)
     {
         if (!isInit) { Initialize(parent); }
-        // The start SE plays here, and Play() plays it again at its own start, so with a start
-        // name set this overload plays it twice.
-        if (!string.IsNullOrEmpty(startSEEventName)) { SoundManager.Instance.PlaySE(startSEEventName); }
+        // The start SE is played by Play() at its own start.
         Spawn(parent, pos, scale, rotation);
         Play();
     }
@@ -286,7 +284,6 @@ public abstract class EffectBase : IDisposable
     public void Play(Transform parent, List<NGUIToolsAOE.AnchorSetting> anchors)
     {
         if (!isInit) { Initialize(parent); }
-        if (!string.IsNullOrEmpty(startSEEventName)) { SoundManager.Instance.PlaySE(startSEEventName); }
         Spawn(parent, anchors);
         Play();
     }
@@ -302,7 +299,6 @@ public abstract class EffectBase : IDisposable
     public void Play(Transform parent, Vector3 pos, string eventName, Vector3? scale = null, Quaternion? rotation = null)
     {
         if (!isInit) { Initialize(parent); }
-        if (!string.IsNullOrEmpty(startSEEventName)) { SoundManager.Instance.PlaySE(startSEEventName); }
         Spawn(parent, pos, scale, rotation);
         Play(eventName);
     }
@@ -384,7 +380,7 @@ public abstract class EffectBase : IDisposable
         // flag, set before Stop, ends that loop.
         if (isAlreadyDispose) { return; }
         isAlreadyDispose = true;
-        Stop();
+        if (isInit) { Stop(); }
         // Returns the object only when the ResourceManager still lists it as in use, so a second
         // release is avoided.
         if (null != go && ResourceManager.IsContainsUsed(go))
