@@ -230,6 +230,8 @@ public class FriendBattleInviteDialog : UISceneNode
 	private void OnValidationTextError(DialogType dialogType, params string[] dialogParams)
 	{
 		var texts = GetDialogText(dialogType, dialogParams);
+		string currentValue = this.input.value;
+		UISceneManager.Instance.RemoveScreen(false);
 
 		Game.Instance.Launcher.Launch(UISceneManager.Instance.ForceCloseLoadingIndicatorScreen(() =>
 		{
@@ -239,7 +241,7 @@ public class FriendBattleInviteDialog : UISceneNode
 				text0: texts.B,
 				callback: (index) =>
 				{
-					CheckStartInvite(this.input.value);
+					CheckStartInvite(currentValue);
 				}
 			);
 		}));
