@@ -72,7 +72,8 @@ public sealed class GuideSelectDeckMemberCommand : AbstractGuideObjectiveCommand
 		target = GetTapEffectTarget(deckIndex);
 		if(target == null)
 		{
-			throw new UnityEngine.UnityException("target is null...check page index! > " + deckIndex);
+			HideEffect();
+			return;
 		}
 
 		var tapEffectPosition = target.localPosition;
