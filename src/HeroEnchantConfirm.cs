@@ -81,7 +81,8 @@ public class HeroEnchantConfirm : UISceneNode
 		AddResourceCell("icon-gold", set.Gold.ToString(),2);
 		AddResourceCell("icon-stone", set.Stone.ToString(),3);
 		
-		// Only the resource grid is repositioned here.
+		// Both the item grid and the resource grid are repositioned here.
+		spentGird.Reposition();
 		costSpentGird.Reposition();
 		
 	}
