@@ -993,8 +993,11 @@ public class HeroListScreen : UISceneNode, IGuideObjectiveNode
         lastViewedHeroIndex = centerIndex;
         ArrowButtonSetBright();
 
-        // If GetHeroData returned null above, data is null when this line runs.
-        HeroTextureLoad(data.Hero);
+        // Skipped when GetHeroData returned null above.
+        if (data != null)
+        {
+            HeroTextureLoad(data.Hero);
+        }
     }
 
     private void OnHeroClick(int index)
