@@ -646,7 +646,7 @@ namespace Home
                 UISceneManager.Instance.ResourcesUI.RefreshProgressBars();
                 this.PlayEffect("BuildComp", 2f);
                 this.Change(4, false);
-                this.buildingObject.LoadAssetBundle(DMUtility.GetBuildingGraphic(buildData.BuildingClassId, buildData.CivilizationAge, buildData.CivilizationId));
+                this.buildingObject.LoadAssetBundle(DMUtility.GetBuildingGraphic(buildData.BuildingClassId, buildData.CivilizationAge, buildData.CivilizationGraphicId));
                 this.UpdateAStarPath();
                 if (HomeTopUI.Instance != null)
                 {
