@@ -28,10 +28,10 @@ public static class LayerConst
 	// LayerMask
 	public static int DefaultMask = 0;
 	/// <summary>
-	/// Set to 1 directly, which is the same as 1 &lt;&lt; 1 for TransparentFX; DefaultMask is 0,
+	/// Set to 1 &lt;&lt; TransparentFX; DefaultMask is 0,
 	/// unlike 1 &lt;&lt; Default.
 	/// </summary>
-	public static int TransparentFXMask = 1;
+	public static int TransparentFXMask = 1 << TransparentFX;
 	public static int IgnoreRaycastMask = 1 << IgnoreRaycast;
 	public static int WaterMask = 1 << Water;
 	public static int DebugMask = 1 << Debug;
@@ -80,8 +80,8 @@ public static class LayerConst
 		"Untagged",
 		"Untagged",
 		"BuildingArea",
-		"Untagged",
-		"Untagged",
+		"EnemyCharacter",
+		"EnemyBuilding",
 		"Untagged",
 		"Technology",
 		"Untagged",
