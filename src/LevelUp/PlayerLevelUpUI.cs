@@ -92,10 +92,13 @@ namespace LevelUp
       // The building-limit title is hidden when no building's limit increased.
       this.buildingLimitTitle.SetActive(param.BuildingItems.Count > 0);
 
-      // If the background is already reserved, the load request and texture assignment are
-      // skipped.
+      // If the background is already reserved, the load request is skipped and the cached
+      // texture is assigned directly.
       if (ResourceManager.ReserveIfContains("ui-background.unity3d|bg-window-player"))
+      {
+        this.backgroundTexture.mainTexture = ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-player", Daughters.CategoryEnum.BattleResult);
         return;
+      }
 
       // 背景のリクエスト.
       ResourceManager.AddLoadRequest<Texture2D>(
