@@ -303,6 +303,7 @@ public class LocalPushService
         List<string> noticeIDs = GetNoticeIDList();
 
         // 予約している通知リストに指定したIDを追加する。
+        noticeIDs.RemoveAll(s => s == id.ToString());
         noticeIDs.Add(id.ToString());
 
         // 4つを越える通知が予約されている場合先頭から削除する。
