@@ -267,7 +267,13 @@ public class MapCamera : MonoBehaviour
 		if (!canUpdatePosition)
 			return;
 		canUpdatePosition = false;
-		this.transform.localPosition = ClipPosition(ConvWorldToLocal(targetPosition));
+		if (moveForTargetClip)
+			CachedTransform.localPosition = ClipPosition(ConvWorldToLocal(targetPosition));
+		else
+			CachedTransform.position = targetPosition;
+		ChangeZoom(autoZoomTargetDistance);
+		prevTargetPosition = null;
+		cameraEasing = null;
 
 		if (moveCompCallback != null)
 		{
@@ -413,6 +419,7 @@ public class MapCamera : MonoBehaviour
 
 		// Places the camera over the origin before cameraOffset is captured from the resulting
 		// position.
+		CameraDistance = DefaultDistance;
 		MoveForTarget(Vector3.zero, 0);
 		cameraOffset = this.transform.localPosition;
 
