@@ -360,8 +360,9 @@ namespace MiniJSON
             {
                 // Parsed JSON numbers are double with a fraction and long without, so a double
                 // unbox is tried first and a long unbox as the fallback; for example 3.5 reads as
-                // 3.5f and 3 reads as 3f. An int or float boxed by AddInt or AddFloat fails both
-                // unboxes and gives 0.
+                // 3.5f and 3 reads as 3f. A float boxed by AddFloat is read as is; an int boxed by
+                // AddInt fails the unboxes and gives 0.
+                if (obj is float) return (float)obj;
                 return (float)(double)obj;
             }
             catch
@@ -385,8 +386,10 @@ namespace MiniJSON
         {
             try
             {
-                // Only a boxed long unboxes; a boxed int from AddInt or a double from parsed JSON
-                // gives 0.
+                // A boxed long, a boxed int from AddInt, or a double from parsed JSON (truncated)
+                // is read; other values give 0.
+                if (obj is int) return (int)obj;
+                if (obj is double) return (int)(double)obj;
                 return (int)(long)obj;
             }
             catch
