@@ -33,7 +33,7 @@ public class UISpriteMask : UISprite {
         
         set {
             // SetTexture is called only when the mask actually differs from the current one.
-            if (value != customMaterial.GetTexture("_Mask")) {
+            if (value != CustomMaterial.GetTexture("_Mask")) {
                 CustomMaterial.SetTexture("_Mask", value);
             }
         }
@@ -278,8 +278,9 @@ public class UITextureAdvanceMask : UITextureAdvance
     }
     
     #region ignore Daughters
-    private void OnEnabled()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         // Loads the shared mask material synchronously, with a lifetime tied to level change.
         ResourceManager.AddLoadRequest<Material>("UI/Material/TwoTextureMask", Daughters.PriorityEnum.Synchronous, Daughters.LifeTimeEnum.OnLevelChange);
         material = ResourceManager.Get<Material>("UI/Material/TwoTextureMask", Daughters.CategoryEnum.Default);
