@@ -128,16 +128,16 @@ public class NGUITweenEffect : EffectBase
             return false;
         }
 
-        // A UITweener disables itself when it finishes, so the first disabled tween means the
-        // effect has ended.
+        // A UITweener disables itself when it finishes, so the effect has ended once every
+        // tween is disabled.
         for (int i = 0, max = tweens.Count; i < max; i++)
         {
-            if (!tweens[i].enabled)
+            if (tweens[i].enabled)
             {
-                return true;
+                return false;
             }
         }
-        return false;
+        return tweens.Count > 0;
     }
 
     /// <summary>
