@@ -64,10 +64,11 @@ public class ObjectiveCell : MonoBehaviour
 				case Sisters.GameElementType.hero:
 					spriteRewards[i].atlas = LoadThumbnailHelper.Get(reward.Graphic, Daughters.CategoryEnum.Objective);
 					break;
-				// Any reward type not listed above, including building or alliance types, throws
-				// here and stops the row from being set up.
+				// Any reward type not listed above, including building or alliance types, hides
+				// its slot and the row setup continues.
 				default:
-					throw new UnityException("unhandled game element type in objective rewards");
+					goRewards[i].SetActive(false);
+					continue;
 				}
 
 				spriteRewards[i].spriteName = reward.Graphic;
