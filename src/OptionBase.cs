@@ -207,7 +207,7 @@ public class OptionBase : UISceneNode {
       this.openPlatformServiceWindow = false;
       if (!SocialServiceManager.PlatformGameService.IsSignedIn) {
         // 連携URL経由でのアプリ復帰時にサインインしていない場合はスイッチを戻す
-        this.OnPlatformServiceChange ();
+        this.OnPlatformServiceChangeCallback ();
       }
     }
   }
