@@ -297,6 +297,7 @@ public class PlatformGameServiceCommand : DataLinkableServiceCommandBase, IPlatf
             })
             .OnFailureReport(error =>
             {
+                onFinish(reportedIds);
             })
             .Execute();
     }
