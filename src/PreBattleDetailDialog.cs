@@ -63,10 +63,16 @@ public class PreBattleDetailDialog : MonoBehaviour {
             this.rewardLabel.text = Model.Instance.D.UIDicMapping.Get(rewardTitleKey);
         }
 
+        this.isOpen = true;
         this.StartCoroutine(this.FadeDialog(true));
     }
 
     public void OnCloseClick() {
+        if (!this.isOpen) {
+            return;
+        }
+        this.isOpen = false;
+        this.StopAllCoroutines();
         this.StartCoroutine(this.FadeDialog(false));
     }
 
