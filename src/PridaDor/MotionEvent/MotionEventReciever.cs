@@ -188,6 +188,10 @@ namespace PridaDor.MotionEvent{
 			// The numeric EffectType from the data is cast straight to the enum.
 			EffectType effectType = (EffectType)eventData.EffectType;
 			retEffect = MotionEventUtility.EffectCtrl.GetEffectInstance(effectType, eventData.AssetPath, category);
+			if (retEffect == null) {
+				Destroy(root.gameObject);
+				return retEffect;
+			}
 			// エフェクト再生
 			if (effectType == EffectType.Animator) {
                 // The scale is multiplied by the node's world scale; for example a lossy scale of
