@@ -26,9 +26,12 @@ public class PromotionIndicator : MonoBehaviour {
             if (i < remainBattleCount) {
                 indicator.transform.GetChild(0).gameObject.SetActive(true);
                 // Effects are only appended in index order. A slot whose effect was disposed to
-                // null and is then active again reaches Play on a null entry.
+                // null and is then active again gets a new effect.
                 if (i == this.winEffect.Count) {
-                    this.winEffect.Add(new Effect("Effects/Online/online007/online007_prefab", CategoryEnum.PreBattle));
+                    this.winEffect.Add(null);
+                }
+                if (this.winEffect[i] == null) {
+                    this.winEffect[i] = new Effect("Effects/Online/online007/online007_prefab", CategoryEnum.PreBattle);
                     this.winEffect[i].Spawn(indicator.transform, Vector3.zero, null, null);
                     this.winEffect[i].SetDepth(indicator.depth + 2);
                 }
