@@ -252,10 +252,10 @@ public class SecretBoxMovie : UISceneNode
 
     private void SkipCurrentAnimator(Animator anim)
     {
-        // Playing the current state of layer 0 at its length in seconds jumps the animator to the
+        // Playing the current state of layer 0 at normalized time 1 jumps the animator to the
         // end of that clip.
         var stateInfo = anim.GetCurrentAnimatorStateInfo(0);
-        float time = stateInfo.length;
+        float time = 1f;
         anim.Play(stateInfo.nameHash, 0, time);
     }
 
