@@ -630,6 +630,7 @@ public class SecretBoxScreen : UISceneNode {
 	private void OnBuyClick() {
 		SecretBoxUIHelper.Use(activeSecretBox, () => {
 			Cleanup();
+			DestroySmoke();
 			secretBoxes = Model.Instance.D.SecretBoxService.GetActiveSecretBoxes();
 			activeSecretBox = SelectPrimarySecretBox(secretBoxes);
 			UISceneManager.Instance.ProcessLoadingIndicatorCommand(
