@@ -222,6 +222,8 @@ public class ShopPurchaseDialog : UISceneNode
              this.contentNameLabel1.text = iPackItems[0].CommodityName;
              this.contentValueLabel1.text = GetAmountFormatByPack(iPackItems[0]);   
              this.contentBottomLine1.SetActive(true);
+             this.contentContainer2.SetActive(false);
+             this.contentBottomLine2.SetActive(false);
              if (iPackItems.Count > 1)
              {
                 this.contentContainer2.SetActive(true);
