@@ -280,9 +280,10 @@ public class DeckSoldierListContent : HomeHorizontalListContentBase
 
     private SoldierSortType GetSortType(int sort, SortDialog.SortOrder order)
     {
-        // Indexes follow the order of the entries in SoldierListContentBase.SortColumnSetting; 0
-        // and any unknown index fall back to SortAsc, whatever the order.
-        switch (sort)
+        // Case numbers are the positions of the entries in SoldierListContentBase.SortColumnSetting
+        // plus one, as in SoldierListContentBase.GetSortType; any unknown index falls back to
+        // SortAsc.
+        switch (sort + 1)
         {
             case 1:
                 return order == SortDialog.SortOrder.Asc

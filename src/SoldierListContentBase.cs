@@ -283,12 +283,12 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
     }
 
     /// <summary>
-    /// Case numbers are positions in the status column. Index 0, the "SORT_ID" cell, matches no
-    /// case and falls to the default SortAsc. Case 1 is labelled soldier and returns an ID sort.
+    /// Case numbers are positions in the status column plus one. Index 0, the "SORT_ID" cell,
+    /// matches case 1, which is labelled soldier and returns an ID sort.
     /// </summary>
     protected DataModel.TroopsClasses.SoldierSortType GetSortType(int sort, SortDialog.SortOrder order)
     {
-        switch (sort)
+        switch (sort + 1)
         {
             case 1: //ソート:兵士
                 return order == SortDialog.SortOrder.Asc ?

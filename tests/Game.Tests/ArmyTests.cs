@@ -143,6 +143,30 @@ public class ArmyTests
 		}
 	}
 
+	// The barracks' soldier list, once the spearman (HP 120) is unlocked beside the militia (100),
+	// sorted from its sort dialog by HP (the cell's first tap: highest first) lists the spearman
+	// first.
+	[Fact]
+	public void SoldierListSortsByTheStatusChosen()
+	{
+		string dir = NewDir();
+		GameServer.Server server = null;
+		try {
+			server = Built(dir);
+			G.technologyTree.GetTechnology(20).Unlock();
+			Touch(20);
+			TapUntil("OnTrainClick", Current<HomeHorizontalListUI>);
+			TapUntil("OnSortButtonClick", Current<SortDialog>);
+			Tap("OnClick HP");
+			TapUntil("OnSelectedClick", Current<HomeHorizontalListUI>);
+			Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle, "screens still");
+			Assert.Equal(new[] { "槍兵", "民兵" }, UISceneManager.Instance.Current.GetComponentsInChildren<UILabel>()
+				.Where(l => l.name == "nameLabel" && (l.text == "槍兵" || l.text == "民兵")).OrderBy(l => l.transform.position.x).Select(l => l.text));
+		} finally {
+			LoginFixture.Stop(server, dir);
+		}
+	}
+
 	// A technology unlocked from its cell: a tap shows it, a second its unseal dialog.
 	static void Unlock(string cell, int technologyId)
 	{
