@@ -97,7 +97,7 @@ public class  SoldierViewDetailDialogItem : SoldierDetailDialogItem
 		}
 
 		// 入手できる首都の文明
-		List<int> useCivilizations = new List<int>(this.soldier.Technology.BelongsToCivilizations);
+		List<int> useCivilizations = this.soldier.Technology == null ? new List<int>() : new List<int>(this.soldier.Technology.BelongsToCivilizations);
 
 		// 特定の文明のみ使用できるので確認ポップアップ
 		if (useCivilizations.Count == 1 && Model.Instance.D.City.PlayerCivilization.CurrentCivilization.CivilizationID != useCivilizations[0])
