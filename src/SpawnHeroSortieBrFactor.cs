@@ -100,6 +100,7 @@ public class SpawnHeroSortieBrFactor : MonoBehaviour
 			}
 			else
 			{
+				sprite.cachedGameObject.SetActive(true);
 				sprite.spriteName = string.Format("txt-num-{0}", rate % 10);
 			}
 
