@@ -57,6 +57,7 @@ public class SqliteConnection : SqliteBase {
 		var preparedStatement = Prepare(connection, query);
 		var result = sqlite3_step(preparedStatement);
 		if (result != SQLITE_DONE) {
+			Finalize(preparedStatement);
 			throw new Exception("Could not execute SQL statement.");
 		}
 		Finalize(preparedStatement);
