@@ -172,8 +172,8 @@ namespace Startup.LoginBonus.View
         }
 
         /// <summary>
-        /// Same layout as Open but tinted with grayoutColor. The hero atlas is not set here, so it
-        /// keeps whatever the prefab or an earlier Open left.
+        /// Same layout as Open but tinted with grayoutColor. The hero atlas is set before the
+        /// sprite name, as in Open.
         /// </summary>
         private void Show()
         {
@@ -200,6 +200,7 @@ namespace Startup.LoginBonus.View
                 this.bonusHeroBack.color = this.grayoutColor;
                 this.bonusHeroBack.MarkAsChanged();
                 this.bonusHero.enabled = true;
+                this.bonusHero.atlas = LoadThumbnailHelper.Get(this.item.SpriteName, Daughters.CategoryEnum.LoginBonus);
                 this.bonusHero.spriteName = this.item.SpriteName;
                 this.bonusHero.color = this.grayoutColor;
                 this.bonusHero.MarkAsChanged();
