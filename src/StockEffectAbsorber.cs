@@ -57,14 +57,16 @@ public class StockEffectAbsorber : MonoBehaviour {
 			if(useEasing) {
 				particles[i].position = Vector3.Lerp(particles[i].position, absorberPos,
 				                                     Time.deltaTime * GoTweenUtils.easeFunctionForType(easeType, null)(elapsedTime, 0f,movePower, 1f));
-				// elapsedTime advances once per particle, not once per frame.
-				elapsedTime += Time.deltaTime;
 			} else {
 				particles[i].position = Vector3.Lerp(particles[i].position, absorberPos, Time.deltaTime * movePower);
 			}
 
 			// Adds a constant-speed step toward the target on top of the lerp.
 			particles[i].position += (absorberPos - particles[i].position).normalized * Time.deltaTime * moveFixed;
+		}
+		// elapsedTime advances once per frame, not once per particle.
+		if(useEasing) {
+			elapsedTime += Time.deltaTime;
 		}
 		subEffect.SetParticles(particles, np);
 	}
