@@ -75,7 +75,7 @@ public class TargetEffect : UnityEngine.MonoBehaviour
 	{
 		// For heroes the world rotation is reset every frame, so the marker stays upright no
 		// matter how its parent turns.
-		if ( isHero )
+		if ( isHero && effect != null )
 		{
 			effect.CachedTransform.rotation = Quaternion.identity;
 		}
