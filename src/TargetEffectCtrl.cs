@@ -13,6 +13,8 @@ public class TargetEffectCtrl
 
 	private System.Collections.Generic.IList<Battle.DisplayObject> battleConditionTargets = new System.Collections.Generic.List<Battle.DisplayObject>();
 
+	private System.Collections.Generic.IList<Battle.DisplayObject> visitedTargets = new System.Collections.Generic.List<Battle.DisplayObject>();
+
 	private System.Collections.Generic.IList<string> targetHeroModelKey = new System.Collections.Generic.List<string>();
 
 	private System.Action onAllAnimationPlayEnd;
@@ -58,6 +60,14 @@ public class TargetEffectCtrl
 			}
 		}
 		battleConditionTargets.Clear();
+		foreach (Battle.DisplayObject visitedTarget in visitedTargets)
+		{
+			if (!(visitedTarget == null) && !(visitedTarget.CampaignTargetEffect == null))
+			{
+				visitedTarget.CampaignTargetEffect.Delete();
+			}
+		}
+		visitedTargets.Clear();
 	}
 
 	/// <summary>
@@ -69,6 +79,7 @@ public class TargetEffectCtrl
 		currentTarget = null;
 		targetHeroModelKey.Clear();
 		battleConditionTargets.Clear();
+		visitedTargets.Clear();
 	}
 
 	public bool CreateWinTargetEffect(BattleModel.BattleWinLoseCondition winCondition, System.Action allAnimationPlayCallback, System.Action allCameraMoveEndCallback)
@@ -348,6 +359,7 @@ public class TargetEffectCtrl
 		{
 			currentTarget = battleConditionTargets[0];
 			battleConditionTargets.RemoveAt(0);
+			visitedTargets.Add(currentTarget);
 			Battle.BattleCamera component = UnityEngine.Camera.main.GetComponent<Battle.BattleCamera>();
 			// Set before MoveForTarget so a skip request can reach the camera while it moves. The
 			// completion callback clears the flag.
@@ -474,9 +486,12 @@ public class TargetEffectCtrl
 			BattleModel.BattleBuildingModel battleBuildingModel = buildingModels[i];
 			if (IsTargetBuilding(battleBuildingModel, isPlayerBuilding, optionalCondition))
 			{
-				// The display object is added as returned by GetDisplayObject. The lose paths skip
-				// null entries, but the win paths use this list as it is.
-				list.Add(Battle.DisplayObject.GetDisplayObject(battleBuildingModel));
+				// Buildings without a display object are skipped, so the list holds no null entries.
+				Battle.DisplayObject displayObject = Battle.DisplayObject.GetDisplayObject(battleBuildingModel);
+				if (displayObject != null)
+				{
+					list.Add(displayObject);
+				}
 			}
 		}
 		return list;
