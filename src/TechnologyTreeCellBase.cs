@@ -470,7 +470,7 @@ public class TechnologyTreeCellBase : MonoBehaviour
 				if ( relation.Top )
 				{
 					activeTLine.gameObject.SetActive( true );
-					activeTLine.transform.localPosition = new Vector3( 0, cellCenterPosition.y + LineMargine, 0);
+					activeTLine.transform.localPosition = new Vector3( 0, cellCenterPosition.y - LineMargine, 0);
 					// The margin lets the vertical active line overlap the horizontal one where
 					// they cross, so the junction shows no gap.
 					activeTLine.height = (int)(CellOffset.y / 2f - cellCenterPosition.y) + LineMargine;
@@ -479,7 +479,7 @@ public class TechnologyTreeCellBase : MonoBehaviour
 				if ( relation.Bottom )
 				{
 					activeBLine.gameObject.SetActive( true );
-					activeBLine.transform.localPosition = new Vector3( 0, cellCenterPosition.y - LineMargine, 0);
+					activeBLine.transform.localPosition = new Vector3( 0, cellCenterPosition.y + LineMargine, 0);
 					activeBLine.height = (int)(CellOffset.y / 2f + cellCenterPosition.y) + LineMargine;
 				}
 
@@ -648,7 +648,7 @@ public class TechnologyTreeCellBase : MonoBehaviour
 					// top <-> bottom is translate
 					activeTLine.gameObject.SetActive( true );
 					// For the vertical T shapes, the top line is shifted down by the margin and
-					// the bottom line up by it, the reverse of CROSS.
+					// the bottom line up by it, as in CROSS.
 					activeTLine.transform.localPosition = new Vector3(0, cellCenterPosition.y - LineMargine,0);
 					activeTLine.height = (int)(CellOffset.y / 2f - cellCenterPosition.y) + LineMargine;
 				}
