@@ -133,7 +133,7 @@ public class TechnologyTreeDialogBase : MonoBehaviour {
 	BattleBuildingBasic FindBattleBuildingLVDown(BattleBuildingBasic building) {
 		// Returns null when the required technology is already unlocked, so the detail view shows
 		// no lower-level comparison.
-		if (building.RequiredTechnology.IsUnlocked)
+		if (building == null || building.RequiredTechnology.IsUnlocked)
 			return null;
 
 		ITechnology technology = building.RequiredTechnology.FindUnlockedTechnologyLVDown();
@@ -147,7 +147,7 @@ public class TechnologyTreeDialogBase : MonoBehaviour {
 	int FindSoldierLVDown(int soldierId) {
 		ISoldier soldier = Model.Instance.D.DeckService.GetSoldierBasic(soldierId);
 		ITechnology technology = soldier.Technology;
-		if (technology.IsUnlocked)
+		if (technology == null || technology.IsUnlocked)
 			return -1;
 
 		ITechnology technologyLVDown = technology.FindUnlockedTechnologyLVDown();
@@ -159,7 +159,7 @@ public class TechnologyTreeDialogBase : MonoBehaviour {
 
 	//兵器の技術LVDownを取得
 	WeaponSiegeBasic FindWeaponLVDown(WeaponSiegeBasic weapon) {
-		if (weapon.RequiredTechnology.IsUnlocked)
+		if (weapon == null || weapon.RequiredTechnology.IsUnlocked)
 			return null;
 
 		ITechnology technology = weapon.RequiredTechnology.FindUnlockedTechnologyLVDown();
