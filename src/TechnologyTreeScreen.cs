@@ -430,7 +430,7 @@ public class TechnologyTreeScreen : UISceneNode
         if (!tree.UpdateTree())
         {
             tree.Dispose();
-            tree.Setup(EfLoader, selectCategory, parent, SetupCategoryDetail, false);
+            tree.Setup(EfLoader, selectCategory, transform, SetupCategoryDetail, false);
         }
 
         SetupCategoryDetail();
