@@ -62,8 +62,7 @@ public sealed class TutorialBattleSelectBuildingCommand : AbstractTutorialComman
 
         Vector3 pos = TargetBuildingModel.CenterPosition;
 
-        // The camera moves in to MinDistance, but the size maths below uses MaxDistance, so the
-        // highlight is scaled as if seen from the far distance.
+        // The camera moves in to MinDistance, and the size maths below uses the same distance.
         cameraCtrl.MoveAndZoomForTarget(
             pos, cameraCtrl.MinDistance, 350, false,
             () =>
@@ -74,7 +73,7 @@ public sealed class TutorialBattleSelectBuildingCommand : AbstractTutorialComman
                 // なお、計算ではZ軸回転はないことを前提とする。
 
                 // カメラの視界角度を考慮した、1Pixelあたりの長さ
-                float lengthPerPixel = (2 * cameraCtrl.MaxDistance * Mathf.Tan((camera.fieldOfView * 0.5f) * Mathf.Deg2Rad)) / Screen.height;
+                float lengthPerPixel = (2 * cameraCtrl.MinDistance * Mathf.Tan((camera.fieldOfView * 0.5f) * Mathf.Deg2Rad)) / Screen.height;
 
                 // 注目対象（ここでは建物）のコライダーサイズから、NGUIオブジェクトのワールド単位でのサイズに変換する
                 var collider = obj.GetComponentInChildren<BoxCollider>();
