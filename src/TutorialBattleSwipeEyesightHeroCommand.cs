@@ -254,7 +254,7 @@ public sealed class TutorialBattleSwipeEyesightHeroCommand: AbstractTutorialComm
 		
 		// A move target closer than 50 units (compared as 2500 squared) counts as no move, so the
 		// player must swipe again.
-		if (Vector3.SqrMagnitude(TargetHeroObject.ManualMovePosition.Value - TargetHeroObject.transform.position) < 50 * 50) {
+		if (hero != TargetHeroObject || Vector3.SqrMagnitude(TargetHeroObject.ManualMovePosition.Value - TargetHeroObject.transform.position) < 50 * 50) {
 			TargetHeroObject.ClearMoveAnchor();
 			return false;
 		}

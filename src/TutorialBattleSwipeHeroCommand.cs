@@ -231,7 +231,7 @@ public sealed class TutorialBattleSwipeHeroCommand: AbstractTutorialCommand
 		
 		// Moves under 50 units (2500 squared) are rejected, and the anchor is cleared so the hero
 		// stays put.
-		if (Vector3.SqrMagnitude(TargetHeroObject.ManualMovePosition.Value - TargetHeroObject.transform.position) < 50 * 50) {
+		if (hero != TargetHeroObject || Vector3.SqrMagnitude(TargetHeroObject.ManualMovePosition.Value - TargetHeroObject.transform.position) < 50 * 50) {
 			TargetHeroObject.ClearMoveAnchor();
 			Battle.BattleBaseCtrl.Instance.TutorialInput = false;
 			return false;
