@@ -203,9 +203,9 @@ public class TutorialBattleSwipeSelectEnemyHeroCommand: AbstractTutorialCommand
 			return false;
 		}
 		// ターゲットキャラ以外は受け付けない
-		if(!(bool)(TargetHeroObject.PickupTarget as Hero)){
-			// When the swipe ends on no hero, the camera swipe is paused and the end event is
-			// never forwarded, so no order is issued.
+		if((TargetHeroObject.PickupTarget as Hero) != TargetEnemyHeroObject){
+			// When the swipe ends on anything but the chosen enemy, the camera swipe is paused and
+			// the end event is never forwarded, so no order is issued.
 			battleCamera.PauseSwipe(true);
 			BattleUITargetCursor.CloseAll();
 			return false;
