@@ -65,8 +65,8 @@ public class TutorialSelectTechnologyCellFromCivillzationCommand : AbstractTutor
         // A zero size gives no tap area, so the step only waits and takes no tap.
         SetTapArea(position, Vector3.zero);
 
-        // The tile offset is subtracted here, unlike the other tile step, which adds it.
-        cameraCtrl.Move(target.CenterObject.parent.localPosition - target.CenterObject.localPosition, cameraCtrl.MinScale, snap: false, focus: false);
+        // The tile offset is added here, as in the other tile step.
+        cameraCtrl.Move(target.CenterObject.parent.localPosition + target.CenterObject.localPosition, cameraCtrl.MinScale, snap: false, focus: false);
 	}
 
     /// <summary>
