@@ -15,7 +15,7 @@ public class TutorialUI : MonoBehaviour
 {
     /// <summary>
     /// Set in Awake and cleared in OnDestroy, so it is null while no tutorial object exists; Show
-    /// dereferences it whenever IsShow is true.
+    /// checks it for null whenever IsShow is true.
     /// </summary>
     public static TutorialUI Instance { get; private set; }
     public bool IsPause { get; private set; }
@@ -784,7 +784,7 @@ public class TutorialUI : MonoBehaviour
         ITutorialNode node = UISceneManager.Instance.Current;
         if (TutorialUI.IsShow)
         {
-            if (!TutorialUI.Instance.gameObject.activeSelf)
+            if (TutorialUI.Instance != null && !TutorialUI.Instance.gameObject.activeSelf)
             {
                 TutorialUI.Instance.SetUp(node);
                 TutorialUI.Instance.gameObject.SetActive(true);
