@@ -13,11 +13,6 @@ public class EffectManager
     /// </summary>
     private IDictionary<IList<string>, UIEffectLoader> loaders;
 
-    /// <summary>
-    /// Callbacks passed for a loader that was still loading; run from Update once it has loaded.
-    /// </summary>
-    private IDictionary<IList<string>, List<Action<UIEffectLoader>>> pendingCallbacks = new Dictionary<IList<string>, List<Action<UIEffectLoader>>>();
-
     private static EffectManager instance;
     /// <summary>
     /// エフェクトマネージャインスタンス
@@ -51,16 +46,13 @@ public class EffectManager
     {
         if (this.loaders.ContainsKey(paths))
         {
-            // Calls back at once if the existing loader has loaded; otherwise the callback is kept
-            // and run from Update when loading ends. It is not the loader's own endLoaded.
+            // Calls back at once if the existing loader has loaded; otherwise the callback joins
+            // the loader's own endLoaded and runs when loading ends.
             UIEffectLoader existing = this.loaders[paths];
-            if (!existing.IsLoaded)
-            {
-                if (!this.pendingCallbacks.ContainsKey(paths)) this.pendingCallbacks.Add(paths, new List<Action<UIEffectLoader>>());
-                this.pendingCallbacks[paths].Add(endLoaded);
-                return;
-            }
-            endLoaded.Invoke(existing);
+            if (existing.IsLoaded)
+                endLoaded.Invoke(existing);
+            else
+                existing.AddEndLoaded(endLoaded);
             return;
         }
 
@@ -95,12 +87,6 @@ public class EffectManager
         foreach (var loader in tmpDict) {
             // まだ、ロード中ならスキップ
             if (!loader.Value.IsLoaded) continue;
-
-            if (this.pendingCallbacks.ContainsKey(loader.Key)) {
-                List<Action<UIEffectLoader>> callbacks = this.pendingCallbacks[loader.Key];
-                this.pendingCallbacks.Remove(loader.Key);
-                foreach (var callback in callbacks) callback.Invoke(loader.Value);
-            }
 
             // EffectLoaderが破棄要件を満たしていたらインスタンスリストから除く
             if (loader.Value.IsAlreadyDispose) {

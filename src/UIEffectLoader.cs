@@ -58,6 +58,14 @@ public class UIEffectLoader : IDisposable
     }
 
     /// <summary>
+    /// Adds a callback that runs with endLoaded when loading ends.
+    /// </summary>
+    public void AddEndLoaded(Action<UIEffectLoader> callback)
+    {
+        this.endLoaded += callback;
+    }
+
+    /// <summary>
     /// EffectBaseの継承クラスのすべてのUpdateメソッドを呼びだす.
     /// </summary>
     public void Update()
