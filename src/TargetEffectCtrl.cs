@@ -52,7 +52,7 @@ public class TargetEffectCtrl
 			}
 		}
 		targetHeroModelKey.Clear();
-		foreach (Battle.DisplayObject battleConditionTarget in battleConditionTargets)
+		foreach (Battle.DisplayObject battleConditionTarget in System.Linq.Enumerable.Concat(battleConditionTargets, visitedTargets))
 		{
 			if (!(battleConditionTarget == null) && !(battleConditionTarget.CampaignTargetEffect == null))
 			{
@@ -60,13 +60,6 @@ public class TargetEffectCtrl
 			}
 		}
 		battleConditionTargets.Clear();
-		foreach (Battle.DisplayObject visitedTarget in visitedTargets)
-		{
-			if (!(visitedTarget == null) && !(visitedTarget.CampaignTargetEffect == null))
-			{
-				visitedTarget.CampaignTargetEffect.Delete();
-			}
-		}
 		visitedTargets.Clear();
 	}
 
