@@ -266,20 +266,7 @@ public class MapCamera : MonoBehaviour
 	{
 		if (!canUpdatePosition)
 			return;
-		canUpdatePosition = false;
-		if (moveForTargetClip)
-			CachedTransform.localPosition = ClipPosition(ConvWorldToLocal(targetPosition));
-		else
-			CachedTransform.position = targetPosition;
-		ChangeZoom(autoZoomTargetDistance);
-		prevTargetPosition = null;
-		cameraEasing = null;
-
-		if (moveCompCallback != null)
-		{
-			moveCompCallback();
-			moveCompCallback = null;
-		}
+		FinishMove();
 	}
 
 	////////////////////////////////////////////////
@@ -765,25 +752,7 @@ public class MapCamera : MonoBehaviour
 		// Completion snaps to the exact target so drift from the last partial step never remains.
 		if (rate >= 1f)
 		{
-			if (moveForTargetClip)
-				CachedTransform.localPosition = ClipPosition(ConvWorldToLocal(targetPosition));
-			else
-				CachedTransform.position = targetPosition;
-
-			canUpdatePosition = false;
-			// Zoom is finished from autoZoomTargetDistance; MoveForTarget sets start and target to
-			// the current distance so a plain move keeps the zoom unchanged.
-			ChangeZoom(autoZoomTargetDistance);
-			// Clearing this lets the next move to the same spot restart its timer instead of
-			// reusing an old start time.
-			prevTargetPosition = null;
-			if (moveCompCallback != null)
-			{
-				moveCompCallback();
-				moveCompCallback = null;
-			}
-			// Easing applies to one move only; the next move is linear unless it asks again.
-			cameraEasing = null;
+			FinishMove();
 		}
 		else
 		{
@@ -795,5 +764,29 @@ public class MapCamera : MonoBehaviour
 			else
 				CachedTransform.position = target;
 		}
+	}
+
+	// Ends the move where it was going, on its last frame or at a skip.
+	private void FinishMove()
+	{
+		if (moveForTargetClip)
+			CachedTransform.localPosition = ClipPosition(ConvWorldToLocal(targetPosition));
+		else
+			CachedTransform.position = targetPosition;
+
+		canUpdatePosition = false;
+		// Zoom is finished from autoZoomTargetDistance; MoveForTarget sets start and target to
+		// the current distance so a plain move keeps the zoom unchanged.
+		ChangeZoom(autoZoomTargetDistance);
+		// Clearing this lets the next move to the same spot restart its timer instead of
+		// reusing an old start time.
+		prevTargetPosition = null;
+		if (moveCompCallback != null)
+		{
+			moveCompCallback();
+			moveCompCallback = null;
+		}
+		// Easing applies to one move only; the next move is linear unless it asks again.
+		cameraEasing = null;
 	}
 }
