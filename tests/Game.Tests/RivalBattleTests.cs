@@ -45,10 +45,7 @@ public class RivalBattleTests : IDisposable
 	[Fact]
 	public void RaidInterceptRivalsWinAndHonorRanking()
 	{
-		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
-		server = WorldMapPlay.Start(dir);
-		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the graphics' word");
-		WorldMapPlay.TapShown("OnButton0Click");
+		StartAtHome();
 		Assert.False(Player.Scenes.Tap("OnClickBattleRob"), "no raid: its button hidden");
 		WorldMapPlay.TapShown("menuButton");
 		WorldMapPlay.TapShown("OnRankingClick");
@@ -70,9 +67,7 @@ public class RivalBattleTests : IDisposable
 
 		int keeper = WorldMapPlay.Keeper(dir);
 		ServiceTests.EndTutorial();	// its soldiers' pool filled
-		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
-		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
-		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+		Win(tester);
 
 		WorldMapPlay.Device(dir, "client");
 		LoginFixture.Until(() => Player.Scenes.Screens().Any(s => s is BattleRobCutin) && G.battleRobService.CanBattleRob(), "the raid's cut-in on Home");
@@ -119,9 +114,7 @@ public class RivalBattleTests : IDisposable
 		Assert.Equal(EasyTutorialType.ARENA, (EasyTutorialType)(G.personDataService.EasyTutorialProgress ?? 0) & EasyTutorialType.ARENA);
 		Action beat = () => {
 			ServiceTests.Device(dir, "keeper", keeper);
-			ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
-			Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
-			ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+			Win(tester);
 			WorldMapPlay.Device(dir, "client");
 		};
 		beat();
@@ -152,10 +145,7 @@ public class RivalBattleTests : IDisposable
 	[Fact]
 	public void RaidRunOutOnItsPreparationLeavesTheCityEventsGoing()
 	{
-		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
-		server = WorldMapPlay.Start(dir);
-		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the graphics' word");
-		WorldMapPlay.TapShown("OnButton0Click");
+		StartAtHome();
 		WorldMapPlay.WorldMap();
 		WorldMapPlay.Campaign(CampaignDifficulty.easy);
 		WorldMapPlay.Fight(false);
@@ -164,9 +154,7 @@ public class RivalBattleTests : IDisposable
 		int tester = G.playerService.ID;
 		WorldMapPlay.Keeper(dir);
 		ServiceTests.EndTutorial();
-		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
-		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
-		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
+		Win(tester);
 		WorldMapPlay.Device(dir, "client");
 		LoginFixture.Until(() => WorldMapPlay.Screen().Contains("button battleRobButton: 残り"), "the raid's button and countdown");
 		WorldMapPlay.TapShown("OnClickBattleRob");
@@ -177,6 +165,25 @@ public class RivalBattleTests : IDisposable
 		WorldMapPlay.TapUntil("tapButton", () => WorldMapPlay.Current is UIHomeScene, "Home after the loss");
 		G.city.Build(3, 2, 6);
 		LoginFixture.Until(() => WorldMapPlay.Screen().Contains("bar obj002_prefab"), "the guide objective cleared");
+	}
+
+	// "Tester" at Home after the city tutorial, its graphics' word closed, the server's clock after
+	// the dominance event.
+	void StartAtHome()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", "2029-06-01T00:00:00Z");
+		server = WorldMapPlay.Start(dir);
+		LoginFixture.Until(() => WorldMapPlay.Current is UICommonDialog, "the graphics' word");
+		WorldMapPlay.TapShown("OnButton0Click");
+	}
+
+	// The device's player beats the player tester in an async battle, as its preparation and its
+	// battle's end report it.
+	static void Win(int tester)
+	{
+		ServiceTests.Await<bool>(done => G.battleSrvc.LoadRivalInfo(tester, () => done(true)));
+		Assert.True(ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportStart(tester, false, 41, new System.Collections.Generic.List<int>(), done, null, null)));
+		ServiceTests.Await<bool>(done => G.battleSrvc.AsyncReportFinish(BattleFinishReason.WIN_BUILD, 100, () => done(true), null));
 	}
 
 	// The raid's expected loss, which the intercept's preparation shows over it the first time,
