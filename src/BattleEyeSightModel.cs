@@ -173,19 +173,7 @@ public class BattleEyeSightModel : MonoBehaviour
             // not keep the ratio below 1. Example: 100 cells, 10 invalid, 45 visible gives 45 / 90
             // = 0.5.
             var total = MaxBlockNum - InvalidBlockNum;
-            var visibleInvalid = 0;
-            var both = (byte)(BlockStatus.Visible | BlockStatus.Invalid);
-            for (int x = 0; x < BattleMapModel.EyesightMassWidth; x++)
-            {
-                for (int y = 0; y < BattleMapModel.EyesightMassHeight; y++)
-                {
-                    if ((block[x, y].Status & both) == both)
-                    {
-                        visibleInvalid++;
-                    }
-                }
-            }
-            return OpenRatio = (float)(VisibleBlockNum - visibleInvalid) / (float)total;
+            return OpenRatio = (float)VisibleBlockNum / (float)total;
         }
 
         /// <summary>
@@ -228,14 +216,15 @@ public class BattleEyeSightModel : MonoBehaviour
             }
 
             // Only a real bit change marks the cell dirty and moves the counters, so reopening a
-            // visible cell never counts twice toward VisibleBlockNum.
+            // visible cell never counts twice toward VisibleBlockNum, which counts only the
+            // visible cells that are not invalid.
             if (currentStatus == block[x, y].Status)
             {
                 return false;
             }
             // 更新対象
             block[x, y].IsUpdate = true;
-            if (targetStatus == BlockStatus.Visible)
+            if (targetStatus == BlockStatus.Visible && !GetBlockStatus(x, y, BlockStatus.Invalid))
             {
                 if (flag)
                 {   // 可視
@@ -255,6 +244,10 @@ public class BattleEyeSightModel : MonoBehaviour
                 else
                 {
                     --InvalidBlockNum;
+                }
+                if (GetBlockStatus(x, y, BlockStatus.Visible))
+                {
+                    VisibleBlockNum += flag ? -1 : 1;
                 }
             }
             return true;
