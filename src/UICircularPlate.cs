@@ -394,7 +394,9 @@ public class UICircularPlate : UICircularList {
 		if(autoRotateRemainingTime <= 0){
 			// Move one item past the current center. CenterOn resets this timer through
 			// UpdateChildPosition only when the rotation actually changes.
-			CenterOn(Range.center + 1, false);
+			if(isLoop || Range.center + 1 < MaxItemIndex){
+				CenterOn(Range.center + 1, false);
+			}
 		}
 	}
 	#endregion
