@@ -453,14 +453,14 @@ public class UICircularScrollview : UICircularList
 							pos.x = target.localPosition.x + itemSize.x;
 							child.localPosition = pos;
 							listDirty = true;
-							// After moving a slot, sorted order changes. i becomes 0, and then ++i
-							// resumes at 1, rechecking the list against the re-sorted order.
-							i=0;
+							// After moving a slot, sorted order changes. i becomes -1, and then ++i
+							// resumes at 0, rechecking the list against the re-sorted order.
+							i=-1;
 						}else{
 							pos.y = target.localPosition.y - itemSize.y;
 							child.localPosition = pos;
 							listDirty = true;
-							i=0;
+							i=-1;
 						}
 						item.Index = lastItem.Index + 1;
 					}
@@ -484,12 +484,12 @@ public class UICircularScrollview : UICircularList
 							pos.x = target.localPosition.x - itemSize.x;
 							child.localPosition = pos;
 							listDirty = true;
-							i=0;
+							i=-1;
 						}else{
 							pos.y = target.localPosition.y + itemSize.y;
 							child.localPosition = pos;
 							listDirty = true;
-							i=0;
+							i=-1;
 						}
 						item.Index = lastItem.Index - 1;
 					}
