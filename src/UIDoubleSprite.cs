@@ -168,12 +168,12 @@ public class UIDoubleSprite : UIBasicSprite
         }
         set
         {
-            // Same sequence as atlasA: a null value throws when its texture is read.
+            // Same sequence as atlasA, but a null value clears the shader texture.
             if (mAtlasB != value)
             {
                 RemoveFromPanel();
                 mAtlasB = value;
-                mMaterial.SetTexture(ShaderPropTexB, value.texture);
+                mMaterial.SetTexture(ShaderPropTexB, value != null ? value.texture : null);
                 mSpriteBSet = false;
                 mSpriteB = null;
 
@@ -403,6 +403,7 @@ public class UIDoubleSprite : UIBasicSprite
     /// <param name="cols">a list to add corresponding color values to</param>
     public override void OnFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)
     {
+        bool filledA = false;
         // Ensure we have atlas and sprite
         if ((mAtlasA != null) && (GetAtlasSpriteA() != null))
         {
@@ -452,6 +453,7 @@ public class UIDoubleSprite : UIBasicSprite
             uvs.Add(new Vector2(tempDrawUVA.x, tempDrawUVA.w));
             uvs.Add(new Vector2(tempDrawUVA.z, tempDrawUVA.w));
             uvs.Add(new Vector2(tempDrawUVA.z, tempDrawUVA.y));
+            filledA = true;
 
             // With A alone, four white colours keep one colour per vertex so the mesh lists stay
             // the same length.
@@ -470,7 +472,7 @@ public class UIDoubleSprite : UIBasicSprite
 
         // This block adds colours only; B's quad reuses A's vertices, and B's placement goes to
         // the shader as a UV rectangle.
-        if ((mAtlasB != null) && (GetAtlasSpriteB() != null))
+        if (filledA && (mAtlasB != null) && (GetAtlasSpriteB() != null))
         {
             // texture dimensions
             Texture tex = mAtlasB.spriteMaterial.mainTexture;
@@ -487,8 +489,8 @@ public class UIDoubleSprite : UIBasicSprite
 
                 // calculate padding on atlas A if it's defined
                 float paddingA_Left = 0f, paddingA_Bottom = 0f, paddingA_Right = 0f, paddingA_Top = 0f;
-                // A's padding is scaled into widget units the same way drawingDimensionsA does, so
-                // B is cropped to A's visible area.
+                // A's padding, rounded as in drawingDimensionsA, is taken as a share of A's padded
+                // size and scaled to B's size in B's atlas pixels, so B is cropped to A's visible area.
                 if (mSpriteA != null)
                 {
                     paddingA_Left = mSpriteA.paddingLeft;
@@ -506,8 +508,8 @@ public class UIDoubleSprite : UIBasicSprite
                     {
                         if ((w & 1) != 0) ++paddingA_Right;
                         if ((h & 1) != 0) ++paddingA_Top;
-                        invW = 1f / w * mWidth;
-                        invH = 1f / h * mHeight;
+                        invW = 1f / w * mSpriteB.width;
+                        invH = 1f / h * mSpriteB.height;
                     }
 
                     paddingA_Left *= invW;
