@@ -11,6 +11,7 @@ public class UIHitAlphaTest : MonoBehaviour
 	private bool pressed;
 	private GameObject pressedObj;
 	private float distance;
+	private static int lastClickFrame = -1;
 	
 	/// <summary>
 	/// Minimum pixel alpha that counts as a hit.
@@ -32,6 +33,11 @@ public class UIHitAlphaTest : MonoBehaviour
 		if (!pressed && Input.GetMouseButtonDown(0))
 		{
             pressed = true;
+			if (lastClickFrame == Time.frameCount)
+			{
+				return;
+			}
+			lastClickFrame = Time.frameCount;
 			
 			Vector3 mousePosition = Input.mousePosition;
 			Ray ray = UICamera.mainCamera.ScreenPointToRay(mousePosition);
@@ -55,7 +61,7 @@ public class UIHitAlphaTest : MonoBehaviour
 				IHitAlphaTest alphaTest = hit.transform.GetComponent(typeof(IHitAlphaTest)) as IHitAlphaTest;
 				if (alphaTest == null)
 				{
-					return;
+					continue;
 				}
 				
 				Vector3 hitPosition = hit.transform.transform.InverseTransformPoint(hit.point);                
@@ -90,7 +96,7 @@ public class UIHitAlphaTest : MonoBehaviour
                     // Atlas rows count down from the top but texture pixels count up from the
                     // bottom, so the sprite's y is flipped. Atlas height 512, sprite y 100, height
                     // 50, v.y 10 gives row 512 - 100 - 50 + 10 = 372.
-                    Vector2 p = new Vector2(v.x, sp.atlas.texture.height - uisd.y - uisd.height + v.y);
+                    Vector2 p = new Vector2(uisd.x + v.x, sp.atlas.texture.height - uisd.y - uisd.height + v.y);
                     Color c = tex2d.GetPixel(Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.y));
 
                     if (c.a >= threshold)
