@@ -98,10 +98,11 @@ public sealed class UIJITCircularContent : UIJITContentBase
                     continue;
 
                 float distance = Vector3.SqrMagnitude(child.position - window);
-                if (distance < compare)
+                int cellIndex = cells.FindIndex(c => c.cachedTransform == child);
+                if (distance < compare && cellIndex >= 0)
                 {
                     compare = distance;
-                    centerIndex = i;
+                    centerIndex = cellIndex;
                 }
                 ++cellCount;
             }
@@ -447,10 +448,11 @@ public sealed class UIJITCircularContent : UIJITContentBase
                     continue;
 
                 float distance = Vector3.SqrMagnitude(child.position - window);
-                if (distance < compare)
+                int cellIndex = cells.FindIndex(c => c.cachedTransform == child);
+                if (distance < compare && cellIndex >= 0)
                 {
                     compare = distance;
-                    centerIndex = i;
+                    centerIndex = cellIndex;
                 }
                 ++cellCount;
             }
