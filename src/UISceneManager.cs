@@ -612,7 +612,7 @@ public class UISceneManager
         // LoadingCount at 1, so isDone stays false and the spinner stays up.
         instance.apiCmd.LoadingCount++;
 
-        if (instance.apiCmd.LoadingCount > 1) {
+        if (instance.apiCmd.LoadingCount > 1 || instance.loadingIndicatorCmd.ContainsKey(instance.apiCmd)) {
             return instance.kurukuru;
         }
 
