@@ -112,6 +112,10 @@ public class WorldMapPinCtrl : MonoBehaviour
     /// <param name="category">カテゴリーモデル</param>
     public void SetCurrentPin(ICampaignCategory category)
     {
+        if (null == this.viewingCategoryData || this.viewingCategoryData.CampaignCategoryID != category.CampaignCategoryID)
+        {
+            this.ResetCurrentPin();
+        }
         this.OpenCategory(category);
     }
 
