@@ -64,16 +64,15 @@ public class YesNoUI : MonoBehaviour
 	{
 		if(distance == ButtonDistance.far)
 		{
-			// The x value comes from the constant, but y and z are copied from the world position
-			// into localPosition. This assumes the parent has no offset on those axes.
-			this.yesButton.transform.localPosition = new Vector3(YES_NO_BUTTON_DISTANCE_FAR, this.yesButton.transform.position.y, this.yesButton.transform.position.z);
+			// The x value comes from the constant, and y and z are kept from the current localPosition.
+			this.yesButton.transform.localPosition = new Vector3(YES_NO_BUTTON_DISTANCE_FAR, this.yesButton.transform.localPosition.y, this.yesButton.transform.localPosition.z);
 			// The no button sits mirrored on the negative side of x.
-			this.noButton.transform.localPosition = new Vector3(-YES_NO_BUTTON_DISTANCE_FAR, this.noButton.transform.position.y, this.noButton.transform.position.z);
+			this.noButton.transform.localPosition = new Vector3(-YES_NO_BUTTON_DISTANCE_FAR, this.noButton.transform.localPosition.y, this.noButton.transform.localPosition.z);
 		}
 		else
 		{
-			this.yesButton.transform.localPosition = new Vector3(YES_NO_BUTTON_DISTANCE_NORMAL, this.yesButton.transform.position.y, this.yesButton.transform.position.z);
-			this.noButton.transform.localPosition = new Vector3(-YES_NO_BUTTON_DISTANCE_NORMAL, this.noButton.transform.position.y, this.noButton.transform.position.z);
+			this.yesButton.transform.localPosition = new Vector3(YES_NO_BUTTON_DISTANCE_NORMAL, this.yesButton.transform.localPosition.y, this.yesButton.transform.localPosition.z);
+			this.noButton.transform.localPosition = new Vector3(-YES_NO_BUTTON_DISTANCE_NORMAL, this.noButton.transform.localPosition.y, this.noButton.transform.localPosition.z);
 		}
 	}
 }

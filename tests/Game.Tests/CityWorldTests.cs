@@ -8,10 +8,10 @@ public class CityWorldTests
 {
 	// A new player builds the statue in the city tutorial; the graphics notice that follows keeps the
 	// city's buttons out of reach until its OK; a mill from the build list (the top bar's chat off
-	// while it is placed), dragged off the statue where it is picked up, is built. The player
-	// touches the statue by name (its menu opens) and moves it (the city's buttons, off meanwhile,
-	// take no tap), putting it down where it stood: a change in the city, which leaving the game
-	// (pause) saves, as the server applies the move.
+	// while it is placed, its yes button beside it at the button's own height), dragged off the statue
+	// where it is picked up, is built. The player touches the statue by name (its menu opens) and moves
+	// it (the city's buttons, off meanwhile, take no tap), putting it down where it stood: a change in
+	// the city, which leaving the game (pause) saves, as the server applies the move.
 	// Started again on the same data, the header's menu button opens the menu.
 	[Fact]
 	public void PauseSavesAChangeAndTheMenuOpensAfterARestart()
@@ -32,6 +32,8 @@ public class CityWorldTests
 			LoginFixture.TapUntil("OnExecuteClick 製粉所", () => Home.HomeCtrl.Instance.CurrentStatus == Home.HomeCtrl.Status.MoveBuilding);
 			Player.Scenes.Run(20);
 			Assert.False(Player.Scenes.Tap("OnClickChatButton"), "the top bar's buttons are off while a building is placed");
+			UnityEngine.Transform yes = UnityEngine.Object.FindObjectOfType<YesNoUI>().transform.Find("yesButton");
+			Assert.Equal(new UnityEngine.Vector3(80, 0, 0), yes.localPosition);
 			Assert.True(Player.Scenes.Drag(-4, 0), "the mill dragged off the statue, where it was picked up");
 			Player.Scenes.Run(20);
 			Assert.True(Player.Scenes.Tap("OnYesButton"));
