@@ -90,19 +90,18 @@ public sealed class UIJITCircularContent : UIJITContentBase
             int centerIndex = 0;
             float compare = float.MaxValue;
             Vector3 window = PickingPoint();
-            for (int i = 0, childCount = cachedTransform.childCount, cellCount = 0; i < childCount; ++i)
+            for (int i = 0, childCount = cells.Count, cellCount = 0; i < childCount; ++i)
             {
-                Transform child = cachedTransform.GetChild(i);
+                Transform child = cells[i].cachedTransform;
 
                 if (child.gameObject.activeInHierarchy == false)
                     continue;
 
                 float distance = Vector3.SqrMagnitude(child.position - window);
-                int cellIndex = cells.FindIndex(c => c.cachedTransform == child);
-                if (distance < compare && cellIndex >= 0)
+                if (distance < compare)
                 {
                     compare = distance;
-                    centerIndex = cellIndex;
+                    centerIndex = i;
                 }
                 ++cellCount;
             }
@@ -440,19 +439,18 @@ public sealed class UIJITCircularContent : UIJITContentBase
             int centerIndex = 0;
             float compare = float.MaxValue;
             Vector3 window = PickingPoint();
-            for (int i = 0, childCount = cachedTransform.childCount, cellCount = 0; i < childCount; ++i)
+            for (int i = 0, childCount = cells.Count, cellCount = 0; i < childCount; ++i)
             {
-                Transform child = cachedTransform.GetChild(i);
+                Transform child = cells[i].cachedTransform;
 
                 if (child.gameObject.activeInHierarchy == false)
                     continue;
 
                 float distance = Vector3.SqrMagnitude(child.position - window);
-                int cellIndex = cells.FindIndex(c => c.cachedTransform == child);
-                if (distance < compare && cellIndex >= 0)
+                if (distance < compare)
                 {
                     compare = distance;
-                    centerIndex = cellIndex;
+                    centerIndex = i;
                 }
                 ++cellCount;
             }
