@@ -8,10 +8,11 @@ public class CityWorldTests
 {
 	// A new player builds the statue in the city tutorial; the graphics notice that follows keeps the
 	// city's buttons out of reach until its OK; a mill from the build list (the top bar's chat off
-	// while it is placed, its yes button beside it at the button's own height), dragged off the statue
-	// where it is picked up, is built. The player touches the statue by name (its menu opens) and moves
-	// it (the city's buttons, off meanwhile, take no tap), putting it down where it stood: a change in
-	// the city, which leaving the game (pause) saves, as the server applies the move.
+	// while it is placed), dragged off the statue where it is picked up, is built. The player
+	// touches the statue by name (its menu opens) and moves it (the city's buttons, off meanwhile,
+	// take no tap), putting it down where it stood: a change in the city, which leaving the game
+	// (pause) saves, as the server applies the move.
+	// While the mill is placed, its yes button stands beside it at the button's own height.
 	// Started again on the same data, the header's menu button opens the menu.
 	[Fact]
 	public void PauseSavesAChangeAndTheMenuOpensAfterARestart()
