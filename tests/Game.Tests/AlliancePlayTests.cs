@@ -187,6 +187,7 @@ public class AlliancePlayTests : IDisposable
 		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && !Labels().Contains("hello from the other"));
 		Tap("OnCommentButtonClick");
 		Assert.True(Player.Scenes.Type("hello all"));
+		LoginFixture.Until(() => UnityEngine.Object.FindObjectsOfType<AllianceBbsCellCtrl>().Any(row => row.GetComponentsInChildren<UILabel>().Any(l => l.text == "hello all")), "the comment on the board");	// the send's reply refills the rows, so a row is picked only after it
 		TapRow<AllianceBbsCellCtrl>("Tester", "OnResourceReplyClick", Shows<UICommonDialog>);
 		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle);	// the list fetched again
 		Assert.Equal(food - 30, G.playerService.Food);
