@@ -92,10 +92,12 @@ public class AlliancePlayTests : IDisposable
 		return G.allianceService.MyAlliance.id;
 	}
 
-	// The row of a list that shows the player of that name, tapped where its handler is.
+	// The row of a list that shows the player of that name, tapped where its handler is once no
+	// request's indicator keeps a tap off, as its reply may fill the rows again.
 	static void TapRow<T>(string player, string handler, Func<bool> done) where T : MonoBehaviour
 	{
 		LoginFixture.RunUnpaced(20);
+		LoginFixture.Until(() => UISceneManager.Instance.State == UISceneManager.StateEnum.Idle, "no indicator before " + handler);
 		T row = UnityEngine.Object.FindObjectsOfType<T>().First(c => c.GetComponentsInChildren<UILabel>().Any(l => l.text == player));
 		typeof(T).GetMethod(handler).Invoke(row, null);
 		LoginFixture.Until(done, "after " + handler + " of " + player);
@@ -187,7 +189,6 @@ public class AlliancePlayTests : IDisposable
 		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && !Labels().Contains("hello from the other"));
 		Tap("OnCommentButtonClick");
 		Assert.True(Player.Scenes.Type("hello all"));
-		LoginFixture.Until(() => UnityEngine.Object.FindObjectsOfType<AllianceBbsCellCtrl>().Any(row => row.GetComponentsInChildren<UILabel>().Any(l => l.text == "hello all")), "the comment on the board");	// the send's reply refills the rows, so a row is picked only after it
 		TapRow<AllianceBbsCellCtrl>("Tester", "OnResourceReplyClick", Shows<UICommonDialog>);
 		Banner("OnButton1Click", () => Shows<AllianceBbsCtrl>() && UISceneManager.Instance.State == UISceneManager.StateEnum.Idle);	// the list fetched again
 		Assert.Equal(food - 30, G.playerService.Food);
