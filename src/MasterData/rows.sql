@@ -861,7 +861,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CITY_BUILDING_MARKETPLACE_TRADE_FINISH_DES', 'Traded.', '交換しました。', NULL, NULL),
   ('CITY_ERROR_MARKETPLACE_SET_AMOUNT_DES', 'Set an amount to give.', '交換する量を設定してください。', NULL, NULL),
   ('CITY_ERROR_MARKETPLACE_SET_AMOUNT_OK', 'OK', 'OK', NULL, NULL);
--- Army, civilization and heroes (issue 22; ids 20-39): a training building, two soldiers and two
+-- Army, civilization and heroes (ids 20-39): a training building, two soldiers and two
 -- siege weapons, three ages with their costs and effects, civilization levels, a technology tree,
 -- three heroes to start with for each civilization, hero levels and caps, enchant items, and the
 -- costs of a merge.
@@ -1870,7 +1870,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_FRIENDLY', 'Friendship', '交流', NULL, NULL),
   ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD', 'Rewards', '報酬', NULL, NULL),
   ('SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_HIGH_RANKER', 'Top ranks', '上位', NULL, NULL);
--- Shop, profile, friends and the secret box (issue 26; ids 100-119, items 1000-1199).
+-- Shop, profile, friends and the secret box (ids 100-119, items 1000-1199).
 -- The bundles of the secret box's draw (its effects) and of a drawn hero's detail.
 INSERT INTO asset_bundle_list_m (platform, filename, filesize, hash, asset_bundle_upload_history_id) VALUES
   (2, 'effect-secretbox.unity3d', 1024, '', 1),
@@ -2373,7 +2373,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ERROR_DIALOG_PURCHASE_MAINTENANCE', 'The store is under maintenance.', 'ストアはメンテナンス中です。', NULL, NULL),
   ('ERROR_DIALOG_PURCHASE_MAINTENANCE_OK', 'OK', 'OK', NULL, NULL);
 
--- Account link and platform achievements (issue 28; ids 140-159).
+-- Account link and platform achievements (ids 140-159).
 -- The platform's achievements: the Britons' empire built to its first and to its second age.
 INSERT INTO achievement_m (achievement_m_id, achievement_type, custom_value, incremental_value, google_play_id, game_center_id) VALUES
   (140, 1, 1, 1, 'build_empire_1_age_1', 'build_empire_1_age_1'),
@@ -2738,7 +2738,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CAMPAIGN_BATTLE_DATA_CHECK_CONDITION_CHECK_TOUCH_SCREEN', 'Tap the screen', '画面をタップ', NULL, NULL),
   ('BATTLE_AI_AUTO_ON', 'Auto ON', 'オートON', NULL, NULL),
   ('BATTLE_AI_AUTO_OFF', 'Auto OFF', 'オートOFF', NULL, NULL);
--- Alliances (issue 24, ids 60-79): the words of another alliance's profile reopened after an
+-- Alliances (ids 60-79): the words of another alliance's profile reopened after an
 -- application and of an application made before the cool-down after leaving has run out.
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
   ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_INDICATE', 'ALLIANCE_SEARCH_ALLIANCE_RECRUIT_INDICATE'), ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_ON', 'ALLIANCE_SEARCH_ALLIANCE_RECRUIT_ON'),
@@ -2750,7 +2750,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('ALLIANCE_SEARCH_ALLIANCE_RECRUIT_OFF', 'Closed', '募集停止中', NULL, NULL),
   ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_DES', 'You left an alliance a short while ago: apply again a little later.', '同盟を抜けたばかりです。しばらくしてから申請してください。', NULL, NULL),
   ('ALLIANCE_ERROR_DIALOG_RESIGN_LIMIT_OK', 'OK', 'OK', NULL, NULL);
--- The city (issue 21, ids 3-19): the second age's models of the town centre, the mill and the
+-- The city (ids 3-19): the second age's models of the town centre, the mill and the
 -- lumber camp in the first civilization's style (an age reached draws the buildings of its
 -- civilization at that age), and the words of an exterior change (a civilization never chosen,
 -- the question before a change).
@@ -2792,7 +2792,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('HERO_DETAIL_BONUS_PARAMETER_SPEARMAN', 'Spearmen', '槍兵', NULL, NULL),
   ('HERO_DETAIL_BONUS_PARAMETER_CAVALRY', 'Cavalry', '騎兵', NULL, NULL),
   ('HERO_DETAIL_BONUS_PARAMETER_ARCHER', 'Archers', '弓兵', NULL, NULL);
--- World map (issue 23: treasure, chronicle, dominance, resumed battles, boost items; ids 50-59,
+-- World map (treasure, chronicle, dominance, resumed battles, boost items; ids 50-59,
 -- items 500-599). The boost items for gems from the preparation screen (and the item shop).
 INSERT INTO shop_commodity_m (id, shop_type, shop_title, description, release_start, release_end, game_element_type, element_m_id, cost_type, default_cost, buying_limit, num_days_reset_limit, commodity_amount, newcomer_hours, graphic, atlas) VALUES
   (50, 2, 'ITEM_NAME_400', 'ITEM_DESCRIPTION_400', 0, 2000000000, 10, 400, 1, 5, 0, NULL, 1, 0, 'item-boost-resource', 1),
@@ -2884,7 +2884,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('TIME_RELATIVE_DISPLAY_CONDITION_H_M', '{0} hours {1} minutes', '{0}時間{1}分', NULL, NULL),
   ('TIME_RELATIVE_DISPLAY_CONDITION_D', '{0} days', '{0}日', NULL, NULL),
   ('TIME_RELATIVE_DISPLAY_CONDITION_D_H', '{0} days {1} hours', '{0}日{1}時間', NULL, NULL);
--- Battles (issue 23, ids 40-49): the words of the honor ranking from the menu (refused before the
+-- Battles (ids 40-49): the words of the honor ranking from the menu (refused before the
 -- first async win) and of a raid's intercept.
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
   ('CITY_ERROR_RANKING_BEFORE_OPEN_DES', 'CITY_ERROR_RANKING_BEFORE_OPEN_DES'),
@@ -2912,11 +2912,11 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('DOMINANCE_RANK_BOARD_HIGHSCORE_RANK_TAB', 'High score', 'ハイスコア', NULL, NULL),
   ('DOMINANCE_RANK_BOARD_CLEAR_TIME_RANK_TAB', 'Clear time', 'クリアタイム', NULL, NULL),
   ('DOMINANCE_RANK_BOARD_CLASS_CHANGE_BUTTON', 'Divisions', 'クラス切替', NULL, NULL);
--- Battles (issue 23): the advice a lost async battle shows before its end is reported.
+-- Battles: the advice a lost async battle shows before its end is reported.
 INSERT INTO lose_text_m (graphic, dic_key) VALUES ('tips-lose-40', 'BATTLE_LOSE_TEXT_40');
 INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('BATTLE_LOSE_TEXT_40', 'Train more soldiers and level up your heroes before the next battle.', '次の合戦の前に兵士を訓練し、武将のレベルを上げましょう。', NULL, NULL);
--- Alliances (issue 24): the words of a lost battle's tips buttons (a lost revenge's way back to
+-- Alliances: the words of a lost battle's tips buttons (a lost revenge's way back to
 -- the city) and of the class's resource bonus that a revenge's result shows (percent).
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES
   ('CAMPAIGN_LOSE_CITY', 'CAMPAIGN_LOSE_CITY'),
@@ -2928,7 +2928,7 @@ INSERT INTO dic_m (dic_key, en, ja, zht, ko) VALUES
   ('CAMPAIGN_LOSE_WORLD_MAP', 'To the world map', 'ワールドマップへ', NULL, NULL),
   ('BATTLE_LOSE_RESULT_BUTTON', 'To the result', '結果へ', NULL, NULL),
   ('BATTLE_RESULT_RESOUCE_BONUS_TEXT', 'Class bonus +{0}%', 'クラスボーナス +{0}%', NULL, NULL);
--- Battles (issue 23): the words of a dominance battle's result ({0} a rate or base points, {1} a
+-- Battles: the words of a dominance battle's result ({0} a rate or base points, {1} a
 -- rate), of the event's daily and ranking rewards and rankings ({0} the division), and of a change
 -- of rivals refused while the event is on.
 INSERT INTO ui_dic_mapping_m (ui_key, dic_key) VALUES

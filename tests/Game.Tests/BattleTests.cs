@@ -8,7 +8,7 @@ using F = BattleFixture;
 
 public class BattleTests
 {
-	// Issue 13: a campaign battle's model from its start to the result its conditions decide, by
+	// A campaign battle's model from its start to the result its conditions decide, by
 	// the target falling or by the time limit running out (lost, or won where surviving wins).
 	[Theory]
 	[InlineData(false, true, BattleFinishType.Win, BattleFinishReason.WIN_SOLDIER)]
