@@ -778,8 +778,8 @@ namespace Home
 
         private void ExecMove()
         {
-            bool is2 = this.buildingObject.CanBuild();
-            if (is2)
+            bool canBuild = this.buildingObject.CanBuild();
+            if (canBuild)
             {
                 base.baseObject.SetTintSilhouetteColor(this.tintActiveColor, this.silhouetteActiveColor);
                 buildingManager.BuildGuide.ChangeGuideColor(BuildGuideCtrl.GuideColor.Blue);
@@ -790,7 +790,7 @@ namespace Home
                 buildingManager.BuildGuide.ChangeGuideColor(BuildGuideCtrl.GuideColor.Red);
             }
             // Yes needs a valid spot, a cleared tutorial and no asset bundle still loading.
-            this.buildingObject.YesNoUI.SetEnableButton(is2, Model.Instance.D.PlayerService.IsTutorialClear && !this.buildingObject.IsLoadAssetBundle);
+            this.buildingObject.YesNoUI.SetEnableButton(canBuild, Model.Instance.D.PlayerService.IsTutorialClear && !this.buildingObject.IsLoadAssetBundle);
         }
 
         private void InitTrain()
@@ -855,23 +855,23 @@ namespace Home
         {
             IOtherBuilding building = Util.SearchTownCenter();
             int buildingSize = Model.Instance.D.City.GetBuildingSize(building.BuildingClassId);
-            Vector3 vector = Util.ConvTileToWorldPos(building.X, building.Y);
+            Vector3 tilePos = Util.ConvTileToWorldPos(building.X, building.Y);
             // Offset to the footprint center: half of size times 10 world units per axis, for
             // example 20 units for a size-4 building.
-            Vector3 vector2 = new Vector3(((float)buildingSize) * 10f * 0.5f, 0f, ((float)buildingSize) * 10f * 0.5f);
+            Vector3 centerOffset = new Vector3(((float)buildingSize) * 10f * 0.5f, 0f, ((float)buildingSize) * 10f * 0.5f);
             Vector3 position = HomeCtrl.Instance.CameraCtrl.transform.position;
             Vector3 normalized = Vector3.Normalize((Vector3)(HomeCtrl.Instance.CameraCtrl.transform.rotation * Vector3.forward));
-            Vector3 vector5 = (vector + vector2) - (normalized * HomeCtrl.Instance.CameraCtrl.CameraDistance);
+            Vector3 cameraDestination = (tilePos + centerOffset) - (normalized * HomeCtrl.Instance.CameraCtrl.CameraDistance);
             // The move time is limited by the squared distance in world units, so a short pan
             // finishes sooner. For example, a squared distance of 400 gives a time of 400, under
             // the cap.
-            float sqrMagnitude = (vector5 - position).sqrMagnitude;
+            float sqrMagnitude = (cameraDestination - position).sqrMagnitude;
             int time = AgeEvolveCameraMoveTime;
             if (((int)time) > sqrMagnitude)
             {
                 time = (int)sqrMagnitude;
             }
-            HomeCtrl.Instance.CameraCtrl.MoveForTarget(vector + vector2, time, new Action(this.OnCameraMove), true, false);
+            HomeCtrl.Instance.CameraCtrl.MoveForTarget(tilePos + centerOffset, time, new Action(this.OnCameraMove), true, false);
         }
 
         private void OnCameraMove()

@@ -270,13 +270,13 @@ namespace Home
 			float low = -1;
 			int lowId = 0;
 			foreach (var kvp in result) {
-				float num = kvp.Value;
+				float soldierCount = kvp.Value;
 				if (low < 0) {
-					low = num;
+					low = soldierCount;
 					lowId = kvp.Key;
 				} else {
-					if (num < low) {
-						low = num;
+					if (soldierCount < low) {
+						low = soldierCount;
 						lowId = kvp.Key;
 					}
 				}
@@ -407,17 +407,17 @@ namespace Home
 			Dictionary<int, float> resultLayer1 = new Dictionary<int, float>();
 			List<float> notCreateRateList = new List<float>();
 			foreach (KeyValuePair<int, float> kvp in soldierRate) {
-				int num = 0;
+				int figureCount = 0;
 				if (totalSoldier < SOLDIER_MAX_NUM * yardNum) {
-					num = (int)(kvp.Value * totalSoldier);
+					figureCount = (int)(kvp.Value * totalSoldier);
 				} else {
 					float per = kvp.Value * SOLDIER_MAX_NUM * yardNum;
-					num = (int)per;
-					resultLayer1.Add(kvp.Key, per - num);
-					notCreateRateList.Add(per - num);
+					figureCount = (int)per;
+					resultLayer1.Add(kvp.Key, per - figureCount);
+					notCreateRateList.Add(per - figureCount);
 				}
-				if (soldierCounts[kvp.Key] > 0 && num <= 0) num = 1;
-				result.Add(kvp.Key, num);
+				if (soldierCounts[kvp.Key] > 0 && figureCount <= 0) figureCount = 1;
+				result.Add(kvp.Key, figureCount);
 			}
 			int copyNum = 0;
 			foreach (KeyValuePair<int, int> kvp in result) {

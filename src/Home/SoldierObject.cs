@@ -37,24 +37,24 @@ namespace Home
 			IMotionData motionEventData = Model.Instance.D.MotionEventService.GetSoldierMotionEventData(soldierGraphicM.battle_soldier_m_id);
 			string animCtrlName = soldierGraphicM.Graphic;
 			UnitMaterialManager.CreateResult createResult = MaterialManager.CreateUnitModel(assetBundleName, Model.Instance.D.DeckService.GetSoldierGraphicMaster(typeId).SoldierTexture, Model.Instance.D.DeckService.GetSoldierGraphicMaster(typeId).HorseModelType, Model.Instance.D.DeckService.GetSoldierGraphicMaster(typeId).HorseTextureType, gameObject, UnitMaterialManager.ColorType.Blue, 2.4f);
-			SoldierObject obj = gameObject.AddComponent<SoldierObject>();
-			obj.ModelObject = gameObject;
-			obj.BodyObject = createResult.Unit;
-			obj.SetParent(gameObject, null);
-			obj.TypeId = typeId;
-			obj.Horse = createResult.Horse != null;
+			SoldierObject soldier = gameObject.AddComponent<SoldierObject>();
+			soldier.ModelObject = gameObject;
+			soldier.BodyObject = createResult.Unit;
+			soldier.SetParent(gameObject, null);
+			soldier.TypeId = typeId;
+			soldier.Horse = createResult.Horse != null;
 			// Horse renderers are added so that visibility changes cover the mount too.
-			if (obj.Horse) obj.AddRenderer(createResult.Horse.GetComponentsInChildren<Renderer>());
+			if (soldier.Horse) soldier.AddRenderer(createResult.Horse.GetComponentsInChildren<Renderer>());
 
 			// Stays hidden until the animator and controller exist, so no half-set-up model is
 			// drawn.
-			obj.SetVisible(false);
+			soldier.SetVisible(false);
 			yield return weof;
-			obj.InitAnimation("Motions/Motions_Mechanim/AnimatorControllers/" + animCtrlName + "-controller", createResult.Unit, motionEventData);
-			obj.Ctrl = gameObject.AddComponent<SoldierCtrl>();
+			soldier.InitAnimation("Motions/Motions_Mechanim/AnimatorControllers/" + animCtrlName + "-controller", createResult.Unit, motionEventData);
+			soldier.Ctrl = gameObject.AddComponent<SoldierCtrl>();
 			Utility.SetLayerRecursively(gameObject, LayerConst.Character);
-			obj.SetVisible(true);
-			callback(obj);
+			soldier.SetVisible(true);
+			callback(soldier);
 		}
 	}
 }
