@@ -93,10 +93,9 @@ public class RegisterUI : UISceneNode
 	private bool checkName()
 	{
 		DataModel.ITextStatusResult status = Model.Instance.D.TextService.GetNamingStatus(inputArea.value);
-		var text = status.FinalText;
 		// The text service may alter the input, so the field shows FinalText before the status is
 		// judged.
-		inputArea.value = text;
+		inputArea.value = status.FinalText;
 
 		switch (status.Status)
 		{

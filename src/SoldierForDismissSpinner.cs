@@ -85,8 +85,7 @@ public class SoldierForDismissSpinner : ISoldierCountSpinner
 	/// </summary>
 	public int UpdateNumCallback(NodeSpinner spinner)
 	{
-		int flag = 0;
-		return flag;
+		return 0;
 	}
 
 	public void OnClosedClick()

@@ -29,8 +29,7 @@ public class SqliteReader : SqliteBase, IDisposable {
 	/// Decoded as ANSI, and a NULL column gives a null string.
 	/// </summary>
 	public string GetString(int columnIndex) {
-		var text = sqlite3_column_text(preparedStatement, columnIndex);
-		return Marshal.PtrToStringAnsi(text);
+		return Marshal.PtrToStringAnsi(sqlite3_column_text(preparedStatement, columnIndex));
 	}
 	
 	public double GetDouble(int columnIndex) {

@@ -39,8 +39,7 @@ public sealed class TutorialBattleChangeEnemyAICommand : AbstractTutorialCommand
 
         BattleBattalionModel enemyBattalion = BattleBattalionModel.GetOtherBattalion(DataModel.BattleCondition.MyArmy.GroupID);
 
-        var obj = Battle.DisplayObject.GetDisplayObject(enemyBattalion);
-        var battalion = obj as Battle.Battalion;
+        var battalion = Battle.DisplayObject.GetDisplayObject(enemyBattalion) as Battle.Battalion;
         if (battalion != null)
         {
 

@@ -207,8 +207,7 @@ public class TutorialClearScreen : UISceneNode {
 			}
 		}
 
-		string str = string.Format(DMUtility.GetDicMappedString("TUTORIAL_CLEAR_UNLOCKED"), rewardList.Count);
-		unlockStringLabel.text = str;
+		unlockStringLabel.text = string.Format(DMUtility.GetDicMappedString("TUTORIAL_CLEAR_UNLOCKED"), rewardList.Count);
 		
 		titleEffectGO = null;
 		titleEffectGO = ResourceManager.Spawn(TitleEffectPrefabKey, titlePosition.transform, CategoryEnum.Tutorial, false);
