@@ -55,7 +55,7 @@ public sealed class TutorialBattleSelectBuildingCommand : AbstractTutorialComman
         var cameraCtrl = camera.GetComponent<Battle.BattleCamera>();
         UIRoot root = this.effectRoot.transform.root.GetComponent<UIRoot>();
 
-        Battle.DisplayObject obj = Battle.DisplayObject.GetDisplayObject(TargetBuildingModel);
+        Battle.DisplayObject buildingObject = Battle.DisplayObject.GetDisplayObject(TargetBuildingModel);
 
         // 指を動かせないように、タップ領域を最大に設定
         SetTapArea(Vector3.zero, Vector3.zero);
@@ -76,7 +76,7 @@ public sealed class TutorialBattleSelectBuildingCommand : AbstractTutorialComman
                 float lengthPerPixel = (2 * cameraCtrl.MinDistance * Mathf.Tan((camera.fieldOfView * 0.5f) * Mathf.Deg2Rad)) / Screen.height;
 
                 // 注目対象（ここでは建物）のコライダーサイズから、NGUIオブジェクトのワールド単位でのサイズに変換する
-                var collider = obj.GetComponentInChildren<BoxCollider>();
+                var collider = buildingObject.GetComponentInChildren<BoxCollider>();
                 // Converts world units to NGUI units. Example: pixelSizeAdjustment 1 with
                 // lengthPerPixel 0.5 gives 2 NGUI units per world unit.
                 float scaleFactor = root.pixelSizeAdjustment / lengthPerPixel;
@@ -117,8 +117,8 @@ public sealed class TutorialBattleSelectBuildingCommand : AbstractTutorialComman
         {
             // The building's display object is looked up again at tap time rather than kept from
             // SetUp.
-            Battle.DisplayObject obj = Battle.DisplayObject.GetDisplayObject(TargetBuildingModel);
-            obj.OnSimpleTap();
+            Battle.DisplayObject buildingObject = Battle.DisplayObject.GetDisplayObject(TargetBuildingModel);
+            buildingObject.OnSimpleTap();
             return true;
         }
 

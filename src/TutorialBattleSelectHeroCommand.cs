@@ -54,7 +54,7 @@ public sealed class TutorialBattleSelectHeroCommand : AbstractTutorialCommand
         var cameraCtrl = camera.GetComponent<Battle.BattleCamera>();
         UIRoot root = this.effectRoot.transform.root.GetComponent<UIRoot>();
 
-        Battle.DisplayObject obj = Battle.DisplayObject.GetDisplayObject(TargetHeroModel);
+        Battle.DisplayObject heroObject = Battle.DisplayObject.GetDisplayObject(TargetHeroModel);
 
         // 指を動かせないように、タップ領域を最大に設定
         SetTapArea(Vector3.zero, Vector3.zero);
@@ -76,7 +76,7 @@ public sealed class TutorialBattleSelectHeroCommand : AbstractTutorialCommand
                 float lengthPerPixel = (2 * cameraCtrl.CameraDistance * Mathf.Tan((camera.fieldOfView * 0.5f) * Mathf.Deg2Rad)) / Screen.height;
 
                 // 注目対象（ここではユニット）のコライダーサイズから、NGUIオブジェクトのワールド単位でのサイズに変換する
-                var collider = obj.GetComponentInChildren<SphereCollider>();
+                var collider = heroObject.GetComponentInChildren<SphereCollider>();
                 float scaleFactor = root.pixelSizeAdjustment / lengthPerPixel;
                 // A sphere's radius is used as both XZ extents, so the width is radius·√2 times
                 // the scale. Example: radius 10 and scale 2 give about 28.3.
@@ -122,8 +122,8 @@ public sealed class TutorialBattleSelectHeroCommand : AbstractTutorialCommand
                 garrison.DeviateOufOfSelectWithoutGauge();
             }
 
-            Battle.DisplayObject obj = Battle.DisplayObject.GetDisplayObject(TargetHeroModel);
-            obj.OnSimpleTap();
+            Battle.DisplayObject heroObject = Battle.DisplayObject.GetDisplayObject(TargetHeroModel);
+            heroObject.OnSimpleTap();
             return true;
         }
         return false;

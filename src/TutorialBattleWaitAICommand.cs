@@ -120,16 +120,16 @@ public sealed class TutorialBattleWaitAICommand : AbstractTutorialCommand
 
 	private void SetUpAttackMode()
 	{
-		Vector3 vector = Vector3.zero;
+		Vector3 enemyGarrisonPos = Vector3.zero;
 		foreach (BattleGarrisonModel value in BattleGarrisonModel.Garrisons.Values)
 		{
 			if (value.IsEnemyGroup())
 			{
-				vector = value.Position;
+				enemyGarrisonPos = value.Position;
 				break;
 			}
 		}
-		bool flag = false;
+		bool foundEnemyHero = false;
 		foreach (BattleHeroModel heroModel in BattleHeroModel.HeroModels)
 		{
 			if (TargetHeroModel == null && heroModel.IsSortying() && heroModel.IsPlayerGroup())
@@ -138,9 +138,9 @@ public sealed class TutorialBattleWaitAICommand : AbstractTutorialCommand
 			}
 			if (!heroModel.IsPlayerGroup())
 			{
-				if (!flag)
+				if (!foundEnemyHero)
 				{
-					flag = true;
+					foundEnemyHero = true;
 				}
 				if (TargetEnemyHeroModel == null)
 				{
@@ -156,12 +156,12 @@ public sealed class TutorialBattleWaitAICommand : AbstractTutorialCommand
 		{
 			throw new UnityException("target enemy hero model is not found...");
 		}
-		Vector3 vector2 = Vector3.Normalize(enemyAttackTargetSpawnPos - enemyAttackTargetPos);
+		Vector3 enemySpawnDirection = Vector3.Normalize(enemyAttackTargetSpawnPos - enemyAttackTargetPos);
 		// The enemy's sortie point is set back from its meeting point along the spawn direction,
 		// by the player's path length scaled by the speed ratio, so both heroes reach their points
 		// about together. For example, a player 100 units away and an enemy at twice the speed put
 		// the enemy 200 units back.
-		new Battle.HeroForceSortieCommand(TargetEnemyHeroModel, enemyAttackTargetPos + vector2 * (Vector3.Magnitude(playerAttackTargetPos - TargetHeroModel.CenterPosition) * (float)(TargetEnemyHeroModel.HeroParam.MoveSpeed / TargetHeroModel.HeroParam.MoveSpeed)), 0f);
+		new Battle.HeroForceSortieCommand(TargetEnemyHeroModel, enemyAttackTargetPos + enemySpawnDirection * (Vector3.Magnitude(playerAttackTargetPos - TargetHeroModel.CenterPosition) * (float)(TargetEnemyHeroModel.HeroParam.MoveSpeed / TargetHeroModel.HeroParam.MoveSpeed)), 0f);
 		playerHero = Battle.Hero.GetHeroGameObject(TargetHeroModel);
 		playerHero.OnDeviateOutOfSelect();
 		playerHero.ChangeTutorialFreeMode();

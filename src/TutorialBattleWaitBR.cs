@@ -50,13 +50,13 @@ public class TutorialBattleWaitBR : AbstractTutorialCommand
 		if (gameObject != null)
 		{
 			Vector3 localPosition = gameObject.transform.localPosition;
-			Vector3 b = new Vector3(-50f, 0f, 0f);
+			Vector3 effectOffset = new Vector3(-50f, 0f, 0f);
 			for (Transform transform = gameObject.transform; transform != UISceneManager.Instance.Root.transform; transform = transform.parent)
 			{
 				localPosition += transform.parent.localPosition;
 			}
 			// Moves the effect 50 units left of the sprite.
-			localPosition += b;
+			localPosition += effectOffset;
 			ShowEffect(localPosition, Quaternion.Euler(0f, 180f, 0f), "tuto004_anim", null);
 			SetTapArea(localPosition, Vector3.zero);
 		}

@@ -99,7 +99,7 @@ public sealed class TutorialBattleWaitMoveTargetHeroCommand : AbstractTutorialCo
 		}
 		new Battle.CameraMoveForTargetCommand(TargetHeroModel.ModelKey, Battle.CameraMoveForTargetCommand.MoveTime.Immediate);
 		BattleHeroModel heroModel = TargetHeroObject.HeroModel;
-		float num = TargetHeroObject.HeroModel.ModelMaxAttackRange;
+		float attackRange = TargetHeroObject.HeroModel.ModelMaxAttackRange;
 		BattleBasicModel battleBasicModel = null;
 		if (TargetHeroObject.ManualTarget != null)
 		{
@@ -107,7 +107,7 @@ public sealed class TutorialBattleWaitMoveTargetHeroCommand : AbstractTutorialCo
 		}
 		// The wait also ends if the target is gone, so a target killed early cannot stall the
 		// tutorial.
-		if (battleBasicModel == null || heroModel.CheckDistance(battleBasicModel.ModelKey, num))
+		if (battleBasicModel == null || heroModel.CheckDistance(battleBasicModel.ModelKey, attackRange))
 		{
 			if (callback != null)
 			{

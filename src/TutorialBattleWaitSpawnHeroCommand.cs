@@ -29,12 +29,12 @@ public sealed class TutorialBattleWaitSpawnHeroCommand : AbstractTutorialCommand
 		{
 			if (heroModel.IsPreparing() && heroModel.IsPlayerGroup())
 			{
-				Vector3 vector = Vector3.zero;
-				vector.x = -140f;
-				vector.z = -140f;
+				Vector3 offset = Vector3.zero;
+				offset.x = -140f;
+				offset.z = -140f;
 				// Moves the first preparing player hero 140 units back on both x and z, for
 				// example from (500, 0, 500) to (360, 0, 360).
-				new Battle.ForceMoveCommand(heroModel).TargetPosition = heroModel.Position + vector;
+				new Battle.ForceMoveCommand(heroModel).TargetPosition = heroModel.Position + offset;
 				break;
 			}
 		}

@@ -33,15 +33,15 @@ public class TutorialBattleWaitWatchBRCommand : AbstractTutorialCommand
 
         // Found by name; if no object has that name, no effect or tap area is set up and only the
         // timer runs.
-        GameObject obj = GameObject.Find("Sprite_BR");
-        if (null != obj)
+        GameObject brSprite = GameObject.Find("Sprite_BR");
+        if (null != brSprite)
         {
-            Vector3 pos = obj.transform.localPosition;
+            Vector3 pos = brSprite.transform.localPosition;
             Vector3 posOffset = new Vector3(-50f, 0f, 0f);
 
             // Adds each parent's local position up to the UI root, giving the sprite's position in
             // root space; scale and rotation of parents are not taken in.
-            for (Transform objTrans = obj.transform; objTrans != UISceneManager.Instance.Root.transform; objTrans = objTrans.parent)
+            for (Transform objTrans = brSprite.transform; objTrans != UISceneManager.Instance.Root.transform; objTrans = objTrans.parent)
             {
                 pos += objTrans.parent.localPosition;
             }

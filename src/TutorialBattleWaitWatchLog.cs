@@ -28,15 +28,15 @@ public class TutorialBattleWaitWatchLog : AbstractTutorialCommand
 
         // The current log entry may be missing; then only the timer runs, with no pointer or tap
         // area.
-        GameObject obj = Battle.BattleLogManager.Instance.GetCurrentLogObject();
-        if (null != obj)
+        GameObject logObject = Battle.BattleLogManager.Instance.GetCurrentLogObject();
+        if (null != logObject)
         {
-            Vector3 pos = obj.transform.localPosition;
+            Vector3 pos = logObject.transform.localPosition;
             Vector3 posOffset = new Vector3(100f, -50f, 0f);
 
             // Adds parent local positions up to the UI root to get the entry's position in root
             // space.
-            for (Transform objTrans = obj.transform; objTrans != UISceneManager.Instance.Root.transform; objTrans = objTrans.parent)
+            for (Transform objTrans = logObject.transform; objTrans != UISceneManager.Instance.Root.transform; objTrans = objTrans.parent)
             {
                 pos += objTrans.parent.localPosition;
             }

@@ -43,7 +43,7 @@ public sealed class TutorialBattleWaitWatchResourceLandCommand : AbstractTutoria
         Camera cam = Camera.main;
         BattleCamera cameraCtrl = cam.GetComponent<BattleCamera>();
         UIRoot root = effectRoot.transform.root.GetComponent<UIRoot>();
-        var obj = Battle.DisplayObject.GetDisplayObject(TargetResourceLand);
+        var resourceLandObject = Battle.DisplayObject.GetDisplayObject(TargetResourceLand);
 
         // The tap area stays zero until the camera move is done, so taps do nothing while the
         // camera moves.
@@ -57,7 +57,7 @@ public sealed class TutorialBattleWaitWatchResourceLandCommand : AbstractTutoria
             // World height per screen pixel at the camera's greatest distance: 2 times distance
             // times tan of half the field of view, divided by screen height.
             float screenHeightToWorldHeightScale = 2 * cameraCtrl.MaxDistance * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.PI / 180f) / Screen.height;
-            BoxCollider col = obj.GetComponentInChildren<BoxCollider>();
+            BoxCollider col = resourceLandObject.GetComponentInChildren<BoxCollider>();
             float relativeScale = root.pixelSizeAdjustment / screenHeightToWorldHeightScale;
             // The box's ground diagonal and height become UI units; distanceOffset mixes them by
             // the camera pitch but nothing reads it, as the pointer uses no offset.

@@ -55,14 +55,14 @@ public sealed class TutorialSelectBuildObjectAbsoluteCommand : AbstractTutorialC
 
 		HomeCtrl.Instance.IsPickObjectEnable = true;
 		ObjectManager objManager = HomeCtrl.Instance.ObjManager;
-		BuildingObject obj = objManager.GetBuildingObject(TargetBuildID);
+		BuildingObject building = objManager.GetBuildingObject(TargetBuildID);
 		Camera cam = Camera.main;
 		HomeCamera cameraCtrl = HomeCtrl.Instance.CameraCtrl;
 		UIRoot root = effectRoot.transform.root.GetComponent<UIRoot>();
 
 		// Aims at the building's centre rather than its pivot so the zoom lands on the middle of
 		// the footprint.
-		Vector3 basePos = obj.transform.localPosition + obj.CenterOffset;
+		Vector3 basePos = building.transform.localPosition + building.CenterOffset;
 
 		// カメラ移動
 		cameraCtrl.ChangeZoomMoveForTarget(basePos, cameraCtrl.MinDistance, 350, () => 
@@ -90,7 +90,7 @@ public sealed class TutorialSelectBuildObjectAbsoluteCommand : AbstractTutorialC
 			size = new Vector3(xz, y_or_z, 1);
 
 			//#58069 ベースサイズによってかわる
-			BuildingObject buildObj = obj.GetComponent<BuildingObject>();
+			BuildingObject buildObj = building.GetComponent<BuildingObject>();
 			// Buildings larger than two cells widen the tap area by 20 per extra cell; smaller
 			// ones shrink it.
 			size.x += (buildObj.BuildingSize - collisionSize) * defSize * collisionSize;
@@ -112,8 +112,8 @@ public sealed class TutorialSelectBuildObjectAbsoluteCommand : AbstractTutorialC
 		// Forwards the tap to the building itself because default input is blocked while this step
 		// runs.
 		ObjectManager objManager = HomeCtrl.Instance.ObjManager;
-		BuildingObject obj = objManager.GetBuildingObject(TargetBuildID);
-		obj.OnSimpleTap();
+		BuildingObject building = objManager.GetBuildingObject(TargetBuildID);
+		building.OnSimpleTap();
 
 		if (base.Complete()){
 			// Picking stays enabled only until the step finishes.

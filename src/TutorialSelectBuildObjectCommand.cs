@@ -64,13 +64,13 @@ public sealed class TutorialSelectBuildObjectCommand : AbstractTutorialCommand
 
 		HomeCtrl.Instance.IsPickObjectEnable = true;
 		ObjectManager objManager = HomeCtrl.Instance.ObjManager;
-		BuildingObject obj = objManager.GetBuildingObject(TargetBuildID);
+		BuildingObject building = objManager.GetBuildingObject(TargetBuildID);
 		Camera cam = Camera.main;
 		HomeCamera cameraCtrl = HomeCtrl.Instance.CameraCtrl;
 		UIRoot root = effectRoot.transform.root.GetComponent<UIRoot>();
 
 		// Centre offset keeps the camera on the middle of the footprint.
-		Vector3 basePos = obj.transform.localPosition + obj.CenterOffset;
+		Vector3 basePos = building.transform.localPosition + building.CenterOffset;
 
 		// カメラ移動
 		cameraCtrl.ChangeZoomMoveForTarget(basePos, cameraCtrl.MinDistance, 350, () => 
@@ -95,7 +95,7 @@ public sealed class TutorialSelectBuildObjectCommand : AbstractTutorialCommand
 			size = new Vector3(xz, y_or_z, 1);
 
 			//#58069 ベースサイズによってかわる
-			BuildingObject buildObj = obj.GetComponent<BuildingObject>();
+			BuildingObject buildObj = building.GetComponent<BuildingObject>();
 			// Each cell beyond two adds 20; a one-cell building subtracts 20.
 			size.x += (buildObj.BuildingSize - collisionSize) * defSize * collisionSize;
 			size.y += (buildObj.BuildingSize - collisionSize) * defSize * collisionSize;
@@ -115,9 +115,9 @@ public sealed class TutorialSelectBuildObjectCommand : AbstractTutorialCommand
 	/// </summary>
 	public override bool Complete() {
 		ObjectManager objManager = HomeCtrl.Instance.ObjManager;
-		BuildingObject obj = objManager.GetBuildingObject(TargetBuildID);
+		BuildingObject building = objManager.GetBuildingObject(TargetBuildID);
 		// Passes the tap to the building directly, since default handling is suppressed.
-		obj.OnSimpleTap();
+		building.OnSimpleTap();
 
 		if (base.Complete()){
 			HomeCtrl.Instance.IsPickObjectEnable = false;

@@ -50,13 +50,13 @@ public sealed class TutorialSelectLastBuildObjectCommand : AbstractTutorialComma
 		ObjectManager objManager = HomeCtrl.Instance.ObjManager;
 		// Assumes at least one building; the selected id is read here, not in the constructor,
 		// because it depends on the current layout.
-		BuildingObject obj = objManager.GetBuildingTarget(objManager.GetBuildingNum() - 1);
-		TargetBuildID = obj.BuildData.BuildingId;
+		BuildingObject building = objManager.GetBuildingTarget(objManager.GetBuildingNum() - 1);
+		TargetBuildID = building.BuildData.BuildingId;
 		Camera cam = Camera.main;
 		HomeCamera cameraCtrl = HomeCtrl.Instance.CameraCtrl;
 		UIRoot root = effectRoot.transform.root.GetComponent<UIRoot>();
 
-		Vector3 basePos = obj.transform.localPosition + obj.gameObject.GetComponent<BuildingObject>().CenterOffset;
+		Vector3 basePos = building.transform.localPosition + building.gameObject.GetComponent<BuildingObject>().CenterOffset;
 
 		// カメラ移動
 		cameraCtrl.ChangeZoomMoveForTarget(basePos, cameraCtrl.MinDistance, 350, () => 
@@ -80,7 +80,7 @@ public sealed class TutorialSelectLastBuildObjectCommand : AbstractTutorialComma
 			size = new Vector3(xz, y_or_z, 1);
 
 			//#58069 ベースサイズによってかわる
-			BuildingObject buildObj = obj.GetComponent<BuildingObject>();
+			BuildingObject buildObj = building.GetComponent<BuildingObject>();
 			// Each footprint cell beyond two adds 20 to the tap area.
 			size.x += (buildObj.BuildingSize - collisionSize) * defSize * collisionSize;
 			size.y += (buildObj.BuildingSize - collisionSize) * defSize * collisionSize;
@@ -101,8 +101,8 @@ public sealed class TutorialSelectLastBuildObjectCommand : AbstractTutorialComma
 		ObjectManager objManager = HomeCtrl.Instance.ObjManager;
 		// Looks up the last building again, so a building added since SetUp would change the
 		// target.
-		BuildingObject obj = objManager.GetBuildingTarget(objManager.GetBuildingNum() - 1);
-		obj.OnSimpleTap();
+		BuildingObject building = objManager.GetBuildingTarget(objManager.GetBuildingNum() - 1);
+		building.OnSimpleTap();
 
 		if (base.Complete()){
 			HomeCtrl.Instance.IsPickObjectEnable = false;
