@@ -82,9 +82,9 @@ public class HeaderMsg : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		float num = UnityEngine.Time.time - this.m_elapsed;
+		float sinceTyped = UnityEngine.Time.time - this.m_elapsed;
 		// With TextLifeTime 3, the fade-out begins 3 seconds after typing ends.
-		if (num > this.TextLifeTime)
+		if (sinceTyped > this.TextLifeTime)
 		{
 			this.m_tweenAlpha.to = 0f;
 			this.m_tweenAlpha.from = this.m_tweenAlpha.value;

@@ -49,9 +49,9 @@ public class HeroEnchantExpLvCtrl : MonoBehaviour
 		tweenChain = new GoTweenChain();
 		tweenChain.autoRemoveOnComplete = true;
 		// Zero or negative gives no full-bar steps, only the final tween.
-		int num = after.Level - before.Level;
+		int levelsGained = after.Level - before.Level;
 		float duration = 0;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < levelsGained; i++)
 		{
 			tweenChain.append( new GoTween(this.heroExpBar, FULL_PROCESS_BAR_UP_SECONDS, new GoTweenConfig().floatProp("value", 1).onComplete(
 					tween=>{
@@ -62,7 +62,7 @@ public class HeroEnchantExpLvCtrl : MonoBehaviour
 						this.curHeroLv.text = this.heroLevel.ToString();
 					})));
 		}
-		duration = FULL_PROCESS_BAR_UP_SECONDS * (num+1);
+		duration = FULL_PROCESS_BAR_UP_SECONDS * (levelsGained+1);
 		// For example, Exp 30 with NextLevelExp 120 leaves the bar at 0.25.
 		float expRate = (float)after.Exp / (float)after.NextLevelExp;
 		tweenChain.append( new GoTween(this.heroExpBar, FULL_PROCESS_BAR_UP_SECONDS, new GoTweenConfig().floatProp("value", expRate)));

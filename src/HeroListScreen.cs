@@ -1075,16 +1075,16 @@ public class HeroListScreen : UISceneNode, IGuideObjectiveNode
             {
                 // Shows the soldier count difference from the base hero. For example, 1200 against
                 // a base of 1000 reads "1200(+200)", and an equal count shows no suffix.
-                int num = (int)hero.NumberOfSoldier - (int)baseHero.NumberOfSoldier;
-                if (num == 0)
+                int soldierDifference = (int)hero.NumberOfSoldier - (int)baseHero.NumberOfSoldier;
+                if (soldierDifference == 0)
                 {
                     soldierNum.text = string.Format("{0}", hero.NumberOfSoldier);
                 }
                 else
                 {
-                    soldierNum.text = string.Format("{0}({1:+0;-0;0})", hero.NumberOfSoldier, num);
+                    soldierNum.text = string.Format("{0}({1:+0;-0;0})", hero.NumberOfSoldier, soldierDifference);
                 }
-                SetStatusColor(soldierNum.GetComponent<UILabelAOE>(), num);
+                SetStatusColor(soldierNum.GetComponent<UILabelAOE>(), soldierDifference);
             }
 
             civiIcon.spriteName = DMUtility.CivilizationToIconName(hero.CivilizationMId);
@@ -1699,9 +1699,9 @@ public class HeroListScreen : UISceneNode, IGuideObjectiveNode
 
         public HeroListCell GetHeroListCell(int index)
         {
-            UIWidget obj = cellList.Find(c => c.GetComponent<HeroListCell>().Index == index);
+            UIWidget cell = cellList.Find(c => c.GetComponent<HeroListCell>().Index == index);
 
-            return obj != null ? obj.GetComponent<HeroListCell>() : null;
+            return cell != null ? cell.GetComponent<HeroListCell>() : null;
         }
 
         public HeroListCell GetHeroListCell(IHero h)

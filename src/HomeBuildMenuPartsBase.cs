@@ -401,8 +401,8 @@ public class HomeBuildMenuPartsBase : MonoBehaviour
       // This shows the age after the current maximum, which is the one needed to unlock further
       // levels.
       int nextMaxAge = (Model.Instance.D.City.PlayerCivilization.MaxAge) + 1;
-      string str = string.Format(DMUtility.GetDicMappedString("CITY_ERROR_BUILDING_LV_LIMIT_AGE_DES"), DMUtility.AgeToRomanNum(nextMaxAge));
-      UICommonDialog.Show(str,
+      string message = string.Format(DMUtility.GetDicMappedString("CITY_ERROR_BUILDING_LV_LIMIT_AGE_DES"), DMUtility.AgeToRomanNum(nextMaxAge));
+      UICommonDialog.Show(message,
         UICommonDialog.ButtonStyle.Positive,
         DMUtility.GetDicMappedString("CITY_ERROR_BUILDING_LV_LIMIT_AGE_OK"),
         (index) => { }, true);

@@ -182,8 +182,8 @@ public abstract class HomeHorizontalListContentBase : JITContentProtocol
 			// prefab's hierarchy, and a missing UIWidget there breaks the spawn.
 			emptyRoot = listView.transform.parent.parent.parent.GetComponent<UIWidget>();
 
-			var obj = ResourceManager.Spawn("Prefabs/Common/UI/EmptyListNotification", ((Component)emptyRoot).transform, CategoryEnum.Default, false);
-			emptyNotification = obj.GetComponent<EmptyListNotification>();
+			var notification = ResourceManager.Spawn("Prefabs/Common/UI/EmptyListNotification", ((Component)emptyRoot).transform, CategoryEnum.Default, false);
+			emptyNotification = notification.GetComponent<EmptyListNotification>();
 		}
 	}
 
@@ -214,17 +214,17 @@ public abstract class HomeHorizontalListContentBase : JITContentProtocol
 
 		// A spawned cell has its JITContentCell index set before the subclass fills it, so the
 		// subclass already sees the correct Index.
-		GameObject obj = ResourceManager.Spawn(CellPrefabPath, ListTransform, CategoryEnum.Default, true);
-		JITContentCell script = obj.GetComponent<JITContentCell>();
+		GameObject cell = ResourceManager.Spawn(CellPrefabPath, ListTransform, CategoryEnum.Default, true);
+		JITContentCell script = cell.GetComponent<JITContentCell>();
 
 		if(script != null)
 		{
 			script.Index = index;
 		}
 
-		CellAt(index, obj);
+		CellAt(index, cell);
 
-		return obj.GetComponent<UIWidget>();
+		return cell.GetComponent<UIWidget>();
 	}
 
 	/// <summary>

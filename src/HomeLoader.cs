@@ -135,10 +135,10 @@ public class HomeLoader : MonoBehaviour
 		var soldierCountValues = Model.Instance.D.City.GetSoldierCounts();
 		foreach (KeyValuePair<int, int> kvp in soldierCountValues)
 		{
-			int num = Model.Instance.D.City.GetNumberSoldiersNotReady(kvp.Key);
+			int notReadyCount = Model.Instance.D.City.GetNumberSoldiersNotReady(kvp.Key);
 			// A soldier type is skipped only when it has neither ready nor not-ready soldiers, so
 			// graphics load for units still in training too.
-			if (kvp.Value <= 0 && num <= 0)
+			if (kvp.Value <= 0 && notReadyCount <= 0)
 			{
 				continue;
 			}

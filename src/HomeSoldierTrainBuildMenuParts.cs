@@ -110,9 +110,9 @@ public class HomeSoldierTrainBuildMenuParts : HomeBuildMenuPartsBase
 		UISceneManager.Instance.RemoveScreen();
 		UISceneManager.Instance.AddScreen("Prefabs/SceneHome/UI/DetailDialog/DetailDialog", new TransitionBottom(), Daughters.CategoryEnum.Home, delegate(GameObject go)
 		{
-			DetailDialog component = go.GetComponent<DetailDialog>();
+			DetailDialog dialog = go.GetComponent<DetailDialog>();
 			DataModel.IProduceSoldierBuilding produceSoldierBuilding = Model.Instance.D.City.GetProduceSoldierBuilding(TargetObject.BuildData.BuildingId);
-			SoldierViewDetailDialogItem soldierViewDetailDialogItem = component.Setup<SoldierViewDetailDialogItem>();
+			SoldierViewDetailDialogItem soldierViewDetailDialogItem = dialog.Setup<SoldierViewDetailDialogItem>();
 			soldierViewDetailDialogItem.Setup(produceSoldierBuilding, produceSoldierBuilding.SoldierTypeId, SoldierDetailDialogItem.Mode.Discontinue, false, -1);
 		});
 	}

@@ -118,11 +118,11 @@ public class HomeTownCenterBuildMenuParts : HomeBuildMenuPartsBase
 
 	private void DisplayTutorialBadge()
 	{
-		bool flag = Model.Instance.D.TutorialService.IsNotClearTechnology;
+		bool showBadge = Model.Instance.D.TutorialService.IsNotClearTechnology;
 		// SetActive is only called when the state actually changes.
-		if (flag != tutorialBadge.activeSelf)
+		if (showBadge != tutorialBadge.activeSelf)
 		{
-			tutorialBadge.SetActive(flag);
+			tutorialBadge.SetActive(showBadge);
 		}
 	}
 

@@ -32,10 +32,10 @@ public class LinkDeviceConfirmDialog : UISceneNode
 	{
 		UISceneManager.Instance.AddScreen("Prefabs/Common/UI/LinkDeviceConfirmDialog", new TransitionDialog(), Daughters.CategoryEnum.Common, delegate(UnityEngine.GameObject go)
 		{
-			LinkDeviceConfirmDialog component = go.GetComponent<LinkDeviceConfirmDialog>();
-			component.Setup(id, name, level);
-			component.onComplete = onComplete;
-			component.onCancel = onCancel;
+			LinkDeviceConfirmDialog dialog = go.GetComponent<LinkDeviceConfirmDialog>();
+			dialog.Setup(id, name, level);
+			dialog.onComplete = onComplete;
+			dialog.onCancel = onCancel;
 		}, false, false);
 	}
 

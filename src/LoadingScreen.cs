@@ -65,12 +65,12 @@ public class LoadingScreen : UISceneNode
 	{
 		UISceneManager.Instance.AddScreen("Prefabs/Common/UI/LoadingScreen", new TransitionFade(), Daughters.CategoryEnum.Loading, delegate(UnityEngine.GameObject go)
 		{
-			LoadingScreen component = go.GetComponent<LoadingScreen>();
-			component.onActive = onShowCallback;
-			component.Setup();
+			LoadingScreen screen = go.GetComponent<LoadingScreen>();
+			screen.onActive = onShowCallback;
+			screen.Setup();
 			if (onInitCallback != null)
 			{
-				onInitCallback.Invoke(component);
+				onInitCallback.Invoke(screen);
 			}
 		}, false, false);
 	}
@@ -137,15 +137,15 @@ public class LoadingScreen : UISceneNode
 	/// </summary>
 	private static void SetupWithRoot(System.Action<LoadingScreen> onShowCallback)
 	{
-		UnityEngine.GameObject uIRoot = NGUIToolsAOE.GetUIRoot();
-		UnityEngine.GameObject gameObject = ResourceManager.Spawn("Prefabs/Common/UI/LoadingScreen", uIRoot.transform, Daughters.CategoryEnum.Loading, true);
-		LoadingScreen component = gameObject.GetComponent<LoadingScreen>();
+		UnityEngine.GameObject uiRoot = NGUIToolsAOE.GetUIRoot();
+		UnityEngine.GameObject screenObject = ResourceManager.Spawn("Prefabs/Common/UI/LoadingScreen", uiRoot.transform, Daughters.CategoryEnum.Loading, true);
+		LoadingScreen screen = screenObject.GetComponent<LoadingScreen>();
 		UISceneManager.Instance.ResetRoot();
-		UISceneManager.Instance.Root = component;
-		component.Setup();
+		UISceneManager.Instance.Root = screen;
+		screen.Setup();
 		if (onShowCallback != null)
 		{
-			onShowCallback.Invoke(component);
+			onShowCallback.Invoke(screen);
 		}
 	}
 
@@ -204,8 +204,8 @@ public class LoadingScreen : UISceneNode
 	{
 		// A tip with a graphic shows the image and its caption and hides the plain label; a tip
 		// without one does the opposite.
-		bool flag = !string.IsNullOrEmpty(hintGraphic);
-		if (flag)
+		bool hasGraphic = !string.IsNullOrEmpty(hintGraphic);
+		if (hasGraphic)
 		{
 			this.imageTipContainer.alpha = 1f;
 			this.imageTip.spriteName = hintGraphic;

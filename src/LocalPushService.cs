@@ -168,14 +168,14 @@ public class LocalPushService
             if (noticeID.Length > 0)
             {
                 // int.Parse throws on any entry that is not a number.
-                int num = int.Parse(noticeID);
+                int id = int.Parse(noticeID);
 
                 // 指定したカテゴリーの通知IDであれば通知を削除する。
-                if (category == GetCategory(num))
+                if (category == GetCategory(id))
                 {
                     // The full ID is passed with Category.Cancel (0), so GetNoticeID returns it
-                    // unchanged: 0 * 1000 + num = num.
-                    Cancel(LocalPushService.Category.Cancel, num);
+                    // unchanged: 0 * 1000 + id = id.
+                    Cancel(LocalPushService.Category.Cancel, id);
                 }
             }
         }

@@ -56,10 +56,10 @@ public class LocalizationFont : UnityEngine.MonoBehaviour
 
 	private void onEndLoadRequest(System.Type type, string path)
 	{
-		UnityEngine.GameObject gameObject = ResourceManager.Get<UnityEngine.GameObject>(path, Daughters.CategoryEnum.Default);
-		if (gameObject != null)
+		UnityEngine.GameObject fontObject = ResourceManager.Get<UnityEngine.GameObject>(path, Daughters.CategoryEnum.Default);
+		if (fontObject != null)
 		{
-			this.uiFont = gameObject.GetComponent<UIFont>();
+			this.uiFont = fontObject.GetComponent<UIFont>();
 		}
 		else
 		{

@@ -112,8 +112,8 @@ namespace LevelUp
 			UISceneManager.Instance.AddScreen("Prefabs/LevelUp/CivilLevelUp", new TransitionOverlay(),
 				category, (go) =>
 				{
-					CivilLevelUpUI component = go.GetComponent<CivilLevelUpUI>();
-					if (loadCallback != null) loadCallback(component);
+					CivilLevelUpUI levelUpUI = go.GetComponent<CivilLevelUpUI>();
+					if (loadCallback != null) loadCallback(levelUpUI);
 				});
 		}
 	}

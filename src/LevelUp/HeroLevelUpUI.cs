@@ -77,11 +77,11 @@ namespace LevelUp
 			UISceneManager.Instance.AddScreen("Prefabs/LevelUp/HeroLevelUp", new TransitionOverlay(),
 				CategoryEnum.BattleResult, (go) =>
 				{
-					HeroLevelUpUI component = go.GetComponent<HeroLevelUpUI>();
+					HeroLevelUpUI levelUpUI = go.GetComponent<HeroLevelUpUI>();
 					// The callback is subscribed before Initialize so it is in place before any
 					// tap can arrive.
-					component.HandleNextButton += effectEndCallback;
-					component.Initialize(param);
+					levelUpUI.HandleNextButton += effectEndCallback;
+					levelUpUI.Initialize(param);
 				});
 		}
 	}
