@@ -49,14 +49,14 @@ public class MaintenanceDialog : UISceneNode
 		this.callback = callback;
 		// Both format strings come from the dictionary and must contain a {0} placeholder for the
 		// time.
-		string dicMappedString = DMUtility.GetDicMappedString("MAINTENANCE_TIME_EARLY_USER_LOCALE");
-		string dicMappedString2 = DMUtility.GetDicMappedString("MAINTENANCE_TIME_EARLY_UTC");
-		LocalDateTime localDateTime = new LocalDateTime(startAt);
-		LocalDateTime localDateTime2 = new LocalDateTime(endAt);
-		this.startTimeLabel.text = string.Format(dicMappedString, localDateTime.ToString());
-		this.startUtcTimeLabel.text = string.Format(dicMappedString2, localDateTime.ToStringUTC());
-		this.endTimeLabel.text = string.Format(dicMappedString, localDateTime2.ToString());
-		this.endUtcTimeLabel.text = string.Format(dicMappedString2, localDateTime2.ToStringUTC());
+		string localFormat = DMUtility.GetDicMappedString("MAINTENANCE_TIME_EARLY_USER_LOCALE");
+		string utcFormat = DMUtility.GetDicMappedString("MAINTENANCE_TIME_EARLY_UTC");
+		LocalDateTime startTime = new LocalDateTime(startAt);
+		LocalDateTime endTime = new LocalDateTime(endAt);
+		this.startTimeLabel.text = string.Format(localFormat, startTime.ToString());
+		this.startUtcTimeLabel.text = string.Format(utcFormat, startTime.ToStringUTC());
+		this.endTimeLabel.text = string.Format(localFormat, endTime.ToString());
+		this.endUtcTimeLabel.text = string.Format(utcFormat, endTime.ToStringUTC());
 	}
 
 	public void OnClickOkButton()

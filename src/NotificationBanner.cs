@@ -114,8 +114,8 @@ public class NotificationBanner : UISceneNode {
 	{
 		var transition = new TransitionDialog(0f, new Color(0f, 0f, 0f, 0f));
 		UISceneManager.Instance.AddScreen("Prefabs/Common/UI/NotificationBanner", transition, Daughters.CategoryEnum.Common, (go) => {
-			var component = go.GetComponent<NotificationBanner>();
-			component.Setup(text, callback, showIcon);
+			var banner = go.GetComponent<NotificationBanner>();
+			banner.Setup(text, callback, showIcon);
 		}, false, false);
 	}
 	

@@ -319,12 +319,12 @@ public abstract class RankingListBase : JITContentProtocol
       return null;
     }
 
-    UnityEngine.GameObject obj = ResourceManager.Spawn("Prefabs/Ranking/Cell/RankingCell", this.ListTransform);
+    UnityEngine.GameObject cellObject = ResourceManager.Spawn("Prefabs/Ranking/Cell/RankingCell", this.ListTransform);
 
     // スコープを抜けても保持しようとするのでコピーが必要
     RankingData rankInfo = this.RankingList[index];
 
-    RankingCell cell = obj.GetComponent<RankingCell>();
+    RankingCell cell = cellObject.GetComponent<RankingCell>();
     cell.Setup(
       rankInfo,
       this.CellPrefabPath,
@@ -337,7 +337,7 @@ public abstract class RankingListBase : JITContentProtocol
         // is grown or replaced.
         this.OnCellClick(rankInfo);
       });
-    return obj.GetComponent<UIWidget>();
+    return cellObject.GetComponent<UIWidget>();
   }
 
   /// <summary>

@@ -80,20 +80,20 @@ public class SecretBoxMovie : UISceneNode
         }
             
         var particleSystems = GetComponentsInChildren<ParticleSystem>(true);
-        var material =  ResourceManager.Get<Material>("Movies/Effects/Materials/eff_smoke_01", CategoryEnum.SecretBox);
-        var material2 =  ResourceManager.Get<Material>("Movies/Effects/Materials/eff_Circle_01", CategoryEnum.SecretBox);
+        var smokeMaterial =  ResourceManager.Get<Material>("Movies/Effects/Materials/eff_smoke_01", CategoryEnum.SecretBox);
+        var circleMaterial =  ResourceManager.Get<Material>("Movies/Effects/Materials/eff_Circle_01", CategoryEnum.SecretBox);
 
         for (int i = 0, iend = particleSystems.Length; i < iend; i++)
         {
             if (particleSystems[i].name == "Smoke" || particleSystems[i].name == "Smoke_BG")
             {
-                particleSystems[i].renderer.material = material;
+                particleSystems[i].renderer.material = smokeMaterial;
                 continue;
             }
 
             if (particleSystems[i].name == "Circle_floor")
             {
-                particleSystems[i].renderer.material = material2;
+                particleSystems[i].renderer.material = circleMaterial;
                 continue;
             }
         }

@@ -105,7 +105,7 @@ public class TargetEffectCtrl
 		// buildings and the move area go on to be highlighted.
 		if (winCondition.ActionType != Sisters.CampaignActionType.move)
 		{
-			System.Collections.Generic.List<Sisters.CampaignTargetType> list2 = new System.Collections.Generic.List<Sisters.CampaignTargetType>
+			System.Collections.Generic.List<Sisters.CampaignTargetType> enemyBuildingTargets = new System.Collections.Generic.List<Sisters.CampaignTargetType>
 			{
 				Sisters.CampaignTargetType.enemy_all_building,
 				Sisters.CampaignTargetType.enemy_battle_building,
@@ -115,7 +115,7 @@ public class TargetEffectCtrl
 				Sisters.CampaignTargetType.enemy_resource_building,
 				Sisters.CampaignTargetType.enemy_watch_tower
 			};
-			if (list2.Contains(winCondition.TargetType))
+			if (enemyBuildingTargets.Contains(winCondition.TargetType))
 			{
 				if (onAllCameraMoveEnd != null)
 				{
@@ -137,13 +137,13 @@ public class TargetEffectCtrl
 		OpenEyesight(battleConditionTargets);
 		// Read the count before MoveCamera runs, because MoveCamera removes the first target from
 		// the list. The result is true when at least one target was queued.
-		bool num = battleConditionTargets.Count > 0;
+		bool hasTargets = battleConditionTargets.Count > 0;
 		foreach (Battle.DisplayObject battleConditionTarget in battleConditionTargets)
 		{
 			battleConditionTarget.CreateTargetEffect();
 		}
 		MoveCamera();
-		return num;
+		return hasTargets;
 	}
 
 	public void SkipTargetCameraMove()
@@ -153,8 +153,8 @@ public class TargetEffectCtrl
 		{
 			return;
 		}
-		Battle.BattleCamera component = UnityEngine.Camera.main.GetComponent<Battle.BattleCamera>();
-		component.SkipCameraMove();
+		Battle.BattleCamera battleCamera = UnityEngine.Camera.main.GetComponent<Battle.BattleCamera>();
+		battleCamera.SkipCameraMove();
 	}
 
 	public bool CreateLoseTargetEffect(System.Collections.Generic.IList<BattleModel.BattleWinLoseCondition> loseConditions, System.Action allAnimationPlayCallback, System.Action animationPlayEnd, System.Action allCameraMoveEndCallback)
@@ -191,13 +191,13 @@ public class TargetEffectCtrl
 				}
 			}
 		}
-		bool num = battleConditionTargets.Count > 0;
+		bool hasTargets = battleConditionTargets.Count > 0;
 		foreach (Battle.DisplayObject battleConditionTarget in battleConditionTargets)
 		{
 			battleConditionTarget.CreateTargetEffect();
 		}
 		MoveCamera();
-		return num;
+		return hasTargets;
 	}
 
 	public void CreateWinTargetEffect(BattleModel.BattleWinLoseCondition winCondition)
@@ -322,10 +322,10 @@ public class TargetEffectCtrl
 			{
 				for (int j = 0; j < heroModels.Count; j++)
 				{
-					BattleModel.BattleHeroModel battleHeroModel2 = heroModels[j];
-					if (battleHeroModel2.HeroParam.HeroMasterId == condition.TargetId)
+					BattleModel.BattleHeroModel battleHeroModel = heroModels[j];
+					if (battleHeroModel.HeroParam.HeroMasterId == condition.TargetId)
 					{
-						targetHeroModelKey.Add(battleHeroModel2.ModelKey);
+						targetHeroModelKey.Add(battleHeroModel.ModelKey);
 					}
 				}
 			}
@@ -333,10 +333,10 @@ public class TargetEffectCtrl
 			{
 				for (int k = 0; k < heroModels.Count; k++)
 				{
-					BattleModel.BattleHeroModel battleHeroModel3 = heroModels[k];
-					if (battleHeroModel3.IsEnemyGroup())
+					BattleModel.BattleHeroModel battleHeroModel = heroModels[k];
+					if (battleHeroModel.IsEnemyGroup())
 					{
-						targetHeroModelKey.Add(battleHeroModel3.ModelKey);
+						targetHeroModelKey.Add(battleHeroModel.ModelKey);
 					}
 				}
 			}
@@ -353,12 +353,12 @@ public class TargetEffectCtrl
 			currentTarget = battleConditionTargets[0];
 			battleConditionTargets.RemoveAt(0);
 			visitedTargets.Add(currentTarget);
-			Battle.BattleCamera component = UnityEngine.Camera.main.GetComponent<Battle.BattleCamera>();
+			Battle.BattleCamera battleCamera = UnityEngine.Camera.main.GetComponent<Battle.BattleCamera>();
 			// Set before MoveForTarget so a skip request can reach the camera while it moves. The
 			// completion callback clears the flag.
 			isCameraMoving = true;
-			component.SendDeviateMessageToDisplayObject();
-			component.MoveForTarget(currentTarget.ModelAdaptor.CenterPosition, 1000, delegate
+			battleCamera.SendDeviateMessageToDisplayObject();
+			battleCamera.MoveForTarget(currentTarget.ModelAdaptor.CenterPosition, 1000, delegate
 			{
 				isCameraMoving = false;
 				// If the target has no effect, no animation callback fires for it. The caller then

@@ -84,8 +84,8 @@ public class TechnologyTreeCellStrengthen : TechnologyTreeCellClickUnlock
         effectFactor += cell.Technology.EffectFactor;
       }
       // Only the part before the decimal point is kept, so the percentage shows as a whole number.
-      var array = DMUtility.UINumberFormatter(effectFactor, true, 2, true, DMUtility.UINFSignPlusMinus.absolute, true).Split(new []{"."}, System.StringSplitOptions.RemoveEmptyEntries);
-      value = array[0] + "%";
+      var parts = DMUtility.UINumberFormatter(effectFactor, true, 2, true, DMUtility.UINFSignPlusMinus.absolute, true).Split(new []{"."}, System.StringSplitOptions.RemoveEmptyEntries);
+      value = parts[0] + "%";
     }
 
     this.valueLabel.text = value;

@@ -348,11 +348,11 @@ public class TechnologyTreeCtrl : MonoBehaviour
         cellGo.transform.localPosition = new Vector3(tileInfo.X * TechnologyTreeCellBase.CellOffset.x, -tileInfo.Y * TechnologyTreeCellBase.CellOffset.y, 0f);
         var cell = cellGo.GetComponent<TechnologyTreeCellBase>();
         cell.Setup(tileInfo, this.tileInfo.GetCellRelate(x, y));
-        var component = cell as TechnologyTreeCell;
-        if (component)
+        var techCell = cell as TechnologyTreeCell;
+        if (techCell)
         {
-            component.OnClickAction = OnCellClick;
-            component.OnPressAction = OnCellPress;
+            techCell.OnClickAction = OnCellClick;
+            techCell.OnPressAction = OnCellPress;
         }
         return cell;
     }

@@ -139,16 +139,16 @@ public class TrainingSoldierListContent : SoldierListContentBase
 
         // With no selection, a cell is neither greyed nor selected. With a selection, every cell
         // is marked selected, and cells other than the chosen soldier are greyed.
-        bool b = false;
-        bool g = false;
+        bool selected = false;
+        bool grayOut = false;
         if (SelectSoldierId > -1)
         {
-            g = (data.soldierID != SelectSoldierId);
-            b = true;
+            grayOut = (data.soldierID != SelectSoldierId);
+            selected = true;
         }
 
-        item.GrayoutImmediate(g);
-        item.Selected(b);
+        item.GrayoutImmediate(grayOut);
+        item.Selected(selected);
         // Cells are keyed by list index, so a recycled index overwrites the earlier entry.
         Lists[index] = item;
     }

@@ -15,21 +15,21 @@ public class UIAutoAdjustDepth : MonoBehaviour
 	[ContextMenu("Execute")]
 	public void AdjustDepths()
 	{
-		UIWidget component = base.GetComponent<UIWidget>();
-		int num = 0;
-		if (component != null)
+		UIWidget widget = base.GetComponent<UIWidget>();
+		int depth = 0;
+		if (widget != null)
 		{
-			num = component.depth;
+			depth = widget.depth;
 		}
-		this.AdjustDepth(base.transform, num);
+		this.AdjustDepth(base.transform, depth);
 	}
 
 	private void AdjustDepth(Transform node, int depth)
 	{
-		UIWidget component = node.GetComponent<UIWidget>();
-		if (component != null)
+		UIWidget widget = node.GetComponent<UIWidget>();
+		if (widget != null)
 		{
-			component.depth = depth;
+			widget.depth = depth;
 		}
 		// Objects without a widget pass the depth through unchanged, so the nesting of plain
 		// transforms does not count.

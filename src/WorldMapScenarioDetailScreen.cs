@@ -142,7 +142,7 @@ public class WorldMapScenarioDetailScreen : UISceneNode
         Vector3 horizontalSpace = new Vector3(RewardSize.x / 2, -RewardSize.y / 2, 0);
         for (int i = 0, count = rewards.Count; i < count; i++)
         {
-            var obj = RewardThumbnailCtrl.CreateRewardThumbnail(rewards[i],
+            var icon = RewardThumbnailCtrl.CreateRewardThumbnail(rewards[i],
                 parent.transform,
                 Category,
                 RewardSize,
@@ -153,9 +153,9 @@ public class WorldMapScenarioDetailScreen : UISceneNode
             // column is 1, giving (40 + 80 + 6, -40 - 80 - 6) = (126, -126).
             int row = i / ColumnsNum;
             int column = i % ColumnsNum;
-            obj.transform.localPosition = horizontalSpace + new Vector3(column * RewardSize.x, -row * RewardSize.y)
+            icon.transform.localPosition = horizontalSpace + new Vector3(column * RewardSize.x, -row * RewardSize.y)
                 + new Vector3(column == 0 ? 0 : Margin.x * column, row == 0 ? 0 : -Margin.y * row);
-            rewardIcons.Add(obj);
+            rewardIcons.Add(icon);
         }
     }
 

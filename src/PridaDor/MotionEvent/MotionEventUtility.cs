@@ -86,21 +86,21 @@ namespace PridaDor.MotionEvent{
 			// clips.
 			animator.Rebind ();
               
-            GameObject obj = animator.gameObject;
+            GameObject animatorObject = animator.gameObject;
 			MotionEventReciever uvReciver = null;
 
             // In battle a battle receiver is added; otherwise the base receiver is added. If one
             // is already there, the method returns null, not the existing one.
             if (Game.ActiveCtrl is Battle.BattleBaseCtrl)
             {
-                if (obj.GetComponent<BattleMotionEventReciever>() == null)
+                if (animatorObject.GetComponent<BattleMotionEventReciever>() == null)
                 {
-                    uvReciver = obj.AddComponent<BattleMotionEventReciever>();
+                    uvReciver = animatorObject.AddComponent<BattleMotionEventReciever>();
                 }
             }
-            else if (obj.GetComponent<MotionEventReciever>() == null)
+            else if (animatorObject.GetComponent<MotionEventReciever>() == null)
             {
-                uvReciver = obj.AddComponent<MotionEventReciever>();
+                uvReciver = animatorObject.AddComponent<MotionEventReciever>();
             }
 			return uvReciver;
 		}
@@ -210,15 +210,15 @@ namespace PridaDor.MotionEvent{
 		/// <returns>The event data.</returns>
 		/// <param name="args">Arguments.</param>
 		public static DataModel.IMotionStateEventData GetEventData(AnimationEvent args){
-            var obj = args.objectReferenceParameter as GameObject;
-            if (obj == null)
+            var eventObject = args.objectReferenceParameter as GameObject;
+            if (eventObject == null)
             {
                 Debug.LogWarning("AnimationEventにGameObjectが紐づいていません");
                 return null;
             }
 
 			// コンテナ取得.
-			MotionEventEffectContainer eventContainer = obj.GetComponent<MotionEventEffectContainer>();
+			MotionEventEffectContainer eventContainer = eventObject.GetComponent<MotionEventEffectContainer>();
 
 			if(eventContainer == null){
                 Debug.LogWarning("AnimationEventにモーションイベント情報が設定されていません");
