@@ -89,7 +89,7 @@ public sealed class TutorialSelectBuildObjectAbsoluteCommand : AbstractTutorialC
 			float y_or_z = (y * Mathf.Cos(rad)) + (xz * Mathf.Sin(rad));
 			size = new Vector3(xz, y_or_z, 1);
 
-			//#58069 ベースサイズによってかわる
+			//ベースサイズによってかわる
 			BuildingObject buildObj = building.GetComponent<BuildingObject>();
 			// Buildings larger than two cells widen the tap area by 20 per extra cell; smaller
 			// ones shrink it.

@@ -94,7 +94,7 @@ public sealed class TutorialSelectBuildObjectCommand : AbstractTutorialCommand
 			float y_or_z = (y * Mathf.Cos(rad)) + (xz * Mathf.Sin(rad));
 			size = new Vector3(xz, y_or_z, 1);
 
-			//#58069 ベースサイズによってかわる
+			//ベースサイズによってかわる
 			BuildingObject buildObj = building.GetComponent<BuildingObject>();
 			// Each cell beyond two adds 20; a one-cell building subtracts 20.
 			size.x += (buildObj.BuildingSize - collisionSize) * defSize * collisionSize;

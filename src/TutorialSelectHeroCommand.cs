@@ -81,7 +81,7 @@ public sealed class TutorialSelectHeroCommand : AbstractTutorialCommand
 
 		CloneTarget(target);
 
-		ShowEffect(Vector3.zero, Quaternion.Euler(0.0f, 0.0f, 0.0f)); // #39610
+		ShowEffect(Vector3.zero, Quaternion.Euler(0.0f, 0.0f, 0.0f));
 
 		yield break;
 	}

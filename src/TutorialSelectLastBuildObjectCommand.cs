@@ -79,7 +79,7 @@ public sealed class TutorialSelectLastBuildObjectCommand : AbstractTutorialComma
 			float y_or_z = (y * Mathf.Cos(rad)) + (xz * Mathf.Sin(rad));
 			size = new Vector3(xz, y_or_z, 1);
 
-			//#58069 ベースサイズによってかわる
+			//ベースサイズによってかわる
 			BuildingObject buildObj = building.GetComponent<BuildingObject>();
 			// Each footprint cell beyond two adds 20 to the tap area.
 			size.x += (buildObj.BuildingSize - collisionSize) * defSize * collisionSize;
