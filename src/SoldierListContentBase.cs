@@ -402,22 +402,22 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
         // selection.
         this.SelectSoldierId = isSelected ? soldierId : -1;
 
-        SoldierListItem item1 = null;
-        List<SoldierListItem> items2 = new List<SoldierListItem>();
+        SoldierListItem selectedItem = null;
+        List<SoldierListItem> otherItems = new List<SoldierListItem>();
 
         foreach (SoldierListItem item in Lists.Values)
         {
             if (item.SoliderID == soldierId)
             {
-                item1 = item;
+                selectedItem = item;
                 break;
             }
         }
 
-        if (isSelected && item1 != null)
+        if (isSelected && selectedItem != null)
         {
-            UIWidget widget = item1.GetComponent<UIWidget>();
-            Transform trans = item1.transform;
+            UIWidget widget = selectedItem.GetComponent<UIWidget>();
+            Transform trans = selectedItem.transform;
             float panelWidth = widget.panel.width;
             // Converts the cell centre into panel space, measured from the panel's left edge. For
             // example, a panel 800 wide with cell x 100 and parent offset -50 gives 400 + 100 - 50
@@ -431,7 +431,7 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
             // Scrolls the list to the cell only when part of it lies outside the panel.
             if (panelLeft < 0 || panelRight > panelWidth)
             {
-                ListView.Populate(item1.CellIndex, 0, 0);
+                ListView.Populate(selectedItem.CellIndex, 0, 0);
             }
         }
 
@@ -441,19 +441,19 @@ public abstract class SoldierListContentBase : HomeHorizontalListContentBase
         {
             if (item.SoliderID == soldierId)
             {
-                item1 = item;
+                selectedItem = item;
                 continue;
             }
 
-            items2.Add(item);
+            otherItems.Add(item);
         }
 
         // 表示されていない場合は処理をスキップ
-        if (item1 != null) { item1.Selected(isSelected); }
+        if (selectedItem != null) { selectedItem.Selected(isSelected); }
 
         // When a cell is selected, every other cell is greyed. When it is deselected, the grey is
         // cleared.
-        items2.ForEach(s => s.GrayoutImmediate(isSelected));
+        otherItems.ForEach(s => s.GrayoutImmediate(isSelected));
     }
 
     protected abstract void OnExecuteClick(ISoldier soldier, Action onUpdate, Action onClose, IProduceSoldierBuilding building);
