@@ -46,14 +46,14 @@ public class TutorialBattleWaitBR : AbstractTutorialCommand
 	{
 		base.SetUp();
 		BattleMainModel.Instance.BattleResume();
-		GameObject gameObject = GameObject.Find("Sprite_BR");
-		if (gameObject != null)
+		GameObject brSprite = GameObject.Find("Sprite_BR");
+		if (brSprite != null)
 		{
-			Vector3 localPosition = gameObject.transform.localPosition;
+			Vector3 localPosition = brSprite.transform.localPosition;
 			Vector3 effectOffset = new Vector3(-50f, 0f, 0f);
-			for (Transform transform = gameObject.transform; transform != UISceneManager.Instance.Root.transform; transform = transform.parent)
+			for (Transform node = brSprite.transform; node != UISceneManager.Instance.Root.transform; node = node.parent)
 			{
-				localPosition += transform.parent.localPosition;
+				localPosition += node.parent.localPosition;
 			}
 			// Moves the effect 50 units left of the sprite.
 			localPosition += effectOffset;
