@@ -1,5 +1,5 @@
 // Stand-in for Google Play Games for Unity: PlayGamesPlatform (sign-in, achievements, saved games)
-// and the match, invitation and saved-state listener types that the first-commit files under
+// and the match, invitation and saved-state listener types that the files under
 // src/GooglePlayGames name. There is no Play Games service: the account signed in is the one that
 // the setting PLAY_GAMES_ACCOUNT names (none when it is unset, so sign-in fails), and its saved
 // games and unlocked achievements are kept in ACCOUNT.json under the folder PLAY_GAMES_DIR (default:
