@@ -255,8 +255,7 @@ public class SecretBoxMovie : UISceneNode
         // Playing the current state of layer 0 at normalized time 1 jumps the animator to the
         // end of that clip.
         var stateInfo = anim.GetCurrentAnimatorStateInfo(0);
-        float time = 1f;
-        anim.Play(stateInfo.nameHash, 0, time);
+        anim.Play(stateInfo.nameHash, 0, 1f);
     }
 
     public override void OnBackKey()
