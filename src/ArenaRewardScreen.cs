@@ -85,8 +85,8 @@ public class ArenaRewardScreen : UISceneNode
     {
         // サーバーから取得しているArenaClassの内容を表示用に整形する
         // 見習いは除外し、上位クラス順に並べる
-        var syncBattleService = Model.Instance.D.ArenaBattleService;
-        var classList = syncBattleService.GetArenaClass();
+        var arenaBattleService = Model.Instance.D.ArenaBattleService;
+        var classList = arenaBattleService.GetArenaClass();
 
         // Relies on ArenaClassType ordering so that descending order puts higher classes first.
         arenaClassList = classList.Where(a => a.ClassType != ArenaClassType.beginner).
