@@ -258,8 +258,8 @@ namespace GameServer
 				Score(p, DominanceRankingAwardType.total), Score(p, DominanceRankingAwardType.high_score), RankOf(p, d, DominanceRankingAwardType.total));
 
 			BattleResultRewards result = Unchanged(p);
-			PersonPossession s0 = p.Possession;
-			result.food.after = s0.food; result.gold.after = s0.gold; result.wood.after = s0.wood; result.stone.after = s0.stone; result.money.after = s0.money;
+			PersonPossession possession = p.Possession;
+			result.food.after = possession.food; result.gold.after = possession.gold; result.wood.after = possession.wood; result.stone.after = possession.stone; result.money.after = possession.money;
 			Func<DominanceEvaluationAxis, IntEvaluate> num = x => new IntEvaluate(values.ContainsKey(x) ? values[x] : 0, coefficients.ContainsKey(x) ? coefficients[x] : 0, 0, 0);
 			Func<DominanceEvaluationAxis, BoolEvaluate> flag = x => new BoolEvaluate(values.ContainsKey(x) && values[x] > 0, coefficients.ContainsKey(x) ? coefficients[x] : 0);
 			var axes = new EvaluationAxes(num(DominanceEvaluationAxis.clear_time), num(DominanceEvaluationAxis.open_view), flag(DominanceEvaluationAxis.attack_weak_point),

@@ -67,9 +67,9 @@ namespace GameServer
 				if (p.Achieved.Any(a => a.objective_id == id)) continue;
 				ObjectiveGroupUnlockMaster unlock = unlocks.FirstOrDefault(u => u.id == o.objective_group);
 				if (unlock != null && !p.Achieved.Any(a => a.objective_id == unlock.requires_objective_id)) continue;
-				var a1 = new PersonAchievedObjective(id, now);
-				p.Achieved.Add(a1);
-				achieved.Add(a1);
+				var record = new PersonAchievedObjective(id, now);
+				p.Achieved.Add(record);
+				achieved.Add(record);
 				GiveRewardPack(p, packs, o.reward_pack_id);
 				GiveTitle(p, o.title_id);
 			}
@@ -84,9 +84,9 @@ namespace GameServer
 				LimitedObjectiveTermMaster t = terms.FirstOrDefault(m => m.id == o.limited_objective_term_m_id);
 				if (t == null || now < t.start || now >= t.end || term != (t.is_daily ? TimeUtil.Get0OClockAtAoeTime(now) : 0)) continue;
 				if (p.AchievedLimited.Any(a => a.limited_objective_m_id == id && a.term == term)) continue;
-				var a1 = new PersonAchievedLimitedObjective(id, term, now);
-				p.AchievedLimited.Add(a1);
-				achievedLimited.Add(a1);
+				var record = new PersonAchievedLimitedObjective(id, term, now);
+				p.AchievedLimited.Add(record);
+				achievedLimited.Add(record);
 				GiveRewardPack(p, packs, o.reward_pack_id);
 				GiveTitle(p, o.title_id);
 			}

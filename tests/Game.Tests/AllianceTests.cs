@@ -71,7 +71,7 @@ public class AllianceTests : IDisposable
 		Assert.Equal(new object[] { me, 20, 60 }, new object[] { G.allianceService.MyAlliance.master_person.id, G.allianceService.MyAlliance.max_member, G.allianceService.MyAlliance.CurrentEmblem.id });
 		Assert.Equal("joined", Await<string>(done => G.allianceService.EstablishAlliance("Rooks", "", "", AlliancePlayStyle.active, AlliancePlayMotivation.rewards, true, false, 1,
 			(a, m) => done("founded"), () => done("joined"), null)));
-		Func<int, string> invite = id2 => Await<string>(done => G.allianceService.SendInvite(id2, () => done("invited"), null, () => done("in one"), null, null));
+		Func<int, string> invite = personId => Await<string>(done => G.allianceService.SendInvite(personId, () => done("invited"), null, () => done("in one"), null, null));
 		Assert.Equal("invited", invite(third));
 		ServiceTests.Device(dir, "client", third);
 		Assert.Equal("joined", Apply(id));
