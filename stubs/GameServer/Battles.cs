@@ -247,7 +247,7 @@ namespace GameServer
 		ResourceSet AsyncReward(int bonus)
 		{
 			Dictionary<string, int> k = Masters(c => AoeConstant.LoadAll(c, string.Empty)).ToDictionary(x => x.constant_key, x => x.constant_value);
-			Func<string, int> r = key => (int)Math.Round((double)k["BATTLE_REWARD_RESOURCE_RATE"] / 1000000 * k[key] / 1000000) + bonus;
+			Func<string, int> r = key => (int)Math.Round((double)k["BATTLE_REWARD_RESOURCE_RATE"] / DataModel.Permillion.MILLION * k[key] / DataModel.Permillion.MILLION) + bonus;
 			return new ResourceSet(r("BATTLE_REWARD_FOOD_RATE"), r("BATTLE_REWARD_WOOD_RATE"), r("BATTLE_REWARD_STONE_RATE"), r("BATTLE_REWARD_GOLD_RATE"));
 		}
 

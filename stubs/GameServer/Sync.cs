@@ -265,7 +265,7 @@ namespace GameServer
 				if (p.ArenaPoints >= m.upper_point && ClassOf(a.id, p.ArenaClass + 1) != null) StartMatch(p, ArenaBattleType.rank_up, m.rank_up_battle_count);
 			} else {
 				if (p.ArenaPoints == 0 && ClassOf(a.id, p.ArenaClass - 1) != null) { StartMatch(p, ArenaBattleType.rank_down, m.rank_down_battle_count); return; }
-				long loss = p.ArenaClass == ArenaClassType.masters ? (long)m.fluctuation_point * a.masters_lose_point_coefficient / 1000000 : m.fluctuation_point;
+				long loss = p.ArenaClass == ArenaClassType.masters ? (long)m.fluctuation_point * a.masters_lose_point_coefficient / DataModel.Permillion.MILLION : m.fluctuation_point;
 				p.ArenaPoints = (int)Math.Max(0, p.ArenaPoints - loss);
 			}
 		}
