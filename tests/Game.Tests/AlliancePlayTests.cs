@@ -56,8 +56,8 @@ public class AlliancePlayTests : IDisposable
 
 	static void Embassy()
 	{
-		int at = Enumerable.Range(0, 1600).First(i => G.city.GetStatusBuild(60, i % 40, i / 40) == BuildStatus.AVAILABLE);
-		G.city.Build(60, at % 40, at / 40);
+		int at = Enumerable.Range(0, Constants.CITY_SIZE_X * Constants.CITY_SIZE_Y).First(i => G.city.GetStatusBuild(60, i % Constants.CITY_SIZE_X, i / Constants.CITY_SIZE_X) == BuildStatus.AVAILABLE);
+		G.city.Build(60, at % Constants.CITY_SIZE_X, at / Constants.CITY_SIZE_X);
 	}
 
 	static void Tap(string name, Func<bool> done = null)
