@@ -130,21 +130,21 @@ public class AlliancePlayTests : IDisposable
 	// account's application; the other players are accounts of the start's device (the start's own,
 	// "Tester", the board's other member, then two applicants and another alliance's founder) and,
 	// once the master is done, of the master's (a third applicant, then the last account).
-	// Job 30. The player founds an alliance from the chat: the founding waits for a name (the
+	// The player founds an alliance from the chat: the founding waits for a name (the
 	// button does nothing without one); founded, its profile shows; it invites the start's account.
-	// Job 32. On the board the master reads another member's message and request for food, deletes
+	// On the board the master reads another member's message and request for food, deletes
 	// the message (the request's row, which the list builds again, shows none of its text), posts a
 	// message and answers the request (the food leaves the stock); asks for wood (the request
 	// button does nothing until a resource is chosen; a second request waits). The activity log
 	// tells of the answer; food given to the alliance earns its points, with which the ranking
 	// lists it.
-	// Job 31. The master runs the alliance: of two applicants the one on the list's second row is
+	// The master runs the alliance: of two applicants the one on the list's second row is
 	// accepted and then the other rejected, each from its profile; the recruiting settings changed
 	// (auto join, the second country) and a longer name, which the server keeps; from the member
 	// list (whose sort dialog names its orders in words) the board's other member is expelled and the leadership handed to the first applicant;
 	// a third player who applies is then a member at once. Back from the applicants, the member
 	// list's rows show no time of an application.
-	// Job 30. A second account on the device, with an embassy and in no alliance, opens the search
+	// A second account on the device, with an embassy and in no alliance, opens the search
 	// board from the menu's alliance entry (which offers to find or found one), finds another
 	// player's alliance by part of its name and applies, the application kept; the profile's
 	// withdrawal button then withdraws it.
@@ -282,10 +282,10 @@ public class AlliancePlayTests : IDisposable
 
 	// One start: the start's account is visited and fights a revenge; the other players are
 	// accounts of a second device, where a rival's win makes the revenge and two players visit.
-	// Job 11. Two players visited the city: tapped, one is sent exploring; the other may not go
+	// Two players visited the city: tapped, one is sent exploring; the other may not go
 	// while the first age's one exploration is out (the limit's word); after a restart the first is
 	// back and, tapped, brings its social points and treasure to the present box.
-	// Job 23. A rival beats a member of an alliance in an async battle: the player, who joined the
+	// A rival beats a member of an alliance in an async battle: the player, who joined the
 	// alliance after, opens its profile from the embassy, sees the revenge counted and on the
 	// revenge board and opens the rival's profile from it. Its revenge (the rival's army leading
 	// the soldiers the rival holds, its pool filled at its tutorial's end) fought without auto mode

@@ -26,19 +26,19 @@ public class RivalBattleTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// With no raid, Home's raid button is hidden. Job 36: the honor ranking, tapped in the menu
+	// With no raid, Home's raid button is hidden. The honor ranking, tapped in the menu
 	// before the player's first async win, is not open yet. The player ("Tester", through the city
 	// tutorial) plays the campaign's first scenario and wins the async battles' tutorial (an NPC).
 	// A player of another device makes its account and beats "Tester" in an async battle (as its
-	// preparation and its battle's end report it). Job 22: the first device, started again, is at
+	// preparation and its battle's end report it). The first device, started again, is at
 	// Home when the raid of that win comes: its cut-in (the raid's countdown, counting from it, hidden
 	// with its button), then its button with the countdown; its intercept (the raider leading the soldiers it holds), fought and won, brings battle_rob_reward_m's rewards of the player's class
-	// and ends the raid. Job 21: the world map's rivals, changed once (free in the bronze class),
+	// and ends the raid. The world map's rivals, changed once (free in the bronze class),
 	// are the other players; changed twice more, each time the new rival's pin opens its battle
 	// tag, and the map's back button leads Home; the first, fought and won, moves the honor
-	// points up; job 36: the menu's honor ranking (its easy tutorial closed on the first visit)
+	// points up; the menu's honor ranking (its easy tutorial closed on the first visit)
 	// lists both players; then the arena, opened from Home, shows its easy tutorial the first time,
-	// closed to the arena's screen and recorded as read. Job 44: the other player beats "Tester"
+	// closed to the arena's screen and recorded as read. The other player beats "Tester"
 	// again; its raid, not intercepted, counts down on Home and its time-up shows the loss with
 	// the loot taken; a third, surrendered from the intercept's preparation, likewise, once (the
 	// preparation's surrender out of reach under the loss), and its button goes from Home.
@@ -139,7 +139,7 @@ public class RivalBattleTests : IDisposable
 		Assert.False(Player.Scenes.Tap("OnClickBattleRob"), "the surrendered raid's button");
 	}
 
-	// Job 44: a raid let run out on its intercept's preparation: its time-up's word shows there and
+	// A raid let run out on its intercept's preparation: its time-up's word shows there and
 	// leads to the loss; back at Home the city's events go on (a mill built clears the guide
 	// objective, with its effect).
 	[Fact]

@@ -179,7 +179,7 @@ public class WorldMapBattleTests : IDisposable
 		LoginFixture.Stop(server, dir);
 	}
 
-	// Job 20: the first scenario at the easy difficulty (its preparation, where a raid's surrender is out of reach: its condition detail lists
+	// The first scenario at the easy difficulty (its preparation, where a raid's surrender is out of reach: its condition detail lists
 	// three of each side), held until its time runs out (a hero sent out meanwhile as a finger does it: the footer's building button opens the garrison's ring,
 	// whose hero a tap sends out; a worker of the resource building the map places gathers from a
 	// resource land and brings it back, no exception thrown meanwhile): a win that clears it (on
@@ -187,20 +187,20 @@ public class WorldMapBattleTests : IDisposable
 	// and food, two boost items 400 and one 401) and leaves a treasure on its category (food, as
 	// much as an async win brings), which a tap takes. The normal difficulty, locked before,
 	// opens; the hard one stays locked.
-	// Job 21: then the first rival's pin (an NPC of battle_npc_m: the other players are none),
+	// Then the first rival's pin (an NPC of battle_npc_m: the other players are none),
 	// won with the auto mode: the win counted, the async battles' tutorial over (the chronicle
 	// refused before it); its result lists its button with its text (not the arena notice's
 	// handler); the arena, which that win opens, shows its term's time left from the
 	// login before the result on (the login keeps the campaign's state, which the arena reads); the
 	// world map back opens the battles' easy tutorial, and the next time its own.
-	// Jobs 24 and 29: the chronicle's first scenario (the second locked), won with two boost items
+	// The chronicle's first scenario (the second locked), won with two boost items
 	// chosen on the preparation screen (the dominance's refused outside its event): the resources'
 	// makes its first-clear stone half again (150); both are used up.
-	// Job 28: a replay of the first scenario (its hard difficulty, locked, out of reach) cut off
+	// A replay of the first scenario (its hard difficulty, locked, out of reach) cut off
 	// mid-battle (the device left, then the game started again): the next start sends the cut
 	// battle's log backed up at the pause, offers the battle back (get_restore_battle) and it is
 	// fought to its end (its food after the first clear, 20).
-	// Job 25: a player of another device is the rival of the dominance event, which the server's
+	// A player of another device is the rival of the dominance event, which the server's
 	// clock finds on; the second scenario won opens it (its start effect, which keeps the map's
 	// scenarios and the header's way back out of reach until a tap closes it, and its tutorial),
 	// the rival's pin tapped once shows its battle tag (a second tap opens the profile), the battle
