@@ -188,15 +188,15 @@ public class AOEPathFinder : MonoBehaviour {
 			return path;
 		}
 		// ・細かく分割した後の情報数を求める
-		int num = 0;
+		int subPointCount = 0;
 		for (int i = 0, size = path.Count - 1; i < size; ++i) {
 			float distance = Vector3.Distance(path[i], path[i + 1]);
 			// Counts whole 20-unit steps only to size the list; a segment shorter than 20 adds
 			// nothing.
-			num += Mathf.FloorToInt(distance * segmentRatio);
+			subPointCount += Mathf.FloorToInt(distance * segmentRatio);
 		}
 		//・細かく分割していく
-		var subList	= new List<Vector3>(num + 1);
+		var subList	= new List<Vector3>(subPointCount + 1);
 		int subCnt = 0;
 		float amari = 0.0f;
 		for (int i = 0, size = path.Count - 1; i < size; ++i) {

@@ -197,9 +197,9 @@ public class AllianceContributionCtrl : BasicAllianceListUI {
 	private void OnClickPlusMinus(ResourceType rtype, int clickNum, UILabel label, UIButtonAOE plus, UIButtonAOE minus){
 		// The amount is clamped to 0..max, so repeated taps can neither go negative nor exceed
 		// what the player owns. Example: max 1200, current 1150, step +100 gives 1200.
-		var num = Mathf.Clamp(this.giftResources[(int)rtype] + clickNum, 0, this.maxResources[(int)rtype]);
-		this.giftResources[(int)rtype] = num;
-		label.text = num.ToString();
+		var amount = Mathf.Clamp(this.giftResources[(int)rtype] + clickNum, 0, this.maxResources[(int)rtype]);
+		this.giftResources[(int)rtype] = amount;
+		label.text = amount.ToString();
 		// The service takes food first, then wood, gold and stone, not the ResourceType order.
 		this.nextAlliancePointLabel.text = Model.Instance.D.AllianceService.CalcAlliancePointFromResource(
 			this.giftResources[1], this.giftResources[0], this.giftResources[2], this.giftResources[3]

@@ -70,8 +70,8 @@ public class AllianceContributionLogContent : AllianceContentProvide
   protected override void CellAt(int index, GameObject cell)
   {
     IAllianceContributeLog log = this.logList[index];
-    AllianceContributionLogCell component = cell.GetComponent<AllianceContributionLogCell>();
-    component.Setup(log);
+    AllianceContributionLogCell logCell = cell.GetComponent<AllianceContributionLogCell>();
+    logCell.Setup(log);
   }
 
   public static AllianceContributionLogContent.PreloadCommand GetPrelaodCommand()

@@ -172,9 +172,9 @@ public class AllianceEstablishDialog : BasicAllianceWidget
 
   private void SetEstablishButton()
   {
-    bool flag = this.commentCheckFlg && this.nameCheckFlg;
-    this.establishButton.isEnabled = flag;
-    this.establishButton.SetBrightnessImmediate(flag);
+    bool canEstablish = this.commentCheckFlg && this.nameCheckFlg;
+    this.establishButton.isEnabled = canEstablish;
+    this.establishButton.SetBrightnessImmediate(canEstablish);
   }
 
   public void OnPosiClick()

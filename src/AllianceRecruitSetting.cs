@@ -277,8 +277,8 @@ public class AllianceRecruitSetting : BasicAllianceWidget
 	{
 		memberFrequencyLabel.text = DMUtility.ToLocalizedString(alliance.play_style);
 		memberStanceLabel.text = DMUtility.ToLocalizedString(alliance.play_motivation);
-		string text = (!alliance.IsScouting) ? DMUtility.GetDicMappedString("SORT_ALLIANCE_FOUND_ALLIANCE_DISPLAY_RECRUIT_OFF") : DMUtility.GetDicMappedString("SORT_ALLIANCE_FOUND_ALLIANCE_DISPLAY_RECRUIT_ON");
-		memberRecruitLabel.text = text;
+		string recruitText = (!alliance.IsScouting) ? DMUtility.GetDicMappedString("SORT_ALLIANCE_FOUND_ALLIANCE_DISPLAY_RECRUIT_OFF") : DMUtility.GetDicMappedString("SORT_ALLIANCE_FOUND_ALLIANCE_DISPLAY_RECRUIT_ON");
+		memberRecruitLabel.text = recruitText;
 		memberAutoJoinIcon.spriteName = ((!alliance.auto_join) ? "icon-auto-approval-off" : "icon-auto-approval-on");
 		memberAutoJoin.text = DMUtility.AutoJoinToLocalizedString(alliance.auto_join);
 		memberComment.text = alliance.scout_comment;

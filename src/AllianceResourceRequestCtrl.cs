@@ -114,11 +114,11 @@ public class AllianceResourceRequestCtrl : UISceneNode
 	private void OnEnable()
 	{
 		// All four resources offer the same fixed amount taken from a single constant.
-		string text = Model.Instance.D.Constant.ALLIANCE_MEMBER_ASSIST_RESOURCE.ToString();
-		Map.GetItem<UILabel>("WoodAmountLabel").text = text;
-		Map.GetItem<UILabel>("FoodAmountLabel").text = text;
-		Map.GetItem<UILabel>("GoldAmountLabel").text = text;
-		Map.GetItem<UILabel>("StoneAmountLabel").text = text;
+		string amountText = Model.Instance.D.Constant.ALLIANCE_MEMBER_ASSIST_RESOURCE.ToString();
+		Map.GetItem<UILabel>("WoodAmountLabel").text = amountText;
+		Map.GetItem<UILabel>("FoodAmountLabel").text = amountText;
+		Map.GetItem<UILabel>("GoldAmountLabel").text = amountText;
+		Map.GetItem<UILabel>("StoneAmountLabel").text = amountText;
 		woodButton.DisableAll();
 		Map.GetItem<UIButtonAOE>("RequestButton").isEnabled = false;
 		Map.GetItem<UIButtonAOE>("RequestButton").bright = false;

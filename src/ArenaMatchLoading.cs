@@ -262,22 +262,22 @@ public class ArenaMatchLoading : UISceneNode
 		}
 		else if (Model.Instance.D.ArenaBattleService.IsArenaSummaryTime)
 		{
-			var str = string.Format(DMUtility.GetDicMappedString("CITY_ERROR_ARENA_AGGREGATE_DES"),
+			var message = string.Format(DMUtility.GetDicMappedString("CITY_ERROR_ARENA_AGGREGATE_DES"),
 				TimeFormat.RemainTime(Model.Instance.D.ArenaBattleService.RemainingTimeNextTerm));
 			UICommonDialog.Show(
-				str,
+				message,
 				UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("CITY_ERROR_ARENA_AGGREGATE_OK"),
 				_ => { if (onErrorDialogClose != null) { onErrorDialogClose(); } });
 			return false;
 		}
 		else if (!Model.Instance.D.SyncBattleService.IsBetweenSyncBattleActiveTime)
 		{
-			var str = string.Format(
+			var message = string.Format(
 				DMUtility.GetDicMappedString("ARENA_ERROR_DIALOG_NOT_PLAY_TIME_DES"),
 				new LocalDateTime(Model.Instance.D.SyncBattleService.Config.event_start_at).ToStringSpecifyFormat("HH:mm"),
 				new LocalDateTime(Model.Instance.D.SyncBattleService.Config.event_end_at).ToStringSpecifyFormat("HH:mm"));
 			UICommonDialog.Show(
-				str,
+				message,
 				UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("ARENA_ERROR_DIALOG_NOT_PLAY_TIME_OK"),
 				_ => { if (onErrorDialogClose != null) { onErrorDialogClose(); } });
 			return false;

@@ -471,10 +471,10 @@ public class BatchTrainingSoldierDialog : UISceneNode
         foreach (var soldierId in deckSoldierList)
         {
             // A deck soldier missing from this budget is still shown, with +0.
-            int num = soldiers.ContainsKey(soldierId) ? soldiers[soldierId] : 0;
+            int amount = soldiers.ContainsKey(soldierId) ? soldiers[soldierId] : 0;
             // This assumes the deck holds no more distinct soldiers than there are thumbnails,
             // otherwise the index overruns.
-            soldierThumbnails[index].SetupThumbnail(soldierId, num);
+            soldierThumbnails[index].SetupThumbnail(soldierId, amount);
             soldierThumbnails[index].gameObject.SetActive(true);
             index++;
         }
