@@ -365,23 +365,16 @@ public class AllianceRecruitSetting : BasicAllianceWidget
 	public void OnCommentSubmit()
 	{
 		DataModel.ITextStatusResult textingStatus = Model.Instance.D.TextService.GetTextingStatus(commentInput.value, DataModel.TextType.ALLIANCE_RECRUIT_COMMENT);
-		UIInput uIInput = commentInput;
-		string finalText = textingStatus.FinalText;
-		commentLabel.text = finalText;
-		uIInput.value = finalText;
+		commentInput.value = commentLabel.text = textingStatus.FinalText;
 		if (textingStatus.Status == DataModel.TextStatus.SHORT)
 		{
 			UICommonDialog.Show(DMUtility.GetDicMappedString("INPUT_DIALOG_SHORTAGE_DES"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("INPUT_DIALOG_SHORTAGE_OK"), null, true, null);
-			UIInput uIInput2 = commentInput;
-			string text2 = commentLabel.text = newScoutComment;
-			uIInput2.value = text2;
+			commentInput.value = commentLabel.text = newScoutComment;
 		}
 		else if (textingStatus.Status == DataModel.TextStatus.LONG)
 		{
 			UICommonDialog.Show(Model.Instance.D.UIDicMapping.Get("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS"), UICommonDialog.ButtonType.Cancel, null, true, null);
-			UIInput uIInput3 = commentInput;
-			string text2 = commentLabel.text = newScoutComment;
-			uIInput3.value = text2;
+			commentInput.value = commentLabel.text = newScoutComment;
 		}
 		else
 		{
