@@ -85,9 +85,9 @@ namespace Battle.SyncBattle.Core.Command
 
             var info = BattleObjectMapInfo.Get(GroupId);
 
-            var flag = 8;
-            if (info.CheckBuilding(BuildPosition, flag)
-                || info.CheckInviolability(BuildPosition, flag))
+            var buildingSize = 8;
+            if (info.CheckBuilding(BuildPosition, buildingSize)
+                || info.CheckInviolability(BuildPosition, buildingSize))
             {
                 Fail();
                 return false;
@@ -112,10 +112,10 @@ namespace Battle.SyncBattle.Core.Command
 
             var info = BattleObjectMapInfo.Get(GroupId);
 
-            var flag = 8;
+            var buildingSize = 8;
             // 建設物が存在する様であれば失敗
-            if (info.CheckBuilding(BuildPosition, flag)
-                || info.CheckInviolability(BuildPosition, flag))
+            if (info.CheckBuilding(BuildPosition, buildingSize)
+                || info.CheckInviolability(BuildPosition, buildingSize))
             {
                 return false;
             }

@@ -190,9 +190,7 @@ namespace Battle.SyncBattle.Core.Command {
             string modelKey = PhotonRegistType.DeserializeString(inStream);
             BattleBuildingModel sortieBuilding = BattleBasicModel.Get(PhotonRegistType.DeserializeString(inStream)) as BattleBuildingModel;
 
-            var obj = new SyncCreateWeaponCommand(id, sequenceNo, generatedTime, scheduledTime, br, groupId, weaponIndex, pos, modelKey, sortieBuilding);
-
-            return obj;
+            return new SyncCreateWeaponCommand(id, sequenceNo, generatedTime, scheduledTime, br, groupId, weaponIndex, pos, modelKey, sortieBuilding);
         }
     }
 }

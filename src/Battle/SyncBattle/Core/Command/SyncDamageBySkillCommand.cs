@@ -108,9 +108,7 @@ namespace Battle.SyncBattle.Core.Command
             string _modelKey = PhotonRegistType.DeserializeString(inStream);
             int _damage = PhotonRegistType.DeserializeInt32(inStream);
 
-            var obj = new SyncDamageBySkillCommand(id, sequenceNo, generatedTime, scheduledTime, br, _modelKey, _damage);
-
-            return obj;
+            return new SyncDamageBySkillCommand(id, sequenceNo, generatedTime, scheduledTime, br, _modelKey, _damage);
         }
     }
 }

@@ -134,9 +134,7 @@ namespace Battle.SyncBattle.Core.Command
                 }
             }
 
-            var obj = new SyncDeadCommand(id, sequenceNo, generatedTime, scheduledTime, br, modelKey, collectedList, surrenderList);
-
-            return obj;
+            return new SyncDeadCommand(id, sequenceNo, generatedTime, scheduledTime, br, modelKey, collectedList, surrenderList);
         }
     }
 }

@@ -114,9 +114,7 @@ namespace Battle.SyncBattle.Core.Command
             string buildingModelKey = PhotonRegistType.DeserializeString(inStream);
             string resourceLandModelKey = PhotonRegistType.DeserializeString(inStream);
 
-            var obj = new SyncHarvesterSortieCommand(id, sequenceNo, generatedTime, scheduledTime, br, groupId, modelKey, buildingModelKey, resourceLandModelKey);
-
-            return obj;
+            return new SyncHarvesterSortieCommand(id, sequenceNo, generatedTime, scheduledTime, br, groupId, modelKey, buildingModelKey, resourceLandModelKey);
         }
     }
 }

@@ -126,9 +126,7 @@ namespace Battle.SyncBattle.Core.Command
             int _healValue = PhotonRegistType.DeserializeInt32(inStream);
             int _effectType = PhotonRegistType.DeserializeInt32(inStream);
 
-            var obj = new SyncHealBySkillCommand(id, sequenceNo, generatedTime, scheduledTime, br, _modelKey, _healValue, _effectType);
-
-            return obj;
+            return new SyncHealBySkillCommand(id, sequenceNo, generatedTime, scheduledTime, br, _modelKey, _healValue, _effectType);
         }
     }
 }

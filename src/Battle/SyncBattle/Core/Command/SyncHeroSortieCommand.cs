@@ -111,9 +111,7 @@ namespace Battle.SyncBattle.Core.Command
             string buildingModelKey = PhotonRegistType.DeserializeString(inStream);
             string heroModelKey = PhotonRegistType.DeserializeString(inStream);
 
-            var obj = new SyncHeroSortieCommand(id, sequenceNo, generatedTime, scheduledTime, br, buildingModelKey, heroModelKey);
-
-            return obj;
+            return new SyncHeroSortieCommand(id, sequenceNo, generatedTime, scheduledTime, br, buildingModelKey, heroModelKey);
         }
     }
 }

@@ -119,9 +119,7 @@ namespace Battle.SyncBattle.Core.Command
             int br = PhotonRegistType.DeserializeInt32(inStream);
             string modelKey = PhotonRegistType.DeserializeString(inStream);
 
-            var obj = new SyncModelCompleteCommand(id, sequenceNo, generatedTime, scheduledTime, br, modelKey);
-
-            return obj;
+            return new SyncModelCompleteCommand(id, sequenceNo, generatedTime, scheduledTime, br, modelKey);
         }
     }
 }

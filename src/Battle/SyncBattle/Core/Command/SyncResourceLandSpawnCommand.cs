@@ -111,9 +111,7 @@ namespace Battle.SyncBattle.Core.Command
             Vector3 pos = PhotonRegistType.DeserializeVector3(inStream);
             bool islocated = PhotonRegistType.DeserializeBool(inStream);
 
-            var obj = new SyncResourceLandSpawnCommand(id, sequenceNo, generatedTime, scheduledTime, br, index, modelKey, pos, islocated);
-
-            return obj;
+            return new SyncResourceLandSpawnCommand(id, sequenceNo, generatedTime, scheduledTime, br, index, modelKey, pos, islocated);
         }
     }
 }
