@@ -129,9 +129,9 @@ namespace Battle
 				// Abs makes the shown percentage positive even when the buff value is negative.
 				string percentString = string.Format("{0:0.00}",
 					System.Math.Abs(Permillion.ToEffectPercenRateRelativeMillion(advantageOffensiveBuff.GetBuffValue(Sisters.SkillStateChangeTarget.attack_power))));
-				string text = heroObject.HeroModel.HeroParam.GetOverwriteCustomDescription(
+				string description = heroObject.HeroModel.HeroParam.GetOverwriteCustomDescription(
 					"DES_SKILL_ADVANTAGE_OFFENSIVE_CUTIN", null, null, percentString, string.Empty, string.Empty, string.Empty, null, triggerString, triggerString, triggerString, string.Empty);
-				BattleEffectManager.Instance.AddSkillCutinHero(heroObject.HeroModel, true, false, text);
+				BattleEffectManager.Instance.AddSkillCutinHero(heroObject.HeroModel, true, false, description);
 			}
 		}
 	}

@@ -117,23 +117,23 @@ namespace Battle
 			// BRステータスアップカットイン
 			if (heroObject != null && invokeCondition != null)
 			{
-				string text = string.Empty;
+				string descriptionKey = string.Empty;
 
 				switch (invokeCondition.TargetStatus)
 				{
 					case SkillStateChangeTarget.defence:
-						text = "DES_SKILL_BR_STATUS_UP_CUTIN_1";
+						descriptionKey = "DES_SKILL_BR_STATUS_UP_CUTIN_1";
 						break;
 					case SkillStateChangeTarget.move_speed:
-						text = "DES_SKILL_BR_STATUS_UP_CUTIN_2";
+						descriptionKey = "DES_SKILL_BR_STATUS_UP_CUTIN_2";
 						break;
 					case SkillStateChangeTarget.attack_power:
-						text = "DES_SKILL_BR_STATUS_UP_CUTIN_3";
+						descriptionKey = "DES_SKILL_BR_STATUS_UP_CUTIN_3";
 						break;
 				}
 
 				BattleEffectManager.Instance.AddSkillCutinHero(heroObject.HeroModel,
-					true, false, heroObject.HeroModel.GetCustomSkillDescription(text));
+					true, false, heroObject.HeroModel.GetCustomSkillDescription(descriptionKey));
 			}
 		}
 	}

@@ -927,8 +927,8 @@ namespace Battle
 			for (int i = 0, count = objectList.Count; i < count; i++)
 			{
 				BattleMapObjectPlacement placement = objectList[i];
-				GameObject obj = ResourceManager.Spawn(modelPath, null, Daughters.CategoryEnum.Default, true);
-				Transform	objTransform = obj.transform;
+				GameObject mapObject = ResourceManager.Spawn(modelPath, null, Daughters.CategoryEnum.Default, true);
+				Transform	objTransform = mapObject.transform;
 				if (root != null) {
 					objTransform.parent = root.transform;
 				}
@@ -940,7 +940,7 @@ namespace Battle
 					BattleObjectMapInfo.AllMapAddInviolability (placement.Position, objectSize);
 				}
 
-				Utility.SetLayerRecursively(obj, LayerConst.Building);
+				Utility.SetLayerRecursively(mapObject, LayerConst.Building);
 			}
 		}
 

@@ -138,15 +138,15 @@ namespace Battle
             objectStack = new Stack<BattleUILogObject>(ShowMaxCount);
             for (int i = 0; i < ShowMaxCount; i++)
             {
-                var obj = ResourceManager.Spawn(
+                var logObject = ResourceManager.Spawn(
                     "Prefabs/SceneBattle/UI/BattleUILogObject",
                     logRoot,
                     CategoryEnum.Battle,
                     false
                 ).GetComponent<BattleUILogObject>();
 
-                obj.Initialize();
-                objectStack.Push(obj);
+                logObject.Initialize();
+                objectStack.Push(logObject);
             }
             showObjectList = new List<BattleUILogObject>();
         }

@@ -51,17 +51,17 @@ namespace Battle
 			// Playback is held for EffectDelaySec, here 0.5 s. It starts only if the buff still
 			// exists and the effect has not been disposed by then.
 			buffEffect.Pause();
-			var component = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
-			component.time = EffectDelaySec;
-			component.OnComplete = () =>
+			var laterCallback = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
+			laterCallback.time = EffectDelaySec;
+			laterCallback.OnComplete = () =>
 			{
 				// The callback clears itself so a reused SecondsLaterCallback cannot fire this
 				// play a second time.
-				component.OnComplete = null;
+				laterCallback.OnComplete = null;
 				if (targetHeroModel.HeroParam.ExistBuff(this.effectTarget) && this.buffEffect != null)
 					this.buffEffect.Play();
 			};
-			component.CountStart();
+			laterCallback.CountStart();
 		}
 
 		public virtual void Dispose()

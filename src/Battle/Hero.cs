@@ -956,10 +956,10 @@ namespace Battle
 			this.UnspawnSkillInvocationEffect();
 
 			// 全体対象スキルかどうか
-			var flag = targetHeroModel.HeroParam.HasAllTargetSkill;
+			var isAllTarget = targetHeroModel.HeroParam.HasAllTargetSkill;
 			// 見えてるところEnemyのスキルは映す
 			var inEyesight = (targetHeroModel.IsPlayerGroup() || targetHeroModel.IsWithinEyesight(BattleCondition.MyArmy.GroupID));
-			this.skillInvocationEffectObject = BattleEffectManager.Instance.PopInvokeSkillEffect(flag, this.CachedTransform, this.CachedTransform.position, inEyesight);
+			this.skillInvocationEffectObject = BattleEffectManager.Instance.PopInvokeSkillEffect(isAllTarget, this.CachedTransform, this.CachedTransform.position, inEyesight);
 			this.skillInvocationEffectObject.CachedTransform.localRotation = Quaternion.identity;
 
 			this.SetupWithinEyesightDraw(this.skillInvocationEffectObject.Renderers);

@@ -35,14 +35,14 @@ namespace Battle
 				if (this.buffEffect.IsPause)
 					return;
 
-				var component = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
-				component.time = regeneratingBuff.HealFrequencySec;
-				component.OnComplete = () =>
+				var laterCallback = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
+				laterCallback.time = regeneratingBuff.HealFrequencySec;
+				laterCallback.OnComplete = () =>
 				{
-					component.OnComplete = null;
+					laterCallback.OnComplete = null;
 					base.UpdateWithinEyesightDraw(regeneratingBuff.IsRegenerating);
 				};
-				component.CountStart();
+				laterCallback.CountStart();
 			}
 			else if (!regeneratingBuff.IsRegenerating)
 			{

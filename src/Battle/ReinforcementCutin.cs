@@ -39,14 +39,14 @@ namespace Battle
                 ResourceManager.AddLoadRequest("Prefabs/SceneBattle/UI/CutInEffect/ReinforcementCutin", Daughters.PriorityEnum.Synchronous, Daughters.LifeTimeEnum.OnLevelChange);
             }
             Battle.ReinforcementCutin reinforcementCutin = BattleUIController.Instance.Spawn("Prefabs/SceneBattle/UI/CutInEffect/ReinforcementCutin", BattleUIController.BattleUILayer.MainEffect, true).GetComponent<Battle.ReinforcementCutin>();
-            string b = DMUtility.HeroSpriteToAssetBundle(spriteName);
-            string text = Utility.ConvAssetBundleName(b, spriteName, false);
+            string heroBundle = DMUtility.HeroSpriteToAssetBundle(spriteName);
+            string bundleName = Utility.ConvAssetBundleName(heroBundle, spriteName, false);
             // The hero texture is loaded synchronously here because Setup reads it straight away.
-            if (!ResourceManager.ReserveIfContains(text, null))
+            if (!ResourceManager.ReserveIfContains(bundleName, null))
             {
-                ResourceManager.AddLoadRequest(text, Daughters.PriorityEnum.Synchronous, Daughters.LifeTimeEnum.OnLevelChange);
+                ResourceManager.AddLoadRequest(bundleName, Daughters.PriorityEnum.Synchronous, Daughters.LifeTimeEnum.OnLevelChange);
             }
-            reinforcementCutin.Setup(text, spriteName, onComplete);
+            reinforcementCutin.Setup(bundleName, spriteName, onComplete);
             if (sortieTime > 0F)
             {
                 BattleEffectManager.Instance.AddTimerEvent(sortieTime, new System.Action(reinforcementCutin.Play));
@@ -63,16 +63,16 @@ namespace Battle
         /// </summary>
         private void Setup(string bundleName, string spriteName, System.Action onComplete = null)
         {
-            UIPanel component = base.GetComponent<UIPanel>();
-            UnityEngine.Vector2 windowSize = component.GetWindowSize();
-            int num = UnityEngine.Mathf.RoundToInt(windowSize.x);
+            UIPanel panel = base.GetComponent<UIPanel>();
+            UnityEngine.Vector2 windowSize = panel.GetWindowSize();
+            int windowWidth = UnityEngine.Mathf.RoundToInt(windowSize.x);
             // The full-window collider stays disabled until Play, so it only takes input while the
             // cut-in is showing.
             this.boxCollider = (base.collider as UnityEngine.BoxCollider);
             this.boxCollider.size = windowSize;
             ((UnityEngine.Collider)this.boxCollider).enabled = false;
             this.onCompleteCallback = onComplete;
-            this.belt.width = num;
+            this.belt.width = windowWidth;
             UnityEngine.Vector3 localPosition = this.belt.cachedTransform.localPosition;
             localPosition.x = this.belt.width;
             this.belt.cachedTransform.localPosition = localPosition;
@@ -82,19 +82,19 @@ namespace Battle
             this.heroImageShadow.mainTexture = this.heroImage.mainTexture;
             this.heroImageShadow.Key = spriteName;
             this.heroImageShadow.alpha = 0F;
-            UnityEngine.Vector3 localPosition2 = this.heroImage.cachedTransform.localPosition;
-            localPosition2.x = 0F;
-            this.heroImage.cachedTransform.localPosition = localPosition2;
+            UnityEngine.Vector3 imagePosition = this.heroImage.cachedTransform.localPosition;
+            imagePosition.x = 0F;
+            this.heroImage.cachedTransform.localPosition = imagePosition;
             // The shadow sits 30 units right of the portrait so it trails behind it.
-            localPosition2.x += 30F;
-            this.heroImageShadow.cachedTransform.localPosition = localPosition2;
+            imagePosition.x += 30F;
+            this.heroImageShadow.cachedTransform.localPosition = imagePosition;
             // Resting x for the portrait: 20 units in from the left edge. For example, a width of
             // 1280 gives -640 + 20 = -620.
-            float num2 = (float)(- (float)(num >> 1) + 20);
-            localPosition2.x = num2;
-            UnityEngine.Vector3 localPosition3 = localPosition2;
+            float portraitRestX = (float)(- (float)(windowWidth >> 1) + 20);
+            imagePosition.x = portraitRestX;
+            UnityEngine.Vector3 exitPosition = imagePosition;
             // Exit position is one full width to the left, off screen.
-            localPosition3.x = (float)(-(float)num);
+            exitPosition.x = (float)(-(float)windowWidth);
             this.text.text = DMUtility.GetDicMappedString("CAMPAIGN_BATTLE_REINFORCEMENT_EFFECT");
             GoTweenCollectionConfig collectionConfig = new GoTweenCollectionConfig();
             int animationId = UIAnimationUtil.AnimationId;
@@ -103,20 +103,20 @@ namespace Battle
             this.timeline.insert(0F, this.CreateMoveTween(this.belt.cachedTransform, 0F, 0.15F));
             this.timeline.insert(0.15F, this.CreateFadeTween(this.heroImage, 0.2F, true, 1F));
             this.timeline.insert(0.15F, this.CreateFadeTween(this.heroImageShadow, 0.2F, true, 0.3F));
-            this.timeline.insert(0.15F, this.CreateMoveTween(this.heroImage.cachedTransform, num2, 0.5F));
-            this.timeline.insert(0.15F, this.CreateMoveTween(this.heroImageShadow.cachedTransform, num2, 0.7F));
+            this.timeline.insert(0.15F, this.CreateMoveTween(this.heroImage.cachedTransform, portraitRestX, 0.5F));
+            this.timeline.insert(0.15F, this.CreateMoveTween(this.heroImageShadow.cachedTransform, portraitRestX, 0.7F));
             this.timeline.insert(0.4F, this.CreateFadeTween(this.text, 0.15F, true, 1F));
             // The hold begins 1.3 s in, after the entry tweens finish at 0.15 + 0.7 = 0.85 s, and
             // lasts displayTime.
-            float num3 = 1.3F + this.displayTime;
-            this.timeline.insert(num3, this.CreateFadeTween(this.text, 0.3F, false, 1F));
+            float holdEndTime = 1.3F + this.displayTime;
+            this.timeline.insert(holdEndTime, this.CreateFadeTween(this.text, 0.3F, false, 1F));
             // The portrait exit uses a plain position tween with no ExpoOut easing, so it slides
             // straight off in 0.1 s.
-            this.timeline.insert(num3 + 0.1F, this.heroImage.cachedTransform.localPositionTo(0.1F, localPosition3, false, null));
-            this.timeline.insert(num3 + 0.1F, this.CreateFadeTween(this.heroImageShadow, 0.2F, false, 1F));
+            this.timeline.insert(holdEndTime + 0.1F, this.heroImage.cachedTransform.localPositionTo(0.1F, exitPosition, false, null));
+            this.timeline.insert(holdEndTime + 0.1F, this.CreateFadeTween(this.heroImageShadow, 0.2F, false, 1F));
             // The belt leaves to the left, mirroring its entry from the right.
-            this.timeline.insert(num3 + 0.4F, this.CreateMoveTween(this.belt.cachedTransform, (float)(-(float)this.belt.width), 0.15F));
-            this.timeline.insert(num3 + 0.5F, this.CreateFadeTween(this.background, 0.1F, false, 1F));
+            this.timeline.insert(holdEndTime + 0.4F, this.CreateMoveTween(this.belt.cachedTransform, (float)(-(float)this.belt.width), 0.15F));
+            this.timeline.insert(holdEndTime + 0.5F, this.CreateFadeTween(this.background, 0.1F, false, 1F));
         }
         
         private void Play()

@@ -43,15 +43,15 @@ namespace Battle
 			buffEffect.CachedTransform.localPosition = displayObject.ModelAdaptor.CenterPosition - displayObject.ModelAdaptor.Position;
 
 			buffEffect.Pause();
-			var component = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
-			component.time = ScoutSkillEffectDelaySec;
-			component.OnComplete = () =>
+			var laterCallback = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
+			laterCallback.time = ScoutSkillEffectDelaySec;
+			laterCallback.OnComplete = () =>
 			{
-				component.OnComplete = null;
+				laterCallback.OnComplete = null;
 				if (this.buffEffect != null)
 					this.buffEffect.Play();
 			};
-			component.CountStart();
+			laterCallback.CountStart();
 		}
 
 		/// <summary>
@@ -64,18 +64,18 @@ namespace Battle
 				return;
 
 			var effect = this.buffEffect;
-			var component = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
-			component.time = 0.2f;
-			component.OnComplete = () =>
+			var laterCallback = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(buffEffect.Target);
+			laterCallback.time = 0.2f;
+			laterCallback.OnComplete = () =>
 			{
-				component.OnComplete = null;
+				laterCallback.OnComplete = null;
 				effect.Dispose();
 				if (this.buffEffect == effect)
 				{
 					this.buffEffect = null;
 				}
 			};
-			component.CountStart();
+			laterCallback.CountStart();
 		}
 	}
 }

@@ -47,17 +47,17 @@ namespace Battle
 			// Playback is held 0.5 s and then starts only if the target still has the skill and
 			// the effect has not been disposed.
 			skillEffect.Pause();
-			var component = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(skillEffect.Target);
-			component.time = EffectDelaySec;
-			component.OnComplete = () =>
+			var laterCallback = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(skillEffect.Target);
+			laterCallback.time = EffectDelaySec;
+			laterCallback.OnComplete = () =>
 			{
 				// The callback clears itself so the shared SecondsLaterCallback cannot replay this
 				// effect.
-				component.OnComplete = null;
+				laterCallback.OnComplete = null;
 				if (targetHeroModel.HeroParam.ExistSkill(this.effectTarget) && this.skillEffect != null)
 					this.skillEffect.Play();
 			};
-			component.CountStart();
+			laterCallback.CountStart();
 		}
 
 		public virtual void Dispose()
@@ -132,15 +132,15 @@ namespace Battle
 			// The flash is delayed 0.2 s, and the callback skips playing if the flash was replaced
 			// or disposed in the meantime.
 			healEffect.Pause();
-			var component = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(healEffect.Target);
-			component.time = 0.2f;
-			component.OnComplete = () =>
+			var laterCallback = DisplayObject.GetSpecifiedComponent<SecondsLaterCallback>(healEffect.Target);
+			laterCallback.time = 0.2f;
+			laterCallback.OnComplete = () =>
 			{
-				component.OnComplete = null;
+				laterCallback.OnComplete = null;
 				if (healEffect != null)
 					healEffect.Play();
 			};
-			component.CountStart();
+			laterCallback.CountStart();
 		}
 	}
 }

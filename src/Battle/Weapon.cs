@@ -237,10 +237,10 @@ namespace Battle
             int targetsCount = targets.Count;
             for (int i = 0, max = targetsCount; i < max; i++)
             {
-                var obj = Battle.DisplayObject.GetDisplayObject(targets[i]);
-                if(obj != null)
+                var targetObject = Battle.DisplayObject.GetDisplayObject(targets[i]);
+                if(targetObject != null)
                 {
-                    this.attackTargetObjects.Add(obj);
+                    this.attackTargetObjects.Add(targetObject);
                 }
             }
 

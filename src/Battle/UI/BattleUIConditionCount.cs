@@ -329,7 +329,7 @@ namespace Battle.UI
 
         private void UpdateCoundCondition()
         {   
-            var num = 0;
+            var quantity = 0;
 
             switch (condition.ActionType)
             {
@@ -338,20 +338,20 @@ namespace Battle.UI
                     if ( condition.TargetType == CampaignTargetType.player_resource)        // プレイヤーの獲得資源の場合
                     {
                         var battalion = BattleBattalionModel.Get(BattleCondition.MyArmy.GroupID);                        
-                        num = battalion.BattleResources;
+                        quantity = battalion.BattleResources;
                     }
                     break;
                 case CampaignActionType.create:
                 case CampaignActionType.destroy:
                 case CampaignActionType.all_destroy:
                 case CampaignActionType.move:                
-                    num = condition.Quantity;      
+                    quantity = condition.Quantity;      
                     break;
             }
            
             // Skips redraw and the effect when nothing changed, so the count-up effect plays only
             // on real changes.
-            if (num == prevQuantity) {
+            if (quantity == prevQuantity) {
                 return;
             }
 
@@ -359,7 +359,7 @@ namespace Battle.UI
             this.countUpEffect.goToAndPlay(0);
             
             var digit = 1;
-            var number = num;
+            var number = quantity;
             while ((number = number / 10) != 0)
             {               
                 digit++;
@@ -369,7 +369,7 @@ namespace Battle.UI
             // that shrinks leaves no stale digits.
             var lastEffectiveIndex = CenterIndex + digit + 1;
 
-            number = num;            
+            number = quantity;            
                         
             // Only three digit slots exist right of the slash, so counts above 999 are cut to
             // their lowest three digits.
@@ -383,12 +383,12 @@ namespace Battle.UI
                     countImages[i].cachedGameObject.SetActive(false);
                 }                
             }
-            prevQuantity = num;
+            prevQuantity = quantity;
         }
 
         private void UpdateRateCondition()
         {            
-            int num = 0;
+            int ratePercent = 0;
 
             switch (condition.ActionType)
             {
@@ -396,23 +396,23 @@ namespace Battle.UI
                 case CampaignActionType.open:                    
                     if ( condition.TargetType == CampaignTargetType.player_fog) {       // プレイヤーの霧開け率の場合                                                
                         // Ratio is turned into a whole percent by truncation, e.g. 0.457 gives 45.
-                        num = (int)(BattleEyeSightModel.Instance.GetEyesightOpenRatio(BattleCondition.MyArmy.GroupID) * 100);
+                        ratePercent = (int)(BattleEyeSightModel.Instance.GetEyesightOpenRatio(BattleCondition.MyArmy.GroupID) * 100);
                     }            
                     break;
             }
            
-            if (num == prevQuantity) {
+            if (ratePercent == prevQuantity) {
                 return;
             }
             
             var digit = 1;
-            var number = num;
+            var number = ratePercent;
             while ((number = number / 10) != 0)
             {               
                 digit++;
             }
 
-            number = num;
+            number = ratePercent;
                         
             // Slots are only switched on, never off, so a rate that drops a digit would keep its
             // old extra digit; rates here only grow from 0 by design of the source.
@@ -423,22 +423,22 @@ namespace Battle.UI
                 number = number / 10;
             }
             
-            prevQuantity = num;            
+            prevQuantity = ratePercent;            
         }
         /// <summary>
         /// 制限時間カウンターの更新
         /// </summary>
         private void UpdateTimeCondition()
         {            
-            int num = (int)BattleTimer.remainingTime;
+            int remainingSeconds = (int)BattleTimer.remainingTime;
            
-            if (num == prevQuantity) {
+            if (remainingSeconds == prevQuantity) {
                 return;
             }
 
             // Remaining seconds become minutes and seconds, e.g. 125 gives 02:05; minutes past 59
             // roll into hours and are not shown.
-            var timespan = new TimeSpan(0,0, num);
+            var timespan = new TimeSpan(0,0, remainingSeconds);
 
             // Digit slots fill outward from the colon in the same reversed order as the target
             // count layout.
@@ -448,7 +448,7 @@ namespace Battle.UI
             countImages[CenterIndex + 1].spriteName = numSpriteNames[timespan.Minutes % 10];
             countImages[CenterIndex + 2].spriteName = numSpriteNames[(timespan.Minutes / 10) % 10];
             
-            prevQuantity = num;            
+            prevQuantity = remainingSeconds;            
         }
 
         private void HideConditionLabel()
