@@ -944,13 +944,13 @@ public class BattleEyeSightModel : MonoBehaviour
         double position = Math.Round(pos);
         if (isPosX)
         {
-            int num = (int)((position / BattleCondition.MapWidth) * BattleMapModel.EyesightMassWidth);
-            return Mathf.Clamp(num, 0, BattleMapModel.EyesightMassWidth - 1);
+            int eyesightX = (int)((position / BattleCondition.MapWidth) * BattleMapModel.EyesightMassWidth);
+            return Mathf.Clamp(eyesightX, 0, BattleMapModel.EyesightMassWidth - 1);
         }
         else
         {
-            int num = (int)((position / BattleCondition.MapHeight) * BattleMapModel.EyesightMassHeight);
-            return Mathf.Clamp(num, 0, BattleMapModel.EyesightMassHeight - 1);
+            int eyesightY = (int)((position / BattleCondition.MapHeight) * BattleMapModel.EyesightMassHeight);
+            return Mathf.Clamp(eyesightY, 0, BattleMapModel.EyesightMassHeight - 1);
         }
     }
 

@@ -390,14 +390,14 @@ public class BattleUIPause : MonoBehaviour {
         // and unused slots are hidden.
         for (int i = 0, max = boostItems.Length; i < max; i++)
         {
-            BoostItemCtrl obj = boostItems[i];
+            BoostItemCtrl boostItemCtrl = boostItems[i];
 
-            obj.gameObject.SetActive(i < length);
+            boostItemCtrl.gameObject.SetActive(i < length);
 
             if (i < length)
             {
                 DataModel.IMyItem item = useItems[i];
-                obj.Setup(item.Atlas, Daughters.CategoryEnum.Battle, item.Graphic, item.Name, item.UseMessage);
+                boostItemCtrl.Setup(item.Atlas, Daughters.CategoryEnum.Battle, item.Graphic, item.Name, item.UseMessage);
             }
         }
     }

@@ -565,18 +565,18 @@ namespace BattleModel
             // squared value.
             if (UnityEngine.Vector3.SqrMagnitude(targetPosition - this.Position) > moveEndDistance)
             {
-                UnityEngine.Vector3 vector;
+                UnityEngine.Vector3 toTarget;
 
-                float num = moveSpeed * elapsedTime;
+                float stepDistance = moveSpeed * elapsedTime;
                 Vector3 position = new UnityEngine.Vector3(this.Position.x, Position.y, Position.z);
                 // The direction is taken from the TargetPosition property, not the targetPosition
                 // argument. The argument only gates the arrival check.
-                vector = TargetPosition - Position;
-                this.Position += num * vector.normalized;
+                toTarget = TargetPosition - Position;
+                this.Position += stepDistance * toTarget.normalized;
 
                 // If this step moved farther than the remaining distance, the position snaps to
                 // TargetPosition instead of overshooting.
-                if (UnityEngine.Vector3.SqrMagnitude(vector) < UnityEngine.Vector3.SqrMagnitude(this.Position - position))
+                if (UnityEngine.Vector3.SqrMagnitude(toTarget) < UnityEngine.Vector3.SqrMagnitude(this.Position - position))
                 {
                     this.Position = this.TargetPosition;
                 }

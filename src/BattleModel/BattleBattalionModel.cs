@@ -798,7 +798,7 @@ namespace BattleModel
 
         public int GetExistBuildingCount(BattleBuildingType buildingType)
         {
-            int num = 0;
+            int count = 0;
 
             // Counts completed buildings from the player's list without filtering by group, so the
             // result does not depend on which battalion calls it.
@@ -808,11 +808,11 @@ namespace BattleModel
                 var building = buildings[i];
                 if (building.BuildingParameter.buildingType == buildingType && building.IsCompletion())
                 {
-                    num++;
+                    count++;
                 }
             }
 
-            return num;
+            return count;
         }
 
         /// <summary>

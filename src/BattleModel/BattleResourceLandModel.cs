@@ -140,7 +140,7 @@ namespace BattleModel
 			{
 				if (candiateList.Count == 0) { break; }
 				// マスの抽出
-				int num = BattleRandom.Range(0, candiateList.Count);
+				int randomIndex = BattleRandom.Range(0, candiateList.Count);
 
 				int j = 0;
 				int indexList = 0;
@@ -150,7 +150,7 @@ namespace BattleModel
 				for (int count = 0, max = candiateList.Count; count < max; count++)
 				{
 					Candiate can = candiateList[count];
-					if (j == num)
+					if (j == randomIndex)
 					{
 						removeIndex = count;
 						create = can.Index;

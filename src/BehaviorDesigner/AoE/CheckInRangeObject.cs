@@ -62,20 +62,20 @@ namespace BehaviorDesigner.AoE
         // Return the status of the task.
         public override TaskStatus OnUpdate()
         {
-            int num = 0;
+            int inRangeCount = 0;
             // Buildings always go through the filter list; an empty or null list lets every
             // building type through.
-            num += SearchInRangeModel(BattleBuildingModel.BuildingModels, this.targetFilters, true);
+            inRangeCount += SearchInRangeModel(BattleBuildingModel.BuildingModels, this.targetFilters, true);
             // Heroes are scanned only when no filter is set or the hero filter is listed. A null
             // filter is passed so they are not filtered a second time.
             if(targetFilters == null || targetFilters.Count == 0 || targetFilters.Contains(BattleAIDefine.AttackTargetFilter.hero)) {
-                num += SearchInRangeModel(BattleHeroModel.HeroModels, null, false);
+                inRangeCount += SearchInRangeModel(BattleHeroModel.HeroModels, null, false);
             }
             if(targetFilters == null || targetFilters.Count == 0 || targetFilters.Contains(BattleAIDefine.AttackTargetFilter.weapon)) {
-                num += SearchInRangeModel(BattleWeaponModel.WeaponModels, null, false);
+                inRangeCount += SearchInRangeModel(BattleWeaponModel.WeaponModels, null, false);
             }
 
-            if(BattleAIUtility.Compare(num, this.objectNum, this.compareType)) {
+            if(BattleAIUtility.Compare(inRangeCount, this.objectNum, this.compareType)) {
                 return TaskStatus.Success;
             }
             

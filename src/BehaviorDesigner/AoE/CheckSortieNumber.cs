@@ -41,7 +41,7 @@ namespace BehaviorDesigner.AoE
 
         public override TaskStatus OnUpdate()
         {
-            int num = 0;
+            int sortieCount = 0;
 
             // 指定グループの英雄を走査する
             BattleHeroModel[] openHeroes = this.battalionModel.Heroes;
@@ -59,11 +59,11 @@ namespace BehaviorDesigner.AoE
                         continue;
                 }
                 
-                ++num;
+                ++sortieCount;
             }
 
             // 判定を行う
-           if(BattleAIUtility.Compare(num, this.count, this.compareType))
+           if(BattleAIUtility.Compare(sortieCount, this.count, this.compareType))
             {
                 return TaskStatus.Success;
             }

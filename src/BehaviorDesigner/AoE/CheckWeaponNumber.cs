@@ -42,7 +42,7 @@ namespace BehaviorDesigner.AoE
 
         public override TaskStatus OnUpdate()
         {
-            int num = 0;
+            int weaponCount = 0;
 
             var models = BattleWeaponModel.WeaponModels;
             for(int i = 0, imax = models.Count; i < imax; ++i) {
@@ -56,12 +56,12 @@ namespace BehaviorDesigner.AoE
                 }
                 //ここで視野の判定を行う
                 if(weapon.IsWithinEyesight(this.targetGroupId)) {
-                       ++num;
+                       ++weaponCount;
                 }
             }
 
             // 判定を行う
-            if(BattleAIUtility.Compare(num, this.count, this.compareType))
+            if(BattleAIUtility.Compare(weaponCount, this.count, this.compareType))
             {
                 return TaskStatus.Success;
             }

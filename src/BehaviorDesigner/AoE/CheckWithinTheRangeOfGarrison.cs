@@ -78,20 +78,20 @@ namespace BehaviorDesigner.AoE
         }
 
         public override TaskStatus OnUpdate() {
-            int num = 0;
+            int inRangeCount = 0;
 
             if(useCategoryFilter && (filterCategory & BattleAIDefine.LargeCategory.Hero) != 0) {
-                num += CheckCount(BattleHeroModel.HeroModels, false);
+                inRangeCount += CheckCount(BattleHeroModel.HeroModels, false);
             }
             if(useCategoryFilter && (filterCategory & BattleAIDefine.LargeCategory.Weapon) != 0) {
-                num += CheckCount(BattleWeaponModel.WeaponModels, false);
+                inRangeCount += CheckCount(BattleWeaponModel.WeaponModels, false);
             }
             if(useCategoryFilter && (filterCategory & BattleAIDefine.LargeCategory.Building) != 0) {
-                num += CheckCount(BattleBuildingModel.BuildingModels, true);
+                inRangeCount += CheckCount(BattleBuildingModel.BuildingModels, true);
             }
 
             // 判定を行う
-            if(BattleAIUtility.Compare(num, soldierCount, soldierCompareType)) {
+            if(BattleAIUtility.Compare(inRangeCount, soldierCount, soldierCompareType)) {
                 return TaskStatus.Success;
             }
             
@@ -100,7 +100,7 @@ namespace BehaviorDesigner.AoE
 
         
         private int CheckCount<T>(List<T> models, bool isBuilding) where T : BattleBasicModel {
-            int num = 0;
+            int inRangeCount = 0;
             for(int i = 0, count = models.Count; i < count; ++i) {
                 var model = (BattleBasicModel)models[i];
                 if(model == null || model.GroupId != this.soldierGroupId) {
@@ -124,10 +124,10 @@ namespace BehaviorDesigner.AoE
                 }
 
                 if(CheckDistance(model)) {
-                    ++num;
+                    ++inRangeCount;
                 }
             }
-            return num;
+            return inRangeCount;
         }
 
         private bool CheckDistance(BattleBasicModel model) {
