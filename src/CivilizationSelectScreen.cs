@@ -109,9 +109,9 @@ public class CivilizationSelectScreen : UISceneNode
 				return null;
 			}
 			GameObject gameObject = ResourceManager.Spawn("Prefabs/Civilization/CivilizationListCell", this.listTransform, CategoryEnum.Civilization, true);
-			CivilizationListCell component = gameObject.GetComponent<CivilizationListCell>();
-			component.Setup(this.civilizationList[index, 0], this.civilizationList[index, 1], this.Category, new Action<ICivilization>(this.SetSelectedCiv));
-			return component.cellWidget;
+			CivilizationListCell cell = gameObject.GetComponent<CivilizationListCell>();
+			cell.Setup(this.civilizationList[index, 0], this.civilizationList[index, 1], this.Category, new Action<ICivilization>(this.SetSelectedCiv));
+			return cell.cellWidget;
 		}
 
 		public override void Retire(UIWidget cell)

@@ -205,29 +205,29 @@ public static class CivilizationUIHelper
 	/// </summary>
 	public static void ShowSelectConfirmDialog(string name, Action<int> callback)
 	{
-		string dicMappedString = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_DIALOG_CONFIRM");
-		string text = string.Format(dicMappedString, name);
-		string dicMappedString2 = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_DIALOG_OK");
-		string dicMappedString3 = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_DIALOG_NO");
-		UICommonDialog.Show(text, UICommonDialog.ButtonStyle.Negative, dicMappedString3, UICommonDialog.ButtonStyle.Positive, dicMappedString2, callback, true, null, null, false);
+		string format = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_DIALOG_CONFIRM");
+		string message = string.Format(format, name);
+		string okLabel = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_DIALOG_OK");
+		string noLabel = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_DIALOG_NO");
+		UICommonDialog.Show(message, UICommonDialog.ButtonStyle.Negative, noLabel, UICommonDialog.ButtonStyle.Positive, okLabel, callback, true, null, null, false);
 	}
 
 	public static void ShowChangeConfirmDialog(string name, Action<int> callback)
 	{
-		string dicMappedString = DMUtility.GetDicMappedString("CIVILIZATION_DIALOG_CHANGE_CONFIRM");
-		string text = string.Format(dicMappedString, name);
-		string dicMappedString2 = DMUtility.GetDicMappedString("CIVILIZATION_DIALOG_CHANGE_CONFIRM_YES");
-		string dicMappedString3 = DMUtility.GetDicMappedString("CIVILIZATION_DIALOG_CHANGE_CONFIRM_NO");
-		UICommonDialog.Show(text, UICommonDialog.ButtonStyle.Negative, dicMappedString3, UICommonDialog.ButtonStyle.Positive, dicMappedString2, callback, true, null, null, false);
+		string format = DMUtility.GetDicMappedString("CIVILIZATION_DIALOG_CHANGE_CONFIRM");
+		string message = string.Format(format, name);
+		string yesLabel = DMUtility.GetDicMappedString("CIVILIZATION_DIALOG_CHANGE_CONFIRM_YES");
+		string noLabel = DMUtility.GetDicMappedString("CIVILIZATION_DIALOG_CHANGE_CONFIRM_NO");
+		UICommonDialog.Show(message, UICommonDialog.ButtonStyle.Negative, noLabel, UICommonDialog.ButtonStyle.Positive, yesLabel, callback, true, null, null, false);
 	}
 
 	public static void ShowChangeCostDialog(ICivilization civilization, Action callback)
 	{
 		UISceneManager.Instance.AddScreen("Prefabs/Civilization/CivilizationChangeDialog", new TransitionDialog(), CategoryEnum.Civilization, delegate(GameObject go)
 		{
-			CivilizationChangeDialog component = go.GetComponent<CivilizationChangeDialog>();
-			component.Init((int)civilization.CivilizationID);
-			component.onChangeCallback = callback;
+			CivilizationChangeDialog dialog = go.GetComponent<CivilizationChangeDialog>();
+			dialog.Init((int)civilization.CivilizationID);
+			dialog.onChangeCallback = callback;
 		}
 		, false, false);
 	}
@@ -263,25 +263,25 @@ public static class CivilizationUIHelper
 
 	public static void ShowEvolveConditionsErrorDialog(ICivilization civ)
 	{
-		string dicMappedString = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES");
-		string dicMappedString2 = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK");
+		string format = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES");
+		string okLabel = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_AGE_EVOLUTION_TEXT_DES_OK");
 		// The message takes the civilization name as {0} and the level needed to increase the age
 		// as {1}.
-		UICommonDialog.Show(string.Format(dicMappedString, civ.Name, civ.IncreaseAgeLevel), UICommonDialog.ButtonStyle.Positive, dicMappedString2, null, true, null);
+		UICommonDialog.Show(string.Format(format, civ.Name, civ.IncreaseAgeLevel), UICommonDialog.ButtonStyle.Positive, okLabel, null, true, null);
 	}
 
 	public static void ShowMaxAgeErrorDialog()
 	{
-		string dicMappedString = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES");
-		string dicMappedString2 = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES_OK");
-		UICommonDialog.Show(dicMappedString, UICommonDialog.ButtonStyle.Positive, dicMappedString2, null, true, null);
+		string message = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES");
+		string okLabel = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_AGE_EVOLUTION_LIMIT_TEXT_DES_OK");
+		UICommonDialog.Show(message, UICommonDialog.ButtonStyle.Positive, okLabel, null, true, null);
 	}
 
 	public static void ShowInEvolutionErrorDialog()
 	{
-		string dicMappedString = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_CHANGE_DES");
-		string dicMappedString2 = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_CHANGE_DES_OK");
-		UICommonDialog.Show(dicMappedString, UICommonDialog.ButtonStyle.Positive, dicMappedString2, null, true, null);
+		string message = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_CHANGE_DES");
+		string okLabel = DMUtility.GetDicMappedString("CIVILIZATION_SELECT_CHANGE_DES_OK");
+		UICommonDialog.Show(message, UICommonDialog.ButtonStyle.Positive, okLabel, null, true, null);
 	}
 
 	public static void ShowUnlockConditionsDialog(ICivilization civilization)

@@ -61,15 +61,15 @@ public class CivilizationUnlockEffect : MonoBehaviour
 		}
 		CivilizationUnlockEffect.Instance = this;
 		this.civilization = civilization;
-		string text = DMUtility.CivilizationToIconName((int)civilization.CivilizationID, 1);
-		this.icon.spriteName = text;
-		string dicMappedString = DMUtility.GetDicMappedString("CIVILIZATION_UNLOCK_EXPLANATION_TEXT");
-		this.description.text = string.Format(dicMappedString, civilization.CivilizationMaster.Name);
+		string iconName = DMUtility.CivilizationToIconName((int)civilization.CivilizationID, 1);
+		this.icon.spriteName = iconName;
+		string explanationFormat = DMUtility.GetDicMappedString("CIVILIZATION_UNLOCK_EXPLANATION_TEXT");
+		this.description.text = string.Format(explanationFormat, civilization.CivilizationMaster.Name);
 		this.tapText.gameObject.SetActive(false);
 		this.effectFinished = false;
 		string placeholder = "ui-background.unity3d";
-		string text2 = DMUtility.CivilizationToBackgroundName(civilization);
-		string bundlePath = DMUtility.AssetBundlePathOf(placeholder, text2);
+		string backgroundName = DMUtility.CivilizationToBackgroundName(civilization);
+		string bundlePath = DMUtility.AssetBundlePathOf(placeholder, backgroundName);
 		ResourceManager.AddLoadRequest<Texture2D>(bundlePath, PriorityEnum.Asynchronous, LifeTimeEnum.OnLevelChange, delegate(Type type, string name)
 		{
 			Texture2D texture = ResourceManager.Get<Texture2D>(name, CategoryEnum.Default);
@@ -102,8 +102,8 @@ public class CivilizationUnlockEffect : MonoBehaviour
 			// Init is called with InGame, so the detail screen reads fresh helper state instead of
 			// the trigger left from an earlier screen.
 			CivilizationUIHelper.Init(CivilizationUIHelper.Trigger.InGame);
-			CivilizationDetail component = go.GetComponent<CivilizationDetail>();
-			component.Init(this.civilization);
+			CivilizationDetail detail = go.GetComponent<CivilizationDetail>();
+			detail.Init(this.civilization);
 		}
 		, false, false);
 	}

@@ -13,10 +13,10 @@ public static class CivilizationUnlockEffectSpawner
 		Transform transform = NGUIToolsAOE.GetUIRoot().transform;
 		string path = "Prefabs/Civilization/CivilizationUnlockEffect";
 		GameObject gameObject = ResourceManager.Spawn(path, transform, Daughters.CategoryEnum.Civilization, true);
-		UIPanel component = gameObject.GetComponent<UIPanel>();
+		UIPanel panel = gameObject.GetComponent<UIPanel>();
 		// Zero offsets on every side keep the panel exactly the size of the root at any screen
 		// resolution.
-		NGUIToolsAOE.SetAnchors(component, new List<NGUIToolsAOE.AnchorSetting>
+		NGUIToolsAOE.SetAnchors(panel, new List<NGUIToolsAOE.AnchorSetting>
 		{
 			new NGUIToolsAOE.AnchorSetting(transform, NGUIToolsAOE.AnchorSlot.Left, NGUIToolsAOE.AnchorValue.Left, 0),
 			new NGUIToolsAOE.AnchorSetting(transform, NGUIToolsAOE.AnchorSlot.Right, NGUIToolsAOE.AnchorValue.Right, 0),
