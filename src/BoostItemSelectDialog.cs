@@ -81,8 +81,8 @@ public class BoostItemSelectDialog : UISceneNode
             Daughters.CategoryEnum.Common,
             (go) =>
             {
-                var component = go.GetComponent<BoostItemSelectDialog>();
-                component.Setup(callback, onBackFromGemShop, columns);
+                var dialog = go.GetComponent<BoostItemSelectDialog>();
+                dialog.Setup(callback, onBackFromGemShop, columns);
             },
             false);
     }

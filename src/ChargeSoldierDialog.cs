@@ -126,7 +126,7 @@ public class ChargeSoldierDialog : UISceneNode {
 
         // Index of the next free thumbnail slot; it only moves forward when a soldier type with a
         // shortage above zero is shown.
-        int num = 0;
+        int slotIndex = 0;
         IList<IHeroSoldier> heroSoldiers = Model.Instance.D.DeckService.ActiveDeck.GetHeroSoldiers();
         Dictionary<int, int> soldierShortage = IBattleService.SoldierShortage;
         List<int> soldierIDList = new List<int>();
@@ -151,19 +151,19 @@ public class ChargeSoldierDialog : UISceneNode {
 
             soldierIDList.Add(soldierID);
 
-            int num2 = soldierShortage[soldierID];
+            int shortage = soldierShortage[soldierID];
             // An entry of zero or less takes no slot. More short types than thumbnails would
             // overrun the array.
-            if(num2 > 0) {
-                soldierThumbnails[num].SetupThumbnail(soldierID, num2, Daughters.CategoryEnum.PreBattle);
-                soldierThumbnails[num].gameObject.SetActive(true);
-                num++;
+            if(shortage > 0) {
+                soldierThumbnails[slotIndex].SetupThumbnail(soldierID, shortage, Daughters.CategoryEnum.PreBattle);
+                soldierThumbnails[slotIndex].gameObject.SetActive(true);
+                slotIndex++;
             }
         }
 
         // Hides the slots left over from the previous showing so no old thumbnail remains.
-        for(; num < soldierThumbnails.Length; num++) {
-            soldierThumbnails[num].gameObject.SetActive(false);
+        for(; slotIndex < soldierThumbnails.Length; slotIndex++) {
+            soldierThumbnails[slotIndex].gameObject.SetActive(false);
         }
         thumbnailGrid.Reposition();
     }

@@ -117,9 +117,9 @@ public class DeckListItemStatus : SoldierListItemBase
 		SetStatusText(selected);
 		SetPassiveIcon();
 		// The blinking type badge is shown only when the hero's bonus applies to this soldier.
-		bool flag = DataModelImplements.DeckService.IsEffectHeroSoldier(heroSoldier.GetHero(), soldier.SoldierMaster);
-		TypeBadgeActiveLight.gameObject.SetActive(flag);
-		if (flag)
+		bool isEffective = DataModelImplements.DeckService.IsEffectHeroSoldier(heroSoldier.GetHero(), soldier.SoldierMaster);
+		TypeBadgeActiveLight.gameObject.SetActive(isEffective);
+		if (isEffective)
 		{
 			TypeBadgeActiveLight.AlphaBlink = alphaBlink;
 		}
@@ -155,11 +155,11 @@ public class DeckListItemStatus : SoldierListItemBase
 		for (int i = 0; i < base.transform.parent.childCount; i++)
 		{
 			Transform child = base.transform.parent.GetChild(i);
-			DeckListItemStatus component = child.GetComponent<DeckListItemStatus>();
-			if (null != component)
+			DeckListItemStatus row = child.GetComponent<DeckListItemStatus>();
+			if (null != row)
 			{
-				component.CompareTo(soldier);
-				component.SetStatusText(soldier);
+				row.CompareTo(soldier);
+				row.SetStatusText(soldier);
 			}
 		}
 		Select(true);
@@ -174,8 +174,8 @@ public class DeckListItemStatus : SoldierListItemBase
 		}
 		UISceneManager.Instance.AddScreen("Prefabs/SceneHome/UI/DetailDialog/DetailDialog", new TransitionBottom(), Daughters.CategoryEnum.Home, delegate(GameObject go)
 		{
-			DetailDialog component = go.GetComponent<DetailDialog>();
-			component.Setup<SoldierViewDetailDialogItem>(showResourceUI).Setup(soldier.ID, SoldierDetailDialogItem.Mode.None, false, -1);
+			DetailDialog dialog = go.GetComponent<DetailDialog>();
+			dialog.Setup<SoldierViewDetailDialogItem>(showResourceUI).Setup(soldier.ID, SoldierDetailDialogItem.Mode.None, false, -1);
 		});
 	}
 

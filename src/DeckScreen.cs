@@ -153,10 +153,10 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
             // Each spawned panel's GameObject name is its 1-based position (set in
             // SpawnDeckPanel), so parsing it gives the page number directly; renaming panels
             // elsewhere would make this throw.
-            int num = int.Parse(this.centerOnChild.centeredObject.name);
-            if (num != this.page)
+            int centeredPage = int.Parse(this.centerOnChild.centeredObject.name);
+            if (centeredPage != this.page)
             {
-                this.page = num;
+                this.page = centeredPage;
                 if (this.enableSwipeSE)
                 {
                     SoundManager.Instance.PlaySE(this.pageSwipeEventName, null);
@@ -286,24 +286,24 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
             this.page = NGUIToolsAOE.CalculateScrollViewCurrentIndex(this.scrollView, this.scrollView.transform.GetChild(0)) + 1;
         }
 
-        int num = 0;
+        int totalPages = 0;
         if (this.deckScenario == DeckScreen.DeckScenarioType.Orgnize)
         {
             // While organizing, the label total counts one extra page for the buy-deck panel,
             // capped at the maximum. For example, 3 owned decks with a maximum of 5 gives a total
             // of 4, and 5 owned decks gives 5.
-            num = Mathf.Clamp(Model.Instance.D.DeckService.DeckEnablePage + 1, 1, Model.Instance.D.Constant.MAX_DECK_ENABLE_PAGE);
+            totalPages = Mathf.Clamp(Model.Instance.D.DeckService.DeckEnablePage + 1, 1, Model.Instance.D.Constant.MAX_DECK_ENABLE_PAGE);
         }
         else
         {
-            num = Model.Instance.D.DeckService.DeckEnablePage;
+            totalPages = Model.Instance.D.DeckService.DeckEnablePage;
         }
         // Pages past the owned decks belong to the buy-deck panel, which has no deck to activate,
         // rename or edit.
         if (this.page <= Model.Instance.D.DeckService.DeckEnablePage)
         {
             Model.Instance.D.DeckService.SetFavoriteIndex(this.page - 1);
-            this.pageLabel.text = Utility.FormatPageIndex(this.page, num);
+            this.pageLabel.text = Utility.FormatPageIndex(this.page, totalPages);
             this.nameEditInput.value = Model.Instance.D.DeckService.ActiveDeck.Name;
             this.SetActiveButton(true);
         }
@@ -311,7 +311,7 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
         {
             this.nameEditInput.value = string.Empty;
             // On the buy-deck panel the label shows the last page of the total, for example "4/4".
-            this.pageLabel.text = Utility.FormatPageIndex(num, num);
+            this.pageLabel.text = Utility.FormatPageIndex(totalPages, totalPages);
             this.SetActiveButton(false);
             // A confirmation dialog that is still open refers to a real deck, so it is removed
             // once the user lands on the buy-deck panel.
@@ -493,13 +493,13 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
         {
             this.SpawnDeckPanel(null);
         }
-        UIGrid component = this.eventList.GetComponent<UIGrid>();
-        UIPanelMod component2 = this.scrollView.GetComponent<UIPanelMod>();
-        Vector2 windowSize = component2.GetWindowSize();
+        UIGrid grid = this.eventList.GetComponent<UIGrid>();
+        UIPanelMod scrollPanel = this.scrollView.GetComponent<UIPanelMod>();
+        Vector2 windowSize = scrollPanel.GetWindowSize();
         // Each grid cell matches the scroll view window, so one deck fills exactly one page and an
         // offset of n cells shows deck n.
-        component.cellWidth = Mathf.Round(windowSize.x);
-        component.cellHeight = Mathf.Round(windowSize.y);
+        grid.cellWidth = Mathf.Round(windowSize.x);
+        grid.cellHeight = Mathf.Round(windowSize.y);
         this.centerOnChild = this.eventList.GetComponent<UICenterOnChild>();
         this.nameEditButton.gameObject.SetActive(this.Editable);
         this.recommendedButton.gameObject.SetActive(this.Editable);
@@ -524,12 +524,12 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
         // Scrolls directly to the favorite deck by shifting the view left and the clip right by
         // the same amount. For example, index 2 with 640-wide cells gives x = 1280, with the
         // position at -1280 and the clip offset at 1280.
-        float x = (float)Model.Instance.D.DeckService.FavoriteIndex * component.cellWidth;
+        float x = (float)Model.Instance.D.DeckService.FavoriteIndex * grid.cellWidth;
         localPosition.x = -x;
         this.scrollView.transform.localPosition = localPosition;
-        Vector2 clipOffset = component2.clipOffset;
+        Vector2 clipOffset = scrollPanel.clipOffset;
         clipOffset.x = x;
-        component2.clipOffset = clipOffset;
+        scrollPanel.clipOffset = clipOffset;
         // Passes true so that page is read back from the scroll position that was just set.
         this.OnMoveFinishedInDeckDirect(true);
         // Marks the first showing, when the view is recentered instead of refreshing the active
@@ -540,12 +540,12 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
         {
             // In the organize scenario the scroll panel starts at a fixed render queue; the other
             // scenarios let NGUI assign one.
-            component2.renderQueue = UIPanel.RenderQueue.StartAt;
-            component2.startingRenderQueue = renderQueue;
+            scrollPanel.renderQueue = UIPanel.RenderQueue.StartAt;
+            scrollPanel.startingRenderQueue = renderQueue;
         }
         else
         {
-            component2.renderQueue = UIPanel.RenderQueue.Automatic;
+            scrollPanel.renderQueue = UIPanel.RenderQueue.Automatic;
         }
     }
 
@@ -655,8 +655,8 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
         }
         UISceneManager.Instance.AddScreen("Prefabs/SceneHome/UI/DetailDialog/DetailDialog", new TransitionBottom(), CategoryEnum.Home, delegate(GameObject go)
             {
-                DetailDialog component = go.GetComponent<DetailDialog>();
-                SoldierViewDetailDialogItem soldierViewDetailDialogItem = component.Setup<SoldierViewDetailDialogItem>(this.Buyable);
+                DetailDialog dialog = go.GetComponent<DetailDialog>();
+                SoldierViewDetailDialogItem soldierViewDetailDialogItem = dialog.Setup<SoldierViewDetailDialogItem>(this.Buyable);
                 soldierViewDetailDialogItem.Setup(soldierId, SoldierDetailDialogItem.Mode.None, false, -1);
             }, false, false);
     }
@@ -665,12 +665,12 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
     {
         // Left is enabled only past the first panel and right only before the last one. The
         // buy-deck panel counts as a page.
-        bool flag = this.scrollViewSetPage.CenterAt > 0;
-        bool flag2 = this.scrollViewSetPage.CenterAt < this.deckPanels.Count - 1;
-        this.leftArrowButton.isEnabled = flag;
-        this.leftArrowButton.SetBrightnessImmediate(flag);
-        this.rightArrowButton.isEnabled = flag2;
-        this.rightArrowButton.SetBrightnessImmediate(flag2);
+        bool canGoLeft = this.scrollViewSetPage.CenterAt > 0;
+        bool canGoRight = this.scrollViewSetPage.CenterAt < this.deckPanels.Count - 1;
+        this.leftArrowButton.isEnabled = canGoLeft;
+        this.leftArrowButton.SetBrightnessImmediate(canGoLeft);
+        this.rightArrowButton.isEnabled = canGoRight;
+        this.rightArrowButton.SetBrightnessImmediate(canGoRight);
     }
 
     private void SetActiveButton(bool isActive)
