@@ -968,10 +968,10 @@ public class ConstantMasterRepositorySqlite : DataStorage.IConstantMasterReposit
     {
         // Builds a key from the number given. For example, a difficulty of 2 gives
         // "BATTLE_AI_DIFFICULTY_2_COUNT" and -1 gives "BATTLE_AI_DIFFICULTY_-1_COUNT".
-        string str = string.Format("BATTLE_AI_DIFFICULTY_{0}_COUNT", difficulty);
+        string key = string.Format("BATTLE_AI_DIFFICULTY_{0}_COUNT", difficulty);
         // A difficulty with no row returns 0 instead of throwing, so a caller cannot tell an
         // absent row from a stored 0.
-        return this.Get(str, 0);
+        return this.Get(key, 0);
     }
     public int BATTLE_AI_DEFAULT_FOUND_OBJECT_RECORD_NUM { get; private set; }
     public int BATTLE_AI_DEFAULT_FOUND_OBJECT_RECORD_TIME { get; private set; }

@@ -1276,14 +1276,14 @@ namespace DataModelImplements
             Dictionary<int, BattleBuildingDeployable> available = new Dictionary<int, BattleBuildingDeployable>();
             List<int> garrisons = new List<int>();
             foreach(BattleBuildingLevelMaster master in masters) {
-                BattleBuildingMaster b = unitMRepos.GetBattleBuildingMaster(master.battle_building_m_id);
+                BattleBuildingMaster buildingMaster = unitMRepos.GetBattleBuildingMaster(master.battle_building_m_id);
                 BattleBuildingGraphicMaster graphic = unitMRepos.GetBattleBuildingGraphicMaster(master.battle_building_m_id, master.level, civId);
                 BattleBuildingUnderlayGraphicMaster underlay = unitMRepos.GetBattleBuildingUnderlayGraphicMaster(master.battle_building_m_id, master.level, civId);
-                IEnumerable<CivilizationBattleBuildingStrengthenMaster> civilizationMaster = technologyMRepos.GetCivilizationBattleBuildingStrengthenMaster(civId, age, b.building_type);
-                IEnumerable<TechnologyBattleBuildingStrengthenMaster> technologyMaster = technologyMRepos.GetTechnologyBattleBuildingStrengthenMaster(techs, b.building_type);
+                IEnumerable<CivilizationBattleBuildingStrengthenMaster> civilizationMaster = technologyMRepos.GetCivilizationBattleBuildingStrengthenMaster(civId, age, buildingMaster.building_type);
+                IEnumerable<TechnologyBattleBuildingStrengthenMaster> technologyMaster = technologyMRepos.GetTechnologyBattleBuildingStrengthenMaster(techs, buildingMaster.building_type);
 
                 BattleBuildingDeployable m = new BattleBuildingDeployable(
-                        b,
+                        buildingMaster,
                         master,
                         graphic,
                         underlay,

@@ -1065,9 +1065,9 @@ namespace DataModelImplements
 			}
 			//記念碑の施設経験値上昇バフ
 			if(G.city.HasActiveWonder()) {
-				var b = G.city.GetActiveWonder();
+				var wonder = G.city.GetActiveWonder();
 				// The active wonder applies a permillion multiplier, and the total is rounded up.
-				gainCivExp = (int) Math.Ceiling(gainCivExp * Permillion.ToRate(b.WonderBonusRate));
+				gainCivExp = (int) Math.Ceiling(gainCivExp * Permillion.ToRate(wonder.WonderBonusRate));
 			}
 			return gainCivExp;
 		}

@@ -1055,10 +1055,10 @@ namespace DataModelImplements
 		
 		public void SetSpecificTechnologyUnlockObjective(int technologyid)
 		{
-			var str = "unlock_technology_" + technologyid;
-			if (Enum.IsDefined(typeof(ObjectiveGroup), str))
+			var groupName = "unlock_technology_" + technologyid;
+			if (Enum.IsDefined(typeof(ObjectiveGroup), groupName))
 			{
-				var group = (ObjectiveGroup)Enum.Parse(typeof(ObjectiveGroup), str);
+				var group = (ObjectiveGroup)Enum.Parse(typeof(ObjectiveGroup), groupName);
 				UpdateObjectiveCriteriaTotal(group, 1);
 			}
 
@@ -1191,15 +1191,15 @@ namespace DataModelImplements
 								continue;
 							}
 							var type_id = (int)add_soldier["soldier_m_id"];
-							var num = (int)add_soldier["number"];
+							var count = (int)add_soldier["number"];
 
 							var trainingAtList = new List<long>();
-							for (var i = 0; i < num; ++i)
+							for (var i = 0; i < count; ++i)
 							{
 								trainingAtList.Add(command.executed_at);
 							}
 
-							SetIncreaseProduceSoldierObjective(type_id, num, trainingAtList);
+							SetIncreaseProduceSoldierObjective(type_id, count, trainingAtList);
 						}
 					}
 					break;

@@ -148,7 +148,7 @@ namespace DataModelImplements
             {
                 return 0;
             }
-            var num = 0;
+            var unlockableCount = 0;
             var tiles = GetGrid(category).Tiles;
             foreach (var x in tiles.Keys) {
                 foreach (var y in tiles[x].Keys) {
@@ -157,11 +157,11 @@ namespace DataModelImplements
                         continue;
                     }
                     if (tech.UnlockStatus == TechnologyUnlockStatus.AVAILABLE) {
-                        num++;
+                        unlockableCount++;
                     }
                 }
             }
-            return num;
+            return unlockableCount;
         }
 
         public bool HasRecommendTechnology(TechnologyTileMeshCategory category) {
