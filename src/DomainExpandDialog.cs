@@ -67,10 +67,10 @@ public class DomainExpandDialog : MonoBehaviour
 
 	public void SetupDialog()
 	{
-		// When num is 0 the button is disabled and both labels show 0 rather than -1.
-		int num = Model.Instance.D.City.GetNumberGroundUnlockItem ();
-		int nextNum = num - 1;
-		if(num == 0)
+		// When itemCount is 0 the button is disabled and both labels show 0 rather than -1.
+		int itemCount = Model.Instance.D.City.GetNumberGroundUnlockItem ();
+		int nextNum = itemCount - 1;
+		if(itemCount == 0)
 		{
 			nextNum = 0;
 			Map.GetItem<UIButton>("ExpandButton").isEnabled = false;
@@ -79,7 +79,7 @@ public class DomainExpandDialog : MonoBehaviour
 		{
 			Map.GetItem<UIButton>("ExpandButton").isEnabled = true;
 		}
-		Map.GetItem<UILabel>("FromLabel").text = num.ToString();
+		Map.GetItem<UILabel>("FromLabel").text = itemCount.ToString();
 		Map.GetItem<UILabel>("ToLabel").text = nextNum.ToString();
 	}
 

@@ -105,26 +105,26 @@ public class EventManager : MonoBehaviour
 		{
 			return;
 		}
-		List<CityEvent> list = new List<CityEvent>();
+		List<CityEvent> newEvents = new List<CityEvent>();
 		foreach (CityEvent cityEvent in cityEvents)
 		{
-			bool flag = false;
+			bool alreadyQueued = false;
 			foreach (CityEvent current in events)
 			{
 				// Events equal to one already queued are dropped, so a source may report the same
 				// event on every poll without it playing twice.
 				if (current.Equals(cityEvent))
 				{
-					flag = true;
+					alreadyQueued = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!alreadyQueued)
 			{
-				list.Add(cityEvent);
+				newEvents.Add(cityEvent);
 			}
 		}
-		events.AddRange(list);
+		events.AddRange(newEvents);
 		// Sorting keeps events[0] as the next event to play; the order comes from CityEvent's own
 		// comparison.
 		events.Sort();

@@ -314,14 +314,14 @@ public class Game : MonoBehaviour
 		
 		// ローディングインジケータなどを強制的に閉じる
 		launcher.Launch(UISceneManager.Instance.ForceCloseLoadingIndicatorScreen(()=>{
-			string text2 = string.Format("{0}\n {1}: {2}",
+			string message = string.Format("{0}\n {1}: {2}",
 					text,
 					DMUtility.GetDicMappedString("ERROR_DIALOG_ERROR_CODE"),
 					errorCode.ToString()
 			);
 			UICommonDialog.ButtonType buttonStyle
 					= UICommonDialog.ButtonType.Positive | UICommonDialog.ButtonType.Cancel;
-			UICommonDialog.ShowError(text2, buttonStyle,
+			UICommonDialog.ShowError(message, buttonStyle,
 				delegate(UICommonDialog.ButtonType type){
 					// positive
 					if (type == UICommonDialog.ButtonType.Positive) {
@@ -356,13 +356,13 @@ public class Game : MonoBehaviour
 		if(IsOpenedResendDialog) return;
 		IsOpenedResendDialog = true;
 		
-		string text = string.Format("{0}\n {1}: {2}",
+		string message = string.Format("{0}\n {1}: {2}",
 			DMUtility.GetDicMappedString("NETWORK_CONNECTION_FAIL_DES"),
 			DMUtility.GetDicMappedString("ERROR_DIALOG_ERROR_CODE"),
 			errorCode.ToString()
 		);
 		
-		UICommonDialog.ShowResendDialog(text, "NETWORK_CONNECTION_FAIL_REBOOT", "NETWORK_CONNECTION_FAIL_RESEND",
+		UICommonDialog.ShowResendDialog(message, "NETWORK_CONNECTION_FAIL_REBOOT", "NETWORK_CONNECTION_FAIL_RESEND",
 			delegate(UICommonDialog.ButtonType buttunType) {
 
 				// NGの場合

@@ -19,14 +19,14 @@ public sealed class GuideSelectEnchantCommand : AbstractGuideObjectiveCommand
 		{
 			throw new UnityEngine.UnityException("this is not startNodes?? > " + UISceneManager.Instance.Current.GetType().FullName);
 		}
-		var obj = currentNode.GetGuideTarget() as UIButtonAOE;
-		if (obj == null)
+		var button = currentNode.GetGuideTarget() as UIButtonAOE;
+		if (button == null)
 		{
 			throw new UnityEngine.UnityException("this node GetGuideTarget is not assumption.. > " + UISceneManager.Instance.Current.GetType().FullName);
 		}
 
-		UnityEngine.Vector3 tapEffectPosition = obj.transform.localPosition;
-        for (var target = obj.transform; target != UISceneManager.Instance.Root.transform; target = target.parent)
+		UnityEngine.Vector3 tapEffectPosition = button.transform.localPosition;
+        for (var target = button.transform; target != UISceneManager.Instance.Root.transform; target = target.parent)
         {
 			tapEffectPosition += target.parent.localPosition;
 		}

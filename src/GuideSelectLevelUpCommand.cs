@@ -49,14 +49,14 @@ public sealed class GuideSelectLevelUpCommand : AbstractGuideObjectiveCommand
 		{
 			throw new UnityEngine.UnityException("target doesn't implement correctly...do you want this menu to have a levelup button?? > " + currentNode.GetType().FullName);
 		}
-		var obj = list[0] as UIButtonAOE;
-		if(obj == null)
+		var button = list[0] as UIButtonAOE;
+		if(button == null)
 		{
 			throw new UnityEngine.UnityException("target args is not the assumption...return value is not button... > " + currentNode.GetType().FullName);
 		}
 		// A hidden button cannot be tapped, so the step is marked failed and CheckState reports it
 		// right away.
-		if (!obj.gameObject.activeSelf)
+		if (!button.gameObject.activeSelf)
 		{
 			isAlreadyFail = true;
 			return;
@@ -65,8 +65,8 @@ public sealed class GuideSelectLevelUpCommand : AbstractGuideObjectiveCommand
 		// object localposition들 + parent localposition = parent동일 좌표 생산
 		// matrix는 없어서 직접 계산.
 		// localpostion은 local transform값이라서 ui 스케일 따라서 계산을 해줘야 하는데 이게 잘 될지 의문이다.
-		UnityEngine.Vector3 tapEffectPosition = obj.transform.localPosition;
-		for (var target = obj.transform; target != UISceneManager.Instance.Root.transform; target = target.parent)
+		UnityEngine.Vector3 tapEffectPosition = button.transform.localPosition;
+		for (var target = button.transform; target != UISceneManager.Instance.Root.transform; target = target.parent)
 		{
 			tapEffectPosition += target.parent.localPosition;
 		}

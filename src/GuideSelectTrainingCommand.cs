@@ -28,14 +28,14 @@ public sealed class GuideSelectTrainingCommand : AbstractGuideObjectiveCommand
 			throw new UnityEngine.UnityException("target doesn't implement correctly...do you want this menu to have a taining button?? > " + currentNode.GetType().FullName);
 		}
 		// The training button must be the second element of the node's guide target list.
-		var obj = list[1] as UIButtonAOE;
-		if (obj == null)
+		var button = list[1] as UIButtonAOE;
+		if (button == null)
 		{
 			throw new UnityEngine.UnityException("target args is not assumption...return value is not button... > " + currentNode.GetType().FullName);
 		}
 		//스타트 버튼에 게임오브젝트 켜짐 상태가 거의 일정하지 않다. 코루틴 디스패치때는 켜져있던게 나오기도 한다.
 		//그래서 가이드 목표 오브젝트가 안보이는 경우 실패처리한다.
-		if (!obj.gameObject.activeSelf)
+		if (!button.gameObject.activeSelf)
 		{
 			isAlreadyFail = true;
 			return;
@@ -44,8 +44,8 @@ public sealed class GuideSelectTrainingCommand : AbstractGuideObjectiveCommand
 		// object localposition들 + parent localposition = parent동일 좌표 생산
 		// matrix는 없어서 직접 계산.
 		// localpostion은 local transform값이라서 ui 스케일 따라서 계산을 해줘야 하는데 이게 잘 될지 의문이다.
-		UnityEngine.Vector3 tapEffectPosition = obj.transform.localPosition;
-		for (var target = obj.transform; target != UISceneManager.Instance.Root.transform; target = target.parent)
+		UnityEngine.Vector3 tapEffectPosition = button.transform.localPosition;
+		for (var target = button.transform; target != UISceneManager.Instance.Root.transform; target = target.parent)
 		{
 			tapEffectPosition += target.parent.localPosition;
 		}
