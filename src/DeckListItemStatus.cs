@@ -226,49 +226,49 @@ public class DeckListItemStatus : SoldierListItemBase
 	/// </summary>
 	private void CompareStatus(int compareResult, LabelType type)
 	{
-		UILabelAOE uILabelAOE = null;
+		UILabelAOE label = null;
 		switch (type)
 		{
 		case LabelType.HP:
-			uILabelAOE = hp.GetComponent<UILabelAOE>();
+			label = hp.GetComponent<UILabelAOE>();
 			break;
 		case LabelType.ATK:
-			uILabelAOE = atk.GetComponent<UILabelAOE>();
+			label = atk.GetComponent<UILabelAOE>();
 			break;
 		case LabelType.MDef:
-			uILabelAOE = mDef.GetComponent<UILabelAOE>();
+			label = mDef.GetComponent<UILabelAOE>();
 			break;
 		case LabelType.RDef:
-			uILabelAOE = rDef.GetComponent<UILabelAOE>();
+			label = rDef.GetComponent<UILabelAOE>();
 			break;
 		case LabelType.Mobility:
-			uILabelAOE = mobility.GetComponent<UILabelAOE>();
+			label = mobility.GetComponent<UILabelAOE>();
 			break;
 		case LabelType.Range:
-			uILabelAOE = range.GetComponent<UILabelAOE>();
+			label = range.GetComponent<UILabelAOE>();
 			break;
 		case LabelType.Delay:
-			uILabelAOE = delay.GetComponent<UILabelAOE>();
+			label = delay.GetComponent<UILabelAOE>();
 			break;
 		case LabelType.Cost:
-			uILabelAOE = cost.GetComponent<UILabelAOE>();
+			label = cost.GetComponent<UILabelAOE>();
 			break;
 		}
-		if (null == uILabelAOE)
+		if (null == label)
 		{
 			return;
 		}
 		if (compareResult < 0)
 		{
-			uILabelAOE.FontColor = UILabelAOE.FontColorType.Warning;
+			label.FontColor = UILabelAOE.FontColorType.Warning;
 		}
 		else if (compareResult > 0)
 		{
-			uILabelAOE.FontColor = UILabelAOE.FontColorType.StatusUp;
+			label.FontColor = UILabelAOE.FontColorType.StatusUp;
 		}
 		else
 		{
-			uILabelAOE.FontColor = UILabelAOE.FontColorType.DarkBrown;
+			label.FontColor = UILabelAOE.FontColorType.DarkBrown;
 		}
 	}
 
