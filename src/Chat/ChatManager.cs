@@ -12,7 +12,7 @@ namespace Chat
   public class ChatManager : MonoBehaviour
   {
     private static object lockObject = new object();
-    private static ChatManager instance = (ChatManager) null;
+    private static ChatManager instance = null;
 
     [SerializeField]
     [HideInInspector]
@@ -54,7 +54,7 @@ namespace Chat
     {
       get
       {
-        return ChatManager.instance != (UnityEngine.Object) null;
+        return ChatManager.instance != null;
       }
     }
 
@@ -74,7 +74,7 @@ namespace Chat
       {
         // The connection becomes eligible for retry once reconnectTime reaches
         // ChatConfig.ReconnectTimeInterval, in seconds of accumulated deltaTime.
-        return (double) this.reconnectTime >= (double) ChatConfig.ReconnectTimeInterval;
+        return this.reconnectTime >= ChatConfig.ReconnectTimeInterval;
       }
     }
 
@@ -112,10 +112,10 @@ namespace Chat
       {
         lock (ChatManager.lockObject)
         {
-          if ((UnityEngine.Object) ChatManager.instance == (UnityEngine.Object) null)
+          if (ChatManager.instance == null)
           {
             GameObject gameObject = GameObject.Find("ChatManager");
-            if ((UnityEngine.Object) gameObject == (UnityEngine.Object) null)
+            if (gameObject == null)
             {
               gameObject = new GameObject();
               gameObject.name = "ChatManager";
@@ -135,17 +135,17 @@ namespace Chat
     /// </summary>
     public static void CleanOnReboot()
     {
-      if ((UnityEngine.Object) ChatManager.instance == (UnityEngine.Object) null)
+      if (ChatManager.instance == null)
         return;
       ChatManager.instance.Terminate(true);
-      UnityEngine.Object.Destroy((UnityEngine.Object) ChatManager.instance.gameObject);
-      ChatManager.instance = (ChatManager) null;
+      UnityEngine.Object.Destroy(ChatManager.instance.gameObject);
+      ChatManager.instance = null;
     }
 
     private void Awake()
     {
       // The three helpers are created here, before Initialize can use them.
-      UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
       this.chatContext = new ChatContext(this);
       this.chatChannel = new ChatChannel(this);
       this.chatUser = new ChatUser(this);
@@ -191,7 +191,7 @@ namespace Chat
     {
       // Requires the player data and chat service to exist. Otherwise this throws before any state
       // changes.
-      if ((UnityEngine.Object) Model.Instance == (UnityEngine.Object) null || Model.Instance.D == null || Model.Instance.D.ChatService == null)
+      if (Model.Instance == null || Model.Instance.D == null || Model.Instance.D.ChatService == null)
         throw new UnityException("Please initialize ChatMananger after Player Login");
       if (this.IsInitialized)
         return;
@@ -255,7 +255,7 @@ namespace Chat
       {
         if (this.OnChannelInitialized == null)
           return;
-        this.OnChannelInitialized((string) null);
+        this.OnChannelInitialized(null);
       }
       else
       {
@@ -274,7 +274,7 @@ namespace Chat
         {
           if (this.OnChannelInitialized == null)
             return;
-          this.OnChannelInitialized((string) null);
+          this.OnChannelInitialized(null);
         }
         else
         {
@@ -299,7 +299,7 @@ namespace Chat
               this.chatChannelIds[type]
             });
           else if (this.OnChannelInitialized != null)
-            this.OnChannelInitialized(this.chatChannelIds.ContainsKey(type) ? this.chatChannelIds[type] : (string) null);
+            this.OnChannelInitialized(this.chatChannelIds.ContainsKey(type) ? this.chatChannelIds[type] : null);
         }
       }
     }
@@ -332,7 +332,7 @@ namespace Chat
       {
         if (this.OnMarkedLastTalkRead == null)
           return;
-        this.OnMarkedLastTalkRead((string) null, lastReadTalkId);
+        this.OnMarkedLastTalkRead(null, lastReadTalkId);
       }
       else
       {
@@ -347,20 +347,20 @@ namespace Chat
           this.OnMarkedLastTalkRead(channelId, lastReadTalkId);
         }
         else
-          SendMessageContext.MarkLastReadTalk(channelId, lastReadTalkId, 0, (MarkLastReadTalkFinishedDelegate) (() =>
+          SendMessageContext.MarkLastReadTalk(channelId, lastReadTalkId, 0, () =>
           {
             this.chatChannel.UpdateLastReadTalkId(channelId, lastReadTalkId);
             this.chatChannel.UpdateUnreadTalkCount(channelId);
             if (this.OnMarkedLastTalkRead == null)
               return;
             this.OnMarkedLastTalkRead(channelId, lastReadTalkId);
-          }), (SendMessageFailedDelegate) (error =>
+          }, error =>
           {
             this.HandleMessagingError(error);
             if (this.OnMarkedLastTalkRead == null)
               return;
-            this.OnMarkedLastTalkRead((string) null, lastReadTalkId);
-          })).Execute();
+            this.OnMarkedLastTalkRead(null, lastReadTalkId);
+          }).Execute();
       }
     }
 
@@ -412,7 +412,7 @@ namespace Chat
     {
       // Returns null whenever offline, even if user info is cached.
       if (!this.IsOnline)
-        return (ChatUserInfo) null;
+        return null;
       return this.chatUser.GetChatUser(userId);
     }
 
@@ -454,7 +454,7 @@ namespace Chat
         return;
       IChatService chatService = Model.Instance.D.ChatService;
       this.cmState = ConnectState.Connecting;
-      chatService.ChatLogin((Action) (() => this.ChatAuthroized()), (Action) (() => this.ChatMaintenance()), (Action) (() => this.ChatDisconnect()));
+      chatService.ChatLogin(() => this.ChatAuthroized(), () => this.ChatMaintenance(), () => this.ChatDisconnect());
       this.reconnectTime = 0.0f;
     }
 
@@ -501,7 +501,7 @@ namespace Chat
       // terminates.
       if (this.chatChannelIds.Count < 1)
       {
-        Debug.LogError((object) "No channels joined, please join world channel at least.");
+        Debug.LogError("No channels joined, please join world channel at least.");
         this.Terminate();
       }
       else
@@ -514,7 +514,7 @@ namespace Chat
       // no connection is attempted.
       if (personId <= 0 || string.IsNullOrEmpty(token))
       {
-        Debug.LogError((object) ">>> Chat -> Invalid Auth info...");
+        Debug.LogError(">>> Chat -> Invalid Auth info...");
         this.Terminate();
       }
       else
@@ -524,13 +524,13 @@ namespace Chat
         Jackpot.Messaging.Config.UseKmsVersion = KmsVersion.Stamp;
         // The maintenance check runs before the messaging service is initialized. A true result
         // goes to ChatMaintenance and never connects.
-        MessagingService.Instance.IsMaintenance(kmsWebSocketUri, kmsAppCode, (IsMaintenanceFinishedDelegate) (result =>
+        MessagingService.Instance.IsMaintenance(kmsWebSocketUri, kmsAppCode, result =>
         {
           if (!result)
-            MessagingService.Instance.Initialize(kmsWebSocketUri, kmsAppCode, personId.ToString(), new SessionKey(token).ToBytes(), new ConnectFinishedDelegate(this.OnChatConnectSucceeded), (SendMessageFailedDelegate) (error => this.HandleMessagingError(error)));
+            MessagingService.Instance.Initialize(kmsWebSocketUri, kmsAppCode, personId.ToString(), new SessionKey(token).ToBytes(), new ConnectFinishedDelegate(this.OnChatConnectSucceeded), error => this.HandleMessagingError(error));
           else
             this.ChatMaintenance();
-        }), (SendMessageFailedDelegate) (error => this.HandleMessagingError(error)));
+        }, error => this.HandleMessagingError(error));
       }
     }
 
@@ -539,14 +539,14 @@ namespace Chat
     /// </summary>
     private void ClearChatCallbacks()
     {
-      this.OnConnectSucceeded = (DelegateConnectSucceeded) null;
-      this.OnDisconnected = (DelegateDisconnected) null;
-      this.OnServerErrorOccurred = (DelegateServerErrorOccurred) null;
-      this.OnMaintenance = (DelegateInMaintenance) null;
-      this.OnReceivedTalks = (DelegateReceivedTalks) null;
-      this.OnSendTalkSucceeded = (DelegateTalkSucceeded) null;
-      this.OnSendTalkFailed = (DelegateTalkFailed) null;
-      this.OnChannelInitialized = (DelegateChannelInitialized) null;
+      this.OnConnectSucceeded = null;
+      this.OnDisconnected = null;
+      this.OnServerErrorOccurred = null;
+      this.OnMaintenance = null;
+      this.OnReceivedTalks = null;
+      this.OnSendTalkSucceeded = null;
+      this.OnSendTalkFailed = null;
+      this.OnChannelInitialized = null;
     }
 
     private void Disconnect()
@@ -608,7 +608,7 @@ namespace Chat
           this.ChatMaintenance();
           break;
         case MessagingErrorKind.AuthenticationError:
-          Debug.LogError((object) string.Format("Chat WebSocket Authentication Error occurred on ({0}, {1})", (object) ApiEndPoint.server.ToString(), (object) ApiEndPoint.env.ToString()));
+          Debug.LogError(string.Format("Chat WebSocket Authentication Error occurred on ({0}, {1})", ApiEndPoint.server.ToString(), ApiEndPoint.env.ToString()));
           this.Terminate();
           break;
         default:
@@ -672,51 +672,51 @@ namespace Chat
 
     private void InitializeChannel(string[] channelIds)
     {
-      SendMessageContext.LoadChannels(channelIds, (LoadChannelsFinishedDlegate) (channels =>
+      SendMessageContext.LoadChannels(channelIds, channels =>
       {
         // An empty channel list, like a load failure, reports null to OnChannelInitialized.
         if (channels.Count == 0)
         {
-          Debug.LogError((object) ">>> Chat -> No channels joined...");
+          Debug.LogError(">>> Chat -> No channels joined...");
           if (this.OnChannelInitialized == null)
             return;
-          this.OnChannelInitialized((string) null);
+          this.OnChannelInitialized(null);
         }
         else
         {
           foreach (Channel channel in channels)
             this.chatChannel.UpdateLastReadTalkId(channel.Id, channel.LastReadId);
-          this.LoadChannelUsers(channels.Select<Channel, string>((Func<Channel, string>) (t => t.Id)).ToArray<string>());
+          this.LoadChannelUsers(channels.Select<Channel, string>(t => t.Id).ToArray<string>());
         }
-      }), (SendMessageFailedDelegate) (error =>
+      }, error =>
       {
         this.HandleMessagingError(error);
         if (this.OnChannelInitialized == null)
           return;
-        this.OnChannelInitialized((string) null);
-      })).Execute();
+        this.OnChannelInitialized(null);
+      }).Execute();
     }
 
     private void LoadChannelUsers(string[] channelIds)
     {
-      SendMessageContext.LoadChannelUser(channelIds, (LoadChannelUserFinishedDelegate) (channels =>
+      SendMessageContext.LoadChannelUser(channelIds, channels =>
       {
         if (channels.Count == 0)
         {
-          Debug.LogError((object) ">>> Chat -> No channels loaded...");
+          Debug.LogError(">>> Chat -> No channels loaded...");
           if (this.OnChannelInitialized == null)
             return;
-          this.OnChannelInitialized((string) null);
+          this.OnChannelInitialized(null);
         }
         else
           this.OnLoadedAnyChannelUsers(channels);
-      }), (SendMessageFailedDelegate) (error =>
+      }, error =>
       {
         this.HandleMessagingError(error);
         if (this.OnChannelInitialized == null)
           return;
-        this.OnChannelInitialized((string) null);
-      })).Execute();
+        this.OnChannelInitialized(null);
+      }).Execute();
     }
 
     private void OnLoadedAnyChannelUsers(List<Channel> channels)
@@ -734,17 +734,17 @@ namespace Chat
 
     private void LoadAllianceUsers(Channel channel)
     {
-      SendMessageContext.GetUserInfo(channel.UserIds.ToArray(), (GetUserInfoFinishedDelegate) (users =>
+      SendMessageContext.GetUserInfo(channel.UserIds.ToArray(), users =>
       {
         this.chatUser.AddChannelUserInfo(channel, users);
         this.LoadChannelTalks(channel);
-      }), (SendMessageFailedDelegate) (error => this.HandleMessagingError(error))).Execute();
+      }, error => this.HandleMessagingError(error)).Execute();
     }
 
     private void LoadChannelTalks(Channel channel)
     {
       // At most ChatConfig.MaxChatMessageCount talks are requested per channel.
-      SendMessageContext.LoadTalks(channel.Id, ChatConfig.MaxChatMessageCount, (LoadTalksDelegate) ((channels, isFuture) =>
+      SendMessageContext.LoadTalks(channel.Id, ChatConfig.MaxChatMessageCount, (channels, isFuture) =>
       {
         // An empty result still reports the channel as initialized, with its id, so listeners are
         // not left waiting.
@@ -756,13 +756,13 @@ namespace Chat
         }
         else
           this.OnLoadedAnyTalks(channels, isFuture);
-      }), (SendMessageFailedDelegate) (error =>
+      }, error =>
       {
         this.HandleMessagingError(error);
         if (this.OnChannelInitialized == null)
           return;
         this.OnChannelInitialized(channel.Id);
-      })).Execute();
+      }).Execute();
     }
 
     private void OnLoadedAnyTalks(List<Channel> channels, bool isFuture)
@@ -784,7 +784,7 @@ namespace Chat
       {
         // Authors are de-duplicated and the local player is always included. For example, talks
         // from "5", "5" and "7" with a local id of 9 give ["5", "7", "9"].
-        List<string> userIdList = talks.Select<Talk, string>((Func<Talk, string>) (talk => talk.UserId)).Distinct<string>().ToList<string>();
+        List<string> userIdList = talks.Select<Talk, string>(talk => talk.UserId).Distinct<string>().ToList<string>();
         string strB = DeviceInfo.Instance.PersonId.ToString();
         if (!userIdList.Contains(strB))
           userIdList.Add(strB);
@@ -794,7 +794,7 @@ namespace Chat
 
     private void GetExtraUserInfo(List<string> userIdList, Channel channel, List<Talk> talks)
     {
-      SendMessageContext.GetUserInfo(userIdList.ToArray(), (GetUserInfoFinishedDelegate) (users =>
+      SendMessageContext.GetUserInfo(userIdList.ToArray(), users =>
       {
         this.chatUser.AddChannelUserInfo(channel, users);
         // Talks are added only after user info is stored, so every stored message can resolve its
@@ -804,13 +804,13 @@ namespace Chat
         if (this.OnChannelInitialized == null)
           return;
         this.OnChannelInitialized(channel.Id);
-      }), (SendMessageFailedDelegate) (error =>
+      }, error =>
       {
         this.HandleMessagingError(error);
         if (this.OnChannelInitialized == null)
           return;
         this.OnChannelInitialized(channel.Id);
-      })).Execute();
+      }).Execute();
     }
 
     private void OnTalkSucceeded(Talk talk)
@@ -853,7 +853,7 @@ namespace Chat
 
     private void OnReceiveAddChannelUser(Channel channel, List<User> users)
     {
-      List<string> list = users.Select<User, string>((Func<User, string>) (u => u.UserId)).ToList<string>();
+      List<string> list = users.Select<User, string>(u => u.UserId).ToList<string>();
       // When the local player is among the added users, the whole connection is reloaded so
       // channel membership is fetched again. The entered-channel event still fires afterwards.
       if (list.Contains(Model.Instance.D.PlayerService.ID.ToString()))
@@ -867,7 +867,7 @@ namespace Chat
 
     private void OnReceiveDeleteChannelUser(Channel channel, List<User> users)
     {
-      List<string> list = users.Select<User, string>((Func<User, string>) (u => u.UserId)).ToList<string>();
+      List<string> list = users.Select<User, string>(u => u.UserId).ToList<string>();
       // Leaving the channel as the local player triggers the same full reload instead of a
       // per-user removal.
       if (list.Contains(Model.Instance.D.PlayerService.ID.ToString()))
@@ -911,7 +911,7 @@ namespace Chat
       this.chatContext.AddTalks(talks);
       if (this.OnReceivedTalks == null)
         return;
-      this.OnReceivedTalks(talks.Select<Talk, string>((Func<Talk, string>) (t => t.ChannelId)).ToList<string>());
+      this.OnReceivedTalks(talks.Select<Talk, string>(t => t.ChannelId).ToList<string>());
     }
 
     /// <summary>
