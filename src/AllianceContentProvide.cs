@@ -60,7 +60,7 @@ public abstract class AllianceContentProvide : JITContentProtocol
   {
     // An index outside 0 to Len-1 gives null, which the list view treats as having no cell.
     if (-1 >= index || index >= this.Len)
-      return (UIWidget) null;
+      return null;
     GameObject cell = ResourceManager.Spawn(this.CellPrefabPath, this.ListTransform, CategoryEnum.Alliance, true);
     this.CellAt(index, cell);
     return cell.GetComponent<UIWidget>();
@@ -70,16 +70,16 @@ public abstract class AllianceContentProvide : JITContentProtocol
 
   public override void Retire(UIWidget cell)
   {
-    ResourceManager.Unspawn(((Component) cell).gameObject);
+    ResourceManager.Unspawn(cell.gameObject);
   }
 
   public virtual void SetupListView()
   {
-    this.ListView.proto = (JITContentProtocol) this;
+    this.ListView.proto = this;
     this.ListView.Empty();
     if (this.Len > 0)
     {
-      if ((UnityEngine.Object) this.emptyNotification != (UnityEngine.Object) null && this.emptyNotification.gameObject.activeSelf)
+      if (this.emptyNotification != null && this.emptyNotification.gameObject.activeSelf)
         this.emptyNotification.gameObject.SetActive(false);
       // A start index of 0 uses no offset. After the first populate, startIndex goes back to 0, so
       // later refreshes start at the top.
@@ -88,7 +88,7 @@ public abstract class AllianceContentProvide : JITContentProtocol
     }
     else
     {
-      if (!((UnityEngine.Object) this.emptyNotification != (UnityEngine.Object) null))
+      if (!(this.emptyNotification != null))
         return;
       this.emptyNotification.AdjustPositionAndDepth(this.emptyRoot, this.ListEmptyKey, false);
       this.emptyNotification.gameObject.SetActive(true);
@@ -100,7 +100,7 @@ public abstract class AllianceContentProvide : JITContentProtocol
   /// </summary>
   public virtual void Destroy()
   {
-    if (!((UnityEngine.Object) this.emptyNotification != (UnityEngine.Object) null))
+    if (!(this.emptyNotification != null))
       return;
     ResourceManager.Unspawn(this.emptyNotification.gameObject);
   }

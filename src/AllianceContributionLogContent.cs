@@ -113,7 +113,7 @@ public class AllianceContributionLogContent : AllianceContentProvide
       Model.Instance.D.AllianceService.GetContributeLogs(new System.Action<IList<IAllianceContributeLog>>((IList<IAllianceContributeLog> list) =>
       {
         this.contributeLogs = list;
-        this.LoadComplete((System.Type) null, (string) null);
+        this.LoadComplete(null, null);
       }));
     }
 

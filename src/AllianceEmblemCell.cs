@@ -69,7 +69,7 @@ public class AllianceEmblemCell : MonoBehaviour
     {
       Model.Instance.D.AllianceService.ClearAllianceCache();
       UISceneManager.Instance.RemoveUntilRoot(true, false);
-    }), true, (System.Action) null);
+    }), true, null);
   }
 
   private void OnNotMasterOfAlliance()
@@ -78,6 +78,6 @@ public class AllianceEmblemCell : MonoBehaviour
     {
       Model.Instance.D.AllianceService.ClearAllianceCache();
       UISceneManager.Instance.RemoveUntilRoot(true, false);
-    }), true, (System.Action) null);
+    }), true, null);
   }
 }

@@ -18,7 +18,7 @@ public class AllianceEmblemListContent : AllianceContentProvide
     : base(root, listView)
   {
     // Starts empty and only grows, with no duplicate IDs, until CommitReadMark.
-    this.markRead = (IList<long>) new List<long>();
+    this.markRead = new List<long>();
   }
 
   public int SelectEmblemId { get; private set; }
@@ -29,10 +29,10 @@ public class AllianceEmblemListContent : AllianceContentProvide
     this.SelectEmblemId = Model.Instance.D.AllianceService.MyAlliance.CurrentEmblem.id;
     this.readEmblems = Model.Instance.D.AllianceService.MyAlliance.ReadEmblems;
     if (this.readEmblems == null)
-      this.readEmblems = (IList<long>) new List<long>();
+      this.readEmblems = new List<long>();
     // OrderBy on a bool sorts false before true, so unread emblems come first; the sort is stable,
     // so the owned order stays within each group.
-    this.emblemList = (IList<AllianceEmblemMaster>) Enumerable.ToList<AllianceEmblemMaster>(Enumerable.OrderBy<AllianceEmblemMaster, bool>((IEnumerable<AllianceEmblemMaster>) this.emblemList, (System.Func<AllianceEmblemMaster, bool>) (t => this.readEmblems.Contains((long) t.id))));
+    this.emblemList = Enumerable.ToList<AllianceEmblemMaster>(Enumerable.OrderBy<AllianceEmblemMaster, bool>(this.emblemList, t => this.readEmblems.Contains(t.id)));
   }
 
   public override int Len
@@ -74,10 +74,10 @@ public class AllianceEmblemListContent : AllianceContentProvide
   {
     AllianceEmblemCell c = cell.GetComponent<AllianceEmblemCell>();
     c.OnSelectedClick = new System.Action<AllianceEmblemMaster, AllianceEmblemCell>(this.OnCellClick);
-    c.SetEmblemInfo(this.emblemList[index], this.readEmblems.Contains((long) this.emblemList[index].id));
-    if (this.markRead.Contains((long) this.emblemList[index].id))
+    c.SetEmblemInfo(this.emblemList[index], this.readEmblems.Contains(this.emblemList[index].id));
+    if (this.markRead.Contains(this.emblemList[index].id))
       return;
-    this.markRead.Add((long) this.emblemList[index].id);
+    this.markRead.Add(this.emblemList[index].id);
   }
 
   /// <summary>

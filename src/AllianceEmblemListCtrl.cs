@@ -27,6 +27,6 @@ public class AllianceEmblemListCtrl : BasicAllianceListUI
 
   public override void InitializeSet()
   {
-    this.textureBG.mainTexture = (Texture) ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-hero", Daughters.CategoryEnum.Alliance);
+    this.textureBG.mainTexture = ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-hero", Daughters.CategoryEnum.Alliance);
   }
 }

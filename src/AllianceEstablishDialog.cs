@@ -64,7 +64,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
 
   public static void Show()
   {
-    UISceneManager.Instance.ProcessLoadingIndicatorCommand((ILoadingIndicatorCommand) new AllianceEstablishDialog.LoadingCommand(), (System.Action) (() => UISceneManager.Instance.AddScreen("Prefabs/Alliance/AllianceEstablishDialog", CategoryEnum.Alliance, (System.Action<GameObject>) (go => go.GetComponent<AllianceEstablishDialog>().Setup()))), true);
+    UISceneManager.Instance.ProcessLoadingIndicatorCommand(new AllianceEstablishDialog.LoadingCommand(), () => UISceneManager.Instance.AddScreen("Prefabs/Alliance/AllianceEstablishDialog", CategoryEnum.Alliance, go => go.GetComponent<AllianceEstablishDialog>().Setup()), true);
   }
 
   /// <summary>
@@ -99,7 +99,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
       this.autoJoinToggle.value = false;
       this.autoJoinToggle.gameObject.GetComponent<UIPlayTween>().Play(false);
     }
-    this.textureBG.mainTexture = (Texture) ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-hero", CategoryEnum.Alliance);
+    this.textureBG.mainTexture = ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-hero", CategoryEnum.Alliance);
     this.nameCheckFlg = false;
     this.commentCheckFlg = false;
     // Both check flags are false here, so the button stays disabled.
@@ -125,14 +125,14 @@ public class AllianceEstablishDialog : BasicAllianceWidget
         break;
       case TextStatus.NGWORD:
         string includedNgWord = namingStatus.IncludedNgWord;
-        UICommonDialog.Show(string.Format(DMUtility.GetDicMappedString("INPUT_DIALOG_NGWORD_DES"), (object) includedNgWord), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("INPUT_DIALOG_NGWORD_OK"), (System.Action<int>) null, true, (System.Action) null);
+        UICommonDialog.Show(string.Format(DMUtility.GetDicMappedString("INPUT_DIALOG_NGWORD_DES"), includedNgWord), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("INPUT_DIALOG_NGWORD_OK"), null, true, null);
         // beforeName holds only names that were accepted; at the start it is empty.
         this.nameInput.value = this.beforeName;
         break;
       default:
         if (this.nameInput.IsOverflow)
         {
-          UICommonDialog.Show(DMUtility.GetDicMappedString("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS_OK"), (System.Action<int>) null, true, (System.Action) null);
+          UICommonDialog.Show(DMUtility.GetDicMappedString("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS_OK"), null, true, null);
           this.nameInput.value = this.nameInput.label.processedText;
         }
         this.beforeName = this.nameInput.value;
@@ -160,7 +160,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
         this.commentCheckFlg = false;
         break;
       case TextStatus.LONG:
-        UICommonDialog.Show(DMUtility.GetDicMappedString("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS_OK"), (System.Action<int>) null, true, (System.Action) null);
+        UICommonDialog.Show(DMUtility.GetDicMappedString("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("INPUT_DIALOG_ERROR_OVER_NUMBER_OF_CHARACTERS_OK"), null, true, null);
         this.commentCheckFlg = true;
         break;
       case TextStatus.AVAILABLE:
@@ -183,27 +183,27 @@ public class AllianceEstablishDialog : BasicAllianceWidget
       return;
     // CanEstablish is checked again after the confirm dialog, because state may change while it is
     // open; button 1 is confirm.
-    UICommonDialog.Show(DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_DES"), UICommonDialog.ButtonStyle.Negative, DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_NO"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_OK"), (System.Action<int>) (clicked =>
+    UICommonDialog.Show(DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_DES"), UICommonDialog.ButtonStyle.Negative, DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_NO"), UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("ALLIANCE_DIALOG_CONFIRM_MAKE_ALLIANCE_OK"), clicked =>
     {
       if (clicked != 1 || !this.CheckFunction(this.CanEstablish))
         return;
       this.Establish();
-    }), true, (System.Action) null, (System.Action) null, false);
+    }, true, null, null, false);
   }
 
   private void Establish()
   {
     UISceneManager.StartIndicator(true);
     // The comment is read from commentLabel, not from commentInput.value.
-    Model.Instance.D.AllianceService.EstablishAlliance(this.nameInput.value, DMUtility.GetDicMappedString("ALLIANCE_BBS_LEADER_COMMENT_TEXT"), this.commentLabel.text, this.playStyle, this.playStance, this.autoJoinToggle.value, this.recruitToggle.value, this.country.Id, (System.Action<PrivateAlliance, IList<AllianceMemberWithPersonInfo>>) ((alliance, members) =>
+    Model.Instance.D.AllianceService.EstablishAlliance(this.nameInput.value, DMUtility.GetDicMappedString("ALLIANCE_BBS_LEADER_COMMENT_TEXT"), this.commentLabel.text, this.playStyle, this.playStance, this.autoJoinToggle.value, this.recruitToggle.value, this.country.Id, (alliance, members) =>
     {
       UISceneManager.StopIndicator();
       this.StartCoroutine(this.AllianceProfileCtrlShow());
-    }), (System.Action) (() => UICommonDialog.Show(Model.Instance.D.UIDicMapping.Get("ALLIANCE_ERROR_DIALOG_ALREADY_APPROVE_DES"), UICommonDialog.ButtonType.Positive, (System.Action<UICommonDialog.ButtonType>) (buttonType =>
+    }, () => UICommonDialog.Show(Model.Instance.D.UIDicMapping.Get("ALLIANCE_ERROR_DIALOG_ALREADY_APPROVE_DES"), UICommonDialog.ButtonType.Positive, buttonType =>
     {
       Model.Instance.D.AllianceService.ClearAllianceCache();
       UISceneManager.Instance.RemoveUntilRoot(true, false);
-    }), true, (System.Action) null)), (System.Action) (() => this.CheckFunction(this.CanEstablish)));
+    }, true, null), () => this.CheckFunction(this.CanEstablish));
   }
 
   /// <summary>
@@ -211,17 +211,17 @@ public class AllianceEstablishDialog : BasicAllianceWidget
   /// </summary>
   private IEnumerator AllianceProfileCtrlShow()
   {
-    yield return (object) null;
+    yield return null;
     AllianceProfileCtrl.Show(null, true, false);
   }
 
   public void OnCountryFlagClick()
   {
-    CountryListDialog.Show(this.country, (System.Action<ICountry>) (c =>
+    CountryListDialog.Show(this.country, c =>
     {
       this.country = c;
       this.countryFlagSprite.spriteName = c.SymbolGraphic;
-    }));
+    });
   }
 
   /// <summary>
@@ -234,7 +234,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
     sortCellParamList.Add(SortDialog.CreateParam("SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_HIGH", SortDialog.IconType.StanceActive, false));
     sortCellParamList.Add(SortDialog.CreateParam("SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_MIDDLE", SortDialog.IconType.StanceModestly, false));
     sortCellParamList.Add(SortDialog.CreateParam("SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_LOW", SortDialog.IconType.StanceCarefree, false));
-    this.column = (SingleSelectedColumn) null;
+    this.column = null;
     this.column = new SingleSelectedColumn("SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_STYLE_TITLE", sortCellParamList, true, (int) this.playStyle - 1);
     SortDialog.Show1Column(new System.Action<SortDialog.SelectedResult>(this.OnPlayStyleDecide), this.column);
   }
@@ -254,7 +254,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
     sortCellParamList.Add(SortDialog.CreateParam("SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_WANT_REWARD", SortDialog.IconType.MotivationProfit, false));
     sortCellParamList.Add(SortDialog.CreateParam("SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_FRIENDLY", SortDialog.IconType.MotivationFriendShip, false));
     sortCellParamList.Add(SortDialog.CreateParam("SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_SLOW_PLAY", SortDialog.IconType.MotivationChillin, false));
-    this.column = (SingleSelectedColumn) null;
+    this.column = null;
     // Same offset as the play-style list: the four motivations map to indexes 0 to 3.
     this.column = new SingleSelectedColumn("SORT_ALLIANCE_FOUND_ALLIANCE_PLAY_MOTIVATION_TITLE", sortCellParamList, true, (int) this.playStance - 1);
     SortDialog.Show1Column(new System.Action<SortDialog.SelectedResult>(this.OnPlayStanceDecide), this.column);
@@ -275,7 +275,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
     this.isAutoJoin = this.autoJoinToggle.value;
     if (this.Status != BasicUIState.Active)
       return;
-    SoundManager.Instance.PlaySE("Play_UI_TOGGLE", (GameObject) null);
+    SoundManager.Instance.PlaySE("Play_UI_TOGGLE", null);
   }
 
   public void OnRefreshRecruitInfo()
@@ -283,7 +283,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
     this.isAllowJoin = this.recruitToggle.value;
     if (this.Status != BasicUIState.Active)
       return;
-    SoundManager.Instance.PlaySE("Play_UI_TOGGLE", (GameObject) null);
+    SoundManager.Instance.PlaySE("Play_UI_TOGGLE", null);
   }
 
   private class LoadingCommand : ILoadingIndicatorCommand
@@ -307,7 +307,7 @@ public class AllianceEstablishDialog : BasicAllianceWidget
       if (ResourceManager.ReserveIfContains("ui-background.unity3d|bg-window-hero", new Daughters.LifeTimeEnum?()))
         return;
       ++this.required;
-      ResourceManager.AddLoadRequest<Texture2D>("ui-background.unity3d|bg-window-hero", PriorityEnum.Asynchronous, LifeTimeEnum.OnLevelChange, (System.Action<System.Type, string>) ((type, name) => ++this.done));
+      ResourceManager.AddLoadRequest<Texture2D>("ui-background.unity3d|bg-window-hero", PriorityEnum.Asynchronous, LifeTimeEnum.OnLevelChange, (type, name) => ++this.done);
     }
   }
 }

@@ -303,7 +303,7 @@ public class AllianceProfileCtrl : BasicAllianceWidget
         }
 
         // 変更可能日時を過ぎていない場合
-        string message = string.Format(Model.Instance.D.UIDicMapping.Get("ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_DES"), TimeFormat.RemainTime((long)Model.Instance.D.AllianceService.CanRenameRemainTime));
+        string message = string.Format(Model.Instance.D.UIDicMapping.Get("ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_DES"), TimeFormat.RemainTime(Model.Instance.D.AllianceService.CanRenameRemainTime));
         UICommonDialog.Show(message, UICommonDialog.ButtonStyle.Positive, DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_CANT_CHANGE_ALLIANCE_NAME_OK"));
     }
 

@@ -136,7 +136,7 @@ public class AllianceRankingCellCtrl : MonoBehaviour {
 					UICommonDialog.Show(DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_DES"),
 						UICommonDialog.ButtonStyle.Positive,
 						DMUtility.GetDicMappedString("ALLIANCE_ERROR_DIALOG_ALLIANCE_NOT_FOUND_OK"),
-						(Action<int>)null, true, null);
+						null, true, null);
 				});
 		}
 	}

@@ -93,7 +93,7 @@ public class AllianceRankingCtrl : BasicAllianceListUI
 			UICommonDialog.Show(DMUtility.GetDicMappedString("ALLIANCE_RANKING_ERROR_NOT_EXIST_DES"),
 				UICommonDialog.ButtonStyle.Positive,
 				DMUtility.GetDicMappedString("ALLIANCE_RANKING_ERROR_NOT_EXIST_OK"),
-				(Action<int>)null, true, null);
+				null, true, null);
 			return;
 		}	
 		// When the request finds no rank, the view falls back to the top tab and the my-rank

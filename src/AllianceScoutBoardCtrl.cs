@@ -452,7 +452,7 @@ public class AllianceScoutBoardContent : AllianceContentProvide
 
 	public override void Retire(UIWidget cell)
 	{
-		(cell as Component).GetComponent<AllianceScoutBoardCellCtrl>().OnAllianceSelected -= OnAllianceSelected;
+		cell.GetComponent<AllianceScoutBoardCellCtrl>().OnAllianceSelected -= OnAllianceSelected;
 		base.Retire(cell);
 	}
 
