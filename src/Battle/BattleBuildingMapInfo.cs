@@ -125,8 +125,8 @@ namespace Battle
                     // World position divided by 10 gives the cell, clamped to the last column so a
                     // placement on the far edge still maps inside the grid; negative positions are
                     // not clamped.
-                    int x = (int) Math.Min( placement.Position.x / 10f, (float) (BattleModel.BattleMapModel.MapMassWidth - 1) );
-                    int z = (int) Math.Min( placement.Position.z / 10f, (float) (BattleModel.BattleMapModel.MapMassHeight - 1) );
+                    int x = (int) Math.Min( placement.Position.x / 10f, BattleModel.BattleMapModel.MapMassWidth - 1 );
+                    int z = (int) Math.Min( placement.Position.z / 10f, BattleModel.BattleMapModel.MapMassHeight - 1 );
                     this.buildingAreas.Add( new BattleBuildingAreaMapInfo( groupId, x, z ) );
                 }
                 // The shared placement list is emptied after reading, so a second
@@ -152,8 +152,8 @@ namespace Battle
             {
                 foreach ( var placement in placements )
                 {
-                    int x = (int) Math.Min( placement.Position.x / 10f, (float) (BattleModel.BattleMapModel.MapMassWidth - 1) );
-                    int z = (int) Math.Min( placement.Position.z / 10f, (float) (BattleModel.BattleMapModel.MapMassHeight - 1) );
+                    int x = (int) Math.Min( placement.Position.x / 10f, BattleModel.BattleMapModel.MapMassWidth - 1 );
+                    int z = (int) Math.Min( placement.Position.z / 10f, BattleModel.BattleMapModel.MapMassHeight - 1 );
                     this.buildingAreas.Add( new BattleBuildingAreaMapInfo( groupId, x, z ) );
                 }
                 placements.Clear();

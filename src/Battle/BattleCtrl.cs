@@ -330,7 +330,7 @@ namespace Battle
 				DMUtility.GetDicMappedString("CHRONICLE_RESULT_ERROR_DIALOG_NOT_PERIOD_DES"),
 				UICommonDialog.ButtonStyle.Positive,
 				DMUtility.GetDicMappedString("CHRONICLE_RESULT_ERROR_DIALOG_NOT_PERIOD_OK"),
-				(System.Action<int>) null, true, () =>
+				null, true, () =>
 				{
 					this.DisposeResultEffect();
 					var command = new LoginPreloadCommand();

@@ -244,7 +244,7 @@ namespace Battle
 
         private void UpdateReturn(BattleModel.BattleHarvesterModel harvesterModel)
         {
-            var barrack = harvesterModel.SpawnBuilding as BattleModel.BattleBuildingModel;
+            var barrack = harvesterModel.SpawnBuilding;
             // スポーン建物が破壊された
             if (barrack == null || barrack.IsBreakeage())
             {

@@ -318,7 +318,7 @@ namespace Battle
 
 			// The time is rounded up so the label shows 1 s until the time fully runs out.
 			int remainTime = Mathf.CeilToInt(m.SortieRemainingTime);
-			sortieGauge.RemainingTimeLabel = TimeFormat.BuildingTime((long)remainTime);
+			sortieGauge.RemainingTimeLabel = TimeFormat.BuildingTime(remainTime);
 
 			List<int> reserveIds = ReserveAction.GetReserveIds(BuildingModel);
 			sortieGauge.SetReserveIcon(reserveIds);
@@ -501,7 +501,7 @@ namespace Battle
 				// the first renderer only on first use and then registered for reuse.
 				if (unitMaterial == null)
 				{
-					unitMaterial = Instantiate(renderers[0].material) as Material;
+					unitMaterial = Instantiate(renderers[0].material);
 					unitMaterial.mainTexture = ResourceManager.Get<Texture2D>(textureName, CategoryEnum.Default);
 					UnitMaterialManager.Instance.RegisterUnitMaterial(colorType, textureName, unitMaterial);
 				}
@@ -602,7 +602,7 @@ namespace Battle
 			Material unitMaterial = UnitMaterialManager.Instance.GetUnitMaterial(colorType, textureName);
 			if (unitMaterial == null)
 			{
-				unitMaterial = Instantiate(constructionRenderers[0].material) as Material;
+				unitMaterial = Instantiate(constructionRenderers[0].material);
 				unitMaterial.mainTexture = ResourceManager.Get<Texture2D>(textureName, CategoryEnum.Default);
 				UnitMaterialManager.Instance.RegisterUnitMaterial(colorType, textureName, unitMaterial);
 			}

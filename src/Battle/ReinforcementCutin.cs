@@ -70,7 +70,7 @@ namespace Battle
             // cut-in is showing.
             this.boxCollider = (base.collider as UnityEngine.BoxCollider);
             this.boxCollider.size = windowSize;
-            ((UnityEngine.Collider)this.boxCollider).enabled = false;
+            this.boxCollider.enabled = false;
             this.onCompleteCallback = onComplete;
             this.belt.width = windowWidth;
             UnityEngine.Vector3 localPosition = this.belt.cachedTransform.localPosition;
@@ -94,7 +94,7 @@ namespace Battle
             imagePosition.x = portraitRestX;
             UnityEngine.Vector3 exitPosition = imagePosition;
             // Exit position is one full width to the left, off screen.
-            exitPosition.x = (float)(-(float)windowWidth);
+            exitPosition.x = -(float)windowWidth;
             this.text.text = DMUtility.GetDicMappedString("CAMPAIGN_BATTLE_REINFORCEMENT_EFFECT");
             GoTweenCollectionConfig collectionConfig = new GoTweenCollectionConfig();
             int animationId = UIAnimationUtil.AnimationId;
@@ -121,7 +121,7 @@ namespace Battle
         
         private void Play()
         {
-            ((UnityEngine.Collider)this.boxCollider).enabled = true;
+            this.boxCollider.enabled = true;
             this.timeline.play();
             Battle.BattleSound.PlaySE("Play_SE_CUTIN_REINFORCEMENTS", null);
         }
@@ -143,7 +143,7 @@ namespace Battle
         private GoTween CreateFadeTween(UIWidget target, float duration, bool isFadeIn, float endAlpha = 1F)
         {
             // Fade-ins go from 0 to endAlpha; fade-outs ignore endAlpha and always go from 1 to 0.
-            float startAlpha = (float)((!isFadeIn) ? 1 : 0);
+            float startAlpha = (!isFadeIn) ? 1 : 0;
             if (!isFadeIn)
             {
                 endAlpha = 0F;

@@ -462,7 +462,7 @@ namespace BattleModel
                 // Only player models remove dead targets from their own taking-fire list.
                 foreach (var targetInfo in this.AttackTarget)
                 {
-                    var targetModel = targetInfo.ModelData as BattleBasicModel;
+                    var targetModel = targetInfo.ModelData;
                     if (targetModel != null && targetModel.ParameterModel.IsDead)
                     {
                         RemoveFromFireEnemies(targetModel);

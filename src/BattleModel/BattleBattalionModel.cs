@@ -125,7 +125,7 @@ namespace BattleModel
                 // battles.
                 if(!BattleCondition.IsSync && BattleCondition.BrBoostItem != null)
                 {
-                    BattleResources += (int)BattleCondition.BrBoostItem.EffectValue;
+                    BattleResources += BattleCondition.BrBoostItem.EffectValue;
                 }
             }
             else

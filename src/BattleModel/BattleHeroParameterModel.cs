@@ -1129,7 +1129,7 @@ namespace BattleModel
 
 		public double RespawnWaitTime => (double)this.slot.RespawnWaitTime;
 
-		public override double FieldView => (double)(Model.Instance.D.Constant.BATTLE_EYESIGHT_EXTENT + skillEyesightExtent);
+		public override double FieldView => Model.Instance.D.Constant.BATTLE_EYESIGHT_EXTENT + skillEyesightExtent;
 
 		public double MoveSpeed => (double) this.slot.MoveSpeed(FieldState.Grassland) * GetBoostItemEffectRate();
 

@@ -256,7 +256,7 @@ namespace BattleModel
 		{
 			if (userModel.GroupId == BattleCondition.MyArmy.GroupID && OnScout != null)
 			{
-				OnScout((SkillEffectType)effectType);
+				OnScout(effectType);
 			}
 
 			scoutInfo = new ScoutInfo(userModel, time, eyesightExtent);

@@ -19,7 +19,7 @@ namespace Battle.Log
 		/// </summary>
 		public static void Begin<T>( GameObject screen ) where T : BaseLogManager
 		{
-			Instance = ( BaseLogManager )screen.AddComponent<T>();
+			Instance = screen.AddComponent<T>();
 
 			var list = Instance.logList ?? ( Instance.logList = new List<BaseLog>() );
 			list.Clear();

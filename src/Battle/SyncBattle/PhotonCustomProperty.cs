@@ -87,7 +87,7 @@ namespace Battle.SyncBattle
             }
             set
             {
-                UpdateProperty(PlayerIDKey, (int)value);
+                UpdateProperty(PlayerIDKey, value);
             }
         }
 

@@ -85,7 +85,7 @@ namespace Battle.UI
 		protected override Material GetMaterial()
 		{
 			// Each thumbnail gets its own copy so material changes do not affect other thumbnails.
-			return UnityEngine.Object.Instantiate(DoubleSpriteMat) as Material;
+			return UnityEngine.Object.Instantiate(DoubleSpriteMat);
 		}
 
     private string GetAtlasName( bool atlasCommon ){

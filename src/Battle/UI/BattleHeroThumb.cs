@@ -132,7 +132,7 @@ namespace Battle.UI
         {
             // Each thumbnail gets its own material copy so per-unit changes do not affect other
             // thumbnails sharing the base material.
-            return Object.Instantiate(BattleUIThumbBase.DoubleSpriteMat) as Material;
+            return Object.Instantiate(BattleUIThumbBase.DoubleSpriteMat);
         }
 
         protected override void SetTypeIcon()

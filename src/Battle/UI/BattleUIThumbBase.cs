@@ -464,7 +464,7 @@ namespace Battle.UI
 					// With PingPong the elapsed time minus the completed iterations is the
 					// fraction of the current 1-second pass. Odd passes are inverted, so the alpha
 					// rises 0→1 and then falls 1→0 without a jump.
-					var valueRaw = tweenInfo.totalElapsedTime - (float)(tweenInfo.completedIterations);
+					var valueRaw = tweenInfo.totalElapsedTime - tweenInfo.completedIterations;
 					var value = valueRaw;
 					if (tweenInfo.completedIterations % 2 != 0)
 						value = 1.0f - value;

@@ -93,7 +93,7 @@ namespace Battle.UI
 
 		protected override Material GetMaterial()
 		{
-			return UnityEngine.Object.Instantiate(DoubleSpriteMat) as Material;
+			return UnityEngine.Object.Instantiate(DoubleSpriteMat);
 		}
 	}
 }

@@ -147,7 +147,7 @@ namespace Battle.SyncBattle.Message
             }
 
             // マテリアルのインスタンスを作りアタッチ
-            targetSprite.material = Instantiate(targetSprite.material) as Material;
+            targetSprite.material = Instantiate(targetSprite.material);
 
             targetSprite.atlasB = LoadThumbnailHelper.Get(army.AvatarGraphic, CategoryEnum.Battle);
             targetSprite.spriteNameB = army.AvatarGraphic;
