@@ -29,7 +29,7 @@ public class AllianceBbs
 
     public OtherPerson AssistedPerson { get { return assist == null ? null : assist.assisted_person; } }
 
-    public int? Amount { get { return assist == null ? null : (int?) assist.amount; } }
+    public int? Amount { get { return assist == null ? null : assist.amount; } }
 
     public long SentAt { get { return bbs.sent_at; } }
 

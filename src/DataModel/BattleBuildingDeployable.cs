@@ -26,7 +26,7 @@ namespace DataModel
             : base(master, lvMaster, graphicMaster, underlayGraphicMaster, requiredTechnology)
         {
             //補正値初期化
-            int attackRate = (int)Permillion.MILLION;
+            int attackRate = Permillion.MILLION;
             int attackFixValue = 0;
 
             // Attack speed, cost and build time start their rates at zero, because they are "lower
@@ -34,19 +34,19 @@ namespace DataModel
             int attackSpeedRate = 0;
             int attackSpeedFixValue = 0;
 
-            int hpRate = (int)Permillion.MILLION;
+            int hpRate = Permillion.MILLION;
             int hpFixValue = 0;
 
-            int maxAttackRangeRate = (int)Permillion.MILLION;
+            int maxAttackRangeRate = Permillion.MILLION;
             int maxAttackRangeFixValue = 0;
 
-            int fieldViewRate = (int)Permillion.MILLION;
+            int fieldViewRate = Permillion.MILLION;
             int fieldViewFixValue = 0;
 
-            int defenceRate = (int)Permillion.MILLION;
+            int defenceRate = Permillion.MILLION;
             int defenceFixValue = 0;
 
-            int rangeDefenceRate = (int)Permillion.MILLION;
+            int rangeDefenceRate = Permillion.MILLION;
             int rangeDefenceFixValue = 0;
 
             int costRate = 0;

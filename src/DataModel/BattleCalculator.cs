@@ -150,7 +150,7 @@ namespace DataModel
             double valueRate = Permillion.ToRate(mst.variable2);
 
             //! 補正％ = (部隊召喚回数 - 1) ^ (Varitable1) * (Variable2)
-            int addValue = (int)Math.Ceiling((double)Math.Pow((double)(count - 1), (double)(increment)) * valueRate);
+            int addValue = (int)Math.Ceiling((double)Math.Pow(count - 1, (double)(increment)) * valueRate);
             //! 部隊の攻防率 = 100％ + 補正％
             int power = (int)Math.Round((double)(Permillion.MILLION * (1f + addValue / 100f)));
             return power;

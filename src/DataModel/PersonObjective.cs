@@ -64,7 +64,7 @@ namespace DataModel
                                 obj.reward_pack_id,
                                 obj.sort_id,
                                 obj.game_element_type,
-                                (int)obj.element_m_id,
+                                obj.element_m_id,
                                 obj.amount));
                         }
                     }

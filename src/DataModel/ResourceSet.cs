@@ -231,7 +231,7 @@ public struct ResourceSet
 
   public static ResourceSet operator*(ResourceSet a, double b)
   {
-    return new ResourceSet( (int)((double)(a.Food) * b), (int)((double)(a.Wood) * b), (int)((double)(a.Stone) * b), (int)((double)(a.Gold) * b));
+    return new ResourceSet( (int)(a.Food * b), (int)(a.Wood * b), (int)(a.Stone * b), (int)(a.Gold * b));
   }
 
   // holds Min(a.Food / b.Food, a.Wood / b.Wood, a.Stone / b.Stone, a.Gold / b.Gold)

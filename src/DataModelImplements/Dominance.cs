@@ -204,7 +204,7 @@ namespace DataModelImplements
 				// The end rank of each tier is one less than the next tier's start, e.g. tiers
 				// starting at 1, 4, 11 give ends 3 and 10. The last tier gets 0 as its end.
 				if(!miMasters[i].Equals(miMasters.Last())) n = miMasters[i + 1].rank_range_over - 1;
-				retRankingRewards.Add(new DominanceRankingReward(miMasters[i], n) as IDominanceRankingReward);
+				retRankingRewards.Add(new DominanceRankingReward(miMasters[i], n));
 			}
 			return retRankingRewards;
 		}
@@ -224,7 +224,7 @@ namespace DataModelImplements
 			IList<DominanceDailyRewardMaster> miMasters = new List<DominanceDailyRewardMaster>(G.dominanceMRepos.GetDominanceDailyRewardMasterList(dominanceMaster.dominance_id, Day));
 			foreach(var reward in miMasters)
 			{
-				dominanceDailyRewards.Add(new DominanceDailyReward(reward) as IDominanceDailyReward);
+				dominanceDailyRewards.Add(new DominanceDailyReward(reward));
 			}
 			return dominanceDailyRewards;
 		}
@@ -1043,7 +1043,7 @@ namespace DataModelImplements
 				// Only entries for the given daily id are kept, so the list is usually one item or
 				// empty.
 				if(dailyId != v.daily_id) continue;
-				retRewardValue.Add(new DominanceDailyReward(v) as DataModel.IDominanceDailyReward);
+				retRewardValue.Add(new DominanceDailyReward(v));
 			}
 			return retRewardValue;
 		}

@@ -44,7 +44,7 @@ namespace DataModelImplements
       {
         case ConnectStatus.Idle:
           connectStatus = ConnectStatus.Wait;
-          G.city.GetLatestRewardAndInformationCount((Action<int, int, OperationMaintenanceNews, long>)((rc, ic, mn, ts) =>
+          G.city.GetLatestRewardAndInformationCount((rc, ic, mn, ts) =>
           {
             rewardCount = rc;
             informationCount = ic;
@@ -57,7 +57,7 @@ namespace DataModelImplements
             // Zero interval asks the poller to come back at once and collect the response.
             nowIntervalSeconds = 0;
             connectStatus = ConnectStatus.Response;
-          }));
+          });
           break;
         case ConnectStatus.Response:
           if (informationCount.HasValue || rewardCount.HasValue)
@@ -66,13 +66,13 @@ namespace DataModelImplements
               cityEvents = new List<CityEvent>();
             if (informationCount.HasValue)
             {
-              cityEvents.Add((CityEvent)new InformationCountEvent(informationCount.Value, countTimestamp));
+              cityEvents.Add(new InformationCountEvent(informationCount.Value, countTimestamp));
               // Each count is cleared after use so the same value is never reported twice.
               informationCount = new int?();
             }
             if (rewardCount.HasValue)
             {
-              cityEvents.Add((CityEvent)new RewardCountEvent(rewardCount.Value, countTimestamp));
+              cityEvents.Add(new RewardCountEvent(rewardCount.Value, countTimestamp));
               rewardCount = new int?();
             }
           }
@@ -82,7 +82,7 @@ namespace DataModelImplements
           {
             if (cityEvents == null)
               cityEvents = new List<CityEvent>();
-            cityEvents.Add((CityEvent)new MaintenanceNotificationEvent(maintenanceNews.start_time, maintenanceNews.end_time));
+            cityEvents.Add(new MaintenanceNotificationEvent(maintenanceNews.start_time, maintenanceNews.end_time));
           }
           else
           {
@@ -100,11 +100,11 @@ namespace DataModelImplements
       // to start again.
       if (!shouldDisplayMaintenanceNotice)
         return;
-      G.newsService.InfomationMaintenanceNewsRead(maintenanceNews.operation_news_id, maintenanceNews.news_type, (Action)(() =>
+      G.newsService.InfomationMaintenanceNewsRead(maintenanceNews.operation_news_id, maintenanceNews.news_type, () =>
       {
         shouldDisplayMaintenanceNotice = false;
         connectStatus = ConnectStatus.Idle;
-      }));
+      });
     }
   }
 }

@@ -18,7 +18,7 @@ namespace DataModelImplements
 			this.command = master.command;
 			// A missing master target stays null rather than becoming zero, so "no target" is kept
 			// apart from a target of 0.
-			this.targetValue = master.target_value != null ? (long?)master.target_value.Value : (long?)null;
+			this.targetValue = master.target_value != null ? master.target_value.Value : (long?)null;
 		}
 
 		public ObjectiveGuideSequence(int sequence_no, GuideCommand command, long? target_value)

@@ -24,9 +24,9 @@ namespace DataModelImplements
             LastLoginAt = person.last_login_at;
             LastRenamedAt = person.last_renamed_at;
             CreatedAt = person.created_at;
-            SnsType = (SnsType)person.sns_type;
+            SnsType = person.sns_type;
             Exp = person.exp;
-            Language = (LanguageCode)person.language;
+            Language = person.language;
             OwningTitleMId = person.owning_title_m_id;
             MainCivilizationID = civilizationState.main_civilization_id;
             ChangedCivilizationAt = civilizationState.changed_civilization_at;
@@ -35,7 +35,7 @@ namespace DataModelImplements
             // 名誉
             HonorPoints = person.honor_points;
             TireClassMId = person.tier_class_m_id;
-            TutorialProgress = (TutorialProgress)person.tutorial_progress;
+            TutorialProgress = person.tutorial_progress;
             MatchingChangedCounter = person.matching_changed_counter;
             RemotePushOn = person.remote_push_on;
             DeviceToken = person.device_token;

@@ -505,7 +505,7 @@ namespace DataModelImplements
                 // rivalHero is dereferenced on the next line without a check, so a deck detail
                 // whose hero is missing from rival_heroes throws.
                 var rivalHero = response.rival_heroes.heroes.FirstOrDefault(t => t.hero_m_id == detail.hero_id);
-                var defaultPersonHero = new PersonHero((long)rivalHero.hero_m_id, 0, 0, rivalHero.level, rivalHero.hero_m_id, 0);
+                var defaultPersonHero = new PersonHero(rivalHero.hero_m_id, 0, 0, rivalHero.level, rivalHero.hero_m_id, 0);
                 // A constructor result is never null, so this branch never runs.
                 if (defaultPersonHero == null)
                 {
@@ -545,7 +545,7 @@ namespace DataModelImplements
             // deck id.
             DataModel.BattleCondition.SetUpEnemyArmyData(
                 new ActiveArmy(
-                        response.rival_person.id, (long)int.MaxValue,
+                        response.rival_person.id, int.MaxValue,
                         response.rival_person.MainCivilizationID, response.rival_person.Age,
                         unlockedTechnologiesId,
                         heroes, soldierTypeIDs, usingSoldierCounts,

@@ -289,7 +289,7 @@ namespace DataModelImplements
                     continue;
                 }
                 // Deck-pack heroes start with zero exp, zero cap-up count and zero creation time.
-                heroes[order_id] = new Hero(order_id + 1, d.hero_m_id, d.hero_level, 0, 0, 0, (int)civ, (int)age);
+                heroes[order_id] = new Hero(order_id + 1, d.hero_m_id, d.hero_level, 0, 0, 0, civ, age);
                 soldierIds[order_id] = d.soldier_id;
                 soldierNums[order_id] = d.soldier_quantity;
             }

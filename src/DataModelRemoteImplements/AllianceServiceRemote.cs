@@ -121,8 +121,8 @@ namespace DataModelRemoteImplements {
 			G.interiorServiceRemote.Save (()=>{
 				var payload = new Dictionary<string, string> {
 					{ "alliance_name", alliance_name},
-					{ "auto_join", ((int)(auto_join ? 1 : 0)).ToString()},
-					{ "is_scouting", ((int)(is_scouting ? 1 : 0)).ToString()},
+					{ "auto_join", (auto_join ? 1 : 0).ToString()},
+					{ "is_scouting", (is_scouting ? 1 : 0).ToString()},
 					{ "play_style", ((int)play_style).ToString()},
 					{ "play_motivation", ((int)play_motivation).ToString()},
 				};
@@ -379,7 +379,7 @@ namespace DataModelRemoteImplements {
 					Action callback,
 					Dictionary<ErrorCode, Action> errorCallback) {
 			var payload = new Dictionary<string, string> {
-				{ "is_scouting", ((int)(is_scouting ? 1 : 0)).ToString()},
+				{ "is_scouting", (is_scouting ? 1 : 0).ToString()},
 			};
 			if (play_style != null) {
 				payload.Add("play_style", ((int)play_style).ToString());

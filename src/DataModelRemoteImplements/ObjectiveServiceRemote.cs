@@ -32,7 +32,7 @@ namespace DataModelRemoteImplements
 					{
 						limitedIds.Add (
 							new Dictionary<string, Int64>() {
-								{"id", (Int64) id},
+								{"id", id},
 								{"term", term}
 							}
 							);

@@ -440,7 +440,7 @@ namespace Daughters
 		{
 			bool prefabActive = prefab.activeSelf;
 			if (!active) { prefab.SetActive(false); }
-			var go = (GameObject)Instantiate(prefab);
+			var go = Instantiate(prefab);
 			prefab.SetActive(prefabActive);
 			go.name = prefab.name;
 			var item = go.GetComponent<PoolManaged>() ?? go.AddComponent<PoolManaged>();

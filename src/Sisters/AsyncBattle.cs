@@ -39,7 +39,7 @@ namespace Sisters
 			this.finished_at = base.ParseNullableLong(IDLiteBase.GetItem(dict, "finished_at"));
 			// The enum cast does not check the value, so an integer with no BattleFinishReason
 			// member is kept as it is. Serialize writes the number back unchanged.
-			this.finished_reason = (BattleFinishReason)((int)base.ParseInt(IDLiteBase.GetItem(dict, "finished_reason")));
+			this.finished_reason = (BattleFinishReason)(base.ParseInt(IDLiteBase.GetItem(dict, "finished_reason")));
 			this.map_id = base.ParseInt(IDLiteBase.GetItem(dict, "map_id"));
 			this.favorite_deck_id = base.ParseLong(IDLiteBase.GetItem(dict, "favorite_deck_id"));
 		}

@@ -89,10 +89,10 @@ namespace Sisters
 		// Some generated classes call the parsers as this.ParseX(o) or base.ParseX(o). With a
 		// receiver C# 7.3 drops the static methods above and takes these; without one the
 		// non-generic static methods win.
-		protected int ParseInt<T>(T o) { return IDLiteBase.ParseInt((object)o); }
-		protected long ParseLong<T>(T o) { return IDLiteBase.ParseLong((object)o); }
-		protected bool ParseBool<T>(T o) { return IDLiteBase.ParseBool((object)o); }
-		protected string ParseString<T>(T o) { return IDLiteBase.ParseString((object)o); }
-		protected long? ParseNullableLong<T>(T o) { return IDLiteBase.ParseNullableLong((object)o); }
+		protected int ParseInt<T>(T o) { return IDLiteBase.ParseInt(o); }
+		protected long ParseLong<T>(T o) { return IDLiteBase.ParseLong(o); }
+		protected bool ParseBool<T>(T o) { return IDLiteBase.ParseBool(o); }
+		protected string ParseString<T>(T o) { return IDLiteBase.ParseString(o); }
+		protected long? ParseNullableLong<T>(T o) { return IDLiteBase.ParseNullableLong(o); }
 	}
 }

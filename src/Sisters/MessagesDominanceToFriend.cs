@@ -18,9 +18,8 @@ namespace Sisters
 
         public DominanceMyAllianceRankingListResponse(Dictionary<string, object> dict)
         {
-            // GetList builds each element through the lambda; the outer cast assumes it returns a
-            // List of exactly this element type.
-            this.dominance_ranks = (List<DominanceAllianceRanking>)GetList<DominanceAllianceRanking>(dict, "dominance_ranks", o => new DominanceAllianceRanking((Dictionary<string, object>)o));
+            // GetList builds each element through the lambda.
+            this.dominance_ranks = GetList<DominanceAllianceRanking>(dict, "dominance_ranks", o => new DominanceAllianceRanking((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -61,7 +60,7 @@ namespace Sisters
             // Elements are DominanceRanking entries, the same shape used by
             // DominanceRankingListResponse; only the key "dominance_ranks" is shared between the
             // two.
-            this.dominance_ranks = (List<DominanceRanking>)GetList<DominanceRanking>(dict, "dominance_ranks", o => new DominanceRanking((Dictionary<string, object>)o));
+            this.dominance_ranks = GetList<DominanceRanking>(dict, "dominance_ranks", o => new DominanceRanking((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -207,7 +206,7 @@ namespace Sisters
         {
             // Same key and element type as DominanceMyRankingListResponse, so either class can
             // read the other's serialized dictionary.
-            this.dominance_ranks = (List<DominanceRanking>)GetList<DominanceRanking>(dict, "dominance_ranks", o => new DominanceRanking((Dictionary<string, object>)o));
+            this.dominance_ranks = GetList<DominanceRanking>(dict, "dominance_ranks", o => new DominanceRanking((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -250,8 +249,8 @@ namespace Sisters
             // person is required here, cast and used directly with no null branch.
             this.person = new OtherPerson((Dictionary<string, object>)IDLiteBase.GetItem(dict, "person"));
             // Each element of "ranks" must be a dictionary in the DominanceRank shape; GetList
-            // applies the lambda per element and the result is cast to the concrete list type.
-            this.ranks = (List<DominanceRank>)GetList<DominanceRank>(dict, "ranks", o => new DominanceRank((Dictionary<string, object>)o));
+            // applies the lambda per element.
+            this.ranks = GetList<DominanceRank>(dict, "ranks", o => new DominanceRank((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -368,7 +367,7 @@ namespace Sisters
         {
             // Each entry pairs an award type with its tallied score; the list is read in server
             // order with no sorting or de-duplication.
-            this.score_details = (List<DominanceScore>)GetList<DominanceScore>(dict, "score_details", o => new DominanceScore((Dictionary<string, object>)o));
+            this.score_details = GetList<DominanceScore>(dict, "score_details", o => new DominanceScore((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -418,10 +417,10 @@ namespace Sisters
             this.battle_id = IDLiteBase.ParseLong(IDLiteBase.GetItem(dict, "battle_id"));
             // Each element must be a dictionary in the BattleDecreaseSoldier shape; the lambda
             // converts one element at a time.
-            this.decrease_soldiers = (List<BattleDecreaseSoldier>)GetList<BattleDecreaseSoldier>(dict, "decrease_soldiers", o => new BattleDecreaseSoldier((Dictionary<string, object>)o));
+            this.decrease_soldiers = GetList<BattleDecreaseSoldier>(dict, "decrease_soldiers", o => new BattleDecreaseSoldier((Dictionary<string, object>)o));
             // Each element goes through ParseInt rather than a cast, so list entries arriving as
             // long or other numeric boxes from the parser still become int.
-            this.used_items = (List<int>)GetList<int>(dict, "used_items", o => IDLiteBase.ParseInt(o));
+            this.used_items = GetList<int>(dict, "used_items", o => IDLiteBase.ParseInt(o));
         }
 
         public override string ToString()
@@ -523,9 +522,9 @@ namespace Sisters
             // alliance and chat_connection_info are required nested objects; both entries are cast
             // to dictionaries with no null branch.
             this.alliance = new PrivateAlliance((Dictionary<string, object>)IDLiteBase.GetItem(dict, "alliance"));
-            this.member_list = (List<AllianceMemberWithPersonInfo>)GetList<AllianceMemberWithPersonInfo>(dict, "member_list", o => new AllianceMemberWithPersonInfo((Dictionary<string, object>)o));
+            this.member_list = GetList<AllianceMemberWithPersonInfo>(dict, "member_list", o => new AllianceMemberWithPersonInfo((Dictionary<string, object>)o));
             this.chat_connection_info = new ChatConnectionInfo((Dictionary<string, object>)IDLiteBase.GetItem(dict, "chat_connection_info"));
-            this.objective_statistics = (List<PersonObjectiveStatistic>)GetList<PersonObjectiveStatistic>(dict, "objective_statistics", o => new PersonObjectiveStatistic((Dictionary<string, object>)o));
+            this.objective_statistics = GetList<PersonObjectiveStatistic>(dict, "objective_statistics", o => new PersonObjectiveStatistic((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -688,7 +687,7 @@ namespace Sisters
         {
             // The list sits under the key "data"; each element must be a dictionary in the
             // FacebookOneFriendResponse shape.
-            this.data = (List<FacebookOneFriendResponse>)GetList<FacebookOneFriendResponse>(dict, "data", o => new FacebookOneFriendResponse((Dictionary<string, object>)o));
+            this.data = GetList<FacebookOneFriendResponse>(dict, "data", o => new FacebookOneFriendResponse((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -911,7 +910,7 @@ namespace Sisters
         public FriendListResponse(Dictionary<string, object> dict)
         {
             // Each entry must be a dictionary in the FriendWithPersonInfo shape.
-            this.friend_list = (List<FriendWithPersonInfo>)GetList<FriendWithPersonInfo>(dict, "friend_list", o => new FriendWithPersonInfo((Dictionary<string, object>)o));
+            this.friend_list = GetList<FriendWithPersonInfo>(dict, "friend_list", o => new FriendWithPersonInfo((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -948,7 +947,7 @@ namespace Sisters
         {
             // Same element type and key as FriendRequestListToMeResponse; only the class tells
             // sent requests from received ones.
-            this.friend_request_list = (List<FriendRequestWithPersonInfo>)GetList<FriendRequestWithPersonInfo>(dict, "friend_request_list", o => new FriendRequestWithPersonInfo((Dictionary<string, object>)o));
+            this.friend_request_list = GetList<FriendRequestWithPersonInfo>(dict, "friend_request_list", o => new FriendRequestWithPersonInfo((Dictionary<string, object>)o));
         }
 
         public override string ToString()
@@ -985,7 +984,7 @@ namespace Sisters
         {
             // Same element type and key as FriendRequestListFromMeResponse; the direction is
             // carried by the class, not by the data.
-            this.friend_request_list = (List<FriendRequestWithPersonInfo>)GetList<FriendRequestWithPersonInfo>(dict, "friend_request_list", o => new FriendRequestWithPersonInfo((Dictionary<string, object>)o));
+            this.friend_request_list = GetList<FriendRequestWithPersonInfo>(dict, "friend_request_list", o => new FriendRequestWithPersonInfo((Dictionary<string, object>)o));
         }
 
         public override string ToString()
