@@ -244,7 +244,7 @@ public abstract class AbstractTutorialCommand
         // The original button's tap area is closed so that only the clone receives touches.
         this.SetTapArea(Vector3.zero, Vector3.zero);
 
-        this.cloneTarget = GameObject.Instantiate(target.gameObject) as GameObject;
+        this.cloneTarget = GameObject.Instantiate(target.gameObject);
         Transform transform = target.transform;
         Transform cloneTransform = this.cloneTarget.transform;
         cloneTransform.parent = this.effectRoot;

@@ -205,7 +205,7 @@ public class AgeAdvancedEffect : MonoBehaviour {
 
         if (civilization.HasNewTechnologyByAdvancingAge(civilization.Age)) {
             this.technologyLabel.gameObject.SetActive(true);
-            this.goAnimTarget.Add((UIWidget)this.technologyLabel);
+            this.goAnimTarget.Add(this.technologyLabel);
         } else {
             this.technologyLabel.gameObject.SetActive(false);
         }

@@ -175,7 +175,7 @@ public class AllyList : BasicAllianceListUI
 
 	private void OnSortContentDecide(SortDialog.SelectedResult _result)
 	{
-		AllianceListContent allyMemberContent = (AllianceListContent) GetContent<AllianceListContent>();
+		AllianceListContent allyMemberContent = GetContent<AllianceListContent>();
 		// Only the first selected index of the first column is used.
 		allyMemberContent.SortData((Order)_result.Column1Indexes [0]);
 	}

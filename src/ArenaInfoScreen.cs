@@ -148,7 +148,7 @@ public class ArenaInfoScreen : UISceneNode
 	{
 		if (!refresh)
 		{
-			background.mainTexture = LoadTextureHelper.Get("ui-background.unity3d|bg-window-arena", Daughters.CategoryEnum.Arena) as Texture;
+			background.mainTexture = LoadTextureHelper.Get("ui-background.unity3d|bg-window-arena", Daughters.CategoryEnum.Arena);
 			// Clearing the flags here lets each matching warning show once per visit to this
 			// screen.
 			ArenaMatchLoading.ResetCheckState();

@@ -313,7 +313,7 @@ public class ArenaMatchLoading : UISceneNode
 		// again.
 		ResetCheckState();
 
-		background.mainTexture = LoadTextureHelper.Get("ui-background.unity3d|bg-window-war", Daughters.CategoryEnum.Arena) as Texture;
+		background.mainTexture = LoadTextureHelper.Get("ui-background.unity3d|bg-window-war", Daughters.CategoryEnum.Arena);
 		arenaInfo.Setup();
 
 		var arenaBattleType = Model.Instance.D.ArenaBattleService.ArenaInfo.ArenaBattleType;

@@ -99,7 +99,7 @@ public class BattlePreparationInfo : MonoBehaviour
 
 		// The material is copied so changing this thumbnail does not alter the shared material
 		// used by other widgets.
-		heroThumb.material = Instantiate(heroThumb.material) as Material;
+		heroThumb.material = Instantiate(heroThumb.material);
 		heroThumb.atlasB = LoadThumbnailHelper.Get(info.AvatarSpriteName, CategoryEnum.PreBattle);
 		heroThumb.spriteNameB = info.AvatarSpriteName;
 

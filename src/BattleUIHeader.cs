@@ -343,7 +343,7 @@ public class BattleUIHeader : MonoBehaviour
 			// time: remainingTime 12.8 gives t = 1 - 0.8 = 0.2. The label fades in over the first
 			// 0.3 of the second, stays opaque until 0.7, then fades out, so each second is one
 			// blink.
-			float t = 1f - (BattleModel.BattleTimer.remainingTime - (float)remainingSec);
+			float t = 1f - (BattleModel.BattleTimer.remainingTime - remainingSec);
 
 			// 0.3sで1になる
 			const float end = 0.7f;

@@ -64,7 +64,7 @@ public class BattleUILogObject : MonoBehaviour {
 
 
 		// サムネイル画像マテリアルのインスタンス化
-		this.thumbnail.material = UnityEngine.Object.Instantiate(this.thumbnail.material) as Material;
+		this.thumbnail.material = UnityEngine.Object.Instantiate(this.thumbnail.material);
 
 		// 光が作られてなければ作成する
 		if (this.shineEffect == null) {

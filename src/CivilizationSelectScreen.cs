@@ -91,7 +91,7 @@ public class CivilizationSelectScreen : UISceneNode
 			this.listTransform = listRootTransform;
 			// Row count is the item count divided by two and rounded up. For example, 5
 			// civilizations give 3 rows, and the sixth slot stays null.
-			this.civilizationList = new ICivilization[(int)Mathf.Ceil((float)list.Count * 0.5f), 2];
+			this.civilizationList = new ICivilization[(int)Mathf.Ceil(list.Count * 0.5f), 2];
 			for (int i = 0; i < list.Count; i++)
 			{
 				this.civilizationList[i / 2, i % 2] = list[i];

@@ -170,7 +170,7 @@ public static class CivilizationUIHelper
 	public static void ChangeCivilization(ICivilization civilization)
 	{
 		int beforeCivilizationAge = Model.Instance.D.City.PlayerCivilization.CurrentCivilization.Age;
-		ChangeCivilizationLoadingIndicatorCommand changeCivilizationLoadingIndicatorCommand = new ChangeCivilizationLoadingIndicatorCommand((int)civilization.CivilizationID);
+		ChangeCivilizationLoadingIndicatorCommand changeCivilizationLoadingIndicatorCommand = new ChangeCivilizationLoadingIndicatorCommand(civilization.CivilizationID);
 		UISceneManager.Instance.ProcessLoadingIndicatorCommand(changeCivilizationLoadingIndicatorCommand, delegate
 		{
 			CivilizationUIHelper.currentCivilization = civilization;
@@ -226,7 +226,7 @@ public static class CivilizationUIHelper
 		UISceneManager.Instance.AddScreen("Prefabs/Civilization/CivilizationChangeDialog", new TransitionDialog(), CategoryEnum.Civilization, delegate(GameObject go)
 		{
 			CivilizationChangeDialog dialog = go.GetComponent<CivilizationChangeDialog>();
-			dialog.Init((int)civilization.CivilizationID);
+			dialog.Init(civilization.CivilizationID);
 			dialog.onChangeCallback = callback;
 		}
 		, false, false);

@@ -61,7 +61,7 @@ public class CivilizationUnlockEffect : MonoBehaviour
 		}
 		CivilizationUnlockEffect.Instance = this;
 		this.civilization = civilization;
-		string iconName = DMUtility.CivilizationToIconName((int)civilization.CivilizationID, 1);
+		string iconName = DMUtility.CivilizationToIconName(civilization.CivilizationID, 1);
 		this.icon.spriteName = iconName;
 		string explanationFormat = DMUtility.GetDicMappedString("CIVILIZATION_UNLOCK_EXPLANATION_TEXT");
 		this.description.text = string.Format(explanationFormat, civilization.CivilizationMaster.Name);

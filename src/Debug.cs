@@ -65,7 +65,7 @@ public static class Debug
 			double now = (DateTime.Now.ToUniversalTime() - UNIX_EPOCH).TotalSeconds;
 			double diff = now - prevLogTime;
 			// Factor 100 keeps two decimals, truncating toward zero in either sign.
-			double pow = Math.Pow(10.0, (double)2);
+			double pow = Math.Pow(10.0, 2);
 			double floot;
 			if (diff > 0.0)
 				floot = Math.Floor(diff * pow) / pow;

@@ -524,7 +524,7 @@ public class DeckScreen : UISceneNode, IGuideObjectiveNode
         // Scrolls directly to the favorite deck by shifting the view left and the clip right by
         // the same amount. For example, index 2 with 640-wide cells gives x = 1280, with the
         // position at -1280 and the clip offset at 1280.
-        float x = (float)Model.Instance.D.DeckService.FavoriteIndex * grid.cellWidth;
+        float x = Model.Instance.D.DeckService.FavoriteIndex * grid.cellWidth;
         localPosition.x = -x;
         this.scrollView.transform.localPosition = localPosition;
         Vector2 clipOffset = scrollPanel.clipOffset;

@@ -196,7 +196,7 @@ public class EvolveAgeDialog : UISceneNode
 
 	private void SetRequirements()
 	{
-		requiredTime.text = TimeFormat.ConditionTime((long)current.IncreaseAgePeriod);
+		requiredTime.text = TimeFormat.ConditionTime(current.IncreaseAgePeriod);
 		levelEnabledCheckIcon.SetActive(reachesLevel);
 		levelDisabledCheckIcon.SetActive(!reachesLevel);
 		levelLabel.text = string.Format(DMUtility.GetDicMappedString("CIVILIZATION_DETAIL_REQUIRED_LEVEL"), current.Name, current.IncreaseAgeLevel, current.Level);

@@ -93,7 +93,7 @@ public class FriendBattleMatchingLoading : MonoBehaviour
 		}
 		// Spawns as a child of screen; the panel anchor and collider size below follow it, so the
 		// whole view blocks input.
-		var prefabInstance = (GameObject)ResourceManager.Spawn(PREFAB_PATH, screen.transform, CategoryEnum.Chat);
+		var prefabInstance = ResourceManager.Spawn(PREFAB_PATH, screen.transform, CategoryEnum.Chat);
 
 		// スクリプトを取得
 		var script = prefabInstance.GetComponent<FriendBattleMatchingLoading>();

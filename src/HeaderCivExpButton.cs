@@ -107,8 +107,8 @@ public class HeaderCivExpButton : MonoBehaviour
         currentInfo = result;
 
         calculator = new ProgressCalculator(
-            (int)result.StartExp,
-            (int)result.GainedExp,
+            result.StartExp,
+            result.GainedExp,
             result.GainedExp > 0 ? 1 : 0.5f,
             nextExp,
             curExp,

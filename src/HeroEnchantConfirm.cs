@@ -50,7 +50,7 @@ public class HeroEnchantConfirm : UISceneNode
 		ResourceManager.AddLoadRequest("Prefabs/HeroEnchant/SpentResourceCell", PriorityEnum.Synchronous, LifeTimeEnum.OnLevelChange);
 		
 
-		MergeEnchantItems ownMergeItems = (Model.Instance.D.ItemService.GetMergeEnchantItems()) as MergeEnchantItems;
+		MergeEnchantItems ownMergeItems = Model.Instance.D.ItemService.GetMergeEnchantItems();
 
 		// Tally per ItemMID, so three copies of one item become a single cell reading "x 3".
 		IDictionary<int, int> useItemCounts = new Dictionary<int, int>(); // ItemMID, count

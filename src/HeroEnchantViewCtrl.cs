@@ -169,7 +169,7 @@ public class HeroEnchantViewCtrl : UISceneNode
         isMergeCostEvent = service.IsMergeCostEventNow;
         isMergeExpEvent = service.IsMergeExpEventNow;
 
-        backgroundTexture.mainTexture = (Texture)ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-enchant-reinforce", CategoryEnum.Default);
+        backgroundTexture.mainTexture = ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-enchant-reinforce", CategoryEnum.Default);
 
         // 錬成画面開いてるてんぽらちゃんと保存してるかチェック
         List<IMyItem> tempSelectedItems = service.TempSelectedItems;
@@ -909,7 +909,7 @@ public class HeroEnchantViewCtrl : UISceneNode
 
             // UIアトラスをコピーして,最後に開放する
             var asset = Resources.Load<UIAtlas>(atlasPath);
-            var copy = UnityEngine.Object.Instantiate(asset) as UIAtlas;
+            var copy = UnityEngine.Object.Instantiate(asset);
             enchantWhite.SetTexture("_MainTex", asset.texture);
             enchantWhite.SetFloat("_Progress", 0f);
             enchantWhite.mainTexture = copy.spriteMaterial.mainTexture;

@@ -1075,7 +1075,7 @@ public class HeroListScreen : UISceneNode, IGuideObjectiveNode
             {
                 // Shows the soldier count difference from the base hero. For example, 1200 against
                 // a base of 1000 reads "1200(+200)", and an equal count shows no suffix.
-                int soldierDifference = (int)hero.NumberOfSoldier - (int)baseHero.NumberOfSoldier;
+                int soldierDifference = hero.NumberOfSoldier - baseHero.NumberOfSoldier;
                 if (soldierDifference == 0)
                 {
                     soldierNum.text = string.Format("{0}", hero.NumberOfSoldier);

@@ -229,7 +229,7 @@ public class HomeBuildingDetailPartsBase : DetailDialogItem
         {
             var buildNowNum = Model.Instance.D.City.GetNumberBuilt(buildingClassId);
 			var limitNum = Model.Instance.D.City.GetBuildingLimitNum(buildingClassId);
-			SetCountLabel((int)buildNowNum, limitNum);
+			SetCountLabel(buildNowNum, limitNum);
 		}
 
 		var buildingSize = Model.Instance.D.City.GetBuildingSize(buildingClassId);
@@ -370,7 +370,7 @@ public class HomeBuildingDetailPartsBase : DetailDialogItem
 
 		// AVAILABLE and RESOURCE_DESTROY_CHECK both lead to RemoveBuildingStart; only the confirmation
 		// text differs.
-		if ((int)status == (int)RemoveStatus.AVAILABLE)
+		if (status == (int)RemoveStatus.AVAILABLE)
 		{
 			UICommonDialog.Show(
 			DMUtility.GetDicMappedString("CITY_DIALOG_BUILDING_CONFIRM_DEMOLISH_DES"),
@@ -448,7 +448,7 @@ public class HomeBuildingDetailPartsBase : DetailDialogItem
 
 		// The status enum is compared as int, so any status that maps to the same number as AVAILABLE
 		// also passes this check.
-		if (!isMaxSameTimeNull && (int)upgradeStatus == (int)RaiseLevelStatus.AVAILABLE)
+		if (!isMaxSameTimeNull && upgradeStatus == (int)RaiseLevelStatus.AVAILABLE)
 		{
 			StartCoroutine(WaitExecuteLevelUp());
 		}

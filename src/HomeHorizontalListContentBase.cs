@@ -182,7 +182,7 @@ public abstract class HomeHorizontalListContentBase : JITContentProtocol
 			// prefab's hierarchy, and a missing UIWidget there breaks the spawn.
 			emptyRoot = listView.transform.parent.parent.parent.GetComponent<UIWidget>();
 
-			var notification = ResourceManager.Spawn("Prefabs/Common/UI/EmptyListNotification", ((Component)emptyRoot).transform, CategoryEnum.Default, false);
+			var notification = ResourceManager.Spawn("Prefabs/Common/UI/EmptyListNotification", emptyRoot.transform, CategoryEnum.Default, false);
 			emptyNotification = notification.GetComponent<EmptyListNotification>();
 		}
 	}

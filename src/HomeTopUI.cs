@@ -699,7 +699,7 @@ public class HomeTopUI : MonoBehaviour {
 
 		// The material is copied before the atlas is changed, so the shared material used by other
 		// sprites stays as it was.
-		battleRobHeroThumb.material = Instantiate( battleRobHeroThumb.material ) as Material;
+		battleRobHeroThumb.material = Instantiate( battleRobHeroThumb.material );
 		battleRobHeroThumb.atlasB		= LoadThumbnailHelper.Get(portraitFilename, CategoryEnum.Home);
 		battleRobHeroThumb.spriteNameB	= portraitFilename;
 	}

@@ -146,9 +146,9 @@ public class HonorRankingUI : UISceneNode
 		     Model.Instance.D.DominanceService.Dominance.IsPvPDominance )
 		{
 			UICommonDialog.Show(
-				(string)DMUtility.GetDicMappedString("DOMINANCE_CLASS_RANKING_NO_CHANGE_DIALOG_DES"), 
+				DMUtility.GetDicMappedString("DOMINANCE_CLASS_RANKING_NO_CHANGE_DIALOG_DES"), 
 				UICommonDialog.ButtonStyle.Positive,
-				(string)DMUtility.GetDicMappedString("DOMINANCE_CLASS_RANKING_NO_CHANGE_DIALOG_OK"));
+				DMUtility.GetDicMappedString("DOMINANCE_CLASS_RANKING_NO_CHANGE_DIALOG_OK"));
 		}
 	}
 

@@ -104,7 +104,7 @@ public class LoadingScreen : UISceneNode
 		this.background.mainTexture = (LoadingScreen.BackgroundImage ?? LoadTextureHelper.Get("ui-background.unity3d|bg-window-war", base.Category));
 		this.ProgressMain = 0f;
 		this.timeTip = UnityEngine.Time.time;
-		this.tipDuration = (float)Model.Instance.D.Constant.TIPS_DISPLAY_TIME;
+		this.tipDuration = Model.Instance.D.Constant.TIPS_DISPLAY_TIME;
 		DataModel.TipsInfo nextLoadingHint = Model.Instance.D.MiscServices.GetNextLoadingHint();
 		this.SetupTips(nextLoadingHint.Graphic, nextLoadingHint.Text);
 	}

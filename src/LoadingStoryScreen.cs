@@ -404,7 +404,7 @@ public class LoadingStoryScreen : UISceneNode
 	{
 		if (isUpdateBg)
 		{
-			background.mainTexture = (Texture)ResourceManager.Get<Texture2D>(AssetBundlePrefix + DMUtility.CivilizationToBackgroundName(civ), CategoryEnum.Default);
+			background.mainTexture = ResourceManager.Get<Texture2D>(AssetBundlePrefix + DMUtility.CivilizationToBackgroundName(civ), CategoryEnum.Default);
 			if (callback != null)
 				callback();
 			civiName.text = civ.CivilizationMaster.Name;

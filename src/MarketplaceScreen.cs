@@ -140,7 +140,7 @@ public class MarketplaceScreen : UISceneNode
 
 	private void InitializeComponents()
 	{
-		background.mainTexture = ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-shop", CategoryEnum.Marketplace) as Texture;
+		background.mainTexture = ResourceManager.Get<Texture2D>("ui-background.unity3d|bg-window-shop", CategoryEnum.Marketplace);
 		
 		givingSprites = new Dictionary<ResourceType, UISprite> () {
 			{ResourceType.WOOD, givingWoodSprite},

@@ -53,7 +53,7 @@ public class RegisterUI : UISceneNode
 
 	public void Setup()
 	{
-		background.mainTexture = (Texture)ResourceManager.Get<Texture2D>(bgName, CategoryEnum.Opening);
+		background.mainTexture = ResourceManager.Get<Texture2D>(bgName, CategoryEnum.Opening);
 		confirmButton.bright = false;
 		confirmButton.isEnabled = false;
 		preValidName = string.Empty;

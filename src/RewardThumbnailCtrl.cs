@@ -239,7 +239,7 @@ public class RewardThumbnailCtrl : MonoBehaviour
         this.quantity = reward.Amount;
         // Building atlases are chosen per civilization; null means the reward is not a building,
         // and SetupBuildingThumbnail receives that null as is.
-        this.civilizationId = (reward.Building != null) ? reward.Building.civilization_m_id : (int?) null;
+        this.civilizationId = (reward.Building != null) ? reward.Building.civilization_m_id : null;
         this.technology = reward.Technology;
         this.iconSize = size;
         SetupByElementType(reward.ElementType);
@@ -259,7 +259,7 @@ public class RewardThumbnailCtrl : MonoBehaviour
         this.category = category;
         this.spriteName = reward.Graphic;
         this.quantity = reward.Amount;
-        this.civilizationId = (reward.Building != null) ? reward.Building.civilization_m_id : (int?)null;
+        this.civilizationId = (reward.Building != null) ? reward.Building.civilization_m_id : null;
         this.technology = reward.Technology;
         this.iconSize = size;
         SetupByElementType(reward.GameElementType);
@@ -280,7 +280,7 @@ public class RewardThumbnailCtrl : MonoBehaviour
         this.category = category;
         this.spriteName = reward.SpriteName;
         this.quantity = reward.Amount;
-        this.civilizationId = (reward.Building != null) ? reward.Building.civilization_m_id : (int?) null;
+        this.civilizationId = (reward.Building != null) ? reward.Building.civilization_m_id : null;
         this.technology = reward.Technology;
         this.iconSize = size;
         SetupByElementType(reward.ElementType);
@@ -301,7 +301,7 @@ public class RewardThumbnailCtrl : MonoBehaviour
         this.category = category;
         this.spriteName = reward.SpriteName;
         this.quantity = reward.Amount;
-        this.civilizationId = (reward.Building != null) ? reward.Building.civilization_m_id : (int?) null;
+        this.civilizationId = (reward.Building != null) ? reward.Building.civilization_m_id : null;
         this.technology = reward.Technology;
         this.iconSize = size;
         SetupByElementType(reward.ElementType);

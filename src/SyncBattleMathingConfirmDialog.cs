@@ -40,7 +40,7 @@ public class SyncBattleMathingConfirmDialog : UISceneNode {
 			UISceneManager.Instance.AddScreen("Prefabs/PreBattle/SyncBattleMatchingConfirmDialog", new TransitionDialog(), Daughters.CategoryEnum.PreBattle, go => {
 				var ins = go.GetComponent<SyncBattleMathingConfirmDialog>();
 				ins.onMathing = onMathing;
-				ins.background.mainTexture = LoadTextureHelper.Get("ui-bg-online-battle-confirm.unity3d|ui-bg-online-battle-confirm", Daughters.CategoryEnum.PreBattle) as Texture;
+				ins.background.mainTexture = LoadTextureHelper.Get("ui-bg-online-battle-confirm.unity3d|ui-bg-online-battle-confirm", Daughters.CategoryEnum.PreBattle);
 			});
 		});
 	}

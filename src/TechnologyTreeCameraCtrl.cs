@@ -101,7 +101,7 @@ public class TechnologyTreeCameraCtrl : CameraBaseCtrl {
 		float w = targetBounds.size.x + Mathf.Lerp(hMargin, hMargin / MaxScale, r) * 2;
 		float h = targetBounds.size.y + Mathf.Lerp(vMargin, vMargin / MaxScale, r) * 2;
 		
-		base.CalulateBounds((float?)s, (float?)w, (float?)h);
+		base.CalulateBounds(s, w, h);
 	}
 	
 	protected override void OnTouchUp(Gesture gesture) {

@@ -30,10 +30,10 @@ public class TechnologyTreeCellAutoUnlock : TechnologyTreeCell
     protected override void HideObject()
     {
         base.HideObject();
-        ((Component)this.commonObjects).gameObject.SetActive(false);
-        ((Component)this.ageLabel).gameObject.SetActive(false);
-        ((Component)this.levelLabel).gameObject.SetActive(false);
-        ((Component)this.lockLabel).gameObject.SetActive(false);
+        this.commonObjects.gameObject.SetActive(false);
+        this.ageLabel.gameObject.SetActive(false);
+        this.levelLabel.gameObject.SetActive(false);
+        this.lockLabel.gameObject.SetActive(false);
     }
 
     protected override void CreateCell()
@@ -46,8 +46,8 @@ public class TechnologyTreeCellAutoUnlock : TechnologyTreeCell
         {
             return;
         }
-        ((Component)this.backgroundSprite).transform.localPosition = this.NormalCellPosition;
-        ((Component)this.backgroundSprite).gameObject.SetActive(true);
+        this.backgroundSprite.transform.localPosition = this.NormalCellPosition;
+        this.backgroundSprite.gameObject.SetActive(true);
         this.backgroundSprite.spriteName = technologyGridGraphics.BackgroundGraphic;
         this.mainLightSprite.spriteName = this.TechInfo.Technology.Category.GetTechnologyBacklightName(this.TechInfo.Technology.Level);
         UIAtlas technologyIconAtlas = TechnologyTreeScreen.GetTechnologyIconAtlas(this.TechInfo.Technology);
@@ -56,17 +56,17 @@ public class TechnologyTreeCellAutoUnlock : TechnologyTreeCell
         {
             this.mainSprite.atlas = technologyIconAtlas;
             this.mainSprite.spriteName = this.TechInfo.Technology.Graphic;
-            ((Component)this.mainSprite).gameObject.SetActive(true);
+            this.mainSprite.gameObject.SetActive(true);
         }
-        ((Component)this.commonObjects).gameObject.SetActive(true);
-        ((Component)this.classIcon).gameObject.SetActive(true);
+        this.commonObjects.gameObject.SetActive(true);
+        this.classIcon.gameObject.SetActive(true);
         this.classIcon.spriteName = technologyGridGraphics.ClassIconGraphic;
         // Unlocked techs hide lockLabel explicitly because the same cell object can be rebuilt
         // after being shown locked.
         if (this.TechInfo.Technology.IsUnlocked)
         {
-            ((Component)this.disableSprite).gameObject.SetActive(false);
-            ((Component)this.lockLabel).gameObject.SetActive(false);
+            this.disableSprite.gameObject.SetActive(false);
+            this.lockLabel.gameObject.SetActive(false);
         }
         else
         {
@@ -75,15 +75,15 @@ public class TechnologyTreeCellAutoUnlock : TechnologyTreeCell
             if (this.TechInfo.Technology.IsAgeUnlockTechnology)
             {
                 this.lockLabel.text = string.Format(Model.Instance.D.UIDicMapping.Get("TECHNOLOGY_UNLOCK_AGE_TEXT"), DMUtility.AgeToRomanNum(this.TechInfo.Technology.Age));
-                ((Component)this.lockLabel).gameObject.SetActive(true);
+                this.lockLabel.gameObject.SetActive(true);
             }
             else if (this.TechInfo.Technology.IsCampaignTechnology)
             {
                 DataModel.ICampaignScenario campaignScenario = this.TechInfo.Technology.CampaignScenario;
                 this.lockLabel.text = string.Format(Model.Instance.D.UIDicMapping.Get("TECHNOLOGY_UNLOCK_SCENARIO_TEXT"), campaignScenario.CampaignScenarioID, DMUtility.ToLocalizedString(campaignScenario.Status.Value));
-                ((Component)this.lockLabel).gameObject.SetActive(true);
+                this.lockLabel.gameObject.SetActive(true);
             }
-            ((Component)this.disableSprite).gameObject.SetActive(true);
+            this.disableSprite.gameObject.SetActive(true);
         }
         // Building-level-unlock techs show the unlocked level instead of the era, so ageLabel
         // stays hidden for them even when Age is above zero.
@@ -91,16 +91,16 @@ public class TechnologyTreeCellAutoUnlock : TechnologyTreeCell
         {
             // EffectFactor is truncated toward zero by the int cast, so 3.9 shows as "3".
             this.levelLabel.text = ((int)this.TechInfo.Technology.EffectFactor).ToString();
-            ((Component)this.levelLabel).gameObject.SetActive(true);
+            this.levelLabel.gameObject.SetActive(true);
         }
         else if (this.TechInfo.Technology.Age > 0)
         {
-            ((Component)this.ageLabel).gameObject.SetActive(true);
+            this.ageLabel.gameObject.SetActive(true);
             this.ageLabel.text = DMUtility.GetDicMappedString("COMMON_AGE") + DMUtility.AgeToRomanNum(this.TechInfo.Technology.Age);
         }
         // The hit area follows the background sprite, so it must be set after the background is
         // moved to NormalCellPosition.
-        this.cellArea.center = ((Component)this.backgroundSprite).transform.localPosition;
+        this.cellArea.center = this.backgroundSprite.transform.localPosition;
         this.cellArea.size = new Vector3(this.backgroundSprite.width, this.backgroundSprite.height, 1f);
     }
 }

@@ -22,17 +22,17 @@ public static class TimeFormat
         // Each range shows only its largest unit; for example, 3725 seconds gives 1 hour.
         if (ts < new System.TimeSpan(0, 1, 0))
         {
-            time   = (int)ts.Seconds;
+            time   = ts.Seconds;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_BEFORE_S");
         }
         else if (ts < new System.TimeSpan(1, 0, 0))
         {
-            time   = (int)ts.Minutes;
+            time   = ts.Minutes;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_BEFORE_M");
         }
         else if (ts < new System.TimeSpan(1, 0, 0, 0))
         {
-            time   = (int)ts.Hours;
+            time   = ts.Hours;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_BEFORE_H");
         }
         else
@@ -60,17 +60,17 @@ public static class TimeFormat
         int time;
         if (ts < new System.TimeSpan(0, 1, 0))
         {
-            time   = (int)ts.Seconds;
+            time   = ts.Seconds;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_AFTER_S");
         }
         else if (ts < new System.TimeSpan(1, 0, 0))
         {
-            time   = (int)ts.Minutes;
+            time   = ts.Minutes;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_AFTER_M");
         }
         else if (ts < new System.TimeSpan(1, 0, 0, 0))
         {
-            time   = (int)ts.Hours;
+            time   = ts.Hours;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_AFTER_H");
         }
         else
@@ -95,17 +95,17 @@ public static class TimeFormat
         int time;
         if (ts < new System.TimeSpan(0, 1, 0))
         {
-            time = (int)ts.Seconds;
+            time = ts.Seconds;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_REMAINING_S");
         }
         else if (ts < new System.TimeSpan(1, 0, 0))
         {
-            time = (int)ts.Minutes;
+            time = ts.Minutes;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_REMAINING_M");
         }
         else if (ts < new System.TimeSpan(1, 0, 0, 0))
         {
-            time = (int)ts.Hours;
+            time = ts.Hours;
             format = DMUtility.GetDicMappedString("TIME_RELATIVE_DISPLAY_REMAINING_H");
         }
         else

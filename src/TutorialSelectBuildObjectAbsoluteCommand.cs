@@ -69,7 +69,7 @@ public sealed class TutorialSelectBuildObjectAbsoluteCommand : AbstractTutorialC
 		{
 			// １ピクセルはワールド座標でどれくらいの大きさかを取得
 			// fov = 視野角 画面高さから１ピクセル分は何画素か
-			float pixelSize = (2 * cameraCtrl.MinDistance * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad)) / (float)Screen.height;
+			float pixelSize = (2 * cameraCtrl.MinDistance * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad)) / Screen.height;
 
 			//タップ範囲を指定 測定結果より
 			int collisionSize = 2;

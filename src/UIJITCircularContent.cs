@@ -221,7 +221,7 @@ public sealed class UIJITCircularContent : UIJITContentBase
         // This is the angle returned for a drag longer than the radius. With minScale 0.38 it is
         // 1.5708 * 1.38 ≈ 2.168 rad, about 124°.
         cachedMaxAbsRadian = rad90 + (rad90 * minScale);
-        cachedRadius2 = (float)Mathf.Pow(radius, 2);
+        cachedRadius2 = Mathf.Pow(radius, 2);
         cachedSpaceToRad = spaceAngle * Mathf.Deg2Rad;
         // This sets the depth range used by Adopt. With spaceAngle 18 it is ceil(360 / 18) = 20.
         maxLength = Mathf.CeilToInt(360.0f / spaceAngle);

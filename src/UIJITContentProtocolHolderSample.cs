@@ -21,7 +21,7 @@ public class UIJITContentProtocolHolderSample : UIJITContentProtocolHolder {
                 return null;
             }
             int col = index + holderCache.headCellBib;
-            var tr = GameObject.Instantiate(holderCache.template) as Transform;
+            var tr = GameObject.Instantiate(holderCache.template);
             tr.gameObject.SetActive(true);
             tr.name = string.Format("Cell ({0})", col);
             tr.GetComponentInChildren<UILabel>().text = col.ToString();

@@ -593,7 +593,7 @@ public class UnitMaterialManager
     UnityEngine.Material mat = GetUnitMaterial( colorType, path );
     if ( mat == null )
     {
-      mat = UnityEngine.Object.Instantiate( renderers[ 0 ].material ) as UnityEngine.Material;
+      mat = UnityEngine.Object.Instantiate( renderers[ 0 ].material );
       if ( !string.IsNullOrEmpty( texPath ) )
       {
         string texName = GetTextureName( colorType, MaterialType.Unit );
@@ -641,7 +641,7 @@ public class UnitMaterialManager
     {
       // Carriage materials follow the unit steps but always try to load a texture, named by
       // DMUtility for the texture type.
-      mat = UnityEngine.Object.Instantiate( renderers[ 0 ].material ) as UnityEngine.Material;
+      mat = UnityEngine.Object.Instantiate( renderers[ 0 ].material );
 
       string texName = GetTextureName( colorType, MaterialType.Horse );
       string bundleName = Utility.ConvAssetBundleName( DMUtility.GetHorseTextureName(horseTextureType), texName, true );

@@ -238,7 +238,7 @@ public class UnitMotion
     {
       // Each unit gets its own instance, so changes to one unit's controller stay on that unit;
       // Destroy frees the copy.
-      AnimationController = UnityEngine.Object.Instantiate( baseController ) as RuntimeAnimatorController;
+      AnimationController = UnityEngine.Object.Instantiate( baseController );
     }
     else
     {

@@ -371,7 +371,7 @@ public class VerticalList : MonoBehaviour
             return null;
         }
 
-        GameObject obj = GameObject.Instantiate(sampleItem.gameObject) as GameObject;
+        GameObject obj = GameObject.Instantiate(sampleItem.gameObject);
         VerticalListItem item = obj.GetComponent<VerticalListItem>();
         item.dataID = dataID;
         item.name = string.Format("item {0}", dataID);

@@ -130,7 +130,7 @@ public class WorldMapOpponentCtrl : WorldMapOverlayPartBaseCtrl
 
 		// Each pin gets its own material copy so its thumbnail does not change other pins sharing
 		// the material.
-		this.heroThumb.material = Instantiate(this.heroThumb.material) as Material;
+		this.heroThumb.material = Instantiate(this.heroThumb.material);
 		this.heroThumb.atlasB = LoadThumbnailHelper.Get(thumbnail, Daughters.CategoryEnum.PreBattle);
 		this.heroThumb.spriteNameB = thumbnail;
 

@@ -57,7 +57,7 @@ namespace BattleResult {
             this.afterTotalRank.Label.text = ConvertValueToString(afterRank);
             // A changed rank turns red and shows the before value with an arrow; an unchanged rank
             // is white and shows only the after value.
-            this.afterTotalRank.FontColor =  (UILabelAOE.FontColorType)( isChanged ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.White );
+            this.afterTotalRank.FontColor =  ( isChanged ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.White );
             this.beforeTotalRankObject.SetActive(isChanged);
             this.beforeTotalRankArrow.SetActive(isChanged);
 
@@ -77,7 +77,7 @@ namespace BattleResult {
             isChanged = beforeRank != afterRank;
             this.beforeTotalHighScoreRank.text = ConvertValueToString(beforeRank);
             this.afterTotalHighScoreRank.Label.text = ConvertValueToString(afterRank);
-            this.afterTotalHighScoreRank.FontColor = (UILabelAOE.FontColorType)( isChanged ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.White );
+            this.afterTotalHighScoreRank.FontColor = ( isChanged ? UILabelAOE.FontColorType.Warning : UILabelAOE.FontColorType.White );
             this.beforeTotalHighScoreRankObject.SetActive(isChanged);
             this.beforeTotalHighScoreRankArrow.SetActive(isChanged);
         }

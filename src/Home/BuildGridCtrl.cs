@@ -32,7 +32,7 @@ namespace Home {
                     // height lifts it off the ground.
                     GameObject build = Instantiate(gridTile,
                                                 new Vector3(sizeX, 0.05f, sizeY) * 10, // 10はタイル1マスの幅
-                                                Quaternion.identity) as GameObject;
+                                                Quaternion.identity);
 
                     build.transform.parent = gridViewRoot.transform;
 

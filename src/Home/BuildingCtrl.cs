@@ -630,7 +630,7 @@ namespace Home
         {
             IBuilding buildData = this.buildingObject.BuildData;
             long progTime = buildData.PeriodBuild - buildData.RemainingTimeBuild;
-            this.UpdateProgress((float)progTime, 0);
+            this.UpdateProgress(progTime, 0);
         }
 
         private void OnBuild(int buildId)
@@ -808,7 +808,7 @@ namespace Home
         {
             IProduceSoldierBuilding produceSoldierBuilding = Model.Instance.D.City.GetProduceSoldierBuilding(this.buildingObject.BuildData.BuildingId);
             long progTime = produceSoldierBuilding.GetPeriod() - produceSoldierBuilding.RemainingTimeReady;
-            this.UpdateProgress((float)progTime, produceSoldierBuilding.NumberNotReady);
+            this.UpdateProgress(progTime, produceSoldierBuilding.NumberNotReady);
         }
 
         private void OnProduceSoldier(int buildId)
@@ -848,7 +848,7 @@ namespace Home
         {
             ICivilization currentCivilization = Model.Instance.D.City.PlayerCivilization.CurrentCivilization;
             long progTime = currentCivilization.IncreaseAgePeriod - currentCivilization.RemainingTimeIncreaseAge;
-            this.UpdateProgress((float)progTime, 0);
+            this.UpdateProgress(progTime, 0);
         }
 
         private void InitCameraMove()
@@ -858,16 +858,16 @@ namespace Home
             Vector3 tilePos = Util.ConvTileToWorldPos(building.X, building.Y);
             // Offset to the footprint center: half of size times 10 world units per axis, for
             // example 20 units for a size-4 building.
-            Vector3 centerOffset = new Vector3(((float)buildingSize) * 10f * 0.5f, 0f, ((float)buildingSize) * 10f * 0.5f);
+            Vector3 centerOffset = new Vector3(buildingSize * 10f * 0.5f, 0f, buildingSize * 10f * 0.5f);
             Vector3 position = HomeCtrl.Instance.CameraCtrl.transform.position;
-            Vector3 normalized = Vector3.Normalize((Vector3)(HomeCtrl.Instance.CameraCtrl.transform.rotation * Vector3.forward));
+            Vector3 normalized = Vector3.Normalize(HomeCtrl.Instance.CameraCtrl.transform.rotation * Vector3.forward);
             Vector3 cameraDestination = (tilePos + centerOffset) - (normalized * HomeCtrl.Instance.CameraCtrl.CameraDistance);
             // The move time is limited by the squared distance in world units, so a short pan
             // finishes sooner. For example, a squared distance of 400 gives a time of 400, under
             // the cap.
             float sqrMagnitude = (cameraDestination - position).sqrMagnitude;
             int time = AgeEvolveCameraMoveTime;
-            if (((int)time) > sqrMagnitude)
+            if (time > sqrMagnitude)
             {
                 time = (int)sqrMagnitude;
             }
@@ -936,7 +936,7 @@ namespace Home
         {
             IBuilding buildData = this.buildingObject.BuildData;
             long progTime = buildData.PeriodRaiseLevel.Value - buildData.RemainingTimeRaiseLevel;
-            this.UpdateProgress((float)progTime, 0);
+            this.UpdateProgress(progTime, 0);
         }
 
         private void OnRaiseLevel(int buildId)
@@ -978,7 +978,7 @@ namespace Home
         {
             IBuilding buildData = this.buildingObject.BuildData;
             long progTime = buildData.PeriodRemove - buildData.RemainingTimeRemove;
-            this.UpdateProgress((float)progTime, 0);
+            this.UpdateProgress(progTime, 0);
         }
 
         private void OnRemove(int buildId)

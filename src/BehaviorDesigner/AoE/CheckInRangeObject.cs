@@ -89,7 +89,7 @@ namespace BehaviorDesigner.AoE
             for(int i = 0, count = models.Count; i < count; ++i) {
                 var model = (BattleBasicModel)models[i];
                 // The checking unit itself is skipped so it never counts towards its own total.
-                if(model == null || (object)model == checkerModel) {
+                if(model == null || model == checkerModel) {
                     continue;
                 }
 

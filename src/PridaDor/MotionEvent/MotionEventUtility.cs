@@ -187,7 +187,7 @@ namespace PridaDor.MotionEvent{
                 {
                     // The clip is copied before events are added so the shared source clip asset
                     // stays unchanged.
-                    newClip = UnityEngine.Object.Instantiate(oldClips[i].overrideClip) as AnimationClip;
+                    newClip = UnityEngine.Object.Instantiate(oldClips[i].overrideClip);
                     list = cacheClips[oldClips[i].overrideClip.name];
                     for (int j = 0, size2 = list.Count; j < size2; j++)
                     {
