@@ -441,7 +441,7 @@ public static class NGUITools
 	/// <summary>A copy of the prefab placed under parent with an identity local transform.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		GameObject go = Object.Instantiate(prefab);
 		if (go != null) { go.name = prefab.name; Attach(parent, go); }
 		return go;
 	}

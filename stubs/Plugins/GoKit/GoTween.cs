@@ -100,7 +100,7 @@ internal class GoTweenProperty
 			binding.get = () => material.GetColor(materialProperty);
 			binding.set = v => material.SetColor(materialProperty, (Color)v);
 		} else if (!bindMember(binding, target)) {
-			object owner = target is Component ? (object)((Component)target).transform : target is GameObject ? ((GameObject)target).transform : null;
+			object owner = target is Component ? ((Component)target).transform : target is GameObject ? ((GameObject)target).transform : null;
 			if (owner == null || !bindMember(binding, owner)) {
 				Debug.LogWarning("GoKit: " + target + " has no property " + name);
 				return binding;
