@@ -46,19 +46,19 @@ namespace Home
             base.Awake();
             // Mode indices must stay aligned with the Mode enum, because RestartProgress casts
             // GetNowMode() to Mode.
-            base.SetMode(0, new Action(this.InitPlaceSelect), new Action(this.ExecPlaceSelect), null);
-            base.SetMode(1, new Action(this.InitBuild), new Action(this.ExecBuild), null);
-            base.SetMode(2, new Action(this.InitCancel), null, null);
-            base.SetMode(3, new Action(this.InitStateCheck), null, null);
-            base.SetMode(4, new Action(this.InitNormal), new Action(this.ExecNormal), null);
-            base.SetMode(5, new Action(this.InitTrain), new Action(this.ExecTrain), null);
-            base.SetMode(6, new Action(this.InitEvolution), new Action(this.ExecEvolution), null);
-            base.SetMode(7, new Action(this.InitCameraMove), null, null);
-            base.SetMode(8, new Action(this.InitEffectShow), null, null);
-            base.SetMode(9, new Action(this.InitLevelUp), new Action(this.ExecLevelUp), null);
-            base.SetMode(10, new Action(this.InitRemoving), new Action(this.ExecRemoving), null);
-            base.SetMode(11, new Action(this.InitRemoved), new Action(this.ExecRemoved), null);
-            base.SetMode(12, null, null, null);
+            base.SetMode((int)Mode.PlaceSelect, new Action(this.InitPlaceSelect), new Action(this.ExecPlaceSelect), null);
+            base.SetMode((int)Mode.Build, new Action(this.InitBuild), new Action(this.ExecBuild), null);
+            base.SetMode((int)Mode.Cancel, new Action(this.InitCancel), null, null);
+            base.SetMode((int)Mode.StateCheck, new Action(this.InitStateCheck), null, null);
+            base.SetMode((int)Mode.Normal, new Action(this.InitNormal), new Action(this.ExecNormal), null);
+            base.SetMode((int)Mode.Train, new Action(this.InitTrain), new Action(this.ExecTrain), null);
+            base.SetMode((int)Mode.Evolution, new Action(this.InitEvolution), new Action(this.ExecEvolution), null);
+            base.SetMode((int)Mode.CameraMove, new Action(this.InitCameraMove), null, null);
+            base.SetMode((int)Mode.EffectShow, new Action(this.InitEffectShow), null, null);
+            base.SetMode((int)Mode.LevelUp, new Action(this.InitLevelUp), new Action(this.ExecLevelUp), null);
+            base.SetMode((int)Mode.Removing, new Action(this.InitRemoving), new Action(this.ExecRemoving), null);
+            base.SetMode((int)Mode.Removed, new Action(this.InitRemoved), new Action(this.ExecRemoved), null);
+            base.SetMode((int)Mode.Ready, null, null, null);
             // Managers are static and shared by every building, so only the first instance to wake
             // looks them up.
             if (buildingManager == null)
@@ -115,7 +115,7 @@ namespace Home
                 Model.Instance.DObserver.RemoveOnBuildingStatusChange(this.buildingObject.BuildData.BuildingId);
                 // The soldier-production handler is only registered in InitTrain, so it is removed
                 // only when the building is still in train mode.
-                if (base.IsMode(5))
+                if (base.IsMode((int)Mode.Train))
                 {
                     Model.Instance.DObserver.RemoveOnProduceSoldierBuilding(this.buildingObject.BuildData.BuildingId);
                 }
@@ -185,13 +185,13 @@ namespace Home
             // normal with the completion effect.
             if (this.buildingObject.BuildData.RemainingTimeBuild <= 0L)
             {
-                this.Change(4, false);
+                this.Change((int)Mode.Normal, false);
                 this.PlayEffect("BuildComp", 2f);
                 this.UpdateAStarPath();
             }
             else
             {
-                this.Change(1, false);
+                this.Change((int)Mode.Build, false);
             }
             UISceneManager.Instance.ResourcesUI.RefreshLabels();
             if (HomeTopUI.Instance != null)
@@ -583,7 +583,7 @@ namespace Home
             // (mode 7).
             this.UpdateProgress(this.progTotalTime, 0);
             this.buildingObject.FadeOutProductionGauge();
-            this.Change(7, false);
+            this.Change((int)Mode.CameraMove, false);
         }
 
         public void AgeEvolveEffectShow()
@@ -645,7 +645,7 @@ namespace Home
                 this.UpdateProgress(this.progTotalTime, 0);
                 UISceneManager.Instance.ResourcesUI.RefreshProgressBars();
                 this.PlayEffect("BuildComp", 2f);
-                this.Change(4, false);
+                this.Change((int)Mode.Normal, false);
                 this.buildingObject.LoadAssetBundle(DMUtility.GetBuildingGraphic(buildData.BuildingClassId, buildData.CivilizationAge, buildData.CivilizationGraphicId));
                 this.UpdateAStarPath();
                 if (HomeTopUI.Instance != null)
@@ -667,7 +667,7 @@ namespace Home
             // A building with no model data, such as a placeholder, is treated as normal.
             if (this.buildingObject.BuildData == null)
             {
-                this.Change(4, false);
+                this.Change((int)Mode.Normal, false);
             }
             else
             {
@@ -824,7 +824,7 @@ namespace Home
             this.UpdateProgress(this.progTotalTime, 0);
             if (produceSoldierBuilding.NumberNotReady == 0)
             {
-                this.Change(4, false);
+                this.Change((int)Mode.Normal, false);
             }
             else
             {
@@ -876,7 +876,7 @@ namespace Home
 
         private void OnCameraMove()
         {
-            this.Change(8, false);
+            this.Change((int)Mode.EffectShow, false);
         }
 
         private void InitEffectShow()
@@ -896,7 +896,7 @@ namespace Home
                 SoundManager.Instance.PlaySE("Play_SE_EVOLUTION", null);
                 // Returns to normal right after spawning the effect; the finish callback waits for
                 // the effect to unspawn.
-                this.Change(4, false);
+                this.Change((int)Mode.Normal, false);
             });
         }
 
@@ -951,7 +951,7 @@ namespace Home
                     UISceneManager.Instance.ResourcesUI.RefreshProgressBars();
                 }
                 this.UpdateProgress(this.progTotalTime, 0);
-                this.Change(4, false);
+                this.Change((int)Mode.Normal, false);
                 if (HomeTopUI.Instance != null)
                 {
                     HomeTopUI.Instance.RefreshSoldierNum();
@@ -986,7 +986,7 @@ namespace Home
             if (buildId == this.buildingObject.BuildData.BuildingId)
             {
                 this.UpdateProgress(this.progTotalTime, 0);
-                this.Change(11, false);
+                this.Change((int)Mode.Removed, false);
             }
         }
 

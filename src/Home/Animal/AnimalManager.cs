@@ -64,7 +64,7 @@ namespace Home.Animal {
                 }
                 // Pop hands the controller out; it only returns through Unspawn.
                 AnimalCtrl actrl = this.objectStack.Pop();
-                actrl.Change(4, true);
+                actrl.Change((int)AnimalCtrl.Mode.Start, true);
             }
             public void Unspawn(AnimalCtrl ctrl) {
                 this.objectStack.Push(ctrl);
