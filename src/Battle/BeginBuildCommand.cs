@@ -41,7 +41,7 @@ namespace Battle
 
 			BattleObjectMapInfo objectMap = BattleObjectMapInfo.Get(groupId);
 			//建設可否チェック
-			if (objectMap.CheckBuilding(buildPosition, 8) || objectMap.CheckInviolability(buildPosition, 8))
+			if (objectMap.CheckBuilding(buildPosition, BattleConst.BUILDING_MASS_SIZE) || objectMap.CheckInviolability(buildPosition, BattleConst.BUILDING_MASS_SIZE))
 			{
 				return;
 			}

@@ -95,9 +95,9 @@ namespace Battle.UI {
 
 			var map = BattleObjectMapInfo.Get(DataModel.BattleCondition.MyArmy.GroupID);
 			bool isCheckBuilding = map.CheckBuilding(CachedTransform.position,
-				8);
+				BattleConst.BUILDING_MASS_SIZE);
 
-			bool isCheckTerritory = map.CheckInviolability(CachedTransform.position, 8);
+			bool isCheckTerritory = map.CheckInviolability(CachedTransform.position, BattleConst.BUILDING_MASS_SIZE);
 
 			bool isCheckHero = map.CheckHero(areaBounds);
 

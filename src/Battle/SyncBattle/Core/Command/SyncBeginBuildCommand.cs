@@ -85,7 +85,7 @@ namespace Battle.SyncBattle.Core.Command
 
             var info = BattleObjectMapInfo.Get(GroupId);
 
-            var buildingSize = 8;
+            var buildingSize = BattleConst.BUILDING_MASS_SIZE;
             if (info.CheckBuilding(BuildPosition, buildingSize)
                 || info.CheckInviolability(BuildPosition, buildingSize))
             {
@@ -112,7 +112,7 @@ namespace Battle.SyncBattle.Core.Command
 
             var info = BattleObjectMapInfo.Get(GroupId);
 
-            var buildingSize = 8;
+            var buildingSize = BattleConst.BUILDING_MASS_SIZE;
             // 建設物が存在する様であれば失敗
             if (info.CheckBuilding(BuildPosition, buildingSize)
                 || info.CheckInviolability(BuildPosition, buildingSize))
