@@ -289,12 +289,9 @@ namespace BattleResult
             backDepth.depth = rootDepth.depth + 1;
             contentDepth.depth = backDepth.depth + 1;
 
-            // Only a non-null callback is stored, so a later SetUp without one keeps the previous
-            // callback.
-            if (callback != null)
-            {
-                finishCallback = callback;
-            }
+            // Stored even when null, so a later SetUp without one does not keep the previous
+            // showing's callback.
+            finishCallback = callback;
 
             SoundManager.Instance.PlaySE("Play_SE_RETENTION_TIMEOVER");
 
