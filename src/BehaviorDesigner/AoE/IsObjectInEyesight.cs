@@ -154,9 +154,8 @@ namespace BehaviorDesigner.AoE
 				case TargetObject.Workshop:
 					changeType = BattleBuildingType.siege_workshop;
 					break;
-				// ResourceBuilding is mapped to the same type as Garrison.
 				case TargetObject.ResourceBuilding:
-					changeType = BattleBuildingType.garrison;
+					changeType = BattleBuildingType.resource_building;
 					break;
 			}
 
