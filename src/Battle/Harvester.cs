@@ -398,6 +398,10 @@ namespace Battle
                 GameObject.Destroy(seeker);
             }
 
+            // The destroyed view stops listening, so a later status change of the model cannot
+            // reach it.
+            ((BattleModel.BattleHarvesterModel)ModelAdaptor.BattleDataModel).OnHarvesterStatusChanged -= OnHarvesterStatusChanged;
+
             // Destroys the root object that Create made, along with everything under it.
             GameObject.Destroy(base.gameObject);
         }

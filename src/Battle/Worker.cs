@@ -206,6 +206,8 @@ namespace Battle
 			{
 				ResourceManager.Unspawn( motion.gameObject );
 			}
+			// The destroyed view stops listening, so a later status change of the model cannot reach it.
+			( (BattleModel.BattleWorkerModel)this.ModelAdaptor.BattleDataModel ).OnWorkerStatusChanged -= this.OnWorkerModelStatusChanged;
 			this.workerModel = null;
 			if ( this.path != null ) Object.Destroy( this.path );
 			if ( this.seeker != null ) Object.Destroy( this.seeker );
