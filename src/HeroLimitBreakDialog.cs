@@ -186,14 +186,13 @@ public class HeroLimitBreakDialog : UISceneNode
 			return;
 		}
 
-		// With no onClosed callback the dialog is never removed by a tap.
+		UISceneManager.Instance.RemoveScreen();
 		if (onClosed != null)
 		{
-			UISceneManager.Instance.RemoveScreen();
 			onClosed();
-			// Cleared so a second tap in the same frame cannot remove another screen.
-			isReady = false;
 		}
+		// Cleared so a second tap in the same frame cannot remove another screen.
+		isReady = false;
 	}
 
 	public void OnHeroMaskComplete()
