@@ -273,14 +273,14 @@ namespace Jackpot.Wwise {
             if (string.IsNullOrEmpty(eventName)) {
                 throw new System.ArgumentNullException(string.Format("EventName was Null. EventName:{0}", eventName));
             }
-            // Both maps get the key together, so later indexing of either one by eventName cannot
-            // miss.
+            foreach (string bank in bankNames) {
+                LoadSE(bank);
+            }
+            // Both maps get the key together, after LoadSE (which may clear them), so later
+            // indexing of either one by eventName cannot miss.
             if (!playingIdList.ContainsKey(eventName)) {
                 playingIdList.Add(eventName, 0);
                 playingIdCtrList.Add(eventName, 0);
-            }
-            foreach (string bank in bankNames) {
-                LoadSE(bank);
             }
             // Counts posts of this event, and EndCallback sets the count back to 0. Only the
             // newest playing ID is kept, so StopSE cannot reach an older instance that is still
