@@ -9,8 +9,7 @@ public class UpdateUnreadEvent : CityEvent
     }
 
     /// <summary>
-    /// Save and callback run once right away and again when the unread count update completes, so
-    /// callers must tolerate a second call.
+    /// Save and callback run once, when the unread count update completes.
     /// </summary>
     public override void Execute(Action callback)
     {
@@ -24,8 +23,6 @@ public class UpdateUnreadEvent : CityEvent
             DataModelImplements.G.chatService.Save(this);
             callback();
         });
-        DataModelImplements.G.chatService.Save(this);
-        callback();
     }
 
     public override bool Equals(CityEvent cityEvent)
