@@ -264,14 +264,11 @@ public class EffectLoader : MonoBehaviour {
 		return key;
 	}
 
-	/// <summary>
-	/// nowLoading is cleared only when a callback was supplied.
-	/// </summary>
 	void ResourceLoadedCallback(System.Type type, string key) {
 		if(onLoaded != null) {
 			onLoaded();
-			nowLoading = false;
 		}
+		nowLoading = false;
 	}
 
 	/// <summary>
