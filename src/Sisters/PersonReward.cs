@@ -150,13 +150,13 @@ namespace Sisters {
 				case GameElementType.stone:
 					return frame.Stone >= this.Amount;
 				case GameElementType.money:
-					// Money, social point and proof point compare the reward alone against the
-					// cap, without adding what the player already owns.
-					return DataModel.Constants.OWING_MONEY_CAP >= this.Amount;
+					// Money, social point and proof point count what the player owns plus the
+					// reward against the cap, as items do.
+					return DataModel.Constants.OWING_MONEY_CAP >= (DataModelImplements.G.playerService.VirtualMoney + this.Amount);
 				case GameElementType.social_point:
-					return DataModel.Constants.OWING_SOCIAL_POINT_CAP >= this.Amount;
+					return DataModel.Constants.OWING_SOCIAL_POINT_CAP >= (DataModelImplements.G.playerService.SocialPoint + this.Amount);
 				case GameElementType.proof_point:
-					return DataModel.Constants.OWING_PROOF_POINT_CAP >= this.Amount;
+					return DataModel.Constants.OWING_PROOF_POINT_CAP >= (DataModelImplements.G.playerService.ProofPoint + this.Amount);
 				case GameElementType.item:
 					var item = DataModelImplements.G.itemService.GetItemById(this.element_m_id);
 					// Items count the current stack plus the reward. With 95 held, a cap of 99 and

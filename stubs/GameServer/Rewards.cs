@@ -60,9 +60,9 @@ namespace GameServer
 			case GameElementType.wood: return room.Wood >= r.amount;
 			case GameElementType.stone: return room.Stone >= r.amount;
 			case GameElementType.gold: return room.Gold >= r.amount;
-			case GameElementType.money: return DataModel.Constants.OWING_MONEY_CAP >= r.amount;
-			case GameElementType.social_point: return DataModel.Constants.OWING_SOCIAL_POINT_CAP >= r.amount;
-			case GameElementType.proof_point: return DataModel.Constants.OWING_PROOF_POINT_CAP >= r.amount;
+			case GameElementType.money: return DataModel.Constants.OWING_MONEY_CAP >= p.Possession.money + r.amount;
+			case GameElementType.social_point: return DataModel.Constants.OWING_SOCIAL_POINT_CAP >= p.Possession.social_point + r.amount;
+			case GameElementType.proof_point: return DataModel.Constants.OWING_PROOF_POINT_CAP >= p.Possession.proof_point + r.amount;
 			case GameElementType.item: return DataModel.Constants.ITEM_COUNT_CAP >= p.Items.Where(i => i.item_m_id == r.element_m_id).Sum(i => i.amount) + r.amount;
 			default: return true;
 			}

@@ -77,6 +77,26 @@ public class PersonTests : IDisposable
 		Assert.Equal(FriendType.OTHER, TypeOf(other));
 	}
 
+	// Gems held near their cap: a present of gems that would take them past it cannot be claimed,
+	// and stays in the box (the objectives' gem rewards made 6,000,000 each: the mill's received,
+	// then the embassy's).
+	[Fact]
+	public void PresentPastTheGemCapStaysInTheBox()
+	{
+		server = LoginFixture.Start(dir, "UPDATE objective_reward_pack_m SET amount = 6000000 WHERE game_element_type = 6;");
+		LoginFixture.PastTutorial();
+		ShopTests.Achieve(3, 1200);
+		Func<List<IRewardElement>> presents = () => ServiceTests.Await<List<IRewardElement>>(done => G.rewardService.GetNotOpenedList(done));
+		ServiceTests.Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(presents().Select(r => r.ID).ToList(), done));
+		int gems = G.playerService.VirtualMoney;
+		G.city.Build(60, 4, 4);
+		ServiceTests.Await<bool>(done => G.objectiveService.AchieveObjectives(new List<DataModelImplements.PersonObjective> { new DataModelImplements.PersonObjective(G.objectiveMRepos.GetObjectiveMaster(1202)) }, () => done(true)));
+		IRewardElement embassy = presents().Single();
+		Assert.False(embassy.IsPossibleToClaime);
+		Assert.True(ServiceTests.Await<IRewardRetrieveResult>(done => G.rewardService.Retrieve(new List<long> { embassy.ID }, done)).FailedExistence);
+		Assert.Equal(gems, G.playerService.VirtualMoney);
+	}
+
 	// An async battle won against the player by the account logged in: the honour points of a win.
 	void Win()
 	{
