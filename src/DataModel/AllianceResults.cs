@@ -74,12 +74,9 @@ namespace DataModel
             get { return rank.before; }
         }
         
-        /// <summary>
-        /// This reads the rank change, not the level change, despite the name.
-        /// </summary>
         public bool IsLevelUp
         {
-            get { return rank.didIncrease; }
+            get { return level.didIncrease; }
         }
 
         private Sisters.Changes exp;
